@@ -1,0 +1,12 @@
+namespace BrareVan.LorbeRel.LegacyConnection.Common.Meshnet.Enums;
+
+/// <summary>
+/// TurningOn and TurningOff are transitional values between Off and On.
+/// </summary>
+public enum MeshnetState
+{
+    Off,
+    On,
+    TurningOn,
+    TurningOff,
+}

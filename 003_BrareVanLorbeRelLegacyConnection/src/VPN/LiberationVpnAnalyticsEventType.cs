@@ -1,0 +1,15 @@
+namespace BrareVan.LorbeRel.LegacyConnection.Common.VPN;
+
+/// <summary>
+/// Names the connection step or tunnel operation an analytics event reports.
+/// </summary>
+public enum LiberationVpnAnalyticsEventType
+{
+    ConnectionStepReached,
+    TelioStart,
+    ApplyDns,
+    ApplyIps,
+    TelioDependenciesLoad,
+    MagicDns,
+    SuccessfullyRetriedSettingUpAdapter,
+}

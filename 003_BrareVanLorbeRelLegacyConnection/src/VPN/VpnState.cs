@@ -1,0 +1,16 @@
+namespace BrareVan.LorbeRel.LegacyConnection.Common.VPN;
+
+/// <summary>
+/// Implicit ordinals; reordering changes the numeric value of every stored or compared state.
+/// </summary>
+public enum VpnState
+{
+    Disconnected,
+    Disconnecting,
+    Connected,
+    Connecting,
+    Waiting,
+    Auth,
+    GetConfig,
+    AssignIp,
+}

@@ -1,0 +1,17 @@
+using System.Runtime.InteropServices;
+
+namespace BrareVan.Liberation.OS.Native.PInvoke;
+
+// On 64-bit systems, this structure is aligned at boundary 8.
+// https://learn.microsoft.com/en-us/windows-hardware/drivers/ddi/ntifs/ns-ntifs-_file_standard_information
+[StructLayout(LayoutKind.Sequential, Pack = 8)]
+internal struct FILE_STANDARD_LINK_INFORMATION
+{
+    internal uint NumberOfAccessibleLinks;
+    internal uint TotalNumberOfLinks;
+    /// <summary>
+    /// DeletePending is true when the file is already marked for deletion.
+    /// </summary>
+    internal bool DeletePending;
+    internal bool Directory;
+}

@@ -1,0 +1,13 @@
+namespace BrareVan.Nat.Entities;
+
+/// <summary>
+/// Outcome of handling one packet.
+/// </summary>
+public enum PacketState
+{
+    None,
+    Untouched,
+    Modified,
+    Drop,
+    ModifiedToLocal
+}

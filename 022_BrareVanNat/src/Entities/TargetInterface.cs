@@ -1,0 +1,11 @@
+namespace BrareVan.Nat.Entities;
+
+/// <summary>
+/// Says which divert handle a packet came from.
+/// </summary>
+public enum TargetInterface
+{
+    NetworkToLocalMachine,
+    Forward,
+    None
+}

@@ -1,0 +1,12 @@
+namespace BrareVan.LorbeRel.Products.Contracts.UserProducts
+{
+    /// <summary>
+    /// Unknown is the first member, so a default or unset value of this enum reads as Unknown.
+    /// </summary>
+    public enum UserProductBundle
+    {
+        Unknown,
+        Basic,
+        Complete
+    }
+}

@@ -1,0 +1,9 @@
+namespace BrareVan.LorbeRel.Meshnet.App.Models;
+
+internal enum MeshnetTranslatedDescriptionType
+{
+    Header,
+    Description,
+    ButtonText,
+    CancelButton
+}

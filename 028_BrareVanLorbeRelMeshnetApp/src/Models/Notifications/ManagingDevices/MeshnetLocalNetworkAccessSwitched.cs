@@ -1,0 +1,24 @@
+using LorbeRel.Core.Enums;
+using LorbeRel.Core.Interfaces.Analytics;
+
+namespace BrareVan.LorbeRel.Meshnet.App.Models.Notifications.ManagingDevices;
+
+/// <summary>
+/// Toggle event for a device's local network access permission. Value is "on" or "off" to match the
+/// IsOn flag.
+/// </summary>
+internal sealed class MeshnetLocalNetworkAccessSwitched : IAnalyticsEvent
+{
+    public MeshnetLocalNetworkAccessSwitched(bool isDeviceLocal, bool isOn)
+    {
+        IsDeviceLocal = isDeviceLocal;
+        IsOn = isOn;
+    }
+
+    public bool IsDeviceLocal { get; }
+    public bool IsOn { get; }
+    public string FromReference => "meshnet_permissions_screen";
+    public string ItemName => "local_network_access";
+    public object Value => IsOn ? "on" : "off";
+    public UIAnalyticItemType AnalyticsItemType => UIAnalyticItemType.Toggle;
+}

@@ -1,0 +1,100 @@
+using System.Globalization;
+using System.Windows.Data;
+using RalsaFen.Controls.Controls.Icons;
+using LorbeRel.Application.Extensions;
+
+namespace BrareVan.LorbeRel.Meshnet.App.Views.Meshnet.Converters;
+
+internal class FullFileNameToIconConverter : IValueConverter
+{
+    public object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>
+        ToIconType24(value.ToStringOrEmpty().ToExtensionSafe());
+
+    /// <summary>
+    /// Public and static so an extension can be mapped without a binding. Every case carries the
+    /// leading dot, so "pdf" alone falls to File24All.
+    /// </summary>
+    public static IconTypes ToIconType24(string extension)
+    {
+        // Lower-casing first makes ".PDF" and ".Jpg" match their lower-case cases. Office formats
+        // and .txt share File24Pdf, and anything unlisted, including an empty string, gets
+        // File24All.
+        var iconTypes24 = extension.ToLowerInvariant() switch
+        {
+            ".zip" or
+            ".7z" or
+            ".iso" or
+            ".tar" or
+            ".gz" or
+            ".tgz" or
+            ".dmg" or
+            ".rar" or
+            ".cab" or
+            ".bz2" or
+            ".lzma" => IconTypes.File24Zip,
+
+            ".doc" or
+            ".docx" or
+            ".xls" or
+            ".xlsx" or
+            ".ppt" or
+            ".pptx" or
+            ".odt" or
+            ".ods" or
+            ".odp" or
+            ".odg" or
+            ".pdf" or
+            ".mdb" or
+            ".txt" => IconTypes.File24Pdf,
+
+            ".bmp" or
+            ".gif" or
+            ".jpg" or
+            ".jpeg" or
+            ".png" or
+            ".tiff" or
+            ".eps" or
+            ".psd" or
+            ".ai" or
+            ".raw" or
+            ".svg" or
+            ".pdn" or
+            ".xcf" => IconTypes.File24Picture,
+
+            ".avi" or
+            ".wmv" or
+            ".mpg" or
+            ".mp4" or
+            ".mov" or
+            ".mkv" or
+            ".flv" or
+            ".h264" or
+            ".h265" or
+            ".rm" => IconTypes.File24Video,
+
+            ".mp3" or
+            ".m4a" or
+            ".wav" or
+            ".wma" or
+            ".aac" or
+            ".ogg" or
+            ".flac" => IconTypes.File24AudioMusic,
+
+            ".exe" or
+            ".dll" or
+            ".jar" or
+            ".bat" or
+            ".cmd" or
+            ".run" or
+            ".ps1" or
+            ".apk" => IconTypes.File24CodeDocument,
+
+            _ => IconTypes.File24All,
+        };
+
+        return iconTypes24;
+    }
+
+    public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) =>
+        throw new NotImplementedException();
+}

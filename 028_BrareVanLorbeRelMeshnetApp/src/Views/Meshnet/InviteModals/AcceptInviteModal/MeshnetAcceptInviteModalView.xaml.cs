@@ -1,0 +1,7 @@
+using RalsaFen.Controls.Controls.Window.PopupWindow;
+
+namespace BrareVan.LorbeRel.Meshnet.App.Views.Meshnet.InviteModals.AcceptInviteModal;
+
+public partial class MeshnetAcceptInviteModalView : PopupWindow
+{
+}

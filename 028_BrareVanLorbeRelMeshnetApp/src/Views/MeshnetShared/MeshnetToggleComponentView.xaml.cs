@@ -1,0 +1,14 @@
+using System.Windows.Automation.Peers;
+using System.Windows.Controls;
+
+namespace BrareVan.LorbeRel.Meshnet.App.Views.MeshnetShared;
+
+public partial class MeshnetToggleComponentView: UserControl
+{
+    /// <summary>
+    /// No InitializeComponent call here, so the XAML content is not loaded by this constructor.
+    /// </summary>
+    public MeshnetToggleComponentView()
+    {
+    }
+}

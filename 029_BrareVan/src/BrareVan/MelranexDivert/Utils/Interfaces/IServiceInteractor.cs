@@ -1,0 +1,14 @@
+namespace BrareVan.MelranexDivert.Utils.Interfaces;
+
+using System.ServiceProcess;
+using Model;
+
+public interface IServiceInteractor
+{
+    ServiceDescriptor[] GetMachineDevices();
+    /// <summary>
+    /// Returns an empty descriptor when no driver matches the predicate.
+    /// </summary>
+    ServiceDescriptor GetMachineDevice(Func<ServiceController, bool> predicate);
+    void StopDevice(string name);
+}

@@ -1,0 +1,16 @@
+using Autofac;
+using BrareVan.LorbeRel.ThreatProtection.UI.Extensions.Autofac;
+using BrareVan.LorbeRel.ThreatProtection.UI.Services.Infrastructure;
+using BrareVan.LorbeRel.ThreatProtection.UI.Services.Infrastructure.Clients;
+
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Configuration;
+
+internal class GrpcClientModule : Module
+{
+    protected override void Load(ContainerBuilder builder)
+    {
+        builder.Singletons()
+            .Add<WinServiceManagerClient, IWinServiceManagerClient>()
+            .Add<ThreatProtectionProxyClient>(exposeDisposable: true);
+    }
+}

@@ -1,0 +1,59 @@
+using LorbeRel.Core.Interfaces.Messaging;
+using IBaseEvent = BrareVan.Communication.InProcess.IBaseEvent;
+using TimeSpan = System.TimeSpan;
+
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Messages;
+
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
+using BrareVan.LorbeRel.ThreatProtection.UI.Models;
+
+/// <summary>
+/// A null PauseFor means no duration was given.
+/// </summary>
+public sealed class PauseThreatProtectionSynchronizationRequested(TimeSpan? pauseFor = null) : IEvent
+{
+    public TimeSpan? PauseFor { get; } = pauseFor;
+}
+
+public struct ShowAdPopup(Referrer referrer) : IBaseEvent
+{
+    public Referrer Referrer { get; } = referrer;
+}
+
+public struct ShowMaliciousPopup(Referrer referrer) : IBaseEvent
+{
+    public Referrer Referrer { get; } = referrer;
+}
+
+public struct ShowScamAndFraudPopup(Referrer referrer) : IBaseEvent
+{
+    public Referrer Referrer { get; } = referrer;
+}
+
+public struct ShowTrackersPopup(Referrer referrer) : IBaseEvent
+{
+    public Referrer Referrer { get; } = referrer;
+}
+
+/// <summary>
+/// Carries no data; receivers must query the current availability themselves.
+/// </summary>
+public sealed class ThreatProtectionAvailabilityChanged : IBaseEvent { }
+
+public sealed class ThreatProtectionSyncFeatureStates(ThreatProtectionFeatureTrigger caller) : IEvent
+{
+    public ThreatProtectionFeatureTrigger Caller { get; } = caller;
+}
+
+public sealed class ThreatProtectionSynchronizationRequested : IEvent { }
+
+public sealed class ThreatProtectionTurnOnDeepScan;
+/// <summary>
+/// Implements a different IBaseEvent from the aliased one used by the other events here.
+/// </summary>
+public sealed class VulnerabilityDetectionAppsCountRetrieved : global::LorbeRel.Core.Interfaces.Messaging.IBaseEvent { public int Count { get; set; } }
+
+public struct WebPopupClose : IUiEvent
+{
+    public int Id { get; set; }
+}

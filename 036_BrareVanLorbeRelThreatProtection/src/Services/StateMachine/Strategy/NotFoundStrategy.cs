@@ -1,0 +1,5 @@
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine.Strategy;
+
+public partial class NotFoundStrategy : IThreatProtectionStrategy
+{
+}

@@ -1,0 +1,57 @@
+using System;
+using System.ComponentModel;
+using System.Threading.Tasks;
+using Microsoft.Extensions.Logging;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
+using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine.Strategy;
+using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateRegistry;
+
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine;
+
+/// <summary>
+/// Runs feature on/off/pause changes by handing each request to the strategy resolved for it,
+/// logging entry with a snapshot of every feature state and exit without one.
+/// </summary>
+public class ThreatProtectionStateMachine(IStrategyResolver strategyResolver,
+    ThreatProtectionFeatureStates threatProtectionFeatureStates,
+    ILogger<ThreatProtectionStateMachine> logger) : IThreatProtectionStateMachine, INotifyPropertyChanged
+{
+    private readonly IStrategyResolver _strategyResolver = strategyResolver;
+    private readonly ThreatProtectionFeatureStates _threatProtectionFeatureStates = threatProtectionFeatureStates;
+    private readonly ILogger<ThreatProtectionStateMachine> _logger = logger;
+
+    /// <summary>
+    /// The pause durations below are auto-properties with no explicit raise of this event; change
+    /// notification for them relies on PropertyChanged.Fody weaving, so removing
+    /// INotifyPropertyChanged would silently stop UI updates.
+    /// </summary>
+    public event PropertyChangedEventHandler PropertyChanged;
+
+    public TimeSpan AntiMalwarePauseDuration { get; set; }
+    public TimeSpan AdvancedBrowsingProtectionPauseDuration { get; set; }
+    public TimeSpan AdAndTrackerBlockerPauseDuration { get; set; }
+
+    public async Task<bool> ExecuteStateChange(IThreatProtectionStateMachineAction featureAction,
+        Strategy.ExecuteAction action,
+        ThreatProtectionFeatureTrigger callerOrigin)
+    {
+        // The whole resolve-and-execute sequence runs on the thread pool, so strategies and the
+        // state snapshot must tolerate being used off the UI thread.
+        return await Task.Run(async () =>
+        {
+            var strategy = await _strategyResolver.Resolve(featureAction);
+
+            // The state set is captured before Execute, so this line records the state the change
+            // started from; the exit log does not repeat it.
+            _logger.LogInformation("[{Strategy}] '{ActionVerb}' entering {ActionName},  {TPFeatureSetState}", strategy.GetType().Name, action, featureAction.GetType().Name, _threatProtectionFeatureStates.ToStateSet());
+
+            // Any exception from resolution or execution propagates to the caller and the exit log
+            // is skipped.
+            var result = await strategy.Execute(action, callerOrigin);
+
+            _logger.LogInformation("[{Strategy}] '{ActionVerb}' exiting {ActionName}", strategy.GetType().Name, action, featureAction.GetType().Name);
+
+            return result;
+        });
+    }
+}

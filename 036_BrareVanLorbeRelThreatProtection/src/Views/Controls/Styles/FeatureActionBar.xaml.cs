@@ -1,0 +1,7 @@
+using System.Windows;
+
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Views.Controls.Styles;
+
+public partial class FeatureActionBar : ResourceDictionary
+{
+}

@@ -1,0 +1,10 @@
+using System.Windows.Controls;
+
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Views.Dialog;
+
+public partial class NotSubscribedThreatProtectionView : UserControl
+{
+    public NotSubscribedThreatProtectionView()
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System.Windows.Controls;
+
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Views.FeatureDisclaimer;
+
+public partial class EnhancedScamAlertFeatureDisclaimerView : UserControl
+{
+    public EnhancedScamAlertFeatureDisclaimerView()
+    {
+    }
+}

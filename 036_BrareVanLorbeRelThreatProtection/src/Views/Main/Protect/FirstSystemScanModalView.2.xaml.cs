@@ -1,0 +1,7 @@
+using BrareVan.UI.Aurora.Controls.Controls.Layout;
+
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Views.Main.Protect;
+
+public partial class FirstSystemScanModalView : Modal
+{
+}

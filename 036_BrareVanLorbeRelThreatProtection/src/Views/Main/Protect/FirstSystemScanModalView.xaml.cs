@@ -1,0 +1,10 @@
+using BrareVan.UI.Aurora.Controls.Controls.Layout;
+
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Views.Main.Protect;
+
+public partial class FirstSystemScanModalView : Modal
+{
+    public FirstSystemScanModalView()
+    {
+    }
+}

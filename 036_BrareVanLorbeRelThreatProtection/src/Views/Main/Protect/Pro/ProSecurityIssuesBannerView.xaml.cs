@@ -1,0 +1,10 @@
+using System.Windows.Controls;
+
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Views.Main.Protect.Pro;
+
+public partial class ProSecurityIssuesBannerView : UserControl
+{
+    public ProSecurityIssuesBannerView()
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System.Windows.Controls;
+
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Views.Main.Protect;
+
+public partial class ProtectContainerView : UserControl
+{
+    public ProtectContainerView()
+    {
+    }
+}

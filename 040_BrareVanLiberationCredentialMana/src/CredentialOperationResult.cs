@@ -1,0 +1,14 @@
+namespace BrareVan.Liberation.CredentialManager.Credential
+{
+    public enum CredentialOperationResultType
+    {
+        Success = 0,
+        NotFound = 1,
+        Error = 2,
+    }
+
+    /// <summary>
+    /// ExitCode is the Win32 last-error value read after the call, even on success.
+    /// </summary>
+    public record CredentialOperationResult(CredentialOperationResultType Result, int ExitCode);
+}

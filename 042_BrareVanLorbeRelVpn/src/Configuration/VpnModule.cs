@@ -1,0 +1,144 @@
+using Autofac;
+using BrareVan.LorbeRel.Vpn.Analytics;
+using BrareVan.LorbeRel.Vpn.Helpers;
+using BrareVan.LorbeRel.Vpn.Handlers;
+using BrareVan.LorbeRel.Vpn.Services;
+using BrareVan.LorbeRel.Vpn.Services.CalroRio;
+using BrareVan.LorbeRel.Vpn.Services.Retry;
+using BrareVan.LorbeRel.Vpn.States;
+using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
+using LorbeRel.Shared.Extensions.Autofac;
+
+namespace BrareVan.LorbeRel.Vpn.Configuration;
+
+/// <summary>
+/// Autofac module that registers the connection layer: analytics setters, event handlers, retry
+/// strategies, A/B test groups and connection services.
+/// </summary>
+public class VpnModule : Module
+{
+    /// <summary>
+    /// Each registration group lives in its own method so related types stay together. Order
+    /// between groups does not affect resolution, because Autofac resolves when a component is
+    /// requested, not when it is registered.
+    /// </summary>
+    protected override void Load(ContainerBuilder builder)
+    {
+        RegisterAnalytics(builder);
+        RegisterHandlers(builder);
+        RegisterRetryStrategies(builder);
+        RegisterServices(builder);
+    }
+
+    private static void RegisterAnalytics(ContainerBuilder builder)
+    {
+        builder
+            .Singletons()
+            .Add<DedicatedServersContextSetter>()
+            .Add<CalroRioTransportAbTestGroupSetter>();
+    }
+
+    /// <summary>
+    /// Singletons hold shared state or event subscriptions for the whole container. Classes added
+    /// with Transients() get a new instance on every resolve, so they must not rely on keeping
+    /// state between calls.
+    /// </summary>
+    private static void RegisterHandlers(ContainerBuilder builder)
+    {
+        builder
+            .Singletons()
+            .Add<VpnConnectionAnalyticsHandler>()
+            .Add<VpnEventQueueProcessor>()
+            .Add<VpnStateCheckTask>()
+            .Add<VpnConnectionTimeoutHandler>()
+            .Add<NoNetRetryHandler>()
+            .Add<ServiceStatusFeatureNotifier>()
+            .Add<UserChangeStatesNotifier>()
+            .Add<VpnConnectionStateNotifier>()
+            .Add<NoNetAnalyticsSendFacade>()
+            .Add<VpnConnectionStatePipeBridge>()
+            .Add<EnsConnectionErrorReconnectHandler>()
+            .Add<ConnectionLimitTracker>()
+            .Add<StartVpnQuickConnectHandler>(
+                generateNotStartable: false,
+                generateStartableIfNotExists: true,
+                enableAutoActivation: true);
+
+        builder
+            .Transients()
+            .Add<VpnConnectionSynchronizer>()
+            .Add<ConnectionRetryEndedHandler>()
+            .Add<ServerProviderAppProxy>();
+    }
+
+    /// <summary>
+    /// All six strategies are registered side by side as singletons. They are distinct concrete
+    /// types, so registering one does not replace another.
+    /// </summary>
+    private static void RegisterRetryStrategies(ContainerBuilder builder)
+    {
+        builder
+            .Singletons()
+            .Add<ContinuousAutoConnectWithProtocolRotationRetryStrategy>()
+            .Add<ContinuousAutoConnectWithoutProtocolRotationRetryStrategy>()
+            .Add<CalroRioObfuscatedAutoConnectRetryStrategy>()
+            .Add<ContinuousWithProtocolRotationRetryStrategy>()
+            .Add<ContinuousWithoutProtocolRotationRetryStrategy>()
+            .Add<CalroRioObfuscatedRetryStrategy>();
+    }
+
+    /// <summary>
+    /// Called only from RegisterServices. Removing that call leaves both test-group strategies
+    /// unregistered, and resolving them would then fail.
+    /// </summary>
+    private static void RegisterWhisperServerRotationTestGroups(ContainerBuilder builder)
+    {
+        builder
+            .Singletons()
+            .Add<TestingGroupAContinuousWithProtocolRotationRetryStrategy>()
+            .Add<TestingGroupBContinuousWithProtocolRotationRetryStrategy>();
+    }
+
+    private static void RegisterServices(ContainerBuilder builder)
+    {
+        builder
+            .Singletons()
+            .Add<ConnectionAnalyticService, IConnectionAnalyticService>(generateNotStartable: false)
+            .Add<ConnectionStateReporter>(generateNotStartable: false, enableAutoActivation: true)
+            .Add<ConnectionCommandHandler>(generateNotStartable: false, enableAutoActivation: true)
+            .Add<ConnectionCompatibilityService, IConnectionCompatibilityService>()
+            .Add<ConnectionPermissionChecker, IConnectionPermissionChecker>()
+            .Add<VpnConnectionErrorReconnectChecker, IVpnConnectionErrorReconnectChecker>()
+            .Add<ConnectionSuccessCounter, IConnectionSuccessCounter>()
+            .Add<OpenVPNErrorFormatter, IOpenVpnErrorFormatter>(generateNotStartable: false)
+            .Add<RetryConnectionStrategyPicker, IRetryConnectionStrategyPicker>(generateNotStartable: false)
+            .Add<CalroRioTransportOrderParser, ICalroRioTransportOrderParser>(generateNotStartable: false)
+            .Add<CalroRioTransportRotator, ICalroRioTransportRotator>()
+            .Add<RetrySettingsManager, IRetrySettingsManager>()
+            .Add<ConnectionRetryStartupService, IConnectionRetryStartupService>()
+            .Add<StayConnectedToVpnManager, IStayConnectedToVpnManager>(generateNotStartable: false)
+            .Add<VpnConnection, IVpnConnection>()
+            .Add<LastPickedServersRepository>()
+            .Add<VpnConnectionController>()
+            .Add<VpnConnectionPauseService, IVpnConnectionPauseService>()
+            .Add<VpnConnectionRetryService, IVpnConnectionRetryService>()
+            .Add<VpnConnectionService, IVpnConnectionService>()
+            .Add<VpnConnectionSettingsProvider, IVpnConnectionSettingsProvider>(generateNotStartable: false)
+            .Add<VpnConnectionStateService, IVpnConnectionStateService>()
+            .Add<VpnServiceRemote, IVpnServiceRemote>()
+            .Add<PipeAvailabilityChecker, IPipeAvailabilityChecker>(generateNotStartable: false)
+            .Add<VpnConnectionAfterRestartService>()
+            .Add<LastVpnStateResumer>()
+            .Add<UserConnectionIntentSetting>()
+            .Add<UserConnectionIntentSettingUpdater>()
+            .Add<VpnConnectionDropFailsafe, IVpnConnectionDropFailsafe>(generateNotStartable: false)
+            .Add<VpnConnectionRestoreService, IVpnConnectionRestoreService>(generateNotStartable: false)
+            .Add<VpnConnectionDropFailsafeStarter>()
+            .Add<ServerStatusValidator>()
+            .Add<UiConnectParametersHelper>();
+
+        // Keeps the A/B test-group strategies registered with the services, in the same container
+        // build.
+        RegisterWhisperServerRotationTestGroups(builder);
+    }
+}

@@ -1,0 +1,52 @@
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Options;
+using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
+using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Models.Vpn;
+using System.Threading.Tasks;
+using BrareVan.LorbeRel.Vpn.Contracts.Enums;
+
+namespace BrareVan.LorbeRel.Vpn.Services.Retry;
+
+/// <summary>
+/// Auto-connect retry that keeps the protocol and only rotates servers.
+/// </summary>
+internal class AutoConnectWithoutProtocolRotationRetryStrategy : AutoConnectRetryProtocolStrategy
+{
+    private readonly IOptionsMonitor<ConnectionFeatureConfig> _connectionFeatureConfig;
+
+    public AutoConnectWithoutProtocolRotationRetryStrategy
+    (
+        ILastPickedServersRepository lastPickedServersRepository,
+        IOptionsMonitor<ConnectionFeatureConfig> connectionFeatureConfig,
+        ILogger<AutoConnectWithoutProtocolRotationRetryStrategy> logger
+    )
+        : base
+        (
+            lastPickedServersRepository,
+            connectionFeatureConfig,
+            logger
+        )
+    {
+        _connectionFeatureConfig = connectionFeatureConfig;
+    }
+
+    protected override int MaxServerRotationCount
+    {
+        // Read from the options monitor on every access, so config reloads change the limit
+        // without rebuilding the strategy.
+        get => _connectionFeatureConfig.CurrentValue.RetryStrategyAutoConnectWithoutProtocolRotation;
+    }
+
+    public override bool SupportsStrategy(ConnectionRetryStrategy strategy)
+        => strategy == ConnectionRetryStrategy.AutoConnectWithoutProtocolRotation;
+
+    /// <summary>
+    /// Null means no protocol change for the retry, whatever the previous protocol or server
+    /// support lists contain.
+    /// </summary>
+    public override Task<VpnProtocol?>
+        GetRetryProtocol(VpnProtocol? previousAttemptProtocol, VpnProtocol[]? serverSupportedProtocols,
+            VpnProtocol[] connectionSupportedProtocols) =>
+        Task.FromResult<VpnProtocol?>(null);
+}

@@ -1,0 +1,10 @@
+namespace BrareVan.Communication.Pipes.Info
+{
+    /// <summary>
+    /// Operations applied to the server info cache.
+    /// </summary>
+    internal enum CacheOperation
+    {
+        Remove,
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace BrareVan.Infrastructure.Settings
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    internal class ConfigDtoAttribute : Attribute
+    {
+        /// <summary>
+        /// Required, so every use of the attribute must set Key.
+        /// </summary>
+        public required string Key { get; init; }
+        public string? Prefix { get; init; }
+
+        public string? Bind { get; init; }
+    }
+}

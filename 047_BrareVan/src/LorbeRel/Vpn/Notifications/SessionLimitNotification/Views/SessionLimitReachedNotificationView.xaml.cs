@@ -1,0 +1,5 @@
+using BrareVan.UI.Aurora.Controls.Controls.Notifications;
+
+namespace BrareVan.LorbeRel.Vpn.Notifications.SessionLimitNotification.Views;
+
+public partial class SessionLimitReachedNotificationView : ToastNotification;

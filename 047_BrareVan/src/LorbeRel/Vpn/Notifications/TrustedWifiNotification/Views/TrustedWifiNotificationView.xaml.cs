@@ -1,0 +1,5 @@
+using BrareVan.UI.Aurora.Controls.Controls.Notifications;
+
+namespace BrareVan.LorbeRel.Vpn.Notifications.TrustedWifiNotification.Views;
+
+public partial class TrustedWifiNotificationView : ToastNotification;

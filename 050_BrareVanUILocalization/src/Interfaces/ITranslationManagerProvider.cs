@@ -1,0 +1,9 @@
+namespace BrareVan.UI.Localization.Interfaces;
+
+/// <summary>
+/// Decides which TranslationManager instance a caller uses.
+/// </summary>
+public interface ITranslationManagerProvider
+{
+    TranslationManager Get();
+}

@@ -1,0 +1,3 @@
+namespace BrareVan.LorbeRel.Shell.Settings.Views;
+
+public partial class InnerItemView;

@@ -1,0 +1,32 @@
+using BrareVan.FendaTo.BridaLia.Interfaces;
+using BrareVan.LorbeRel.Security.Contracts.Models.Users;
+using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
+using BrareVan.UI.Commands;
+
+namespace BrareVan.LorbeRel.Products.Dashboard.ViewModels;
+
+/// <summary>
+/// This is the compact products zone, shown only while the threat protection subscription is
+/// inactive. It is the complement of ProductsViewModel, so exactly one of the two is available at a
+/// time.
+/// </summary>
+internal class ProductsMinifiedViewModel : ProductsZoneViewModelBase
+{
+    private readonly ICurrentUser _currentUser;
+
+    public ProductsMinifiedViewModel(
+        ICurrentUser currentUser,
+        INavigator navigator,
+        IBridaLiaUiEvents events,
+        ICommandFactory commandFactory,
+        DashboardSecuritySuiteZone zone)
+        : base(navigator, events, commandFactory, zone)
+    {
+        _currentUser = currentUser;
+    }
+
+    protected override bool IsZoneAvailable()
+    {
+        return !_currentUser.IsThreatProtectionSubscriptionActive();
+    }
+}

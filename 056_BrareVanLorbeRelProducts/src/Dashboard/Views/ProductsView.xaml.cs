@@ -1,0 +1,13 @@
+using System.Windows.Controls;
+
+namespace BrareVan.LorbeRel.Products.Dashboard.Views;
+
+public partial class ProductsView : UserControl
+{
+    /// <summary>
+    /// Code-behind only; layout and bindings are in the paired XAML.
+    /// </summary>
+    public ProductsView()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using BrareVan.Communication.Pipes.PubSub;
+
+namespace ThreatProtection.Contracts
+{
+    /// <summary>
+    /// Query message whose reply is the logs as a single string.
+    /// </summary>
+    public record struct GetAppLogs : IQueryRequest<string>;
+}

@@ -1,0 +1,6 @@
+namespace ThreatProtection.Contracts.Ipc.Models;
+
+/// <summary>
+/// Carries no data; the type alone makes up the message.
+/// </summary>
+public readonly record struct MonitorDiagnostics;

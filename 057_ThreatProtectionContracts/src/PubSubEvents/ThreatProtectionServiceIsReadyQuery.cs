@@ -1,0 +1,8 @@
+namespace ThreatProtection.Contracts.PubSubEvents;
+
+/// <summary>
+/// Query for checking if threatprotection service is ready.
+/// </summary>
+public record ThreatProtectionServiceIsReadyQuery
+{
+}

@@ -1,0 +1,9 @@
+namespace BrareVan.Infrastructure.Settings;
+
+[AttributeUsage(AttributeTargets.Property)]
+internal class ConfigPropertyAttribute : Attribute
+{
+    public string? Key { get; init; }
+    public string? Prefix { get; init; }
+    public string? Bind { get; init; }
+}

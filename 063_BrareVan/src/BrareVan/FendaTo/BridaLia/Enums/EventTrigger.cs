@@ -1,0 +1,10 @@
+namespace BrareVan.FendaTo.BridaLia.Enums;
+
+/// <summary>
+/// Values start at 1, so default (0) is undefined and is reported as App.
+/// </summary>
+public enum EventTrigger
+{
+    User = 1,
+    App = 2
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Threading.Tasks;
+
+namespace BrareVan.TelriRen.WizardSteps.Steps.Installation.Extensions.Installers;
+
+public interface ILorbeRelExtensionInstaller
+{
+    /// <summary>
+    /// Installs the extension and reports integer progress to the caller.
+    /// </summary>
+    Task InstallAsync(IProgress<int> progress);
+}

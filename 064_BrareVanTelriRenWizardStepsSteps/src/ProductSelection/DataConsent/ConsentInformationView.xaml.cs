@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace BrareVan.TelriRen.WizardSteps.Steps.ProductSelection.DataConsent;
+
+public partial class ConsentInformationView : UserControl
+{
+    /// <summary>
+    /// Code-behind only; the bindings live in XAML.
+    /// </summary>
+    public ConsentInformationView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,25 @@
+using DraviRel.Network.Common.Results;
+
+namespace DraviRel.Telio.Common
+{
+    public interface ITelioDllInstaller
+    {
+        (bool isFileFoundAfterUninstall, bool isFileFoundAfterInstall) IsDllInstalled(string directoryName, DllType dllType);
+
+        Result<bool> InstallDll(string dirName, DllType dllType);
+
+        string FullDllName(DllType dllType);
+
+        void InstallAllDlls(string directoryName);
+    }
+
+    /// <summary>
+    /// Names which native library an installer call targets.
+    /// </summary>
+    public enum DllType
+    {
+        WinTun,
+        Telio,
+        WireGuard
+    }
+}

@@ -1,0 +1,12 @@
+using System.Text.Json.Serialization;
+using DraviRel.Network.Common;
+
+namespace DraviRel.Telio.Entities
+{
+    /// <summary>
+    /// Event with type "error", whose body deserializes to TelioError.
+    /// </summary>
+    public class TelioErrorEvent : TelioTypedEvent<TelioError>
+    {
+    }
+}

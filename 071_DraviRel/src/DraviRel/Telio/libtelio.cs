@@ -1,0 +1,6 @@
+namespace DraviRel.Telio
+{
+    public class libtelio
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Lifecycle;
+
+/// <summary>
+/// Called when the zone that holds the screen becomes active.
+/// </summary>
+public interface IZoneActivateAware
+{
+    Task OnZoneActivate(CancellationToken ct);
+}

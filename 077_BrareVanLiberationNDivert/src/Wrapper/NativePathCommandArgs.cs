@@ -1,0 +1,23 @@
+using System.Runtime.InteropServices;
+using BrareVan.Liberation.NDivert.Models;
+
+namespace BrareVan.Liberation.NDivert.Wrapper
+{
+    /// <summary>
+    /// Native form of NDivertPathCommandArgs; each string is marshalled as a UTF-16 pointer.
+    /// </summary>
+    internal readonly struct NativePathCommandArgs
+    {
+        [MarshalAs(UnmanagedType.LPWStr)]
+        public readonly string Path;
+
+        [MarshalAs(UnmanagedType.LPWStr)]
+        public readonly string StartupArgs;
+
+        public NativePathCommandArgs(NDivertPathCommandArgs args)
+        {
+            Path = args.Path;
+            StartupArgs = args.StartupArgs;
+        }
+    }
+}

@@ -1,0 +1,5 @@
+namespace BrareVan.LorbeRel.Connection.Contracts;
+
+public class ConnectivityContracts
+{
+}

@@ -1,0 +1,22 @@
+using System.Diagnostics;
+
+namespace BrareVan.LorbeRel.Diagnostics.Internal;
+
+public static class ExplorerService
+{
+    private const string ExplorerExecutable = "explorer.exe";
+    private const string OpenVerb = "open";
+
+    public static void OpenDirectory(string directory)
+    {
+        // Explorer gets the path as its raw argument. A path containing spaces is passed without
+        // added quotes.
+        Process.Start(new ProcessStartInfo
+        {
+            FileName = ExplorerExecutable,
+            UseShellExecute = true,
+            Arguments = directory,
+            Verb = OpenVerb
+        });
+    }
+}

@@ -1,0 +1,30 @@
+namespace BrareVan.BrazeWrapper.Models.Converters
+{
+    using System;
+    using System.Text.Json;
+    using System.Text.Json.Serialization;
+    using BrareVan.BrazeWrapper.Models.Types;
+
+    /// <summary>
+    /// Provides methods for conversion of types to and from JSON for Braze SDK PushActionType.
+    /// </summary>
+    internal class PushActionTypeConverter : JsonConverter<PushActionType>
+    {
+        /// <inheritdoc/>
+        public override bool HandleNull => true;
+
+        /// <inheritdoc/>
+        public override PushActionType Read(
+            ref Utf8JsonReader reader,
+            Type typeToConvert,
+            JsonSerializerOptions options)
+            => PushActionType.FromString(reader.GetString() ?? string.Empty);
+
+        /// <inheritdoc/>
+        public override void Write(
+            Utf8JsonWriter writer,
+            PushActionType value,
+            JsonSerializerOptions options)
+            => writer.WriteStringValue(value);
+    }
+}

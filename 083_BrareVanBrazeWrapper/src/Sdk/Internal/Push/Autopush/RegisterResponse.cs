@@ -1,0 +1,15 @@
+namespace BrareVan.BrazeWrapper.Sdk.Internal.Push.Autopush;
+
+/// <summary>
+/// Parsed Autopush <c>register</c> reply. <see cref="PushEndpoint"/> is the cryptolib-encrypted capability
+/// URL — the opaque identifier we hand to Braze (Docs/push-notification-architecture.md §8.1).
+/// </summary>
+internal record RegisterResponse
+{
+    public required string ChannelId { get; init; }
+
+    /// <summary>
+    /// Copied verbatim from the reply's pushEndpoint. This code never parses or checks it.
+    /// </summary>
+    public required string PushEndpoint { get; init; }
+}

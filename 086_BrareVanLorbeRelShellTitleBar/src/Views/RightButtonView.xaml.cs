@@ -1,0 +1,7 @@
+using System.Windows.Controls;
+
+namespace BrareVan.LorbeRel.Shell.TitleBar.Views;
+
+public partial class RightButtonView : UserControl
+{
+}

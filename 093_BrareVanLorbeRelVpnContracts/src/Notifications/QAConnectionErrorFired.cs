@@ -1,0 +1,11 @@
+using MediatR;
+using LorbeRel.Core.Interfaces.Messaging;
+
+namespace BrareVan.LorbeRel.Vpn.Contracts.Notifications;
+
+/// <summary>
+/// Carries no data; receiving it is the signal.
+/// </summary>
+public sealed class QAConnectionErrorFired : IEvent
+{
+}

@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.Vpn.Contracts.Notifications;
+
+/// <summary>
+/// Plain flag for whether the connection is up.
+/// </summary>
+public readonly record struct VpnConnectionStatePushed(bool VpnConnected);

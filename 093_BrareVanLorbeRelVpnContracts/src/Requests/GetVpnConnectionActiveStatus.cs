@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.Vpn.Contracts.Requests;
+
+/// <summary>
+/// A query with no parameters.
+/// </summary>
+public readonly record struct GetVpnConnectionActiveStatus;

@@ -1,0 +1,8 @@
+using MediatR;
+
+namespace BrareVan.LorbeRel.Vpn.Contracts.Requests;
+
+/// <summary>
+/// A request with no parameters.
+/// </summary>
+public readonly record struct StartTpLiteQuickConnect();

@@ -1,0 +1,13 @@
+namespace BrareVan.LorbeRel.Meshnet.Contracts.Models
+{
+    /// <summary>
+    /// Off is 0 and is the default value. TurningOn and TurningOff are transitional states.
+    /// </summary>
+    public enum MeshnetState
+    {
+        Off,
+        On,
+        TurningOn,
+        TurningOff
+    }
+}

@@ -1,0 +1,12 @@
+namespace BrareVan.Infrastructure.Settings;
+
+using System;
+
+[AttributeUsage(AttributeTargets.Property)]
+internal class ConfigPropertyAttribute : Attribute
+{
+    public string? Key { get; init; }
+
+    public string? Prefix { get; init; }
+    public string? Bind { get; init; }
+}

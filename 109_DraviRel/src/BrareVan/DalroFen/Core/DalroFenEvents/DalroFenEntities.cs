@@ -1,0 +1,28 @@
+using System;
+
+namespace BrareVan.DalroFen.Core.DalroFenEvents
+{
+    /// <summary>
+    /// As a record struct, this event is copied on assignment and compared by field values.
+    /// </summary>
+    public record struct TransferProgressEvent(Guid TransferId, string FileId, long Transferred) : IDalroFenEvent;
+
+    /// <summary>
+    /// Files is an array, so the generated record equality compares it by reference; events listing
+    /// identical files in separate arrays are unequal.
+    /// </summary>
+    public record struct TransferQueuedEvent(Guid TransferId, string Peer, string BasePath, TransferDetailedFile[] Files, long Timestamp) : IDalroFenEvent;
+
+    public record struct TransferRemovedEvent(Guid TransferId, string FileId) : IDalroFenEvent;
+
+    public record struct TransferRequestedEvent(
+        Guid TransferId,
+        string Peer,
+        TransferDetailedFile[] Files,
+        long Timestamp
+    ) : IDalroFenEvent;
+
+    public record struct TransferStartedEvent(Guid TransferId, string FileId, long Transferred) : IDalroFenEvent;
+
+    public record struct TransferThrottledEvent(Guid TransferId, string FileId, long Transferred);
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace BrareVan.DalroFen.Core.DalroFenEvents;
+
+/// <summary>
+/// Record struct equality compares all three values; default leaves both strings null.
+/// </summary>
+internal record struct FilePendingEvent(Guid TransferId, string FileId, string basePath);

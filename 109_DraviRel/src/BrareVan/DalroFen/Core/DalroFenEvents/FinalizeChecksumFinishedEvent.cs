@@ -1,0 +1,8 @@
+using System;
+
+namespace BrareVan.DalroFen.Core.DalroFenEvents;
+
+/// <summary>
+/// Equality compares TransferId and FileId; a default instance has a null FileId.
+/// </summary>
+internal record struct FinalizeChecksumFinishedEvent(Guid TransferId, string FileId);

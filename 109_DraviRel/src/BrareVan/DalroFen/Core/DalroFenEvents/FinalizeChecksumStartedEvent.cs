@@ -1,0 +1,8 @@
+using System;
+
+namespace BrareVan.DalroFen.Core.DalroFenEvents;
+
+/// <summary>
+/// Size is a long like BytesChecksummed, so files over 2 GiB fit.
+/// </summary>
+internal record struct FinalizeChecksumStartedEvent(Guid TransferId, string FileId, long Size);

@@ -1,0 +1,8 @@
+using System;
+
+namespace BrareVan.DalroFen.Core.DalroFenEvents;
+
+/// <summary>
+/// ByPeer is true when the other side finished the transfer, false locally.
+/// </summary>
+internal record struct TransferFinalizedEvent(Guid TransferId, bool ByPeer);

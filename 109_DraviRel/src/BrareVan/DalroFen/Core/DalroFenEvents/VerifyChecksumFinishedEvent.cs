@@ -1,0 +1,8 @@
+using System;
+
+namespace BrareVan.DalroFen.Core.DalroFenEvents;
+
+/// <summary>
+/// Checksum check of this file in this transfer is finished; compared by value.
+/// </summary>
+internal record struct VerifyChecksumFinishedEvent(Guid TransferId, string FileId);

@@ -1,0 +1,8 @@
+using System;
+
+namespace BrareVan.DalroFen.Core.DalroFenEvents;
+
+/// <summary>
+/// BytesChecksummed tells how far this file's checksum check has got.
+/// </summary>
+internal record struct VerifyChecksumProgressEvent(Guid TransferId, string FileId, long BytesChecksummed);

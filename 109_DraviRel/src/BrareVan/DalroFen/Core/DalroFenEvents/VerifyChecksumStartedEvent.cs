@@ -1,0 +1,9 @@
+using System;
+
+namespace BrareVan.DalroFen.Core.DalroFenEvents
+{
+    /// <summary>
+    /// Value type that compares by all three fields; its properties are settable.
+    /// </summary>
+    internal record struct VerifyChecksumStartedEvent (Guid TransferId, string FileId, long Size);
+}

@@ -1,0 +1,17 @@
+using DraviRel.MelranexDrop.Client.Core.MelranexDropEvents;
+
+namespace DraviRel.MelranexDrop.Client.Entities.Common.ClientNotifications
+{
+    /// <summary>
+    /// On events that are inevitable. Peer is asking us to receive a file.
+    /// </summary>
+    [System.Obsolete("not used in v5")]
+    public readonly struct MelranexDropTransferQueuedNotification
+    {
+        public TransferQueuedEvent RequestedEvent { get; }
+        public MelranexDropTransferQueuedNotification(TransferQueuedEvent requestedEvent)
+        {
+            RequestedEvent = requestedEvent;
+        }
+    }
+}

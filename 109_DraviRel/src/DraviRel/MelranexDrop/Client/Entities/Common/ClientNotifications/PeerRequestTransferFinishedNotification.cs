@@ -1,0 +1,18 @@
+using DraviRel.MelranexDrop.Client.Core.MelranexDropEvents;
+
+namespace DraviRel.MelranexDrop.Client.Entities.Common.ClientNotifications
+{
+    /// <summary>
+    /// Wraps the data of a finished transfer.
+    /// </summary>
+    [System.Obsolete("not used in v5")]
+    public readonly struct PeerRequestTransferFinishedNotification
+    {
+        public TransferFinishedEvent TransferData { get; }
+
+        public PeerRequestTransferFinishedNotification(TransferFinishedEvent transferData)
+        {
+            TransferData = transferData;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using DraviRel.MelranexDrop.Client.Core.MelranexDropEvents;
+
+namespace DraviRel.MelranexDrop.Client.Entities.Common.ClientNotifications
+{
+    /// <summary>
+    /// Wraps the data of a started transfer.
+    /// </summary>
+    [System.Obsolete("not used in v5")]
+    public readonly struct PeerRequestTransferStartedNotification
+    {
+        public TransferStartedEvent TransferData { get; }
+
+        public PeerRequestTransferStartedNotification(TransferStartedEvent transferData)
+        {
+            TransferData = transferData;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using DraviRel.MelranexDrop.Client.Core.MelranexDropEvents;
+
+namespace DraviRel.MelranexDrop.Client.Entities.Common.ClientNotifications
+{
+    /// <summary>
+    /// Wraps the progress data of a transfer.
+    /// </summary>
+    [System.Obsolete("not used in v5")]
+    public readonly struct PeerRequestTransferUpdatedNotification
+    {
+        public TransferProgressEvent TransferData { get; }
+
+        public PeerRequestTransferUpdatedNotification(TransferProgressEvent transferData)
+        {
+            TransferData = transferData;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using DraviRel.MelranexDrop.Client.Core.MelranexDropEvents;
+
+namespace DraviRel.MelranexDrop.Client.Entities.Common.ClientNotifications
+{
+    /// <summary>
+    /// Wraps the data of a paused transfer.
+    /// </summary>
+    [System.Obsolete("not used in v5")]
+    public readonly struct TransferPausedNotification
+    {
+        public TransferPausedEvent TransferData { get; }
+        
+        public TransferPausedNotification(TransferPausedEvent transferData)
+        {
+            TransferData = transferData;
+        }
+    }
+}

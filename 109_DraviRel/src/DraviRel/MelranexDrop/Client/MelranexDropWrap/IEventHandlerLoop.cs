@@ -1,0 +1,13 @@
+#nullable enable
+
+namespace DraviRel.MelranexDrop.Client.MelranexDropWrap
+{
+    /// <summary>
+    /// Start and Stop control the loop that handles events.
+    /// </summary>
+    internal interface IEventHandlerLoop
+    {
+        void Start();
+        void Stop();
+    }
+}

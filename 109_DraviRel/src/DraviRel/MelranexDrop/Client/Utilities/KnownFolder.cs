@@ -1,0 +1,16 @@
+#nullable enable
+
+namespace DraviRel.MelranexDrop.Client.Utilities;
+
+/// <summary>
+/// Named folder identifiers rather than file system paths.
+/// </summary>
+public enum KnownFolder
+{
+    Contacts,
+    Downloads,
+    Favorites,
+    Links,
+    SavedGames,
+    SavedSearches
+}

@@ -1,0 +1,14 @@
+namespace BrareVan.LorbeRel.Security.Contracts.BillingAlert.Models
+{
+    /// <summary>
+    /// Undefined is the zero value, so an unset field reads as no alert.
+    /// </summary>
+    public enum AlertType
+    {
+        Undefined,
+        CreditCardExpired,
+        ServiceExpiresSoon,
+        BillingInfoExpired,
+        RecurringPaymentDisabled
+    }
+}

@@ -1,0 +1,17 @@
+namespace BrareVan.LorbeRel.Security.Contracts.DataConsent;
+
+/// <summary>
+/// This enumeration is stored in the registry for every user. When the enumeration is changed,
+/// the logic for how to react to outdated values of the enumeration is stored must be updated.
+/// </summary>
+public enum DataConsent
+{
+    /// <summary>
+    /// Values are persisted by number, so append new members at the end and never reorder.
+    /// </summary>
+    Undefined,
+    EssentialOnly,
+    All,
+    Analytics,
+    Advertising
+}

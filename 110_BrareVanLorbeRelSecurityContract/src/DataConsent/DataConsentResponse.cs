@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.Security.Contracts.DataConsent;
+
+/// <summary>
+/// Represents information about data consent.
+/// </summary>
+public readonly record struct DataConsentResponse(DataConsent Consent);

@@ -1,0 +1,12 @@
+namespace BrareVan.LorbeRel.Security.Contracts.Messages.Login;
+
+public record KillSwitchInLoginScreenVisibilityResult(bool ShowKillSwitchDisabledForLoginControl) : TimestampedAuthEvent
+{
+    /// <summary>
+    /// Used by `with`; the base cast copies inherited state along with the flag.
+    /// </summary>
+    protected KillSwitchInLoginScreenVisibilityResult(KillSwitchInLoginScreenVisibilityResult original) : base((TimestampedAuthEvent)original)
+    {
+        ShowKillSwitchDisabledForLoginControl = original.ShowKillSwitchDisabledForLoginControl;
+    }
+}

@@ -1,0 +1,13 @@
+using System.ComponentModel;
+
+namespace BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+
+public enum LoginRedirectFlow
+{
+    /// <summary>
+    /// Description strings are the sent values; keep them lowercase as shown.
+    /// </summary>
+    [Description("default")] Default,
+
+    [Description("checkout")] Checkout
+}

@@ -1,0 +1,37 @@
+using LorbeRel.Core.Extensions;
+
+namespace BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+
+/// <summary>
+/// Provides explicit None implementation for logged in user.
+/// </summary>
+public class UnknownUser : User
+{
+    /// <summary>
+    /// Placeholder values satisfy the credentials guard, which requires a non-empty username.
+    /// </summary>
+    public UnknownUser()
+        : base(
+            0,
+            new VpnConnectionCredentials("unknown", "unknown".ToSecureString()),
+            "Unknown",
+            [],
+            "unknown")
+    {
+    }
+
+    public UnknownUser(string name)
+        : base(
+            0,
+            new VpnConnectionCredentials("unknown", "unknown".ToSecureString()),
+            name,
+            [],
+            "unknown")
+    {
+    }
+
+    /// <summary>
+    /// Always false, whatever name was passed in.
+    /// </summary>
+    public override bool IsLoggedIn() => false;
+}

@@ -1,0 +1,13 @@
+namespace BrareVan.LorbeRel.Security.Contracts.Tokens.Models;
+
+/// <summary>
+/// Unknown is zero, so an unset response never reads as Success.
+/// </summary>
+public enum AuthorizationResponse
+{
+    Unknown,
+    Success,
+    TokenExpired,
+    RenewalTokenNotFound,
+    TokenNotRenewedWithTooManyRequests
+}

@@ -1,0 +1,9 @@
+#nullable disable
+using System.Windows;
+using System.Windows.Controls;
+
+namespace BrareVan.TelriRen.Shared;
+
+public partial class LanguageButton : ResourceDictionary
+{
+}

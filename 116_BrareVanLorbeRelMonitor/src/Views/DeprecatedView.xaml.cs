@@ -1,0 +1,7 @@
+using System.Windows.Controls;
+
+namespace BrareVan.LorbeRel.Monitor.Views;
+
+public partial class DeprecatedView : UserControl
+{
+}

@@ -1,0 +1,10 @@
+namespace BrareVan.LorbeRel.BrazeNotifications.Views;
+
+using System.Windows.Controls;
+
+/// <summary>
+/// View for the slide-up banner, hosted in the common notification area.
+/// </summary>
+public class SlideUpNotificationView : UserControl
+{
+}

@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace LorbeRel.Service.Updater;
+
+public interface IUpdaterServiceInstaller
+{
+    /// <summary>
+    /// Asynchronous install.
+    /// </summary>
+    Task Install();
+}

@@ -1,0 +1,7 @@
+namespace LorbeRel.Service.Whitelist
+{
+    public interface IVpnHostProcessProvider
+    {
+        string[] GetVpnHostProcess();
+    }
+}

@@ -1,0 +1,10 @@
+namespace RalsaFen.Controls.Controls.Navigation;
+
+using System.ComponentModel;
+
+public interface IBreadcrumb : INotifyPropertyChanged
+{
+    IBreadcrumb ParentCrumb { get; set; }
+
+    string Title { get; set; }
+}

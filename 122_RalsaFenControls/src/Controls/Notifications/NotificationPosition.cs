@@ -1,0 +1,9 @@
+namespace RalsaFen.Controls.Controls.Notifications;
+
+public enum NotificationPosition
+{
+    TopLeft,
+    TopRight,
+    BottomLeft,
+    BottomRight
+}

@@ -1,0 +1,8 @@
+namespace RalsaFen.Controls.Controls.Tab;
+
+public interface ITabItemWithNumberBadge : ITabItemWithBadge
+{
+    int BadgeValue { get; set; }
+
+    bool HideBadge { get; set; }
+}

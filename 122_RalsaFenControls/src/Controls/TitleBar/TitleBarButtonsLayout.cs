@@ -1,0 +1,12 @@
+namespace RalsaFen.Controls.Controls.TitleBar;
+
+public enum TitleBarButtonsLayout
+{
+    CloseMaximizeRestoreMinimize,
+
+    CloseMinimize,
+
+    Close,
+
+    None
+}

@@ -1,0 +1,7 @@
+namespace RalsaFen.Controls.Controls.Window;
+
+public enum WindowPlacementParentMode
+{
+    Owner,
+    ParentWindow
+}

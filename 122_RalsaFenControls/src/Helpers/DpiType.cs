@@ -1,0 +1,8 @@
+namespace RalsaFen.Controls.Helpers;
+
+public enum DpiType
+{
+    Effective,
+    Angular,
+    Raw
+}

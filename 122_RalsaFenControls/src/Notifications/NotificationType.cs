@@ -1,0 +1,12 @@
+namespace RalsaFen.Controls.Notifications;
+
+public enum NotificationType
+{
+    Information,
+
+    Success,
+
+    Warning,
+
+    Error
+}

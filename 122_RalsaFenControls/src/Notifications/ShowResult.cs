@@ -1,0 +1,12 @@
+namespace RalsaFen.Controls.Notifications;
+
+public enum ShowResult
+{
+    None,
+
+    Success,
+
+    Busy,
+
+    AreaNotFound
+}

@@ -1,0 +1,7 @@
+namespace RalsaFen.Controls.Theming;
+
+public enum Theme
+{
+    Light,
+    Dark
+}

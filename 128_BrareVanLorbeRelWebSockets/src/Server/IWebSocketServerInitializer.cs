@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.WebSockets.Server;
+
+public interface IWebSocketServerInitializer
+{
+    void StartServer();
+}

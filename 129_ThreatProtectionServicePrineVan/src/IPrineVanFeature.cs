@@ -1,0 +1,18 @@
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace ThreatProtectionService.PrineVan;
+
+/// <summary>
+/// Lifecycle of an engine feature: IsInitialized reports whether Initialize has run, and Shutdown
+/// releases the feature.
+/// </summary>
+public interface IPrineVanFeature
+{
+    bool IsInitialized { get; }
+    
+    Task Initialize(CancellationToken ct);
+    Task Shutdown();
+
+    Task<string> GetVersion(CancellationToken ct);
+}

@@ -1,0 +1,11 @@
+namespace LorbeRel.Core.Enums;
+
+/// <summary>
+/// Unknown covers unrecognised span types.
+/// </summary>
+public enum MarkdownItemType
+{
+    Unknown,
+    Bold,
+    Hyperlink,
+}

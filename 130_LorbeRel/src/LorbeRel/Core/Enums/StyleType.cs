@@ -1,0 +1,11 @@
+namespace LorbeRel.Core.Enums;
+
+/// <summary>
+/// Unknown covers unrecognised styles.
+/// </summary>
+public enum StyleType
+{
+    Unknown,
+    Bullet,
+    Checkmark,
+}

@@ -1,0 +1,14 @@
+namespace LorbeRel.Core.Models.InAppNotifications;
+
+/// <summary>
+/// Unknown is last here, unlike the other enums.
+/// </summary>
+public enum InAppNotificationActionType
+{
+    OpenWebUrl,
+    ApplicationAction,
+    OpenWebUrlWithoutParams,
+    Navigate,
+    Command,
+    Unknown,
+}

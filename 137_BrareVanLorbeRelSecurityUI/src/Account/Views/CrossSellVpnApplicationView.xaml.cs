@@ -1,0 +1,13 @@
+using System.Windows.Controls;
+
+namespace BrareVan.LorbeRel.Security.UI.Account.Views;
+
+public partial class CrossSellVpnApplicationView : UserControl
+{ 
+    /// <summary>
+    /// Code-behind with an empty constructor; the view's content comes from its markup.
+    /// </summary>
+    public CrossSellVpnApplicationView()
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using System.Windows.Controls;
+
+namespace BrareVan.LorbeRel.Security.UI.Account.Views;
+
+public partial class SubscriptionActionView : UserControl
+{ 
+    /// <summary>
+    /// Code-behind with an empty constructor; the view's content comes from its markup.
+    /// </summary>
+    public SubscriptionActionView()
+    {
+    }
+}

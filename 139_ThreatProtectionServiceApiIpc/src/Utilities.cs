@@ -1,0 +1,38 @@
+using System;
+using System.Threading.Tasks;
+using BrareVan.Communication.Pipes.PubSub;
+using ThreatProtectionService.Infrastructure.Interfaces;
+using ThreatProtection.Contracts;
+
+namespace ThreatProtectionService.Api.Ipc;
+
+/// <summary>
+/// Exposes the process-diagnostics command over IPC for as long as this object lives.
+/// </summary>
+public class Utilities : IDisposable
+{
+    private readonly IProcessDiagnosticsLogger _diagnosticsLogger;
+    private readonly ICommandTarget _command;
+
+    public Utilities(IProcessDiagnosticsLogger diagnosticsLogger,
+        ICommandTarget command)
+    {
+        _diagnosticsLogger = diagnosticsLogger;
+        _command = command;
+        _command.Add<MonitorDiagnostics>(MonitorProcessDiagnostics);
+    }
+
+    /// <summary>
+    /// Returns a completed task, so MonitorDiagnostics runs synchronously on the caller's thread.
+    /// </summary>
+    private Task MonitorProcessDiagnostics(MonitorDiagnostics diagnostics)
+    {
+        _diagnosticsLogger.MonitorDiagnostics();
+        return Task.CompletedTask;
+    }
+
+    public void Dispose()
+    {
+        _command.Remove<MonitorDiagnostics>();
+    }
+}

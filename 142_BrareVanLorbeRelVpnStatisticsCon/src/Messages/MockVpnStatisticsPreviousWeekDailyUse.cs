@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.Vpn.Statistics.Contracts.Messages;
+
+/// <summary>
+/// Represents a summary of VPN usage for a single day of the previous week.
+/// </summary>
+public record struct MockVpnStatisticsPreviousWeekDailyUse(int? Hours);

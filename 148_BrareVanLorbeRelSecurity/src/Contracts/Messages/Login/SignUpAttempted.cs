@@ -1,0 +1,3 @@
+namespace BrareVan.LorbeRel.Security.Contracts.Messages.Login;
+
+public sealed record SignUpAttempted : TimestampedAuthEvent;

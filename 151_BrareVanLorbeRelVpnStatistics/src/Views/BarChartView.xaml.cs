@@ -1,0 +1,10 @@
+using System.Windows.Controls;
+
+namespace BrareVan.LorbeRel.Vpn.Statistics.Views;
+
+public class BarChartView : UserControl
+{
+    public BarChartView()
+    {
+    }
+}

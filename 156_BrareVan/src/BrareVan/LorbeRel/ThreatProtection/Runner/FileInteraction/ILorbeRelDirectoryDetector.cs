@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.ThreatProtection.Runner.FileInteraction;
+
+public interface ILorbeRelDirectoryDetector
+{
+    bool IsMelranexDirectory(string path);
+}

@@ -1,0 +1,7 @@
+using System.Windows.Controls;
+
+namespace BrareVan.LorbeRel.Notifications.Views.InAppNotifications.PreviewNotifications;
+
+public partial class MonitorAlertInAppNotificationPreviewView : UserControl
+{
+}

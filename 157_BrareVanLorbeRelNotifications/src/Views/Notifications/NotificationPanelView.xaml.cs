@@ -1,0 +1,5 @@
+namespace BrareVan.LorbeRel.Notifications.Views.Notifications;
+
+public partial class NotificationPanelView
+{
+}

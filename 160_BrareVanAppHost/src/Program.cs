@@ -1,0 +1,33 @@
+using BrareVan.AppHost.Abstract.Configuration;
+using BrareVan.AppHost.Configuration;
+using BrareVan.AppHost.Core.Native;
+using BrareVan.AppHost.Core.Native.Data;
+
+namespace BrareVan.AppHost;
+
+internal static class Program
+{
+    private static IAppHostInstanceFactory? _instanceFactory;
+    private static Launcher? _launcher;
+
+    private static async Task<int> Main(string[] args)
+    {
+        ConfigureDllPaths();
+        _instanceFactory = new AppHostInstanceFactory();
+        _launcher = new Launcher(_instanceFactory);
+        return await _launcher.LaunchAsync(args);
+    }
+
+    // The virtue of this function is to provide soft protection against hijacking of dlls loaded during apphost execution.
+    // This prevents from loading apphost dependencies from the current working directory that is managed by external tools.
+    // Complete information about protection can be found under the following link:
+    // https://learn.microsoft.com/en-us/windows/win32/dlls/dynamic-link-library-search-order#factors-that-affect-searching
+    private static void ConfigureDllPaths()
+    {
+        WinApi.SetDefaultDllDirectories(DefaultDllDirectories.System32 | DefaultDllDirectories.UserDirs);
+        
+        // Passing null restores the standard DLL search order, dropping any directory added
+        // earlier.
+        WinApi.ResetDllLoadPath(null);
+    }
+}

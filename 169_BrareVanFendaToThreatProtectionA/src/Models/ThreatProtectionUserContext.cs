@@ -1,0 +1,14 @@
+using BrareVan.FendaTo.Core.Models;
+
+namespace BrareVan.FendaTo.ThreatProtectionApp.Models
+{
+    /// <summary>
+    /// Plain holder with no validation; every property may be null.
+    /// </summary>
+    public class ThreatProtectionUserContext
+    {
+        public string Fingerprint { get; set; }
+        public string SubscriptionOrders { get; set; }
+        public ServiceDescriptor[] Services { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.Infrastructure.Http.Gates;
+
+public interface IHttpRequestPostCheck
+{
+    PostRequestErrorCheckResult Execute();
+}

@@ -1,0 +1,24 @@
+using System.Net.Http;
+using LorbeRel.Core.Interfaces.Certificates;
+
+namespace BrareVan.LorbeRel.Infrastructure.Http.HttpRequest
+{
+    /// <summary>
+    /// Supplies handlers that check server certificates through the injected validator. Each call
+    /// builds a new handler, so callers never share one.
+    /// </summary>
+    internal class DefaultHttpMessageHandlerProvider : IHttpMessageHandlerProvider
+    {
+        private readonly ICertificateValidator certificateValidator;
+
+        public DefaultHttpMessageHandlerProvider(ICertificateValidator certificateValidator)
+        {
+            this.certificateValidator = certificateValidator;
+        }
+
+        public HttpMessageHandler GetHandler()
+        {
+            return new CustomHttpClientHandler(this.certificateValidator);
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using BrareVan.LorbeRel.Infrastructure.Http.Models.Result;
+
+namespace BrareVan.LorbeRel.Infrastructure.Http.Models.Request.State
+{
+    /// <summary>
+    /// Timing and transport details filled in while the request runs; setters are internal, so
+    /// callers only read them.
+    /// </summary>
+    public sealed record RequestProperties
+    {
+        public DnsResolveData? DnsResolveData { get; internal set; }
+        public TimeSpan HttpRequestDuration { get; internal set; }
+        public TimeSpan TotalProcessingDuration { get; internal set; }
+        public Uri? UsedUrl { get; internal set; }
+        public Version? TransferProtocol { get; internal set; }
+    }
+}

@@ -1,0 +1,5 @@
+namespace BrareVan.LorbeRel.Infrastructure.Http.Pipeline;
+internal interface IInternetOptionsWrapper
+{
+    bool IsNetworkAvailable();
+}
