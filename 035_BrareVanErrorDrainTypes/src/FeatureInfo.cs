@@ -5,6 +5,8 @@ namespace BrareVan.ErrorDrain.Types;
 /// </summary>
 public enum FeatureScope
 {
+    // no answer from this lookup: the next one is asked
+    Ignore = -1,
     // unknown
     Undefined,
     // Generic platform-based feature - VPN core, lib, daemon etc
@@ -12,7 +14,9 @@ public enum FeatureScope
     // Infrastructure level feature - (shared by features ...) - e.g. reusable name resolution, HTTP client, TCP session etc 
     Infrastructure,
     // Application level feature
-    Feature
+    Feature,
+    // Client application feature: matches end the search
+    Client
 }
 
 /// <param name="Name">Meshnet, FileSharing, ...</param>

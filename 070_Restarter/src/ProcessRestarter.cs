@@ -72,6 +72,10 @@ namespace Restarter
 
         private static bool TrySignalling(Process process, int waitTimeout)
         {
+            // Named events exist on Windows only; elsewhere the caller goes on to Kill.
+            if (!OperatingSystem.IsWindows())
+                return false;
+
             // The event name combines the fixed prefix with the process ID, for example
             // "ExitRequest1234", so the target has to open an event with exactly that name.
             var eventName = ExitRequest + process.Id;

@@ -14,7 +14,17 @@ namespace Restarter
         public static int Restart(Arguments args, SimpleLogger logger)
         {
             _logger = logger;
-            var serviceController = new ServiceController(args.Name);
+            ServiceController serviceController;
+            try
+            {
+                serviceController = new ServiceController(args.Name);
+            }
+            catch (Exception ex)
+            {
+                _logger.Log($"Failed to stop service. Exception: {ex}");
+                return ReturnCodes.ErrorStoppingProcess;
+            }
+
             if (!TryStopping(serviceController, args.Timeout))
                 return ReturnCodes.ErrorStoppingProcess;
 
