@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Extensions.Logging;
-using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.Infrastructure.Logging.Audit.Events;
 using Serilog;
 using Serilog.Events;

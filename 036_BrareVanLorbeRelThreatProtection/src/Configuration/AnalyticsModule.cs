@@ -1,6 +1,6 @@
 using Autofac;
 using BrareVan.LorbeRel.ThreatProtection.UI.Analytics;
-using BrareVan.LorbeRel.ThreatProtection.UI.Extensions.Autofac;
+using LorbeRel.Shared.Extensions.Autofac;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Configuration;
 

@@ -1,5 +1,5 @@
 using Autofac;
-using BrareVan.LorbeRel.ThreatProtection.UI.Extensions.Autofac;
+using LorbeRel.Shared.Extensions.Autofac;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Infrastructure;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Infrastructure.Clients;
 

@@ -2,7 +2,7 @@ using Autofac;
 using Caliburn.Micro;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 using BrareVan.LorbeRel.ThreatProtection.UI.Analytics;
-using BrareVan.LorbeRel.ThreatProtection.UI.Extensions.Autofac;
+using LorbeRel.Shared.Extensions.Autofac;
 using BrareVan.LorbeRel.ThreatProtection.UI.FileProtection;
 using BrareVan.LorbeRel.ThreatProtection.UI.FileProtection.SystemScan;
 using BrareVan.LorbeRel.ThreatProtection.UI.FileProtection.SystemScan.Prerequisites;

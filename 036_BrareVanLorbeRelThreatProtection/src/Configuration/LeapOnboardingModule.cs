@@ -1,4 +1,4 @@
-using BrareVan.LorbeRel.ThreatProtection.UI.Extensions.Autofac;
+using LorbeRel.Shared.Extensions.Autofac;
 using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.LeapOnboarding;
 using BrareVan.LorbeRel.ThreatProtection.UI.Views.LeapOnboarding;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.LeapOnboarding;

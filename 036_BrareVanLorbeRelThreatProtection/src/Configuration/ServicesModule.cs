@@ -1,7 +1,7 @@
 using System;
 using Autofac;
 using Microsoft.Extensions.Options;
-using BrareVan.LorbeRel.ThreatProtection.UI.Extensions.Autofac;
+using LorbeRel.Shared.Extensions.Autofac;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Initiator;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Mqtt;

@@ -1,5 +1,5 @@
 using Autofac;
-using BrareVan.LorbeRel.ThreatProtection.UI.Extensions.Autofac;
+using LorbeRel.Shared.Extensions.Autofac;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Configuration;
 

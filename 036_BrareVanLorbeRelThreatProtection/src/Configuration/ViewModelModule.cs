@@ -1,7 +1,7 @@
 using Autofac;
 using Caliburn.Micro;
 using BrareVan.LorbeRel.ThreatProtection.UI.Common;
-using BrareVan.LorbeRel.ThreatProtection.UI.Extensions.Autofac;
+using LorbeRel.Shared.Extensions.Autofac;
 using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.FeatureDisclaimer;
 using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Main;
 using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Main.Features.AntiMalware.Popups;
