@@ -41,27 +41,6 @@ internal enum SupportedCiphers
 internal interface LogCallback {
     void Log(LogLevel logLevel, string message); }
 
-internal interface IJalnoTecResolve {
-    void FlushDnsCache();
-    EchConfig ResolveEchConfigs(string hostname, DnsProviderConfig dnsProvider);
-    EchConfig ResolveEchConfigsWithList(string hostname);
-    IpAddressList ResolveIps(string hostname, DnsProviderConfig dnsProvider);
-    IpAddressList ResolveIpsWithList(string hostname);
-    PtrRecordList ResolvePtr(string ipAddress, DnsProviderConfig dnsProvider);
-    PtrRecordList ResolvePtrWithList(string ipAddress);
-    ResolvedDnsRecord ResolveWithListDetailed(DnsQuery query); }
-
-internal interface IJalnoTecSocket {
-    string GetAlpnProtocol();
-    JalnoTecSessionInfo GetSessionInfo();
-    bool IsAlive();
-    byte[] Read(uint maxLen);
-    void SetReadTimeoutMs(ulong? ms);
-    void SetTcpKeepalive(ulong intervalSecs);
-    void SetWriteTimeoutMs(ulong? ms);
-    void Shutdown();
-    uint Write(byte[] data); }
-
 internal interface CallStatusErrorHandler<E> where E: Exception {
     E Lift(RustBuffer error_buf);
 }

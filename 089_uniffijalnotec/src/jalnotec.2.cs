@@ -11,7 +11,7 @@ using System.Threading;
 
 namespace uniffi.jalnotec;
 
-public interface IJalnoTecSocket {
+internal interface IJalnoTecSocket {
     string GetAlpnProtocol();
     JalnoTecSessionInfo GetSessionInfo();
     bool IsAlive();

@@ -99,7 +99,7 @@ internal class FfiConverterDuration: FfiConverterRustBuffer<TimeSpan> {
 /// Resolver for JalnoTec
 /// This is the main resolver class that provides all the DNS resolution functionality
 /// </summary>
-public interface IJalnoTecResolve
+internal interface IJalnoTecResolve
 {
     /// <summary>
     /// Flush the DNS cache

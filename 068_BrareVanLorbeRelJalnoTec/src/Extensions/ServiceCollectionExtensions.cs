@@ -26,7 +26,9 @@ public static class ServiceCollectionExtensions
         services.TryAddScoped<IPeerCertificateValidator, AcceptAllPeerCertificateValidator>();
 
         return services
-            .AddSingleton<INativeJalnoTec, NativeJalnoTec>()
+            .AddSingleton<INativeJalnoTec>(_ => System.Runtime.InteropServices.NativeLibrary.TryLoad("jalnotec", typeof(NativeJalnoTec).Assembly, null, out nint _)
+                ? new NativeJalnoTec()
+                : new SystemJalnoTec())
             .AddSingleton<IJalnoTecRuntime, JalnoTecRuntime>()
             .AddSingleton<IJalnoTecGate, JalnoTecGate>()
             .AddSingleton<IJalnoTecApi, JalnoTecApi>()

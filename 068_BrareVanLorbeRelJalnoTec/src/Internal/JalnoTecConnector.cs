@@ -8,6 +8,7 @@ using System.Security.Authentication;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
+using LogLevel = Microsoft.Extensions.Logging.LogLevel;
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.JalnoTec.Audit;
 using BrareVan.LorbeRel.JalnoTec.Certificates;

@@ -105,7 +105,7 @@ internal sealed class JalnoTecLoggerBridge : LogCallback
         return logLevel switch
         {
             NativeLogLevel.Error => LogLevel.Error,
-            NativeLogLevel.Warn => LogLevel.Warning,
+            NativeLogLevel.Warning => LogLevel.Warning,
             NativeLogLevel.Info => LogLevel.Information,
             NativeLogLevel.Debug => LogLevel.Debug,
             _ => LogLevel.Trace

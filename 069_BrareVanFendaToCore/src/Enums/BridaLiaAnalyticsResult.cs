@@ -101,6 +101,21 @@ public enum BridaLiaAnalyticsResult
     /// <summary>
     /// Event was not sent to fendato because it is disabled via feature config
     /// </summary>
+    [Description("Initialization did not finish in time")]
+    InitializationTimedOut = 100,
+
+    [Description("Another initialization is already running")]
+    InitializerAlreadyRunning = 101,
+
+    [Description("The tracker's init callback reported an error")]
+    TrackerInitCbError = 102,
+
+    [Description("Debugger tracker SQLite error")]
+    DebuggerSqLiteError = 103,
+
+    [Description("Debugger tracker internal error")]
+    DebuggerInternalError = 104,
+
     [Description("Event was not sent to fendato because it is disabled via feature config")]
     DisabledViaFeatureConfig = 99,
 

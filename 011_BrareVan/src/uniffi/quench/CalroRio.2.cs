@@ -221,7 +221,7 @@ namespace uniffi.quench {
         /// even if the native free call fails inside RustCall.
         /// </summary>
         protected override bool ReleaseHandle() {
-            _UniffiHelpers.RustCall((ref RustCallStatus status) => {
+            _UniffiHelpers.RustCall((ref UniffiRustCallStatus status) => {
                 _UniFFILib.uniffi_quench_fn_free_vnic(this.handle, ref status);
             });
             return true;
@@ -231,7 +231,7 @@ namespace uniffi.quench {
         public VnicOptionsSafeHandle() {}
         public VnicOptionsSafeHandle(IntPtr pointer) : base(pointer) {}
         protected override bool ReleaseHandle() {
-            _UniffiHelpers.RustCall((ref RustCallStatus status) => {
+            _UniffiHelpers.RustCall((ref UniffiRustCallStatus status) => {
                 _UniFFILib.uniffi_quench_fn_free_vnicoptions(this.handle, ref status);
             });
             return true;

@@ -5,6 +5,8 @@ using BrareVan.LorbeRel.NetworkConfiguration.Dns;
 using BrareVan.LorbeRel.NetworkConfiguration.Results;
 using BrareVan.LorbeRel.NetworkConfiguration.Utilities;
 using uniffi.telio;
+using ITelio = BrareVan.LibTelio.Common.ITelio;
+using TelioFeatures = BrareVan.LibTelio.Entities.TelioFeatures;
 
 namespace BrareVan.LibTelio;
 

@@ -223,7 +223,7 @@ namespace uniffi.telio {
         );
         [DllImport("telio", CallingConvention = CallingConvention.Cdecl)]
         public static extern void uniffi_telio_fn_method_telio_start_custom(
-            IntPtr ptr, RustBuffer secretKey, IntPtr adapter, ref UniffiRustCallStatus _uniffi_out_err
+            IntPtr ptr, RustBuffer secretKey, ulong adapter, ref UniffiRustCallStatus _uniffi_out_err
         );
         [DllImport("telio", CallingConvention = CallingConvention.Cdecl)]
         public static extern void uniffi_telio_fn_method_telio_start_named(

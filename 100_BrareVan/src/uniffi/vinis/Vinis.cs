@@ -137,10 +137,4 @@ internal class FfiConverterTypePdpPin: FfiConverterRustBuffer<PdpPin> {
 }
 
 
-record PdpRequest (
-    string urlPath, 
-    string urlQuery, 
-    Dictionary<string, string> headers
-) {}
-
 }

@@ -43,7 +43,7 @@ namespace uniffi.vinis {
         /// the handle as released.
         /// </summary>
         override protected bool ReleaseHandle() {
-            _UniffiHelpers.RustCall((ref RustCallStatus status) => {
+            _UniffiHelpers.RustCall((ref UniffiRustCallStatus status) => {
                 _UniFFILib.uniffi_vinis_fn_free_pdpcache(this.handle, ref status);
             });
             return true;

@@ -206,16 +206,6 @@ internal class FfiConverterTypePins: FfiConverterRustBuffer<uniffi.vinis.Pins> {
 }
 }
 namespace uniffi.vinis {
-/// <summary>
-/// Member order fixes the wire numbers through the +1 mapping in FfiConverterTypePinSource.
-/// </summary>
-internal enum PinSource {
-    
-    DEFAULT,
-    USER
-}
-}
-namespace uniffi.vinis {
 internal class FfiConverterTypePinSource: FfiConverterRustBuffer<PinSource> {
     public static FfiConverterTypePinSource INSTANCE = new FfiConverterTypePinSource();
 

@@ -68,6 +68,7 @@ internal class FfiConverterString: FfiConverter<string, RustBuffer> {
     }
 }
 public interface SendErrorListener {
+    void SendFailed(SendErrorCause cause, int errorCode, string message);
 
 }
 

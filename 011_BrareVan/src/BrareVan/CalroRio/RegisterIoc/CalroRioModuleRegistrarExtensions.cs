@@ -1,3 +1,4 @@
+using System;
 using Autofac;
 using Microsoft.Extensions.DependencyInjection;
 using BrareVan.CalroRio.AdapterSetup;
@@ -16,7 +17,14 @@ public static class CalroRioModuleRegistrarExtensions
     {
         _ = builder.RegisterType<CsWin32Wrapper>().As<IPInvoke>();
         _ = builder.RegisterType<InterfaceSetupManager>().As<IInterfaceSetupManager>();
-        _ = builder.RegisterType<CalroRioConnector>().As<ICalroRioConnector>();
+        if (OperatingSystem.IsWindows())
+        {
+            _ = builder.RegisterType<CalroRioConnector>().As<ICalroRioConnector>();
+        }
+        else
+        {
+            _ = builder.RegisterType<StandInCalroRioConnector>().As<ICalroRioConnector>();
+        }
     }
 
     /// <summary>
@@ -26,7 +34,14 @@ public static class CalroRioModuleRegistrarExtensions
     public static void AddCalroRio(this IServiceCollection services)
     {
         services.AddTransient<IPInvoke, CsWin32Wrapper>();
-        services.AddTransient<ICalroRioConnector, CalroRioConnector>();
+        if (OperatingSystem.IsWindows())
+        {
+            services.AddTransient<ICalroRioConnector, CalroRioConnector>();
+        }
+        else
+        {
+            services.AddTransient<ICalroRioConnector, StandInCalroRioConnector>();
+        }
         services.AddTransient<IInterfaceSetupManager, InterfaceSetupManager>();
     }
 }

@@ -11,9 +11,9 @@ public static class StateChangeReasonMapper
     {
         return reason switch
         {
-            DisconnectReason.ConnectingTimeout => CalroRioErrorType.ConnectingTimeout,
-            DisconnectReason.Unauthorized => CalroRioErrorType.Unauthorized,
-            DisconnectReason.TlsFailure => CalroRioErrorType.TlsFailure,
+            DisconnectReason.ConnectingTimeout => CalroRioErrorType.ConnectTimeout,
+            DisconnectReason.Unauthorized => CalroRioErrorType.CredentialsInvalid,
+            DisconnectReason.TlsFailure => CalroRioErrorType.CertificateFailed,
             _ => CalroRioErrorType.Unknown
         };
     }

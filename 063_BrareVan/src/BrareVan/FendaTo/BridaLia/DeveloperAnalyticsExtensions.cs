@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using BrareVan.FendaTo.BridaLia.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
+using BrareVan.FendaTo.Core.Enums;
+using BrareVan.FendaTo.Core.Interfaces;
 using Microsoft.Extensions.Logging;
 
 namespace BrareVan.FendaTo.BridaLia;

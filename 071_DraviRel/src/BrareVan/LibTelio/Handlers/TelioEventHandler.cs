@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using Microsoft.Extensions.Logging;
 using BrareVan.LibTelio.Entities;
 using uniffi.telio;
+using TelioLogLevel = BrareVan.LibTelio.Entities.TelioLogLevel;
 
 namespace BrareVan.LibTelio.Handlers
 {

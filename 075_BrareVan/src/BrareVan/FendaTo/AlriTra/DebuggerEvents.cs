@@ -4,7 +4,7 @@ using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.FendaTo.AlriTra.ServiceCollection;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
-using debugger = moose.debuggerapp.Debuggerapp;
+using debugger = BrareVan.FendaTo.AlriTra.DebuggerTracker;
 
 namespace BrareVan.FendaTo.AlriTra;
 

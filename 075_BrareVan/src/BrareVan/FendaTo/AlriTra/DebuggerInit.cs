@@ -95,7 +95,7 @@ public class DebuggerInit : IDebuggerInit, InitCallback, ErrorListener
             // the old completion source.
             _isInitRunning = false;
 
-            return AnalyticsResultHelper.ParseResult(Debuggerapp.MooseDebuggerappDeinit());
+            return AnalyticsResultHelper.ParseResult(DebuggerTracker.MooseDebuggerappDeinit());
         }
         catch (Exception)
         {
@@ -110,7 +110,7 @@ public class DebuggerInit : IDebuggerInit, InitCallback, ErrorListener
     /// <inheritdoc />
     public FlushChangesResult FlushChanges()
     {
-        return AnalyticsResultHelper.ParseFlushChangesResult(Debuggerapp.MooseDebuggerappFlushChanges());
+        return AnalyticsResultHelper.ParseFlushChangesResult(DebuggerTracker.MooseDebuggerappFlushChanges());
     }
 
     /// <inheritdoc />
@@ -159,7 +159,7 @@ public class DebuggerInit : IDebuggerInit, InitCallback, ErrorListener
             _completionSource = CreateCompletionSource();
 
             var initResult = AnalyticsResultHelper.ParseResult(
-                Debuggerapp.MooseDebuggerappInit(databasePath, isProd, this, this));
+                DebuggerTracker.MooseDebuggerappInit(databasePath, isProd, this, this));
 
             if (initResult == BridaLiaAnalyticsResult.InitializerAlreadyRunning)
             {

@@ -1,3 +1,4 @@
+using Microsoft.Extensions.DependencyInjection;
 using BrareVan.FendaTo.Core.Models;
 
 namespace BrareVan.FendaTo.BridaLia.Models

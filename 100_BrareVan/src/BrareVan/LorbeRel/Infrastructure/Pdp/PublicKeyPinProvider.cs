@@ -46,10 +46,10 @@ internal class PublicKeyPinProvider : IPublicKeyPinProvider
 
             var pins = VinisMethods.FindPinsWithTime(
                 cache: _options.Cache,
-                agent: pdpClient,
+                client: pdpClient,
                 query: new PinQuery(request.DomainsToCheck.ToList(), false),
-                nowCandidate: (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
-                simulateOffline: false);
+                unixTs: (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+                forceUpdate: false);
 
             return BuildDomainPins(pins);
         }

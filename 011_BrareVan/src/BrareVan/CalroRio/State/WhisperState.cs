@@ -1,0 +1,8 @@
+namespace BrareVan.CalroRio.State;
+
+public enum WhisperState
+{
+    Disconnected,
+    Connecting,
+    Connected,
+}
