@@ -211,7 +211,7 @@ namespace BrareVan.Communication.UpdateService.Product
 
             try
             {
-                GrpcEncryptedResponse encryptedResponse =
+                var encryptedResponse =
                     await Client.AppShutdownRequiredAsync(encryptedRequest, null, null, cancellationToken);
 
                 return MakeRpcResultFromEmptyResponse(encryptedResponse);
@@ -241,7 +241,7 @@ namespace BrareVan.Communication.UpdateService.Product
 
             try
             {
-                GrpcEncryptedResponse encryptedResponse =
+                var encryptedResponse =
                     await Client.SystemRebootRequiredAsync(encryptedRequest, null, null, cancellationToken);
 
                 return MakeRpcResultFromEmptyResponse(encryptedResponse);
@@ -272,7 +272,7 @@ namespace BrareVan.Communication.UpdateService.Product
 
             try
             {
-                GrpcEncryptedResponse encryptedResponse =
+                var encryptedResponse =
                     await Client.UpdatesFailedToInstallAsync(encryptedRequest, null, null, cancellationToken);
 
                 return MakeRpcResultFromEmptyResponse(encryptedResponse);
@@ -308,7 +308,7 @@ namespace BrareVan.Communication.UpdateService.Product
 
             try
             {
-                GrpcEncryptedResponse encryptedResponse =
+                var encryptedResponse =
                     await Client.UpdatesFailedToDownloadAsync(encryptedRequest, null, null, cancellationToken);
 
                 return MakeRpcResultFromEmptyResponse(encryptedResponse);

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Grpc.Core;
-using Melranex.Communication.Grpc.UpdaterService;
+using static Melranex.Communication.Grpc.UpdaterService;
 using Melranex.Communication.Ipc.Grpc;
 using BrareVan.Communication.Ipc.Core;
 using BrareVan.Communication.Ipc.Core.Data;

@@ -1,5 +1,5 @@
-using Impromptu = ImpromptuInterface.Impromptu;
-using IActLikeProxy = ImpromptuInterface.IActLikeProxy;
+using Impromptu = BrareVan.Communication.Ipc.Routing.Client.Impromptu;
+using IActLikeProxy = BrareVan.Communication.Ipc.Routing.Client.IActLikeProxy;
 
 namespace BrareVan.Communication.Ipc.Discovery.Discovery;
 

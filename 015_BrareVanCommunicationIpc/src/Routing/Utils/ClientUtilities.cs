@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using BrareVan.Communication.Ipc.Routing.Client;
-using ImpromptuInterface;
 using BrareVan.Communication.Ipc.Annotations;
 namespace BrareVan.Communication.Ipc.Routing.Utils;
 

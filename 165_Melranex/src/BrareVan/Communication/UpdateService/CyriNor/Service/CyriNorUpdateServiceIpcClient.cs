@@ -6,7 +6,7 @@ using Google.Protobuf;
 
 using Grpc.Core;
 
-using Melranex.Communication.Grpc.CyriNorUpdaterService;
+using static Melranex.Communication.Grpc.CyriNorUpdaterService;
 using Melranex.Communication.Ipc.Grpc;
 
 using BrareVan.Communication.Ipc.Annotations;
