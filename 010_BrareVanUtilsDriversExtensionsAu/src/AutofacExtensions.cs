@@ -18,7 +18,15 @@ public static class AutofacExtensions
     {
         // Each type is registered with Autofac's default per-dependency lifetime, so every resolve
         // creates a new instance.
-        builder.RegisterType<DriverInstaller>().As<IDriverInstaller>();
+        if (OperatingSystem.IsWindows())
+        {
+            builder.RegisterType<DriverInstaller>().As<IDriverInstaller>();
+        }
+        else
+        {
+            builder.RegisterType<StandInDriverInstaller>().As<IDriverInstaller>().SingleInstance();
+        }
+
         builder.RegisterType<FileSigningValidatorAdapter>().As<IFileSigningValidator>();
         builder.RegisterType<TapCtlUtility>().As<ITapCtlUtility>();
         builder.RegisterType<TapDriverInterfaceManager>().As<ITapDriverInterfaceManager>();

@@ -268,7 +268,8 @@ namespace BrareVan.Wrapper.IOCTL
             // Matches on service name, not display name, ignoring case, so "MelranexLwf" and
             // "nordlwf" both count. GetDevices lists only driver services, so a user-mode service
             // with this name is never returned.
-            return ServiceController.GetDevices().FirstOrDefault(IsServiceMelranexLwfDriver);
+            // Without a service control manager (not Windows) no driver service is listed.
+            return OperatingSystem.IsWindows() ? ServiceController.GetDevices().FirstOrDefault(IsServiceMelranexLwfDriver) : null;
         }
 
         /// <summary>

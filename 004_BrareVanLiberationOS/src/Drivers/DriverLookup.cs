@@ -26,9 +26,9 @@ public class DriverLookup : IDriverLookup
     private const string DriverQueryParam = @"/fo csv";
 
     private readonly IRegistryManager _registryManager;
-    private readonly ILogger<Microsoft.Win32.TaskScheduler.Fluent.ActionBuilder> _logger;
+    private readonly ILogger<DriverLookup> _logger;
 
-    public DriverLookup(IRegistryManager registryManager, ILogger<Microsoft.Win32.TaskScheduler.Fluent.ActionBuilder> logger)
+    public DriverLookup(IRegistryManager registryManager, ILogger<DriverLookup> logger)
     {
         _registryManager = registryManager;
         _logger = logger;

@@ -1,4 +1,3 @@
-using BrareVan.Liberation.OS.WindowsVersioning;
 
 namespace BrareVan.Liberation.OS.Drivers;
 

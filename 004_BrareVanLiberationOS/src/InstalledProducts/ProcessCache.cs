@@ -55,7 +55,7 @@ public class ProcessCache : IProcessCache
 
     public static IProcessCache Build(string installedProductsRegistryKey, string productInstallLocationKey)
     {
-        var registryManager = new WindowsRegistryManager();
+        IRegistryManager registryManager = OperatingSystem.IsWindows() ? new WindowsRegistryManager() : new InMemoryRegistryManager();
         var productFolderFromRegistry = new ProductFolderFromRegistry(registryManager, installedProductsRegistryKey, productInstallLocationKey);
         var refreshProductList = true;
 

@@ -14,4 +14,8 @@ public enum AppType
     HostedService,
     AppxPackage,
     Pwa,
+    Unset,
+    MeshnetQuickLauncher,
+    WindowsApp,
+    WindowsAppx,
 }

@@ -53,7 +53,7 @@ public interface IRegistryManager
     /// <summary>
     /// Returns a map from each requested value name to its value.
     /// </summary>
-    Dictionary<string, object> GetRegistryValues(RegistryKey registryRoot, string registryPath, string[] registryKeys);
+    Dictionary<string, object> GetRegistryValues(RegistryKey registryRoot, string registryPath, params string[] registryKeys);
 
     string GetLastSubkeyName(RegistryKey registryRoot, string registryPath);
 

@@ -4,6 +4,7 @@ using System;
 using System.Runtime.InteropServices;
 using BrareVan.Liberation.OS.Native.PInvoke;
 using Vanara.PInvoke;
+using NtDll = BrareVan.Liberation.OS.Native.NtDll;
 
 /// <summary>
 /// Thin wrappers over NtOpenFile, NtQueryInformationFile, NtSetInformationFile and
@@ -71,7 +72,7 @@ internal static class NtDllWrapper
     /// Opens a non-directory entry under hParentDir. Throws on any failing NTSTATUS. The returned
     /// guard owns the native handle.
     /// </summary>
-    public static SafeHandle OpenFile(SafeHandle hParentDir, string fileName, bool requestOpLock)
+    public static SafeHandle OpenFile(SafeHandle hParentDir, string fileName, bool write, bool requestOpLock = false)
     {
         var ioStatus = new Vanara.PInvoke.NtDll.IO_STATUS_BLOCK();
         var name = new Vanara.PInvoke.NtDll.UNICODE_STRING();
@@ -96,7 +97,7 @@ internal static class NtDllWrapper
         // Delete and write-attributes access are asked for so the same handle can later clear
         // attributes and mark the file for deletion.
         var status = NtDll.NtOpenFile(out var hNativeFile,
-            Synchronize | Delete | FileReadAttributes | FileWriteAttributes,
+            Synchronize | FileReadAttributes | (write ? Delete | FileWriteAttributes : 0),
             ref objAttributes,
             ref ioStatus,
             FileShareReadWriteDelete,
@@ -110,7 +111,7 @@ internal static class NtDllWrapper
     /// Same as OpenFile, but it must resolve to a directory, and it also asks for traverse and list
     /// access so the handle can be a parent for further opens and be enumerated.
     /// </summary>
-    public static SafeHandle OpenDirectory(SafeHandle hParentDir, string dirName, bool requestOpLock)
+    public static SafeHandle OpenDirectory(SafeHandle hParentDir, string dirName, bool write, bool requestOpLock = false)
     {
         var ioStatus = new Vanara.PInvoke.NtDll.IO_STATUS_BLOCK();
 
@@ -130,7 +131,7 @@ internal static class NtDllWrapper
         }
 
         var status = NtDll.NtOpenFile(out var hNativeDir,
-                Synchronize | Delete | FileReadAttributes | FileWriteAttributes | FileTraverse | FileListDirectory,
+                Synchronize | FileReadAttributes | FileTraverse | FileListDirectory | (write ? Delete | FileWriteAttributes : 0),
                 ref objAttributes,
                 ref ioStatus,
                 FileShareReadWriteDelete,

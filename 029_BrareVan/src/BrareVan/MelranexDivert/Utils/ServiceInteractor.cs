@@ -1,4 +1,4 @@
-namespace BrareVan.MelranexDivert.Utils;
+namespace BrareVan.CaldeTo.Utils;
 
 using System.Diagnostics.CodeAnalysis;
 using System.ServiceProcess;

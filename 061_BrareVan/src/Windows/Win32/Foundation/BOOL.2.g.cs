@@ -2,7 +2,6 @@
 #nullable enable
 namespace Windows.Win32.Foundation
 {
-    [global::System.CodeDom.Compiler.GeneratedCode("Microsoft.Windows.CsWin32", "0.3.298+e4a7320acd.RR")]
     internal readonly partial struct BOOL
     {
         /// <summary>Initializes a new instance of the <see cref="BOOL" /> struct.</summary>

@@ -1,4 +1,4 @@
-namespace BrareVan.MelranexDivert.Utils.Exceptions;
+namespace BrareVan.CaldeTo.Utils.Exceptions;
 
 /// <summary>
 /// Separate exception type so failed actions can be caught apart from other driver errors.

@@ -1,4 +1,4 @@
-namespace BrareVan.MelranexDivert.Utils.Exceptions;
+namespace BrareVan.CaldeTo.Utils.Exceptions;
 
 /// <summary>
 /// Base exception for driver-related failures, carrying a message and an optional cause.

@@ -1,4 +1,4 @@
-namespace BrareVan.MelranexDivert.Utils.Interfaces;
+namespace BrareVan.CaldeTo.Utils.Interfaces;
 
 /// <summary>
 /// File-system seam used for lookups so they can be faked in tests.

@@ -1,4 +1,4 @@
-namespace BrareVan.MelranexDivert.Utils.Interfaces;
+namespace BrareVan.CaldeTo.Utils.Interfaces;
 
 using System.ServiceProcess;
 using Model;

@@ -1,4 +1,4 @@
-namespace BrareVan.MelranexDivert.Utils.Model;
+namespace BrareVan.CaldeTo.Utils.Model;
 
 public readonly record struct ServiceDescriptor(
     string ServiceName,

@@ -1,5 +1,4 @@
 using BrareVan.Liberation.Network.Firewall.WFP;
-using BrareVan.Liberation.OS.Windows.Network.Firewall;
 using System;
 using System.Collections.Generic;
 using System.Net;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using BrareVan.Liberation.Network.Firewall.FilterObjects;
 using BrareVan.Liberation.Network.Firewall.WFP.Engine;
 using BrareVan.Liberation.Network.Firewall.WfpComponents;
 
@@ -75,7 +74,7 @@ public class WfpFirewall : IFirewall
     private readonly FilteringEngine _wfpEngine;
 
     private readonly WireGuardRoamingPrevention _wireGuardRoamingPrevention;
-    private readonly MeshnetAndDalroFenConfigurator _meshnetAndDalroFenConfigurator;
+    private readonly MeshnetAndMelranexDropConfigurator _meshnetAndMelranexDropConfigurator;
     private readonly UdpPortConfigurator _udpPortConfigurator;
 
     private bool _disposed;
@@ -91,7 +90,7 @@ public class WfpFirewall : IFirewall
             WfpConstantIdentifiers.WfpFirewall.FilterPermitWeight);
 
         _wireGuardRoamingPrevention = new WireGuardRoamingPrevention(_wfpEngine);
-        _meshnetAndDalroFenConfigurator = new MeshnetAndDalroFenConfigurator(_wfpEngine);
+        _meshnetAndMelranexDropConfigurator = new MeshnetAndMelranexDropConfigurator(_wfpEngine);
         _udpPortConfigurator = new UdpPortConfigurator(_wfpEngine);
     }
 
@@ -183,29 +182,29 @@ public class WfpFirewall : IFirewall
         _wireGuardRoamingPrevention.Disable();
     }
 
-    public bool IsDalroFenListenerBlocked(string dalroFenListenerProcessImageFileName, string groupName)
+    public bool IsMelranexDropListenerBlocked(string melranexDropListenerProcessImageFileName, string groupName)
     {
         return false;
     }
 
-    public uint RemoveDalroFenListenerBlock(string dalroFenListenerProcessImageFileName, string groupName)
+    public uint RemoveMelranexDropListenerBlock(string melranexDropListenerProcessImageFileName, string groupName)
     {
         return 0;
     }
 
-    public void SetDalroFenListenerProcess(string dalroFenListenerProcessImageFileName)
+    public void SetMelranexDropListenerProcess(string melranexDropListenerProcessImageFileName)
     {
-        _meshnetAndDalroFenConfigurator.SetDalroFenListenerProcess(dalroFenListenerProcessImageFileName);
+        _meshnetAndMelranexDropConfigurator.SetMelranexDropListenerProcess(melranexDropListenerProcessImageFileName);
     }
 
-    public void AllowDalroFenListener(string passDalroFenListenerRuleName, string groupName)
+    public void AllowMelranexDropListener(string passMelranexDropListenerRuleName, string groupName)
     {
-        _meshnetAndDalroFenConfigurator.AllowDalroFenListener(passDalroFenListenerRuleName, groupName);
+        _meshnetAndMelranexDropConfigurator.AllowMelranexDropListener(passMelranexDropListenerRuleName, groupName);
     }
 
-    public void CloseDalroFenListener()
+    public void CloseMelranexDropListener()
     {
-        _meshnetAndDalroFenConfigurator.CloseDalroFenListener();
+        _meshnetAndMelranexDropConfigurator.CloseMelranexDropListener();
     }
 
     public void AllowMeshnetRemoteAccess(
@@ -214,7 +213,7 @@ public class WfpFirewall : IFirewall
         string groupName,
         IEnumerable<IPAddress> remoteAccessPeers)
     {
-        _meshnetAndDalroFenConfigurator.AllowMeshnetRemoteAccess(
+        _meshnetAndMelranexDropConfigurator.AllowMeshnetRemoteAccess(
             blockMeshnetRuleName,
             passRemoteAccessRuleName,
             groupName,
@@ -223,30 +222,30 @@ public class WfpFirewall : IFirewall
 
     public void CloseMeshnetRemoteAccess()
     {
-        _meshnetAndDalroFenConfigurator.CloseMeshnetRemoteAccess();
+        _meshnetAndMelranexDropConfigurator.CloseMeshnetRemoteAccess();
     }
 
-    public void AllowMeshnetDalroFen(
+    public void AllowMeshnetMelranexDrop(
         string blockMeshnetRuleName,
-        string passDalroFenPeersRuleName,
+        string passMelranexDropPeersRuleName,
         string groupName,
-        IEnumerable<IPAddress> dalroFenPeers)
+        IEnumerable<IPAddress> melranexDropPeers)
     {
-        _meshnetAndDalroFenConfigurator.AllowMeshnetDalroFen(
+        _meshnetAndMelranexDropConfigurator.AllowMeshnetMelranexDrop(
             blockMeshnetRuleName,
-            passDalroFenPeersRuleName,
+            passMelranexDropPeersRuleName,
             groupName,
-            dalroFenPeers);
+            melranexDropPeers);
     }
 
-    public void CloseMeshnetDalroFen()
+    public void CloseMeshnetMelranexDrop()
     {
-        _meshnetAndDalroFenConfigurator.CloseMeshnetDalroFen();
+        _meshnetAndMelranexDropConfigurator.CloseMeshnetMelranexDrop();
     }
 
-    public void RemoveAllMeshnetAndDalroFenRules()
+    public void RemoveAllMeshnetAndMelranexDropRules()
     {
-        _meshnetAndDalroFenConfigurator.RemoveAllMeshnetAndDalroFenRules();
+        _meshnetAndMelranexDropConfigurator.RemoveAllMeshnetAndMelranexDropRules();
     }
 
     #endregion

@@ -13,8 +13,8 @@ public class WindowsFirewall : IFirewall
 {
     private bool _disposed;
 
-    private readonly MeshnetAndDalroFenConfigurator _meshnetAndDalroFenConfigurator =
-        new MeshnetAndDalroFenConfigurator();
+    private readonly MeshnetAndMelranexDropConfigurator _meshnetAndMelranexDropConfigurator =
+        new MeshnetAndMelranexDropConfigurator();
 
     private readonly UdpPortConfigurator _portConfigurator = new UdpPortConfigurator();
 
@@ -60,36 +60,36 @@ public class WindowsFirewall : IFirewall
     {
     }
 
-    public bool IsDalroFenListenerBlocked(string dalroFenListenerProcessImageFileName, string groupName)
+    public bool IsMelranexDropListenerBlocked(string melranexDropListenerProcessImageFileName, string groupName)
     {
-        return _meshnetAndDalroFenConfigurator.IsDalroFenListenerBlocked(
-            dalroFenListenerProcessImageFileName,
+        return _meshnetAndMelranexDropConfigurator.IsMelranexDropListenerBlocked(
+            melranexDropListenerProcessImageFileName,
             groupName);
     }
 
-    public uint RemoveDalroFenListenerBlock(string dalroFenListenerProcessImageFileName, string groupName)
+    public uint RemoveMelranexDropListenerBlock(string melranexDropListenerProcessImageFileName, string groupName)
     {
-        return _meshnetAndDalroFenConfigurator.RemoveDalroFenListenerBlock(
-            dalroFenListenerProcessImageFileName,
+        return _meshnetAndMelranexDropConfigurator.RemoveMelranexDropListenerBlock(
+            melranexDropListenerProcessImageFileName,
             groupName);
     }
 
-    public void SetDalroFenListenerProcess(string dalroFenListenerProcessImageFileName)
+    public void SetMelranexDropListenerProcess(string melranexDropListenerProcessImageFileName)
     {
-        _meshnetAndDalroFenConfigurator.SetDalroFenListenerProcess(
-            dalroFenListenerProcessImageFileName);
+        _meshnetAndMelranexDropConfigurator.SetMelranexDropListenerProcess(
+            melranexDropListenerProcessImageFileName);
     }
 
-    public void AllowDalroFenListener(string passDalroFenListenerRuleName, string groupName)
+    public void AllowMelranexDropListener(string passMelranexDropListenerRuleName, string groupName)
     {
-        _meshnetAndDalroFenConfigurator.AllowDalroFenListener(
-            passDalroFenListenerRuleName,
+        _meshnetAndMelranexDropConfigurator.AllowMelranexDropListener(
+            passMelranexDropListenerRuleName,
             groupName);
     }
 
-    public void CloseDalroFenListener()
+    public void CloseMelranexDropListener()
     {
-        _meshnetAndDalroFenConfigurator.CloseDalroFenListener();
+        _meshnetAndMelranexDropConfigurator.CloseMelranexDropListener();
     }
 
     /// <summary>
@@ -119,7 +119,7 @@ public class WindowsFirewall : IFirewall
         bool installBlockingRules,
         bool installPermissiveRules)
     {
-        _meshnetAndDalroFenConfigurator.AllowMeshnetRemoteAccess(
+        _meshnetAndMelranexDropConfigurator.AllowMeshnetRemoteAccess(
             blockMeshnetRuleName,
             passRemoteAccessRuleName,
             groupName,
@@ -140,54 +140,54 @@ public class WindowsFirewall : IFirewall
 
     protected void CloseMeshnetRemoteAccess(bool installBlockingRules)
     {
-        _meshnetAndDalroFenConfigurator.CloseMeshnetRemoteAccess(installBlockingRules);
+        _meshnetAndMelranexDropConfigurator.CloseMeshnetRemoteAccess(installBlockingRules);
     }
 
-    public virtual void AllowMeshnetDalroFen(
+    public virtual void AllowMeshnetMelranexDrop(
         string blockMeshnetRuleName,
-        string passDalroFenPeersRuleName,
+        string passMelranexDropPeersRuleName,
         string groupName,
-        IEnumerable<IPAddress> dalroFenPeers)
+        IEnumerable<IPAddress> melranexDropPeers)
     {
-        AllowMeshnetDalroFen(
+        AllowMeshnetMelranexDrop(
             blockMeshnetRuleName,
-            passDalroFenPeersRuleName,
+            passMelranexDropPeersRuleName,
             groupName,
-            dalroFenPeers,
+            melranexDropPeers,
             installBlockingRules: true,
             installPermissiveRules: true);
     }
 
-    protected void AllowMeshnetDalroFen(
+    protected void AllowMeshnetMelranexDrop(
         string blockMeshnetRuleName,
-        string passDalroFenPeersRuleName,
+        string passMelranexDropPeersRuleName,
         string groupName,
-        IEnumerable<IPAddress> dalroFenPeers,
+        IEnumerable<IPAddress> melranexDropPeers,
         bool installBlockingRules,
         bool installPermissiveRules)
     {
-        _meshnetAndDalroFenConfigurator.AllowMeshnetDalroFen(
+        _meshnetAndMelranexDropConfigurator.AllowMeshnetMelranexDrop(
             blockMeshnetRuleName,
-            passDalroFenPeersRuleName,
+            passMelranexDropPeersRuleName,
             groupName,
-            dalroFenPeers,
+            melranexDropPeers,
             installBlockingRules,
             installPermissiveRules);
     }
 
-    public virtual void CloseMeshnetDalroFen()
+    public virtual void CloseMeshnetMelranexDrop()
     {
-        CloseMeshnetDalroFen(installBlockingRules: true);
+        CloseMeshnetMelranexDrop(installBlockingRules: true);
     }
 
-    protected void CloseMeshnetDalroFen(bool installBlockingRules)
+    protected void CloseMeshnetMelranexDrop(bool installBlockingRules)
     {
-        _meshnetAndDalroFenConfigurator.CloseMeshnetDalroFen(installBlockingRules);
+        _meshnetAndMelranexDropConfigurator.CloseMeshnetMelranexDrop(installBlockingRules);
     }
 
-    public void RemoveAllMeshnetAndDalroFenRules()
+    public void RemoveAllMeshnetAndMelranexDropRules()
     {
-        _meshnetAndDalroFenConfigurator.RemoveAllMeshnetAndDalroFenRules();
+        _meshnetAndMelranexDropConfigurator.RemoveAllMeshnetAndMelranexDropRules();
     }
 
     public void Dispose()
@@ -211,7 +211,7 @@ public class WindowsFirewall : IFirewall
         try
         {
             _portConfigurator.Dispose();
-            _meshnetAndDalroFenConfigurator.Dispose();
+            _meshnetAndMelranexDropConfigurator.Dispose();
         }
         finally
         {

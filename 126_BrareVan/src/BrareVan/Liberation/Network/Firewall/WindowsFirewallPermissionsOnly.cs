@@ -37,26 +37,26 @@ public class WindowsFirewallPermissionsOnly : WindowsFirewall
         CloseMeshnetRemoteAccess(installBlockingRules: false);
     }
 
-    public override void AllowMeshnetDalroFen(
+    public override void AllowMeshnetMelranexDrop(
         string blockMeshnetRuleName,
-        string passDalroFenPeersRuleName,
+        string passMelranexDropPeersRuleName,
         string groupName,
-        IEnumerable<IPAddress> dalroFenPeers)
+        IEnumerable<IPAddress> melranexDropPeers)
     {
-        AllowMeshnetDalroFen(
+        AllowMeshnetMelranexDrop(
             blockMeshnetRuleName,
-            passDalroFenPeersRuleName,
+            passMelranexDropPeersRuleName,
             groupName,
-            dalroFenPeers,
+            melranexDropPeers,
             installBlockingRules: false,
             installPermissiveRules: true);
     }
 
     /// <summary>
-    /// This override is paired with the AllowMeshnetDalroFen override above for the same reason.
+    /// This override is paired with the AllowMeshnetMelranexDrop override above for the same reason.
     /// </summary>
-    public override void CloseMeshnetDalroFen()
+    public override void CloseMeshnetMelranexDrop()
     {
-        CloseMeshnetDalroFen(installBlockingRules: false);
+        CloseMeshnetMelranexDrop(installBlockingRules: false);
     }
 }

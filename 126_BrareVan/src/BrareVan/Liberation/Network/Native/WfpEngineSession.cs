@@ -30,6 +30,11 @@ internal sealed class WfpEngineSession : IDisposable
 
     internal static WfpEngineSession Open()
     {
+        if (!OperatingSystem.IsWindows())
+        {
+            return new WfpEngineSession(new FwpmEngineClose0SafeHandle(StandInWfpEngine.Open()));
+        }
+
         // A fresh session key per open keeps sessions distinct; flags 0 makes the session
         // non-dynamic, so objects it adds outlive the handle.
         var session = new FWPM_SESSION0
@@ -56,7 +61,7 @@ internal sealed class WfpEngineSession : IDisposable
 
     internal void BeginTransaction()
     {
-        var status = PInvoke.FwpmTransactionBegin0(_handle, 0);
+        var status = OperatingSystem.IsWindows() ? PInvoke.FwpmTransactionBegin0(_handle, 0) : StandInWfpEngine.Begin(_handle);
 
         ThrowIfFailed(status, nameof(PInvoke.FwpmTransactionBegin0));
     }
@@ -67,7 +72,7 @@ internal sealed class WfpEngineSession : IDisposable
     /// </summary>
     internal void CommitTransaction(bool throwOnFailure)
     {
-        var status = PInvoke.FwpmTransactionCommit0(_handle);
+        var status = OperatingSystem.IsWindows() ? PInvoke.FwpmTransactionCommit0(_handle) : StandInWfpEngine.Commit(_handle);
 
         CompleteTransaction(status, nameof(PInvoke.FwpmTransactionCommit0), throwOnFailure);
     }
@@ -77,7 +82,7 @@ internal sealed class WfpEngineSession : IDisposable
     /// </summary>
     internal void AbortTransaction(bool throwOnFailure)
     {
-        var status = PInvoke.FwpmTransactionAbort0(_handle);
+        var status = OperatingSystem.IsWindows() ? PInvoke.FwpmTransactionAbort0(_handle) : StandInWfpEngine.Abort(_handle);
 
         CompleteTransaction(status, nameof(PInvoke.FwpmTransactionAbort0), throwOnFailure);
     }
@@ -85,6 +90,13 @@ internal sealed class WfpEngineSession : IDisposable
     /// <summary>
     /// Idempotent; NativeHandle is unusable after this.
     /// </summary>
+    /// <summary>
+    /// Closes an engine handle (for FwpmEngineClose0SafeHandle).
+    /// </summary>
+    internal static unsafe bool Close(IntPtr handle) => OperatingSystem.IsWindows()
+        ? PInvoke.FwpmEngineClose0(new FWPM_ENGINE_HANDLE(handle)) == 0
+        : StandInWfpEngine.Close(handle);
+
     public void Dispose()
     {
         if (_disposed)

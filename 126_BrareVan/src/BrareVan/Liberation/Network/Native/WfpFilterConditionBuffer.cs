@@ -74,7 +74,7 @@ internal sealed unsafe partial class WfpFilterConditionBuffer : IDisposable
             fieldKey = condition.FieldKey,
             matchType = condition.MatchType switch
             {
-                WfpFilterMatchType.Equal => FWP_MATCH_TYPE.FWP_MATCH_EQUAL,
+                WfpConditionMatchType.Equal => FWP_MATCH_TYPE.FWP_MATCH_EQUAL,
                 _ => FWP_MATCH_TYPE.FWP_MATCH_NOT_EQUAL,
             },
             conditionValue = CreateValue(condition),

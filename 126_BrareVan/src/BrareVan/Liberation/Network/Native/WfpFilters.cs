@@ -16,7 +16,7 @@ internal static unsafe class WfpFilters
 {
     internal static void DeleteByKey(SafeHandle engineHandle, Guid filterKey)
     {
-        var status = PInvoke.FwpmFilterDeleteByKey0(engineHandle, filterKey);
+        var status = OperatingSystem.IsWindows() ? PInvoke.FwpmFilterDeleteByKey0(engineHandle, filterKey) : StandInWfpEngine.DeleteFilter(engineHandle, filterKey);
         // A missing filter counts as deleted, so deleting the same key twice does not throw.
         if (status != 0 && status != (uint)HRESULT.FWP_E_FILTER_NOT_FOUND)
         {
@@ -26,6 +26,11 @@ internal static unsafe class WfpFilters
 
     internal static bool Exists(SafeHandle engineHandle, Guid filterKey)
     {
+        if (!OperatingSystem.IsWindows())
+        {
+            return StandInWfpEngine.FilterExists(engineHandle, filterKey);
+        }
+
         var status = PInvoke.FwpmFilterGetByKey0(engineHandle, filterKey, out FWPM_FILTER0* filter);
         try
         {
@@ -51,6 +56,11 @@ internal static unsafe class WfpFilters
 
     internal static WfpFilterEntry[] GetRegisteredFilters(SafeHandle engineHandle)
     {
+        if (!OperatingSystem.IsWindows())
+        {
+            return StandInWfpEngine.GetFilters(engineHandle);
+        }
+
         var engineAddRef = false;
         // Holds a reference so the handle cannot be released while its raw value is used below.
         engineHandle.DangerousAddRef(ref engineAddRef);
@@ -58,7 +68,7 @@ internal static unsafe class WfpFilters
         {
             var engine = (FWPM_ENGINE_HANDLE)engineHandle.DangerousGetHandle();
             var enumHandle = default(FWPM_FILTER_ENUM_HANDLE);
-            ThrowIfFailed(PInvoke.FwpmFilterCreateEnumHandle0(engineHandle, null, out enumHandle), nameof(PInvoke.FwpmFilterCreateEnumHandle0));
+            ThrowIfFailed(PInvoke.FwpmFilterCreateEnumHandle0(engine, null, &enumHandle), nameof(PInvoke.FwpmFilterCreateEnumHandle0));
             try
             {
                 FWPM_FILTER0** filters = null;
@@ -123,8 +133,57 @@ internal static unsafe class WfpFilters
         }
     }
 
+    /// <summary>
+    /// Adds one filter owned by this provider and returns the engine's status. A null weight leaves
+    /// the weight to the engine (FWP_EMPTY).
+    /// </summary>
+    internal static uint Add(SafeHandle engineHandle, Guid filterKey, string name, string? description, FWPM_FILTER_FLAGS flags,
+        FWP_ACTION_TYPE action, Guid layerKey, Guid subLayerKey, byte? weight, WfpFilterCondition[] conditions)
+    {
+        if (!OperatingSystem.IsWindows())
+        {
+            return StandInWfpEngine.AddFilter(engineHandle, new StandInWfpFilter(filterKey, name, layerKey, subLayerKey, flags, action, weight, conditions));
+        }
+
+        var providerKey = WfpConstantIdentifiers.ProviderKey;
+        var nativeName = Marshal.StringToHGlobalUni(name);
+        var nativeDescription = Marshal.StringToHGlobalUni(description ?? string.Empty);
+        try
+        {
+            using var conditionBuffer = new WfpFilterConditionBuffer(conditions);
+            var filter = new FWPM_FILTER0
+            {
+                filterKey = filterKey,
+                displayData = { name = new PWSTR((char*)nativeName), description = new PWSTR((char*)nativeDescription) },
+                flags = flags,
+                providerKey = &providerKey,
+                layerKey = layerKey,
+                subLayerKey = subLayerKey,
+                weight = weight is { } value
+                    ? new FWP_VALUE0 { type = FWP_DATA_TYPE.FWP_UINT8, Anonymous = { uint8 = value } }
+                    : new FWP_VALUE0 { type = FWP_DATA_TYPE.FWP_EMPTY },
+                numFilterConditions = conditionBuffer.Count,
+                filterCondition = conditionBuffer.Conditions,
+                action = { type = action },
+            };
+
+            return PInvoke.FwpmFilterAdd0(engineHandle, in filter, default);
+        }
+        finally
+        {
+            Marshal.FreeHGlobal(nativeName);
+            Marshal.FreeHGlobal(nativeDescription);
+        }
+    }
+
     internal static byte[] GetAppId(string executablePath)
     {
+        if (!OperatingSystem.IsWindows())
+        {
+            ThrowIfFailed(StandInWfpEngine.GetAppId(executablePath, out var standInAppId), nameof(PInvoke.FwpmGetAppIdFromFileName0));
+            return standInAppId;
+        }
+
         var status = PInvoke.FwpmGetAppIdFromFileName0(executablePath, out FWP_BYTE_BLOB* appId);
 
         if (status != 0)

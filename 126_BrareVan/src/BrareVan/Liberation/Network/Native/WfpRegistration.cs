@@ -40,7 +40,7 @@ internal static unsafe class WfpRegistration
             };
             // If the provider already exists, the call succeeds without updating the stored
             // provider.
-            ThrowUnless(PInvoke.FwpmProviderAdd0(engineHandle, in provider, default), (uint)HRESULT.FWP_E_ALREADY_EXISTS, nameof(PInvoke.FwpmProviderAdd0));
+            ThrowUnless(OperatingSystem.IsWindows() ? PInvoke.FwpmProviderAdd0(engineHandle, in provider, default) : StandInWfpEngine.AddProvider(engineHandle, provider.providerKey), (uint)HRESULT.FWP_E_ALREADY_EXISTS, nameof(PInvoke.FwpmProviderAdd0));
         }
         finally
         {
@@ -51,7 +51,7 @@ internal static unsafe class WfpRegistration
     internal static void UnregisterProvider(SafeHandle engineHandle)
     {
         var providerKey = WfpConstantIdentifiers.ProviderKey;
-        ThrowUnless(PInvoke.FwpmProviderDeleteByKey0(engineHandle, providerKey), (uint)HRESULT.FWP_E_PROVIDER_NOT_FOUND, nameof(PInvoke.FwpmProviderDeleteByKey0));
+        ThrowUnless(OperatingSystem.IsWindows() ? PInvoke.FwpmProviderDeleteByKey0(engineHandle, providerKey) : StandInWfpEngine.DeleteProvider(engineHandle, providerKey), (uint)HRESULT.FWP_E_PROVIDER_NOT_FOUND, nameof(PInvoke.FwpmProviderDeleteByKey0));
     }
 
     internal static void RegisterPersistentSubLayer(SafeHandle engineHandle, Guid subLayerKey)
@@ -74,7 +74,7 @@ internal static unsafe class WfpRegistration
                 providerKey = &providerKey,
                 weight = MaximumSublayerWeight,
             };
-            ThrowUnless(PInvoke.FwpmSubLayerAdd0(engineHandle, in sublayer, default), (uint)HRESULT.FWP_E_ALREADY_EXISTS, nameof(PInvoke.FwpmSubLayerAdd0));
+            ThrowUnless(OperatingSystem.IsWindows() ? PInvoke.FwpmSubLayerAdd0(engineHandle, in sublayer, default) : StandInWfpEngine.AddSubLayer(engineHandle, subLayerKey), (uint)HRESULT.FWP_E_ALREADY_EXISTS, nameof(PInvoke.FwpmSubLayerAdd0));
         }
         finally
         {
@@ -84,6 +84,11 @@ internal static unsafe class WfpRegistration
 
     internal static Guid[] GetRegisteredSubLayerKeys(SafeHandle engineHandle)
     {
+        if (!OperatingSystem.IsWindows())
+        {
+            return StandInWfpEngine.GetSubLayers(engineHandle);
+        }
+
         var engineAddRef = false;
         engineHandle.DangerousAddRef(ref engineAddRef);
         try
@@ -141,7 +146,7 @@ internal static unsafe class WfpRegistration
 
     internal static void UnregisterSubLayer(SafeHandle engineHandle, Guid subLayerKey)
     {
-        ThrowUnless(PInvoke.FwpmSubLayerDeleteByKey0(engineHandle, subLayerKey), (uint)HRESULT.FWP_E_SUBLAYER_NOT_FOUND, nameof(PInvoke.FwpmSubLayerDeleteByKey0));
+        ThrowUnless(OperatingSystem.IsWindows() ? PInvoke.FwpmSubLayerDeleteByKey0(engineHandle, subLayerKey) : StandInWfpEngine.DeleteSubLayer(engineHandle, subLayerKey), (uint)HRESULT.FWP_E_SUBLAYER_NOT_FOUND, nameof(PInvoke.FwpmSubLayerDeleteByKey0));
     }
 
     private static void FreeWfpMemory(void* memory)

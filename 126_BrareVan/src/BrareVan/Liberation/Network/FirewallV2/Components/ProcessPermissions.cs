@@ -19,7 +19,7 @@ internal static class ProcessPermissions
     /// NonPersistent keys with no filter flags and returns the same transaction so calls can be
     /// chained.
     /// </summary>
-    public static WfpTransactionValue EnablePersistentProcessPermissions(
+    public static WfpTransactionValue EnableTransientProcessPermissions(
         this WfpTransactionValue transaction,
         WfpRuleDefinition ruleDefinition,
         string[] processExecutables)
@@ -38,7 +38,7 @@ internal static class ProcessPermissions
     /// the second the BootTime keys with the boot-time flag. Each key can exist only once in the
     /// engine, so calling this twice in one transaction adds the same keys again.
     /// </summary>
-    public static WfpTransactionValue EnableTransientProcessPermissions(
+    public static WfpTransactionValue EnablePersistentProcessPermissions(
         this WfpTransactionValue transaction,
         WfpRuleDefinition ruleDefinition,
         string[] processExecutables)
@@ -99,13 +99,13 @@ internal static class ProcessPermissions
             ruleDefinition.Description,
             filterKey);
 
-        // With executablePath set to null, the processExecutables array is what the filter matches
+        // With protocols set to null, the processExecutables array is what the filter matches
         // on.
         return wfpTransaction.AddFirewallPermissionInboundV4(
             permitFilterData,
             flags,
-            enableInbound: true,
-            executablePath: null,
+            permit: true,
+            protocols: null,
             processExecutables: processExecutables);
     }
 
@@ -124,8 +124,8 @@ internal static class ProcessPermissions
         return wfpTransaction.AddFirewallPermissionInboundV6(
             permitFilterData,
             flags,
-            enableInbound: true,
-            executablePath: null,
+            permit: true,
+            protocols: null,
             processExecutables: processExecutables);
     }
 
@@ -144,8 +144,8 @@ internal static class ProcessPermissions
         return wfpTransaction.AddFirewallPermissionOutboundV4(
             permitFilterData,
             flags,
-            enableInbound: true,
-            executablePath: null,
+            permit: true,
+            protocols: null,
             processExecutables: processExecutables);
     }
 
@@ -164,8 +164,8 @@ internal static class ProcessPermissions
         return wfpTransaction.AddFirewallPermissionOutboundV6(
             permitFilterData,
             flags,
-            enableInbound: true,
-            executablePath: null,
+            permit: true,
+            protocols: null,
             processExecutables: processExecutables);
     }
 }

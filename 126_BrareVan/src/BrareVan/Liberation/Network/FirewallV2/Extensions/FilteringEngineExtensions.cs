@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Windows.Win32.NetworkManagement.WindowsFilteringPlatform;
 using BrareVan.Liberation.Network.FirewallV2.Engine.Conditions;
-using BrareVan.Liberation.Network.FirewallV2.Engine.Filters;
 using BrareVan.Liberation.Network.Native;
 
 namespace BrareVan.Liberation.Network.FirewallV2.Extensions;

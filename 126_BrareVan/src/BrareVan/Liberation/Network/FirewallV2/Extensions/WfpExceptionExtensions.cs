@@ -20,7 +20,7 @@ internal static class WfpExceptionExtensions
         var hresult = win32Error.ToHRESULT();
         if (hresult != HRESULT.S_OK)
         {
-            throw new WFPException(methodName, hresult);
+            throw new WFPException(methodName, unchecked((uint)(int)hresult));
         }
     }
 
@@ -33,7 +33,7 @@ internal static class WfpExceptionExtensions
         var hresult = win32Error.ToHRESULT();
         if (predicate(hresult))
         {
-            throw new WFPException(methodName, hresult);
+            throw new WFPException(methodName, unchecked((uint)(int)hresult));
         }
     }
 }

@@ -123,7 +123,7 @@ internal static class FilteringConditionMapping
         const WfpConditionDataType dataType = WfpConditionDataType.UInt32;
         // The condition compares the whole flags field with equality against the loopback bit
         // alone.
-        ulong uintValue = (ulong)BaseFilteringConditions.FWP_CONDITION_FLAG_IS_LOOPBACK;
+        ulong uintValue = (ulong)Windows.Win32.PInvoke.FWP_CONDITION_FLAG_IS_LOOPBACK;
         const uint blobSize = 0;
 
         return new WfpFilterCondition(conditionKey, matchType, dataType, uintValue, null!, blobSize);

@@ -276,7 +276,7 @@ internal static partial class FilterAdder
     /// Variant for callers that already built the conditions and action. Because the conditions are
     /// not known here, the dump records only the rule id and flags.
     /// </summary>
-    public static void AddFirewallPermission(EngineTransaction transaction,
+    public static void AddFirewallPermission(this EngineTransaction transaction,
                                              IWfpRuleIdentifier ruleId,
                                              FilterEngineOptions engineOptions,
                                              FWPM_FILTER_FLAGS flags,
