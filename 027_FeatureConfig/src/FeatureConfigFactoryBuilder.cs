@@ -4,6 +4,7 @@ using FeatureConfig.Core.Interfaces.Internal;
 using FeatureConfig.Core.Model;
 using FeatureConfig.Helpers;
 using FeatureConfig.JsonProviders;
+using FeatureConfig.Providers;
 using FeatureConfig.Repository;
 using FeatureConfig.Validators;
 using Microsoft.Extensions.Logging;

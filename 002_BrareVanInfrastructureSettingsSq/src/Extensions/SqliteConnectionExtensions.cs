@@ -12,7 +12,7 @@ internal static class SqliteConnectionExtensions
     /// </summary>
     private const int SQLITE_FCNTL_PERSIST_WAL = 0x0a;
 
-    [DllImport("sqlite3", EntryPoint = "sqlite3_file_control", CallingConvention = CallingConvention.Cdecl)]
+    [DllImport("e_sqlite3", EntryPoint = "sqlite3_file_control", CallingConvention = CallingConvention.Cdecl)]
     private static extern int FileControl(
         IntPtr db, string? zDbName, int op, ref int arg);
 
@@ -40,6 +40,6 @@ internal static class SqliteConnectionExtensions
     {
         // 1 turns persistent WAL on. The return code of the native call is ignored.
         int arg = 1;
-        FileControl(connection.Handle, "main", SQLITE_FCNTL_PERSIST_WAL, ref arg);
+        FileControl(connection.Handle.DangerousGetHandle(), "main", SQLITE_FCNTL_PERSIST_WAL, ref arg);
     }
 }

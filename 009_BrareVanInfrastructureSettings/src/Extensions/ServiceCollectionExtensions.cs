@@ -120,6 +120,7 @@ public static class ServiceCollectionExtensions
         // Options bind from the "RemoteConfig" section; TryAddSingleton keeps an existing
         // downloader registration when called more than once.
         services.BindOptions("RemoteConfig", configure).TryAddSingleton<RemoteConfigurationDownloader>();
+        services.TryAddSingleton<IFileDownloader, HttpFileDownloader>();
 
         return services;
     }

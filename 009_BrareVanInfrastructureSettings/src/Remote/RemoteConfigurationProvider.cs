@@ -54,7 +54,7 @@ namespace BrareVan.Infrastructure.Settings.Remote
             {
                 try
                 {
-                    var content = await _fileDownloader.Get(_configuration.Endpoint, ct).ConfigureAwait(false);
+                    var content = (await _fileDownloader.Get(_configuration.Endpoint, ct).ConfigureAwait(false)).Content;
                     // A null result skips this check and reaches WriteAllBytesAsync; only an empty
                     // array waits the error delay.
                     if (content?.Length == 0)

@@ -19,7 +19,7 @@ namespace BrareVan.Infrastructure.Settings.Sqlite.Ipc.Write
             _logger = logger;
             // The handler is registered as soon as this is built, so commands are handled from
             // then until disposal.
-            _commandTarget.Add<ChangeSettingsValues>(ChangeSettings);
+            _commandTarget.Add<ChangeSettingsValues>((arg, _) => ChangeSettings(arg));
         }
 
         /// <summary>

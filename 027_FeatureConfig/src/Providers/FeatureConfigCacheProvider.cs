@@ -208,6 +208,8 @@ internal sealed class FeatureConfigCacheState
     /// </summary>
     public bool IsLoaded => !Hash.IsNullOrEmpty();
 
+    public bool HasSameHash(TimestampedHash hash) => hash.Matches(Hash);
+
     public void Set(U8String json, bool validateJsonStructure)
     {
         // Read runs before the hash is computed; if it throws, the previous hash and config are

@@ -2,6 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using FeatureConfig.Abstractions;
 using FeatureConfig.Core.Interfaces.Internal;
+using FeatureConfig.Core.Model;
 using FeatureConfig.Helpers;
 
 namespace FeatureConfig.Providers;
@@ -34,7 +35,7 @@ internal class LocallyChangeableJsonProvider : IJsonProvider
         return await handler.GetJson(jsonName, ct).ConfigureAwait(false);
     }
 
-    public async Task<U8String?> GetHash(string jsonName, CancellationToken ct)
+    public async Task<TimestampedHash?> GetHash(string jsonName, CancellationToken ct)
     {
         // A null result from the repository means no local copy exists, and only then does the
         // wrapped provider supply the hash.
@@ -46,6 +47,6 @@ internal class LocallyChangeableJsonProvider : IJsonProvider
 
         // The hash is computed from the local copy so that it always describes the JSON that
         // GetJson would return for the same name, rather than the wrapped provider's copy.
-        return HashHelper.GetSha1(localJson.Value);
+        return new TimestampedHash(HashHelper.GetSha1(localJson.Value), DateTimeOffset.UtcNow);
     }
 }

@@ -2,6 +2,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using BrareVan.Infrastructure.Settings.FeatureConfig.Download;
+using BrareVan.Infrastructure.Settings.Remote;
 
 namespace BrareVan.Infrastructure.Settings.FeatureConfig.Extensions;
 
@@ -26,6 +27,7 @@ public static class ServiceCollectionExtensions
 
         // TryAdd keeps an earlier registration of the downloader if one exists.
         services.TryAddSingleton<FeatureConfigDownloader>();
+        services.TryAddSingleton<IFileDownloader, HttpFileDownloader>();
 
         return services;
     }

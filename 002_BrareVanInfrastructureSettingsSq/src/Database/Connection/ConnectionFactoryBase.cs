@@ -121,7 +121,7 @@ namespace BrareVan.Infrastructure.Settings.Sqlite.Database.Connection
             base.Dispose(true);
         }
 
-        internal bool IsValid => Handle != IntPtr.Zero;
+        internal bool IsValid => Handle is { IsInvalid: false, IsClosed: false };
 
         /// <summary>
         /// Finalizer calls (disposing false) do nothing, so an unreturned connection is neither
