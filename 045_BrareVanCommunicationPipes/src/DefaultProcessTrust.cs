@@ -33,7 +33,7 @@ public sealed class DefaultProcessTrust : IProcessTrust, IProcessInfo
             .GetValue(x => new InvalidOperationException($"'{nameof(DefaultProcessTrust)}' with no valid host process. Should be explicitly not signed or with a valid cert.", x));
         // Only two states are accepted: signed with a certificate hash, or explicitly unsigned
         // with a null hash. Any other result, or a mismatched hash, throws.
-        if ((trust is { Result: ProcessTrustResult.Trusted, CertHash: not null }) ||
+        if ((trust is { Result: ProcessTrustResult.Ok, CertHash: not null }) ||
             (trust is { Result: ProcessTrustResult.TrustNotSigned, CertHash: null }))
         {
             // For an unsigned host this adds null, so unsigned peers are later matched against
@@ -71,7 +71,7 @@ public sealed class DefaultProcessTrust : IProcessTrust, IProcessInfo
 
         // Same two accepted states as for the host; a signed peer must match a stored hash, an
         // unsigned one matches only if the host stored null.
-        if ((trust is { Result: ProcessTrustResult.Trusted, CertHash: not null }) ||
+        if ((trust is { Result: ProcessTrustResult.Ok, CertHash: not null }) ||
             (trust is { Result: ProcessTrustResult.TrustNotSigned, CertHash: null }))
         {
             return _certStorage.Contains(trust.CertHash);

@@ -1,4 +1,3 @@
-using BrareVan.Communication.Pipes.Debug;
 using BrareVan.Communication.Pipes.Info;
 using BrareVan.Communication.Pipes.Trace;
 using BrareVan.Communication.PipeTypes.Trust;
@@ -21,7 +20,7 @@ public sealed class PipeError
         _requestID = requestID;
         _pipeName = pipeName;
         // Availability is sampled when the error is created, not when the failure happened.
-        _wasPipeAvailable = pipeName.IsAvailable() ? PipeAvailability.Available : PipeAvailability.NotFound;
+        _wasPipeAvailable = pipeName.IsAvailable() ? PipeAvailability.Available : PipeAvailability.NotAvailable;
         _type = type;
         PipeTrace.Log.PipeError(_requestID, _type.GetTypeHash(), _wasPipeAvailable);
     }

@@ -55,6 +55,13 @@ public sealed class PipeConnectRefusedException : PipeException
 {
     public PipePublicName Name { get; }
     public ConnectErrorInfo[] Errors { get; }
+
+    public PipeConnectRefusedException(PipePublicName name, ConnectErrorInfo[] errors)
+        : base($"pipe '{name.BaseName}' refused the connection: {errors.ToConnectErrorTrailString()}", null, new Dictionary<string, string> { [ExceptionExtensionsForPipes.OriginalExceptionTypeName] = nameof(PipeConnectRefusedException) })
+    {
+        Name = name;
+        Errors = errors;
+    }
 }
 
 #pragma warning disable SA1642 // Constructor summary documentation should begin with standard text

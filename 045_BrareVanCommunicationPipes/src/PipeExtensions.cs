@@ -3,6 +3,7 @@ using System.IO.Pipes;
 using System.Security.Principal;
 using System.Threading;
 using System.Threading.Tasks;
+using BrareVan.Communication.Pipes.Common;
 using BrareVan.Communication.Pipes.Trace;
 using Windows.Win32;
 using Windows.Win32.Foundation;
@@ -54,6 +55,12 @@ internal static class PipeStreamExtensions
     /// </returns>
     internal static unsafe SecurityIdentifier GetGroupSid(this PipeStream stream)
     {
+        // Unix sockets carry no Windows security descriptor (and SIDs can't be made there).
+        if (!OperatingSystem.IsWindows())
+        {
+            return null!;
+        }
+
         var securityDescriptor = PSECURITY_DESCRIPTOR.Null;
         try
         {

@@ -7,5 +7,8 @@ namespace BrareVan.Communication.Pipes
     {
         Server,
         Client,
+        ServerSide,
+        ClientOut,
+        ServerOut,
     }
 }

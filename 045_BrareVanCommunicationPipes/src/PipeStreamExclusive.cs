@@ -1,7 +1,7 @@
 using BrareVan.Communication.Pipes.Cancellation;
 using BrareVan.Communication.Pipes.Common;
 using BrareVan.Communication.Pipes.Trace;
-using SecureData;
+using BrareVan.SecureData;
 using System;
 using System.IO.Pipes;
 using System.Threading;

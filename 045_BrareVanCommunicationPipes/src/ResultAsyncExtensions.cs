@@ -15,7 +15,7 @@ namespace BrareVan.Communication.Pipes
             // ConfigureAwait(false) keeps the continuation off the caller's synchronization
             // context.
             var result = await resultAsync.ConfigureAwait(false);
-            return result.UnwrapOr(tryRecover);
+            return result.GetValueOr(tryRecover);
         }
 
         public static async Task<R> UnwrapAsAsync<Value, Error, R>(
@@ -24,7 +24,7 @@ namespace BrareVan.Communication.Pipes
             Func<Error, R> tryRecover)
         {
             var result = await resultAsync.ConfigureAwait(false);
-            return result.UnwrapAs(transform, tryRecover);
+            return result.GetValueAs(transform, tryRecover);
         }
     }
 }

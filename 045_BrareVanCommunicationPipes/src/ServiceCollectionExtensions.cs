@@ -54,7 +54,16 @@ public static class ServiceCollectionExtensions
     public static IServiceCollection AddPipeDefaultTrust(this IServiceCollection services)
     {
         // One DefaultProcessTrust singleton serves both IProcessTrust and IProcessInfo. Resolving
-        // either interface gives the same instance and the same state.
+        // either interface gives the same instance and the same state. Off Windows the same-user
+        // stand-in takes its place.
+        if (!OperatingSystem.IsWindows())
+        {
+            return services.AddSingleton<ICertificateHashStorage, CertificateHashStorage>()
+                .AddSingleton<SameUserProcessTrust>()
+                .AddSingleton<IProcessTrust>(s => s.GetRequiredService<SameUserProcessTrust>())
+                .AddSingleton<IProcessInfo>(s => s.GetRequiredService<SameUserProcessTrust>());
+        }
+
         return services.AddSingleton<ICertificateHashStorage, CertificateHashStorage>()
                 .AddSingleton<DefaultProcessTrust>()
                 .AddSingleton<IProcessTrust>(s => s.GetRequiredService<DefaultProcessTrust>())

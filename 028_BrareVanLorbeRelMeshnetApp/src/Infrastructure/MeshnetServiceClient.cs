@@ -113,7 +113,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.Infrastructure
 
         public async Task<MeshnetReturnStatus> AllowDalroFenListenerPermissions() =>
             await _meshnetManagerTunnelGrpc.InvokeFirstOrDefault(
-                        client => client.AllowDalroFenListenerPermissions(),
+                        client => client.AllowMelranexDropListenerPermissions(),
                         default(MeshnetReturnStatus),
                         CancellationToken.None);
 

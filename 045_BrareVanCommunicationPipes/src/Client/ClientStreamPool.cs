@@ -3,7 +3,7 @@ namespace BrareVan.Communication.Pipes.Client;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using ImpromptuInterface;
+using System.Dynamic;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.Factory;

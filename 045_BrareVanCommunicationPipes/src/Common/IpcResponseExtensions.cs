@@ -5,7 +5,7 @@ namespace BrareVan.Communication.Pipes.Common
         public static bool Is<T>(this Result<IpcResponse, T> result, IpcResponse other)
         {
             // True only when the result holds a value equal to the given response.
-            return result.IsFit(r => r == other);
+            return result.IsValueFit(r => r == other);
         }
     }
 }

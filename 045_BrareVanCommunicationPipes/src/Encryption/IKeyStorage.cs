@@ -1,5 +1,4 @@
 using System;
-using BrareVan.Common.Extensions;
 using BrareVan.Communication.PipeTypes.Trust;
 using BrareVan.SecureData;
 using System.Security.Cryptography;
@@ -21,7 +20,7 @@ namespace BrareVan.Communication.Pipes.Encryption
         /// Trust is tied to the foreign process id and its owner group, and returns an error
         /// instead of throwing.
         /// </summary>
-        Result<Unit, PipeTrustException> TryTrust(int foreignProcessId, SecurityIdentifier foreignOwnerGroup, byte[] foreignPublicKey);
+        Result<Unit, PipeTrustException> TryTrust(int foreignProcessId, SecurityIdentifier foreignOwnerGroup, byte[]? publicKey = null);
         /// <summary>
         /// The key is lent for the callback only; don't keep it past the call.
         /// </summary>

@@ -308,17 +308,7 @@ namespace BrareVan.Communication.Pipes.Factory
             // One instance, 256-byte buffers, and access only for the group SID seen on the public
             // pipe, so other accounts cannot take the mirror.
             using var streamMirror = new PipeServerStream(
-                NamedPipeServerStreamConstructors.New(
-                    (string)nameMirror,
-                    PipeDirection.InOut,
-                    1,
-                    PipeTransmissionMode.Byte,
-                    PipeOptions.Asynchronous,
-                    256,
-                    256,
-                    new PipeSecurity().WithAllowReadWrite(streamPublic.GetGroupSid()),
-                    HandleInheritability.None,
-                    0),
+                AccessControlledCreateServerStream.New((string)nameMirror, 1, [streamPublic.GetGroupSid()]),
                 (string)nameMirror);
 
             if (stoppingToken.IsCancellationRequested)

@@ -40,7 +40,8 @@ public static class PipeFactory
     private static ReadWriteAndStorage GetReadWriteAndStorage()
     {
         var certificateHashStorage = new CertificateHashStorage();
-        var defaultProcessTrust = new DefaultProcessTrust(certificateHashStorage);
+        // Off Windows the same-user stand-in replaces the signature-based trust.
+        PipeTypes.Trust.IProcessTrust defaultProcessTrust = OperatingSystem.IsWindows() ? new DefaultProcessTrust(certificateHashStorage) : new SameUserProcessTrust();
         var secureKeyStorage = new SecureKeyStorage(defaultProcessTrust);
         // The same DefaultProcessTrust instance serves as both ProcessTrust and ProcessInfo, so
         // trust decisions and reported process info never diverge.
@@ -49,7 +50,7 @@ public static class PipeFactory
             PrivateReadWrite: new PrivateReadWrite(secureKeyStorage, new SodiumMessageCipher()),
             CertHashStorage: certificateHashStorage,
             ProcessTrust: defaultProcessTrust,
-            ProcessInfo: defaultProcessTrust,
+            ProcessInfo: (PipeTypes.Trust.IProcessInfo)defaultProcessTrust,
             KeyStorage: secureKeyStorage);
     }
 

@@ -136,8 +136,9 @@ internal class ServerPipeConnect : IPipeConnect
             },
             i => i);
         // The null check on the SID covers the success path that yields no SID. errorMirror is
-        // None in that case, so the returned error carries ConnectError.None.
-        if (!errorMirror.IsNone || foreignOwnerGroup is null)
+        // None in that case, so the returned error carries ConnectError.None. Only on Windows:
+        // Unix sockets have no group SID.
+        if (!errorMirror.IsNone || (foreignOwnerGroup is null && OperatingSystem.IsWindows()))
         {
             PipeTrace.Log.ServerConnectStop(errorMirror.Error);
             return errorMirror;

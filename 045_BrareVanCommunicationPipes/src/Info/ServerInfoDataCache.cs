@@ -1,5 +1,5 @@
 using Microsoft.Extensions.Logging;
-using BrareVan.Common.ErrorDrain.Types;
+using BrareVan.ErrorDrain.Types;
 using BrareVan.Communication.Pipes.Cancellation;
 using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Factory;
@@ -74,7 +74,7 @@ public class ServerInfoDataCache : IServerInfoDataCache
         var result = await _pool
             .FetchServerInfo(pipeName, cts.Token)
             .ConfigureAwait(false);
-        return result.SelectError(err =>
+        return result.SelectError<Exception>(err =>
         {
             // Checks the caller's token, not the linked one, so a fetch-timeout error is still
             // logged but a caller cancellation is not.

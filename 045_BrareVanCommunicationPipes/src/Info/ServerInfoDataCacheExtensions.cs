@@ -1,4 +1,4 @@
-using BrareVan.Common.ErrorDrain.Types;
+using BrareVan.ErrorDrain.Types;
 using System.Threading.Tasks;
 using System.Threading;
 

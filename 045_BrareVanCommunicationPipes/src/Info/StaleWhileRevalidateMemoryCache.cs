@@ -141,7 +141,7 @@ namespace BrareVan.Communication.Pipes.Info
                 var policy = new CacheItemPolicy
                 {
                     AbsoluteExpiration = new DateTimeOffset(staleUtil),
-                    RemovedCallback = _ => _locks.TryRemove(key, out _),
+                    RemovedCallback = args => _locks.TryRemove(key, out _),
                 };
                 // Set replaces any previous entry for the key.
                 _cache.Set(key, new CacheEntry<T>(value, freshUtil), policy);

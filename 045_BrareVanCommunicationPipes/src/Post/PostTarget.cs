@@ -11,7 +11,7 @@ namespace BrareVan.Communication.Pipes.Post;
 /// <summary>
 ///     Provides functionality for managing post handlers.
 /// </summary>
-public sealed class PostTarget : IPostTarget
+public sealed class PostTarget : IPostTarget, IServeRequest<IpcRequest, IpcResponse>, IProvideServerInfo
 {
     private readonly ConcurrentDictionary<TypeInformation, PostHandler> _typeTargets = new();
     private readonly ILogger<PostTarget> _logger;

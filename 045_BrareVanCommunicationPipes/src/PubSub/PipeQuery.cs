@@ -1,7 +1,6 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.Pipes.Common;
 using BrareVan.Communication.Pipes.Info;
-using BrareVan.Communication.Pipes.Logging;
 using BrareVan.Communication.Pipes.Post;
 using BrareVan.Communication.Pipes.Server;
 using BrareVan.Communication.Pipes.Trace;
@@ -374,7 +373,7 @@ public sealed class PipeQuery : IQuery
                                 e.GetType().GetReadableName() + ": " + e.Message,
                                 e.StackTrace ?? new StackTrace(1).ToString(),
                                 e.GetInfo(),
-                                MethodCallInfo.FromException(e)
+                                MethodCallInfo.FromException(e, false)
                             );
 
                             Result<Unit, PipeError> resultTuple2 =

@@ -8,7 +8,7 @@ namespace BrareVan.Communication.Pipes.Server;
 /// </summary>
 public sealed class PipeServerSettings
 {
-    public PipePublicName? ServerNamePublic { get; set; }
+    public PipePublicName ServerNamePublic { get; set; }
 
     /// <summary>
     /// Empty means PipeAllow falls back to its default accounts.

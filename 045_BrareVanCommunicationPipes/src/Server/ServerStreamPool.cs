@@ -87,7 +87,7 @@ public class ServerStreamPool : IServerStreamPool
             _processInfo.GetLogInfo(Environment.ProcessId),
             _processInfo.GetTrustInfo()
         );
-        var allowed = _pipeAllow.GetAllowedReadWrite();
+        var allowed = OperatingSystem.IsWindows() ? _pipeAllow.GetAllowedReadWrite() : [];
         var myRandomNameServer = new SodiumGetRandomName();
         var createServer = new AccessControlledCreateServerStream(allowed);
         IPipeConnect server = new ServerPipeConnect(

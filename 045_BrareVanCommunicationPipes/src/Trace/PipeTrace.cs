@@ -460,8 +460,8 @@ internal sealed class PipeTrace : EventSource
     [Event(53,
         Level = EventLevel.Verbose,
         Keywords = Keywords.WriteReadServe)]
-    internal void PipeDrainStop(int pipeID, int exceptionTypeHash) =>
-        WriteEvent(53, pipeID, exceptionTypeHash);
+    internal void PipeDrainStop(int pipeID, int typeHash) =>
+        WriteEvent(53, pipeID, typeHash);
 
     /// <summary>
     /// payloadSize is an int, so sizes above int.MaxValue cannot be reported here.
@@ -767,8 +767,8 @@ internal sealed class PipeTrace : EventSource
         Version = 1,
         Level = EventLevel.Informational,
         Keywords = Keywords.HigherLevel | Keywords.Server | Keywords.Command)]
-    internal void CommandTargetServeStop(Guid requestID, int typeHash, int exceptionTypeHash) =>
-        WriteEvent(123, requestID, typeHash, exceptionTypeHash);
+    internal void CommandTargetServeStop(Guid requestID, int typeHash, int result) =>
+        WriteEvent(123, requestID, typeHash, result);
 
     [Event(124,
         Version = 1,
@@ -882,8 +882,8 @@ internal sealed class PipeTrace : EventSource
     [Event(175,
         Level = EventLevel.Informational,
         Keywords = Keywords.HigherLevel | Keywords.Server | Keywords.Query)]
-    internal void QueryTargetServeStop(int typeHash, int exceptionTypeHash, Guid requestID) =>
-        WriteEvent(175, typeHash, exceptionTypeHash, requestID);
+    internal void QueryTargetServeStop(int typeHash, int result, Guid requestID) =>
+        WriteEvent(175, typeHash, result, requestID);
 
     /// <summary>
     /// This is tagged only with Handshake, so a listener filtering on the Error keyword alone does

@@ -1,0 +1,9 @@
+namespace LorbeRel.Service.Contracts.TPLiteDnsRequestTracer.TpLiteBlockedDnsRequestTracing;
+
+public sealed record StartListener;
+
+public sealed record StopListener;
+
+public sealed record IsListenerRunning;
+
+public sealed record TpLiteBlockedDnsRequestListenerStatus(bool IsRunning);
