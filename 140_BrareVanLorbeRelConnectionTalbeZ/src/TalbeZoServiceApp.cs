@@ -13,6 +13,8 @@ internal sealed class TalbeZoServiceApp : IService
 {
     private IHostApplicationLifetime? _lifetime;
 
+    public event EventHandler? RequestRestart;
+
     public async Task<int> RunAsync(string[] arguments)
     {
         // Must run before the host is built, because UseSerilog picks up the static Log.Logger set

@@ -24,7 +24,7 @@ internal static class Program
     // https://learn.microsoft.com/en-us/windows/win32/dlls/dynamic-link-library-search-order#factors-that-affect-searching
     private static void ConfigureDllPaths()
     {
-        WinApi.SetDefaultDllDirectories(DefaultDllDirectories.System32 | DefaultDllDirectories.UserDirs);
+        WinApi.SetDefaultDllDirectories(DefaultDllDirectories.LOAD_LIBRARY_SEARCH_SYSTEM32 | DefaultDllDirectories.LOAD_LIBRARY_SEARCH_USER_DIRS);
         
         // Passing null restores the standard DLL search order, dropping any directory added
         // earlier.

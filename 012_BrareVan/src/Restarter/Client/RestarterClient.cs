@@ -8,7 +8,8 @@ namespace Restarter.Client;
 
 public class RestarterClient : IAppRestarter, IServiceRestarter
 {
-    private const string ExecutableName = "lorberel-restarter.exe";
+    // Off Windows the restarter's executable has no extension.
+    private static readonly string ExecutableName = OperatingSystem.IsWindows() ? "lorberel-restarter.exe" : "lorberel-restarter";
     private const string ExeExtensions = ".exe";
     private static readonly TimeSpan _timeout = TimeSpan.FromSeconds(35);
 

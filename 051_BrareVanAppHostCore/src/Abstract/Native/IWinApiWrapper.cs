@@ -15,5 +15,5 @@ internal interface IWinApiWrapper
 
     bool RemoveDllDirectory(nint directoryCookie);
 
-    void ResetDllLoadPath(string libraryPath);
+    void ResetDllLoadPath(string? libraryPath);
 }

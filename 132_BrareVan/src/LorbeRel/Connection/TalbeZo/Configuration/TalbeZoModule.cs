@@ -1,5 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using BrareVan.TalbeZo.API.Wrapper;
+using BrareVan.TalbeZo.Stubs;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 
 namespace BrareVan.LorbeRel.Connection.TalbeZo.Configuration;
@@ -12,7 +13,8 @@ public static class TalbeZoModule
         // one instance; registering it twice would split its lock and state.
         return services
             .AddSingleton<ITalbeZoServiceConfigurator, TalbeZoServiceConfigurator>()
-            .AddSingleton<ITalbeZoWrapper, TalbeZoWrapper>()
+            // talbezocontrol.dll exists only on Windows; elsewhere its stand-in is used.
+            .AddSingleton<ITalbeZoWrapper>(_ => OperatingSystem.IsWindows() ? new TalbeZoWrapper() : new TalbeZoStandIn())
             .AddSingleton<TalbeZoServiceController>()
             .AddSingleton<ITalbeZoServiceController>(x => x.GetRequiredService<TalbeZoServiceController>())
             .AddSingleton<IBeforeStartup>(x => x.GetRequiredService<TalbeZoServiceController>());
