@@ -21,13 +21,32 @@ public sealed class SecureByteArray : IDisposable
     private readonly byte[] _decryptedBuffer;
 
     [DllImport("kernel32.dll", EntryPoint = "RtlZeroMemory")]
-    private static extern void RtlZeroMemory(IntPtr ptr, UIntPtr cnt);
+    private static extern void RtlZeroMemoryWin(IntPtr ptr, UIntPtr cnt);
 
     [DllImport("kernel32.dll", EntryPoint = "VirtualLock")]
-    private static extern bool VirtualLock(IntPtr lpAddress, UIntPtr dwSize);
+    private static extern bool VirtualLockWin(IntPtr lpAddress, UIntPtr dwSize);
 
     [DllImport("kernel32.dll", EntryPoint = "VirtualUnlock")]
-    private static extern bool VirtualUnlock(IntPtr lpAddress, UIntPtr dwSize);
+    private static extern bool VirtualUnlockWin(IntPtr lpAddress, UIntPtr dwSize);
+
+    // Off Windows the libc counterparts do the same.
+    [DllImport("libc", EntryPoint = "explicit_bzero")]
+    private static extern void ZeroLibc(IntPtr ptr, UIntPtr cnt);
+
+    [DllImport("libc", EntryPoint = "mlock")]
+    private static extern int LockLibc(IntPtr ptr, UIntPtr cnt);
+
+    [DllImport("libc", EntryPoint = "munlock")]
+    private static extern int UnlockLibc(IntPtr ptr, UIntPtr cnt);
+
+    private static void RtlZeroMemory(IntPtr ptr, UIntPtr cnt)
+    {
+        if (OperatingSystem.IsWindows()) RtlZeroMemoryWin(ptr, cnt); else ZeroLibc(ptr, cnt);
+    }
+
+    private static bool VirtualLock(IntPtr ptr, UIntPtr cnt) => OperatingSystem.IsWindows() ? VirtualLockWin(ptr, cnt) : LockLibc(ptr, cnt) == 0;
+
+    private static bool VirtualUnlock(IntPtr ptr, UIntPtr cnt) => OperatingSystem.IsWindows() ? VirtualUnlockWin(ptr, cnt) : UnlockLibc(ptr, cnt) == 0;
 
     // Internal buffer containing raw (unencrypted) data
     public byte[] Buffer => _decryptedBuffer;
@@ -52,7 +71,7 @@ public sealed class SecureByteArray : IDisposable
         byte[] entropy,
         DataProtectionScope scope = DefaultDataProtectionScope,
         bool lockMemory = true)
-        : this(ProtectedData.Unprotect(protectedData, entropy, scope), lockMemory) {}
+        : this(OperatingSystem.IsWindows() ? ProtectedData.Unprotect(protectedData, entropy, scope) : Internal.ProcessDataProtection.Unprotect(protectedData, entropy), lockMemory) {}
 
     /// <summary>
     /// Creates new secure byte array.

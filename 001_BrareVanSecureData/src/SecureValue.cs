@@ -35,7 +35,7 @@ public class SecureValue : IDisposable
         // Gives each instance a fresh 16-byte entropy. Unprotect needs this exact array, so
         // zeroing it makes the secret unrecoverable.
         _entropy = Guid.NewGuid().ToByteArray();
-        _secret = ProtectedData.Protect(value, _entropy, dpScope);
+        _secret = OperatingSystem.IsWindows() ? ProtectedData.Protect(value, _entropy, dpScope) : Internal.ProcessDataProtection.Protect(value, _entropy);
     }
 
     /// <summary>

@@ -36,9 +36,6 @@ internal sealed partial class RetryingHandlerInvoker : IHandlerInvoker
             try
             {
                 await _invoker.Invoke(handler, openGenericHandlerType, message, ct).ConfigureAwait(false);
-                // The delay follows only a successful call; if cancellation arrives during it, the
-                // catch logs it and the handler is run again.
-                await Task.Delay(_retryConfiguration.Delay, ct).ConfigureAwait(false);
                 return;
             }
             catch (Exception ex)
@@ -47,6 +44,12 @@ internal sealed partial class RetryingHandlerInvoker : IHandlerInvoker
             }
 
             attempt++;
+
+            // The delay goes between attempts (none after the last one).
+            if (attempt <= _retryConfiguration.Retries + 1)
+            {
+                await Task.Delay(_retryConfiguration.Delay, ct).ConfigureAwait(false);
+            }
         }
         // After the last failure the error is logged and not rethrown, so callers see success.
         LogRetryAttemptsExhausted();

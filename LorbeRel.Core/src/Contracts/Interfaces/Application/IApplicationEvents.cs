@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Contracts.Interfaces.Application;
+
+public interface IApplicationEvents
+{
+    event EventHandler ShutdownStarted;
+}

@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Contracts.Interfaces.Startup;
+
+public interface IBeforeDisplayRootView : IAppEvent
+{
+    Task OnBeforeDisplayRootView();
+}

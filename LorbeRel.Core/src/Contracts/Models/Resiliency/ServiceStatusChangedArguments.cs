@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Contracts.Models.Resiliency;
+
+public class ServiceStatusChangedArguments(ServiceStatus status)
+{
+    public ServiceStatus Status { get; } = status;
+}

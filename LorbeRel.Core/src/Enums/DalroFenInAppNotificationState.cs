@@ -1,0 +1,11 @@
+namespace LorbeRel.Core.Enums;
+
+public enum DalroFenInAppNotificationState
+{
+    None,
+    Success,
+    Warning,
+    Error,
+    FilesReceivedFrom,
+    RejectedByMeFilesReceived
+}

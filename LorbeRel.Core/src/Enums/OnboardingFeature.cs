@@ -1,0 +1,5 @@
+namespace LorbeRel.Core.Enums;
+
+public enum OnboardingFeature
+{
+}

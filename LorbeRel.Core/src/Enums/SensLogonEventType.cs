@@ -1,0 +1,12 @@
+namespace LorbeRel.Core.Enums;
+
+public enum SensLogonEventType
+{
+    Logon,
+    Logoff,
+    PostShell,
+    RemoteConnect,
+    SessionDisconnect,
+    SessionReconnect,
+    SessionUnlock
+}

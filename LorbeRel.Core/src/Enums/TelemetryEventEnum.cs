@@ -1,0 +1,7 @@
+namespace LorbeRel.Core.Enums;
+
+public enum TelemetryEventEnum
+{
+    FileTransfersSendFilesButtonClicked,
+    FileTransfersSendFolderButtonClicked
+}

@@ -1,0 +1,36 @@
+namespace LorbeRel.Core.Enums;
+
+public enum UIAnalyticItemType
+{
+    Action,
+    AlertBox,
+    BUTTON,
+    Button,
+    ButtonClick,
+    CancelInvitePromptScreenView,
+    ChangeTab,
+    Click,
+    DigitalFootprintAlertNotification,
+    DigitalFootprintNotificationClick,
+    ExternalLinkButton,
+    Feature,
+    FeatureTab,
+    Info,
+    Link,
+    LinkButton,
+    LinkClick,
+    Notification,
+    PopUp,
+    Popup,
+    Prompt,
+    Screen,
+    Show,
+    TAB,
+    TOGGLE,
+    Tab,
+    TabBarItem,
+    Toggle,
+    Tray,
+    Web,
+    Window
+}

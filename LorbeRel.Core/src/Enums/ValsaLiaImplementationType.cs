@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Enums;
+
+public enum ValsaLiaImplementationType
+{
+    Libtelio
+}

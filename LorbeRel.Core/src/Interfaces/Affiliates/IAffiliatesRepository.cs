@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.Affiliates;
+
+public interface IAffiliatesRepository
+{
+    bool IsMeshnetBuild { get; }
+}

@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.AutoConnect;
+
+public interface IAutoConnectSettingManager
+{
+    Task SuspendAutoConnectOnManualDisconnect();
+}

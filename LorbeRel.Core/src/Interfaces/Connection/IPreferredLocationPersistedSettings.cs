@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.Connection;
+
+public interface IPreferredLocationPersistedSettings
+{
+    Task<bool> GetIsFastestChosenForPreferredLocation();
+}

@@ -1,0 +1,8 @@
+namespace LorbeRel.Core.Interfaces.DedicatedServer;
+
+public interface IUserDedicatedServerFacade
+{
+    bool IsDedicatedServerSubscriptionAvailable();
+
+    bool HasConnectableServer();
+}

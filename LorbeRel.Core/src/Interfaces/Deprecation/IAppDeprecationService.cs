@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.Deprecation;
+
+public interface IAppDeprecationService
+{
+    Task<bool> DeprecationCheck();
+}

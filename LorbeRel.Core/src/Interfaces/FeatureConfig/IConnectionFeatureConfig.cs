@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.FeatureConfig;
+
+public interface IConnectionFeatureConfig
+{
+    Task<bool> IsTcpCompatibleWithThreatProtection(CancellationToken ct = default);
+}

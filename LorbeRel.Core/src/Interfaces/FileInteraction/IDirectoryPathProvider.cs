@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.FileInteraction;
+
+public interface IDirectoryPathProvider
+{
+    string GetProgramDataPath();
+}

@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.Files;
+
+public interface IFileIO
+{
+    bool Exists(string path);
+}

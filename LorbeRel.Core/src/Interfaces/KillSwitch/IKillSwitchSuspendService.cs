@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.KillSwitch;
+
+public interface IKillSwitchSuspendService
+{
+    Task PauseForNextDisconnect();
+}

@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.LeapOnboarding;
+
+public interface IUserOnboardingStateProvider
+{
+    bool IsCurrentUserOnboarded();
+}

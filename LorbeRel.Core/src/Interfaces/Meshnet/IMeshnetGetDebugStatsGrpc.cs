@@ -1,0 +1,8 @@
+using LorbeRel.Core.Models.Meshnet;
+
+namespace LorbeRel.Core.Interfaces.Meshnet;
+
+public interface IMeshnetGetDebugStatsGrpc
+{
+    Task<MeshnetDebugStats> ServiceValues();
+}

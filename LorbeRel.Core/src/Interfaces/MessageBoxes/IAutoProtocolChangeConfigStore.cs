@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.MessageBoxes;
+
+public interface IAutoProtocolChangeConfigStore
+{
+    Task SetDialogShown(bool shown);
+}

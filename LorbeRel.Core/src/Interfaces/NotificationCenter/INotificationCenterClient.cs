@@ -1,0 +1,10 @@
+namespace LorbeRel.Core.Interfaces.NotificationCenter;
+
+public interface INotificationCenterClient
+{
+    Task ConnectMqtt();
+
+    Task DisconnectMqtt();
+
+    Task TryRevokeToken();
+}

@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.NotificationCenter;
+
+public interface INotificationCenterPeriodicTaskDurationProvider
+{
+    TimeSpan GetPeriodicTaskDuration();
+}

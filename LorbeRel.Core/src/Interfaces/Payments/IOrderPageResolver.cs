@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.Payments;
+
+public interface IOrderPageResolver
+{
+    Task<Uri> GetUpdatedOrderPageUrl(Uri orderPageUrl);
+}

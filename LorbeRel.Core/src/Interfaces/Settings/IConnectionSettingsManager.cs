@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.Settings;
+
+public interface IConnectionSettingsManager
+{
+    Task SetPostQuantumCryptographyEnabled(bool enabled);
+}

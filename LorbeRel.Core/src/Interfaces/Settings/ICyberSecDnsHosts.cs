@@ -1,0 +1,5 @@
+namespace LorbeRel.Core.Interfaces.Settings;
+
+public interface ICyberSecDnsHosts : IDnsHosts
+{
+}

@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.Settings;
+
+public interface ICyberSecManager
+{
+    bool IsEnabled { get; }
+}

@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.Settings;
+
+public interface IDiagnosticsLauncher
+{
+    void Start();
+}

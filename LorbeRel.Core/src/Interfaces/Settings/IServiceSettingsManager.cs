@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.Settings;
+
+public interface IServiceSettingsManager
+{
+    void SetMeshnetWindowsMultiUserTurnOffEnabled(bool meshnetWindowsMultiUserTurnOffEnabled);
+}

@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.Settings;
+
+public interface ISessionLimitHelpGuideLauncher
+{
+    Task OpenAfterDisconnecting(CancellationToken ct);
+}

@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.Settings;
+
+public interface ISettingsSave
+{
+    Task Update(string userName, string key, string value);
+}

@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Interfaces.WindowsRegistry;
+
+public interface IWindowsUserRepository
+{
+    IEnumerable<string> GetAllWindowsUsersSIDs();
+}

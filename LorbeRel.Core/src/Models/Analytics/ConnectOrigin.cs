@@ -1,0 +1,38 @@
+namespace LorbeRel.Core.Models.Analytics;
+
+public enum ConnectOrigin
+{
+    Unknown,
+    QuickConnect,
+    QuickConnectSidePanel,
+    DashboardButton,
+    AutoConnect,
+    AutoReconnect,
+    UiReconnect,
+    ENSReconnect,
+    ConnectionErrorDetected,
+    AlwaysOnAutoConnectIdleTimeout,
+    CategoryAppPanel,
+    CategoryDashboard,
+    CategorySidePanel,
+    CountryAppPanel,
+    CountryDashboard,
+    CountrySidePanel,
+    CommandLineConnect,
+    CommandLineQuickConnect,
+    ConnectFromOnboarding,
+    ConnectViaIcon,
+    ConnectViaSearch,
+    ConnectViaSearchDashboard,
+    FeatureOnboardedToggle,
+    GlsTimerDeactivated,
+    JumpListConnect,
+    JumpListQuickConnect,
+    Meshnet,
+    MeshnetConnectDevice,
+    MeshnetConnectDeviceDefaultGateway,
+    RecentConnectDashboard,
+    RecentConnectSidePanel,
+    RecentConnectsViaMap,
+    TPLite
+}

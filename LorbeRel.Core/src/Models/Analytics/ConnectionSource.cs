@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Models.Analytics;
+
+public enum ConnectionSource
+{
+    PinClick
+}

@@ -1,0 +1,7 @@
+namespace LorbeRel.Core.Models.Analytics;
+
+public enum RetryAnalytic
+{
+    InitialNoNet,
+    HintingOnNoNet
+}

@@ -1,0 +1,8 @@
+namespace LorbeRel.Core.Models.Application;
+
+public enum SystemPowerModes
+{
+    Resume,
+    Suspend,
+    EnteredStandby
+}

@@ -1,0 +1,3 @@
+namespace LorbeRel.Core.Models.Geo;
+
+public record Coordinates(double Latitude, double Longitude);

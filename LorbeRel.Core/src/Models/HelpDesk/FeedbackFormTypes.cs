@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Models.HelpDesk;
+
+public enum FeedbackFormTypes
+{
+    Threatprotection
+}

@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Models.IP;
+
+public class IpInfo
+{
+    public string? CountryCode { get; set; }
+}

@@ -1,0 +1,3 @@
+namespace LorbeRel.Core.Models.InAppNotifications;
+
+public record ShowDeepScanNotification;

@@ -1,0 +1,5 @@
+namespace LorbeRel.Core.Models.Notifications.Connection;
+
+public class AutoConnectOnTrustedWifiDisconnectNotification : Event
+{
+}

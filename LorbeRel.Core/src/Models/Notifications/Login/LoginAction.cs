@@ -1,0 +1,8 @@
+namespace LorbeRel.Core.Models.Notifications.Login;
+
+public enum LoginAction
+{
+    None,
+    Login,
+    SignUp
+}

@@ -1,0 +1,5 @@
+namespace LorbeRel.Core.Models.Notifications.Login;
+
+public class ValidateUserAuthenticationTokenMessagingBusEvent : Event
+{
+}

@@ -1,0 +1,5 @@
+namespace LorbeRel.Core.Models.Notifications.Meshnet.ConnectToDevice;
+
+public class MeshnetConnectionToDeviceCancelNotification : Event
+{
+}

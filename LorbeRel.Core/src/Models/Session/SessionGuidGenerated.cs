@@ -1,0 +1,3 @@
+namespace LorbeRel.Core.Models.Session;
+
+public record SessionGuidGenerated(bool IsConnection);

@@ -1,0 +1,3 @@
+namespace LorbeRel.Core.Models.Session;
+
+public record SessionValues(Guid ConnectionId, Guid ConnectionFlowId);

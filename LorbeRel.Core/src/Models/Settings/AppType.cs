@@ -1,0 +1,11 @@
+namespace LorbeRel.Core.Models.Settings;
+
+public enum AppType
+{
+    Unset,
+    Executable,
+    Service,
+    WindowsApp,
+    WindowsAppx,
+    MeshnetQuickLauncher
+}

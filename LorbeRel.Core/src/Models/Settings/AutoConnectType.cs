@@ -1,0 +1,7 @@
+namespace LorbeRel.Core.Models.Settings;
+
+public enum AutoConnectType
+{
+    Off,
+    OnUntrustedWifi
+}

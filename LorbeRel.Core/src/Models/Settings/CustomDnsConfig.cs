@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Models.Settings;
+
+public class CustomDnsConfig
+{
+    public bool IsEnabled { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Models.Settings;
+
+public interface ISplitTunnelingConfigFacade
+{
+    Task<bool> GetIsEnabled();
+}

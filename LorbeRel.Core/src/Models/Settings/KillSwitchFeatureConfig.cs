@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Models.Settings;
+
+public class KillSwitchFeatureConfig
+{
+    public bool IsPersistentKillSwitchAvailable { get; set; }
+}

@@ -1,0 +1,18 @@
+namespace LorbeRel.Core.Models.Settings;
+
+public class SharedFeatureConfig
+{
+    public bool FileSharingChangeDownloadsLocationEnabled { get; set; }
+
+    public bool MeshnetLocalNetworkAccess { get; set; }
+
+    public bool MeshnetMultiUserPreventionEnabled { get; set; }
+
+    public bool NatEnabled { get; set; }
+
+    public bool ReportFendatoErrors { get; set; }
+
+    public bool UseSelsaLor { get; set; }
+
+    public bool VpnConnectionDropFailsafeEnabled { get; set; }
+}

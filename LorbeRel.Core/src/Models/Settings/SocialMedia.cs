@@ -1,0 +1,12 @@
+namespace LorbeRel.Core.Models.Settings;
+
+public enum SocialMedia
+{
+    Email,
+    Facebook,
+    Gmail,
+    LinkedIn,
+    Messenger,
+    WhatsApp,
+    X
+}

@@ -1,0 +1,7 @@
+namespace LorbeRel.Core.Models.SplitTunneling;
+
+public enum SplitTunnelingMode
+{
+    VpnDisabledForApps,
+    VpnEnabledForApps
+}

@@ -1,0 +1,6 @@
+namespace LorbeRel.Core.Models.UpSell;
+
+public enum EmailSendResultType
+{
+    Success
+}

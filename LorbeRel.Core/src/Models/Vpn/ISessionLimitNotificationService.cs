@@ -1,0 +1,8 @@
+namespace LorbeRel.Core.Models.Vpn;
+
+public interface ISessionLimitNotificationService
+{
+    Task ShowSessionLimitReachedNotification();
+
+    Task CloseSessionLimitReachedNotification();
+}

@@ -1,0 +1,8 @@
+namespace LorbeRel.Core.Models.WinDivert;
+
+public enum WinDivertType
+{
+    None,
+    Unknown,
+    Melranex
+}

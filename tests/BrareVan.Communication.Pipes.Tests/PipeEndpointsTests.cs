@@ -1,0 +1,85 @@
+using Microsoft.Extensions.DependencyInjection;
+using BrareVan.Communication.Pipes.Client;
+using BrareVan.Communication.Pipes.Encryption;
+using BrareVan.Communication.Pipes.PubSub;
+using BrareVan.Communication.Pipes.Server;
+
+namespace BrareVan.Communication.Pipes.Tests;
+
+public record DoIt(int X);
+public record Ask(int N);
+public record Answer(int N);
+public record Happened(string What);
+
+/// <summary>
+/// Two endpoints (each a container as a process would build it) talking over real pipes; they share
+/// one key storage because they share this process.
+/// </summary>
+public class PipeEndpointsTests
+{
+    private static readonly string Prefix = $"brarevan\\test\\{Guid.NewGuid():N}\\";
+    private IKeyStorage _keys = null!;
+    private CancellationTokenSource _stop = null!;
+
+    [SetUp]
+    public void SetUp()
+    {
+        _keys = new SecureKeyStorage(new SameUserProcessTrust());
+        _stop = new CancellationTokenSource();
+    }
+
+    [TearDown]
+    public void TearDown() => _stop.Cancel();
+
+    private ServiceProvider Endpoint(string name, string observed) => new ServiceCollection()
+        .AddLogging()
+        .AddPipeDefaultTrust()
+        .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(Prefix + name) },
+            new PipeClientSettings { PipeNamesObserved = [new PipePublicName(Prefix + observed)] })
+        .AddSingleton(_keys)
+        .BuildServiceProvider();
+
+    [Test]
+    public async Task Client_ReachesServer_WithCommandQueryAndEvent()
+    {
+        var server = Endpoint("server", "client");
+        var client = Endpoint("client", "server");
+        var commanded = new TaskCompletionSource<int>();
+        var received = new TaskCompletionSource<string>();
+        server.GetRequiredService<ICommandTarget>().Add<DoIt>((c, _) => Task.FromResult(commanded.TrySetResult(c.X)));
+        server.GetRequiredService<IQuery>().TryRegister<Ask, Answer>(a => Task.FromResult<Answer?>(new Answer(a.N * 2)));
+        client.GetRequiredService<IEventTarget>().Subscribe<Happened>(e => Task.FromResult(received.TrySetResult(e.What)));
+        await server.GetRequiredService<PipeHost>().Start(_stop.Token);
+        await client.GetRequiredService<PipeHost>().Start(_stop.Token);
+
+        await client.GetRequiredService<ICommandSource>().Command(new DoIt(7), e => e.LastException);
+        var answer = await client.GetRequiredService<IQuery>().Query<Ask, Answer>(new Ask(21), e => e.LastException);
+        await server.GetRequiredService<IEventSource>().Publish(new Happened("done"), e => e.LastException);
+
+        Assert.That(await commanded.Task.WaitAsync(TimeSpan.FromSeconds(5)), Is.EqualTo(7));
+        Assert.That(answer!.N, Is.EqualTo(42));
+        Assert.That(await received.Task.WaitAsync(TimeSpan.FromSeconds(5)), Is.EqualTo("done"));
+    }
+
+    [Test]
+    public void Command_WithNoServer_Throws()
+    {
+        var client = Endpoint("lonely", "nobody");
+
+        Assert.ThrowsAsync(Is.InstanceOf<Exception>(), () => client.GetRequiredService<ICommandSource>().Command(new DoIt(1), e => e.LastException));
+    }
+
+    [Test]
+    public async Task Query_AnsweredTooLate_TimesOut()
+    {
+        var server = Endpoint("slow", "asker");
+        var client = Endpoint("asker", "slow");
+        server.GetRequiredService<IQuery>().TryRegister<Ask, Answer>(async a => { await Task.Delay(2000); return new Answer(a.N); });
+        await server.GetRequiredService<PipeHost>().Start(_stop.Token);
+        await client.GetRequiredService<PipeHost>().Start(_stop.Token);
+
+        Assert.That(() => client.GetRequiredService<IQuery>()
+                .Query<Ask, Answer>(new Ask(1), e => e.LastException, new QueryOptions(TimeSpan.FromMilliseconds(300))),
+            Throws.TypeOf<PipeInvalidOperationException>().With.Message.StartsWith("Stopped waiting"));
+    }
+}
