@@ -28,6 +28,8 @@ namespace BrareVan.Liberation.CredentialManager.Credential
         /// </summary>
         public Credential? Get(string name)
         {
+            if (!OperatingSystem.IsWindows()) return InMemoryCredentialManager.Instance.Get(name);
+
             SafeCredHandler? nativeCredential = null;
             // Starts zeroed so that the finally block zeroes a length of 0 when nothing was read.
             CREDENTIAL netCredential = new CREDENTIAL();
@@ -97,6 +99,8 @@ namespace BrareVan.Liberation.CredentialManager.Credential
                 throw new ArgumentNullException(nameof(credential));
             }
 
+            if (!OperatingSystem.IsWindows()) return InMemoryCredentialManager.Instance.Save(name, userName, credential);
+
             // The blob size counts bytes without the terminator, so "abc" gives 6.
             CREDENTIAL winCredential = new CREDENTIAL
             {
@@ -126,6 +130,8 @@ namespace BrareVan.Liberation.CredentialManager.Credential
 
         public CredentialOperationResult Delete(string name)
         {
+            if (!OperatingSystem.IsWindows()) return InMemoryCredentialManager.Instance.Delete(name);
+
             bool result = Native.CredDelete(name, CredentialType.Generic, 0);
             int error = Marshal.GetLastWin32Error();
 

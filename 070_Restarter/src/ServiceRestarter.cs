@@ -1,5 +1,6 @@
 using System.ServiceProcess;
 using Restarter.Models;
+using ServiceControl;
 
 namespace Restarter
 {
@@ -14,10 +15,10 @@ namespace Restarter
         public static int Restart(Arguments args, SimpleLogger logger)
         {
             _logger = logger;
-            ServiceController serviceController;
+            IServiceController serviceController;
             try
             {
-                serviceController = new ServiceController(args.Name);
+                serviceController = ServiceControllers.Open(args.Name);
             }
             catch (Exception ex)
             {
@@ -34,7 +35,7 @@ namespace Restarter
             return ReturnCodes.Ok;
         }
 
-        private static bool TryStopping(ServiceController serviceController, TimeSpan timeSpan)
+        private static bool TryStopping(IServiceController serviceController, TimeSpan timeSpan)
         {
             try
             {
@@ -63,7 +64,7 @@ namespace Restarter
             return true;
         }
 
-        private static bool TryStarting(ServiceController serviceController, TimeSpan timeSpan)
+        private static bool TryStarting(IServiceController serviceController, TimeSpan timeSpan)
         {
             try
             {

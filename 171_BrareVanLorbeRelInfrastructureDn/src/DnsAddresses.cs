@@ -29,7 +29,7 @@ namespace BrareVan.LorbeRel.Infrastructure.Dns
             // Windows servers come first, then the provider's. Every entry must be a literal IP
             // address, or IPAddress.Parse throws. All are queried on port 53.
             return new LookupClient(
-                new WindowsDnsHosts().Addresses(false).Concat(new TalbeZoHosts().Addresses()).Select(
+                new WindowsDnsHosts().Addresses(false).Concat(TalbeZoHosts.Addresses).Select(
                     x => new IPEndPoint(IPAddress.Parse(x), Port)).ToArray());
         }
     }

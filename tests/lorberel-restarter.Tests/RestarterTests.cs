@@ -26,6 +26,26 @@ public class RestarterTests
     }
 
     [Test]
+    public void ServiceMode_StopsAndStartsTheStandInService()
+    {
+        var dir = Directory.CreateTempSubdirectory().FullName;
+        File.WriteAllText(Path.Combine(dir, "services.tsv"), "rr-service\tsleep 1000\n");
+        Environment.SetEnvironmentVariable("LORBEREL_SERVICES", Path.Combine(dir, "services.tsv"));
+        var service = ServiceControl.ServiceControllers.Open("rr-service");
+        service.Start();
+        var pid = File.ReadAllText(Path.Combine(dir, "rr-service.pid"));
+        var log = Path.Combine(dir, "log.txt");
+
+        var code = ServiceRestarter.Restart(new Arguments { Name = "rr-service", IsWindowsService = true, LogPath = log, TimeoutInSeconds = 5 }, new SimpleLogger(log));
+
+        Assert.That(code, Is.EqualTo(ReturnCodes.Ok));
+        Assert.That(service.Status, Is.EqualTo(System.ServiceProcess.ServiceControllerStatus.Running));
+        Assert.That(File.ReadAllText(Path.Combine(dir, "rr-service.pid")), Is.Not.EqualTo(pid));
+        service.Stop();
+        Assert.That(ServiceRestarter.Restart(new Arguments { Name = "no-such-service", LogPath = log, TimeoutInSeconds = 1 }, new SimpleLogger(log)), Is.EqualTo(ReturnCodes.ErrorStoppingProcess));
+    }
+
+    [Test]
     public void Main_ExitCodes()
     {
         var main = typeof(ProcessRestarter).Assembly.EntryPoint!;

@@ -8,4 +8,4 @@ namespace BrareVan.LorbeRel.Infrastructure.States.Entities;
 /// <param name="Value">Actual state value</param>
 /// <param name="TimeStamp">Last update time stamp</param>
 /// <param name="Pid">Process ID of the process last updated this state</param>
-internal record struct StateValueTimed(string Value, DateTime TimeStamp, int Pid);
+internal record StateValueTimed(string Value, DateTime TimeStamp, int Pid);

@@ -21,7 +21,8 @@ internal static class NamedPipesLogic
     {
         // An access control that allows all authenticated users
         // access to an instance of NamedPipeServerStream.
-        var pipeSecurity = GetDefaultSecurity();
+        // Pipe ACLs exist on Windows only; elsewhere the pipe is a plain one.
+        var pipeSecurity = OperatingSystem.IsWindows() ? GetDefaultSecurity() : null;
 
         var connections = new ConcurrentDictionary<NamedPipeServerStream, Task>();
         var previousAcceptTimestamp = 0L;
@@ -166,8 +167,10 @@ internal static class NamedPipesLogic
     /// Zero buffer sizes leave buffering to the system; the pipe carries no data beyond the
     /// disconnect signal.
     /// </summary>
-    private static NamedPipeServerStream CreateNamedPipe(int pid, PipeSecurity pipeSecurity)
-        => NamedPipeServerStreamAcl.Create(
+    private static NamedPipeServerStream CreateNamedPipe(int pid, PipeSecurity? pipeSecurity)
+        => pipeSecurity is null
+            ? new NamedPipeServerStream(FormatPipeName(pid), PipeDirection.InOut, NamedPipeServerStream.MaxAllowedServerInstances, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 0, 0)
+            : NamedPipeServerStreamAcl.Create(
             FormatPipeName(pid),
             PipeDirection.InOut,
             NamedPipeServerStream.MaxAllowedServerInstances,

@@ -1,5 +1,6 @@
 using System;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 
 namespace BrareVan.LorbeRel.PeriodicTasks.Controllers;

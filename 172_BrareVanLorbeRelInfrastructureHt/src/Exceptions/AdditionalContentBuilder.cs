@@ -56,8 +56,8 @@ internal static class AdditionalContentBuilder
         SetData(nameof(stateProperties.HttpRequestDuration), stateProperties.HttpRequestDuration.ToString(), content);
         SetData(nameof(stateProperties.TotalProcessingDuration), stateProperties.TotalProcessingDuration.ToString(), content);
         
-        SetData("Dns.ResolveTime", stateProperties.DnsResolveData.ResolveTime.ToString(), content);
-        SetData("Dns.IsSuccess", stateProperties.DnsResolveData.IsSuccess.ToString(), content);
+        SetData("Dns.ResolveTime", stateProperties.DnsResolveData?.ResolveTime.ToString() ?? NoInfo, content);
+        SetData("Dns.IsSuccess", stateProperties.DnsResolveData?.IsSuccess.ToString() ?? NoInfo, content);
     }
 
     /// <summary>

@@ -5,6 +5,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Extensions.Options;
 using BrareVan.LibNudler;
+using BrareVan.LorbeRel.JalnoTec.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Dns.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Http.Audit;
 using BrareVan.LorbeRel.Infrastructure.Http.Authorization;
@@ -60,6 +61,7 @@ public static class ServiceCollectionExtensions
         // provider registered before this call is kept.
         return services
             .AddDns()
+            .AddJalnoTec()
             .AddDefaultCertificateValidation()
             .AddHeaderSetters()
             .AddPipelineBehaviors()

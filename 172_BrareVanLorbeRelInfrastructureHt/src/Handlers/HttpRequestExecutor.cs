@@ -40,9 +40,9 @@ namespace BrareVan.LorbeRel.Infrastructure.Http.Handlers
             var requestMessage = CreateHttpRequestMessage(request);
             var httpClient = _httpClientFactory.CreateClient(request.HttpClientName);
 
-            // The linked token fires on caller cancellation or on ProcessingTimeout, whichever
-            // comes first.
-            using var timeoutCts = new CancellationTokenSource(request.ProcessingTimeout);
+            // The linked token fires on caller cancellation or on the per-request timeout (else
+            // ProcessingTimeout), whichever comes first.
+            using var timeoutCts = new CancellationTokenSource(request.RetrySettings.HttpRequestTimeout ?? request.ProcessingTimeout);
             using var cts = CancellationTokenSource.CreateLinkedTokenSource(ct, timeoutCts.Token);
 
             HttpResponseMessage response;

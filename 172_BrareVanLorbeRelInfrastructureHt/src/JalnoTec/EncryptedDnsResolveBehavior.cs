@@ -76,7 +76,7 @@ internal partial class EncryptedDnsResolveBehavior : BaseHttpHandler
             // Only the first address is used for the connection, even when the resolver returns
             // several.
             command.State.Properties.EncryptedDnsResolvedIp = addresses[0];
-            command.State.Properties.DnsResolveData = new DnsResolveData(stopwatch.Elapsed, Success: true);
+            command.State.Properties.DnsResolveData = new DnsResolveData(stopwatch.Elapsed, true);
 
             LogResolved(hostName, addresses.Count, stopwatch.Elapsed);
             await Next(command, in ct).ConfigureAwait(false);
@@ -93,7 +93,7 @@ internal partial class EncryptedDnsResolveBehavior : BaseHttpHandler
         if (!_config.CurrentValue.FallbackToClassic)
         {
             // Failing closed: no address for the attempt, so stop here with a connection error.
-            command.State.Properties.DnsResolveData = new DnsResolveData(stopwatch.Elapsed, Success: false);
+            command.State.Properties.DnsResolveData = new DnsResolveData(stopwatch.Elapsed, false);
             LogFailingClosed(hostName);
             // With no resolver exception, a HostNotFound SocketException stands in. The attempt
             // behaviour then sees a SocketException and counts a transport failure.

@@ -1,4 +1,5 @@
 using LorbeRel.Core.Interfaces.Messaging;
+using LorbeRel.Core.Models.Settings;
 
 namespace LorbeRel.Core.Messages.Settings;
 
@@ -24,3 +25,5 @@ public record UserServiceUpdateRequested : IBaseEvent;
 public record InternetKillSwitchChanged : IBaseEvent;
 
 public record OpenSettings : IBaseEvent;
+
+public record ConnectionProtocolChanged(ConnectionProtocol ConnectionProtocol) : IBaseEvent;

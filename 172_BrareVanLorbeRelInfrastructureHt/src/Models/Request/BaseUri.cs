@@ -21,6 +21,11 @@ internal sealed record BaseUri
     public string Subdomain { get; }
 
     /// <summary>
+    /// The host name the request URI is built from.
+    /// </summary>
+    public string Value => HostName;
+
+    /// <summary>
     /// Ip address of the resolved <see cref="HostName"/>.
     /// </summary>
     public IPAddress? IPAddress { get; internal set; }

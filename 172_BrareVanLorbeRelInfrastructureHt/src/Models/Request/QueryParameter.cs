@@ -5,4 +5,4 @@ namespace BrareVan.LorbeRel.Infrastructure.Http.Models.Request;
 /// </summary>
 /// <param name="Name">Query parameter name.</param>
 /// <param name="Value">Query parameter value.</param>
-public sealed record QueryParameter(string Name, string Value);
+public sealed record QueryParameter(string Name, string Value, bool Sanitize = false);

@@ -19,5 +19,10 @@ public enum ErrorType
     NonSuccessResponse,
     InvalidCertificate,
     VpnConnectionStateChanged,
-    UnknownError
+    UnknownError,
+    RequestException,
+    HttpError,
+    ConnectionError,
+    InvalidToken,
+    InvalidCredentials
 }

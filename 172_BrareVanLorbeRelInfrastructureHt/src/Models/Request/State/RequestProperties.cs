@@ -14,5 +14,13 @@ namespace BrareVan.LorbeRel.Infrastructure.Http.Models.Request.State
         public TimeSpan TotalProcessingDuration { get; internal set; }
         public Uri? UsedUrl { get; internal set; }
         public Version? TransferProtocol { get; internal set; }
+        public bool UseEncryptedDns { get; internal set; }
+        [System.Text.Json.Serialization.JsonIgnore] // per attempt only; an IPAddress does not cross the pipe
+        public System.Net.IPAddress? EncryptedDnsResolvedIp { get; internal set; }
+        public bool EncryptedDnsFellBack { get; internal set; }
+        public bool EncryptedDnsFallbackStarted { get; internal set; }
+        public bool EncryptedDnsFallbackAttempted { get; internal set; }
+        /// <summary>A classic fallback was started and has not been attempted yet.</summary>
+        public bool HasPendingEncryptedDnsFallback => EncryptedDnsFallbackStarted && !EncryptedDnsFallbackAttempted;
     }
 }
