@@ -35,8 +35,19 @@ public static class AutofacExtensions
 
         builder.AddFeatures();
         builder.AddBaseServices();
+        builder.AddDriverManagement();
 
-        return builder.AddDriverManagement();
+        // Off Windows the driver with its device service, and the registry, are stand-ins;
+        // registered last, they are the ones resolved.
+        if (!OperatingSystem.IsWindows())
+        {
+            builder.RegisterType<StandInNDivertDriver>()
+                   .As<INDivertWrapper>().As<INDivertInstaller>().As<INDivertServiceManager>()
+                   .SingleInstance();
+            builder.RegisterType<OS.WindowsRegistry.InMemoryRegistryManager>().As<OS.WindowsRegistry.IRegistryManager>().SingleInstance();
+        }
+
+        return builder;
     }
 
     private static void Configure(

@@ -1,3 +1,5 @@
+using BrareVan.Drivers.NDivert.Exceptions;
+using BrareVan.Liberation.OS.Processing;
 using Microsoft.Extensions.Logging;
 using BrareVan.Liberation.PacketDivert.Models;
 using BrareVan.Liberation.PacketDivert.Wrapper;

@@ -23,7 +23,15 @@ namespace BrareVan.Liberation.PacketDivert.Extensions.Autofac
             builder.AddDriverInstaller();
             // One manager is shared across all lifetime scopes.
             builder.RegisterType<PacketDivertManager>().As<IPacketDivertManager>().SingleInstance();
-            builder.RegisterType<NDivertControl>().As<INDivertControl>().SingleInstance();
+            // Off Windows the driver is a stand-in that keeps the rules it is given.
+            if (OperatingSystem.IsWindows())
+            {
+                builder.RegisterType<NDivertControl>().As<INDivertControl>().SingleInstance();
+            }
+            else
+            {
+                builder.RegisterType<StandInNDivertControl>().As<INDivertControl>().SingleInstance();
+            }
             // The caller's instance is registered as-is and is never disposed by the container;
             // changes to it after building are visible to every resolver.
             builder.RegisterInstance(configuration).As<IPacketDivertManagerConfiguration>().SingleInstance();

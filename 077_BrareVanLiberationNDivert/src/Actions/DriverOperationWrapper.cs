@@ -1,6 +1,6 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.Liberation.NDivert.DriverManagement;
-using BrareVan.Liberation.NDivert.Exceptions;
+using BrareVan.Drivers.NDivert.Exceptions;
 
 namespace BrareVan.Liberation.NDivert.Actions;
 

@@ -5,7 +5,7 @@ namespace BrareVan.Liberation.NDivert.Actions
     /// </summary>
     internal interface IActionBuilder
     {
-        public NDivertTransaction CreateTransaction();
+        public Transaction CreateTransaction();
 
         public NDivertAction CreateAction();
     }

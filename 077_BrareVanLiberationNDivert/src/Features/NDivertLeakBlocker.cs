@@ -1,3 +1,4 @@
+using System.Net;
 using BrareVan.Drivers.NDivert.Wrapper;
 using BrareVan.Liberation.NDivert.Actions;
 using BrareVan.Liberation.NDivert.DriverManagement;
@@ -17,4 +18,27 @@ internal class NDivertLeakBlocker(INDivertWrapper nDivertWrapper, IActionBuilder
 {
     private readonly INDivertWrapper _nDivertWrapper = nDivertWrapper;
     private readonly IActionBuilder _actionBuilder = actionBuilder;
+
+    public void Enable(
+        string[] whitelistedAppsExecutables,
+        string[] whitelistedInterfacesInfo,
+        IPAddress[] whitelistedIps,
+        bool allowIncomingConnections = false)
+    {
+        // A block already in place is replaced inside the same transaction.
+        _actionBuilder.CreateTransaction()
+            .AddWhen(_nDivertWrapper.IsLeakBlockEnabled, _nDivertWrapper.LeakBlockDisable)
+            .AddWithLogging(h => _nDivertWrapper.LeakBlockEnable(
+                h,
+                _nDivertWrapper.GetLocallyUniqueIds(whitelistedInterfacesInfo),
+                whitelistedAppsExecutables,
+                whitelistedIps.ToUintArray(),
+                allowIncomingConnections))
+            .Execute();
+    }
+
+    public void Disable() =>
+        _actionBuilder.CreateTransaction().AddWithLogging(_nDivertWrapper.LeakBlockDisable).Execute();
+
+    public bool IsEnabled() => _actionBuilder.CreateAction().Execute<bool>(_nDivertWrapper.IsLeakBlockEnabled);
 }

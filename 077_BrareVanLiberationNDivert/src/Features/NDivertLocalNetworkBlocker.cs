@@ -11,4 +11,14 @@ internal class NDivertLocalNetworkBlocker(INDivertWrapper nDivertWrapper, IActio
 {
     private readonly INDivertWrapper _nDivertWrapper = nDivertWrapper;
     private readonly IActionBuilder _actionBuilder = actionBuilder;
+
+    public void Enable() =>
+        _actionBuilder.CreateTransaction()
+            .AddWhen(h => !_nDivertWrapper.IsLocalNetworkBlockEnabled(h), _nDivertWrapper.LocalNetworkBlockEnable)
+            .Execute();
+
+    public void Disable() =>
+        _actionBuilder.CreateTransaction().AddWithLogging(_nDivertWrapper.LocalNetworkBlockDisable).Execute();
+
+    public bool IsEnabled() => _actionBuilder.CreateAction().Execute<bool>(_nDivertWrapper.IsLocalNetworkBlockEnabled);
 }

@@ -1,3 +1,4 @@
+using BrareVan.Drivers.NDivert.Models;
 using BrareVan.Drivers.NDivert.Wrapper;
 using BrareVan.Liberation.NDivert.Actions;
 using BrareVan.Liberation.NDivert.Features.Interfaces;
@@ -17,4 +18,26 @@ internal class NDivertVpnAdapterRebindManager(INDivertWrapper nDivertWrapper, IA
     private readonly INDivertWrapper _nDivertWrapper = nDivertWrapper;
     private readonly IActionBuilder _actionBuilder = actionBuilder;
     private readonly ILogger<NDivertVpnAdapterRebindManager> _logger = logger;
+
+    public void Enable(VpnAdapterRebindSettings settings)
+    {
+        var permittedApps = settings.PermittedApps
+            .Select(app => new NDivertPathCommandArgs(app.Path, app.StartupArgs))
+            .ToArray();
+        _logger.LogInformation("Rebinding to VPN adapter {address}", settings.VpnAdapterAddress);
+
+        _actionBuilder.CreateTransaction()
+            .AddWhen(_nDivertWrapper.IsVpnAdapterRebindEnabled, _nDivertWrapper.VpnAdapterRebindDisable)
+            .AddWithLogging(h => _nDivertWrapper.VpnAdapterRebindEnable(
+                h,
+                settings.VpnAdapterAddress,
+                permittedApps,
+                settings.WhitelistedRemoteAddresses))
+            .Execute();
+    }
+
+    public void Disable() =>
+        _actionBuilder.CreateTransaction().AddWithLogging(_nDivertWrapper.VpnAdapterRebindDisable).Execute();
+
+    public bool IsEnabled() => _actionBuilder.CreateAction().Execute<bool>(_nDivertWrapper.IsVpnAdapterRebindEnabled);
 }

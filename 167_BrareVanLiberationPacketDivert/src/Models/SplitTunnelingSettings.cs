@@ -1,3 +1,4 @@
+using BrareVan.Liberation.OS.Processing;
 using System.Collections.Generic;
 
 namespace BrareVan.Liberation.PacketDivert.Models

@@ -132,17 +132,4 @@ namespace BrareVan.Liberation.PacketDivert.Wrapper
 
         void StopPacketDivertDriver();
     }
-
-    /// <summary>
-    /// Lets callers tell a service that is not running, not installed, not uninstalled or locked
-    /// from a general error.
-    /// </summary>
-    public enum NDivertExceptionTypes
-    {
-        GeneralMessage,
-        NDivertServiceNotRunning,
-        NDivertServiceNotInstalled,
-        NDivertServiceNotUninstalled,
-        NDivertServiceLocked
-    }
 }

@@ -6,6 +6,7 @@ using System.ServiceProcess;
 using Microsoft.Win32;
 using BrareVan.Liberation.PacketDivert.Models;
 using BrareVan.Utils.Drivers;
+using BrareVan.Drivers.NDivert.Exceptions;
 using Vanara.PInvoke;
 using static Vanara.PInvoke.AdvApi32;
 

@@ -13,7 +13,7 @@ public static class ErrorMessageProvider
         {
             // The native buffer must go back through NDivertReleaseError, never freed here, and
             // only when non-null.
-            buffer = NDivertControlDll.NDivertAcquireError(errorCode);
+            buffer = OperatingSystem.IsWindows() ? NDivertControlDll.NDivertAcquireError(errorCode) : IntPtr.Zero;
             // A null string falls back to the symbolic name, or else the number as text.
             var message = Marshal.PtrToStringAnsi(buffer) ?? Win32ExceptionParser.GetErrorName(errorCode);
             return message.Trim();

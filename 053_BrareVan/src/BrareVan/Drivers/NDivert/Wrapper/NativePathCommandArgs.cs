@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
-using BrareVan.Liberation.NDivert.Models;
+using BrareVan.Drivers.NDivert.Models;
 
-namespace BrareVan.Liberation.NDivert.Wrapper
+namespace BrareVan.Drivers.NDivert.Wrapper
 {
     /// <summary>
     /// Native form of NDivertPathCommandArgs; each string is marshalled as a UTF-16 pointer.

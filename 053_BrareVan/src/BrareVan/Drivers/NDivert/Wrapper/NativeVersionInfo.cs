@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace BrareVan.Liberation.NDivert.Wrapper
+namespace BrareVan.Drivers.NDivert.Wrapper
 {
     /// <summary>
     /// The offsets and the 40-byte size are fixed by hand to match the native structure, so each

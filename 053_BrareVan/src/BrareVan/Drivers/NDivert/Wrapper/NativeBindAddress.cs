@@ -1,8 +1,8 @@
-using BrareVan.Liberation.NDivert.Models;
+using BrareVan.Drivers.NDivert.Models;
 using System.Net;
 using System.Runtime.InteropServices;
 
-namespace BrareVan.Liberation.NDivert.Wrapper
+namespace BrareVan.Drivers.NDivert.Wrapper
 {
     /// <summary>
     /// Pack = 4 and the fixed array sizes set the byte layout that is passed to the driver.
