@@ -21,7 +21,8 @@ public class AuditModule : Module
     {
         // Every service here is a singleton, so one instance serves the whole container lifetime
         // and must tolerate calls from multiple threads.
-        builder.Singletons()
+        // Each service is resolved by its interfaces (IAuditEventsRepository, IAfterInit...), so all are exposed.
+        new FluentContainerBuilder(builder, isSingleton: true, exposeAll: true)
             .Add<SessionIdentityProvider>()
             .Add<AuditRepositoryLogger>(null, false)
             .Add<AuditEventsRepository>()
@@ -29,11 +30,11 @@ public class AuditModule : Module
             .Add<EventLogSource>()
             .Add<AuditConfiguration>()
             .Add<SystemPowerEventsObserver>()
-            .Add<ConnectionEventsObserver>()
+            // ConnectionEventsObserver joins once 136/003 (VPN connection contracts) build: .Add<ConnectionEventsObserver>()
             .Add<ActiveOsTimeCalculatingService>()
             .Add<ConnectionTimeCalculatingService>()
             .Add<RealDateTimeProvider>()
-            .Add<AuditPublisher>()
+            // AuditPublisher: absent from the repo and nothing consumes its AuditCalculationsMessage
             .Add<AuditEventLogReader>()
             .Add<OsInfo>()
             .Add<BIOSInfo>()

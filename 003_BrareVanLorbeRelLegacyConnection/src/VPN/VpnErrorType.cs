@@ -27,4 +27,7 @@ public enum VpnErrorType
     TelioIpSetupError,
     TelioDeinitialized,
     TlsFailure,
+    AdapterUpdateFailed,
+    SystemError,
+    DnsSettingFailed,
 }

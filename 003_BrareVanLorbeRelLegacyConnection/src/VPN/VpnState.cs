@@ -13,4 +13,5 @@ public enum VpnState
     Auth,
     GetConfig,
     AssignIp,
+    Initializing,
 }

@@ -1,3 +1,4 @@
+using BrareVan.LorbeRel.Connection.Common.VPN;
 using BrareVan.LorbeRel.Connection.Contracts.Enums;
 
 namespace BrareVan.LorbeRel.Connection.Contracts.Models;

@@ -19,7 +19,7 @@ public abstract class BaseConnectionProvider : BaseConnectionProvider<ProviderSt
 
     /// <inheritdoc />
     protected override Task OnException(Exception ex)
-        => ChangeState(ProviderState.Failed, exception: AsConnectionException(ex, Id));
+        => ChangeState(ProviderState.Failed, error: AsConnectionException(ex, Id));
 }
 
 /// <summary>

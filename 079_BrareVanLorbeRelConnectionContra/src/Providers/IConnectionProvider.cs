@@ -32,3 +32,8 @@ public interface IConnectionProvider : IConnection<ProviderState>
     /// <returns>Awaitable task</returns>
     virtual Task SupplyEvents(Func<ConnectionEventDelegate, Task> stateChangeSource) => Task.CompletedTask;
 }
+
+/// <summary>
+/// Handler a provider is given to publish a connection event (a new provider state).
+/// </summary>
+public delegate Task ConnectionEventDelegate(ProviderState state);

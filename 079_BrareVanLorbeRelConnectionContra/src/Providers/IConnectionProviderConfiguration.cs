@@ -19,17 +19,3 @@ public interface IConnectionProviderConfiguration<TState> : IConnectionProviderC
     IReadOnlyDictionary<TState, IStateHandlerConfiguration<TState, IConnectionProvider>>
         RegisteredStateHandlers { get; }
 }
-
-public interface IConnectionProviderConfigurationBuilder
-{
-    IConnectionProviderConfigurationBuilder WithProviderStateConfiguration(
-        Action<IStateHandlerConfigurator<ProviderState, IConnectionProvider>> configurationBuilder);
-
-    /// <summary>
-    /// Server is the endpoint address; DnsHosts lists DNS servers for the connection.
-    /// </summary>
-    IPAddress Server { get; set; }
-    IPAddress[] DnsHosts { get; set; }
-
-    IConnectionProviderConfiguration Build();
-}

@@ -16,6 +16,14 @@ public abstract class BaseStateMachine<TState, TSubject> where TState : BaseEnum
     private readonly IServiceProvider _serviceProvider;
     protected abstract IReadOnlyDictionary<TState, IStateHandlerConfiguration<TState, TSubject>> RegisteredStateHandlers { get; }
 
+    protected BaseStateMachine(ILogger<BaseStateMachine<TState, TSubject>> logger, IServiceProvider serviceProvider)
+    {
+        _logger = logger;
+        _serviceProvider = serviceProvider;
+        // Starts in the state with the empty Id (Init), which providers check before connecting.
+        State = BaseEnum.GetAll<TState>().FirstOrDefault(s => s.Id == Guid.Empty)!;
+    }
+
     /// <summary>
     /// By default every change is allowed; override this to reject transitions.
     /// </summary>

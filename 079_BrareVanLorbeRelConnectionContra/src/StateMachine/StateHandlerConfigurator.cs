@@ -1,3 +1,4 @@
+using BrareVan.LorbeRel.Connection.Contracts.Models;
 using System;
 using System.Collections.Generic;
 

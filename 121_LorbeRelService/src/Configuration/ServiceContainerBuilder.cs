@@ -43,6 +43,7 @@ using BrareVan.LorbeRel.Security.Connection.Vpn;
 using BrareVan.LorbeRel.Security.UserData.DataConsent;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.LorbeRel.WebSockets.Modules;
+using BrareVan.LorbeRel.Audit;
 using BrareVan.LorbeRel.WinTun.Common;
 using BrareVan.LorbeRel.WinTun;
 using LorbeRel.Core.Common;
@@ -375,6 +376,7 @@ internal static class ServiceContainerBuilder
             .RegisterModule<FendaToModule>()
             .RegisterModule<StartupModule>()
             .RegisterModule<WebSocketModule>()
+            .RegisterModule<AuditModule>()
             .RegisterModule<NatModule>()
             .RegisterModule<ConnectionModule>()
             .RegisterModule<CalroRioModule>()

@@ -9,6 +9,7 @@ using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
 using BrareVan.LorbeRel.Connection.Telio.Meshnet.Interfaces;
 using LorbeRel.ServiceProxy.NetworkAdapter;
 using LorbeRel.Service.Contracts.Interfaces.NetworkAdapter;
+using LorbeRel.Service.Contracts.Models.Settings;
 
 namespace LorbeRel.Service.NetworkAdapter;
 

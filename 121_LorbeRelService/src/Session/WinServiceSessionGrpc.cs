@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using BrareVan.Communication.Pipes;
-using LorbeRel.Service.Contracts.Session;
+using LorbeRel.Service.Contracts.Interfaces.Session;
 using LorbeRel.ServiceProxy.Session;
 
 namespace LorbeRel.Service.Session;

@@ -55,4 +55,6 @@ public class SettingsManager : ISettingsManager
     public bool IsMeshnetWindowsMultiUserTurnOffEnabled() => _settings.Cached.IsMeshnetWindowsMultiUserTurnOffEnabled;
     public void SetPostQuantumCryptographyEnabled(bool value) => _settings.SetIsPostQuantumCryptographyEnabled(value);
     public bool IsPostQuantumCryptographyEnabled() => _settings.Cached.IsPostQuantumCryptographyEnabled;
+    public IDictionary<Guid, DateTime> GetPeriodicTasksTimes() => _settings.Cached.PeriodicTasksTimes.ToDictionary(x => x.Id, x => x.Time);
+    public void SetPeriodicTasksTimes(IDictionary<Guid, DateTime> times) => _settings.SetPeriodicTasksTimes([.. times.Select(x => new PeriodicTaskTime { Id = x.Key, Time = x.Value })]);
 }

@@ -1,4 +1,4 @@
-using LorbeRel.Core.Contracts.Attributes;
+using LorbeRel.Core.Attributes;
 
 namespace BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 

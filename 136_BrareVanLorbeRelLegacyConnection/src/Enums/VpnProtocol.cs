@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Linq;
 using System.Net;
-using LorbeRel.Core.Contracts.Attributes;
+using LorbeRel.Core.Attributes;
 using BrareVan.LorbeRel.NetworkConfiguration.RouteTable;
 
 namespace BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;

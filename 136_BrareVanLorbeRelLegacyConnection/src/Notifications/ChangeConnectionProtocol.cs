@@ -1,5 +1,4 @@
 using MediatR;
-using BrareVan.LorbeRel.Meshnet.Contracts;
 
 #nullable enable
 namespace BrareVan.LorbeRel.LegacyConnection.Contracts.Notifications;

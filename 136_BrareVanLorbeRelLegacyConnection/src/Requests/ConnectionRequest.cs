@@ -1,7 +1,7 @@
 using LorbeRel.Core.Models.Vpn;
 using System;
 using System.Runtime.Serialization;
-using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using LorbeRel.Core.Meshnet;
 
 namespace BrareVan.LorbeRel.LegacyConnection.Contracts.Requests;
 

@@ -1,5 +1,7 @@
 using Microsoft.Extensions.Options;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Service.Contracts.Models.Settings;
+using LorbeRel.Service.Contracts.Models.Settings;
 using System;
 using System.IO;
 

@@ -16,6 +16,7 @@ using LorbeRel.Core.Interfaces.DateTimeProvider;
 using LorbeRel.Core.Interfaces.Events;
 using LorbeRel.Core.Models.Application;
 using LorbeRel.Shared;
+using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Audit.Common;
 
 namespace BrareVan.LorbeRel.Audit.EventObservers;

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using LorbeRel.Core.Concurrency;
+using BrareVan.LorbeRel.Common.Concurrency;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.DateTimeProvider;
 using LorbeRel.Core.Interfaces.ErrorHandling;
@@ -184,7 +184,7 @@ public class SystemPowerEventsObserver : IDisposable, IAfterInit, ISystemPowerEv
 
             newAuditEvents.Add(new AuditEvent(
                 eventLogEvent.Created.ToUniversalTime(),
-                eventLogEvent.Status == SystemPowerStatus.Down ? ActivityState.Stop : ActivityState.Start,
+                eventLogEvent.Status == SystemPowerStatus.Down ? ActivityState.Inactive : ActivityState.Active,
                 AuditTarget.Os,
                 EventSource.EventLog,
                 _sessionId));
@@ -254,7 +254,7 @@ public class SystemPowerEventsObserver : IDisposable, IAfterInit, ISystemPowerEv
         {
             _activityEventsRepository.Create(new AuditEvent(
                 _dateTimeProvider.UtcNow,
-                GetSystemStatus(e) == SystemPowerStatus.Down ? ActivityState.Stop : ActivityState.Start,
+                GetSystemStatus(e) == SystemPowerStatus.Down ? ActivityState.Inactive : ActivityState.Active,
                 AuditTarget.Os,
                 EventSource.ServiceProcess,
                 _sessionId));

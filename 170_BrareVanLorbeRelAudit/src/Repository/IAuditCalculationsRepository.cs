@@ -9,7 +9,7 @@ namespace BrareVan.LorbeRel.Audit.Repository;
 /// </summary>
 public interface IAuditCalculationsRepository
 {
-    void Create(AuditCalculation connectionEvent);
+    void Create(AuditCalculation calculation);
     void Update(IEnumerable<AuditCalculation> calculationsToUpdate);
     void Update(AuditCalculation calculationToUpdate);
     AuditCalculation[] GetAll();

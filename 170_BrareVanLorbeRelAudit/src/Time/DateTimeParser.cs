@@ -84,7 +84,7 @@ public class DateTimeParser : IDateTimeParser
             exception.Data.Add(entry.Key, entry.Value);
         }
                 
-        await _crashReporting.SendException(exception, forceSend: true, sendProperties: true);
+        await _crashReporting.SendException(exception);
     }
 
     /// <summary>

@@ -2,6 +2,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Service.Contracts.Models.Settings;
 using BrareVan.LorbeRel.Vpn.Contracts.Enums;
 
 namespace BrareVan.LorbeRel.Vpn.Services.Retry;

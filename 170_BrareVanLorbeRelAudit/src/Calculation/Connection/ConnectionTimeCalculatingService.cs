@@ -10,6 +10,7 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.DateTimeProvider;
 using LorbeRel.Core.Interfaces.ErrorHandling;
 using LorbeRel.Shared;
+using BrareVan.LorbeRel.Common.Extensions;
 
 namespace BrareVan.LorbeRel.Audit.Calculation.Connection
 {

@@ -78,9 +78,9 @@ public struct WmiObjWrapper
             // Microsoft BS cannot keep track of their own API.
 #pragma warning disable CA1416
             List<string> outcome = [];
-            foreach (var field in _mo.Properties)
+            foreach (var @field in _mo.Properties)
             {
-                outcome.Add($"{field.Name}: {field.Type}");
+                outcome.Add($"{@field.Name}: {@field.Type}");
             }
             return outcome.ToArray();
 #pragma warning restore CA1416

@@ -13,6 +13,7 @@ using BrareVan.LorbeRel.ThreatProtection.Abstractions.Commands;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Errors;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Shared;
 
 namespace BrareVan.LorbeRel.ThreatProtection.Runner;

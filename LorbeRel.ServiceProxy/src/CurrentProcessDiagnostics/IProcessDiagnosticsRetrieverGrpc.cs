@@ -1,0 +1,7 @@
+namespace LorbeRel.ServiceProxy.CurrentProcessDiagnostics;
+
+public interface IProcessDiagnosticsRetrieverGrpc
+{
+    Task<int> GetCurrentProcessCpuUsagePercentage();
+    Task<int> GetCurrentProcessPrivateMemoryMB();
+}

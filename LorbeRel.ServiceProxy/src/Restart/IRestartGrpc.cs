@@ -1,0 +1,7 @@
+namespace LorbeRel.ServiceProxy.Restart;
+
+public interface IRestartGrpc
+{
+    Task<bool> RestartAfterUpdate();
+    Task AllowService();
+}

@@ -1,0 +1,6 @@
+namespace LorbeRel.ServiceProxy.SelfHealing;
+
+public interface ISelfHealingGrpc
+{
+    Task<bool> ClearFeatureConfigsForUser(string userAppDataFolder);
+}

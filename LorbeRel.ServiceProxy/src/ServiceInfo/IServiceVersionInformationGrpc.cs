@@ -1,0 +1,6 @@
+namespace LorbeRel.ServiceProxy.ServiceInfo;
+
+public interface IServiceVersionInformationGrpc
+{
+    Task<Version> GetVersion();
+}

@@ -1,0 +1,7 @@
+namespace LorbeRel.ServiceProxy.Session;
+
+public interface ISessionGrpc
+{
+    Task<Guid> GenerateGuid(bool isConnection = false);
+    Task<Guid> GetSession(bool isConnection = false);
+}
