@@ -56,9 +56,7 @@ namespace BrareVan.LorbeRel.WinTun
 
         private static string GetFullDllFileName(string directoryName, string dllName)
         {
-            // Uses a Windows backslash separator; a directoryName ending in a separator gives a
-            // doubled backslash.
-            return directoryName + "\\" + dllName;
+            return Path.Combine(directoryName, dllName);
         }
 
         public void InstallDll(string dirName)

@@ -53,6 +53,12 @@ internal partial class NetworkAdapterInformationService : INetworkAdapterInforma
                 return null;
             }
 
+            // No Network List Manager off Windows: the main adapter counts as identified there.
+            if (!OperatingSystem.IsWindows())
+            {
+                return mainAdapterInformation;
+            }
+
             // NetworkListManager is a COM object; the cast gives the INetworkListManager interface
             // used below.
             var manager = (INetworkListManager)new NetworkListManager();
@@ -214,6 +220,24 @@ internal partial class NetworkAdapterInformationService : INetworkAdapterInforma
         }
 
         return false;
+    }
+
+    /// <summary>
+    /// The main interface: the only filtered one, or the best of several. Asked again up to
+    /// GetMainNetworkInterfaceRetryCount times while none qualifies, then reported as not found.
+    /// </summary>
+    private NetworkInterface? GetMainNetworkInterface()
+    {
+        for (var attempt = 1; ; attempt++)
+        {
+            var mainAdapter = _adapterInformationProvider.GetMainNetworkInterface();
+            if (mainAdapter.FilteredInterfaces.Length == 1)
+                return mainAdapter.FilteredInterfaces[0];
+            if (mainAdapter.FilteredInterfaces.Length > 1)
+                return SelectBestNetworkInterface(mainAdapter.FilteredInterfaces, mainAdapter.AllNetworkInterfaces);
+            if (attempt >= GetMainNetworkInterfaceRetryCount)
+                throw new NoAdaptersFoundException("No main adapter found", mainAdapter.FilteredInterfaces, mainAdapter.AllNetworkInterfaces, null);
+        }
     }
 
     /// <summary>

@@ -66,7 +66,7 @@ namespace BrareVan.LorbeRel.Network
             _networkInterfaceRepository.NetworkInterfacesChanged -= OnNetworkAddressChanged;
         }
 
-        public NetworkType ConnectedNetworkType { get; private set; } = NetworkType.Unknown;
+        public NetworkType ConnectedNetworkType { get; private set; } = NetworkType.None;
 
         public event EventHandler<NetworkChangedEventArgs>? NetworkChanged;
 
@@ -116,7 +116,7 @@ namespace BrareVan.LorbeRel.Network
                 _log.LogWarning("Couldn't find any active adapter!");
                 // Reported as Unknown even when the adapter is null, so a lost connection still
                 // produces a Disconnected event for the previous type.
-                await InvokeNetworkChanged(NetworkType.Unknown, activeAdapter, notify).ConfigureAwait(false);
+                await InvokeNetworkChanged(NetworkType.None, activeAdapter, notify).ConfigureAwait(false);
                 // Stored only after InvokeNetworkChanged, which compares against the previous
                 // value; setting it earlier would make every scan look unchanged.
                 _lastAdapterInformation = activeAdapter;
@@ -127,7 +127,7 @@ namespace BrareVan.LorbeRel.Network
             await InvokeNetworkChanged(currentlyConnectedNetwork, activeAdapter, notify).ConfigureAwait(false);
             _lastAdapterInformation = activeAdapter;
             
-            if (currentlyConnectedNetwork == NetworkType.Wifi)
+            if (currentlyConnectedNetwork == NetworkType.WiFi)
             {
                 var (_, wifiSsid) = await _wiFiScanner
                     .TryQueryInterfaceSsidCurrentConnection(activeAdapter.Guid)
@@ -152,13 +152,13 @@ namespace BrareVan.LorbeRel.Network
             
             // No Disconnected event when the previous type was Unknown, as there was nothing to
             // disconnect from.
-            if (ConnectedNetworkType != NetworkType.Unknown && notifyNetwork)
+            if (ConnectedNetworkType != NetworkType.None && notifyNetwork)
             {
                 NetworkChanged?.Invoke(this, new NetworkChangedEventArgs(ConnectedNetworkType, NetworkState.Disconnected));
             }
 
             ConnectedNetworkType = newConnectedNetworkType;
-            if (newConnectedNetworkType == NetworkType.Wifi)
+            if (newConnectedNetworkType == NetworkType.WiFi)
             {
                 // WifiConnected is raised even when notify is false; only NetworkChanged depends
                 // on the flag.
@@ -177,7 +177,7 @@ namespace BrareVan.LorbeRel.Network
             var adapterRemainedSame = newConnectedNetworkType == ConnectedNetworkType
                                       && newActiveAdapterInfo == _lastAdapterInformation;
             // For Wi-Fi, a change of SSID on the same adapter also counts as a network change.
-            if (newConnectedNetworkType == NetworkType.Wifi)
+            if (newConnectedNetworkType == NetworkType.WiFi)
             {
                 return adapterRemainedSame
                        && newActiveAdapterInfo is not null
@@ -208,9 +208,9 @@ namespace BrareVan.LorbeRel.Network
                 or NetworkInterfaceType.GigabitEthernet 
                 or NetworkInterfaceType.Ethernet 
                 or NetworkInterfaceType.FastEthernetFx 
-                or NetworkInterfaceType.Ethernet3Megabit => NetworkType.Lan,
-            NetworkInterfaceType.Wireless80211 => NetworkType.Wifi,
-            _ => NetworkType.Unknown
+                or NetworkInterfaceType.Ethernet3Megabit => NetworkType.Ethernet,
+            NetworkInterfaceType.Wireless80211 => NetworkType.WiFi,
+            _ => NetworkType.None
         };
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
-using LorbeRel.Core.Contracts.Interfaces.Startup.Actions;
 
 namespace BrareVan.LorbeRel.Network
 {

@@ -6,6 +6,7 @@ namespace ThreatProtection.Contracts;
 /// </summary>
 public enum BlockableCategory
 {
+    Unknown = -2,
     Allowed = -1,
     Unsupported = 0,
     ScamDetection = 1,

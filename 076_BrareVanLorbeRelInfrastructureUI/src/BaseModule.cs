@@ -27,6 +27,10 @@ namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions
 
         public abstract void ConfigureContainer(IServiceProvider container);
 
+        public virtual void Configure(IModuleConfigurationBuilder builder) => ConfigureServices(builder.Services);
+
+        public virtual void AfterContainerBuilt(IServiceProvider provider) => ConfigureContainer(provider);
+
         /// <summary>
         /// Lifecycle hooks default to completed tasks; override only those needed.
         /// </summary>

@@ -1,4 +1,4 @@
-using LorbeRel.WinDivert.Utils.Model;
+using BrareVan.CaldeTo.Utils.Model;
 using LorbeRel.Core.Models.WinDivert;
 using System.Threading.Tasks;
 

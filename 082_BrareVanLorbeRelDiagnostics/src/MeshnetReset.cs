@@ -88,7 +88,7 @@ namespace BrareVan.LorbeRel.Diagnostics
             {
                 execResult = processStarter.Cmd(fileName, elevate, args);
             }
-            catch (TimeoutException)
+            catch (System.TimeoutException)
             {
                 _logger.LogError("Timeout reached while performing meshnet reset!");
                 return false;

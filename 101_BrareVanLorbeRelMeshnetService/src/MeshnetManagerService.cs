@@ -47,8 +47,6 @@ using LorbeRel.Service.Contracts.Interfaces.Settings;
 using LorbeRel.Service.Contracts.Interfaces.Whitelist;
 using LorbeRel.ServiceProxy;
 using LorbeRel.Shared;
-using LorbeRel.Shared.Core;
-using LorbeRel.Shared.Core.Extensions;
 
 namespace BrareVan.LorbeRel.Meshnet.Service;
 

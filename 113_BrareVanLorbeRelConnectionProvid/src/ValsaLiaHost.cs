@@ -6,7 +6,7 @@ using System.Net;
 using BrareVan.Liberation.OS.IniConfig;
 using BrareVan.LorbeRel.Connection.Contracts.Models;
 using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Configuration;
-using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Management.Interfaces;
+using BrareVan.LorbeRel.Connection.Telio.Management.Interfaces;
 using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Interfaces;
 using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Models;
 using System;

@@ -5,6 +5,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Melranex.Common.Classes;
 using Melranex.Common.Interfaces;
 using Melranex.Common.Remoting;
+using Flare.Net;
 using Melranex.Logging;
 using BrareVan.Liberation.OS.InstalledProducts;
 using UpdaterWindowsService.Configuration;
@@ -32,6 +33,7 @@ namespace UpdaterWindowsService
         internal static int Run(string[] args)
         {
             UpdateService updateService = new UpdateService();
+            CurrentInstance = updateService;
             return updateService.Main(args);
         }
 

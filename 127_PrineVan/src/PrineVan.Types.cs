@@ -80,7 +80,21 @@ namespace PrineVan
         /// <summary>
         /// File has double extension
         /// </summary>
-        DoubleExtension = 5
+        DoubleExtension = 5,
+        // Names the history entries and the callbacks use for the same statuses.
+        InProgress = 6,
+        TimeOut = 7,
+        NotListed = 8,
+        Success = Clean,
+        Indeterminate = Unknown,
+        NgScanFinished = Clean,
+        NgScanMalwareDetected = Malware,
+        NgScanEngineError = Error,
+        NgScanNotVirusFormat = Unsupported,
+        NgScanCanceled = Cancelled,
+        NgScanInProgress = InProgress,
+        NgScanTimeOut = TimeOut,
+        NgScanNotListed = NotListed
     };
 
     /// <summary>
@@ -154,6 +168,7 @@ namespace PrineVan
         /// </summary>
         [Description("Operation was successful.")]
         Success = 0,
+        Ok = Success,
 
         /// <summary>
         /// Operation failed
@@ -491,6 +506,14 @@ namespace PrineVan
         /// </summary>
         [Description("No scan history entry matches the given id.")]
         HistoryEntryNotFound = 500,
+
+        // Last-operation outcomes that history entries carry.
+        NgResErrorFileNotFound = 600,
+        NgResOkRestoreFromQuarantine = 601,
+        NgResOkRestoreFromClean = 602,
+        NgResErrorFileAlreadyInQuarantine = 603,
+        NgResErrorAlreadyCleanedMoved = 604,
+        NgResErrorAlreadyCleanedDeleted = 605,
 
         /// <summary>
         /// Cannot delete a scan history entry while its scan is still pending or in progress.

@@ -16,3 +16,15 @@ public interface IPrineVanFeature
 
     Task<string> GetVersion(CancellationToken ct);
 }
+
+/// <summary>
+/// A PrineVan feature that runs with settings of its own.
+/// </summary>
+public interface IPrineVanFeature<in TSettings>
+{
+    bool IsRunning { get; }
+
+    Task Start(TSettings settings, CancellationToken ct);
+    Task Stop(CancellationToken ct);
+    Task Configure(TSettings settings, CancellationToken ct);
+}

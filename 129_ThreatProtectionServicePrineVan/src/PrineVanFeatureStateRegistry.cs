@@ -27,9 +27,9 @@ public sealed class PrineVanFeatureStateRegistry : IPrineVanFeatureStateRegistry
     /// </summary>
     public void SetDefault()
     {
-        _stateRegistry.Set("tp.FileProtection.PrineVan", "Undefined", isMaskable: true);
-        _stateRegistry.Set("tp.WebProtection.PrineVan", "Undefined", isMaskable: true);
-        _stateRegistry.Set("tp.SystemProtection.PrineVan", "Undefined", isMaskable: true);
+        _stateRegistry.Set("tp.FileProtection.PrineVan", "Undefined");
+        _stateRegistry.Set("tp.WebProtection.PrineVan", "Undefined");
+        _stateRegistry.Set("tp.SystemProtection.PrineVan", "Undefined");
 
         SetWebProtection(false);
         SetVulnerabilityScanner(false);
@@ -42,7 +42,7 @@ public sealed class PrineVanFeatureStateRegistry : IPrineVanFeatureStateRegistry
     /// </summary>
     public void SetVulnerabilityScanner(bool enabled)
     {
-        _stateRegistry.Set("tp.state.VulnerabilityScanner", GetTpFeatureRunStateValue(enabled), isMaskable: true);
+        _stateRegistry.Set("tp.state.VulnerabilityScanner", GetTpFeatureRunStateValue(enabled));
     }
 
     /// <summary>
@@ -50,12 +50,12 @@ public sealed class PrineVanFeatureStateRegistry : IPrineVanFeatureStateRegistry
     /// </summary>
     public void SetMalwareScanner(bool enabled)
     {
-        _stateRegistry.Set("tp.state.MalwareScanner", GetTpFeatureRunStateValue(enabled), isMaskable: true);
+        _stateRegistry.Set("tp.state.MalwareScanner", GetTpFeatureRunStateValue(enabled));
     }
 
     public void SetCloudBasedThreatScanner(bool enabled)
     {
-        _stateRegistry.Set("tp.state.CloudBasedThreatScanner", GetTpFeatureRunStateValue(enabled), isMaskable: true);
+        _stateRegistry.Set("tp.state.CloudBasedThreatScanner", GetTpFeatureRunStateValue(enabled));
     }
 
     public void SetWebProtection(bool enabled)
@@ -80,7 +80,7 @@ public sealed class PrineVanFeatureStateRegistry : IPrineVanFeatureStateRegistry
                 return;
             }
 
-            _stateRegistry.Set(key, GetTpFeatureRunStateValue(enabled), isMaskable: true);
+            _stateRegistry.Set(key, GetTpFeatureRunStateValue(enabled));
         }
         catch (Exception ex)
         {

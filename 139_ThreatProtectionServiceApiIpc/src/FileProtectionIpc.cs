@@ -13,6 +13,7 @@ using ThreatProtectionService.Core.Models.FileActivity;
 using ThreatProtectionService.Infrastructure;
 using ThreatProtectionService.PrineVan.FileProtection;
 using ThreatProtection.Contracts.FileProtection;
+using ThreatProtection.Contracts.Ipc.Models;
 
 namespace ThreatProtectionService.Api.Ipc;
 
@@ -43,15 +44,15 @@ public class FileProtectionIpc : IDisposable
         _events = events;
         _commandTarget = commandTarget;
         _query = query;
-        _commandTarget.Add<FileProtectionCommands.Start>(Start);
-        _commandTarget.Add<FileProtectionCommands.Stop>(Stop);
-        _commandTarget.Add<FileProtectionCommands.ClearHistory>(ClearFileProtectionHistory);
-        _commandTarget.Add<FileProtectionCommands.SetDeepScanStatus>(SetDeepScanStatus);
-        _commandTarget.Add<FileProtectionCommands.UnquarantineFile>(UnquarantineFile);
-        _commandTarget.Add<FileProtectionCommands.DeleteFileFromHistory>(DeleteFileFromHistory);
-        _commandTarget.Add<FileProtectionCommands.DeleteQuarantinedFile>(DeleteQuarantinedFile);
-        _commandTarget.Add<FileProtectionCommands.StartSystemScan>(StartSystemScan);
-        _commandTarget.Add<FileProtectionCommands.StopSystemScan>(StopSystemScan);
+        _commandTarget.Add<FileProtectionCommands.Start>((c, _) => Start(c));
+        _commandTarget.Add<FileProtectionCommands.Stop>((c, _) => Stop(c));
+        _commandTarget.Add<FileProtectionCommands.ClearHistory>((c, _) => ClearFileProtectionHistory(c));
+        _commandTarget.Add<FileProtectionCommands.SetDeepScanStatus>((c, _) => SetDeepScanStatus(c));
+        _commandTarget.Add<FileProtectionCommands.UnquarantineFile>((c, _) => UnquarantineFile(c));
+        _commandTarget.Add<FileProtectionCommands.DeleteFileFromHistory>((c, _) => DeleteFileFromHistory(c));
+        _commandTarget.Add<FileProtectionCommands.DeleteQuarantinedFile>((c, _) => DeleteQuarantinedFile(c));
+        _commandTarget.Add<FileProtectionCommands.StartSystemScan>((c, _) => StartSystemScan(c));
+        _commandTarget.Add<FileProtectionCommands.StopSystemScan>((c, _) => StopSystemScan(c));
         // Queries use TryRegister, so a query type already registered elsewhere is skipped without
         // error; commands use Add.
         _query.TryRegister<FileProtectionCommands.GetCurrentState, bool>(GetCurrentState);
@@ -59,7 +60,7 @@ public class FileProtectionIpc : IDisposable
         _query.TryRegister<FileProtectionCommands.GetQuarantinedHistory, FileActivityDetails[]>(
             GetQuarantinedFileProtectionHistory);
         _query.TryRegister<FileProtectionCommands.GetFileProtectionStatistics, FileProtectionStatistics>(GetFileProtectionStatistics);
-        _query.TryRegister<FileProtectionCommands.GetDailySummary, FileProtectionDailySummary[]>(GetDailySummary);
+        _query.TryRegister<FileProtectionCommands.GetFileProtectionDailySummary, FileProtectionDailySummary[]>(GetDailySummary);
     }
 
     /// <summary>
@@ -285,7 +286,7 @@ public class FileProtectionIpc : IDisposable
         }
     }
 
-    private Task<FileProtectionDailySummary[]> GetDailySummary(FileProtectionCommands.GetDailySummary query)
+    private Task<FileProtectionDailySummary[]> GetDailySummary(FileProtectionCommands.GetFileProtectionDailySummary query)
     {
         try
         {
@@ -306,16 +307,10 @@ public class FileProtectionIpc : IDisposable
     /// </summary>
     private async Task PublishHistoryUpdated()
     {
-        var errors = (await _events.Publish(new FileHistoryUpdated(),
+        // The event source logs pipes it could not write to and never throws their errors.
+        await _events.Publish(new FileHistoryUpdated(),
                 FileProtectionException.FromPipeError,
-                CancellationToken.None))
-            .Where(error => error.InnerException is not PipeInvalidOperationException)
-            .ToArray();
-        // An empty result after filtering means nothing is logged.
-        if (errors.Length != 0)
-        {
-            _logger.LogError(new AggregateException(errors), "Failed to publish the File Protection history update");
-        }
+                CancellationToken.None);
     }
 
     /// <summary>
@@ -337,6 +332,6 @@ public class FileProtectionIpc : IDisposable
         _query.Unregister<FileProtectionCommands.GetHistory, FileActivityDetails[]>();
         _query.Unregister<FileProtectionCommands.GetQuarantinedHistory, FileActivityDetails[]>();
         _query.Unregister<FileProtectionCommands.GetFileProtectionStatistics, FileProtectionStatistics>();
-        _query.Unregister<FileProtectionCommands.GetDailySummary, FileProtectionDailySummary[]>();
+        _query.Unregister<FileProtectionCommands.GetFileProtectionDailySummary, FileProtectionDailySummary[]>();
     }
 }

@@ -25,7 +25,7 @@ public class Settings : IDisposable
         _mediator = mediator;
         _query = query;
         _command = command;
-        _command.Add<SettingsCommands.UpdateToken>(UpdateToken);
+        _command.Add<SettingsCommands.UpdateToken>((c, _) => UpdateToken(c));
         _query.TryRegister<SettingsCommands.GetThreatProtectionVersion, Version>(
             GetThreatProtectionVersion);
     }

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using BrareVan.Communication.Pipes.PubSub;
 using ThreatProtectionService.Infrastructure.Interfaces;
 using ThreatProtection.Contracts;
+using ThreatProtection.Contracts.Ipc.Models;
 
 namespace ThreatProtectionService.Api.Ipc;
 
@@ -19,7 +20,7 @@ public class Utilities : IDisposable
     {
         _diagnosticsLogger = diagnosticsLogger;
         _command = command;
-        _command.Add<MonitorDiagnostics>(MonitorProcessDiagnostics);
+        _command.Add<MonitorDiagnostics>((c, _) => MonitorProcessDiagnostics(c));
     }
 
     /// <summary>

@@ -6,9 +6,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.ErrorDrain.Types;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.FendaTo.Core.Extensions;
 using BrareVan.FendaTo.Core.Interfaces;
-using Service.Infrastructure.Extensions;
 using System;
 using System.Linq;
 using System.Threading;
@@ -16,10 +14,10 @@ using System.Threading.Tasks;
 using ThreatProtection.Contracts.WebMonitor;
 using ThreatProtection.Contracts.WebProtection;
 using Domain.Services.WebProtection.Exceptions;
-using ThreatProtectionService.Domain.Services.WebProtection.Requests;
 using WebProtectionCommands = ThreatProtection.Contracts.WebProtection.WebProtectionCommands;
 using ThreatProtectionService.Infrastructure.Extensions;
 using ThreatProtectionService.Core.Models.WebMonitor;
+using WebCategory = ThreatProtection.Contracts.WebMonitor.WebCategory;
 
 /// <summary>
 /// Bridges the app's message-channel commands and queries to IWebProtection. Each handler logs,
@@ -50,21 +48,21 @@ public class WebProtectionIpc : IDisposable
         // Every Add here needs a matching Remove in Dispose, or the handler stays bound to this
         // instance after it is disposed.
         _commandTarget.Add<WebProtectionCommands.WebProtectionStart>(Start);
-        _commandTarget.Add<WebProtectionCommands.WebProtectionStop>(Stop);
-        _commandTarget.Add<WebProtectionCommands.SetCategoryEnabled>(SetCategoryEnable);
-        _commandTarget.Add<WebProtectionCommands.WebProtectionClearHistory>(ClearHistory);
-        _commandTarget.Add<WebProtectionCommands.WebProtectionSetFeatureConfig>(SetFeatureConfig);
-        _commandTarget.Add<WebProtectionCommands.SetLanguage>(SetLanguage);
+        _commandTarget.Add<WebProtectionCommands.WebProtectionStop>((c, _) => Stop(c));
+        _commandTarget.Add<WebProtectionCommands.SetCategoryEnabled>((c, _) => SetCategoryEnable(c));
+        _commandTarget.Add<WebProtectionCommands.WebProtectionClearHistory>((c, _) => ClearHistory(c));
+        _commandTarget.Add<WebProtectionCommands.WebProtectionSetFeatureConfig>((c, _) => SetFeatureConfig(c));
+        _commandTarget.Add<WebProtectionCommands.SetLanguage>((c, _) => SetLanguage(c));
         _commandTarget.Add<WebProtectionCommands.SetMultipleCategoriesReferrerUrlFilter>(
-            HandleMultipleCategoriesReferrerUrlFilter);
+            (c, _) => HandleMultipleCategoriesReferrerUrlFilter(c));
         _commandTarget.Add<WebProtectionCommands.SetMultipleCategoriesReferrerFilter>(
-            HandleMultipleCategoriesReferrerFilter);
+            (c, _) => HandleMultipleCategoriesReferrerFilter(c));
         _commandTarget.Add<WebProtectionCommands.ClearCategoriesStats>(
-            ClearCategoriesStats);
+            (c, _) => ClearCategoriesStats(c));
         _commandTarget.Add<WebProtectionCommands.SetAllCategoriesReferrerUrlFilter>(
-            HandleAllCategoriesReferrerUrlFilter);
+            (c, _) => HandleAllCategoriesReferrerUrlFilter(c));
         _commandTarget.Add<WebProtectionCommands.ClearStatsByCategories>(
-            ClearStatsByCategories);
+            (c, _) => ClearStatsByCategories(c));
 
         // Every TryRegister needs a matching Unregister in Dispose with the same request and
         // result type pair, or that query keeps answering from a disposed instance.
@@ -80,7 +78,7 @@ public class WebProtectionIpc : IDisposable
             QueryCategories, default);
         _query.TryRegister<WebProtectionCommands.GetLibmanglerVersion, string>(
             QueryLibmanglerVersion, default);
-        _query.TryRegister<WebProtectionCommands.GetDailySummary, WebProtectionDailySummary[]>(
+        _query.TryRegister<WebProtectionCommands.GetWebProtectionDailySummary, WebProtectionDailySummary[]>(
             GetDailySummary, default);
         _query.TryRegister<WebProtectionCommands.WebStatsHaveChanged, bool>(QueryStatsHaveChanged, default);
     }
@@ -485,7 +483,7 @@ public class WebProtectionIpc : IDisposable
     }
 
     private Task<WebProtectionDailySummary[]> GetDailySummary(
-        WebProtectionCommands.GetDailySummary arg)
+        WebProtectionCommands.GetWebProtectionDailySummary arg)
     {
         try
         {
@@ -527,7 +525,7 @@ public class WebProtectionIpc : IDisposable
         _query.Unregister<WebProtectionCommands.GetReferrerInfo, ReferrerInfo[]>();
         _query.Unregister<WebProtectionCommands.GetWebProtectionCategories, WebCategory[]>();
         _query.Unregister<WebProtectionCommands.GetLibmanglerVersion, string>();
-        _query.Unregister<WebProtectionCommands.GetDailySummary, WebProtectionDailySummary[]>();
+        _query.Unregister<WebProtectionCommands.GetWebProtectionDailySummary, WebProtectionDailySummary[]>();
         _query.Unregister<WebProtectionCommands.WebStatsHaveChanged, bool>();
     }
 }

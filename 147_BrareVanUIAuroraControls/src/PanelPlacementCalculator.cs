@@ -1,5 +1,6 @@
 using BrareVan.UI.Aurora.Controls.Controls.Layout;
 using BrareVan.UI.Aurora.Controls.Helpers;
+using BrareVan.UI.Aurora.Controls.Extensions;
 using BrareVan.UI.Aurora.Controls.Shared;
 using System.Windows;
 using System.Windows.Controls;

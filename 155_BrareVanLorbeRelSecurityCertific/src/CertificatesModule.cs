@@ -3,6 +3,7 @@ using Microsoft.Extensions.DependencyInjection.Extensions;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Settings.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
+using BrareVan.LorbeRel.Infrastructure.Http.Pipeline.Certificate;
 using BrareVan.LorbeRel.JalnoTec.Extensions;
 using BrareVan.LorbeRel.Security.Certificates.Contracts;
 using BrareVan.LorbeRel.Security.Certificates.Contracts.Configs;
@@ -47,5 +48,12 @@ public static class CertificatesModule
             .AddSingleton<TimeProvider>(TimeProvider.System)
             .AddSingleton<ICertificateAnalytics, CertificateAnalytics>()
             .Decorate<ICertificateAnalytics, ThrottledCertificateAnalytics>();
+    }
+
+    private static IServiceCollection AddInvalidCertificateNotifier<T>(this IServiceCollection services)
+        where T : class, IInvalidCertificateNotifier
+    {
+        services.RemoveAll<IInvalidCertificateNotifier>();
+        return services.AddSingleton<IInvalidCertificateNotifier, T>();
     }
 }

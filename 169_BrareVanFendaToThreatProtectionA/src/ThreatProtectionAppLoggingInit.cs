@@ -5,6 +5,7 @@ using BrareVan.FendaTo.ThreatProtectionApp.Enums;
 using BrareVan.FendaTo.ThreatProtectionApp.Interfaces;
 using BrareVan.FendaTo.Core;
 using BrareVan.FendaTo.ThreatProtectionApp.Internal;
+using AnalyticsResultHelper = BrareVan.FendaTo.ThreatProtectionApp.Internal.AnalyticsResultHelper;
 using System.Reflection;
 
 namespace BrareVan.FendaTo.ThreatProtectionApp
@@ -79,6 +80,8 @@ namespace BrareVan.FendaTo.ThreatProtectionApp
 
         public static void LoadDlls()
         {
+            // Off Windows the stand-in class (stubs/MooseTpApp) needs no native library.
+            if (!OperatingSystem.IsWindows()) return;
             DllLoader.Init(typeof(ThreatProtectionAppLoggingInit).Assembly, "moosethreatprotectionapp.dll");
             DllLoader.Init(typeof(ThreatProtectionAppLoggingInit).Assembly, "moosethreatprotectionappcsharp.dll");
         }

@@ -65,7 +65,7 @@ namespace BrareVan.FendaTo.ThreatProtectionApp
                     return ThreatprotectionappUserInterfaceItemType.ThreatprotectionappUserInterfaceItemTypeSlider;
                 case UIItemType.TextBox:
                     return ThreatprotectionappUserInterfaceItemType.ThreatprotectionappUserInterfaceItemTypeTextBox;
-                case UIItemType.DropDown:
+                case UIItemType.Dropdown:
                     return ThreatprotectionappUserInterfaceItemType.ThreatprotectionappUserInterfaceItemTypeDropdown;
                 case UIItemType.TabOrScreen:
                     return ThreatprotectionappUserInterfaceItemType.ThreatprotectionappUserInterfaceItemTypeTabOrScreen;
@@ -77,7 +77,7 @@ namespace BrareVan.FendaTo.ThreatProtectionApp
         }
 
         /// <summary>
-        /// Only InApp and Push have native counterparts, so any other PopupType throws.
+        /// Only InApp and External (sent as Push) have native counterparts, so any other PopupType throws.
         /// </summary>
         private ThreatprotectionappNotificationCategory Convert(PopupType type)
         {
@@ -85,7 +85,7 @@ namespace BrareVan.FendaTo.ThreatProtectionApp
             {
                 case PopupType.InApp:
                     return ThreatprotectionappNotificationCategory.ThreatprotectionappNotificationCategoryInApp;
-                case PopupType.Push:
+                case PopupType.External:
                     return ThreatprotectionappNotificationCategory.ThreatprotectionappNotificationCategoryPush;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(type), type, null);

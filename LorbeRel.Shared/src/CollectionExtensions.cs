@@ -7,6 +7,8 @@ public static class CollectionExtensions
     /// </summary>
     public static T[] SafeToArray<T>(this IEnumerable<T>? source) => source?.ToArray() ?? [];
 
+    public static bool IsNullOrEmpty<T>(this IEnumerable<T>? source) => source is null || !source.Any();
+
     public static bool ContainsInArray<T>(this T[] array, T value) => Array.IndexOf(array, value) >= 0;
 
     public static T? FirstOrDefaultOfType<T>(this IEnumerable<object> source) => source.OfType<T>().FirstOrDefault();

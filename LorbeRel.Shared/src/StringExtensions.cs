@@ -5,6 +5,12 @@ public static class StringExtensions
     public static bool EqualsIgnoringCase(this string? value, string? other) =>
         string.Equals(value, other, StringComparison.OrdinalIgnoreCase);
 
+    public static bool IsNullOrEmpty(this string? value) => string.IsNullOrEmpty(value);
+
+    public static bool IsNullOrWhiteSpace(this string? value) => string.IsNullOrWhiteSpace(value);
+
+    public static string Join(this IEnumerable<string> values, string separator) => string.Join(separator, values);
+
     public static bool StartsWithIgnoringCase(this string? value, string prefix) =>
         value?.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) == true;
 
@@ -25,4 +31,10 @@ public static class StringExtensions
         var separator = link.Contains('?') ? '&' : '?';
         return $"{link}{separator}{Uri.EscapeDataString(name)}={Uri.EscapeDataString(value)}";
     }
+
+    /// <summary>
+    /// The same as <see cref="AddNonEmptyParameterToLink"/>, on a Uri.
+    /// </summary>
+    public static Uri AddNonEmptyParameter(this Uri uri, string name, string? value) =>
+        new(uri.OriginalString.AddNonEmptyParameterToLink(name, value), UriKind.RelativeOrAbsolute);
 }

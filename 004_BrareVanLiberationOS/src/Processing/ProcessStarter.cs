@@ -22,8 +22,19 @@ public class ProcessStarter
 {
     public TimeSpan TimeOut { get; set; } = Timeout.InfiniteTimeSpan;
 
+    /// <summary>
+    /// Set where a program composes its services off Windows: every run goes to it instead of a
+    /// process (the Windows tools are not there).
+    /// </summary>
+    public static Func<ProcessStartInfo, ExecutionInfo>? StandIn { get; set; }
+
     public ExecutionInfo Start(ProcessStartInfo startInfo)
     {
+        if (StandIn is not null)
+        {
+            return StandIn(startInfo);
+        }
+
         startInfo.UseShellExecute = false;
         startInfo.CreateNoWindow = true;
         startInfo.RedirectStandardOutput = true;

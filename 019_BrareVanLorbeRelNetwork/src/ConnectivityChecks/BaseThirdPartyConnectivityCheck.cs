@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Logging;
-using BrareVan.LorbeRel.Network.Models.ThinConnection;
 using System;
 using System.Net.Http;
 using System.Threading;

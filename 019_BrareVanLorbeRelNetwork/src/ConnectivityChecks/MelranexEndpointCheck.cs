@@ -1,9 +1,8 @@
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Infrastructure.Http;
-using BrareVan.LorbeRel.Infrastructure.Http.Models;
-using BrareVan.LorbeRel.Network.Constants;
+using BrareVan.LorbeRel.Infrastructure.Http.Models.Commands;
+using BrareVan.LorbeRel.Infrastructure.Http.Models.Request;
 using BrareVan.LorbeRel.Network.Contracts.Settings;
-using BrareVan.LorbeRel.Network.Models.ThinConnection;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -35,10 +34,11 @@ internal sealed class MelranexEndpointCheck : IMelranexEndpointCheck
 
     public async Task<ConnectivityCheckResult> Run(CancellationToken ct)
     {
-        var url = _featureConfig.CurrentValue.NonetCheckEndpoint;
-        var result = await _httpRequestProcessor.Get(Request.Create(url), ct).ConfigureAwait(false);
-        // Success is decided by HttpResultTypes, not by the request throwing or not.
-        var succeeded = HttpResultTypes.Succeeded(result);
+        var url = _featureConfig.CurrentValue.NoNetDetectionEndpoint;
+        var result = await _httpRequestProcessor.Execute(
+            HttpRequestCommandFactory.CreateUnauthorized(new ResourceUri(url), System.Net.Http.HttpMethod.Get), ct).ConfigureAwait(false);
+        // Success is decided by the result, not by the request throwing or not.
+        var succeeded = result.IsSuccess;
 
         return new ConnectivityCheckResult(succeeded, $"Url {url} returned: {succeeded}");
     }

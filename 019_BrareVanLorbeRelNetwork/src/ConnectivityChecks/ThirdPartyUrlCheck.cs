@@ -1,7 +1,6 @@
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Network.Contracts.Settings;
-using BrareVan.LorbeRel.Network.Models.ThinConnection;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;

@@ -3,7 +3,6 @@ using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Infrastructure.Dns;
 using BrareVan.LorbeRel.Network.Contracts.Settings;
 using BrareVan.LorbeRel.Network.Extensions;
-using BrareVan.LorbeRel.Network.Models.ThinConnection;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;

@@ -38,11 +38,11 @@ internal class CurrentNetwork : ICurrentNetwork, IAfterStartup
 
     /// <inheritdoc />
     public bool IsConnectedToWifi =>
-        _networkScanner.ConnectedNetworkType == NetworkType.Wifi;
+        _networkScanner.ConnectedNetworkType == NetworkType.WiFi;
 
     /// <inheritdoc />
     public bool IsConnectedToEthernet  =>
-        _networkScanner.ConnectedNetworkType == NetworkType.Lan;
+        _networkScanner.ConnectedNetworkType == NetworkType.Ethernet;
 
     /// <inheritdoc />
     public bool IsConnectedToCellular  =>
@@ -62,7 +62,7 @@ internal class CurrentNetwork : ICurrentNetwork, IAfterStartup
         // The handler is attached before the adapter check, so changes raised during that first
         // check still reach subscribers.
         _networkScanner.NetworkChanged += InvokeNetworkChanged;
-        _networkScanner.CheckNetworkAdapters();
+        _networkScanner.CheckNetworkAdapters(true);
         return Task.CompletedTask;
     }
 

@@ -83,6 +83,22 @@ internal static class HttpRequestMessageExtensions
     }
 
     /// <summary>
+    /// Sends two resolutions at once and takes the first that returns addresses, so one lost
+    /// request does not cost a timeout.
+    /// </summary>
+    private static async Task<IReadOnlyCollection<IPAddress>> ParallelResolve(this IDnsResolver dnsResolver, string host, CancellationToken ct)
+    {
+        var pending = new List<Task<IReadOnlyCollection<IPAddress>>> { dnsResolver.Resolve(host, ct), dnsResolver.Resolve(host, ct) };
+        while (true)
+        {
+            var done = await Task.WhenAny(pending).ConfigureAwait(false);
+            pending.Remove(done);
+            if (pending.Count == 0 || (done.IsCompletedSuccessfully && done.Result.Count > 0))
+                return await done.ConfigureAwait(false);
+        }
+    }
+
+    /// <summary>
     /// Resolves the first IPv4/IPv6 address of the <paramref name="host"/>.
     /// </summary>
     /// <param name="dnsResolver">IPv4/IPv6 DNS resolver.</param>

@@ -9,5 +9,6 @@ public enum PacketState
     Untouched,
     Modified,
     Drop,
-    ModifiedToLocal
+    ModifiedToLocal,
+    Forwarded
 }

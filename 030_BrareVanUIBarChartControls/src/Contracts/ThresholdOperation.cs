@@ -5,6 +5,6 @@ namespace BrareVan.UI.BarChart.Controls.Contracts;
 /// </summary>
 public enum ThresholdOperation
 {
-    Less,
+    LessOrEqual,
     Greater
 }

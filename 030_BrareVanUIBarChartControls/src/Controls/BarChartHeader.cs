@@ -39,6 +39,24 @@ public class BarChartHeader : Control
 
     public static readonly DependencyProperty SubHeadingPercentageToolTipProperty;
 
+    static BarChartHeader()
+    {
+        DefaultStyleKeyProperty.OverrideMetadata(typeof(BarChartHeader), new FrameworkPropertyMetadata(typeof(BarChartHeader)));
+        HeaderCommandProperty = DependencyProperty.Register(nameof(HeaderCommand), typeof(ICommand), typeof(BarChartHeader), new PropertyMetadata(null, OnHeaderCommandUpdated));
+        IsHeaderClickableProperty = DependencyProperty.Register(nameof(IsHeaderClickable), typeof(bool), typeof(BarChartHeader), new PropertyMetadata(false));
+        HeaderCommandParameterProperty = DependencyProperty.Register(nameof(HeaderCommandParameter), typeof(object), typeof(BarChartHeader));
+        SlotStartProperty = DependencyProperty.Register(nameof(SlotStart), typeof(object), typeof(BarChartHeader));
+        HeadingProperty = DependencyProperty.Register(nameof(Heading), typeof(string), typeof(BarChartHeader));
+        SlotEndProperty = DependencyProperty.Register(nameof(SlotEnd), typeof(object), typeof(BarChartHeader));
+        IconEndProperty = DependencyProperty.Register(nameof(IconEnd), typeof(Icon), typeof(BarChartHeader));
+        SubHeadingLabelProperty = DependencyProperty.Register(nameof(SubHeadingLabel), typeof(string), typeof(BarChartHeader));
+        SubHeadingValueProperty = DependencyProperty.Register(nameof(SubHeadingValue), typeof(string), typeof(BarChartHeader));
+        SubHeadingPercentageProperty = DependencyProperty.Register(nameof(SubHeadingPercentage), typeof(string), typeof(BarChartHeader));
+        SubHeadingPercentageVariantProperty = DependencyProperty.Register(nameof(SubHeadingPercentageVariant), typeof(Variant), typeof(BarChartHeader),
+            new PropertyMetadata(SupportedPercentageVariants.First(), null, VariantCoerceValueCallback));
+        SubHeadingPercentageToolTipProperty = DependencyProperty.Register(nameof(SubHeadingPercentageToolTip), typeof(object), typeof(BarChartHeader));
+    }
+
 
     public ICommand? HeaderCommand
     {

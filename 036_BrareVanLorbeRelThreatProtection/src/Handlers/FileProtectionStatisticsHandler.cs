@@ -9,7 +9,7 @@ using BrareVan.LorbeRel.ThreatProtection.Abstractions.Messages.Statistics;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.FileProtection;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine;
-using LorbeRel.Core.PeriodicTasks;
+using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Handlers;
 

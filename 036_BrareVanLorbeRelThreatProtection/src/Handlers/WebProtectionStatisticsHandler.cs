@@ -8,7 +8,7 @@ using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Web;
 using BrareVan.Communication.InProcess;
-using LorbeRel.Core.PeriodicTasks;
+using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using LorbeRel.Shared;
 using Microsoft.Extensions.Logging;
 

@@ -34,7 +34,7 @@ public class VpnStateHeartbeatQueryException : Exception
             PipeInvalidOperationException invalidOperationException => new("Can't get VpnStateHeartbeat, pipe operation handler not available on this pipe environment.", invalidOperationException),
             PipeConnectRefusedException connectRefusedException => new(
                 $"Can't get VpnStateHeartbeat, pipe not connected. Pipe '{error.PipeName}' was '{error.WasPipeAvailable}'.", connectRefusedException),
-            _ => new VpnStateHeartbeatQueryUnknownException(error.LastException!)
+            _ => (VpnStateHeartbeatQueryException)new VpnStateHeartbeatQueryUnknownException(error.LastException!)
         };
 }
 

@@ -1,5 +1,6 @@
 using Bugsnag;
 using Bugsnag.Payload;
+using Exception = System.Exception;
 using BrareVan.FendaTo.Core;
 using System;
 using System.Collections.Generic;

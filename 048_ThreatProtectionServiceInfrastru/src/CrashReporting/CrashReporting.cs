@@ -123,7 +123,7 @@ public class CrashReporting : ICrashReporting
         {
             // Only PipeException is handled here. Any other failure reaches SendException's catch
             // after the cache key was added, so that exception is not sent again for five minutes.
-            string? appLogs = await _querySource.Query(new GetAppLogs(), CancellationToken.None);
+            string? appLogs = await _querySource.Query<GetAppLogs, string>(new GetAppLogs(), error => error.LastException, CancellationToken.None);
             return string.IsNullOrEmpty(appLogs) ? string.Empty : appLogs;
         }
         catch (PipeException ex)

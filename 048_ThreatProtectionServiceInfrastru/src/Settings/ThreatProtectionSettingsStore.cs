@@ -59,7 +59,7 @@ public class ThreatProtectionSettingsStore : IThreatProtectionSettingsStore
     {
         try
         {
-            _settings = await _query.Query<SettingsRequest, ThreatProtectionSettings>(new SettingsRequest(), cancellationToken: ct);
+            _settings = await _query.Query<SettingsRequest, ThreatProtectionSettings>(new SettingsRequest(), error => error.LastException, ct: ct);
             _settingsWereSet = true;
 
             return true;

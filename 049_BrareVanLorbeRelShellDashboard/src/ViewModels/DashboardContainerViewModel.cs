@@ -16,7 +16,7 @@ namespace BrareVan.LorbeRel.Shell.Dashboard.ViewModels;
 public partial class DashboardContainerViewModel : Conductor<DashboardItemViewModel>.Collection.AllActive,
     IIconState,
     ITooltip,
-    IAvailabilityState,
+    BrareVan.LorbeRel.Shell.Abstractions.Main.IAvailabilityState,
     ITabClickAware,
     IDashboardBubbleState
 {
@@ -36,7 +36,7 @@ public partial class DashboardContainerViewModel : Conductor<DashboardItemViewMo
         _bridaLiaUiEvents = bridaLiaUiEvents;
         _logger = logger;
 
-        Icon = new Icon
+        Icon = new Abstractions.Main.IconState.Icon
         {
             Active = IconTypes.DashboardIconActive,
             Inactive = IconTypes.DashboardInactive,
@@ -48,7 +48,7 @@ public partial class DashboardContainerViewModel : Conductor<DashboardItemViewMo
         _isAvailable = true;
     }
 
-    public Icon Icon { get; }
+    public Abstractions.Main.IconState.Icon Icon { get; }
 
     /// <summary>
     /// Read on every access, so it follows the current translation.

@@ -18,7 +18,7 @@ public static class TranslationExtensions
     /// throws.
     /// </summary>
     public static string GetEnumValue(this Enum translationKey, int index = 0)
-        => Translate(translationKey, index).GetValue();
+        => translationKey.ToTranslationAttribute() is null ? translationKey.ToString().GetValue() : Translate(translationKey, index);
 
     /// <summary>
     /// With an attribute, the result is the translation; without one, the plain member name is

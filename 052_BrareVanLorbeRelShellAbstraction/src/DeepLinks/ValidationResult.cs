@@ -11,4 +11,10 @@ public enum ValidationResult
     Undefined = 0,
     Continue = 1,
     Stop = 2,
+
+    // Names the deep-link processor (098) and the login validator (148) use for the same two outcomes.
+    Success = Continue,
+    Failed = Stop,
+    CanProceed = Continue,
+    Skip = Stop,
 }

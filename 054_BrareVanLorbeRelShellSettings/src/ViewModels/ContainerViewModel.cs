@@ -30,11 +30,11 @@ internal partial class ContainerViewModel : Conductor<GroupContainerViewModel>.C
 
     public string TooltipText => TranslationKeys.SettingsText.GetEnumValue();
 
-    public IconState.Icon Icon { get; }
+    public Abstractions.Main.IconState.Icon Icon { get; }
 
     public ContainerViewModel(ISettingsZone zone, ICommandFactory commandFactory, ILogger<ContainerViewModel> logger)
     {
-        Icon = new IconState.Icon()
+        Icon = new Abstractions.Main.IconState.Icon()
         {
             Type = IconType.Settings,
         };

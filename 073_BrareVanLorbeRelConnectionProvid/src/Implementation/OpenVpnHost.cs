@@ -6,6 +6,7 @@ using BrareVan.LorbeRel.Connection.Providers.OpenVpn.Extensions;
 using BrareVan.LorbeRel.Connection.Providers.OpenVpn.Interfaces;
 using BrareVan.LorbeRel.Connection.Providers.OpenVpn.Models;
 using BrareVan.LorbeRel.Connection.Contracts;
+using BrareVan.LorbeRel.Connection.OpenVpn.Management;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -14,8 +14,8 @@ namespace BrareVan.LorbeRel.Connection.Providers.OpenVpn.Services;
 [OpenVpnFirewallProcessIndependent]
 public partial class OpenVpnLogParser : IOpenVpnLogParser
 {
-    private static readonly Regex UnknownErrorRegex = new("(^FATAL: |(^Options error: .*))");
-    private static readonly Regex WarningRegex = new("(^WARNING: )");
+    private static readonly Regex UnknownErrorRegex = new("(FATAL: |(Options error: .*))");
+    private static readonly Regex WarningRegex = new("(WARNING: )");
 
     [GeneratedRegex("All\\s*(tap-windows[0-9]*|tap-win32)\\s*adapters on this system are currently in use", RegexOptions.IgnoreCase)]
     private static partial Regex AllAdaptersInUseRegex();

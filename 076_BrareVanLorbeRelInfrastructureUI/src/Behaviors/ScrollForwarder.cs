@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using RalsaFen.Controls.Extensions;
+using BrareVan.UI.Aurora.Controls.Extensions;
 
 namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Behaviors;
 

@@ -1,4 +1,3 @@
-using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Resources;
 using System;
 
 namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog;

@@ -1,4 +1,3 @@
-using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Resources;
 using BrareVan.UI.Localization.Extensions;
 using System;
 using System.Threading.Tasks;

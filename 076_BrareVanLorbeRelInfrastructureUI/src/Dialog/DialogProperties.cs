@@ -1,4 +1,3 @@
-using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Resources;
 using RalsaFen.Controls.Controls.Window.PopupWindow;
 using RalsaFen.Controls.Controls.TitleBar;
 using System;
@@ -38,5 +37,5 @@ public class DialogProperties
     /// <summary>
     /// Nullable so that a caller can ask for no title bar buttons by setting null.
     /// </summary>
-    public TitleBarButtonsLayout? TitleBarButtonsLayoutType { get; init; } = TitleBarButtonsLayout.CloseButton;
+    public TitleBarButtonsLayout? TitleBarButtonsLayoutType { get; init; } = TitleBarButtonsLayout.Close;
 }

@@ -48,6 +48,8 @@ public partial class NavigationService(IEventFacade eventFacade) : INavigationSe
     /// <summary>
     /// Returns null when nothing matches; the cast keeps that null apart from a default struct.
     /// </summary>
+    public bool CanNavigate(NavigationUri uri) => GetNavigationRegistration(uri).HasValue;
+
     private NavigationRegistration? GetNavigationRegistration(NavigationUri uri)
     {
         return _navigationRegistrations

@@ -1,5 +1,5 @@
 using RalsaFen.Controls.Theming;
-using LorbeRel.Core.Contracts.Enums;
+using LorbeRel.Core.Enums;
 
 namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Themes;
 

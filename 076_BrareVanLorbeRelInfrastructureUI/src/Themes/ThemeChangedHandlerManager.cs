@@ -6,6 +6,7 @@ using MediatR;
 using Microsoft.Extensions.Logging;
 using RalsaFen.Controls.Theming;
 using LorbeRel.Core.Interfaces.Messaging;
+using BrareVan.Communication.InProcess;
 
 namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Themes;
 

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Net.Http;
 using Microsoft.Extensions.Logging;
+using BrareVan.Liberation.Diagnostics.Core;
 using BrareVan.Liberation.OS;
 using BrareVan.Liberation.OS.Devices;
 using BrareVan.Liberation.OS.Devices.Interfaces;
@@ -126,7 +127,7 @@ internal class DiagnosticsProvider : IDiagnosticsProvider
         return AppendIfInstalledAppsIncluded(
             [
                 new SectionPlan("LorbeRel Installation Files",
-                    new InstalledAppFiles(_filePrettyPrinter, _diagnosticsSettings.Folders, _diagnosticsSettings.EnumerateSubFolders)),
+                    new InstalledAppFiles(_filePrettyPrinter, _diagnosticsSettings.FoldersPaths.Select(path => (FolderToScan)path).ToArray(), _diagnosticsSettings.EnumerateSubFolders)),
             ],
             new SectionPlan("Antivirus Software",
                 new AntivirusDiagnostics()),

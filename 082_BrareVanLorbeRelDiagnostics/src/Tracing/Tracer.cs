@@ -13,7 +13,7 @@ namespace BrareVan.LorbeRel.Diagnostics.Tracing;
 public static class Tracer
 {
     public static void Time(
-        ILogger logger,
+        this ILogger logger,
         string blockName,
         Action action)
     {
@@ -43,7 +43,7 @@ public static class Tracer
     /// The result type is nullable here, but the value comes straight from the action.
     /// </summary>
     public static TResult? Time<TResult>(
-        ILogger logger,
+        this ILogger logger,
         string blockName,
         Func<TResult> action)
     {
@@ -64,7 +64,7 @@ public static class Tracer
     }
 
     public static async Task Time(
-        ILogger logger,
+        this ILogger logger,
         string blockName,
         Func<Task> action)
     {
@@ -87,7 +87,7 @@ public static class Tracer
     }
 
     public static async Task<TResult?> Time<TResult>(
-        ILogger logger,
+        this ILogger logger,
         string blockName,
         Func<Task<TResult>> action)
     {
@@ -112,7 +112,7 @@ public static class Tracer
     /// timing and logging stay in one place.
     /// </summary>
     public static void Time<T>(
-        ILogger logger,
+        this ILogger logger,
         string blockName,
         Action<T> action,
         T param1)
@@ -121,7 +121,7 @@ public static class Tracer
     }
 
     public static void Time<T1, T2>(
-        ILogger logger,
+        this ILogger logger,
         string blockName,
         Action<T1, T2> action,
         T1 param1,
@@ -131,7 +131,7 @@ public static class Tracer
     }
 
     public static void Time<T1, T2, T3>(
-        ILogger logger,
+        this ILogger logger,
         string blockName,
         Action<T1, T2, T3> action,
         T1 param1,
@@ -142,7 +142,7 @@ public static class Tracer
     }
 
     public static async Task Time<T>(
-        ILogger logger,
+        this ILogger logger,
         string blockName,
         Func<T, Task> action,
         T param1)
@@ -151,7 +151,7 @@ public static class Tracer
     }
 
     public static async Task Time<T1, T2, T3, T4>(
-        ILogger logger,
+        this ILogger logger,
         string blockName,
         Func<T1, T2, T3, T4, Task> action,
         T1 param1,
@@ -163,7 +163,7 @@ public static class Tracer
     }
 
     public static TResult? Time<T, TResult>(
-        ILogger logger,
+        this ILogger logger,
         string blockName,
         Func<T, TResult> action,
         T param1)
@@ -172,7 +172,7 @@ public static class Tracer
     }
 
     public static TResult? Time<T1, T2, TResult>(
-        ILogger logger,
+        this ILogger logger,
         string blockName,
         Func<T1, T2, TResult> action,
         T1 param1,
@@ -182,7 +182,7 @@ public static class Tracer
     }
 
     public static TResult? Time<T1, T2, T3, TResult>(
-        ILogger logger,
+        this ILogger logger,
         string blockName,
         Func<T1, T2, T3, TResult> action,
         T1 param1,
@@ -193,7 +193,7 @@ public static class Tracer
     }
 
     public static async Task<TResult?> Time<T, TResult>(
-        ILogger logger,
+        this ILogger logger,
         string blockName,
         Func<T, Task<TResult>> action,
         T param1)
@@ -202,7 +202,7 @@ public static class Tracer
     }
 
     public static async Task<TResult?> Time<T1, T2, TResult>(
-        ILogger logger,
+        this ILogger logger,
         string blockName,
         Func<T1, T2, Task<TResult>> action,
         T1 param1,

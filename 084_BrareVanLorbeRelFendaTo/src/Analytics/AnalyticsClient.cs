@@ -21,7 +21,7 @@ namespace BrareVan.LorbeRel.FendaTo.Analytics;
 /// Starts the analytics tracker before service startup and stops it on shutdown. Init failures
 /// after the first attempt are retried in the background so startup is not held up by them.
 /// </summary>
-internal sealed class AnalyticsClient : IBeforeStartup, IAnalyticsTrackerShutdown
+internal sealed class AnalyticsClient : IBeforeStartup, IBeforeShutdown, IAnalyticsTrackerShutdown
 {
     private static readonly TimeSpan _initTimeout = TimeSpan.FromSeconds(30);
 
@@ -68,6 +68,8 @@ internal sealed class AnalyticsClient : IBeforeStartup, IAnalyticsTrackerShutdow
             _logger.LogErrorReport(ex, ex.Message);
         }
     }
+
+    public Task OnBeforeShutdown(CancellationToken ct) => ShutDown(ct);
 
     public Task ShutDown(CancellationToken ct)
     {
@@ -171,7 +173,7 @@ internal sealed class AnalyticsClient : IBeforeStartup, IAnalyticsTrackerShutdow
     /// </summary>
     private static bool IsPermanent(BridaLiaAnalyticsResult result)
     {
-        return result is BridaLiaAnalyticsResult.InvalidDatabasePath or BridaLiaAnalyticsResult.SwigException;
+        return result is BridaLiaAnalyticsResult.InputError or BridaLiaAnalyticsResult.WrapperCaughtException;
     }
 
     private void ShutDownClient(CancellationToken ct)
@@ -194,7 +196,7 @@ internal sealed class AnalyticsClient : IBeforeStartup, IAnalyticsTrackerShutdow
             var result = _debuggerTracker.DeInit();
             // An uninitialized tracker is expected, for example when init never succeeded, so it
             // is not reported as a failure.
-            if (result == BridaLiaAnalyticsResult.AlreadyUninitialized)
+            if (result == BridaLiaAnalyticsResult.NotInitiated)
             {
                 _logger.LogInformation("FendaTo debugger tracker was not running, nothing to deinit");
                 return;
@@ -218,7 +220,7 @@ internal sealed class AnalyticsClient : IBeforeStartup, IAnalyticsTrackerShutdow
         try
         {
             var result = _debuggerTracker.FlushChanges();
-            if (result == FlushChangesResult.AlreadyUninitialized)
+            if (result == FlushChangesResult.NotInitiated)
             {
                 _logger.LogInformation("FendaTo debugger tracker was not running, nothing to flush");
             }

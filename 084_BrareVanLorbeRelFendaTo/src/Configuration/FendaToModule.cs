@@ -17,12 +17,12 @@ public sealed class FendaToModule : Module
     /// </summary>
     protected override void Load(ContainerBuilder builder)
         => builder.Singletons()
-            .Add<AnalyticsClient>()
+            .Add<AnalyticsClient>(asImplementedInterfaces: true)
             .Add<FendaToWorkerErrorListener, SendErrorListener>()
             .Add<DebuggerInit>()
             .Add<FendaToDebuggerTracker, IFendaToDebuggerTracker>()
             .Add<DebuggerEvents, IDeveloperAnalytics>()
             .Add<FendaToWorkerDnsResolver>()
-            .Add<FendaToServiceWorker>()
+            .Add<FendaToServiceWorker>(asImplementedInterfaces: true)
             .Add<AnalyticsServiceSettingsProvider, IAnalyticsServiceSettingsProvider>();
 }

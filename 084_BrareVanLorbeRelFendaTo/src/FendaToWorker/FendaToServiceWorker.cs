@@ -18,7 +18,7 @@ namespace BrareVan.LorbeRel.FendaTo.FendaToWorker;
 /// Runs once before startup, starts the send worker when the feature switch is on, then follows
 /// later switch changes to start or stop it.
 /// </summary>
-internal sealed class FendaToServiceWorker : IBeforeStartup
+internal sealed class FendaToServiceWorker : IBeforeStartup, IBeforeShutdown
 {
     private readonly IOptionsMonitor<RemoteConfigDto> _remoteConfig;
     private readonly IAnalyticsServiceSettingsProvider _analyticsServiceSettingsProvider;
@@ -96,6 +96,15 @@ internal sealed class FendaToServiceWorker : IBeforeStartup
         StartListeningForFeatureConfigChanges();
     }
 
+    // The worker stops with the service when it runs.
+    public async Task OnBeforeShutdown()
+    {
+        if (_isFendatoWorkerEnabled)
+        {
+            await StopFendaToWorker().ConfigureAwait(false);
+        }
+    }
+
     private async Task<bool> StartFendaToWorker()
     {
         var endpointUrl = _remoteConfig.CurrentValue.AnalyticsEndpoint;
@@ -105,7 +114,7 @@ internal sealed class FendaToServiceWorker : IBeforeStartup
         var batchSize = _remoteConfig.CurrentValue.FendatoWorkerBatchSize;
         var compressData = _remoteConfig.CurrentValue.FendatoWorkerDataCompression;
         _log.LogInformation("Starting FendaTo worker. SendEvents: {sendEvents}", sendEvents);
-        var result = moose.worker.Worker.StartWithClient(
+        var result = MooseWorker.StartWithClient(
             dbPath: _analyticsServiceSettingsProvider.AnalyticsServiceDatabasePath,
             endpointUrl: endpointUrl,
             dbPollingIntervalMs: 500,
@@ -117,7 +126,7 @@ internal sealed class FendaToServiceWorker : IBeforeStartup
 
         // Set after every start, since a start reported as already started still counts as success
         // and keeps the worker running.
-        moose.worker.Worker.SetErrorListener(_errorListener);
+        MooseWorker.SetErrorListener(_errorListener);
         // Runs whether or not the start succeeded, so users get write access whenever the database
         // file exists.
         AddUsersDbWritePermission();
@@ -133,12 +142,12 @@ internal sealed class FendaToServiceWorker : IBeforeStartup
 
         // Zero or a negative interval leaves cleanup at the worker's own settings; the age is only
         // applied together with a positive interval.
-        if (_fendatoFeatureConfig.CurrentValue.OldEventsDeletingInterval > 0)
+        if (_fendatoFeatureConfig.CurrentValue.OldEventsDeletingInterval > TimeSpan.Zero)
         {
             // Sets interval between old event cleanups (maximum execution frequency)
-            moose.worker.Worker.SetCleanupInterval((ulong)_fendatoFeatureConfig.CurrentValue.OldEventsDeletingInterval);
+            MooseWorker.SetCleanupInterval((ulong)_fendatoFeatureConfig.CurrentValue.OldEventsDeletingInterval.TotalSeconds);
             // Sets maximum age for old events, events older than this will be removed during cleanup
-            moose.worker.Worker.SetCleanupMaxAge((ulong)_fendatoFeatureConfig.CurrentValue.OldEventsDeletingAge);
+            MooseWorker.SetCleanupMaxAge((ulong)_fendatoFeatureConfig.CurrentValue.OldEventsDeletingAge.TotalSeconds);
         }
 
         // Nothing here is awaited; the result is wrapped so callers get a task.
@@ -149,7 +158,7 @@ internal sealed class FendaToServiceWorker : IBeforeStartup
     {
         _log.LogInformation("Stopping FendaTo worker");
         // Only Success counts; unlike start, no already-stopped result is accepted.
-        var result = WorkerResultHelper.ParseResult(moose.worker.Worker.Stop());
+        var result = WorkerResultHelper.ParseResult(MooseWorker.Stop());
         var success = result is WorkerResult.Success;
         if (!success)
         {

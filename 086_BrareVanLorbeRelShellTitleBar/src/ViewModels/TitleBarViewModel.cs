@@ -12,7 +12,7 @@ namespace BrareVan.LorbeRel.Shell.TitleBar.ViewModels;
 /// </summary>
 internal class TitleBarViewModel : Conductor<TitleBarContentViewModel>.Collection.AllActive, ITitleBarViewModel
 {
-    private static readonly TopBarVariant _defaultTopBarVariant = TopBarVariant.regular;
+    private static readonly TopBarVariant _defaultTopBarVariant = TopBarVariant.Full;
 
     private readonly ITitleBarZone _zone;
     private TopBarVariant _currentTopBarVariant = _defaultTopBarVariant;

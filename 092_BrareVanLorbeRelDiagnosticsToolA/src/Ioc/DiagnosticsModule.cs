@@ -8,6 +8,8 @@ using BrareVan.Liberation.OS;
 using BrareVan.Liberation.OS.Devices;
 using BrareVan.Liberation.OS.Devices.Interfaces;
 using BrareVan.Liberation.OS.Drivers;
+using BrareVan.Liberation.OS.Processing;
+using BrareVan.WindowsTools.StandIn;
 using BrareVan.Liberation.OS.WindowsRegistry;
 using BrareVan.LorbeRel.Diagnostics;
 using BrareVan.LorbeRel.Diagnostics.Common;
@@ -60,6 +62,13 @@ namespace BrareVan.LorbeRel.DiagnosticsTool.Application.Ioc
         private static void RegisterServices(ContainerBuilder builder)
         {
             builder.AddSingleton<ProcessLauncher, IProcessLauncher>();
+            // Off Windows the tools (sc, netsh, ping, auditpol, pnputil...) are not there: their runs go to the stand-in.
+            if (!OperatingSystem.IsWindows())
+            {
+                var standIn = new StandInProcessStarter();
+                ProcessStarter.StandIn = standIn.Run;
+                builder.RegisterInstance(standIn);
+            }
         }
 
         private static void RegisterDnsCacheOff(ContainerBuilder builder)
@@ -122,7 +131,10 @@ namespace BrareVan.LorbeRel.DiagnosticsTool.Application.Ioc
             builder.AddSingleton<InstalledAppInfoProvider, IInstalledAppInfoProvider>();
             builder.AddSingleton<OsInfoRetriever, IOsInfoRetriever>();
             builder.AddSingleton<FileTreePrettyPrinter, IFileTreePrettyPrinter>();
-            builder.AddSingleton<WindowsRegistryManager, IRegistryManager>();
+            if (OperatingSystem.IsWindows()) // off Windows AddNDivert registered the in-memory registry stand-in
+            {
+                builder.AddSingleton<WindowsRegistryManager, IRegistryManager>();
+            }
             builder.AddSingleton<DriverLookup, IDriverLookup>();
             builder.AddSingleton<SqliteSettings, ISqliteSettings>();
             builder.AddSingleton<DirectoryEnumerator, IDirectoryEnumerator>();
@@ -131,13 +143,16 @@ namespace BrareVan.LorbeRel.DiagnosticsTool.Application.Ioc
             // instance, so all help-desk calls share one base address and connection pool.
             builder.RegisterType<ZendeskApi>()
                 .As<IHelpDesk>()
-                .WithParameter("client", new HttpClient { BaseAddress = new Uri(HelpDeskBaseUrl) })
+                .WithParameter("client", new HttpClient { BaseAddress = new Uri(Environment.GetEnvironmentVariable("LORBEREL_HELPDESK_URL") ?? HelpDeskBaseUrl) })
                 .SingleInstance();
 
             builder.AddSingleton<HelpDeskClient, IHelpDeskClient>();
             // These three repeat registrations made earlier in this method; Autofac keeps the last
             // one as the default, and since both use the same types, resolution behaves the same.
-            builder.AddSingleton<WindowsRegistryManager, IRegistryManager>();
+            if (OperatingSystem.IsWindows())
+            {
+                builder.AddSingleton<WindowsRegistryManager, IRegistryManager>();
+            }
             builder.AddSingleton<DriverLookup, IDriverLookup>();
             builder.AddSingleton<OsInfoRetriever, IOsInfoRetriever>();
         }

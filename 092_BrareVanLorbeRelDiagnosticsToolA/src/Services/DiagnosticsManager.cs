@@ -3,6 +3,7 @@ using System.IO;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.HelpDesk;
+using BrareVan.Liberation.Diagnostics.Core;
 using BrareVan.HelpDesk.Contracts;
 using BrareVan.LorbeRel.Diagnostics;
 using BrareVan.LorbeRel.DiagnosticsTool.Application.ViewModels.Enums;
@@ -145,8 +146,7 @@ public class DiagnosticsManager : IDiagnosticsManager
         return new DiagnosticsSettings
         {
             IncludeInstalledApps = includeInstalledApps,
-            AttachSystemDumps = attachSystemDumps,
-            Folders = folders,
+            FoldersPaths = folders.Select(folder => folder.Path).ToArray(),
             EnumerateSubFolders = true
         };
     }

@@ -42,8 +42,8 @@ public class LogViewModel : Screen, IHandle<AppBusyMessage>
         // After a run, an empty log means nothing was reported, so the state returns to NotStarted
         // rather than Completed.
         CurrentDiagnosticsState = message.IsBusy
-            ? CurrentDiagnosticsState.Running
-            : Items.Any() ? CurrentDiagnosticsState.Completed : CurrentDiagnosticsState.NotStarted;
+            ? CurrentDiagnosticsState.Executing
+            : Items.Any() ? CurrentDiagnosticsState.Complete : CurrentDiagnosticsState.NotStarted;
         return Task.CompletedTask;
     }
 

@@ -50,7 +50,7 @@ public class ShellViewModel : Conductor<IScreen>.Collection.OneActive,
     private const double DefaultWindowHeight = 700;
     private const double DefaultWindowWidth = 900;
     private const ResizeMode DefaultResizeMode = ResizeMode.CanResize;
-    private const TopBarVariant DefaultTopBarVariant = TopBarVariant.Standard;
+    private const TopBarVariant DefaultTopBarVariant = TopBarVariant.Full;
 
     private readonly object _overlayLock = new();
 
@@ -358,7 +358,7 @@ public class ShellViewModel : Conductor<IScreen>.Collection.OneActive,
     public void RestrictWindowControls()
     {
         CurrentResizeMode = ResizeMode.NoResize;
-        TitleBarViewModel.SetTopBarVariant(TopBarVariant.Compact);
+        TitleBarViewModel.SetTopBarVariant(TopBarVariant.Minimal);
     }
 
     /// <summary>
@@ -369,7 +369,7 @@ public class ShellViewModel : Conductor<IScreen>.Collection.OneActive,
     {
         CurrentWindowMaxHeight = double.NaN;
         CurrentWindowMaxWidth = double.NaN;
-        TitleBarViewModel.SetTopBarVariant(TopBarVariant.Standard);
+        TitleBarViewModel.SetTopBarVariant(TopBarVariant.Full);
         SetWindowResizeMode(ResizeMode.CanResize);
     }
 

@@ -497,6 +497,11 @@ public class LottiePlayer : SKElement, IDisposable
             case PlayerState.Stop:
                 Stop();
                 break;
+            case PlayerState.SEEK_TO_END:
+                Seek(1);
+                break;
+            case PlayerState.IDLE:
+                break;
             default:
                 throw new ArgumentOutOfRangeException(nameof(state), state, null);
         }

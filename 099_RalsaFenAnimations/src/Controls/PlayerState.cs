@@ -8,5 +8,7 @@ public enum PlayerState
     Play,
     Pause,
     Stop,
-    Resume
+    Resume,
+    IDLE,
+    SEEK_TO_END
 }

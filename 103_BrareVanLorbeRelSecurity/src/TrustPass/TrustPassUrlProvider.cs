@@ -1,4 +1,5 @@
 using global::LorbeRel.Infrastructure.Extensions;
+using global::LorbeRel.Shared;
 using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.Infrastructure.Http;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Request;

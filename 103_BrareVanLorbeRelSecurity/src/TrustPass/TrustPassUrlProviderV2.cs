@@ -11,6 +11,7 @@ using BrareVan.LorbeRel.Security.Authentication.Api.Contracts;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Extensions;
+using LorbeRel.Shared;
 using LorbeRel.Core.Interfaces.Settings;
 
 namespace BrareVan.LorbeRel.Security.TrustPass

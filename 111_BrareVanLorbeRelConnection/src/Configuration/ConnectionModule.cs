@@ -14,7 +14,7 @@ using BrareVan.LorbeRel.Connection.Services.Configs.OpenVPN.Templates.Common;
 using BrareVan.LorbeRel.Connection.Services.Configs.OpenVPN.Templates.Update;
 using BrareVan.LorbeRel.Connection.Telio;
 using LorbeRel.Core.Common;
-using LorbeRel.Core.PeriodicTasks;
+using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using LorbeRel.Infrastructure.Downloads;
 using LorbeRel.Shared.Extensions.Autofac;
 

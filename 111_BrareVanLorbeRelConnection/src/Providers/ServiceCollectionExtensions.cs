@@ -20,7 +20,7 @@ internal static class ServiceCollectionExtensions
         // follow must exist before the sequence is first resolved.
         return serviceCollection.AddScoped<IProviderTransitionPipe, ProviderTransitionPipe>()
             .AddScoped(ConnectionProviderSequenceFactory)
-            .AddStubProvider(configuration)
+            .AddStubProvider()
             .AddOpenVpn(configuration)
             .AddValsaLia(configuration)
             .AddCalroRio(configuration);

@@ -1,6 +1,7 @@
 using Flare.Net.Internals;
 using Microsoft.Extensions.DependencyInjection;
-using Melranex.Common.Validation.FileSigning;
+using BrareVan.Validation.Certificates;
+using BrareVan.Validation.FileSigning;
 using System;
 using UpdaterWindowsService.CrashReporting;
 using UpdaterWindowsService.Diagnostics;
@@ -46,7 +47,9 @@ namespace UpdaterWindowsService.Configuration
         private static IServiceCollection AddOthers(this IServiceCollection collection)
         {
             return collection
-                .AddTransient<IRegistryManager, RegistryManager>()
+                .AddTransient<IRegistryManager>(p => OperatingSystem.IsWindows()
+                    ? new RegistryManager(p.GetRequiredService<ICrashReporter>())
+                    : new FileRegistryManager())
                 .AddSingleton(new CertificateInfo(
                         "6c8460c71705a019f5f78af957a57e55d564fb3a",
                         "lorberel s.a.",

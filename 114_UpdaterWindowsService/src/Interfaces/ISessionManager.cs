@@ -7,7 +7,7 @@ namespace UpdaterWindowsService.Interfaces
         /// <summary>
         /// Holds the one product session currently accepted; ResetSession clears it.
         /// </summary>
-        RpcSession ProductSession { get; set; }
+        RpcSession? ProductSession { get; set; }
 
         void ResetSession();
 

@@ -1,5 +1,6 @@
-using Melranex.Common.Validation.FileSigning;
-using Melranex.Common.Validation.FileSigning.Enums;
+using BrareVan.Validation.Certificates;
+using BrareVan.Validation.FileSigning;
+using BrareVan.Validation.FileSigning.Enums;
 using Melranex.Logging;
 using Melranex.Logging.Abstractions;
 using UpdaterWindowsService.Interfaces.Internals;
@@ -25,17 +26,17 @@ internal class FileCertificateVerificator : ICertificateVerificator
     {
         _logger.Debug("Checking file's signing and certificate...");
 
-        var verificationResult = FileSigningValidator.VerifyFileSignature(fileName);
+        var verificationResult = new FileSigningValidatorAdapter().VerifyFileSignature(fileName);
 
         _logger.Debug("File signature check result: {verificationResult}", verificationResult);
 
-        if (verificationResult != FileSignatureVerificationResult.Valid)
+        if (verificationResult != FileSignatureVerificationResult.Success)
         {
             _logger.Warn("File's signature is invalid!");
             return false;
         }
 
-        var isCertificateValid = FileSigningValidator.IsValidSigning(fileName, new CertificateInfo(_cert.CertificateThumbprint, _cert.CertificateName, _cert.IssuerOid));
+        var isCertificateValid = new FileSigningValidatorAdapter().IsValid(fileName, new CertificateInfo(_cert.CertificateThumbprint, _cert.CertificateName, _cert.IssuerOid));
 
         if (!isCertificateValid)
         {

@@ -1,5 +1,6 @@
-using Melranex.Common.Validation.FileSigning;
-using Melranex.Common.Validation.FileSigning.Enums;
+using BrareVan.Validation.Certificates;
+using BrareVan.Validation.FileSigning;
+using BrareVan.Validation.FileSigning.Enums;
 using Melranex.Logging;
 using Melranex.Logging.Abstractions;
 using System.Linq;
@@ -14,11 +15,11 @@ internal static class FileSignatureValidationHelper
         // Check for valid signature and certificate
 
         _logger.Info("Verifying signature of {fileName}", fileName);
-        var verificationResult = FileSigningValidator.VerifyFileSignature(fileName);
+        var verificationResult = new FileSigningValidatorAdapter().VerifyFileSignature(fileName);
 
         _logger.Info("File signature check result: {verificationResult}", verificationResult);
 
-        if (verificationResult != FileSignatureVerificationResult.Valid)
+        if (verificationResult != FileSignatureVerificationResult.Success)
             return false;
 
         var signatureValid = IsAnySignatureValid(fileName);
@@ -37,6 +38,6 @@ internal static class FileSignatureValidationHelper
                 "47b77b8d91fe90dec43731694f8d2e561dbeed08", "lorberel s.a.", "2.5.4.15"),
             new CertificateInfo(
                 "6c8460c71705a019f5f78af957a57e55d564fb3a", "lorberel s.a.", "2.5.4.15"),
-        }.Any(cert => FileSigningValidator.IsValidSigning(fileName, cert));
+        }.Any(cert => new FileSigningValidatorAdapter().IsValid(fileName, cert));
     }
 }

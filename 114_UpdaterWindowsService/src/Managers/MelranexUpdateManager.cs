@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Timers;
-using Microsoft.Win32;
-using Melranex.Common.Validation.FileSigning;
+using BrareVan.Validation.Certificates;
+using BrareVan.Validation.FileSigning;
 using Melranex.Logging;
 using Melranex.Logging.Abstractions;
 using BrareVan.Communication.Ipc.Annotations;
@@ -319,11 +319,11 @@ namespace UpdaterWindowsService.Managers
         /// Errors are reported per product, so one unreadable key does not stop the scan of the
         /// others.
         /// </summary>
-        private void TryAddOrUpdateProduct(string productName, RegistryKey productKey)
+        private void TryAddOrUpdateProduct(string productName, IDictionary<string, object> productValues)
         {
             try
             {
-                var productData = Product.ReadFromRegistry(productKey);
+                var productData = Product.ReadFromRegistry(productValues, _registryManager);
 
                 // A key whose stored name differs from its subkey name is skipped, and its manager
                 // is then removed by the later cleanup.
@@ -401,30 +401,18 @@ namespace UpdaterWindowsService.Managers
         {
             Logger.Debug("Scanning registry for installed products...");
             var products = new List<string>();
-            using (var key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\DraviRel\\InstalledProducts"))
+            var keyNames = _registryManager.GetSubKeys(Product.ProductsKey);
+            if (keyNames.Length == 0)
             {
-                if (key == null)
-                {
-                    Logger.Debug("No products found!");
-                    return;
-                }
+                Logger.Debug("No products found!");
+                return;
+            }
 
-                var keyNames = key.GetSubKeyNames();
-                Logger.Debug("{count} product(s) found.", keyNames.Length);
-                foreach (var keyName in keyNames)
-                {
-                    using (var productKey = key.OpenSubKey(keyName))
-                    {
-                        if (productKey == null)
-                        {
-                            Logger.Debug("Unable to open {productName} key!", keyName);
-                            continue;
-                        }
-
-                        products.Add(keyName);
-                        TryAddOrUpdateProduct(keyName, productKey);
-                    }
-                }
+            Logger.Debug("{count} product(s) found.", keyNames.Length);
+            foreach (var keyName in keyNames)
+            {
+                products.Add(keyName);
+                TryAddOrUpdateProduct(keyName, _registryManager.GetValues(Product.ProductsKey, keyName));
             }
 
             CleanUpNonExistingProducts(products);

@@ -1,6 +1,7 @@
 using BrareVan.Communication.Ipc.Core;
 using BrareVan.Communication.UpdateService.Data.Json;
-using Melranex.Common.Validation.FileSigning;
+using BrareVan.Validation.Certificates;
+using BrareVan.Validation.FileSigning;
 using BrareVan.Communication.UpdateService.Interfaces;
 using System;
 using System.Threading.Tasks;
@@ -345,13 +346,13 @@ namespace UpdaterWindowsService.Managers
             {
                 case global::BrareVan.Communication.UpdateService.Data.Enums.DownloadAction.Download:
                     return true;
-                case global::BrareVan.Communication.UpdateService.Data.Enums.DownloadAction.Delay:
+                case global::BrareVan.Communication.UpdateService.Data.Enums.DownloadAction.PostponeTillReboot:
                     Logger.Info("{Name} requests the update to be installed on reboot", _product.Name);
                     // Delay at the download step also postpones the update to the next startup,
                     // via RunOnStartupUpdate.
                     _product.UpdateOnReboot = true;
                     return false;
-                case global::BrareVan.Communication.UpdateService.Data.Enums.DownloadAction.Ignore:
+                case global::BrareVan.Communication.UpdateService.Data.Enums.DownloadAction.Cancel:
                 default:
                     Logger.Info("{Name} refused update at this time", _product.Name);
                     return false;
@@ -371,11 +372,11 @@ namespace UpdaterWindowsService.Managers
             {
                 case global::BrareVan.Communication.UpdateService.Data.Enums.InstallAction.Install:
                     return true;
-                case global::BrareVan.Communication.UpdateService.Data.Enums.InstallAction.Delay:
+                case global::BrareVan.Communication.UpdateService.Data.Enums.InstallAction.PostponeTillReboot:
                     Logger.Info("{Name} requests the update to be installed on reboot", _product.Name);
                     _product.UpdateOnReboot = true;
                     return false;
-                case global::BrareVan.Communication.UpdateService.Data.Enums.InstallAction.Ignore:
+                case global::BrareVan.Communication.UpdateService.Data.Enums.InstallAction.Cancel:
                 default:
                     Logger.Info("{Name} refused update at this time", _product.Name);
                     return false;
@@ -432,7 +433,7 @@ namespace UpdaterWindowsService.Managers
             {
                 // The pipe name comes from the session token. Any exception is treated as a
                 // missing pipe, which invalidates the session.
-                return BrareVan.Communication.Ipc.Core.Utils.PipeTools.NamedPipeExists(
+                return BrareVan.Communication.Ipc.Annotations.Utilities.ChannelUtilities.Exists(
                     BrareVan.Communication.UpdateService.Utils.IpcTools.EndpointFromSession(
                         _sessionManager.ProductSession!.Token));
             }

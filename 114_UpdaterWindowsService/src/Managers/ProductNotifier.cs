@@ -68,7 +68,7 @@ namespace UpdaterWindowsService.Managers
             try
             {
                 var client = GetProductClient();
-                UpdateInstalledMessage message = MessageFactory.GetUpdateInstalledMessage(
+                UpdateInstallResultMessage message = MessageFactory.GetUpdateInstalledMessage(
                     updateInfo,
                     false,
                     (int)Interfaces.Internals.ExitCode.ProcessingComplete,
@@ -94,7 +94,7 @@ namespace UpdaterWindowsService.Managers
             try
             {
                 var client = GetProductClient();
-                UpdateCannotContinueUntilRebootMessage message = MessageFactory.GetUpdateCannotContinueUntilReboot(
+                UpdateInstallResultMessage message = MessageFactory.GetUpdateCannotContinueUntilReboot(
                     updateInfo,
                     exitCode,
                     _sessionManager);
@@ -119,7 +119,7 @@ namespace UpdaterWindowsService.Managers
             try
             {
                 var client = GetProductClient();
-                UpdateInstalledMessage message = MessageFactory.GetUpdateInstalledMessage(
+                UpdateInstallResultMessage message = MessageFactory.GetUpdateInstalledMessage(
                     updateInfo,
                     exitCode == (int)Interfaces.Internals.ExitCode.Success,
                     exitCode,
@@ -145,7 +145,7 @@ namespace UpdaterWindowsService.Managers
             try
             {
                 var client = GetProductClient();
-                UpdateInstalledMessage message = MessageFactory.GetUpdateInstalledMessage(
+                UpdateInstallResultMessage message = MessageFactory.GetUpdateInstalledMessage(
                     updateInfo,
                     exitCode == (int)Interfaces.Internals.ExitCode.Success,
                     exitCode,
@@ -203,7 +203,7 @@ namespace UpdaterWindowsService.Managers
 
                 // A null result means "do not continue" to the caller, whether it came from a
                 // failed call or an exception.
-                return resp?.Message;
+                return resp?.Value;
             }
             catch (Exception e)
             {
@@ -229,7 +229,7 @@ namespace UpdaterWindowsService.Managers
                     _sessionManager.ResetSession();
                 }
 
-                return resp?.Message;
+                return resp?.Value;
             }
             catch (Exception e)
             {

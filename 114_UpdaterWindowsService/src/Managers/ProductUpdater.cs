@@ -1,5 +1,6 @@
 using Flare.Net;
-using Melranex.Common.Validation.FileSigning;
+using BrareVan.Validation.Certificates;
+using BrareVan.Validation.FileSigning;
 using Melranex.Logging.Abstractions;
 using System;
 using System.Linq;

@@ -28,5 +28,7 @@ public enum WiFiCapabilityAccessStatus
     /// <summary>
     /// Capability can be used
     /// </summary>
-    Allowed = 4
+    Allowed = 4,
+
+    Unspecified = 5
 }

@@ -69,5 +69,5 @@ public sealed record class ContentV2DataCollector : ContentV2Data
     /// <summary>
     /// Replaced by the names decoding step after the server lists are built.
     /// </summary>
-    public Dictionary<int, string> StringTable = [];
+    public StringTable StringTable = new();
 }

@@ -13,7 +13,7 @@ public static class CollectorEncode
     /// Builds the compact collector; table mappers are set up before servers are added because each
     /// server is interned into them in turn.
     /// </summary>
-    public static ContentV2DataCollector ToServerCollector(Connection.ServerListPayload.ServerListPayload payload)
+    public static ContentV2DataCollector ToServerCollector(this Connection.ServerListPayload.ServerListPayload payload)
     {
         var dataCollector = new ContentV2DataCollector();
         // Table order matters: technologies reference metadata positions and spec arrays reference
@@ -85,14 +85,14 @@ public static class CollectorEncode
     {
         return new CompactLocation
         {
-            LocationIds = collectorLocations.SelectToArray(loc => loc.Id).EncodeRsv(),
+            LocationIds = collectorLocations.SelectToArray(loc => loc.Id).EncodeRsv(false),
             Lats = string.Join('|', collectorLocations.Select(loc => loc.Latitude)),
             Longs = string.Join('|', collectorLocations.Select(loc => loc.Longitude)),
-            CountryIds = collectorLocations.SelectToArray(loc => loc.Country.Id).EncodeRsv(),
+            CountryIds = collectorLocations.SelectToArray(loc => loc.Country.Id).EncodeRsv(false),
             CountryNames = collectorLocations.SelectToArray(loc => stringTable[loc.Country.Name]).EncodeRsv(true),
             CountryCodes = string.Join('|', collectorLocations.Select(loc => loc.Country.Code)),
             CityNames = string.Join('|', collectorLocations.Select(loc => loc.Country.Region.City)),
-            CityIds = collectorLocations.SelectToArray(loc => loc.Country.Region.Id).EncodeRsv(),
+            CityIds = collectorLocations.SelectToArray(loc => loc.Country.Region.Id).EncodeRsv(false),
             CityIdentifiers = string.Join('|', collectorLocations.Select(loc => loc.Country.Region.Identifier ?? string.Empty)),
             SubdivisionIds = collectorLocations.SelectToArray(loc => loc.Country.Subdivision?.Id ?? 0).EncodeRsv(true),
             SubdivisionNames = collectorLocations.SelectToArray(loc => stringTable[loc.Country.Subdivision?.Name ?? string.Empty]).EncodeRsv(true),

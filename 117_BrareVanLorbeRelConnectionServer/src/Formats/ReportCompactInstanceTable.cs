@@ -19,6 +19,6 @@ internal static class ReportCompactInstanceTable
     {
         if (commaSeparatedInts.Length == 0) return string.Empty;
         var splitValues = commaSeparatedInts.ValuesToIntArray(',');
-        return splitValues.EncodeRsv();
+        return splitValues.EncodeRsv(false);
     }
 }

@@ -16,7 +16,7 @@ using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Messages.Meshnet;
 using LorbeRel.Core.Models.Meshnet;
-using LorbeRel.Core.Models.Meshnet.Contracts;
+using MeshnetMap = BrareVan.LorbeRel.Meshnet.Contracts.Models.MeshnetMap;
 using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Infrastructure.DeviceKeys;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using LorbeRel.Core.PeriodicTasks;
+using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using LorbeRel.Service.Contracts.Interfaces.Settings;
 
 namespace LorbeRel.Service.PeriodicTasks;

@@ -7,7 +7,7 @@ using LazyCache;
 using LazyCache.Providers;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.Logging;
-using LorbeRel.Core.Concurrency;
+using BrareVan.LorbeRel.Common.Concurrency;
 
 namespace LorbeRel.Service.RemoteConfig;
 

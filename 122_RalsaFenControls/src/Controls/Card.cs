@@ -22,7 +22,7 @@ public class Card : ContentControl
     /// <summary>
     /// The template must contain an element with this name of type ClickAreaBorder.
     /// </summary>
-    private const string ClickProviderName = nameof(ClickProvider);
+    private const string ClickProviderName = "ClickProvider";
     #endregion
 
     #region Fields

@@ -1,4 +1,6 @@
 using Autofac;
+using LorbeRel.Core.Contracts.Interfaces.Startup;
+using BrareVan.LorbeRel.WebSockets.Handlers.Interfaces;
 using LorbeRel.Shared.Extensions.Autofac;
 using BrareVan.LorbeRel.WebSockets.Server;
 using BrareVan.LorbeRel.WebSockets.Helpers;
@@ -13,14 +15,14 @@ public class WebSocketModule : Module
 {
     protected override void Load(ContainerBuilder builder)
     {
-        // The event and connection handlers are registered by concrete type only.
+        // The server starts as an after-init step of the service.
         builder.Singletons()
-            .Add<IWebSocketClient, WebSocketClient>()
-            .Add<IWebSocketServerInitializer, WebSocketServerInitializer>()
-            .Add<IExtensionMessageActionMapper, ExtensionMessageActionMapper>()
-            .Add<WebSocketConnectionHandler>()
-            .Add<IEventSerializer, EventSerializer>()
-            .Add<WebSocketEventHandler>();
+            .Add<WebSocketClient, IWebSocketClient>()
+            .Add<WebSocketServerInitializer, IWebSocketServerInitializer, IAfterInit>()
+            .Add<ExtensionMessageActionMapper, IExtensionMessageActionMapper>()
+            .Add<WebSocketConnectionHandler, IWebSocketConnectionHandler>()
+            .Add<EventSerializer, IEventSerializer>()
+            .Add<WebSocketEventHandler, IWebSocketEventHandler>();
 
         builder.Transients()
             .Add<PingMessageHandler>()

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net.NetworkInformation;
 using Fleck;
 using Microsoft.Extensions.Logging;
+using LorbeRel.Core.Contracts.Interfaces.Startup;
 using BrareVan.LorbeRel.WebSockets.Handlers.Interfaces;
 
 namespace BrareVan.LorbeRel.WebSockets.Server;
@@ -11,7 +12,7 @@ namespace BrareVan.LorbeRel.WebSockets.Server;
 /// <summary>
 /// Owns the single Fleck server; only one listener is kept, on the first port that starts.
 /// </summary>
-internal class WebSocketServerInitializer : IDisposable, IWebSocketServerInitializer
+internal class WebSocketServerInitializer : IDisposable, IWebSocketServerInitializer, IAfterInit
 {
     private WebSocketServer? _server;
     private readonly ILogger<WebSocketServerInitializer> _logger;
@@ -24,6 +25,12 @@ internal class WebSocketServerInitializer : IDisposable, IWebSocketServerInitial
         _logger = logger;
         _webSocketConnectionHandler = webSocketConnectionHandler;
         _webSocketEventHandler = webSocketEventHandler;
+    }
+
+    public Task OnAfterInit()
+    {
+        StartServer();
+        return Task.CompletedTask;
     }
 
     public void StartServer()

@@ -7,6 +7,7 @@ using PrineVan;
 using ScanResult = ThreatProtection.Contracts.FileProtection.ScanResult;
 using NgScanStatus = PrineVan.ScanStatus;
 using NgAction = PrineVan.Action;
+using Result = PrineVan.Result;
 
 namespace ThreatProtectionService.PrineVan.Configuration;
 

@@ -8,6 +8,8 @@ using ThreatProtectionService.Core.Models.WebMonitor;
 using BrareVan.ErrorDrain.Types;
 using PrineVan;
 using WebCategory = ThreatProtection.Contracts.WebMonitor.WebCategory;
+using ReferrerInfo = ThreatProtection.Contracts.WebMonitor.ReferrerInfo;
+using UrlInfo = ThreatProtection.Contracts.WebMonitor.UrlInfo;
 using ReferrerFilterState = ThreatProtectionService.Core.Models.WebProtection.ReferrerFilterState;
 
 namespace ThreatProtectionService.PrineVan.Configuration;

@@ -9,7 +9,10 @@ using ThreatProtection.Contracts.FileProtection;
 using ThreatProtectionService.PrineVan.Exceptions;
 using Action = PrineVan.Action;
 using FileInfo = PrineVan.FileInfo;
+using ScanResult = PrineVan.ScanResult;
+using ScanStatus = PrineVan.ScanStatus;
 
+using Result = PrineVan.Result;
 namespace ThreatProtectionService.PrineVan.FileProtection;
 
 public class FileProtectionCallbackHandler : IFileProtectionCallbackHandler
@@ -108,7 +111,7 @@ public class FileProtectionCallbackHandler : IFileProtectionCallbackHandler
         {
             _log.LogInformation("Quarantined malicious file {Id}: {Result}", fileInfo.Uuid, result);
             SendEvent(FileActivityEventType.MaliciousFileQuarantine, fileInfo);
-            _developerAnalytics.SendDeveloperAnalyticsEvent("Malicious file has been quarantined");
+            _developerAnalytics.SendDeveloperAnalyticsEvent("Malicious file has been quarantined", LogLevel.Information);
         }
         else if (result == Result.Success)
         {

@@ -1,6 +1,7 @@
 using ThreatProtection.Contracts.FileProtection;
 using PrineVan;
 
+using Result = PrineVan.Result;
 namespace ThreatProtectionService.PrineVan.FileProtection;
 
 /// <summary>

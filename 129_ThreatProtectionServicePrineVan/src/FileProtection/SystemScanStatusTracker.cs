@@ -8,6 +8,7 @@ using ThreatProtection.Contracts.FileProtection;
 using ThreatProtectionService.PrineVan.Exceptions;
 using ThreatProtectionService.PrineVan.Configuration;
 
+using Result = PrineVan.Result;
 namespace ThreatProtectionService.PrineVan.FileProtection;
 
 /// <summary>

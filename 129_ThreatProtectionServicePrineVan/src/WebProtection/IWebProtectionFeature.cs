@@ -2,6 +2,7 @@ using System;
 using ThreatProtection.Contracts.WebMonitor;
 using ThreatProtection.Contracts.WebProtection;
 using ThreatProtectionService.Core.Models.WebMonitor;
+using WebCategory = ThreatProtection.Contracts.WebMonitor.WebCategory;
 
 namespace ThreatProtectionService.PrineVan.WebProtection;
 

@@ -8,6 +8,7 @@ using ThreatProtection.Contracts.WebProtection;
 using ThreatProtectionService.Core.Extensions;
 using ThreatProtectionService.Core.Interfaces.WebMonitor;
 using ThreatProtectionService.Core.Models.WebMonitor;
+using WebCategory = ThreatProtection.Contracts.WebMonitor.WebCategory;
 using ThreatProtectionService.PrineVan.Configuration;
 using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Infrastructure.States;

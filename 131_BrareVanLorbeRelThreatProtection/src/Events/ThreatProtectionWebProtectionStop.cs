@@ -9,7 +9,7 @@ namespace BrareVan.LorbeRel.ThreatProtection.Abstractions.Events;
 /// <param name="pauseInProgress">Indicates whether a pause is in progress. Default is false.</param>
 /// <param name="skipSync">Indicates whether to skip synchronization. Default is false.</param>
 public record ThreatProtectionWebProtectionStop(
-    ThreatProtectionFeatureCallerOrigin caller,
+    ThreatProtectionFeatureTrigger caller,
     bool pauseInProgress = false,
     bool skipSync = false
 );

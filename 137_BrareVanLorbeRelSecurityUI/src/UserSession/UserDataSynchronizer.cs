@@ -4,7 +4,6 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Security.Contracts.UserSession;
 using LorbeRel.Core.Messages.Settings;
-using LorbeRel.Core.Objects;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using LorbeRel.Core.Interfaces.Deprecation;

@@ -1,4 +1,4 @@
-using Registry = BrareVan.LorbeRel.DiagnosticsTool.Logic.WindowsRegistry;
+using Registry = BrareVan.Liberation.OS.WindowsRegistry;
 
 namespace BrareVan.LorbeRel.DiagnosticsTool.Logic.WindowsRegistry;
 

@@ -32,25 +32,25 @@ public static class ShimmerBehavior
     };
 
     public static readonly DependencyProperty IsShimmeringProperty = DependencyProperty.RegisterAttached(
-        nameof(IsShimmering),
+        "IsShimmering",
         typeof(bool),
         typeof(ShimmerBehavior),
         new PropertyMetadata(false, OnIsShimmeringChanged));
 
     public static readonly DependencyProperty HighlightBrushProperty = DependencyProperty.RegisterAttached(
-        nameof(HighlightBrush),
+        "HighlightBrush",
         typeof(Brush),
         typeof(ShimmerBehavior),
         new PropertyMetadata(null, OnHighlightChanged));
 
     public static readonly DependencyProperty HighlightOpacityProperty = DependencyProperty.RegisterAttached(
-        nameof(HighlightOpacity),
+        "HighlightOpacity",
         typeof(double),
         typeof(ShimmerBehavior),
         new PropertyMetadata(0.85, OnHighlightChanged));
 
     public static readonly DependencyProperty BandWidthProperty = DependencyProperty.RegisterAttached(
-        nameof(BandWidth),
+        "BandWidth",
         typeof(double),
         typeof(ShimmerBehavior),
         new PropertyMetadata(55d, OnBandWidthChanged));
@@ -325,7 +325,7 @@ public static class ShimmerBehavior
             // Controllable so that it can later be removed and paused through the stored
             // storyboard.
             _sweep.Begin(_text, HandoffBehavior.SnapshotAndReplace, isControllable: true);
-            Extensions.WindowAnimationPauser.SetCodeStoryboard(_text, _sweep);
+            WindowAnimationPauser.SetCodeStoryboard(_text, _sweep);
         }
 
         private void Stop()
@@ -337,7 +337,7 @@ public static class ShimmerBehavior
 
             _isRunning = false;
             _sweep.Remove(_text);
-            _text.ClearValue(Extensions.WindowAnimationPauser.CodeStoryboardProperty);
+            _text.ClearValue(WindowAnimationPauser.CodeStoryboardProperty);
         }
 
         /// <summary>

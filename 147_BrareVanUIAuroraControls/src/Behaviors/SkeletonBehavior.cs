@@ -15,7 +15,7 @@ namespace BrareVan.UI.Aurora.Controls.Behaviors;
 public static class SkeletonBehavior
 {
     public static readonly DependencyProperty IsPulsingProperty = DependencyProperty.RegisterAttached(
-        nameof(IsPulsing),
+        "IsPulsing",
         typeof(bool),
         typeof(SkeletonBehavior),
         new PropertyMetadata(false, OnIsPulsingChanged));

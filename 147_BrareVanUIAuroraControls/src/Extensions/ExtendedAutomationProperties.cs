@@ -14,7 +14,7 @@ public static class ExtendedAutomationProperties
     /// GetCustomLocalizedTypeNameWithFallback treats as "use the fallback".
     /// </summary>
     public static readonly DependencyProperty CustomLocalizedTypeNameProperty =
-        DependencyProperty.RegisterAttached(nameof(CustomLocalizedTypeName), typeof(string),
+        DependencyProperty.RegisterAttached("CustomLocalizedTypeName", typeof(string),
             typeof(ExtendedAutomationProperties), new PropertyMetadata(null));
 
     /// <summary>
@@ -22,7 +22,7 @@ public static class ExtendedAutomationProperties
     /// never set.
     /// </summary>
     public static readonly DependencyProperty CustomLocalizedTypePositionProperty =
-        DependencyProperty.RegisterAttached(nameof(CustomLocalizedTypePosition),
+        DependencyProperty.RegisterAttached("CustomLocalizedTypePosition",
             typeof(NarratedTypePosition), typeof(ExtendedAutomationProperties),
             new PropertyMetadata(NarratedTypePosition.AfterName));
 

@@ -17,7 +17,7 @@ public static class DependencyObjectExtensions
     /// <returns>The first child item that matches the submitted type parameter.
     /// If not matching item can be found,
     /// a null reference is being returned.</returns>
-    public static T? FindChild<T>(this DependencyObject? parent, string childName)
+    public static T? FindChild<T>(this DependencyObject? parent, string? childName = null)
        where T : DependencyObject
     {
         if (parent == null)

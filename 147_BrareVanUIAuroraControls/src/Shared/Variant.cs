@@ -12,5 +12,8 @@ public enum Variant
     Success,
     Warning,
     Critical,
-    Subtle
+    Subtle,
+    VpnLargePrimary,
+    VpnLargeWarning,
+    VpnLargePositive
 }

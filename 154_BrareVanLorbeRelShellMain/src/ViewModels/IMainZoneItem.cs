@@ -9,7 +9,7 @@ namespace BrareVan.LorbeRel.Shell.Main.ViewModels;
 /// Contract for one tab in the main area: it can be navigated to and carries its own view, tooltip,
 /// icon state and availability.
 /// </summary>
-internal interface IMainZoneItem : INavigatableSegment, IOverrideNextNavigatable, ITabClickAware, IAvailabilityChangeAware
+internal interface IMainZoneItem : INavigatableSegment, IOverrideNextNavigatable, ITabClickAware, IAvailabilityChangeAware, IDisposable
 {
     string Id { get; }
 

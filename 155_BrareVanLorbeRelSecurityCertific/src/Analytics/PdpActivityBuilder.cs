@@ -20,8 +20,8 @@ internal static class PdpActivityBuilder
         return pins.Result switch
         {
             PinRequestResult.Success => CreateSuccess(pins, request),
-            PinRequestResult.Failure => CreateFailure(pins, request),
-            PinRequestResult.NoPins => new PdpActivity
+            PinRequestResult.Error => CreateFailure(pins, request),
+            PinRequestResult.NoPinsFound => new PdpActivity
             {
                 Domain = request.Domain,
                 Source = PdpActivitySource.App,
@@ -151,10 +151,10 @@ internal static class PdpActivityBuilder
             // to be told apart.
             code = error.Type switch
             {
-                DomainPinError.NetworkMessage => Codes.Network,
-                DomainPinError.SecurityMessage => Codes.Security,
-                DomainPinError.HttpMessage => Codes.Http,
-                DomainPinError.UnknownHostMessage => Codes.UnknownHost,
+                DomainPinError.Network => Codes.Network,
+                DomainPinError.Security => Codes.Security,
+                DomainPinError.Http => Codes.Http,
+                DomainPinError.UnknownHost => Codes.UnknownHost,
                 DomainPinError.BadResponse => Codes.BadResponse,
                 _ => Codes.Unknown,
             };

@@ -97,7 +97,7 @@ public class CertificateValidator : ICertificateValidator
         ValidationResult result = trustRules.CheckRootCertificate(rootCertificate.Thumbprint);
         if (result != ValidationResult.Success)
         {
-            CertificatesRepository.AddCertificate(rootCertificate, embedded: false);
+            CertificatesRepository.AddCertificate(rootCertificate, isTrusted: false);
         }
 
         return result;
@@ -119,7 +119,7 @@ public class CertificateValidator : ICertificateValidator
         ValidationResult result = CheckLastCertificate(chain, lastCertificate, in request);
         if (result != ValidationResult.Success)
         {
-            CertificatesRepository.AddCertificate(lastCertificate, embedded: false);
+            CertificatesRepository.AddCertificate(lastCertificate, isTrusted: false);
         }
 
         return result;

@@ -44,7 +44,7 @@ namespace BrareVan.LorbeRel.Security.Certificates.Core.Validation
             // Pins are checked only when the platform reported no policy errors and the lookup
             // returned Pinned; any other combination goes to the inner validator.
             if (request.SslPolicyErrors == SslPolicyErrors.None
-                && pinResponse.Result == PinRequestResult.Pinned
+                && pinResponse.Result == PinRequestResult.Success
                 && ValidatePublicKeyPins(request, pinResponse))
             {
                 return true;
@@ -75,7 +75,7 @@ namespace BrareVan.LorbeRel.Security.Certificates.Core.Validation
                 _logger.LogDebug("Fallback fully enabled, will use it");
                 return true;
             }
-            else if (pins.Error is not null && pins.Error.Type != DomainPinError.NoResultReceived)
+            else if (pins.Error is not null && pins.Error.Type != DomainPinError.Undefined)
             {
                 _logger.LogDebug("PDP returned {Error}, will fallback to root CA validation", pins.Error.Type);
                 return true;

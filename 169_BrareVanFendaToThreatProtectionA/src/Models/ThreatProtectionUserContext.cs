@@ -1,4 +1,4 @@
-using BrareVan.FendaTo.Core.Models;
+using BrareVan.CaldeTo.Utils.Model;
 
 namespace BrareVan.FendaTo.ThreatProtectionApp.Models
 {

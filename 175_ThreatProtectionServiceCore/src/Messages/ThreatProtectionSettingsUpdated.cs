@@ -1,4 +1,5 @@
 using MediatR;
+using ThreatProtection.Contracts;
 using ThreatProtection.Contracts.Ipc.Models;
 
 namespace ThreatProtectionService.Core.Messages;

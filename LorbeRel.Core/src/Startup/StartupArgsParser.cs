@@ -12,10 +12,10 @@ public class StartupArgsParser : IStartupArgsParser
         // Unknown arguments are skipped, so other features' arguments don't fail the parse.
         using var parser = new Parser(settings => settings.IgnoreUnknownArguments = true);
         // A verb type ("meshnet --send ...") only parses when its verb comes first.
-        var result = typeof(T).GetCustomAttribute<VerbAttribute>() is null
-            ? parser.ParseArguments<T>(args)
-            : parser.ParseArguments(args, typeof(T));
-        result.WithParsed<T>(x => parsed = x);
+        if (typeof(T).GetCustomAttribute<VerbAttribute>() is null)
+            parser.ParseArguments<T>(args).WithParsed(x => parsed = x);
+        else
+            parser.ParseArguments(args, typeof(T)).WithParsed<T>(x => parsed = x);
         return parsed;
     }
 }

@@ -8,19 +8,19 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using MelranexDivertSharp.MelranexDivert;
 using BrareVan.Liberation.OS.Devices.Interfaces;
-using LorbeRel.Nat.Controllers;
-using LorbeRel.Nat.Entities;
-using LorbeRel.Nat.Interfaces;
-using LorbeRel.Nat.Mapping;
-using LorbeRel.Nat.Mapping.Cleanup;
-using LorbeRel.Nat.Utilities;
+using BrareVan.Nat.Controllers;
+using BrareVan.Nat.Entities;
+using BrareVan.Nat.Interfaces;
+using BrareVan.Nat.Mapping;
+using BrareVan.Nat.Mapping.Cleanup;
+using BrareVan.Nat.Utilities;
 using LorbeRel.WinDivert.Utils;
-using static LorbeRel.Nat.Utilities.Gil;
-using static LorbeRel.Nat.Utilities.ProcessLauncher;
+using static BrareVan.Nat.Utilities.Gil;
+using static BrareVan.Nat.Utilities.ProcessLauncher;
 
 // ReSharper disable ConvertClosureToMethodGroup
 
-namespace LorbeRel.Nat
+namespace BrareVan.Nat
 {
     /// <summary>
     ///     Lorberel Nat using MelranexDivert Driver.
@@ -429,7 +429,7 @@ namespace LorbeRel.Nat
             var ipPortPair = default(IpPortPair);
             // Parsing and the mapping callback run under the global lock so the shared route
             // tables are never changed concurrently.
-            RunLocked(() =>
+            Gil.RunLocked(() =>
             {
                 var parseResult = WinDivert.WinDivertHelperParsePacket(packet, readLen);
                 if (parseResult.IPv4Header == null)

@@ -1,9 +1,9 @@
 using System;
-using LorbeRel.Nat.Entities;
-using LorbeRel.Nat.Mapping;
-using LorbeRel.Nat.Utilities;
+using BrareVan.Nat.Entities;
+using BrareVan.Nat.Mapping;
+using BrareVan.Nat.Utilities;
 
-namespace LorbeRel.Nat
+namespace BrareVan.Nat
 {
     public static class NatHandlers
     {
@@ -11,7 +11,7 @@ namespace LorbeRel.Nat
         /// Returns an existing forward port, a newly mapped port, and a flag that is true only when
         /// the packet is not from a client and is passed through untouched.
         /// </summary>
-        public static (Port?, Port?, bool) ForwardPacketPerProtocolHandler(
+        public static (Port? natPort, Port? occupiedGatewayPortValue, bool packetDropped) ForwardPacketPerProtocolHandler(
             IpPortPair ipPortPair,
             PerProtocolMap protocolMap,
             IpV4[] clients,

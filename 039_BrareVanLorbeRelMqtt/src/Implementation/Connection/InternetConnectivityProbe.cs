@@ -16,6 +16,8 @@ internal class InternetConnectivityProbe : IInternetConnectivityProbe
 #pragma warning disable CA1416 // InternetGetConnectedState is a Windows-only P/Invoke with no cross-platform equivalent.
     public bool HasInternetConnection()
     {
+        // wininet is Windows-only; elsewhere the adapters' state answers the same question.
+        if (!OperatingSystem.IsWindows()) return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable();
         try
         {
             // A false result means the system reports no connection; the connection type flags are

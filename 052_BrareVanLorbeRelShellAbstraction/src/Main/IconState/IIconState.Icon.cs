@@ -8,4 +8,8 @@ public enum BubbleState
     None,
     Ok,
     Attention,
+    // Names the dashboard (049) and threat protection (036) tabs use.
+    Hidden,
+    Success,
+    Error,
 }

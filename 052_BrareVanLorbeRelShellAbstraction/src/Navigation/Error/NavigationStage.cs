@@ -13,4 +13,7 @@ public enum NavigationStage
     InstanceDeactivationRegistration,
     InstanceDeactivation,
     Validation,
+    BeforeNavigating,
+    Activation,
+    ResolveInstance,
 }

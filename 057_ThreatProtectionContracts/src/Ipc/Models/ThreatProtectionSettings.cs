@@ -1,6 +1,6 @@
 using Microsoft.Extensions.Configuration;
 
-namespace ThreatProtection.Contracts.Ipc.Models;
+namespace ThreatProtection.Contracts;
 /// <summary>
 /// Settings bound from configuration; most keys sit under the "Service" section named by Prefix.
 /// </summary>
@@ -72,4 +72,10 @@ public class ThreatProtectionSettings
     /// </summary>
     [ConfigurationKeyName("Service:AutoDeleteMaliciousFilesEnabled")]
     public bool AutoDeleteMaliciousFilesEnabled { get; set; }
+
+    [ConfigurationKeyName("Service:CurrentSystemUser")]
+    public string CurrentSystemUser { get; set; }
+
+    [ConfigurationKeyName("Service:LoggingConsentEnabled")]
+    public bool LoggingConsentEnabled { get; set; }
 }

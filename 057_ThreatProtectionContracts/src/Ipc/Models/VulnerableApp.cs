@@ -1,4 +1,4 @@
-namespace ThreatProtection.Contracts.Ipc.Models;
+namespace ThreatProtection.Contracts.VulnerabilityDetection;
 
 /// <summary>
 /// Severity is a float; its range is not enforced here.

@@ -5,6 +5,7 @@ using BrareVan.LorbeRel.NetworkConfiguration.Dns;
 using BrareVan.LorbeRel.NetworkConfiguration.Results;
 using BrareVan.LorbeRel.NetworkConfiguration.Utilities;
 using uniffi.telio;
+using ErrorCode = BrareVan.LorbeRel.NetworkConfiguration.Results.ErrorCode;
 using ITelio = BrareVan.LibTelio.Common.ITelio;
 using TelioFeatures = BrareVan.LibTelio.Entities.TelioFeatures;
 

@@ -2,8 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
-using DraviRel.Network.Common.Results;
-using DraviRel.Network.Common.Utilities;
+using BrareVan.LorbeRel.NetworkConfiguration.Results;
+using BrareVan.LorbeRel.NetworkConfiguration.Utilities;
+using BrareVan.LibTelio;
 using DraviRel.Telio.Common;
 
 namespace DraviRel.Telio

@@ -1,6 +1,6 @@
 using System;
-using DraviRel.Network.Common;
-using DraviRel.Network.Common.Results;
+using BrareVan.LorbeRel.NetworkConfiguration.Utilities;
+using BrareVan.LorbeRel.NetworkConfiguration.Results;
 using DraviRel.Telio.Common;
 using DraviRel.Telio.TelioResults;
 using DraviRel.Telio.Entities.TelioFeatures;

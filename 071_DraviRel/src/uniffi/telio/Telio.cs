@@ -40,6 +40,10 @@ using System.Collections.Generic;
             this.pointer = pointer;
         }
 
+        public Telio(Features features, TelioEventCb events) : this(_UniffiHelpers.RustCallWithError<IntPtr, TelioException>(FfiConverterTypeTelioError.INSTANCE, (ref UniffiRustCallStatus _status) =>
+    _UniFFILib.uniffi_telio_fn_constructor_telio_new(FfiConverterTypeFeatures.INSTANCE.Lower(features), FfiConverterTypeTelioEventCb.INSTANCE.Lower(events), ref _status))) {
+        }
+
         /// <summary>
         /// Runs only if Dispose was never called. Because of the _wasDestroyed guard, running after
         /// an earlier Destroy does nothing.

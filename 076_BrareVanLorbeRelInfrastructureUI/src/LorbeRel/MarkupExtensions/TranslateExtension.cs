@@ -1,5 +1,5 @@
 using System.Windows.Data;
-using LorbeRel.Application.Localization;
+using BrareVan.UI.Localization;
 using LorbeRel.Resources;
 
 namespace LorbeRel.MarkupExtensions

@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace BrareVan.LorbeRel.Diagnostics.DiagnosticOutputs.SettingsDiagnostics
 {
-    internal class SqliteSettings(ILogger<SqliteSettings> logger)
+    public class SqliteSettings(ILogger<SqliteSettings> logger)
         : ISqliteSettings
     {
         private readonly ILogger<SqliteSettings> _logger = logger;

@@ -1,5 +1,3 @@
-using BrareVan.LorbeRel.Core.Mediator;
-
 namespace BrareVan.LorbeRel.Security.Contracts.Messages.Login;
 
 /// <summary>

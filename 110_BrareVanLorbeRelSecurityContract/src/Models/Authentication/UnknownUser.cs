@@ -13,20 +13,22 @@ public class UnknownUser : User
     public UnknownUser()
         : base(
             0,
-            new VpnConnectionCredentials("unknown", "unknown".ToSecureString()),
+            new UserVpnCredentials("unknown", "unknown".ToSecureString(), string.Empty),
             "Unknown",
             [],
-            "unknown")
+            "unknown",
+            string.Empty)
     {
     }
 
     public UnknownUser(string name)
         : base(
             0,
-            new VpnConnectionCredentials("unknown", "unknown".ToSecureString()),
+            new UserVpnCredentials("unknown", "unknown".ToSecureString(), string.Empty),
             name,
             [],
-            "unknown")
+            "unknown",
+            string.Empty)
     {
     }
 

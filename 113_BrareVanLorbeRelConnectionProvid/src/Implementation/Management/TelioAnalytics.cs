@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
-using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.EventArgs;
-using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Management.Interfaces;
+using BrareVan.LorbeRel.Connection.Telio.EventArgs;
+using BrareVan.LorbeRel.Connection.Telio.Management.Interfaces;
 using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 
 namespace BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Management

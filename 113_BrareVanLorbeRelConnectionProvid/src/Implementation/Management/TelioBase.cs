@@ -14,7 +14,7 @@ using BrareVan.LibTelio.Entities.TelioFeatures;
 using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Management.Exceptions;
-using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Management.Interfaces;
+using BrareVan.LorbeRel.Connection.Telio.Management.Interfaces;
 using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Meshnet.Exceptions;
 using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Providers;
 using BrareVan.LorbeRel.LegacyConnection.Common.Interfaces;
@@ -27,7 +27,7 @@ using BrareVan.LorbeRel.NetworkConfiguration.Results;
 using LorbeRel.Resources.Properties;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Service.Contracts.Models.Settings;
-using AdapterCreationReason = BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Providers.AdapterCreationReason;
+using AdapterCreationReason = BrareVan.LorbeRel.Connection.Telio.Management.AdapterCreationReason;
 using IPAddress = System.Net.IPAddress;
 using IEventFacade = BrareVan.Communication.InProcess.IEventFacade;
 

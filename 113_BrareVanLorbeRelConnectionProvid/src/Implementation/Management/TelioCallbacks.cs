@@ -2,7 +2,7 @@ using System;
 using BrareVan.LibTelio.Entities;
 using BrareVan.LorbeRel.Connection.Contracts.ErrorNotificationService;
 using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Management.Entities;
-using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Management.Interfaces;
+using BrareVan.LorbeRel.Connection.Telio.Management.Interfaces;
 using BrareVan.LorbeRel.LegacyConnection.Common.Meshnet;
 using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using Microsoft.Extensions.Logging;

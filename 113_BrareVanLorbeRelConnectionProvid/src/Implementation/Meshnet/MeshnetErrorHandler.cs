@@ -4,7 +4,7 @@ using System.Linq;
 using Microsoft.Extensions.Logging;
 using BrareVan.Liberation.Configuration;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Management.Interfaces;
+using BrareVan.LorbeRel.Connection.Telio.Management.Interfaces;
 using BrareVan.LorbeRel.LegacyConnection.Common.Meshnet;
 using BrareVan.LorbeRel.LegacyConnection.Common.Meshnet.Enums;
 using BrareVan.LorbeRel.NetworkConfiguration.Results;

@@ -6,7 +6,7 @@ using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Meshnet.Exc
 using BrareVan.LorbeRel.NetworkConfiguration.Results;
 using Microsoft.Extensions.Logging;
 using System.Collections.Generic;
-using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Meshnet.Interfaces;
+using BrareVan.LorbeRel.Connection.Telio.Meshnet.Interfaces;
 using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.Liberation.Network;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Exceptions;

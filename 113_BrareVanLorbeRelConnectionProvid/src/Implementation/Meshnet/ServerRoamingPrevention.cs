@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Meshnet.Interfaces;
+using BrareVan.LorbeRel.Connection.Telio.Meshnet.Interfaces;
 using BrareVan.Liberation.Network.Firewall;
 using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using System.Diagnostics;

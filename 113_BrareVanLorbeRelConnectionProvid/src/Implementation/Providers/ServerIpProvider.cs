@@ -1,6 +1,6 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.Liberation.OS.IniConfig;
-using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Meshnet.Interfaces;
+using BrareVan.LorbeRel.Connection.Telio.Meshnet.Interfaces;
 using LorbeRel.Shared;
 using System;
 using System.Globalization;

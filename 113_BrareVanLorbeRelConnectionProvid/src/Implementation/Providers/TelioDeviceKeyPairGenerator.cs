@@ -1,4 +1,4 @@
-using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Management.Interfaces;
+using BrareVan.LorbeRel.Connection.Telio.Management.Interfaces;
 using BrareVan.LorbeRel.LegacyConnection.Common.Meshnet.Models;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Interfaces;
 using System.Threading.Tasks;

@@ -1,8 +1,8 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.Liberation.OS.Devices.Interfaces;
 using BrareVan.Liberation.OS.Extensions;
-using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Management.Interfaces;
-using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Meshnet.Interfaces;
+using BrareVan.LorbeRel.Connection.Telio.Management.Interfaces;
+using BrareVan.LorbeRel.Connection.Telio.Meshnet.Interfaces;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 using LorbeRel.Infrastructure.DeviceKeys;
 using System;

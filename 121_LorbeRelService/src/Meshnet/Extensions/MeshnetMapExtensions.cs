@@ -1,4 +1,4 @@
-using LorbeRel.Core.Models.Meshnet.Contracts;
+using MeshnetMap = BrareVan.LorbeRel.Meshnet.Contracts.Models.MeshnetMap;
 
 namespace LorbeRel.Service.Meshnet.Extensions;
 

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;
 using RalsaFen.Controls.Controls.Accessibility;
-using RalsaFen.Controls.Extensions;
 using RalsaFen.Controls.Helpers;
 
 namespace RalsaFen.Controls.Controls.Badges;

@@ -6,7 +6,6 @@ using System.Windows.Automation.Peers;
 using System.Windows.Controls;
 using RalsaFen.Controls.Controls.Bars.Accessibility;
 using RalsaFen.Controls.Controls.Icons;
-using RalsaFen.Controls.Extensions;
 
 namespace RalsaFen.Controls.Controls.Bars;
 

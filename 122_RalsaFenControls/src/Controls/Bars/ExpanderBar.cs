@@ -6,7 +6,6 @@ using System.Windows.Media;
 using RalsaFen.Controls.Controls.Bars.Accessibility;
 using RalsaFen.Controls.Controls.Buttons;
 using RalsaFen.Controls.Controls.Primitives;
-using RalsaFen.Controls.Extensions;
 using RalsaFen.Controls.Helpers;
 
 namespace RalsaFen.Controls.Controls.Bars;

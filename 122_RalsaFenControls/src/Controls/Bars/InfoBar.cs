@@ -9,7 +9,6 @@ using System.Windows.Input;
 using RalsaFen.Controls.Controls.Accessibility;
 using RalsaFen.Controls.Controls.Buttons;
 using RalsaFen.Controls.Exceptions;
-using RalsaFen.Controls.Extensions;
 
 namespace RalsaFen.Controls.Controls.Bars;
 /// <summary>

@@ -8,7 +8,6 @@ using RalsaFen.Controls.Controls.Buttons;
 using RalsaFen.Controls.Controls.Icons;
 using RalsaFen.Controls.Controls.Navigation;
 using RalsaFen.Controls.Controls.Primitives;
-using RalsaFen.Controls.Extensions;
 using RalsaFen.Controls.Helpers;
 
 namespace RalsaFen.Controls.Controls.Bars;

@@ -1,6 +1,5 @@
 using RalsaFen.Controls.Controls.Buttons.Accessibility;
 using RalsaFen.Controls.Controls.Icons;
-using RalsaFen.Controls.Extensions;
 using RalsaFen.Controls.Helpers;
 using System;
 using System.Collections.Specialized;

@@ -5,7 +5,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using RalsaFen.Controls.Controls.Bars;
-using RalsaFen.Controls.Extensions;
 using RalsaFen.Controls.Helpers;
 
 namespace RalsaFen.Controls.Controls.Buttons;

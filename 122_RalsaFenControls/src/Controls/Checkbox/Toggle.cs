@@ -5,14 +5,12 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using RalsaFen.Controls.Controls.Bars;
 using RalsaFen.Controls.Controls.Buttons.Accessibility;
-using RalsaFen.Controls.Utils.Enums;
-using RalsaFen.Controls.Utils.Extensions;
 
 namespace RalsaFen.Controls.Controls.Checkbox;
 
 [ControlBarControl]
 #nullable disable
-public sealed class Toggle : CheckBox
+public sealed class Toggle : System.Windows.Controls.CheckBox
 {
     /// <summary>
     /// State is the source of truth; changing it pushes the matching IsChecked value, and
@@ -131,7 +129,7 @@ public sealed class Toggle : CheckBox
 
     protected override AutomationPeer OnCreateAutomationPeer()
     {
-        return new ToggleButtonAutomationPeer(this);
+        return new Buttons.Accessibility.ToggleButtonAutomationPeer(this);
     }
 
     protected override void OnChecked(RoutedEventArgs e)

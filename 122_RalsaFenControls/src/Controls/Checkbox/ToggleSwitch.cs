@@ -14,7 +14,7 @@ namespace RalsaFen.Controls.Controls.Checkbox;
 /// triggers, which lets hover, press and load animations start only from a stable checked state.
 /// </summary>
 [ControlBarControl]
-public class ToggleSwitch : CheckBox
+public class ToggleSwitch : System.Windows.Controls.CheckBox
 {
     internal static readonly RoutedEvent ExitCheckedSliderPressedEvent =
         EventManager.RegisterRoutedEvent(nameof(ExitCheckedSliderPressed), RoutingStrategy.Bubble,
@@ -90,7 +90,7 @@ public class ToggleSwitch : CheckBox
 
     protected override AutomationPeer OnCreateAutomationPeer()
     {
-        return new ToggleButtonAutomationPeer(this);
+        return new Buttons.Accessibility.ToggleButtonAutomationPeer(this);
     }
 
     internal event RoutedEventHandler ExitCheckedSliderPressed

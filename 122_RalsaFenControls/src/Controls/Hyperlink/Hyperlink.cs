@@ -6,9 +6,7 @@ namespace RalsaFen.Controls.Controls.Hyperlink
     using System.Windows.Automation.Peers;
     using System.Windows.Controls;
     using System.Windows.Input;
-    using RalsaFen.Controls.Extensions;
     using RalsaFen.Controls.Helpers;
-    using RalsaFen.Controls.Helpers.Internal;
     using RalsaFen.Controls.Controls.Hyperlink.Accessibility;
 
     /// <summary>

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using RalsaFen.Controls.Exceptions;
-using RalsaFen.Controls.Extensions;
 using RalsaFen.Controls.Helpers;
 using JetBrains.Annotations;
 using System;

@@ -619,5 +619,11 @@ public enum IconTypes
     /// Trustpilot has no size suffix in its name and is far from square at 20, 80. Callers must
     /// take its dimensions from the attribute rather than from a naming convention.
     /// </summary>
-    [Size(20, 80)] Trustpilot
+    [Size(20, 80)] Trustpilot,
+
+    // No icon (076 shows it before a tab supplies its own).
+    None,
+
+    // Default main-zone tab icon (154 DefaultIconState); no glyph of its own yet.
+    UnderConstruction
 }

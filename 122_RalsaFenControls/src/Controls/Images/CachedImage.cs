@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using RalsaFen.Controls.Extensions;
 
 namespace RalsaFen.Controls.Controls.Images
 {

@@ -71,7 +71,7 @@ public sealed class ListBox : System.Windows.Controls.ListBox
     /// </summary>
     protected override AutomationPeer OnCreateAutomationPeer()
     {
-        return new ListBoxAutomationPeer(this);
+        return new Accessibility.ListBoxAutomationPeer(this);
     }
 
     public bool FirstElementsTopSpacingEnabled

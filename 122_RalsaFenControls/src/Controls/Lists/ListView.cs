@@ -96,7 +96,7 @@ public class ListView : System.Windows.Controls.ListView
 
     protected override AutomationPeer OnCreateAutomationPeer()
     {
-        return new ListBoxAutomationPeer(this);
+        return new Accessibility.ListBoxAutomationPeer(this);
     }
 
     internal BindableCollection<object> ItemsSourceInternal

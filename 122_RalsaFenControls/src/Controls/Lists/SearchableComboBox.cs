@@ -602,7 +602,7 @@ namespace RalsaFen.Controls.Controls.Lists
                 return;
             }
 
-            foreach (var item in panel.Children)
+            foreach (UIElement item in panel.Children)
             {
                 item?.UpdateLayout();
 

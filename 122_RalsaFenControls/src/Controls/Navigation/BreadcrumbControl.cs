@@ -11,7 +11,6 @@ using RalsaFen.Controls.Controls.Accessibility;
 using RalsaFen.Controls.Controls.Bars;
 using RalsaFen.Controls.Controls.TitleBar;
 using RalsaFen.Controls.Exceptions;
-using RalsaFen.Controls.Extensions;
 using RalsaFen.Controls.History;
 using RalsaFen.Controls.Helpers;
 
@@ -179,7 +178,7 @@ public sealed class BreadcrumbControl : ContentControl, IDisposable
     public override void OnApplyTemplate()
     {
         base.OnApplyTemplate();
-        var window = Window.GetWindow(this);
+        var window = System.Windows.Window.GetWindow(this);
         // The title bar is looked up from the hosting window, so the template has to be applied
         // while the control is inside a Window.
         Guard.ThrowIfComponentNull(window, "BreadcrumbControl window");

@@ -6,8 +6,6 @@ using System.Windows.Automation.Peers;
 using System.Windows.Controls;
 using System.Windows.Input;
 using RalsaFen.Controls.Controls.Accessibility;
-using RalsaFen.Controls.Extensions;
-using RalsaFen.Controls.Helpers.Internal;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 
 namespace RalsaFen.Controls.Controls.Primitives

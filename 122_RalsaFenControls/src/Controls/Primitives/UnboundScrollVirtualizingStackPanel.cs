@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
-using RalsaFen.Controls.Extensions;
 
 namespace RalsaFen.Controls.Controls.Primitives;
 
@@ -205,6 +204,11 @@ public sealed partial class UnboundScrollVirtualizingStackPanel : VirtualizingPa
 
         return finalSize;
     }
+
+    /// <summary>
+    /// Top of this panel relative to the top of the scroll viewport: negative once scrolled past.
+    /// </summary>
+    private double GetViewportOffsetY() => TranslatePoint(new Point(0, 0), ScrollOwner).Y;
 
     private (int Start, int End) GetVisibleItemsRange()
     {

@@ -10,7 +10,6 @@ using RalsaFen.Controls.Controls.Icons;
 using RalsaFen.Controls.Controls.TitleBar.Accessibility;
 using RalsaFen.Controls.Controls.Window;
 using RalsaFen.Controls.Helpers;
-using RalsaFen.Controls.Localization;
 using Window = System.Windows.Window;
 
 namespace RalsaFen.Controls.Controls.TitleBar;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
-using RalsaFen.Controls.Extensions;
 using RalsaFen.Controls.MVVM;
 
 namespace RalsaFen.Controls.Templates.RichTwoColumnedContentTemplate;

@@ -75,7 +75,7 @@ public sealed class Toggle : System.Windows.Controls.CheckBox, ICornerRadius
 
     protected override System.Windows.Automation.Peers.AutomationPeer OnCreateAutomationPeer()
     {
-        return new ToggleButtonAutomationPeer(this);
+        return new Accessibility.ToggleButtonAutomationPeer(this);
     }
 
     protected override void OnChecked(RoutedEventArgs e)

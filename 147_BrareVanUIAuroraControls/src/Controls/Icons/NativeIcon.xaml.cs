@@ -691,5 +691,12 @@ public enum IconTypes
     WifiMd,
 
     [Size(24, 24)]
-    KillSwitchMd
+    KillSwitchMd,
+
+    // Default main-zone tab icon (154 DefaultIconState); no glyph of its own yet.
+    [Size(24, 24)]
+    VpnConnected,
+
+    [Size(24, 24)]
+    VpnDisconnected
 }

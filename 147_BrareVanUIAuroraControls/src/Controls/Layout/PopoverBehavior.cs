@@ -155,7 +155,7 @@ public static class PopoverBehavior
         // Placement is recalculated on each popup layout from the current element and popover; a
         // plain ContextMenu is passed as a null Popover.
         element.ContextMenu.CustomPopupPlacementCallback = (_, _, _) =>
-            Extensions.PanelPlacementCalculator.CalculatePopoverPlacement(element, element.ContextMenu as Popover);
+            PanelPlacementCalculator.CalculatePopoverPlacement(element, element.ContextMenu as Popover);
 
         SetIsPopoverOpen(element.ContextMenu, true);
 

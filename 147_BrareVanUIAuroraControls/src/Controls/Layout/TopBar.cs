@@ -1,5 +1,4 @@
 using BrareVan.UI.Aurora.Controls.Accessibility;
-using BrareVan.UI.Aurora.Controls.Extensions.VisualTree;
 
 namespace BrareVan.UI.Aurora.Controls.Controls.Layout;
 

@@ -6,5 +6,6 @@ namespace BrareVan.UI.Aurora.Controls.Controls.Notifications;
 public enum NotificationContentType
 {
     Default,
-    Toast
+    Toast,
+    Unknown
 }

@@ -261,7 +261,7 @@ public class Banner : Control, ICommandSource, ICornerRadius, IVersionedControl
     }
 
     /// <inheritdoc/>
-    protected override AutomationPeer OnCreateAutomationPeer() => new Accessibility.GenericAutomationPeer(this);
+    protected override AutomationPeer OnCreateAutomationPeer() => new BrareVan.UI.Aurora.Controls.Accessibility.GenericAutomationPeer(this);
 
     /// <summary>
     /// Re-runs IsEnabled coercion only when the flag actually flips, so repeated CanExecuteChanged

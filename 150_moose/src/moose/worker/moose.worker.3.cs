@@ -34,6 +34,16 @@ public static class Worker {
             _UniFFILib.uniffi_mooseworker_fn_func_stop(ref _status)));
     }
 
+    public static uint SetCleanupInterval(ulong intervalS) {
+        return FfiConverterUInt32.INSTANCE.Lift(_UniffiHelpers.RustCall((ref UniffiRustCallStatus _status) =>
+            _UniFFILib.uniffi_mooseworker_fn_func_set_cleanup_interval(FfiConverterUInt64.INSTANCE.Lower(intervalS), ref _status)));
+    }
+
+    public static uint SetCleanupMaxAge(ulong maxAgeS) {
+        return FfiConverterUInt32.INSTANCE.Lift(_UniffiHelpers.RustCall((ref UniffiRustCallStatus _status) =>
+            _UniFFILib.uniffi_mooseworker_fn_func_set_cleanup_max_age(FfiConverterUInt64.INSTANCE.Lower(maxAgeS), ref _status)));
+    }
+
     public static uint SetSendEvents(bool sendEvents) {
         return FfiConverterUInt32.INSTANCE.Lift(_UniffiHelpers.RustCall((ref UniffiRustCallStatus _status) =>
             _UniFFILib.uniffi_mooseworker_fn_func_set_send_events(FfiConverterBoolean.INSTANCE.Lower(sendEvents), ref _status)));

@@ -10,7 +10,7 @@ namespace BrareVan.LorbeRel.Shell.Main.ViewModels.DefaultStates;
 /// </summary>
 internal class DefaultIconState : BasePropertyChanged, IIconState
 {
-    public Icon Icon { get; } = new()
+    public Abstractions.Main.IconState.Icon Icon { get; } = new()
     {
         Type = IconTypes.UnderConstruction,
         State = RalsaFen.Controls.Controls.State.Inactive,

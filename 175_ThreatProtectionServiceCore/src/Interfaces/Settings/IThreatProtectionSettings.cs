@@ -1,3 +1,4 @@
+using ThreatProtection.Contracts;
 using ThreatProtection.Contracts.Ipc.Models;
 using System.Threading.Tasks;
 using System.Threading;

@@ -1,5 +1,6 @@
 using ThreatProtection.Contracts;
 using ThreatProtectionService.Core.Enums;
+using BlockableCategory = ThreatProtection.Contracts.BlockableCategory;
 
 namespace ThreatProtectionService.Core.Models.WebMonitor;
 

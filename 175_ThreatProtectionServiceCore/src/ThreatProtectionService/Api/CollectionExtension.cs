@@ -1,4 +1,4 @@
-namespace ThreatProtectionService.Api;
+namespace ThreatProtectionService.Core.Extensions;
 
 public static class CollectionExtension
 {

@@ -14,7 +14,7 @@ using LorbeRel.Application.Localization.Interfaces;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Models.Notifications;
-using LorbeRel.Core.PeriodicTasks;
+using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using LorbeRel.Resources;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Features.AdAndTrackerBlocker

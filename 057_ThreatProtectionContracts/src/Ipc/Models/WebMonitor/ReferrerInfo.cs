@@ -1,6 +1,6 @@
 using ThreatProtectionService.Core.Models.WebMonitor;
 
-namespace ThreatProtection.Contracts.Ipc.Models.WebMonitor;
+namespace ThreatProtection.Contracts.WebMonitor;
 /// <summary>
 /// RefererDetails starts as a new object whose own arrays are still null.
 /// </summary>

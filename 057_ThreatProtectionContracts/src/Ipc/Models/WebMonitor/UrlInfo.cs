@@ -1,6 +1,6 @@
-using ThreatProtection.Contracts.Ipc.Enums;
+using ThreatProtectionService.Core.Models.WebProtection;
 
-namespace ThreatProtection.Contracts.Ipc.Models.WebMonitor;
+namespace ThreatProtection.Contracts.WebMonitor;
 /// <summary>
 /// Url is fixed at creation, and DisabledCategories starts empty.
 /// </summary>

@@ -1,4 +1,4 @@
-namespace ThreatProtection.Contracts.Ipc.Models.WebMonitor;
+namespace ThreatProtection.Contracts.WebMonitor;
 /// <summary>
 /// Category name is fixed at creation; Enabled can change later.
 /// </summary>

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DraviRel.Network.Common.Results;
+using BrareVan.LorbeRel.NetworkConfiguration.Results;
 
 namespace DraviRel.Telio.Common
 {

@@ -1,10 +1,10 @@
-using DraviRel.Network.Common.Results;
+using BrareVan.LorbeRel.NetworkConfiguration.Results;
 
 namespace DraviRel.Telio.Common
 {
     public interface ITelioDllInstaller
     {
-        (bool isFileFoundAfterUninstall, bool isFileFoundAfterInstall) IsDllInstalled(string directoryName, DllType dllType);
+        (bool isFileExisting, bool isFileReadable) IsDllInstalled(string directoryName, DllType dllType);
 
         Result<bool> InstallDll(string dirName, DllType dllType);
 

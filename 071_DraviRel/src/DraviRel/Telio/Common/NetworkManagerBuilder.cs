@@ -1,6 +1,6 @@
 using System.Net.NetworkInformation;
-using DraviRel.Network.Common.Common;
-using DraviRel.Network.Common.Results;
+using BrareVan.LorbeRel.NetworkConfiguration.Commands;
+using BrareVan.LorbeRel.NetworkConfiguration.Results;
 
 namespace DraviRel.Telio.Common
 {

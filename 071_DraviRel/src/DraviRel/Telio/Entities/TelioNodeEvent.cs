@@ -1,5 +1,5 @@
 using System.Text.Json.Serialization;
-using DraviRel.Network.Common;
+using BrareVan.LorbeRel.NetworkConfiguration.Utilities;
 
 namespace DraviRel.Telio.Entities
 {

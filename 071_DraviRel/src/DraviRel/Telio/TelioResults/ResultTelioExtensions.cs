@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
-using DraviRel.Network.Common;
-using DraviRel.Network.Common.Results;
+using BrareVan.LorbeRel.NetworkConfiguration.Utilities;
+using BrareVan.LorbeRel.NetworkConfiguration.Results;
 using DraviRel.Telio.Errors;
 
 namespace DraviRel.Telio.TelioResults
@@ -14,12 +14,12 @@ namespace DraviRel.Telio.TelioResults
         public static async Task ValidateTelioCall(this Task<TelioResult> telioResult, string methodName, params object[] arguments)
         {
             var result = await telioResult;
-            if (result == TelioResult.OK)
+            if (result == TelioResult.ResOk)
             {
                 return;
             }
 
-            throw new ResultException(new FailTelioCallError(methodName, arguments.ObjectsToStrings(), result), ErrorCode.TelioError);
+            throw new ResultException(new FailTelioCallError(methodName, ResultExtensions.ObjectsToStrings(arguments), result), ErrorCode.TelioError);
         }
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace DraviRel.Telio.TelioResults
         /// </summary>
         public static bool FailTelioCall(this TelioResult telioResult, string methodName, out Result<bool> result, params object[] arguments)
         {
-            if (telioResult == TelioResult.OK)
+            if (telioResult == TelioResult.ResOk)
             {
                 result = Result<bool>.Ok(true);
                 return false;
@@ -40,7 +40,7 @@ namespace DraviRel.Telio.TelioResults
 
         public static Result<T> NewTelioCallError<T>(TelioResult telioResult, string methodName, params object[] arguments)
         {
-            return Result<T>.ErrorObject(new FailTelioCallError(methodName, arguments.ObjectsToStrings(), telioResult), ErrorCode.TelioError);
+            return Result<T>.ErrorObject(new FailTelioCallError(methodName, ResultExtensions.ObjectsToStrings(arguments), telioResult), ErrorCode.TelioError);
         }
     }
 }

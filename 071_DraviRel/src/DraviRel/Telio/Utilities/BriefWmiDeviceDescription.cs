@@ -1,4 +1,4 @@
-using DraviRel.Network.Common;
+using BrareVan.LorbeRel.NetworkConfiguration.Utilities;
 using System.Text.Json.Serialization;
 
 namespace DraviRel.Telio.Utilities

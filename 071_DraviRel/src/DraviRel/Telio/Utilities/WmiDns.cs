@@ -2,8 +2,8 @@ using System;
 using System.Management;
 using System.Threading.Tasks;
 using Microsoft.Win32;
-using DraviRel.Network.Common;
-using DraviRel.Network.Common.Results;
+using BrareVan.LorbeRel.NetworkConfiguration.Utilities;
+using BrareVan.LorbeRel.NetworkConfiguration.Results;
 
 namespace DraviRel.Telio.Utilities
 {

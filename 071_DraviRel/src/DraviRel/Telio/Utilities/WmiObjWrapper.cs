@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Management;
-using DraviRel.Network.Common;
+using BrareVan.LorbeRel.NetworkConfiguration.Utilities;
 
 namespace DraviRel.Telio.Utilities
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Management;
 using System.Net.NetworkInformation;
-using DraviRel.Network.Common;
+using BrareVan.LorbeRel.NetworkConfiguration.Utilities;
 
 namespace DraviRel.Telio.Utilities
 {

@@ -3,7 +3,7 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Markup;
-using ControlzEx;
+using RalsaFen.Controls.MVVM;
 using LorbeRel.Application.UIServices.Localization.Handlers;
 
 namespace LorbeRel.MarkupExtensions.Helpers;
@@ -56,7 +56,7 @@ internal static class BindingTranslationHelper
     {
         private TranslateExtension _extension = extension;
         private readonly TranslationHandlerBase _handler = handler;
-        private readonly Application.Localization.TranslationManager _translationManager = Application.Localization.TranslationManagerProvider.GetSingletonManager();
+        private readonly BrareVan.UI.Localization.TranslationManager _translationManager = BrareVan.UI.Localization.TranslationManagerProvider.GetSingletonManager();
 
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {

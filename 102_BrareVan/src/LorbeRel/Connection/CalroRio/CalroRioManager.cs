@@ -138,7 +138,7 @@ namespace BrareVan.LorbeRel.Connection.CalroRio
         private void OnConnectorOnStateChanged(object? sender, CalroRioStateChangedEventArgs args)
         {
             // Keeps the current connection, since connector states do not carry one.
-            ChangeStatus(sender, new VpnStatus(args.State.MapToVpnState(), Connection: Status.Connection, _assignedIpInformation));
+            ChangeStatus(sender, new VpnStatus(args.State.MapToVpnState(), connection: Status.Connection, _assignedIpInformation));
         }
 
         /// <summary>

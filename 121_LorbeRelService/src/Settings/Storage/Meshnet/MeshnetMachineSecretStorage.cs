@@ -1,7 +1,6 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.Liberation.OS.Crypto;
 using LorbeRel.Core.Interfaces.FileInteraction;
-using LorbeRel.Core.Logging;
 using LorbeRel.Service.Contracts.Exceptions;
 using LorbeRel.Service.Settings.Storage.Meshnet.Interfaces;
 using LorbeRel.Shared;

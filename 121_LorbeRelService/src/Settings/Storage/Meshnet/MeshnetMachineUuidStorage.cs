@@ -2,7 +2,6 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Infrastructure.Logging.Extensions;
 using LorbeRel.Core.Interfaces.FileInteraction;
 using LorbeRel.Core.Interfaces.Meshnet;
-using LorbeRel.Core.Logging;
 using LorbeRel.Infrastructure.DeviceKeys.Storage;
 using LorbeRel.Service.Contracts.Exceptions;
 using LorbeRel.Shared;

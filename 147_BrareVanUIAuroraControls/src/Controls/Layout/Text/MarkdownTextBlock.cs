@@ -1,3 +1,4 @@
+using System.Windows.Documents;
 using BrareVan.UI.Aurora.Controls.Controls.Buttons;
 
 namespace BrareVan.UI.Aurora.Controls.Controls.Layout.Text;
@@ -141,7 +142,7 @@ public class MarkdownTextBlock : TextBlock
             }
             else if (token is LinkToken linkToken)
             {
-                var link = new BrareVan.UI.Aurora.Controls.Controls.Buttons.Link { Text = linkToken.Text };
+                var link = new BrareVan.UI.Aurora.Controls.Controls.Buttons.LinkButton { Text = linkToken.Text };
 
                 if (LinkStyle != null)
                 {

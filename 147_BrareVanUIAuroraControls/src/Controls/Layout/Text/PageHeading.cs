@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using BrareVan.UI.Aurora.Controls.Contracts;
 using BrareVan.UI.Aurora.Controls.Controls.Buttons;
 
 namespace BrareVan.UI.Aurora.Controls.Controls.Layout.Text;

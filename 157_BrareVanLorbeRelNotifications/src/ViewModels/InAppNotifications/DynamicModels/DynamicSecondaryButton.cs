@@ -1,5 +1,4 @@
 using System.Threading;
-using LorbeRel.Core.Events.AppStore;
 using BrareVan.Communication.InProcess;
 
 namespace BrareVan.LorbeRel.Notifications.ViewModels.InAppNotifications.DynamicModels;

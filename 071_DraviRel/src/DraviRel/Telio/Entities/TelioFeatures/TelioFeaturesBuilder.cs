@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DraviRel.Network.Common;
+using BrareVan.LorbeRel.NetworkConfiguration.Utilities;
 
 namespace DraviRel.Telio.Entities.TelioFeatures
 {

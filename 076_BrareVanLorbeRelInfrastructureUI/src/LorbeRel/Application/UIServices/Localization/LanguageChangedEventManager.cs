@@ -1,6 +1,6 @@
 using System;
 using System.Windows;
-using LorbeRel.Application.Localization;
+using BrareVan.UI.Localization;
 
 namespace LorbeRel.Application.UIServices.Localization;
 

@@ -1,4 +1,4 @@
-using LorbeRel.Core.Models.Certificates;
+using BrareVan.LorbeRel.Security.Contracts.Models.Certificates;
 using System.Collections.Concurrent;
 using System.Security.Cryptography.X509Certificates;
 

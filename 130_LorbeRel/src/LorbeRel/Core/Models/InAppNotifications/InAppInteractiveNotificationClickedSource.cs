@@ -9,4 +9,7 @@ public enum InAppInteractiveNotificationClickedSource
     List,
     Details,
     PushNotification,
+    Element,
+    MainButton,
+    Panel,
 }

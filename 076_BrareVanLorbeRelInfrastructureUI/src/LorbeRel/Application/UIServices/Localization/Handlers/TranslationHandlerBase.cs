@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Markup;
-using LorbeRel.Application.Localization;
+using BrareVan.UI.Localization;
 
 namespace LorbeRel.Application.UIServices.Localization.Handlers;
 

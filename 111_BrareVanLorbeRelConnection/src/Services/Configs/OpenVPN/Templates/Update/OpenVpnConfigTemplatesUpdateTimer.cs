@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Errors;
-using LorbeRel.Core.PeriodicTasks;
+using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 
 namespace BrareVan.LorbeRel.Connection.Services.Configs.OpenVPN.Templates.Update
 {

@@ -1,0 +1,5 @@
+namespace LorbeRel.Core.Models.NotificationCenter.Contracts;
+
+public class BodyText : BaseContent
+{
+}

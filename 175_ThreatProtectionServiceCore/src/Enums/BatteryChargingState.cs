@@ -1,0 +1,3 @@
+namespace ThreatProtectionService.Core.Enums;
+
+public enum BatteryChargingState { Unknown, NotPresent, Idle, Charging, Discharging }

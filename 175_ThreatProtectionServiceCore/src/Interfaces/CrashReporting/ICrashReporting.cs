@@ -1,0 +1,6 @@
+namespace ThreatProtectionService.Core.Interfaces.CrashReporting;
+
+public interface ICrashReporting
+{
+    Task SendException(Exception e);
+}

@@ -1,0 +1,7 @@
+namespace ThreatProtectionService.Core.Interfaces;
+
+public interface IHealthStatisticsProvider
+{
+    int ProcessUptimeInMinutes();
+    int OsUptimeInMinutes(int environmentTickCount);
+}

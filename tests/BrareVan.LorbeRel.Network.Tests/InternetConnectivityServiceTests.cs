@@ -1,0 +1,71 @@
+using System.Net;
+using System.Net.Sockets;
+using BrareVan.LorbeRel.Network.ConnectivityChecks;
+using BrareVan.LorbeRel.Network.Contracts.Settings;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Options;
+
+namespace BrareVan.LorbeRel.Network.Tests;
+
+public class InternetConnectivityServiceTests
+{
+    private HttpListener _endpoint = null!;
+    private string _url = null!;
+
+    [SetUp]
+    public void StartEndpoint()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        _url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/connecttest.txt/";
+        probe.Stop();
+        _endpoint = new HttpListener();
+        _endpoint.Prefixes.Add(_url);
+        _endpoint.Start();
+        _ = Task.Run(async () =>
+        {
+            while (_endpoint.IsListening)
+            {
+                var context = await _endpoint.GetContextAsync();
+                context.Response.StatusCode = 200;
+                context.Response.Close();
+            }
+        });
+    }
+
+    [TearDown]
+    public void StopEndpoint() => _endpoint.Close();
+
+    [Test]
+    public async Task Online_WhileTheEndpointAnswers_OfflineOnceItStops()
+    {
+        var service = Service(enabled: true);
+
+        Assert.That(await service.GetConnectionStatus(), Is.True);
+        _endpoint.Stop();
+        Assert.That(await service.GetConnectionStatus(), Is.False);
+    }
+
+    [Test]
+    public async Task DisabledThirdPartyCheck_GivesNoVerdict_AndTheQaValueOverridesTheChecks()
+    {
+        var service = Service(enabled: false);
+        Assert.That(await service.GetConnectionStatus(), Is.False);
+
+        service.SetCurrentQaStatus(true);
+        Assert.That(await service.GetConnectionStatus(), Is.True);
+    }
+
+    private InternetConnectivityService Service(bool enabled)
+    {
+        var provider = new ServiceCollection().AddLogging().AddHttpClient()
+            .Configure<NetworkFeatureConfig>(c => (c.ThirdPartyInternetConnectivityServiceUrl, c.ThirdPartyNonetCheckEnabled) = (_url, enabled))
+            .Configure<NetworkConnectionFeatureConfig>(c => c.IsNoNetDeveloperAnalyticsEnabled = false)
+            .BuildServiceProvider();
+        var check = ActivatorUtilities.CreateInstance<ThirdPartyUrlCheck>(provider);
+        // The own-API check and analytics are not reached by GetConnectionStatus with analytics off.
+        return new InternetConnectivityService([check], null!, provider.GetRequiredService<ILogger<InternetConnectivityService>>(),
+            null!, provider.GetRequiredService<IOptionsMonitor<NetworkConnectionFeatureConfig>>());
+    }
+}
