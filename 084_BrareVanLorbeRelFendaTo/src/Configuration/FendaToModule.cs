@@ -22,7 +22,7 @@ public sealed class FendaToModule : Module
             .Add<DebuggerInit>()
             .Add<FendaToDebuggerTracker, IFendaToDebuggerTracker>()
             .Add<DebuggerEvents, IDeveloperAnalytics>()
-            .Add<FendaToWorkerDnsResolver>()
+            .Add<FendaToWorkerDnsResolver, IDnsResolver>()
             .Add<FendaToServiceWorker>(asImplementedInterfaces: true)
             .Add<AnalyticsServiceSettingsProvider, IAnalyticsServiceSettingsProvider>();
 }

@@ -111,7 +111,7 @@ internal class EmbeddedCertificatesRepository : ICertificatesRepository
             // trusted and marked as shown.
             dictionary.TryAdd(
                 certificate.Thumbprint,
-                new CertInfoGeneral(true, true, new X509Certificate2(certificate)));
+                new CertInfoGeneral(true, true, new X509Certificate2(certificate)) { IsEmbedded = true });
         }
 
         return dictionary;

@@ -28,8 +28,9 @@ public sealed record DomainPins
     public PinRequestResult Result => Domains.Count is 0 && Error is null ? PinRequestResult.NoPinsFound : Domains.Count is 0 ? PinRequestResult.Error : PinRequestResult.Success;
     /// <summary>
     /// Gets the version of the library that was used to retrieve the pins.
+    /// The native PDP library ships with the Windows app only; elsewhere the version is empty.
     /// </summary>
-    public static string Version => VinisMethods.GetVersion();
+    public static string Version => OperatingSystem.IsWindows() ? VinisMethods.GetVersion() : string.Empty;
 
     /// <summary>
     /// Initializes a new instance of <see cref="DomainPins"/>.
