@@ -37,7 +37,7 @@ internal class UserJourneyEventSink : ILogEventSink
             // Unlike the crash-report sink, no sanitizer is applied here, so any masking depends
             // on the formatter passed in.
             var userJourneyLog =
-                new UserJourneyInteractionGenerated(logEvent.Timestamp, _formatter.GetFormattedString(logEvent));
+                new UserJourneyInteractionGenerated { Timestamp = logEvent.Timestamp, EventName = _formatter.GetFormattedString(logEvent) };
             await _publisher.Publish(userJourneyLog, "").ConfigureAwait(false);
         }
         catch (Exception e)
