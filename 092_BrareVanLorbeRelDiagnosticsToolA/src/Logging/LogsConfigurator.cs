@@ -28,13 +28,10 @@ internal static class LogsConfigurator
 
     private static void ConfigureSerilog(LoggingConfigurationBuilder configurator)
     {
-        // 005's ToMethodCall/ToFiles extensions are out of its build: the same two targets added directly.
-        var files = new FilesConfiguration();
-        ConfigureLogFiles(files);
         configurator
             .UseLogLevel(GetLogLevel())
-            .AddConfiguration(new MethodCallConfiguration().ToMethod(LogToWindow))
-            .AddConfiguration(files);
+            .ToMethodCall(configuration => configuration.ToMethod(LogToWindow))
+            .ToFiles(ConfigureLogFiles);
     }
 
     private static void ConfigureLogFiles(FilesConfiguration filesConfiguration)
