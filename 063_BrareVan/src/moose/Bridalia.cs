@@ -109,13 +109,6 @@ namespace bridalia {
             _UniffiHelpers.RustCall((ref UniffiRustCallStatus _status) => _UniFFILib.uniffi_moosebridalia_fn_func_bridalia_send_servicequality_status_appstart(FfiConverterInt32.INSTANCE.Lower(eventDuration), FfiConverterTypeBridaliaEventTrigger.INSTANCE.Lower(eventTrigger), FfiConverterTypeBridaliaStartPoint.INSTANCE.Lower(startPoint), FfiConverterTypeBridaliaFinishScreen.INSTANCE.Lower(finishScreen), FfiConverterOptionalString.INSTANCE.Lower(debugJson), ref _status));
         }
 
-        public static bool MooseBridaliaFetchContextBoolean (string path) {
-            // The value is produced by the native side and lifted into a bool after the call
-            // returns. If the native call reports an error in the call status, RustCall throws
-            // before Lift runs, so no default value is ever returned in its place.
-            return FfiConverterBoolean.INSTANCE.Lift(_UniffiHelpers.RustCall((ref UniffiRustCallStatus _status) => _UniFFILib.uniffi_moosebridalia_fn_func_moose_bridalia_fetch_context_boolean(FfiConverterString.INSTANCE.Lower(path), ref _status)));
-        }
-
         public static void BridaliaSendServicequalityStatusFirstopenapp (int period, string? debugJson) {
             // Sends the period as is. First-open, open-app and start-trial all share this
             // signature and differ only in the native event they call.
@@ -170,13 +163,6 @@ namespace bridalia {
         public static void BridaliaSendUserinterfaceNotificationsShow (NotificationParams notificationParams, string? debugJson) {
             // The show event shares its signature with open and close.
             _UniffiHelpers.RustCall((ref UniffiRustCallStatus _status) => _UniFFILib.uniffi_moosebridalia_fn_func_bridalia_send_userinterface_notifications_show(FfiConverterTypeNotificationParams.INSTANCE.Lower(notificationParams), FfiConverterOptionalString.INSTANCE.Lower(debugJson), ref _status));
-        }
-
-        public static BridaliaAdvancedComplex MooseBridaliaFetchContextEnum (string path, string enumName) {
-            // The enum value comes back as a BridaliaAdvancedComplex rather than as a specific
-            // Bridalia enum type, because the enum is chosen at run time by the enumName string.
-            // The caller has to interpret the result against the enum named in enumName.
-            return FfiConverterTypeBridaliaAdvancedComplex.INSTANCE.Lift(_UniffiHelpers.RustCall((ref UniffiRustCallStatus _status) => _UniFFILib.uniffi_moosebridalia_fn_func_moose_bridalia_fetch_context_enum(FfiConverterString.INSTANCE.Lower(path), FfiConverterString.INSTANCE.Lower(enumName), ref _status)));
         }
 
         public static void BridaliaSendUserinterfaceUiitemsClick (UiItemsParams uiItemsParams, string? debugJson) {
@@ -253,12 +239,6 @@ namespace bridalia {
             // Despite the "enabled" in its name, this key is set from an int, not a bool. The
             // native side determines which integers it accepts.
             _UniffiHelpers.RustCall((ref UniffiRustCallStatus _status) => _UniFFILib.uniffi_moosebridalia_fn_func_bridalia_set_context_application_bridalia_config_currentstate_familymonitoringenabled(FfiConverterInt32.INSTANCE.Lower(value), ref _status));
-        }
-
-        public static float MooseBridaliaFetchContextFloat (string path) {
-            // Float context values come back as a single-precision float. A path that holds a
-            // double on the native side loses precision here.
-            return FfiConverterFloat.INSTANCE.Lift(_UniffiHelpers.RustCall((ref UniffiRustCallStatus _status) => _UniFFILib.uniffi_moosebridalia_fn_func_moose_bridalia_fetch_context_float(FfiConverterString.INSTANCE.Lower(path), ref _status)));
         }
 
         /**
@@ -342,12 +322,6 @@ namespace bridalia {
             // This is the meta string for the last-cache-date key; its value is an int set
             // elsewhere.
             _UniffiHelpers.RustCall((ref UniffiRustCallStatus _status) => _UniFFILib.uniffi_moosebridalia_fn_func_bridalia_set_context_application_bridalia_config_currentstate_lastcachedate_meta(FfiConverterString.INSTANCE.Lower(value), ref _status));
-        }
-
-        public static int MooseBridaliaFetchContextInteger (string path) {
-            // Integer context values cross the boundary as 32-bit ints. A value the native side
-            // keeps wider cannot be returned through this method without being narrowed.
-            return FfiConverterInt32.INSTANCE.Lift(_UniffiHelpers.RustCall((ref UniffiRustCallStatus _status) => _UniFFILib.uniffi_moosebridalia_fn_func_moose_bridalia_fetch_context_integer(FfiConverterString.INSTANCE.Lower(path), ref _status)));
         }
 
         /**

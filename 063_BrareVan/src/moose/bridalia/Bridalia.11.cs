@@ -12,7 +12,7 @@ namespace moose.bridalia
     /// by ref, to one native function through Main.Execute. The wrapper holds no state of its own.
     /// Any ordering or validation rule between these calls belongs to the native side.
     /// </summary>
-    public static class Bridalia
+    public static partial class Bridalia
     {
         /// <summary>
         /// Most preferences come as a pair of methods: _meta takes a free-form string and _value

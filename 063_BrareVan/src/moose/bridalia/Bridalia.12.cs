@@ -9,7 +9,7 @@ namespace moose.bridalia;
 /// surfaced by that helper, not by the return value. Each argument is lowered by its matching
 /// FfiConverter before the call, so the C# type and the converter must change together.
 /// </summary>
-public static class Bridalia {
+public static partial class Bridalia {
     /// <summary>
     /// The JSON is passed as a string without any parsing on this side, so malformed text is
     /// detected, if at all, only by the native code. The optional result is lifted from the native

@@ -557,3 +557,168 @@ class FfiConverterUInt64: FfiConverter<ulong, ulong> {
     }
 }
 
+
+class FfiConverterOptionalString: FfiConverterRustBuffer<string?> {
+    public static FfiConverterOptionalString INSTANCE = new FfiConverterOptionalString();
+
+    public override string? Read(BigEndianStream stream) {
+        return stream.ReadByte() == 0 ? null : FfiConverterString.INSTANCE.Read(stream);
+    }
+
+    public override int AllocationSize(string? value) {
+        return value == null ? 1 : 1 + FfiConverterString.INSTANCE.AllocationSize(value);
+    }
+
+    public override void Write(string? value, BigEndianStream stream) {
+        stream.WriteByte(value == null ? (byte)0 : (byte)1);
+        if (value != null) {
+            FfiConverterString.INSTANCE.Write(value, stream);
+        }
+    }
+}
+
+// An optional value of a primitive or enum type: a 0/1 presence byte, then the value.
+class FfiConverterOptional<T, F>: FfiConverterRustBuffer<T?> where T: struct {
+    readonly FfiConverter<T, F> inner;
+
+    public FfiConverterOptional(FfiConverter<T, F> inner) {
+        this.inner = inner;
+    }
+
+    public override T? Read(BigEndianStream stream) {
+        return stream.ReadByte() == 0 ? null : inner.Read(stream);
+    }
+
+    public override int AllocationSize(T? value) {
+        return value == null ? 1 : 1 + inner.AllocationSize(value.Value);
+    }
+
+    public override void Write(T? value, BigEndianStream stream) {
+        stream.WriteByte(value == null ? (byte)0 : (byte)1);
+        if (value != null) {
+            inner.Write(value.Value, stream);
+        }
+    }
+}
+
+class FfiConverterUInt { public static FfiConverterUInt32 INSTANCE = FfiConverterUInt32.INSTANCE; }
+class FfiConverterOptionalUInt { public static FfiConverterOptional<uint, uint> INSTANCE = new(FfiConverterUInt32.INSTANCE); }
+class FfiConverterOptionalTypeBridaliaAuthorizationTrigger { public static FfiConverterOptional<BridaliaAuthorizationTrigger, RustBuffer> INSTANCE = new(FfiConverterTypeBridaliaAuthorizationTrigger.INSTANCE); }
+class FfiConverterOptionalTypeBridaliaDeletionStatus { public static FfiConverterOptional<BridaliaDeletionStatus, RustBuffer> INSTANCE = new(FfiConverterTypeBridaliaDeletionStatus.INSTANCE); }
+class FfiConverterOptionalTypeBridaliaNoNetDetectionMethod { public static FfiConverterOptional<BridaliaNoNetDetectionMethod, RustBuffer> INSTANCE = new(FfiConverterTypeBridaliaNoNetDetectionMethod.INSTANCE); }
+class FfiConverterOptionalTypeBridaliaNoNetDetectionType { public static FfiConverterOptional<BridaliaNoNetDetectionType, RustBuffer> INSTANCE = new(FfiConverterTypeBridaliaNoNetDetectionType.INSTANCE); }
+class FfiConverterOptionalTypeBridaliaServerGroup { public static FfiConverterOptional<BridaliaServerGroup, RustBuffer> INSTANCE = new(FfiConverterTypeBridaliaServerGroup.INSTANCE); }
+class FfiConverterOptionalTypeBridaliaServerListSource { public static FfiConverterOptional<BridaliaServerListSource, RustBuffer> INSTANCE = new(FfiConverterTypeBridaliaServerListSource.INSTANCE); }
+class FfiConverterOptionalTypeBridaliaServerSelectionRule { public static FfiConverterOptional<BridaliaServerSelectionRule, RustBuffer> INSTANCE = new(FfiConverterTypeBridaliaServerSelectionRule.INSTANCE); }
+class FfiConverterOptionalTypeBridaliaServerType { public static FfiConverterOptional<BridaliaServerType, RustBuffer> INSTANCE = new(FfiConverterTypeBridaliaServerType.INSTANCE); }
+class FfiConverterOptionalTypeBridaliaVpnConnectionProtocolCurrent { public static FfiConverterOptional<BridaliaVpnConnectionProtocolCurrent, RustBuffer> INSTANCE = new(FfiConverterTypeBridaliaVpnConnectionProtocolCurrent.INSTANCE); }
+class FfiConverterOptionalTypeBridaliaVpnConnectionTechnologyCurrent { public static FfiConverterOptional<BridaliaVpnConnectionTechnologyCurrent, RustBuffer> INSTANCE = new(FfiConverterTypeBridaliaVpnConnectionTechnologyCurrent.INSTANCE); }
+class FfiConverterOptionalTypeBridaliaVpnConnectionTrigger { public static FfiConverterOptional<BridaliaVpnConnectionTrigger, RustBuffer> INSTANCE = new(FfiConverterTypeBridaliaVpnConnectionTrigger.INSTANCE); }
+
+class FfiConverterSequenceString: FfiConverterRustBuffer<List<string>> {
+    public static FfiConverterSequenceString INSTANCE = new FfiConverterSequenceString();
+
+    public override List<string> Read(BigEndianStream stream) {
+        var length = stream.ReadInt();
+        var result = new List<string>(length);
+        for (int i = 0; i < length; i++) {
+            result.Add(FfiConverterString.INSTANCE.Read(stream));
+        }
+        return result;
+    }
+
+    public override int AllocationSize(List<string> value) {
+        var size = 4;
+        foreach (var item in value ?? new List<string>()) {
+            size += FfiConverterString.INSTANCE.AllocationSize(item);
+        }
+        return size;
+    }
+
+    public override void Write(List<string> value, BigEndianStream stream) {
+        stream.WriteInt(value?.Count ?? 0);
+        value?.ForEach(item => FfiConverterString.INSTANCE.Write(item, stream));
+    }
+}
+
+// Callback interfaces are lowered as handles into a map; the library calls them back through a vtable.
+class FfiConverterTypeErrorListener: FfiConverter<ErrorListener, ulong> {
+    public static FfiConverterTypeErrorListener INSTANCE = new FfiConverterTypeErrorListener();
+
+    public ConcurrentHandleMap<ErrorListener> handleMap = new ConcurrentHandleMap<ErrorListener>();
+
+    public override ulong Lower(ErrorListener value) => handleMap.Insert(value);
+    public override ErrorListener Lift(ulong value) => handleMap.Get(value);
+    public override ErrorListener Read(BigEndianStream stream) => Lift(stream.ReadULong());
+    public override int AllocationSize(ErrorListener value) => 8;
+    public override void Write(ErrorListener value, BigEndianStream stream) => stream.WriteULong(Lower(value));
+}
+
+class FfiConverterTypeInitCallback: FfiConverter<InitCallback, ulong> {
+    public static FfiConverterTypeInitCallback INSTANCE = new FfiConverterTypeInitCallback();
+
+    public ConcurrentHandleMap<InitCallback> handleMap = new ConcurrentHandleMap<InitCallback>();
+
+    public override ulong Lower(InitCallback value) => handleMap.Insert(value);
+    public override InitCallback Lift(ulong value) => handleMap.Get(value);
+    public override InitCallback Read(BigEndianStream stream) => Lift(stream.ReadULong());
+    public override int AllocationSize(InitCallback value) => 8;
+    public override void Write(InitCallback value, BigEndianStream stream) => stream.WriteULong(Lower(value));
+}
+
+class FfiConverterCallbackErrorListener { public static FfiConverterTypeErrorListener INSTANCE = FfiConverterTypeErrorListener.INSTANCE; }
+class FfiConverterCallbackInitCallback { public static FfiConverterTypeInitCallback INSTANCE = FfiConverterTypeInitCallback.INSTANCE; }
+
+// An exception in a callback goes back to the library as a panic carrying the message.
+static class UniffiCallbackInterfaceErrorListener {
+    static void OnError(ulong uniffiHandle, RustBuffer error, uint level, int code, RustBuffer msg, IntPtr uniffiOutReturn, ref UniffiRustCallStatus _uniffi_out_err) {
+        try {
+            FfiConverterTypeErrorListener.INSTANCE.handleMap.Get(uniffiHandle).OnError(FfiConverterTypeTrackerError.INSTANCE.Lift(error), level, code, FfiConverterString.INSTANCE.Lift(msg));
+        } catch (Exception e) {
+            _uniffi_out_err.code = 2;
+            _uniffi_out_err.error_buf = FfiConverterString.INSTANCE.Lower(e.ToString());
+        }
+    }
+
+    static void UniffiFree(ulong handle) => FfiConverterTypeErrorListener.INSTANCE.handleMap.Remove(handle);
+
+    // Kept for the life of the process: the library holds their pointers.
+    static _UniFFILib.UniffiCallbackInterfaceErrorListenerMethod0 _m0 = OnError;
+    static _UniFFILib.UniffiCallbackInterfaceFree _free = UniffiFree;
+
+    public static void Register() {
+        var vtable = new _UniFFILib.UniffiVTableCallbackInterfaceErrorListener {
+            onError = Marshal.GetFunctionPointerForDelegate(_m0),
+            uniffiFree = Marshal.GetFunctionPointerForDelegate(_free),
+        };
+        var ptr = Marshal.AllocHGlobal(Marshal.SizeOf(vtable));
+        Marshal.StructureToPtr(vtable, ptr, false);
+        _UniFFILib.uniffi_moosebridalia_fn_init_callback_vtable_errorlistener(ptr);
+    }
+}
+
+static class UniffiCallbackInterfaceInitCallback {
+    static void PostInit(ulong uniffiHandle, RustBuffer initResult, int errCode, RustBuffer errMsg, IntPtr uniffiOutReturn, ref UniffiRustCallStatus _uniffi_out_err) {
+        try {
+            FfiConverterTypeInitCallback.INSTANCE.handleMap.Get(uniffiHandle).PostInit(FfiConverterTypeInitResult.INSTANCE.Lift(initResult), errCode, FfiConverterString.INSTANCE.Lift(errMsg));
+        } catch (Exception e) {
+            _uniffi_out_err.code = 2;
+            _uniffi_out_err.error_buf = FfiConverterString.INSTANCE.Lower(e.ToString());
+        }
+    }
+
+    static void UniffiFree(ulong handle) => FfiConverterTypeInitCallback.INSTANCE.handleMap.Remove(handle);
+
+    static _UniFFILib.UniffiCallbackInterfaceInitCallbackMethod0 _m0 = PostInit;
+    static _UniFFILib.UniffiCallbackInterfaceFree _free = UniffiFree;
+
+    public static void Register() {
+        var vtable = new _UniFFILib.UniffiVTableCallbackInterfaceInitCallback {
+            postInit = Marshal.GetFunctionPointerForDelegate(_m0),
+            uniffiFree = Marshal.GetFunctionPointerForDelegate(_free),
+        };
+        var ptr = Marshal.AllocHGlobal(Marshal.SizeOf(vtable));
+        Marshal.StructureToPtr(vtable, ptr, false);
+        _UniFFILib.uniffi_moosebridalia_fn_init_callback_vtable_initcallback(ptr);
+    }
+}

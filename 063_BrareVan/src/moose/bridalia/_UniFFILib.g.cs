@@ -1,7 +1,6 @@
 using System.Runtime.InteropServices;
 
 using System.Runtime.CompilerServices;
-using uniffi.moose;
 namespace moose.bridalia { 
 internal static partial class _UniFFILib {
     

@@ -1,7 +1,6 @@
 #pragma warning disable 105
 using System.Collections.Immutable;
 using System.Runtime.CompilerServices;
-using BrareVan.FendaTo.Core.Rust;
 using BrareVan.FendaTo.Core;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;

@@ -193,7 +193,7 @@ public class BridaLiaContext : IBridaLiaContext
 
     public void CurrentStateTestGroup(string? testGroup)
     {
-        Bridalia.BridaliaSetContextApplicationBridaliaConfigCurrentStateTestGroupValue(testGroup ?? string.Empty);
+        Internal.BridaliaTracker.BridaliaSetContextApplicationBridaliaConfigCurrentStateTestGroupValue(testGroup ?? string.Empty);
     }
 
     /// <summary>
@@ -546,7 +546,7 @@ public class BridaLiaContext : IBridaLiaContext
 
     public void UnsetCurrentStateTestGroup()
     {
-        Bridalia.BridaliaUnsetContextApplicationBridaliaConfigCurrentStateTestGroupValue();
+        Internal.BridaliaTracker.BridaliaUnsetContextApplicationBridaliaConfigCurrentStateTestGroupValue();
     }
 
     public void UnsetCurrentStateTokenRenewDate()

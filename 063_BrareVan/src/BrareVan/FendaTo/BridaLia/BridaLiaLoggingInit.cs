@@ -46,7 +46,7 @@ public class BridaLiaLoggingInit : IBridaLiaLoggingInit, moose.bridalia.InitCall
         }
         catch (OperationCanceledException)
         {
-            return BridaLiaAnalyticsResult.Cancelled;
+            return BridaLiaAnalyticsResult.InitializationTimedOut;
         }
 
         try
@@ -55,7 +55,7 @@ public class BridaLiaLoggingInit : IBridaLiaLoggingInit, moose.bridalia.InitCall
         }
         catch (Exception)
         {
-            return BridaLiaAnalyticsResult.ExceptionInInit;
+            return BridaLiaAnalyticsResult.TrackerInitCbError;
         }
         finally
         {
@@ -69,7 +69,7 @@ public class BridaLiaLoggingInit : IBridaLiaLoggingInit, moose.bridalia.InitCall
         // Cancelled.
         if (!_initGate.Wait(_deInitGateTimeout))
         {
-            return BridaLiaAnalyticsResult.Cancelled;
+            return BridaLiaAnalyticsResult.InitializationTimedOut;
         }
 
         try
@@ -77,11 +77,11 @@ public class BridaLiaLoggingInit : IBridaLiaLoggingInit, moose.bridalia.InitCall
             // The running flag is cleared before the native deinit, so the next Init starts the
             // tracker afresh even if that deinit throws.
             _isInitRunning = false;
-            return AnalyticsResultHelper.ParseResult(moose.bridalia.Bridalia.MooseBridaliaDeinit());
+            return AnalyticsResultHelper.ParseResult(Internal.BridaliaTracker.MooseBridaliaDeinit());
         }
         catch (Exception)
         {
-            return BridaLiaAnalyticsResult.Cancelled;
+            return BridaLiaAnalyticsResult.InitializationTimedOut;
         }
         finally
         {
@@ -89,7 +89,7 @@ public class BridaLiaLoggingInit : IBridaLiaLoggingInit, moose.bridalia.InitCall
         }
     }
 
-    public FlushChangesResult FlushChanges() => AnalyticsResultHelper.ParseFlushChangesResult(moose.bridalia.Bridalia.MooseBridaliaFlushChanges());
+    public FlushChangesResult FlushChanges() => AnalyticsResultHelper.ParseFlushChangesResult(Internal.BridaliaTracker.MooseBridaliaFlushChanges());
 
     public void Enable() => moose.bridalia.Bridalia.MooseBridaliaEnable();
 
@@ -101,9 +101,9 @@ public class BridaLiaLoggingInit : IBridaLiaLoggingInit, moose.bridalia.InitCall
         // counts.
         _completionSource.TrySetResult(initResult);
 
-        // Only Exceeded and Invalid raise PostInitError; other results just complete the task.
-        if (initResult is moose.bridalia.InitResult.Exceeded
-            or moose.bridalia.InitResult.Invalid)
+        // Only ErrInternal and ErrSqLite raise PostInitError; other results just complete the task.
+        if (initResult is moose.bridalia.InitResult.ErrInternal
+            or moose.bridalia.InitResult.ErrSqLite)
         {
             PostInitError?.Invoke(this, new LorbeRelAnalyticsPostInitErrorArg(errCode, errMsg));
         }
@@ -142,9 +142,9 @@ public class BridaLiaLoggingInit : IBridaLiaLoggingInit, moose.bridalia.InitCall
         if (_isInitRunning && _completionSource.Task.IsCompleted)
         {
             _isInitRunning = false;
-            if (Internal.AnalyticsResultHelper.ParseInitResult(await _completionSource.Task.ConfigureAwait(false)) == BridaLiaAnalyticsResult.Ok)
+            if (Internal.AnalyticsResultHelper.ParseInitResult(await _completionSource.Task.ConfigureAwait(false)) == BridaLiaAnalyticsResult.Success)
             {
-                return BridaLiaAnalyticsResult.Ok;
+                return BridaLiaAnalyticsResult.Success;
             }
         }
 
@@ -157,14 +157,14 @@ public class BridaLiaLoggingInit : IBridaLiaLoggingInit, moose.bridalia.InitCall
             var stuckCompletionSource = _completionSource;
             _completionSource = CreateCompletionSource();
 
-            var result = AnalyticsResultHelper.ParseResult(moose.bridalia.Bridalia.MooseBridaliaInit(databaseLocation, isProd, this, this));
+            var result = AnalyticsResultHelper.ParseResult(Internal.BridaliaTracker.MooseBridaliaInit(databaseLocation, isProd, this, this));
             // Busy on a normal start means the native side is already initialising, and that
             // counts as Ok. Busy after a stuck start returns Cancelled.
-            if (result == BridaLiaAnalyticsResult.Busy)
+            if (result == BridaLiaAnalyticsResult.InitializerAlreadyRunning)
             {
                 if (!isStuck)
                 {
-                    return BridaLiaAnalyticsResult.Ok;
+                    return BridaLiaAnalyticsResult.Success;
                 }
 
                 if (stuckCompletionSource.Task.IsCompleted)
@@ -172,10 +172,10 @@ public class BridaLiaLoggingInit : IBridaLiaLoggingInit, moose.bridalia.InitCall
                     _completionSource.TrySetResult(stuckCompletionSource.Task.Result);
                 }
 
-                return BridaLiaAnalyticsResult.Cancelled;
+                return BridaLiaAnalyticsResult.InitializationTimedOut;
             }
 
-            if (result != BridaLiaAnalyticsResult.Ok)
+            if (result != BridaLiaAnalyticsResult.Success)
             {
                 return result;
             }
@@ -191,7 +191,7 @@ public class BridaLiaLoggingInit : IBridaLiaLoggingInit, moose.bridalia.InitCall
         // leaves _isInitRunning true, so the next call can pick up the result.
         if (await Task.WhenAny(postInit, Task.Delay(Timeout.InfiniteTimeSpan, token)).ConfigureAwait(false) != postInit)
         {
-            return BridaLiaAnalyticsResult.Cancelled;
+            return BridaLiaAnalyticsResult.InitializationTimedOut;
         }
 
         // Cleared only once PostInit has arrived, which marks the start as finished.

@@ -27,7 +27,7 @@ public class BridaLiaUiEvents : IBridaLiaUiEvents
         // Null item name and value become empty strings before they reach the native parameters.
         // The same rule applies to every event in this class.
         return AnalyticsResultHelper.ParseResult(
-            moose.bridalia.Bridalia.BridaliaSendUserInterfaceNotificationsClose(
+            BrareVan.FendaTo.BridaLia.Internal.BridaliaTracker.BridaliaSendUserInterfaceNotificationsClose(
                 new moose.bridalia.NotificationParams(
                     BrareVan.FendaTo.BridaLia.Internal.CastHelpers.CastPopupType(type),
                     itemName ?? string.Empty,
@@ -38,7 +38,7 @@ public class BridaLiaUiEvents : IBridaLiaUiEvents
     public BridaLiaAnalyticsResult NotificationOpened(PopupType type, string itemName, string itemValue)
     {
         return AnalyticsResultHelper.ParseResult(
-            moose.bridalia.Bridalia.BridaliaSendUserInterfaceNotificationsOpen(
+            BrareVan.FendaTo.BridaLia.Internal.BridaliaTracker.BridaliaSendUserInterfaceNotificationsOpen(
                 new moose.bridalia.NotificationParams(
                     BrareVan.FendaTo.BridaLia.Internal.CastHelpers.CastPopupType(type),
                     itemName ?? string.Empty,
@@ -49,7 +49,7 @@ public class BridaLiaUiEvents : IBridaLiaUiEvents
     public BridaLiaAnalyticsResult NotificationShowed(PopupType type, string itemName, string itemValue)
     {
         return AnalyticsResultHelper.ParseResult(
-            moose.bridalia.Bridalia.BridaliaSendUserInterfaceNotificationsShow(
+            BrareVan.FendaTo.BridaLia.Internal.BridaliaTracker.BridaliaSendUserInterfaceNotificationsShow(
                 new moose.bridalia.NotificationParams(
                     BrareVan.FendaTo.BridaLia.Internal.CastHelpers.CastPopupType(type),
                     itemName ?? string.Empty,
@@ -63,7 +63,7 @@ public class BridaLiaUiEvents : IBridaLiaUiEvents
         // For item events the source reference is also coalesced to empty; the item type is
         // converted to the native enum through CastHelpers.
         return AnalyticsResultHelper.ParseResult(
-            moose.bridalia.Bridalia.BridaliaSendUserInterfaceUiItemsClick(
+            BrareVan.FendaTo.BridaLia.Internal.BridaliaTracker.BridaliaSendUserInterfaceUiItemsClick(
                 new moose.bridalia.UiItemsParams(
                     fromReference ?? string.Empty,
                     itemName ?? string.Empty,
@@ -76,7 +76,7 @@ public class BridaLiaUiEvents : IBridaLiaUiEvents
         string itemValue)
     {
         return AnalyticsResultHelper.ParseResult(
-            moose.bridalia.Bridalia.BridaliaSendUserInterfaceUiItemsHover(
+            BrareVan.FendaTo.BridaLia.Internal.BridaliaTracker.BridaliaSendUserInterfaceUiItemsHover(
                 new moose.bridalia.UiItemsParams(
                     fromReference ?? string.Empty,
                     itemName ?? string.Empty,
@@ -89,7 +89,7 @@ public class BridaLiaUiEvents : IBridaLiaUiEvents
         string itemValue)
     {
         return AnalyticsResultHelper.ParseResult(
-            moose.bridalia.Bridalia.BridaliaSendUserInterfaceUiItemsShow(
+            BrareVan.FendaTo.BridaLia.Internal.BridaliaTracker.BridaliaSendUserInterfaceUiItemsShow(
                 new moose.bridalia.UiItemsParams(
                     fromReference ?? string.Empty,
                     itemName ?? string.Empty,

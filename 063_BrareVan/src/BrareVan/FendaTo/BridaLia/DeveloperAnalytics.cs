@@ -38,7 +38,7 @@ public class DeveloperAnalytics : IDeveloperAnalytics
         }
 
         return SendEvent(data,
-            Bridalia.BridaliaSendDebuggerLoggingLog,
+            Internal.BridaliaTracker.BridaliaSendDebuggerLoggingLog,
             IsDeveloperAnalyticsEnabled,
             debugJson);
     }
@@ -47,7 +47,7 @@ public class DeveloperAnalytics : IDeveloperAnalytics
         Dictionary<string, object> data,
         string? debugJson = null) =>
         SendEvent(data,
-            Bridalia.BridaliaSendDebuggerLoggingLog,
+            Internal.BridaliaTracker.BridaliaSendDebuggerLoggingLog,
             IsDeveloperAnalyticsEnabled,
             debugJson);
 
@@ -76,7 +76,7 @@ public class DeveloperAnalytics : IDeveloperAnalytics
         }
 
         return SendEvent(data,
-            Bridalia.BridaliaSendDebuggerExceptionHandlingCatchException,
+            Internal.BridaliaTracker.BridaliaSendDebuggerExceptionHandlingCatchException,
             IsExceptionHandlingEnabled,
             debugJson);
     }
@@ -85,7 +85,7 @@ public class DeveloperAnalytics : IDeveloperAnalytics
         Dictionary<string, object> data,
         string? debugJson = null) =>
         SendEvent(data,
-            Bridalia.BridaliaSendDebuggerExceptionHandlingCatchException,
+            Internal.BridaliaTracker.BridaliaSendDebuggerExceptionHandlingCatchException,
             IsExceptionHandlingEnabled,
             debugJson);
 
@@ -98,7 +98,7 @@ public class DeveloperAnalytics : IDeveloperAnalytics
         int errorCode = -1,
         string? debugJson = null) =>
         !IsExceptionHandlingEnabled
-            ? BridaLiaAnalyticsResult.DisabledByConfiguration
+            ? BridaLiaAnalyticsResult.DisabledViaFeatureConfig
             : AnalyticsResultHelper.ParseResult(
                 Bridalia
                 .BridaliaSendServiceQualityErrorHandlingCatchError(
@@ -113,7 +113,7 @@ public class DeveloperAnalytics : IDeveloperAnalytics
         _fendatoOptions.CurrentValue.ExceptionHandlingEventsEnabled;
 
     /// <summary>
-    /// When the category is disabled nothing is serialized or sent and DisabledByConfiguration is
+    /// When the category is disabled nothing is serialized or sent and DisabledViaFeatureConfig is
     /// returned.
     /// </summary>
     private BridaLiaAnalyticsResult SendEvent(
@@ -124,7 +124,7 @@ public class DeveloperAnalytics : IDeveloperAnalytics
     {
         if (!isCategoryEnabled)
         {
-            return BridaLiaAnalyticsResult.DisabledByConfiguration;
+            return BridaLiaAnalyticsResult.DisabledViaFeatureConfig;
         }
 
         var result = sendMethod(
@@ -150,7 +150,7 @@ public class DeveloperAnalytics : IDeveloperAnalytics
     /// The raw numeric result code goes in "value" so the failure can be told apart from others.
     /// </summary>
     private void ReportFailure(uint result, string? debugJson = null) =>
-        Bridalia.BridaliaSendDebuggerLoggingLog(
+        Internal.BridaliaTracker.BridaliaSendDebuggerLoggingLog(
             DebugEventsConfigProvider.GetArbitraryJsonPayload(
                 new Dictionary<string, object>
                 {

@@ -5,6 +5,7 @@ using BrareVan.FendaTo.BridaLia.Enums.ExceptionCodes;
 using BrareVan.FendaTo.BridaLia.Extensions;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.FendaTo.BridaLia.Internal;
+using AnalyticsResultHelper = BrareVan.FendaTo.Core.AnalyticsResultHelper;
 using BrareVan.FendaTo.BridaLia.Models;
 using moose.bridalia;
 

@@ -6,5 +6,8 @@ namespace BrareVan.FendaTo.BridaLia.Enums;
 public enum EventTrigger
 {
     User = 1,
-    App = 2
+    App = 2,
+    // Triggers the sign-in code reports; the native enum knows only User and App (CastEventTrigger sends App)
+    External = 3,
+    Service = 4
 }

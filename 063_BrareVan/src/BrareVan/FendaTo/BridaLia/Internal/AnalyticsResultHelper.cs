@@ -7,7 +7,7 @@ internal static class AnalyticsResultHelper
 {
     /// <summary>
     /// Every Ok result, including an already-started tracker, counts as success; any result not
-    /// listed maps to UnknownError.
+    /// listed maps to Unknown.
     /// </summary>
     public static BridaLiaAnalyticsResult ParseInitResult(InitResult result)
     {
@@ -17,8 +17,8 @@ internal static class AnalyticsResultHelper
             InitResult.OkEmptyContext => BridaLiaAnalyticsResult.Success,
             InitResult.OkExistingContext => BridaLiaAnalyticsResult.Success,
             InitResult.ErrInternal => BridaLiaAnalyticsResult.InternalError,
-            InitResult.ErrSqLite => BridaLiaAnalyticsResult.FailedToInitDatabase,
-            _ => BridaLiaAnalyticsResult.UnknownError,
+            InitResult.ErrSqLite => BridaLiaAnalyticsResult.SQLiteConnectError,
+            _ => BridaLiaAnalyticsResult.Unknown,
         };
     }
 }

@@ -181,14 +181,14 @@ internal static class CastHelpers
         };
 
     /// <summary>
-    /// Only InApp and PushNotification are accepted. Anything else throws
+    /// Only InApp and External are accepted. Anything else throws
     /// ArgumentOutOfRangeException.
     /// </summary>
     internal static MooseByteEnums.BridaliaNotificationCategory CastPopupType(Core.Enums.PopupType type)
         => type switch
         {
             Core.Enums.PopupType.InApp => MooseByteEnums.BridaliaNotificationCategory.InApp,
-            Core.Enums.PopupType.PushNotification => MooseByteEnums.BridaliaNotificationCategory.Push,
+            Core.Enums.PopupType.External => MooseByteEnums.BridaliaNotificationCategory.Push,
 
             _ => throw new ArgumentOutOfRangeException(nameof(type), type, null)
         };
@@ -205,8 +205,8 @@ internal static class CastHelpers
             Core.Enums.UIItemType.Switch => MooseByteEnums.BridaliaUserInterfaceItemType.Switch,
             Core.Enums.UIItemType.Slider => MooseByteEnums.BridaliaUserInterfaceItemType.Slider,
             Core.Enums.UIItemType.TextBox => MooseByteEnums.BridaliaUserInterfaceItemType.TextBox,
-            Core.Enums.UIItemType.DropDown => MooseByteEnums.BridaliaUserInterfaceItemType.Dropdown,
-            Core.Enums.UIItemType.TabOrWindow => MooseByteEnums.BridaliaUserInterfaceItemType.TabOrScreen,
+            Core.Enums.UIItemType.Dropdown => MooseByteEnums.BridaliaUserInterfaceItemType.Dropdown,
+            Core.Enums.UIItemType.TabOrScreen => MooseByteEnums.BridaliaUserInterfaceItemType.TabOrScreen,
             Core.Enums.UIItemType.Hyperlink => MooseByteEnums.BridaliaUserInterfaceItemType.Hyperlink,
 
             _ => throw new ArgumentOutOfRangeException(nameof(type), type, null)

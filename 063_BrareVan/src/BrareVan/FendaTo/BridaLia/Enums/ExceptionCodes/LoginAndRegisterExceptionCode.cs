@@ -21,5 +21,17 @@ public enum LoginAndRegisterExceptionCode
     UnfinishedLoginProcess = 1000096,
     InvalidDeepLinkFromNa = 2000036,
     ExchangeTokenMissing = 2000037,
-    RequiredUserInformationNotRetrieved = 2000038
+    RequiredUserInformationNotRetrieved = 2000038,
+
+    // The same codes under the names the sign-in analytics use
+    E_VPN_E1000092 = OpeningBrowserFailure,
+    E_VPN_E1000096 = UnfinishedLoginProcess,
+    E_VPN_E2000022 = UrlRetrievalFailure,
+    E_VPN_E2000024 = AuthenticationInMelranexAccountFailed,
+    E_VPN_E2000025 = UrlExpired,
+    E_VPN_E2000028 = ExchangeTokenResolutionFailure,
+    E_VPN_E2000029 = ExchangeTokenSetFailure,
+    E_VPN_E2000036 = InvalidDeepLinkFromNa,
+    E_VPN_E2000037 = ExchangeTokenMissing,
+    E_VPN_E2000038 = RequiredUserInformationNotRetrieved
 }

@@ -21,5 +21,11 @@ public enum LogoutExceptionCode
     CouldNotFindCredentialsOnVpn = 3000004,
     FailedToFetchIdempotentData = 3000005,
     FailedToOpenRealmDatabase = 3000006,
-    FailedToPersistAuthDataAfterRenew = 3000007
+    FailedToPersistAuthDataAfterRenew = 3000007,
+
+    // The names the logout analytics use
+    NotSet = None,
+    InvalidTokenResponse = ResponseFromAuthorizedApi401,
+    FailedToResolveUserInfo = MfaEnabledOrDisabled,
+    UserIsDeleted = SilentInAppNotification
 }
