@@ -32,5 +32,7 @@ public partial class App : Application
     [STAThread]
     public static void Main(string[] args)
     {
+        // No updater host loads the installer here, so the start runs the installer's own entry.
+        Environment.ExitCode = new MelranexApp().Main(args);
     }
 }

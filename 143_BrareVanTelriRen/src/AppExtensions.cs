@@ -55,7 +55,7 @@ public static class AppExtensions
         }
 
         logger.LogError(e.Exception, "Unhandled Dispatcher exception occurred");
-        crashReporter.SendException(e.Exception, isUnhandledException: true);
+        crashReporter.SendException(e.Exception, markExceptionAsHandled: false);
     }
 
     private static void LogAppDomainUnhandledException(
@@ -86,19 +86,19 @@ public static class AppExtensions
         if (exception is AggregateException ae)
         {
             logger.LogError(ae, "Aggregate exception occurred");
-            crashReporter.SendException(ae, isUnhandledException: true);
+            crashReporter.SendException(ae, markExceptionAsHandled: false);
             // One aggregate produces several crash reports: one for the aggregate itself, then one
             // for each flattened inner exception.
             foreach (var e in ae.Flatten().InnerExceptions)
             {
                 logger.LogError(e, e.Message);
-                crashReporter.SendException(e, isUnhandledException: true);
+                crashReporter.SendException(e, markExceptionAsHandled: false);
             }
         }
         else
         {
             logger.LogError(exception, exception.Message);
-            crashReporter.SendException(exception, isUnhandledException: true);
+            crashReporter.SendException(exception, markExceptionAsHandled: false);
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Windows;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using Melranex.Common.Classes;
+using Flare.Net;
 using Melranex.Common.Interfaces;
 using Microsoft.Extensions.DependencyInjection;
 using BrareVan.Liberation.Configuration;
@@ -57,11 +58,13 @@ public class MelranexApp : SingletonMarshalByRefObject, IApplication
     private int Run(string[] args)
     {
         // Under the custom domain manager, the entry assembly is pointed at this assembly so
-        // entry-assembly lookups find it.
+        // entry-assembly lookups find it. .NET has no AppDomain managers, so this is .NET Framework only.
+#if NETFRAMEWORK
         if (AppDomain.CurrentDomain.DomainManager is CustomAppDomainManager)
         {
             SetEntryAssembly(Assembly.GetExecutingAssembly());
         }
+#endif
 
         IServiceProvider serviceProvider = null;
         try
@@ -174,6 +177,7 @@ public class MelranexApp : SingletonMarshalByRefObject, IApplication
         }
     }
 
+#if NETFRAMEWORK
     private static void SetEntryAssembly(Assembly assembly)
     {
         var assemblyQualifiedName = typeof(System.AppDomainManager).AssemblyQualifiedName;
@@ -199,6 +203,8 @@ public class MelranexApp : SingletonMarshalByRefObject, IApplication
 
         entryAssemblyField.SetValue(AppDomain.CurrentDomain.DomainManager, assembly);
     }
+
+#endif
 
     private static Version GetAppVersion()
     {

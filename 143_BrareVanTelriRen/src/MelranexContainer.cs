@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using FeatureConfig;
 using FeatureConfig.Abstractions;
+using MediatR;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 
@@ -17,6 +18,7 @@ using BrareVan.TelriRen.WizardSteps.Steps.Installation;
 using BrareVan.TelriRen.WizardSteps.Steps.ProductSelection;
 using BrareVan.TelriRen.WizardSteps.Steps.Welcome;
 using BrareVan.Validation.FileSigning;
+using RalsaFen.Controls.Notifications;
 
 namespace BrareVan.TelriRen;
 
@@ -50,13 +52,10 @@ public static class MelranexContainer
     {
         // Handlers are discovered in these four assemblies only; handlers elsewhere are never
         // registered.
-        collection.AddMediatR(cf =>
-        {
-            cf.RegisterServicesFromAssembly(Assembly.GetExecutingAssembly())
-              .RegisterServicesFromAssembly(SharedAssembly.Assembly)
-              .RegisterServicesFromAssembly(WizardStepsAssembly.Assembly)
-              .RegisterServicesFromAssembly(BrareVan.TelriRen.Execution.ExecutionAssembly.Assembly);
-        });
+        collection.AddMediatR(Assembly.GetExecutingAssembly(),
+            SharedAssembly.Assembly,
+            WizardStepsAssembly.Assembly,
+            BrareVan.TelriRen.Execution.ExecutionAssembly.Assembly);
     }
 
     private static void AddUiViews(IServiceCollection collection)

@@ -8,7 +8,7 @@ namespace BrareVan.TelriRen.Execution.WizardSteps;
 /// <summary>
 /// Turns a ChangeWizardStep request into an advance of the shared wizard.
 /// </summary>
-public class ChangeWizardStepHandler : IRequestHandler<ChangeWizardStep>
+public class ChangeWizardStepHandler : AsyncRequestHandler<ChangeWizardStep>
 {
     private readonly IWizardStepsExecutor _wizardStepsExecutor;
 
@@ -17,7 +17,7 @@ public class ChangeWizardStepHandler : IRequestHandler<ChangeWizardStep>
         _wizardStepsExecutor = wizardStepsExecutor;
     }
 
-    public async Task Handle(ChangeWizardStep request, CancellationToken cancellationToken)
+    protected override async Task Handle(ChangeWizardStep request, CancellationToken cancellationToken)
     {
         await _wizardStepsExecutor.NextStep();
     }

@@ -39,7 +39,7 @@ internal class ErrorPopupHandler : INotificationHandler<ErrorOccured>
                     Translations.InfoDialogFailedInstallationMessage,
                     Translations.Close,
                     string.Empty,
-                    primaryButtonCallback: notification.PrimaryButtonAction)));
+                    primaryButtonAction: notification.PrimaryButtonAction)));
 
         await _popupService.ShowPopupAsync(view);
     }

@@ -95,8 +95,8 @@ namespace BrareVan.TelriRen.WizardSteps.Steps.Installation
 
             // Trigger and phase are fixed, so cancellations are also reported with UserInput and
             // Success; only the per-product statuses tell them apart.
-            await _mediator.Publish(new InstallationFinished((int) duration, BridaLiaLiteEventTrigger.UserInput,
-                BridaLiaLiteEventPhase.Success, productInstallationStatus));
+            await _mediator.Publish(new InstallationFinished((int) duration, BridaLiaLiteEventTrigger.User,
+                BridaLiaLiteEventPhase.End, productInstallationStatus));
         }
 
         /// <summary>

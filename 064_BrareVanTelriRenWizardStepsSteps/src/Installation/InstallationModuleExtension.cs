@@ -43,7 +43,7 @@ public static class InstallationModuleExtension
         collection.AddSingleton<InstallationFinishedViewModel>();
     }
 
-    private static void AddInstallation(IServiceCollection collection)
+    internal static void AddInstallation(IServiceCollection collection)
     {
         collection.AddTransient<INudlerUrlGenerator, NudlerUrlGenerator>();
         collection.AddTransient<IProductDownloader, ProductDownloader>();
@@ -70,7 +70,7 @@ public static class InstallationModuleExtension
         collection.AddTransient<IProductUninstaller, ProductUninstaller>();
     }
 
-    private static void AddInstallationFinished(IServiceCollection collection)
+    internal static void AddInstallationFinished(IServiceCollection collection)
     {
         collection.AddTransient<IInstallationResultFinalizer, InstallationResultFinalizer>();
         collection.AddTransient<IInstallationFinishedActionsFinalizer, InstallationFinishedActionsFinalizer>();

@@ -8,6 +8,6 @@ internal interface IInstallationFinishedActionsFinalizer
     /// <summary>
     /// Returns translation keys for the final buttons; null means that button has no text.
     /// </summary>
-    Task<(TranslationKeys? PrimaryButtonTextKey, TranslationKeys? SecondaryButtonTextKey)>
+    Task<(TranslationKeys? PrimaryActionKey, TranslationKeys? SecondaryActionKey)>
         UpdateActions();
 }

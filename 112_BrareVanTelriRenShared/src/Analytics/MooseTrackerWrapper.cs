@@ -68,7 +68,7 @@ namespace BrareVan.TelriRen.Shared.Analytics
         public async Task StartWorker()
         {
             // Starts with performance consent; SetConsentLevel may lower it later.
-            _mooseTracker = new MooseTracker(ApiUrl, "app-events", Environment, 60, ConsentLevel.strictlyNecessaryAndPerformance, (_, _) => {});
+            _mooseTracker = new MooseTracker(ApiUrl, "app-events", Environment, 60, ConsentLevel.NonEssential, (_, _) => {});
             
             _logger.LogInformation("Starting fendato");
             
@@ -116,7 +116,7 @@ namespace BrareVan.TelriRen.Shared.Analytics
         public void SetConsentLevel(bool onlyEssential)
         {
             // Has no effect before StartWorker, so the consent choice is lost if made earlier.
-            _mooseTracker?.SetConsentLevel( onlyEssential ? ConsentLevel.strictlyNecessary : ConsentLevel.strictlyNecessaryAndPerformance);
+            _mooseTracker?.SetConsentLevel( onlyEssential ? ConsentLevel.Essential : ConsentLevel.NonEssential);
         }
 
         private static string GetSerializedParameters(string message, int arbitraryValue)

@@ -44,7 +44,7 @@ namespace BrareVan.TelriRen.Shared.FeatureConfig
             _logger = logger;
         }
 
-        public async Task<string> GetAsync(string fileName, CancellationToken cancellationToken)
+        public async Task<global::FeatureConfig.Abstractions.Contracts.FileDownloadResult> GetAsync(string fileName, CancellationToken cancellationToken)
         {
             // A scope is created per request so the scoped HTTP wrapper is disposed with it.
             using var scope = _scopeFactory.CreateScope();
@@ -55,7 +55,8 @@ namespace BrareVan.TelriRen.Shared.FeatureConfig
             {
                 Subdomain = BaseUri.Subdomain,
                 Path = BaseUri.Path + fileName,
-                Scheme = BaseUri.Scheme
+                Scheme = BaseUri.Scheme,
+                Port = BaseUri.Port
             };
 
             try
@@ -64,20 +65,28 @@ namespace BrareVan.TelriRen.Shared.FeatureConfig
                     .GetAsyncWithUrlRotation(resourceUri, HttpCompletionOption.ResponseContentRead, cancellationToken)
                     .ConfigureAwait(false);
 
-                return await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                return new(await response.Content.ReadAsByteArrayAsync(cancellationToken).ConfigureAwait(false), response.Content.Headers.LastModified);
             }
             catch (Exception e)
             {
-                // Any failure, including cancellation, is logged and gives null instead of
+                // Any failure, including cancellation, is logged and gives no content instead of
                 // throwing.
                 _logger.LogInformation("Failed to get feature config {Error}", e);
             }
 
-            return null;
+            return new(null, null);
         }
 
         private ResourceUri GetBaseResourceUri()
         {
+            // The -f/--feature-config-url argument, when given, names the folder the files come from.
+            var featureConfigUrl = _startupArgumentsAccessor.Arguments?.FeatureConfigUrl;
+            if (!string.IsNullOrEmpty(featureConfigUrl))
+            {
+                var uri = new Uri(featureConfigUrl);
+                return new ResourceUri(uri.Host) { Path = uri.AbsolutePath, Scheme = uri.Scheme, Port = uri.Port };
+            }
+
             return new ResourceUri(DefaultDomain)
             {
                 Subdomain = DefaultSubdomain,

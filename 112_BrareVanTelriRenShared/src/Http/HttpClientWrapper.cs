@@ -66,6 +66,8 @@ namespace BrareVan.TelriRen.Shared.Http
         public string Path { get; set; }
         public string Scheme { get; set; }
 
+        public int Port { get; set; } = -1;
+
         public ResourceUri(string domain)
         {
             Domain = domain;
@@ -74,7 +76,7 @@ namespace BrareVan.TelriRen.Shared.Http
 
         public Uri ToUri()
         {
-            // Port -1 leaves the default port for the scheme out of the URI; subdomain, when set,
+            // Port -1 (the default) leaves the scheme's default port out of the URI; subdomain, when set,
             // is put before the domain with a dot.
             return new UriBuilder(
                 string.IsNullOrWhiteSpace(Subdomain)
@@ -83,7 +85,7 @@ namespace BrareVan.TelriRen.Shared.Http
             {
                 Scheme = Scheme,
                 Path = Path,
-                Port = -1
+                Port = Port
             }.Uri;
         }
     }

@@ -39,7 +39,10 @@ public static class SharedModuleExtension
         _ = collection.AddTransient<IHttpClientWrapper, HttpClientWrapper>();
         _ = collection.AddTransient<IFileReader, FileReader>();
         _ = collection.AddTransient<IFileWrapper, FileWrapper>();
-        _ = collection.AddTransient<IRegistryManager, RegistryManager>();
+        // Off Windows the registry is kept in memory, shared by the whole run.
+        _ = OperatingSystem.IsWindows()
+            ? collection.AddTransient<IRegistryManager, RegistryManager>()
+            : collection.AddSingleton<IRegistryManager, InMemoryRegistryManagerAdapter>();
         _ = collection.AddTransient<PopupService.IPopupService, PopupService.PopupService>();
         _ = collection.AddTransient<IDefaultBrowserLauncher, DefaultBrowserLauncher>();
         _ = collection.AddTransient<IProcessLauncher, ProcessLauncher>();

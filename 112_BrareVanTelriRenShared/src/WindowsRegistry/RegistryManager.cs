@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.InteropServices;
 using Microsoft.Win32;
 using BrareVan.TelriRen.Shared.DeviceInformation;
 

@@ -1,4 +1,5 @@
-using BrareVan.FeatureConfig.Abstractions;
+using FeatureConfig.Abstractions;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace BrareVan.TelriRen.Execution.Startup.Actions;
@@ -20,6 +21,6 @@ public class FeatureConfigPreloader : IStartupAction
 
     public Task Execute()
     {
-        return _featureConfig.Synchronize();
+        return _featureConfig.Synchronize(CancellationToken.None);
     }
 }

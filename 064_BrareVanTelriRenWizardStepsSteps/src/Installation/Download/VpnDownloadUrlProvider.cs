@@ -53,7 +53,7 @@ namespace BrareVan.TelriRen.WizardSteps.Steps.Installation.Download
             {
                 // A full URL recommended for testing and user setups
                 var uri = new Uri(lorbeRelDownloadUrl);
-                return new ResourceUri(uri.Host) { Path = uri.AbsolutePath, Scheme = uri.Scheme };
+                return new ResourceUri(uri.Host) { Path = uri.AbsolutePath, Scheme = uri.Scheme, Port = uri.Port };
             }
             
             return new ResourceUri(DefaultDomain) { Subdomain = DefaultSubdomain, Path =DefaultPath + GetArchSpecificSetupName() };

@@ -58,7 +58,7 @@ internal class FirefoxExtensionInstaller : IFirefoxExtensionInstaller
         Progress<int> progress)
     {
         var request = new DownloadRequestWithProgress(uri, saveDirectory, progress);
-        string filePath = await _productDownloader.Download(request);
+        string filePath = await _productDownloader.Download(request, System.Threading.CancellationToken.None);
         // The result depends on Firefox opening the downloaded file, not just on the download.
         return await _firefoxLauncher.OpenUrl(filePath);
     }

@@ -113,15 +113,15 @@ internal class LorbeRelInstallerPauseHandler : IRequestHandler<PauseLorbeRelInst
         _lorbeRelInstaller = lorbeRelInstaller;
     }
 
-    public Task Handle(PauseLorbeRelInstallation request, CancellationToken cancellationToken)
+    public Task<Unit> Handle(PauseLorbeRelInstallation request, CancellationToken cancellationToken)
     {
         _lorbeRelInstaller.InstallationPausable.Pause();
-        return Task.CompletedTask;
+        return Unit.Task;
     }
 
-    public Task Handle(ResumeLorbeRelInstallation request, CancellationToken cancellationToken)
+    public Task<Unit> Handle(ResumeLorbeRelInstallation request, CancellationToken cancellationToken)
     {
         _lorbeRelInstaller.InstallationPausable.Resume();
-        return Task.CompletedTask;
+        return Unit.Task;
     }
 }

@@ -11,6 +11,6 @@ internal sealed record CloseInstallerClicked : IUiAnalyticsNotification
 {
     public string FromReference => "final_view";
     public string ItemName => "close_installer";
-    public BridaLiaLiteUserInterfaceItemType ItemType => BridaLiaLiteUserInterfaceItemType.button;
+    public BridaLiaLiteUserInterfaceItemType ItemType => BridaLiaLiteUserInterfaceItemType.Button;
     public string ItemValue => string.Empty;
 }

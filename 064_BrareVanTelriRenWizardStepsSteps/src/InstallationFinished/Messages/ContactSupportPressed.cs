@@ -11,6 +11,6 @@ namespace BrareVan.TelriRen.WizardSteps.Steps.InstallationFinished.Messages;
 internal sealed record ContactSupportPressed(string ItemName) : IUiAnalyticsNotification
 {
     public string FromReference => "final_view";
-    public BridaLiaLiteUserInterfaceItemType ItemType => BridaLiaLiteUserInterfaceItemType.label;
+    public BridaLiaLiteUserInterfaceItemType ItemType => BridaLiaLiteUserInterfaceItemType.Hyperlink;
     public string ItemValue => string.Empty;
 }

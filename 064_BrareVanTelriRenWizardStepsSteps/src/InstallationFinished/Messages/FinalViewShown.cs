@@ -11,6 +11,6 @@ internal sealed record FinalViewShown : IUiAnalyticsNotification
 {
     public string FromReference => string.Empty;
     public string ItemName => "final_view";
-    public BridaLiaLiteUserInterfaceItemType ItemType => BridaLiaLiteUserInterfaceItemType.page;
+    public BridaLiaLiteUserInterfaceItemType ItemType => BridaLiaLiteUserInterfaceItemType.TabOrScreen;
     public string ItemValue => string.Empty;
 }

@@ -11,6 +11,6 @@ internal sealed record OpenBridaLiaClicked : IUiAnalyticsNotification
 {
     public string FromReference => "final_view";
     public string ItemName => "launch_lorberel";
-    public BridaLiaLiteUserInterfaceItemType ItemType => BridaLiaLiteUserInterfaceItemType.button;
+    public BridaLiaLiteUserInterfaceItemType ItemType => BridaLiaLiteUserInterfaceItemType.Button;
     public string ItemValue => string.Empty;
 }

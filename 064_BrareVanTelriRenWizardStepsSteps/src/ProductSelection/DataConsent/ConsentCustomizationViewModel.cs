@@ -72,7 +72,7 @@ public class ConsentCustomizationViewModel : ObservableObject
     private void OnToggled()
     {
         // Fire-and-forget keeps the toggle responsive while SafeIgnore absorbs publish failures.
-        _ = _mediator.Publish(new AnalyticsToggled(AnalyticsEnabled ? "True" : "False"))
+        _mediator.Publish(new AnalyticsToggled(AnalyticsEnabled ? "True" : "False"))
             .SafeIgnore();
     }
 

@@ -123,7 +123,7 @@ internal class UserConsentPopupViewModel : ObservableObject
     private void ConfirmAll(Window window)
     {
         SetConsentAndClosePopup(DataConsentStatus.Full, window);
-        _ = _mediator.Publish(new AcceptClicked()).SafeIgnore();
+        _mediator.Publish(new AcceptClicked()).SafeIgnore();
     }
 
     /// <summary>
@@ -153,7 +153,7 @@ internal class UserConsentPopupViewModel : ObservableObject
     {
         SetDefaultView();
         _consentCustomizationViewModel.SetDefaultValues();
-        _ = _mediator.Publish(new BackButtonClicked()).SafeIgnore();
+        _mediator.Publish(new BackButtonClicked()).SafeIgnore();
     }
 
     /// <summary>
@@ -162,10 +162,10 @@ internal class UserConsentPopupViewModel : ObservableObject
     /// </summary>
     private void Customize()
     {
-        _ = _mediator.Publish(new CustomizeClicked()).SafeIgnore();
+        _mediator.Publish(new CustomizeClicked()).SafeIgnore();
         ActiveItem = _consentCustomizationViewModel;
         CustomizeViewVisible = true;
-        _ = _mediator.Publish(new DataConsentCustomizeShown()).SafeIgnore();
+        _mediator.Publish(new DataConsentCustomizeShown()).SafeIgnore();
     }
 
     private void SetDefaultView()

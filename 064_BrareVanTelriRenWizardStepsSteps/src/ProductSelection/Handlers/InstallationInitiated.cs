@@ -24,7 +24,7 @@ internal class InstallationInitiated : IServiceQualityAnalyticsNotification
     {
         Duration = duration;
         Trigger = trigger;
-        Phase = BridaLiaLiteEventPhase.attempt;
+        Phase = BridaLiaLiteEventPhase.Start;
         ProductInstallationStatus = productInstallationStatus;
     }
 }
@@ -110,6 +110,6 @@ internal class SelectedProductsAnalyticsHandler : INotificationHandler<Installat
         }
 
         // Duration 0 and a manual trigger, because no install work has run at this point.
-        await _mediator.Publish(new InstallationInitiated(0, BridaLiaLiteEventTrigger.manual, productInstallationStatus), cancellationToken);
+        await _mediator.Publish(new InstallationInitiated(0, BridaLiaLiteEventTrigger.User, productInstallationStatus), cancellationToken);
     }
 }

@@ -11,5 +11,5 @@ internal sealed record LorbeRelExtensionCheckBoxClicked(string ItemValue) : IUiA
 {
     public string FromReference => "installation_selection_view";
     public string ItemName => "lorberel_extension_checkbox";
-    public BridaLiaLiteUserInterfaceItemType ItemType => BridaLiaLiteUserInterfaceItemType.checkbox;
+    public BridaLiaLiteUserInterfaceItemType ItemType => BridaLiaLiteUserInterfaceItemType.CheckBox;
 }

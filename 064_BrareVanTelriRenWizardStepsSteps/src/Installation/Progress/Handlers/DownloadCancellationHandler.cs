@@ -14,7 +14,7 @@ namespace BrareVan.TelriRen.WizardSteps.Steps.Installation.Progress.Handlers
     /// Asks the user to confirm cancelling a download and pauses the download while the dialog is
     /// open.
     /// </summary>
-    internal class DownloadCancellationHandler : IRequestHandler<CancelDownload>
+    internal class DownloadCancellationHandler : AsyncRequestHandler<CancelDownload>
     {
         private readonly IPopupService _popupService;
         private readonly IMediator _mediator;
@@ -27,7 +27,7 @@ namespace BrareVan.TelriRen.WizardSteps.Steps.Installation.Progress.Handlers
             _mediator = mediator;
         }
 
-        public async Task Handle(CancelDownload request, CancellationToken cancellationToken)
+        protected override async Task Handle(CancelDownload request, CancellationToken cancellationToken)
         {
             // Paused before the dialog appears so that nothing moves on while the user decides.
             request.Pausable.Pause();

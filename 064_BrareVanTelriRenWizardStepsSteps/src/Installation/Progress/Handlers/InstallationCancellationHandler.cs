@@ -18,7 +18,7 @@ namespace BrareVan.TelriRen.WizardSteps.Steps.Installation.Progress.Handlers
     /// <summary>
     /// Asks the user to confirm cancelling installation, pausing it while the dialog is open.
     /// </summary>
-    internal class InstallationCancellationHandler : IRequestHandler<CancelInstallation>
+    internal class InstallationCancellationHandler : AsyncRequestHandler<CancelInstallation>
     {
         private readonly IInstallationCancellationState _installationState;
         private readonly IPopupService _popupService;
@@ -37,7 +37,7 @@ namespace BrareVan.TelriRen.WizardSteps.Steps.Installation.Progress.Handlers
             _logger = logger;
         }
 
-        public async Task Handle(CancelInstallation request, CancellationToken cancellationToken)
+        protected override async Task Handle(CancelInstallation request, CancellationToken cancellationToken)
         {
             // Once cancelled, later requests are ignored, so no second dialog appears.
             if (_installationState.IsInstallationCancelled)

@@ -13,7 +13,7 @@ namespace BrareVan.TelriRen.WizardSteps.Steps.Installation.Progress.Handlers
     /// Asks the user to confirm cancelling preparation; there is nothing to pause or report at this
     /// stage.
     /// </summary>
-    internal class PreparationCancellationHandler : IRequestHandler<CancelPreparation>
+    internal class PreparationCancellationHandler : AsyncRequestHandler<CancelPreparation>
     {
         private readonly IPopupService _popupService;
 
@@ -22,7 +22,7 @@ namespace BrareVan.TelriRen.WizardSteps.Steps.Installation.Progress.Handlers
             _popupService = popupService;
         }
 
-        public async Task Handle(CancelPreparation request, CancellationToken cancellationToken)
+        protected override async Task Handle(CancelPreparation request, CancellationToken cancellationToken)
         {
             var options = new InfoDialogOptions(Translations.CancellationPopupTitle, Translations.CancellationPopupBody,
                 Translations.CancellationPopupButton, Translations.CancellationPopupSecondaryButton, _ =>

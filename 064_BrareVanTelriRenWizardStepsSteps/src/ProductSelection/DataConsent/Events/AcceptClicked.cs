@@ -10,6 +10,6 @@ internal class AcceptClicked : IUiAnalyticsNotification
 {
     public string FromReference => AnalyticsConsts.PrivacyOverview;
     public string ItemName => AnalyticsConsts.Accept;
-    public BridaLiaLiteUserInterfaceItemType ItemType => BridaLiaLiteUserInterfaceItemType.button;
+    public BridaLiaLiteUserInterfaceItemType ItemType => BridaLiaLiteUserInterfaceItemType.Button;
     public string ItemValue => string.Empty;
 }

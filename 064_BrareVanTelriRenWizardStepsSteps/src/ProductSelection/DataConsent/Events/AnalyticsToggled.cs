@@ -13,5 +13,5 @@ internal sealed record AnalyticsToggled(string ItemValue) : IUiAnalyticsNotifica
     public string ItemName => AnalyticsConsts.Analytics;
 
     public MooseBridaLiaLite.BridaLiaLiteUserInterfaceItemType ItemType =>
-        MooseBridaLiaLite.BridaLiaLiteUserInterfaceItemType.Toggle;
+        MooseBridaLiaLite.BridaLiaLiteUserInterfaceItemType.Switch;
 }

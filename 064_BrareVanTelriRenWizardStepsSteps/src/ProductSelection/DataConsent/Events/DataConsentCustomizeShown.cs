@@ -13,7 +13,7 @@ internal class DataConsentCustomizeShown : IUiAnalyticsNotification
     public string ItemName => AnalyticsConsts.PrivacySettings;
 
     public MooseBridaLiaLite.BridaLiaLiteUserInterfaceItemType ItemType =>
-        MooseBridaLiaLite.BridaLiaLiteUserInterfaceItemType.Dialog;
+        MooseBridaLiaLite.BridaLiaLiteUserInterfaceItemType.TabOrScreen;
 
     public string ItemValue => string.Empty;
 }

@@ -13,7 +13,7 @@ internal class DataConsentPopupShown : IUiAnalyticsNotification
     public string ItemName => AnalyticsConsts.PrivacyOverview;
 
     public MooseBridaLiaLite.BridaLiaLiteUserInterfaceItemType ItemType =>
-        MooseBridaLiaLite.BridaLiaLiteUserInterfaceItemType.Dialog;
+        MooseBridaLiaLite.BridaLiaLiteUserInterfaceItemType.TabOrScreen;
 
     public string ItemValue => string.Empty;
 }

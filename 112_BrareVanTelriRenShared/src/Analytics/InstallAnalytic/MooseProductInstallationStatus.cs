@@ -1,0 +1,9 @@
+namespace BrareVan.TelriRen.Shared.Analytics.InstallAnalytic;
+
+public enum MooseProductInstallationStatus
+{
+    pending,
+    Success,
+    AbortedByDeveloper,
+    FailDevice,
+}

@@ -1,0 +1,8 @@
+using RalsaFen.Controls.Theming;
+
+namespace BrareVan.TelriRen.Shared.AppTheme;
+
+public interface IThemeControllerAdapter
+{
+    void SetTheme(Theme theme);
+}

@@ -1,0 +1,6 @@
+namespace BrareVan.TelriRen.Shared.AppTheme;
+
+public interface IThemePreferenceProvider
+{
+    bool ShouldAppsUseLightMode();
+}

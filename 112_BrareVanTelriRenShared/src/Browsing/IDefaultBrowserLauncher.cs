@@ -1,0 +1,6 @@
+namespace BrareVan.TelriRen.Shared.Browsing;
+
+public interface IDefaultBrowserLauncher
+{
+    void LaunchUrl(string url);
+}

@@ -1,0 +1,6 @@
+namespace BrareVan.TelriRen.Shared.LibNudler;
+
+public interface IDomainContainer
+{
+    string GetNewDomain();
+}

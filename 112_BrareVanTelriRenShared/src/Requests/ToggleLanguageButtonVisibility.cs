@@ -1,0 +1,5 @@
+using MediatR;
+
+namespace BrareVan.TelriRen.Shared.Requests;
+
+public sealed record ToggleLanguageButtonVisibility(bool IsVisible) : IRequest;

@@ -1,0 +1,8 @@
+namespace BrareVan.TelriRen.Shared.Startup;
+
+public interface IStartupArgumentsAccessor
+{
+    IStartupArgs Arguments { get; }
+
+    void Initialize();
+}

@@ -1,0 +1,6 @@
+namespace BrareVan.TelriRen.Shared.States;
+
+public interface IInstallationCancellationState
+{
+    bool IsInstallationCancelled { get; set; }
+}
