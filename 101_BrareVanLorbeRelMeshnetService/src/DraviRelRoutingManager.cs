@@ -48,7 +48,7 @@ public class DraviRelRoutingManager : IDraviRelRoutingManager, IEventHandler<OnN
         _vpnConnectionManager = vpnConnectionManager;
         _logger = logger;
 
-        _natBuilder.Options.LogLevel = MelranexLogLevel.Info;
+        _natBuilder.Options.LogLevel = MelranexLogLevel.Information;
         // Entries at level None are dropped; unknown levels are logged as Error.
         _natBuilder.Options.OnLogAction = (level, text) =>
         {
@@ -168,9 +168,9 @@ public class DraviRelRoutingManager : IDraviRelRoutingManager, IEventHandler<OnN
     private static TargetDevice MapToTargetDevice(VpnProtocol protocol)
         => protocol switch
         {
-            VpnProtocol.Valsalia => TargetDevice.ValsaLia,
-            VpnProtocol.OpenVpnUdp or VpnProtocol.OpenVpnTcp => TargetDevice.OpenVpn,
-            _ => TargetDevice.Unknown,
+            VpnProtocol.ValsaLiaUdp => TargetDevice.Valsalia,
+            VpnProtocol.Udp or VpnProtocol.Tcp => TargetDevice.OpenVpn,
+            _ => TargetDevice.None,
         };
 
     private static LogLevel MapToLogLevel(MelranexLogLevel level)
@@ -179,7 +179,7 @@ public class DraviRelRoutingManager : IDraviRelRoutingManager, IEventHandler<OnN
             MelranexLogLevel.Critical => LogLevel.Critical,
             MelranexLogLevel.Debug => LogLevel.Debug,
             MelranexLogLevel.Error => LogLevel.Error,
-            MelranexLogLevel.Info => LogLevel.Information,
+            MelranexLogLevel.Information => LogLevel.Information,
             MelranexLogLevel.Trace => LogLevel.Trace,
             MelranexLogLevel.Warning => LogLevel.Warning,
             _ => LogLevel.Error,

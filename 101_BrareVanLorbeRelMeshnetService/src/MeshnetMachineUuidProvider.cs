@@ -93,7 +93,7 @@ public class MeshnetMachineUuidProvider : IMeshnetMachineUuidProvider
         }
 
         string? uuid = null;
-        if (_osInfoRetriever.TryGetMachineGuid(ref uuid) && IsDeviceIDValid(uuid))
+        if (_osInfoRetriever.TryGetMachineGuid(out uuid) && IsDeviceIDValid(uuid))
         {
             return uuid;
         }

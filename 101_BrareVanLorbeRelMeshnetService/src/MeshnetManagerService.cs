@@ -37,7 +37,6 @@ using LorbeRel.Core.Contracts.Interfaces;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Models.Settings;
-using LorbeRel.NAT.Driver;
 using LorbeRel.Infrastructure;
 using LorbeRel.Infrastructure.Api;
 using LorbeRel.Infrastructure.DeviceKeys;
@@ -256,7 +255,7 @@ public class MeshnetManagerService
         }
         catch (Exception ex)
         {
-            MeshnetException meshnetException = new MeshnetEnableException(
+            var meshnetException = new MeshnetEnableException(
                 MeshnetExceptionType.MeshnetReturnedError,
                 $"Failed to enable Meshnet: {ex.Message}.",
                 ex
@@ -1021,9 +1020,9 @@ public class MeshnetManagerService
 
     private bool ValsaliaConnectionActive() =>
         _vpnConnectionManager.VpnStatus.State
-            is VpnState.Connected or VpnState.Pausing
+            is VpnState.Connected
         && _vpnConnectionManager.VpnStatus.HasConnectionValue
-        && ((ConnectionRequest)_vpnConnectionManager.VpnStatus.Connection.Tag).VpnProtocol == VpnProtocol.ValsaLia;
+        && ((ConnectionRequest)_vpnConnectionManager.VpnStatus.Connection.Tag).VpnProtocol == VpnProtocol.ValsaLiaUdp;
 
     public async Task<bool> ValidKeysExists(int userId)
     {

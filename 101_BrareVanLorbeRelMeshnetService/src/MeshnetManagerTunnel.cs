@@ -8,6 +8,7 @@ using BrareVan.LorbeRel.LegacyConnection.Common.Meshnet;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Events;
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
+using MeshnetStateEvent = BrareVan.LorbeRel.LegacyConnection.Contracts.Events.MeshnetStateEvent;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Service.Contracts.Interfaces.Meshnet;
 using LorbeRel.Service.Contracts.Interfaces.Security;

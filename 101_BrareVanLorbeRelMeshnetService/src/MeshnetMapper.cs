@@ -12,7 +12,10 @@ internal static partial class MeshnetMapper
     /// The null mismatch flags make the generated mapping throw instead of silently producing a
     /// default value.
     /// </summary>
+    [MapEnum(EnumMappingStrategy.ByName)]
+    [MapperIgnoreSourceValue(BrareVan.LorbeRel.LegacyConnection.Common.Meshnet.Enums.MeshnetReturnStatus.Failure)]
     public static partial MeshnetReturnStatusRiok Map(BrareVan.LorbeRel.LegacyConnection.Common.Meshnet.Enums.MeshnetReturnStatus libMeshnetReturnStatus);
+    [MapEnum(EnumMappingStrategy.ByName)]
     public static partial MeshnetState Map(BrareVan.LorbeRel.LegacyConnection.Common.Meshnet.Enums.MeshnetState liberationMeshnetState);
     /// <summary>
     /// Each overload converts a legacy enum into its contract counterpart; the enum member names

@@ -27,14 +27,14 @@ internal sealed class MeshnetStateNotifier : IEventHandler<MeshnetStateEvent>
     }
 
     /// <summary>
-    /// Intermediate states are ignored, so the registry only ever holds CONNECTED or DISCONNECTED.
+    /// Intermediate states are ignored, so the registry only ever holds On or Off.
     /// </summary>
     public Task Handle(MeshnetStateEvent notification, CancellationToken cancellationToken)
     {
         switch (notification.State)
         {
-            case MeshnetState.CONNECTED:
-            case MeshnetState.DISCONNECTED:
+            case MeshnetState.On:
+            case MeshnetState.Off:
                 Publish(notification.State);
                 break;
         }
@@ -43,8 +43,8 @@ internal sealed class MeshnetStateNotifier : IEventHandler<MeshnetStateEvent>
 
     private void Publish(MeshnetState state)
     {
-        // Repeated identical states are skipped, so a run such as CONNECTED, CONNECTED,
-        // DISCONNECTED writes the registry twice.
+        // Repeated identical states are skipped, so a run such as On, On,
+        // Off writes the registry twice.
         if (state == _lastPublished)
         {
             return;

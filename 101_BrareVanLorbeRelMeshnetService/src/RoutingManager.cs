@@ -7,7 +7,6 @@ using BrareVan.Liberation.OS.Extensions;
 using BrareVan.Nat.Entities;
 using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
-using BrareVan.LorbeRel.LegacyConnection.Contracts.Errors;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Notifications;
 using BrareVan.LorbeRel.Meshnet.Service.Extensions;
 using LorbeRel.Core.Errors;
@@ -56,7 +55,7 @@ public class RoutingManager : IRoutingManager, IEventHandler<OnNetworkStateChang
     private bool _isVpnEnabled;
     private bool _isRunning;
     private Thread? _networkObservationThread;
-    private VpnProtocol _currentVpnProtocol = VpnProtocol.ValsaLia;
+    private VpnProtocol _currentVpnProtocol = VpnProtocol.ValsaLiaUdp;
 
     public RoutingManager(
         IMainNetworkAdapterInformationRepository mainNetworkAdapterInformation,
@@ -207,7 +206,7 @@ public class RoutingManager : IRoutingManager, IEventHandler<OnNetworkStateChang
     /// adapter was found.
     /// </summary>
     private uint UpdateDriverInterfaces(bool isVpnOn, bool knownVpnStateChanged = false,
-        VpnProtocol protocol = VpnProtocol.ValsaLia)
+        VpnProtocol protocol = VpnProtocol.ValsaLiaUdp)
     {
         _logger.LogInformation(
             "UpdateDriverInterfaces is VPN on - {IsVPNOn}, known VPN state changed - {KnownVPNStateChanged}, protocol - {Protocol}",
@@ -246,7 +245,7 @@ public class RoutingManager : IRoutingManager, IEventHandler<OnNetworkStateChang
                 protocol = _currentVpnProtocol;
             }
 
-            if (protocol == VpnProtocol.ValsaLia)
+            if (protocol == VpnProtocol.ValsaLiaUdp)
             {
                 var addressBytes = valsaLiaInterfaceInfo.Value.Item1?.GetAddressBytes();
                 if (addressBytes is null)
@@ -258,7 +257,7 @@ public class RoutingManager : IRoutingManager, IEventHandler<OnNetworkStateChang
                 natInterface.Address.Raw = BitConverter.ToUInt32(addressBytes);
                 natInterface.InterfaceIndex = valsaLiaInterfaceInfo.Value.Item2;
             }
-            else if (protocol is VpnProtocol.OpenVpnUdp or VpnProtocol.OpenVpnTcp)
+            else if (protocol is VpnProtocol.Udp or VpnProtocol.Tcp)
             {
                 NetworkInterface? networkInterface;
                 try

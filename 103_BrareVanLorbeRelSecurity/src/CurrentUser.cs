@@ -1,4 +1,5 @@
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using User = BrareVan.LorbeRel.Security.Contracts.Models.Authentication.User;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedIP;
@@ -107,7 +108,7 @@ namespace BrareVan.LorbeRel.Security
         /// Dedicated servers are hidden unless a DedicatedServers subscription is still in date.
         /// </summary>
         public DedicatedServer[] DedicatedServers =>
-            this.ServiceIsAvailable(ServiceType.DedicatedServers) ? User.DedicatedServers : Array.Empty<DedicatedServer>();
+            this.ServiceIsAvailable(ServiceType.DedicatedServer) ? User.DedicatedServers : Array.Empty<DedicatedServer>();
 
         /// <summary>
         /// Compares cached and fresh account data; null counts as a change.

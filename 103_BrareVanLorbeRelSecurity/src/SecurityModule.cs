@@ -15,6 +15,7 @@ using BrareVan.LorbeRel.Security.TrustPass;
 using BrareVan.LorbeRel.Security.UserData;
 using BrareVan.LorbeRel.Security.UserData.Api;
 using BrareVan.LorbeRel.Security.UserData.Context;
+using LorbeRel.Infrastructure.Servers.Api;
 using System;
 
 namespace BrareVan.LorbeRel.Security
@@ -36,6 +37,7 @@ namespace BrareVan.LorbeRel.Security
             builder.RegisterType<UserDedicatedServersDataSynchronizer>().AsImplementedInterfaces().SingleInstance();
             
             builder.RegisterType<UserDataRetriever>().As<IUserDataRetriever>();
+            builder.RegisterType<DedicatedServerProvider>().As<IDedicatedServerProvider>();
             builder.RegisterType<MfaInformationProvider>().As<IMfaInformationProvider>();
             builder.RegisterType<AlertsApiClient>().As<IAlertsApiClient>();
             builder.RegisterType<CurrentUserProvider>().As<ICurrentUserProvider>();

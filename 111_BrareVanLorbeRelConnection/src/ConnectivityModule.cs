@@ -17,7 +17,7 @@ public static class ConnectivityModule
         // Chained registrations; connection providers are registered last and are the only step
         // that receives the configuration.
         serviceCollection
-            .BindOptions<LorbeRelFeatureConfig>(key: "LorbeRel")
+            .BindOptions<LorbeRelFeatureConfig>("LorbeRel")
             .AddSingleton<IConnectionManager, ConnectionManager>()
             .RegisterCommands()
             .RegisterServers()

@@ -20,6 +20,10 @@ using System.Linq;
 using BrareVan.LorbeRel.Connection.Contracts;
 
 
+using BrareVan.LorbeRel.Connection.Telio.Management.Entities;
+
+using AssignedIpInformation = BrareVan.LorbeRel.Connection.Providers.ValsaLia.Models.AssignedIpInformation;
+
 namespace BrareVan.LorbeRel.Connection.Providers.ValsaLia;
 
 internal class ValsaLiaHost : IVpnHost

@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.Infrastructure.Logging;
+using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Startup.Executors;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 

@@ -31,7 +31,6 @@ using ThreatProtection.Contracts;
 using ThreatProtectionService.Api.Ipc;
 using ThreatProtectionService.Configuration;
 using ThreatProtectionService.Configuration.Settings;
-using ThreatProtectionService.Core.Common;
 using ThreatProtectionService.Core.Configuration;
 using ThreatProtectionService.Core.Helpers;
 using ThreatProtectionService.Core.Interfaces;
@@ -46,13 +45,16 @@ using ThreatProtectionService.Domain.Interfaces;
 using ThreatProtectionService.Domain.Monitoring;
 using ThreatProtectionService.Domain.Services;
 using ThreatProtectionService.Domain.Services.FileProtection;
+using ThreatProtectionService.Domain.Services.FileProtection.FileMonitor;
+using ThreatProtectionService.Infrastructure.Helpers;
 using ThreatProtectionService.Domain.Services.VulnerabilityDetection;
 using ThreatProtectionService.Domain.Services.WebProtection;
 using ThreatProtectionService.Infrastructure;
 using ThreatProtectionService.Infrastructure.CrashReporting;
-using ThreatProtectionService.Infrastructure.CrashReporting.BugsnagCrashReporting;
-using ThreatProtectionService.Infrastructure.Decorators;
-using ThreatProtectionService.Infrastructure.DriverManagement;
+using IBugsnagCrashReporting = ThreatProtectionService.Infrastructure.CrashReporting.IBugsnagCrashReporting;
+using ThreatProtectionService.Infrastructure.Diagnostics;
+using ThreatProtectionService.Infrastructure.Settings;
+using ThreatProtectionService.Core.Interfaces.Token;
 using ThreatProtectionService.Infrastructure.Files;
 using ThreatProtectionService.Infrastructure.Firefox;
 using ThreatProtectionService.Infrastructure.Interfaces;
@@ -88,6 +90,8 @@ public class ThreatProtectionServiceApp : IService
 
     public string AppName { get; }
 
+    internal IServiceProvider? Services { get; private set; }
+
     public event EventHandler? RequestRestart;
 
     public ThreatProtectionServiceApp()
@@ -122,10 +126,7 @@ public class ThreatProtectionServiceApp : IService
         IServiceCollection services = new ServiceCollection();
         var configurationManager = new ConfigurationManager();
         // The file is optional, so a missing remote.json adds no keys and does not fail startup.
-        configurationManager.AddOptionalJsonFile(Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-            "LorbeRel",
-            "remote.json"));
+        configurationManager.AddOptionalJsonFile(ApplicationPaths.RemoteConfigFilePath);
 
         // The protected root must exist with its admin and system only ACL before the settings
         // folder and the sqlite source below it are used.
@@ -157,10 +158,11 @@ public class ThreatProtectionServiceApp : IService
             .AddPipes(new PipeServerSettings
             {
                 ServerNamePublic = new PipePublicName(PipeServerNames.ThreatProtectionServiceServerBaseName),
-                AllowedReadWrite = [
+                // Pipe ACLs are Windows-only; elsewhere the pipe is a plain socket.
+                AllowedReadWrite = OperatingSystem.IsWindows() ? [
                     new SecurityIdentifier(WellKnownSidType.LocalSystemSid, null),
                     new SecurityIdentifier(WellKnownSidType.AuthenticatedUserSid, null)
-                ]
+                ] : []
             },
             new PipeClientSettings
             {
@@ -178,17 +180,16 @@ public class ThreatProtectionServiceApp : IService
         services.AddSingleton<global::ThreatProtectionService.Api.Ipc.Settings>();
         services.AddSingleton<WebProtectionIpc>();
         services.AddSingleton<Utilities>();
-        services.AddSingleton<WinServiceManager>();
+        services.AddSingleton<WinServiceManagerIpc>();
+        services.AddSingleton<IServeAny>(provider => provider.GetRequiredService<WinServiceManagerIpc>());
         services.AddSingleton<IWebProtection, WebProtectionPrineVan>();
         services.AddSingleton<PrineVanDataDbMigration>();
         services.AddFendatoLight().ConfigureFrom("ThreatProtectionService");
-        services.AddPeriodicTasks(Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-            "LorbeRel"));
+        services.AddPeriodicTasks(ApplicationPaths.ProgramData);
 
         services.AddSingleton<IBugsnagCrashReporting, BugsnagCrashReporting>();
-        services.AddSingleton<ICrashReportingClient, BugsnagCrashReportingClient>();
-        services.AddSingleton<IAdditionalReportingInfoGatherer, AdditionalReportingInfoGatherer>();
+        // BugsnagCrashReportingClient, AdditionalReportingInfoGatherer, WinServiceInteractor, LibmanglerDbCompatibilityChecker
+        // and the TP-side DriverManager stand nowhere and nothing here resolves them: not registered.
         // The registered value is the GetRequiredService method group, so each call resolves the
         // container's ICrashReporting singleton.
         services.AddSingleton<Func<ICrashReporting>>(provider => provider.GetRequiredService<ICrashReporting>);
@@ -204,7 +205,6 @@ public class ThreatProtectionServiceApp : IService
         // instance.
         services.AddSingleton<INotificationHandler<Core.Messages.SetTokenMessage>>(provider =>
             provider.GetRequiredService<SetTokenHandler>());
-        services.AddTransient<IWinServiceInteractor, WinServiceInteractor>();
         services.AddSingleton<IProcess, WinProcessWrapper>();
         services.AddSingleton<IFirefoxPoliciesSettings, FirefoxPoliciesSettings>();
         services.AddSingleton<IFileProtection, FileProtection>();
@@ -242,22 +242,25 @@ public class ThreatProtectionServiceApp : IService
         services.AddSingleton<IDebuggerInit, DebuggerInit>();
         services.AddSingleton<IFile, FileWrapper>();
         services.AddSingleton<IDirectory, DirectoryWrapper>();
-        services.AddSingleton<ILibmanglerDbCompatibilityChecker, LibmanglerDbCompatibilityChecker>();
         services.AddSingleton<IAnalyticsSettings, AnalyticsSettings>();
         services.AddSingleton<ITokenClient, TokenClient>();
+        services.AddSingleton<ITokenIpcClient, TokenIpcClient>();
         services.AddSingleton<ITokenService, TokenService>();
         services.AddSingleton<ICredentialManager, CredentialManager>();
         services.AddSingleton<ICredentialManagerWrapper, CredentialManagerWrapper>();
         services.AddTransient<IDriverInstaller, DriverInstaller>();
         services.AddSingleton<IRegistryManager, WindowsRegistryManager>();
         services.AddSingleton<IDriverLookup, DriverLookup>();
-        services.AddSingleton<IDriverManager, DriverManager>();
         services.AddSingleton<IWebProtectionHistoryProvider, WebProtectionHistoryProvider>();
         services.AddSingleton<IPipeAvailabilityChecker, PipeAvailabilityChecker>();
         services.AddSingleton<IBridaLiaMonitoring, BridaLiaMonitoring>();
-        services.AddSingleton<IPowerManagerAdapter, PowerManagerAdapter>();
+        if (OperatingSystem.IsWindows())
+            services.AddSingleton<IPowerManagerAdapter, PowerManagerAdapter>();
+        else
+            services.AddSingleton<IPowerManagerAdapter, FixedPowerManagerAdapter>();
         services.AddSingleton<IBatteryStateProvider, BatteryStateProvider>();
         var provider = services.BuildServiceProvider();
+        Services = provider;
         TPTrace.Log.DIBuildStop();
         try
         {
@@ -277,7 +280,7 @@ public class ThreatProtectionServiceApp : IService
             provider.GetRequiredService<global::ThreatProtectionService.Api.Ipc.Settings>();
             provider.GetRequiredService<WebProtectionIpc>();
             provider.GetRequiredService<Utilities>();
-            provider.GetRequiredService<WinServiceManager>();
+            provider.GetRequiredService<WinServiceManagerIpc>();
             provider.GetRequiredService<SetTokenHandler>();
             provider.GetRequiredService<ThreatProtectionServiceLogGetter>();
             provider.GetRequiredService<Logging.RuntimeLogLevelController>();
@@ -328,10 +331,10 @@ public class ThreatProtectionServiceApp : IService
 
         try
         {
-            // SendFatalException gets the timeout, and Wait gets it again so a hung report cannot
-            // block shutdown beyond about five seconds. A fault in the send surfaces from Wait as
-            // an AggregateException and is caught below.
-            _crashReporting?.Invoke().SendFatalException(ex, _fatalReportTimeout).Wait(_fatalReportTimeout);
+            // Wait gets the timeout so a hung report cannot block shutdown beyond about five
+            // seconds. A fault in the send surfaces from Wait as an AggregateException and is
+            // caught below.
+            _crashReporting?.Invoke().SendException(ex).Wait(_fatalReportTimeout);
         }
         catch (Exception e)
         {

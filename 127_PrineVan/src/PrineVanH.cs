@@ -7,10 +7,10 @@ using PrineVan.Bindings;
 namespace PrineVan;
 
 /// <summary>
-/// P/Invoke surface for the native engine. Every import uses Cdecl, so the delegate types passed as
+/// P/Invoke surface for the native engine (the wrappers call it through PrineVanH). Every import uses Cdecl, so the delegate types passed as
 /// callbacks are declared Cdecl as well, to match the native side.
 /// </summary>
-public class PrineVanH
+public class PrineVanNative
 {
     /// <summary>
     /// Resolved by the runtime's native library probing on first call; a missing DLL surfaces as

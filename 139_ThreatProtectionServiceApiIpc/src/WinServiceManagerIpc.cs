@@ -5,11 +5,12 @@ using ThreatProtection.Contracts.Ipc;
 using ThreatProtection.Contracts.Ipc.Models;
 using ThreatProtectionService.Core.Interfaces.CrashReporting;
 using Microsoft.Extensions.Logging;
+using BrareVan.Communication.Pipes;
 using BrareVan.Infrastructure.Logging.Extensions;
 
 namespace ThreatProtectionService.Api.Ipc;
 
-public class WinServiceManagerIpc : IWinServiceManagerIpc
+public class WinServiceManagerIpc : IWinServiceManagerIpc, IServe<IWinServiceManagerIpc>
 {
     private readonly ILogger<WinServiceManagerIpc> _logger;
     private readonly ICrashReporting _crashReporting;
@@ -57,13 +58,13 @@ public class WinServiceManagerIpc : IWinServiceManagerIpc
                     }
                 });
             });
-            return new CommandResponseDto {State = ResponseState.Success};
+            return new CommandResponseDto {State = ResponseState.Successful};
         }
         catch (Exception exception)
         {
             _logger.LogErrorForReport(exception, exception.Message);
             _crashReporting.SendException(exception);
-            return new CommandResponseDto {State = ResponseState.Faulted, Error = exception.Message};
+            return new CommandResponseDto {State = ResponseState.Unsuccessful, Error = exception.Message};
         }
     }
 }

@@ -22,6 +22,10 @@ public static class CollectionExtensions
         return source.Where(item => seen.Add(keySelector(item)));
     }
 
+    public static TResult[] SelectToArray<T, TResult>(this IEnumerable<T> source, Func<T, TResult> selector) => source.Select(selector).ToArray();
+
+    public static void AddRange<T>(this ICollection<T> target, IEnumerable<T> items) => items.ForEach(target.Add);
+
     public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
     {
         foreach (var item in source)

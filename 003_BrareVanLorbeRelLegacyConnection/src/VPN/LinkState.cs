@@ -8,4 +8,5 @@ public enum LinkState
     Up = 0,
     Down = 1,
     Unknown = 2,
+    Nothello = 3,
 }

@@ -30,4 +30,7 @@ public enum VpnErrorType
     AdapterUpdateFailed,
     SystemError,
     DnsSettingFailed,
+    FailedToSendTelioCommandTelioDeinitialized,
+    UnknownError = Unknown,
+    TelioConnectionFailure,
 }

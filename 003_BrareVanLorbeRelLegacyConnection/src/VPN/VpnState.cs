@@ -14,4 +14,11 @@ public enum VpnState
     GetConfig,
     AssignIp,
     Initializing,
+    AssignedIp,
+    AssignedPrivateIp,
+    Authentication,
+    Paused,
+    Pausing,
+    Resuming,
+    RetryLimitReached,
 }

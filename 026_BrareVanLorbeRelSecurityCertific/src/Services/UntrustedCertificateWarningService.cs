@@ -14,8 +14,9 @@ using BrareVan.LorbeRel.Security.Certificates.App.Extensions;
 using BrareVan.LorbeRel.Security.Certificates.App.ViewModels;
 using BrareVan.LorbeRel.Security.Certificates.Core.Models;
 using BrareVan.LorbeRel.Security.Certificates.Core.Repositories;
+using BrareVan.LorbeRel.Security.Contracts.Tokens.Events;
 using BrareVan.UI.Localization.Extensions;
-using CertInfoGeneral = BrareVan.LorbeRel.Security.Certificates.Core.Models.CertInfoGeneral;
+using CertInfoGeneral = BrareVan.LorbeRel.Security.Contracts.Models.Certificates.CertInfoGeneral;
 
 namespace BrareVan.LorbeRel.Security.Certificates.App.Services;
 

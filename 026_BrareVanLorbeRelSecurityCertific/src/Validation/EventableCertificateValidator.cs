@@ -7,8 +7,11 @@ using BrareVan.LorbeRel.Security.Certificates.Contracts;
 using BrareVan.LorbeRel.Security.Certificates.Core.Enums;
 using BrareVan.LorbeRel.Security.Certificates.Core.Extensions;
 using BrareVan.LorbeRel.Security.Certificates.Core.Models;
+using BrareVan.LorbeRel.Security.Certificates.Core.Repositories;
 using BrareVan.LorbeRel.Security.Certificates.Core.Validation;
+using BrareVan.LorbeRel.Security.Contracts.Models.Certificates;
 using LorbeRel.Core.Interfaces.Instrumentation;
+using Microsoft.Extensions.Logging;
 
 namespace BrareVan.LorbeRel.Security.Certificates.App.Validation;
 
@@ -17,6 +20,20 @@ public class EventableCertificateValidator : CertificateValidator
     private readonly IEventSource _eventSource;
     private readonly IEnvironmentFacade _environmentFacade;
     private readonly IInvalidCertificateNotifier _mitmNotificationService;
+
+    public EventableCertificateValidator(
+        ICertificatesRepository certificatesRepository,
+        IEventFacade eventFacade,
+        IEventSource eventSource,
+        IEnvironmentFacade environmentFacade,
+        IInvalidCertificateNotifier mitmNotificationService,
+        ILogger<CertificateValidator> logger)
+        : base(certificatesRepository, eventFacade, logger)
+    {
+        _eventSource = eventSource;
+        _environmentFacade = environmentFacade;
+        _mitmNotificationService = mitmNotificationService;
+    }
 
     /// <summary>
     /// The chain is converted to the general form once and used for the whole check; only a failed

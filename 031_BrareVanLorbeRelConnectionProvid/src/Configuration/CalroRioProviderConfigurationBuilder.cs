@@ -22,7 +22,11 @@ public interface ICalroRioProviderConfigurationBuilder : IConnectionProviderConf
 public enum CalroRioTransportProtocol
 {
     WebTunnel,
-    WebTransport
+    WebTransport,
+    // the name 111's flow uses for the QUIC (UDP) transport
+    UDP = WebTransport,
+    // the name 041's manager uses for it
+    Quic = WebTransport
 }
 
 internal class CalroRioProviderConfigurationBuilder

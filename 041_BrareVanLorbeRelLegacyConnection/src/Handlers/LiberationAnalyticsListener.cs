@@ -1,3 +1,5 @@
+using BrareVan.Infrastructure.Logging.Extensions;
+using Microsoft.Extensions.Logging;
 using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Interfaces;

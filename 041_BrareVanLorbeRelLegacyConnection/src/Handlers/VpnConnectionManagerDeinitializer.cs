@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Interfaces;
 using BrareVan.LorbeRel.Startup.Ordering;
 using LorbeRel.Core.Contracts.Interfaces.Startup;

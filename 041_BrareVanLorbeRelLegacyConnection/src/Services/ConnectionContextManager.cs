@@ -1,3 +1,4 @@
+using LorbeRel.Service.Contracts.Session;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

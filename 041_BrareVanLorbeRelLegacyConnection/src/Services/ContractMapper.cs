@@ -68,22 +68,19 @@ internal static partial class ContractMapper
             credentials?.OfType<Network.Vpn.VpnCredentials>().Select(x => new Network.Vpn.VpnCredentials
             {
                 Protocol = x.Protocol,
-                Metadata = new KeyValueStringArray()
-                {
-                    Values = MapWithoutSecrets(x.Metadata?.Values ?? []),
-                },
+                Metadata = MapWithoutSecrets(x.Metadata),
             }).ToArray() ?? [];
     }
 
-    private static KeyValueString[] MapWithoutSecrets(KeyValueString[]? values)
+    private static Dictionary<string, string> MapWithoutSecrets(Dictionary<string, string>? values)
     {
         // Only entries whose key is exactly "private_key" get an empty value; every other entry,
-        // including keys that differ only in case, passes through as the same instance.
+        // including keys that differ only in case, passes through unchanged.
         return
-            values?.Select(x =>
+            values?.ToDictionary(x => x.Key, x =>
                 x.Key == PrivateKeyMetadataName
-                    ? new KeyValueString(x.Key, string.Empty)
-                    : x).ToArray() ?? [];
+                    ? string.Empty
+                    : x.Value) ?? [];
     }
 
     public static ConnectionStateChanged Map(VpnStatusChangedEventArgs e, TimeSpan durationSinceLastStateChange, DateTimeOffset timestamp)
@@ -116,8 +113,8 @@ internal static partial class ContractMapper
     /// <summary>
     /// The source and target property names differ, so they are paired explicitly.
     /// </summary>
-    [MapProperty(nameof(VpnManagerError.ErrorType), nameof(VpnError.Type))]
-    [MapProperty(nameof(VpnManagerError.ErrorMessage), nameof(VpnError.Message))]
+    [MapProperty(nameof(VpnManagerError.ErrorType), nameof(VpnError.ErrorType))]
+    [MapProperty(nameof(VpnManagerError.ErrorMessage), nameof(VpnError.ErrorMessage))]
     public static partial VpnError Map(VpnManagerError error);
 
     public static Network.Vpn.VpnState Map(VpnState value)

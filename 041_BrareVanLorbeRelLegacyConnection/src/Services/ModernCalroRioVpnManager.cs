@@ -14,6 +14,9 @@ using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using BrareVan.LorbeRel.LegacyConnection.Services.Configs.CalroRio;
 using BrareVan.LorbeRel.LegacyConnection.Services.Configs.CalroRio.Serialization;
 using AssignedIpInformation = BrareVan.LorbeRel.LegacyConnection.Common.VPN.AssignedIpInformation;
+using VpnStatusChangedEventArgs = BrareVan.LorbeRel.LegacyConnection.Common.VPN.VpnStatusChangedEventArgs;
+using VpnErrorOccurredEventArgs = BrareVan.LorbeRel.LegacyConnection.Common.VPN.VpnErrorOccurredEventArgs;
+using VpnAnalyticsEventArgs = BrareVan.LorbeRel.LegacyConnection.Common.VPN.VpnAnalyticsEventArgs;
 
 namespace BrareVan.LorbeRel.LegacyConnection.Services;
 

@@ -1,3 +1,4 @@
+using LorbeRel.Core.Attributes;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -11,15 +12,12 @@ using BrareVan.LorbeRel.Connection.TimeToConnect.Contracts.Enums;
 using BrareVan.LorbeRel.Connection.TimeToConnect.Contracts.Reporting;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.Communication.Pipes.PubSub;
-using BrareVan.LorbeRel.Common.Models;
 using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Notifications;
 using BrareVan.UI.Localization.Extensions;
-using LorbeRel.Core.Contracts.Attributes;
 using LorbeRel.Service.Contracts.Interfaces.Route;
 using LorbeRel.Service.Contracts.Models.Settings;
-using LorbeRel.Service.Contracts.Models.Vpn;
 using VpnStatus = BrareVan.LorbeRel.LegacyConnection.Common.VPN.VpnStatus;
 
 namespace BrareVan.LorbeRel.LegacyConnection.Services
@@ -89,7 +87,7 @@ namespace BrareVan.LorbeRel.LegacyConnection.Services
                 return;
             }
 
-            var connectionStep = e.Value.GetEnumValueByDescription<ConnectionStep, AnalyticsDescription>();
+            var connectionStep = e.Value.GetEnumValueByDescription<ConnectionStep, AnalyticsDescriptionAttribute>();
             // Descriptions that map to no known step are dropped.
             if (connectionStep == ConnectionStep.None)
             {
@@ -288,7 +286,7 @@ namespace BrareVan.LorbeRel.LegacyConnection.Services
         {
             // Route self-healing is stopped, waiting up to 5 seconds, before the tunnel is torn
             // down.
-            await _routeConfigurationSelfHealer.TryStop(TimeSpan.FromSeconds(5), calledFromServiceStop: true).ConfigureAwait(false);
+            await _routeConfigurationSelfHealer.TryStop(TimeSpan.FromSeconds(5), true).ConfigureAwait(false);
 
             // Set before cancelling so status events raised by the old connection during teardown
             // are already tagged as a handover. Null on plain disconnect ends any pending

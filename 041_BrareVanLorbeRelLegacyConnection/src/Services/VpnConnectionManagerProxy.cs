@@ -205,7 +205,7 @@ internal class VpnConnectionManagerProxy : IVpnConnectionManagerGrpcV2, IServe<I
             _logger.LogError(x, "Failed connect to VPN");
 
             var errorArgs = new ConnectionErrorOccurred(
-                new VpnError(VpnErrorType.VpnManagerError, x.Message),
+                new VpnError(Contracts.Enums.VpnErrorType.VpnManagerError, x.Message),
                 ContractMapper.MapWithoutSecrets(connection),
                 global::LorbeRel.Core.Models.Vpn.VpnState.Disconnected,
                 TimeSpan.Zero);

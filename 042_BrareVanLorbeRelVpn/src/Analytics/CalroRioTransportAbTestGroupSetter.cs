@@ -74,13 +74,13 @@ internal class CalroRioTransportAbTestGroupSetter : IAfterStartup, IDisposable
             return null;
         }
 
-        // The group names do not follow the enum names: Control maps to tcpFirst and Variant2 to
+        // The group names do not follow the enum names: Control maps to tcpFirst and B to
         // control. Any other value yields null.
         return _abTestsConfig.CurrentValue.GetCalroRioTransportTestGroup() switch
         {
             AbGroup.Control => TcpFirstTestGroup,
-            AbGroup.Variant1 => UdpFirstTestGroup,
-            AbGroup.Variant2 => ControlTestGroup,
+            AbGroup.A => UdpFirstTestGroup,
+            AbGroup.B => ControlTestGroup,
             _ => null
         };
     }

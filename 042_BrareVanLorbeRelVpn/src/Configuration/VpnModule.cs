@@ -61,7 +61,6 @@ public class VpnModule : Module
             .Add<ConnectionLimitTracker>()
             .Add<StartVpnQuickConnectHandler>(
                 generateNotStartable: false,
-                generateStartableIfNotExists: true,
                 enableAutoActivation: true);
 
         builder
@@ -79,12 +78,12 @@ public class VpnModule : Module
     {
         builder
             .Singletons()
-            .Add<ContinuousAutoConnectWithProtocolRotationRetryStrategy>()
-            .Add<ContinuousAutoConnectWithoutProtocolRotationRetryStrategy>()
-            .Add<CalroRioObfuscatedAutoConnectRetryStrategy>()
-            .Add<ContinuousWithProtocolRotationRetryStrategy>()
-            .Add<ContinuousWithoutProtocolRotationRetryStrategy>()
-            .Add<CalroRioObfuscatedRetryStrategy>();
+            .Add<ContinuousAutoConnectWithProtocolRotationRetryStrategy>(asImplementedInterfaces: true, asSelf: true)
+            .Add<ContinuousAutoConnectWithoutProtocolRotationRetryStrategy>(asImplementedInterfaces: true, asSelf: true)
+            .Add<CalroRioObfuscatedAutoConnectRetryStrategy>(asImplementedInterfaces: true, asSelf: true)
+            .Add<ContinuousWithProtocolRotationRetryStrategy>(asImplementedInterfaces: true, asSelf: true)
+            .Add<ContinuousWithoutProtocolRotationRetryStrategy>(asImplementedInterfaces: true, asSelf: true)
+            .Add<CalroRioObfuscatedRetryStrategy>(asImplementedInterfaces: true, asSelf: true);
     }
 
     /// <summary>
@@ -95,8 +94,8 @@ public class VpnModule : Module
     {
         builder
             .Singletons()
-            .Add<TestingGroupAContinuousWithProtocolRotationRetryStrategy>()
-            .Add<TestingGroupBContinuousWithProtocolRotationRetryStrategy>();
+            .Add<TestingGroupAContinuousWithProtocolRotationRetryStrategy>(asImplementedInterfaces: true, asSelf: true)
+            .Add<TestingGroupBContinuousWithProtocolRotationRetryStrategy>(asImplementedInterfaces: true, asSelf: true);
     }
 
     private static void RegisterServices(ContainerBuilder builder)
@@ -119,7 +118,7 @@ public class VpnModule : Module
             .Add<StayConnectedToVpnManager, IStayConnectedToVpnManager>(generateNotStartable: false)
             .Add<VpnConnection, IVpnConnection>()
             .Add<LastPickedServersRepository>()
-            .Add<VpnConnectionController>()
+            .Add<VpnConnectionController>(asImplementedInterfaces: true, asSelf: true)
             .Add<VpnConnectionPauseService, IVpnConnectionPauseService>()
             .Add<VpnConnectionRetryService, IVpnConnectionRetryService>()
             .Add<VpnConnectionService, IVpnConnectionService>()
@@ -135,6 +134,7 @@ public class VpnModule : Module
             .Add<VpnConnectionRestoreService, IVpnConnectionRestoreService>(generateNotStartable: false)
             .Add<VpnConnectionDropFailsafeStarter>()
             .Add<ServerStatusValidator>()
+            .Add<ConnectionNotificationsHelper, IConnectionNotificationsHelper>()
             .Add<UiConnectParametersHelper>();
 
         // Keeps the A/B test-group strategies registered with the services, in the same container

@@ -39,7 +39,7 @@ internal sealed class TelioVpnConnectionErrorReconnectHandler(
 
     public async Task Handle(TelioVpnConnectionErrorOccurred notification, CancellationToken cancellationToken)
     {
-        if (!_checker.ShouldReconnectToNewServer(notification.Error))
+        if (!_checker.ShouldReconnectToNewServer((BrareVan.LorbeRel.Connection.Contracts.ErrorNotificationService.EnsConnectionError)notification.Error))
         {
             _logger.LogInformation("Not a valid scenario for ENS reconnect, skipping.");
             return;

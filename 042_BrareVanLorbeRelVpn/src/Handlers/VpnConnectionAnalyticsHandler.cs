@@ -232,13 +232,13 @@ internal class VpnConnectionAnalyticsHandler :
         var technologyByVpnProtocol = notification.VpnType switch
         {
             "ValsaLiaUdp" => Technology.ValsaLia,
-            "Udp" => Technology.OpenVpn,
-            "Tcp" => Technology.OpenVpn,
-            "XorUdp" => Technology.OpenVpn,
-            "XorTcp" => Technology.OpenVpn,
+            "Udp" => Technology.Openvpn,
+            "Tcp" => Technology.Openvpn,
+            "XorUdp" => Technology.Openvpn,
+            "XorTcp" => Technology.Openvpn,
             "CalroRioUdp" => Technology.CalroRio,
             "CalroRioTcp" => Technology.CalroRio,
-            _ => Technology.Unknown,
+            _ => Technology.None,
         };
 
         return new ConnectingFailureNotification(notification.Error, notification.ErrorMessage, technologyByVpnProtocol);

@@ -1,3 +1,4 @@
+using BrareVan.LorbeRel.Common.Extensions;
 using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.Communication.InProcess;
@@ -36,13 +37,13 @@ internal class VpnConnectionReauthenticationHandler : IEventHandler<VpnManagerEr
     {
         // Token validation and the auth error event are fired without awaiting, so they run
         // alongside the disconnect.
-        _ = _messagingBus.RaiseEvent(new ValidateUserAuthenticationTokenMessagingBusEvent()).SafeIgnore();
+        _messagingBus.RaiseEvent(new ValidateUserAuthenticationTokenMessagingBusEvent()).SafeIgnore();
         _eventFacade.PublishAndForget(new VpnConnectionAuthErrorOccured());
 
         // Disconnect happens before forced re-authentication so the tunnel is down when the new
         // session is set up.
         await _vpnConnectionService.Disconnect();
-        await _userDataSynchronizer.TryAuthenticate(force: true);
+        await _userDataSynchronizer.TryAuthenticate();
     }
 
     public async Task Handle(VpnManagerErrorOccurred notification, CancellationToken cancellationToken)

@@ -181,7 +181,7 @@ namespace BrareVan.LorbeRel.Vpn.Handlers
                 await _eventFacade.Publish(new VpnManagerErrorOccurred(
                     VpnErrorType.Timeout,
                     TranslationKeys.VPNConnectionFailed.GetEnumValue(0),
-                    _currentStatus.Description.ServerConnectRelatedInfo.CurrentVpnProtocol?.ToString() ?? UnknownVpnType,
+                    _currentStatus.Description.ServerConnectRelatedInfo.CurrentVpnProtocol.ToString() ?? UnknownVpnType,
                     _currentStatus.Description,
                     _currentStatus.State,
                     TimeSpan.Zero,

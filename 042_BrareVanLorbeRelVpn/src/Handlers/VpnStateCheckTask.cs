@@ -1,3 +1,4 @@
+using LorbeRel.Core.Models.Vpn;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

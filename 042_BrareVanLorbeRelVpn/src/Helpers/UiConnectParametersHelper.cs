@@ -1,6 +1,5 @@
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.UiStates;
-using LorbeRel.Infrastructure.Connectivity;
 
 namespace BrareVan.LorbeRel.Vpn.Helpers;
 

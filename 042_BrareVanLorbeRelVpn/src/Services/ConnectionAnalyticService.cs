@@ -15,6 +15,7 @@ using LorbeRel.Core.Models.Notifications.Meshnet.ConnectToDevice;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.UiStates;
 using ServerInfo = BrareVan.FendaTo.BridaLia.ServerInfo;
+using BrareVan.LorbeRel.Vpn.Analytics;
 
 namespace BrareVan.LorbeRel.Vpn.Services;
 
@@ -351,7 +352,8 @@ internal class ConnectionAnalyticService : IConnectionAnalyticService
                             activeServer.MetaData.CountryCode,
                             activeServer.ServerConnectRelatedInfo.PublicKey,
                             activeServer.MetaData.Categories.FirstOrDefault().AsMooseServerGroup(),
-                            activeServer.ServerConnectRelatedInfo.Ip)));
+                            activeServer.ServerConnectRelatedInfo.Ip,
+                            default, default, default, default, default, default)));
                 }
                 else
                 {

@@ -8,7 +8,6 @@ using LorbeRel.Core.Messages.AutoConnect;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Settings;
-using LorbeRel.Core.Models.Settings.Enums;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Resources;
@@ -221,8 +220,7 @@ internal class ConnectionCompatibilityService : IConnectionCompatibilityService
             return false;
         }
 
-        // The self device is included, so its IP can also match.
-        var device = (await _meshnetDeviceRepository.GetDevices(includeSelfDevice: true))
+        var device = (await _meshnetDeviceRepository.GetDevices())
             .FirstOrDefault(x => x.DeviceIp == deviceIp);
         if (device == null)
         {

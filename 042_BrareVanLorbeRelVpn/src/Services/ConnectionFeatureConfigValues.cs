@@ -21,7 +21,7 @@ internal class ConnectionFeatureConfigValues : IDisposable
         // Registered here and removed only in Dispose, so the query stays answered for the
         // object's whole lifetime; an instance that is never disposed keeps its handler
         // registered.
-        _queryTarget.Add<IsTcpCompatibleWithThreatProtection, bool>(IsTcpCompatibleWithThreatProtectionEnabled);
+        _queryTarget.Add<IsTcpCompatibleWithThreatProtection, bool>((c, _) => IsTcpCompatibleWithThreatProtectionEnabled(c));
     }
 
     private Task<bool> IsTcpCompatibleWithThreatProtectionEnabled(IsTcpCompatibleWithThreatProtection c)

@@ -85,7 +85,7 @@ internal class ConnectionPermissionChecker : IConnectionPermissionChecker
     /// </summary>
     public async Task<bool> IsTpStandaloneOnlyUser()
     {
-        return _currentUser.ServiceIsAvailable(ServiceType.STP) && !await IsUserAllowedToConnect();
+        return _currentUser.ServiceIsAvailable(ServiceType.ThreatProtection) && !await IsUserAllowedToConnect();
     }
 
     /// <summary>
@@ -220,7 +220,7 @@ internal class ConnectionPermissionChecker : IConnectionPermissionChecker
             await ShowShellView(raiseApp);
             // The dialog is shown without awaiting it, so the connection attempt returns false
             // immediately; SafeIgnore passes any failure from it to the log.
-            _commonDialogProvider.ShowNeverSubscribed(vmGuid: "vpn_sub_dialog").SafeIgnore(_log);
+            _commonDialogProvider.ShowNeverSubscribed(fromReference: "vpn_sub_dialog").SafeIgnore(_log);
             return false;
         }
 
@@ -228,7 +228,7 @@ internal class ConnectionPermissionChecker : IConnectionPermissionChecker
         {
             _log.LogWarning("User is not subscribed, not allowing to connect");
             await ShowShellView(raiseApp);
-            _commonDialogProvider.ShowNotSubscribed(vmGuid: "vpn_sub_dialog", GetUsersEmail()).SafeIgnore(_log);
+            _commonDialogProvider.ShowNotSubscribed(fromReference: "vpn_sub_dialog", GetUsersEmail()).SafeIgnore(_log);
             return false;
         }
 

@@ -1,9 +1,10 @@
+using BrareVan.LorbeRel.Common.Extensions;
 using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using System;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
-using LorbeRel.Core.Interfaces.CurrentNetwork;
+using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
 using BrareVan.Communication.InProcess;
 using System.Threading.Tasks;
 using LorbeRel.Core.Messages.AutoConnect;
@@ -40,29 +41,29 @@ public class NoNetPoller : INoNetPoller
     {
         // Already online: report the same result as a finished scan right away instead of starting
         // the periodic task.
-        if (await _currentNetwork.IsConnectedToInternet(true))
+        if (await _currentNetwork.IsConnectedToInternet())
         {
-            await _eventFacade.PublishAsync(new NoNetStateChanged(isDisconnected: true));
-            _ = _eventFacade.PublishAsync(new AutoConnectSuspendedStateChanged(false)).SafeIgnore();
+            await _eventFacade.PublishAsync(new NoNetStateChanged(isConnectedToNetwork: true));
+            _eventFacade.PublishAsync(new AutoConnectSuspendedStateChanged(false)).SafeIgnore();
             return;
         }
 
         _scanTask.Start(CheckNetworkState);
     }
 
-    private void OnNetworkChanged(object? sender, global::LorbeRel.Core.Models.CurrentNetwork.NetworkChangedEventArgs e)
+    private void OnNetworkChanged(object? sender, NetworkChangedEventArgs e)
     {
         if (_scanTask.IsRunning)
         {
             // A network change gives an earlier check than the 20 second tick; failures are
             // swallowed so the event handler never throws.
-            _ = CheckNetworkState().SafeIgnore();
+            CheckNetworkState().SafeIgnore();
         }
     }
 
     private async Task CheckNetworkState(CancellationToken ct = default)
     {
-        var isConnected = await _currentNetwork.IsConnectedToInternet(true);
+        var isConnected = await _currentNetwork.IsConnectedToInternet();
         // Still offline: keep the periodic task running for the next tick.
         if (isConnected.Equals(false))
         {
@@ -75,8 +76,8 @@ public class NoNetPoller : INoNetPoller
 
     private async Task EndScan()
     {
-        await _eventFacade.PublishAsync(new NoNetStateChanged(isDisconnected: true));
-        _ = _eventFacade.PublishAsync(new AutoConnectSuspendedStateChanged(false)).SafeIgnore();
+        await _eventFacade.PublishAsync(new NoNetStateChanged(isConnectedToNetwork: true));
+        _eventFacade.PublishAsync(new AutoConnectSuspendedStateChanged(false)).SafeIgnore();
         // Stopped after publishing, so a failing publish leaves the scan running and it retries on
         // the next tick.
         _scanTask.Stop();

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Extensions.Logging;
 using LorbeRel.Core.Models.UiStates;
-using LorbeRel.Infrastructure.DedicatedServers;
 using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedServers;
@@ -60,7 +59,7 @@ public class ServerStatusValidator : IServerStatusValidator
 		}
 		// Anything other than Available refuses, and the analytics value carries the status name,
 		// e.g. "ServerStatusUnknown".
-		if (dedicatedServer.Status != ServerStatus.Available)
+		if (dedicatedServer.Status != ServerStatus.Running)
 		{
 			_logger.LogInformation("Dedicated server with uuid: '{uuid}' status is '{status}', couldn't connect.", dedicatedServer.Uuid, dedicatedServer.Status);
 			_notificationHelper.ShowNotificationForCouldNotConnect(dedicatedServer.Status);

@@ -38,8 +38,6 @@ using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Vpn;
-using LorbeRel.Infrastructure.DedicatedServers;
-using LorbeRel.Service.Contracts.Enums;
 using LorbeRel.Shared;
 #if OS_WINDOWS
 using BrareVan.LorbeRel.LegacyConnection.Common;
@@ -298,7 +296,7 @@ internal class VpnConnectionController : IVpnConnectionController, IOnServiceSta
         catch (LorbeRelCoreException e)
         {
             _eventFacade.PublishAndForget(new ConnectionErrorMessage(e.Message, VpnErrorType.ServiceNotAvailable,
-                ShowUserMessage: false));
+                false));
         }
     }
 
@@ -519,7 +517,7 @@ internal class VpnConnectionController : IVpnConnectionController, IOnServiceSta
                     IsNetworkReset = uiConnectParameters.IsNetworkReset,
                     RetryCycle = uiConnectParameters.RetryCycle
                 },
-                err => err.LastException);
+                err => err.LastException, CancellationToken.None);
 
             if (response is null)
             {
@@ -548,12 +546,12 @@ internal class VpnConnectionController : IVpnConnectionController, IOnServiceSta
 
     private async Task CorrectConnectionParameters(UiConnectParameters uiConnectParameters)
     {
-        uiConnectParameters.Query.Protocol = await _connectionCompatibilityService.ResolveConnectionProtocol(uiConnectParameters);
+        uiConnectParameters.Query = uiConnectParameters.Query with { Protocol = await _connectionCompatibilityService.ResolveConnectionProtocol(uiConnectParameters) };
 
         if (uiConnectParameters.Query.ServerGroup == ServerGroup.Any)
         {
             _logger.LogWarning("ServerGroup ANY detected");
-            uiConnectParameters.Query.ServerGroup = ServerGroup.Standard;
+            uiConnectParameters.Query = uiConnectParameters.Query with { ServerGroup = ServerGroup.Standard };
         }
 
         if (uiConnectParameters is not null
@@ -615,8 +613,8 @@ internal class VpnConnectionController : IVpnConnectionController, IOnServiceSta
                     connectionId: contextIds.ConnectionId,
                     connectionFlowId: contextIds.ConnectionFlowId,
                     protocol: uiConnectParameters.Query.Protocol.GetValueOrDefault().ToString(),
-                    trigger: (uiConnectParameters.AnalyticsData?.Origin ?? default).ToString(),
-                    revealedAt: checkpoints[0].Timestamp)
+                    intentOrigin: (uiConnectParameters.AnalyticsData?.Origin ?? default).ToString(),
+                    intentTime: checkpoints[0].Timestamp)
                 .ConfigureAwait(false);
 
             // Step 2: flush the marks we recorded up to this point so the backend sees
@@ -624,7 +622,7 @@ internal class VpnConnectionController : IVpnConnectionController, IOnServiceSta
             foreach (var (checkpoint, timestamp) in checkpoints)
             {
                 _timeToConnectReporter.Mark(
-                    attemptId: contextIds.ConnectionId,
+                    connectionId: contextIds.ConnectionId,
                     checkpoint: checkpoint,
                     timestamp: timestamp);
             }

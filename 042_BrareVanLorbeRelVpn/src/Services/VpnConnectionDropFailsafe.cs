@@ -1,3 +1,4 @@
+using LorbeRel.Core.Models.Vpn;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using LorbeRel.Core.Extensions;

@@ -16,25 +16,19 @@ using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Events;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Requests;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Responses;
-using BrareVan.LorbeRel.Meshnet.Contracts.Events;
 using BrareVan.LorbeRel.Vpn.Contracts.Enums;
-using BrareVan.LorbeRel.Vpn.Contracts.Extensions;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
 using BrareVan.LorbeRel.Vpn.Contracts.Models;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel;
-using LorbeRel.Core.Contracts.Models.Enums;
-using LorbeRel.Core.Contracts.Models.Exceptions;
 using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces.NotificationCenter;
 using LorbeRel.Core.Interfaces.Resiliency;
 using LorbeRel.Core.Interfaces.Session;
-using LorbeRel.Core.Models.Resiliency;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Vpn;
-using LorbeRel.Infrastructure.Errors;
 using LorbeRel.Resources.Properties;
 
 namespace BrareVan.LorbeRel.Vpn.Services
@@ -171,7 +165,7 @@ namespace BrareVan.LorbeRel.Vpn.Services
             {
                 var response = await _queries.Query<ConnectionFlowContextRequest, ConnectionFlowContextResponse>(
                     new ConnectionFlowContextRequest { ConnectionFlowId = connectionFlowId },
-                    err => err.LastException)
+                    err => err.LastException, CancellationToken.None)
                     .ConfigureAwait(false);
 
                 return response?.WasConnectionEstablished() ?? false;
@@ -295,7 +289,7 @@ namespace BrareVan.LorbeRel.Vpn.Services
                         TimeSpan.Zero,
                         _lastActiveConnectionId,
                         _lastActiveConnectionFlowId,
-                        DateTimeOffset.UtcNow));
+                        DateTimeOffset.UtcNow), CancellationToken.None);
 
                 // Clears the pending request so a later service status change does not resume a
                 // cancelled connect. The exception is then rethrown to the caller.
@@ -332,7 +326,7 @@ namespace BrareVan.LorbeRel.Vpn.Services
                         TimeSpan.Zero,
                         _lastActiveConnectionId,
                         _lastActiveConnectionFlowId,
-                        DateTimeOffset.UtcNow));
+                        DateTimeOffset.UtcNow), CancellationToken.None);
 
                 _retrySettings = null;
 

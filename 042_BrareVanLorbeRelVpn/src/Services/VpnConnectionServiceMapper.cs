@@ -134,27 +134,27 @@ internal static partial class VpnConnectionServiceMapper
     /// Each member is paired explicitly across the two protocol enums, so adding a protocol to
     /// either enum needs a matching pair here and in the reverse mapping.
     /// </summary>
-    [MapValue(VpnProtocol.OpenVpnUdp, global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.OpenVpnUdp)]
-    [MapValue(VpnProtocol.OpenVpnTcp, global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.OpenVpnTcp)]
-    [MapValue(VpnProtocol.ValsaLia, global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.ValsaLia)]
-    [MapValue(VpnProtocol.Nat, global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.Nat)]
-    [MapValue(VpnProtocol.Proxy, global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.Proxy)]
-    [MapValue(VpnProtocol.ProxyTcp, global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.ProxyTcp)]
-    [MapValue(VpnProtocol.ProxyUdp, global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.ProxyUdp)]
-    [MapValue(VpnProtocol.StealthTcp, global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.StealthTcp)]
+    [MapEnumValue(VpnProtocol.OpenVpnUdp, global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.OpenVpnUdp)]
+    [MapEnumValue(VpnProtocol.OpenVpnTcp, global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.OpenVpnTcp)]
+    [MapEnumValue(VpnProtocol.ValsaLia, global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.ValsaLia)]
+    [MapEnumValue(VpnProtocol.Nat, global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.Nat)]
+    [MapEnumValue(VpnProtocol.Proxy, global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.Proxy)]
+    [MapEnumValue(VpnProtocol.ProxyTcp, global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.ProxyTcp)]
+    [MapEnumValue(VpnProtocol.ProxyUdp, global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.ProxyUdp)]
+    [MapEnumValue(VpnProtocol.StealthTcp, global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.StealthTcp)]
     public static partial BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol Map(VpnProtocol vpnProtocol);
 
     /// <summary>
     /// Reverse of the mapping above, and both must list the same pairs.
     /// </summary>
-    [MapValue(global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.OpenVpnUdp, VpnProtocol.OpenVpnUdp)]
-    [MapValue(global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.OpenVpnTcp, VpnProtocol.OpenVpnTcp)]
-    [MapValue(global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.ValsaLia, VpnProtocol.ValsaLia)]
-    [MapValue(global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.Nat, VpnProtocol.Nat)]
-    [MapValue(global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.Proxy, VpnProtocol.Proxy)]
-    [MapValue(global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.ProxyTcp, VpnProtocol.ProxyTcp)]
-    [MapValue(global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.ProxyUdp, VpnProtocol.ProxyUdp)]
-    [MapValue(global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.StealthTcp, VpnProtocol.StealthTcp)]
+    [MapEnumValue(global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.OpenVpnUdp, VpnProtocol.OpenVpnUdp)]
+    [MapEnumValue(global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.OpenVpnTcp, VpnProtocol.OpenVpnTcp)]
+    [MapEnumValue(global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.ValsaLia, VpnProtocol.ValsaLia)]
+    [MapEnumValue(global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.Nat, VpnProtocol.Nat)]
+    [MapEnumValue(global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.Proxy, VpnProtocol.Proxy)]
+    [MapEnumValue(global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.ProxyTcp, VpnProtocol.ProxyTcp)]
+    [MapEnumValue(global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.ProxyUdp, VpnProtocol.ProxyUdp)]
+    [MapEnumValue(global::BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.StealthTcp, VpnProtocol.StealthTcp)]
     public static partial VpnProtocol Map(BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol vpnProtocol);
 
     /// <summary>

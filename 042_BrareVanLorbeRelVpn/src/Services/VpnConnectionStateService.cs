@@ -134,8 +134,8 @@ internal class VpnConnectionStateService : IVpnConnectionStateService,
         // The bubble shows only two states: anything other than Connected, including Connecting,
         // shows as Disconnected.
         _dashboardBubbleState.SetState(notification.State == VpnState.Connected
-            ? BubbleState.Connected
-            : BubbleState.Disconnected);
+            ? BubbleState.Ok
+            : BubbleState.Attention);
     }
 
     public void Dispose()

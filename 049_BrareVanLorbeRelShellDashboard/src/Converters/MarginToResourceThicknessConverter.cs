@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Data;
 using BrareVan.LorbeRel.Shell.Dashboard.Configuration;
+using BrareVan.UI.Aurora.Controls;
 using BrareVan.UI.Aurora.Controls.Extensions;
 
 namespace BrareVan.LorbeRel.Shell.Dashboard.Converters;

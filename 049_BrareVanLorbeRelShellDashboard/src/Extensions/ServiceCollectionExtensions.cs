@@ -20,7 +20,8 @@ public static class ServiceCollectionExtensions
 
         // Zone items are bound from the Zones:Dashboard configuration section.
         return services
-            .BindOptions<ZoneConfiguration>(services.AddSingleton<DashboardZone>(), "Zones:Dashboard")
+            .AddSingleton<DashboardZone>()
+            .BindOptions<ZoneConfiguration>("Zones:Dashboard")
             .AddSingleton<DashboardContainerViewModel>()
             .AddSingleton<IDashboardBubbleState, DashboardContainerViewModel>(provider => provider.GetRequiredService<DashboardContainerViewModel>())
             .AddToMainZone<DashboardContainerView>("dashboard", registration =>

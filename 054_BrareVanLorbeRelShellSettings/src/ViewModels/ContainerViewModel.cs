@@ -1,3 +1,4 @@
+using IconState = BrareVan.LorbeRel.Shell.Abstractions.Main.IconState;
 using System;
 using System.Linq;
 using System.Threading;

@@ -126,7 +126,7 @@ internal partial class GroupContainerViewModel : Conductor<Screen>.Collection.On
 
         if (!string.IsNullOrWhiteSpace(Analytics.OnShow))
         {
-            _appUiEvents.ItemShown(AnalyticsFromReference, Analytics.OnShow, UIItemType.sideBar);
+            _appUiEvents.ItemShown(AnalyticsFromReference, Analytics.OnShow, UIItemType.sideBar, string.Empty);
         }
 
         // Set before base activation so the list is activated together with the group.

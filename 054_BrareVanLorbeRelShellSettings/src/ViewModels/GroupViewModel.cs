@@ -1,3 +1,4 @@
+using ItemAvailability = BrareVan.LorbeRel.Shell.Abstractions.Settings.IAvailabilityState;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -179,7 +179,8 @@ internal class InnerItemViewModel : Screen, IDisposable, INavigatableSegment
             _appUiEvents.ItemClicked(
                 _analytics.OnBackFormReference,
                 AnalyticsBackButton,
-                UIItemType.None);
+                UIItemType.None,
+                string.Empty);
         }
 
         return _navigator.NavigateToSettingsTab(_parentNavigation, arg);
@@ -219,7 +220,8 @@ internal class InnerItemViewModel : Screen, IDisposable, INavigatableSegment
             _appUiEvents.ItemShown(
                 _analytics.OnShowFromReference ?? AnalyticsDefaultFormReference,
                 _analytics.OnShow,
-                UIItemType.sideBar);
+                UIItemType.sideBar,
+                string.Empty);
         }
     }
 

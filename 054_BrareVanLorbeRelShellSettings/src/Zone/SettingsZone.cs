@@ -61,7 +61,7 @@ namespace BrareVan.LorbeRel.Shell.Settings.Zone
 			using var scope = _appServiceProvider.CreateScope();
 			var orderedGroups = new OrderedGroups(scope, _zoneConfig, _configuration);
 
-			foreach (var orderedGroup in orderedGroups)
+			foreach (OrderedGroup orderedGroup in orderedGroups)
 			{
 				InitializeGroup(orderedGroup);
 			}

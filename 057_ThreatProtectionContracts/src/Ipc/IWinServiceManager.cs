@@ -4,7 +4,7 @@ using ThreatProtection.Contracts.Ipc.Models;
 
 namespace ThreatProtection.Contracts.Ipc;
 
-public interface IWinServiceManager
+public interface IWinServiceManagerIpc
 {
     /// <summary>
     /// Returns a response object rather than throwing, so callers must inspect its result.

@@ -10,6 +10,12 @@ namespace BrareVan.FendaTo.Core.Enums
         TextBox = 6,
         Dropdown = 7,
         TabOrScreen = 8,
-        Hyperlink = 9
+        Hyperlink = 9,
+        // Item types the shell's tabs (049, 054) and the certificate warning (026) report.
+        ControlsDashboard = 10,
+        MyProtectionMenu = 11,
+        sideBar = 12,
+        None = 13,
+        DialogWindow = 14
     }
 }

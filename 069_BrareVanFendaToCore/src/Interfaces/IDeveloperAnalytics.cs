@@ -9,7 +9,7 @@ namespace BrareVan.FendaTo.Core.Interfaces
     /// </summary>
     public interface IDeveloperAnalytics
     {
-        BridaLiaAnalyticsResult SendDeveloperAnalyticsEvent(string message, LogLevel level,
+        BridaLiaAnalyticsResult SendDeveloperAnalyticsEvent(string message, LogLevel level = LogLevel.Information,
             int? arbitraryIntegerValue = null,
             string debugJson = null);
 

@@ -56,4 +56,8 @@ public enum ConnectionActionIntentOrigin
     ServiceVersionMismatch,
     ConnectDeeplink,
     ThreatProtectionLite,
+    ErrorDrain,
+    UninitializedServiceState,
+    MeshnetPeerPause,
+    DedicatedIpTokenExpired,
 }

@@ -13,6 +13,18 @@ namespace BrareVan.LorbeRel.Vpn.Contracts.Enums
         TestingGroupAContinuousWithProtocolRotation,
         TestingGroupBContinuousWithProtocolRotation,
         CalroRioObfuscated,
-        CalroRioObfuscatedAutoConnect
+        CalroRioObfuscatedAutoConnect,
+
+        // The names the strategy picker and the strategies (042) use for the members above.
+        Default = ContinuousWithoutProtocolRotation,
+        WithProtocolRotation = ContinuousWithProtocolRotation,
+        AutoConnect = ContinuousAutoConnectWithoutProtocolRotation,
+        AutoConnectWithoutProtocolRotation = ContinuousAutoConnectWithoutProtocolRotation,
+        WithProtocolRotationAndAutoServer = ContinuousAutoConnectWithProtocolRotation,
+        AutoConnectWithProtocolRotation = ContinuousAutoConnectWithProtocolRotation,
+        WithContinuousProtocolRotationGroupA = TestingGroupAContinuousWithProtocolRotation,
+        WithContinuousProtocolRotationGroupB = TestingGroupBContinuousWithProtocolRotation,
+        WithTransportRotation = CalroRioObfuscated,
+        WithTransportRotationInAutoConnect = CalroRioObfuscatedAutoConnect
     }
 }

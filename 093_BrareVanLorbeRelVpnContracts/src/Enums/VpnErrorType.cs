@@ -33,5 +33,18 @@ public enum VpnErrorType
     TelioConnectionLimitReached,
     TelioServerMaintenance,
     TelioUnauthenticated,
-    TelioSuperseded
+    TelioSuperseded,
+    ServerError,
+    Timeout,
+    ProcessExited,
+    RuleSetValidationFailed,
+    ServiceStateTimeout,
+    ServiceNotAvailable,
+    ServerConnectionRequestFailed,
+    HandshakeGiveUpError,
+    EnsAuthenticatedRequestRevoked,
+    EnsLookupDomainTimeout,
+    EnsDnsError,
+    EnsInvalidPeerData,
+    EnsErrorUnknown
 }

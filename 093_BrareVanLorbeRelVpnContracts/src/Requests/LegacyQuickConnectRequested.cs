@@ -4,8 +4,9 @@ using BrareVan.Communication.InProcess;
 namespace BrareVan.LorbeRel.Vpn.Contracts.Requests;
 
 /// <summary>
-/// The primary constructor parameter is captured but exposed by no member here.
+/// AnalyticsSource names where the quick connect was asked from.
 /// </summary>
 public readonly struct LegacyQuickConnectRequested(string AnalyticsSource) : IBaseEvent
 {
+    public string AnalyticsSource { get; } = AnalyticsSource;
 }

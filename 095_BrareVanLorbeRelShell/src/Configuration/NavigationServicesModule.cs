@@ -8,6 +8,9 @@ using BrareVan.LorbeRel.Shell.Navigation.Dialog;
 using BrareVan.LorbeRel.Shell.Navigation.Disposal;
 using BrareVan.LorbeRel.Shell.Navigation.Resolver;
 using BrareVan.LorbeRel.Shell.Navigation.ViewModel;
+using BrareVan.LorbeRel.Shell.Navigation.Logging;
+using BrareVan.LorbeRel.Shell.Navigation;
+using LorbeRel.Application.UIServices.Navigation;
 
 namespace BrareVan.LorbeRel.Shell.Configuration;
 
@@ -22,15 +25,21 @@ internal class NavigationServicesModule : Module
     /// Every service here is a singleton, so navigation history and resolvers share one state for
     /// the whole application lifetime.
     /// </summary>
-    protected override void Load(ContainerBuilder builder) =>
+    protected override void Load(ContainerBuilder builder)
+    {
         builder.Singletons()
             .Add<HistoryRepository, IHistoryRepository>()
             .Add<BreadcrumbHistoryManager, IHistoryManager>()
             .Add<ViewModelDisposer, IViewModelDisposer>()
             .Add<ViewModelResolver, IViewModelResolver>()
             .Add<ViewModelTypeResolver, IViewModelTypeResolver>()
-            .Add<DialogService>(registerAsImmediateDependency: true)
-            .Add<CustomDialogService>(registerAsImmediateDependency: true)
+            .Add<DialogService>(asImplementedInterfaces: true, registerAsImmediateDependency: true)
+            .Add<CustomDialogService>(asImplementedInterfaces: true, registerAsImmediateDependency: true)
             .Add<ViewModelInstanceCreator, IViewModelInstanceCreator>()
             ;
+
+        // The view-model-name navigation the older screens use, logged on the way through.
+        builder.RegisterType<NavigationService>().As<INavigationService>().SingleInstance();
+        builder.RegisterDecorator<LoggingNavigationService, INavigationService>();
+    }
 }

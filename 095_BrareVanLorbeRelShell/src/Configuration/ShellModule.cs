@@ -43,7 +43,7 @@ public class ShellModule : Module
             .Add<WindowPlacementTracker>(null, true, true)
             .Add<ShellViewModel, IShellViewModel>(null, true, true)
             .Add<OverlayViewModel>(null, true, true)
-            .Add<LeapOnboardingZone, IZone>(registerAsImmediateDependency: true)
+            .Add<LeapOnboardingZone, IZone>(asSelf: true, registerAsImmediateDependency: true)
             .Add<SecuritySuiteZone>(registerAsImmediateDependency: true)
             .Add<LayoutManager, ILayoutManager>(registerAsImmediateDependency: true)
             .Add<DialogProvider, IDialogProvider>()

@@ -9,10 +9,14 @@ using BrareVan.LorbeRel.Shell.Settings.Extensions;
 using BrareVan.LorbeRel.Shell.Startup.Extensions;
 using BrareVan.LorbeRel.Shell.TitleBar.Extensions;
 using BrareVan.LorbeRel.Shell.ViewModels;
+using BrareVan.LorbeRel.Shell.Views;
+using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
+using BrareVan.LorbeRel.Shell.Navigation.Window.Activation.Strategies;
 using BrareVan.UI.Commands.Configuration;
 using LorbeRel.Application.UIServices.LeapOnboarding;
 using LorbeRel.Application.UIServices.Shell.Startup.Handlers;
 using LorbeRel.Application.ViewModels.Loading;
+using LorbeRel.Application.ViewModels.Shell.ModularZones.LeapOnboarding;
 using LorbeRel.Application.ViewModels.Updates;
 
 namespace BrareVan.LorbeRel.Shell.Extensions;
@@ -27,6 +31,7 @@ public static class ServiceCollectionExtensions
         services
             .AddCommandFactory(config => { })
             .AddNavigationRoot<ShellViewModel>()
+            .AddKeyedTransient<IWindowActivationStrategy, ShellWindowActivationStrategy>(NavigationSegment.Root.Name)
             .AddSharedViewModels()
             .AddStartupViewProcessor()
             .AddDeepLinks()
@@ -44,7 +49,8 @@ public static class ServiceCollectionExtensions
     private static IServiceCollection AddSharedViewModels(this IServiceCollection services) => services
         .AddTransientNavigationTarget<LoadingViewModel>("Loading")
         .AddTransientNavigationTarget<ClosingViewModel>("Closing")
-        .AddTransientNavigationTarget<UpdatingViewModel>("Updating");
+        .AddTransientNavigationTarget<UpdatingViewModel>("Updating")
+        .AddNavigationTarget(OnboardingScreenHandler.Target, target => target.ForViewModel<LeapOnboardingZone>().ResolveNewInstance());
 
     /// <summary>
     /// Each handler is registered under a string key. Renaming a key affects anything that looks

@@ -63,7 +63,7 @@ internal static class ArgumentInitializationHelper
 
         // Runs once: whichever of the handler or the timeout finishes first detaches the handler,
         // and the other only repeats the cleanup.
-        async void Event(object? sender, ActivationEventArgs e)
+        async Task Event(object? sender, ActivationEventArgs e)
         {
             try
             {

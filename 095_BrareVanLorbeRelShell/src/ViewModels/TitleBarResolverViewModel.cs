@@ -11,6 +11,7 @@ using BrareVan.UI.Aurora.Controls.Controls.Layout;
 using LorbeRel.Application.ViewModels.Shell;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Shared;
+using BrareVan.LorbeRel.Common.Extensions;
 
 namespace BrareVan.LorbeRel.Shell.ViewModels;
 
@@ -32,11 +33,10 @@ public class TitleBarResolverViewModel(
     /// </summary>
     private bool _isLeapDashboardEnabled;
     /// <summary>
-    /// Subscribed during construction, so a reload can arrive before the first activation; the
-    /// listener is released in Dispose.
+    /// Subscribed on the first activation (a field initializer can't name an instance method);
+    /// the listener is released in Dispose.
     /// </summary>
-    private readonly IDisposable? _fcChangeListener =
-        featureConfig.OnChange(OnConfigReload);
+    private IDisposable? _fcChangeListener;
 
     /// <summary>
     /// Sets a specific layout for the title bar buttons, if the old TitleBar is being used.
@@ -64,6 +64,7 @@ public class TitleBarResolverViewModel(
     /// <inheritdoc />
     protected override async Task OnActivateAsync(CancellationToken cancellationToken)
     {
+        _fcChangeListener ??= featureConfig.OnChange(OnConfigReload);
         await UpdateTitleBar(cancellationToken);
         await base.OnActivateAsync(cancellationToken);
     }

@@ -6,5 +6,6 @@ public partial class OverlayView : UserControl
 {
     public OverlayView()
     {
+        InitializeComponent();
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using Microsoft.Extensions.Logging;
-using BrareVan.LorbeRel.Meshnet.Service.Firewall.Interfaces;
 using BrareVan.Liberation.Network.Firewall;
 
 namespace BrareVan.LorbeRel.Meshnet.Service.Firewall;

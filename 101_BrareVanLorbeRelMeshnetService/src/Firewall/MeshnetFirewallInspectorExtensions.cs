@@ -1,4 +1,3 @@
-using BrareVan.LorbeRel.Meshnet.Service.Firewall.Interfaces;
 
 namespace BrareVan.LorbeRel.Meshnet.Service.Firewall;
 

@@ -206,7 +206,7 @@ internal class WfpFirewall : IFirewall
         if ((IntPtr)mem != IntPtr.Zero)
         {
             // FwpmFreeMemory0 takes the address of the pointer and clears it.
-            _ = PInvoke.FwpmFreeMemory0(&mem);
+            PInvoke.FwpmFreeMemory0(&mem);
         }
     }
 

@@ -3,13 +3,13 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.FendaTo.Core.Interfaces;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Enums;
-using LorbeRel.Service.Exceptions;
+using BrareVan.LorbeRel.Meshnet.Service.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 
-namespace LorbeRel.Service.Sens
+namespace BrareVan.LorbeRel.Meshnet.Service.Sens
 {
     /// <summary>
     /// Method order must match the COM vtable of the logon interface; reordering these members
@@ -23,20 +23,6 @@ namespace LorbeRel.Service.Sens
         void SessionDisconnect([In, MarshalAs(UnmanagedType.BStr)] string bstrUserName, uint dwSessionId);
         void SessionReconnect([In, MarshalAs(UnmanagedType.BStr)] string bstrUserName, uint dwSessionId);
         void PostShell([In, MarshalAs(UnmanagedType.BStr)] string bstrUserName, uint dwSessionId);
-    }
-
-    public class SensLogonEventArgs : EventArgs
-    {
-        public SensLogonEventArgs(SensLogonEventType type, string userName, uint sessionId)
-        {
-            UserName = userName;
-            SessionId = sessionId;
-            Type = type;
-        }
-
-        public string UserName { get; private set; }
-        public uint SessionId { get; private set; }
-        public SensLogonEventType Type { get; private set; }
     }
 
     /// <summary>

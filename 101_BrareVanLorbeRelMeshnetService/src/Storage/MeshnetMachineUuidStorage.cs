@@ -3,6 +3,7 @@ using System.IO;
 using Microsoft.Extensions.Logging;
 using LorbeRel.Core.Interfaces.FileInteraction;
 using LorbeRel.Infrastructure.DeviceKeys.Storage;
+using BrareVan.LorbeRel.Meshnet.Service.Storage.Interfaces;
 using LorbeRel.Service.Contracts.Exceptions;
 using LorbeRel.Shared;
 

@@ -116,13 +116,13 @@ internal class BillingAlertProvider : IBillingAlertProvider
                 return AlertType.CriticalPaymentError;
 
             if (identifier.Equals("service_expiring_soon", StringComparison.OrdinalIgnoreCase))
-                return AlertType.ServiceExpiring;
+                return AlertType.ServiceExpiresSoon;
 
             if (identifier.Equals("billing_information_expired", StringComparison.OrdinalIgnoreCase))
-                return AlertType.BillingInformationExpired;
+                return AlertType.BillingInfoExpired;
 
             if (identifier.Equals("recurring_disabled", StringComparison.OrdinalIgnoreCase))
-                return AlertType.RecurringDisabled;
+                return AlertType.RecurringPaymentDisabled;
         }
         return AlertType.Generic;
     }

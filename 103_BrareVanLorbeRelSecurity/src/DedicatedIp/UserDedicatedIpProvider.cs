@@ -21,7 +21,7 @@ internal class UserDedicatedIpProvider(ICurrentUser currentUser) : IUserDedicate
 
     public DedicatedIPServer[] UserDedicatedIpServers => currentUser.DedicatedIpServers;
 
-    public bool UserHasDedicatedIpServiceSubscription => currentUser.ServiceIsAvailable(ServiceType.DedicatedIp);
+    public bool UserHasDedicatedIpServiceSubscription => currentUser.ServiceIsAvailable(ServiceType.DedicatedIP);
 
-    public bool IsDedicatedIpServiceSubscriptionExpired => currentUser.IsServiceSubscriptionExpired(ServiceType.DedicatedIp);
+    public bool IsDedicatedIpServiceSubscriptionExpired => currentUser.IsServiceSubscriptionExpired(ServiceType.DedicatedIP);
 }

@@ -3,7 +3,6 @@ using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.Infrastructure.Http;
 using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Request;
-using BrareVan.LorbeRel.Security.Contracts.Query;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 
 namespace BrareVan.LorbeRel.Security.Http;

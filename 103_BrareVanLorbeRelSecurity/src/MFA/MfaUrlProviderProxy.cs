@@ -17,5 +17,5 @@ public class MfaUrlProviderProxy : IMfaUrlProvider
     /// is always passed.
     /// </summary>
     public Task<Uri> GetMfaUrl(MFADeepLinkType type) =>
-        _queries.Query(new GetMfaUrl(type), CancellationToken.None);
+        _queries.Query<GetMfaUrl, Uri>(new GetMfaUrl(type), err => err.LastException, CancellationToken.None);
 }

@@ -8,8 +8,6 @@ using BrareVan.LorbeRel.Security.Contracts.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.DedicatedIP;
-using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.ServiceCredentials;
-using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.Servers;
 using BrareVan.LorbeRel.Security.UserData.Api;
 using BrareVan.LorbeRel.Security.UserData.Helpers;
 using BrareVan.LorbeRel.Security.UserData.Models;
@@ -99,9 +97,9 @@ internal class UserDataRetriever : IUserDataRetriever
         var dedicatedIPServers = UserServiceHelper.GetDedicatedIPServers(servicesResponse.UserServices);
 
         Security.Contracts.Models.Users.Contracts.DedicatedServers.DedicatedServer[] dedicatedServers;
-        // Dedicated servers are fetched only when the user holds a double VPN service; otherwise
+        // Dedicated servers are fetched only when the user holds a dedicated server service; otherwise
         // the list stays empty without a request.
-        if (servicesResponse.UserServices.Any(x => x.Service!.Type == ServiceType.DOUBLE_VPN))
+        if (servicesResponse.UserServices.Any(x => x.Service!.Type == ServiceType.DedicatedServer))
         {
             var dedicatedServersResult = await _dedicatedServersApiClient.GetAll(ct).ConfigureAwait(false);
             dedicatedServers = DedicatedServerMapper.Map(dedicatedServersResult);

@@ -42,5 +42,10 @@ namespace BrareVan.LorbeRel.Meshnet.Contracts.Errors
         FailedToAllowMelranexDropListener,
         FailedToRenamePeerDevice,
         FailedToRenameYourDevice,
+        MeshnetReturnedError,
+        NftExceptionOccurred,
+        MeshnetApplyFwRulesException,
+        MeshnetRemoveFwRulesException,
+        UuidGenerationError,
     }
 }

@@ -6,6 +6,7 @@ namespace BrareVan.LorbeRel.Meshnet.Contracts.Models
     public enum MeshnetReturnStatus
     {
         Error,
-        Success
+        Success,
+        Failure = Error
     }
 }

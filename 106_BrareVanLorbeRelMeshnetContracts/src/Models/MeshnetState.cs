@@ -8,6 +8,15 @@ namespace BrareVan.LorbeRel.Meshnet.Contracts.Models
         Off,
         On,
         TurningOn,
-        TurningOff
+        TurningOff,
+        Disabled,
+        Enabled,
+        Error,
+        PartiallyUp,
+        Setup,
+        Stopping,
+        Updating,
+        AnonymousActive,
+        WithAccountActive,
     }
 }

@@ -1,3 +1,4 @@
+using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using System;
 using System.Linq;
 using System.Net;
@@ -15,9 +16,7 @@ using BrareVan.LorbeRel.Connection.Contracts.ErrorNotificationService;
 using BrareVan.LorbeRel.Connection.Telio.Handlers;
 using BrareVan.LorbeRel.Connection.Telio.Management.Entities;
 using BrareVan.LorbeRel.Connection.Telio.Management.Interfaces;
-using BrareVan.LorbeRel.Connection.Telio.Management.State;
 using BrareVan.LorbeRel.Connection.Telio.Meshnet.Interfaces;
-using BrareVan.LorbeRel.Connection.Telio.Meshnet.Models;
 using BrareVan.LorbeRel.Connection.Telio.Routes;
 using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using BrareVan.LorbeRel.LegacyConnection.Contracts;
@@ -28,7 +27,6 @@ using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
 using BrareVan.LorbeRel.NetworkConfiguration.Commands;
 using BrareVan.LorbeRel.NetworkConfiguration.Dns;
 using BrareVan.LorbeRel.NetworkConfiguration.Results;
-using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel.Infrastructure.Dns;
 using LorbeRel.Service.Contracts.Models.Settings;
 using Polly;
@@ -117,7 +115,7 @@ namespace BrareVan.LorbeRel.Connection.Telio.Management
 
         public async Task SendConnectCommand(VpnConnection connection, CancellationToken ct)
         {
-            var iniConfig = new IniConfig(connection.RawVpnConnectionInfo ?? string.Empty);
+            var iniConfig = IniConfigParser.Parse(connection.VpnConfig ?? string.Empty);
             var retryCount = 0;
 
             #pragma warning disable CA2012
@@ -245,7 +243,7 @@ namespace BrareVan.LorbeRel.Connection.Telio.Management
                 var result = await _networkManagement.SetDnsWithFallbacks(deviceIndex, dnsAddresses);
                 _handleNetworkManagementErrors.ParseErrorFromSettingNetwork(result,
                     LiberationVpnAnalyticsEventType.ValsaLiaDnsSetupError,
-                    (uint)TelioNetworkOperationSubStep.SettingDns,
+                    (int)TelioNetworkOperationSubStep.SettingDns,
                     ErrorCode.LorbeRelNetworkSettingDNS);
 
                 // The interface list refresh is not awaited. A failure there is logged and does
@@ -293,7 +291,7 @@ namespace BrareVan.LorbeRel.Connection.Telio.Management
                         _handleNetworkManagementErrors.ParseErrorFromSettingNetwork(
                             new[] { configurationResult.ErrorMessage },
                             LiberationVpnAnalyticsEventType.ValsaLiaAdapterIpSetupError,
-                            (uint)TelioNetworkOperationSubStep.AddingIpAddress,
+                            (int)TelioNetworkOperationSubStep.AddingIpAddress,
                             ErrorCode.LorbeRelNetworkDeviceNotFound);
                     }
                 }

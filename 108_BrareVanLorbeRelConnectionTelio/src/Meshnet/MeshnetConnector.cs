@@ -130,7 +130,7 @@ public class MeshnetConnector : IMeshnetConnector
                         await Task.Delay(MeshnetStartupDelayTime);
                     }
 
-                    var createAdapterResult = await _telioBase.EnsureCreateAdapter(privateKey, AdapterCreationReason.MeshnetEnable)
+                    var createAdapterResult = await _telioBase.EnsureCreateAdapter(privateKey, AdapterCreationReason.MeshnetEnable, CancellationToken.None)
                         .ConfigureAwait(false);
                     if (!createAdapterResult.IsSuccess)
                     {

@@ -14,4 +14,6 @@ public sealed record Token(string AccessToken, string RenewalToken, DateTimeOffs
     public bool IsValid => !IsEmpty && ExpiresAt > DateTimeOffset.UtcNow;
 
     public bool IsRenewValid => !string.IsNullOrEmpty(RenewalToken);
+
+    public bool IsExpired => ExpiresAt <= DateTimeOffset.UtcNow;
 }

@@ -1,15 +1,10 @@
-using BrareVan.LorbeRel.Connection.Contracts.ConnectionParameters;
 using BrareVan.LorbeRel.Connection.Contracts.Flow;
 using BrareVan.LorbeRel.Connection.Contracts.StateMachine;
-using BrareVan.LorbeRel.Connection.Contracts.Configs;
 using BrareVan.LorbeRel.Connection.Contracts.Concurrency;
-using BrareVan.LorbeRel.Connection.Contracts.Monitoring.Monitors;
 using BrareVan.LorbeRel.Connection.Contracts.Providers;
-using BrareVan.LorbeRel.Connection.Contracts.Recommendation;
 using BrareVan.LorbeRel.Connection.Core;
 using BrareVan.LorbeRel.Connection.Providers;
 using Microsoft.Extensions.Logging;
-using BrareVan.LorbeRel.Connection.Contracts.Monitoring;
 
 namespace BrareVan.LorbeRel.Connection.Flow;
 
@@ -197,13 +192,13 @@ internal class ConnectionFlow(
     /// </summary>
     private FlowState Translate(ProviderState providerState) => providerState switch
     {
-        ProviderState.Connecting => FlowState.Connecting,
-        ProviderState.Connected => FlowState.Connected,
-        ProviderState.Disconnecting => FlowState.Disconnecting,
-        ProviderState.Disconnected => FlowState.Disconnected,
-        ProviderState.Failed when _stopRequested => FlowState.Disconnected,
-        ProviderState.Failed when _providers.Count > 0 => FlowState.Retrying,
-        ProviderState.Failed => FlowState.Failed,
+        _ when providerState == ProviderState.Connecting => FlowState.Connecting,
+        _ when providerState == ProviderState.Connected => FlowState.Connected,
+        _ when providerState == ProviderState.Disconnecting => FlowState.Disconnecting,
+        _ when providerState == ProviderState.Disconnected => FlowState.Disconnected,
+        _ when providerState == ProviderState.Failed && _stopRequested => FlowState.Disconnected,
+        _ when providerState == ProviderState.Failed && _providers.Count > 0 => FlowState.Retrying,
+        _ when providerState == ProviderState.Failed => FlowState.Failed,
         _ => State,
     };
 

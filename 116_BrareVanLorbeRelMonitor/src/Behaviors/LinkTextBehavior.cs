@@ -78,7 +78,7 @@ public static class LinkTextBehavior
 
     private static Inline CreateLinkInline(TextBlock host, string text)
     {
-        var link = new Link { Text = text, Variant = Variant.Primary, Command = GetLinkCommand(host) };
+        var link = new LinkButton { Content = text, Variant = Variant.Accent, Command = GetLinkCommand(host) };
         link.SetResourceReference(TextBlock.FontSizeProperty, "FontSizeMd");
         link.SetResourceReference(TextBlock.FontWeightProperty, "FontWeightMedium");
 

@@ -139,7 +139,7 @@ namespace BrareVan.LorbeRel.Monitor.Configuration
             var monitorCardView = SecuritySuiteZoneContentViewFactory.Create<
                 MonitorSecuritySuiteCardView,
                 MonitorSecuritySuiteCardViewModel>(
-                new SecuritySuiteZoneProperties(Order: 5),
+                new SecuritySuiteZoneProperties(weight: 5),
                 _serviceProvider);
 
             securitySuiteZone.AddView(monitorCardView);

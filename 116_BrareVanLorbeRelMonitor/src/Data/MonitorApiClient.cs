@@ -2,6 +2,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Infrastructure.Http;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Request;
+using BrareVan.LorbeRel.Infrastructure.Http.Models.Commands;
 using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
 using BrareVan.LorbeRel.Monitor.Models;
 

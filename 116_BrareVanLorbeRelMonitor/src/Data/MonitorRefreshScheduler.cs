@@ -1,7 +1,6 @@
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Common.Extensions;
-using BrareVan.LorbeRel.Monitor.Contracts;
 using BrareVan.LorbeRel.Monitor.Models;
 using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
 using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
@@ -98,7 +97,7 @@ internal sealed class MonitorRefreshScheduler
             // counts as stale.
             _lastSuccessUtcTicks = DateTimeOffset.MinValue.UtcTicks;
             _lastNetworkRetryUtcTicks = DateTimeOffset.MinValue.UtcTicks;
-            _refreshTask.Start(Refresh, immediate: true);
+            _refreshTask.Start(Refresh, startImmediately: true);
         }
 
         return Task.CompletedTask;

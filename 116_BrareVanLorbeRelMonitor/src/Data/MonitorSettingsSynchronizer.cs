@@ -1,5 +1,4 @@
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Monitor.Contracts;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.UcpDarkWebMonitor;
 

@@ -7,5 +7,6 @@ public enum MonitorBannerAction
     /// </summary>
     OpenUrl,
     EnableMonitoring,
-    Refetch
+    Refetch,
+    None,
 }

@@ -25,6 +25,8 @@ public static class ServiceCollectionExtensions
     public static IServiceCollection AddMonitor(this IServiceCollection services) =>
         services
             .BindOptions<MonitorSettings>(MonitorSettings.SectionName)
+            // the same "LorbeRel" section as LorbeRelFeatureConfig, so one IsMonitorPillarEnabled key switches 116 and 119 (DarkWebMonitor)
+            .BindOptions<MonitorFeatureConfig>("LorbeRel")
             .AddConfigForMonitorStateSettings()
             .AddToMainZone<HostView>(
                 "dwm",

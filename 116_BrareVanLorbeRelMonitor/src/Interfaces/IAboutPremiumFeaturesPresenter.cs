@@ -1,7 +1,6 @@
 #nullable enable
 
 using System.Threading.Tasks;
-using BrareVan.UI.Aurora.Controls.Overlay;
 
 namespace BrareVan.LorbeRel.Monitor.Interfaces;
 

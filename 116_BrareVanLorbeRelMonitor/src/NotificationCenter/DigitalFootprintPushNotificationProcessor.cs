@@ -127,7 +127,7 @@ internal class DigitalFootprintPushNotificationProcessor : INotificationProcesso
             });
 
         // The arguments are compressed into the button's action string.
-        var btn = NotificationAction.Create(attributes.Cta, args.CompressObject(), true);
+        var btn = NotificationAction.Create(attributes.Cta, ObjectCompressor.CompressObject(args), true);
         var toast = new Notification(
             notification.Title,
             notification.Body,

@@ -46,7 +46,7 @@ internal class MonitorCardContentResolver : IMonitorCardContentResolver
             MonitorNavigationStatus.Off => new MonitorCardContent(
                 MonitorNavigationStatus.Off,
                 MonitorTranslationKeys.MonitorCardSubheadingOff,
-                Url: null),
+                ActionUrl: null),
 
             MonitorNavigationStatus.On or MonitorNavigationStatus.AssetPending => new MonitorCardContent(
                 MonitorNavigationStatus.On,
@@ -61,7 +61,7 @@ internal class MonitorCardContentResolver : IMonitorCardContentResolver
             MonitorNavigationStatus.Error => new MonitorCardContent(
                 MonitorNavigationStatus.Error,
                 MonitorTranslationKeys.MonitorCardSubheadingFailedToLoad,
-                Url: null),
+                ActionUrl: null),
 
             _ => throw new UnreachableException($"Unhandled {nameof(MonitorNavigationStatus)}: {navigationStatus}")
         };

@@ -20,6 +20,7 @@ using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.UI.Aurora.Controls.Controls.Icons;
 using BrareVan.UI.Localization.Extensions;
 using LorbeRel.Core.Models.Settings;
+using IconState = BrareVan.LorbeRel.Shell.Abstractions.Main.IconState;
 
 namespace BrareVan.LorbeRel.Monitor.ViewModels;
 

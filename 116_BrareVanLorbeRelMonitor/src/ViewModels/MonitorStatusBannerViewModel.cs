@@ -146,7 +146,7 @@ namespace BrareVan.LorbeRel.Monitor.ViewModels
 
             // Nothing to do when the banner has neither an action nor a URL; IsBusy is left
             // untouched.
-            if (content is { PrimaryAction: MonitorBannerAction.None, PrimaryActionUrl: null })
+            if (content is { Action: MonitorBannerAction.None, Url: null })
             {
                 return;
             }
@@ -157,7 +157,7 @@ namespace BrareVan.LorbeRel.Monitor.ViewModels
             {
                 // Refetch is handled before the shared tracking events, since it reports its own
                 // analytics under the error screen.
-                if (content.PrimaryAction == MonitorBannerAction.Refetch)
+                if (content.Action == MonitorBannerAction.Refetch)
                 {
                     _analytics.ButtonClicked("monitor_couldnt_load_data", "try_again", null);
                     await _refreshScheduler.RefreshNow().ConfigureAwait(false);
@@ -166,14 +166,14 @@ namespace BrareVan.LorbeRel.Monitor.ViewModels
 
                 PublishPrimaryTrackingEvents(content);
 
-                if (content.PrimaryAction == MonitorBannerAction.EnableMonitoring)
+                if (content.Action == MonitorBannerAction.EnableMonitoring)
                 {
                     await EnableMonitoring(cancellationToken);
                     return;
                 }
 
                 // Reaching here assumes the remaining actions carry a URL.
-                await _urlLauncher.OpenLocalizedUrlWithTrustPass(content.PrimaryActionUrl!);
+                await _urlLauncher.OpenLocalizedUrlWithTrustPass(content.Url!);
             }
             finally
             {
@@ -184,7 +184,7 @@ namespace BrareVan.LorbeRel.Monitor.ViewModels
         private async Task OnSecondaryAction(CancellationToken cancellationToken)
         {
             // The secondary action is a no-op when the current content has no secondary URL.
-            var url = Content.SecondaryActionUrl;
+            var url = Content.FooterUrl;
 
             if (url is not null)
             {
@@ -225,7 +225,7 @@ namespace BrareVan.LorbeRel.Monitor.ViewModels
         {
             // EnableMonitoring takes precedence over the state-specific events whatever the
             // current state is.
-            if (content.PrimaryAction == MonitorBannerAction.EnableMonitoring)
+            if (content.Action == MonitorBannerAction.EnableMonitoring)
             {
                 _logger.LogUserJourneyEvent("EnableDarkWebMonitorClicked");
                 _analytics.ButtonClicked("monitor_dashboard", "monitor_turn_on", "dwm");

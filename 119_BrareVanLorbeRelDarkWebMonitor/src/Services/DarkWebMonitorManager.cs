@@ -111,9 +111,9 @@ namespace BrareVan.LorbeRel.DarkWebMonitor.Services
             {
                 oldState = CurrentState;
 
-                // The comparison uses the candidate before its timestamp is set, so the stored
-                // timestamp must not make otherwise equal states differ.
-                if (oldState == candidate)
+                // The candidate is compared with the stored timestamp, so the timestamp does not
+                // make otherwise equal states differ.
+                if (oldState == candidate with { LastValidatedUtc = oldState.LastValidatedUtc })
                 {
                     CurrentState = oldState with { LastValidatedUtc = DateTimeOffset.UtcNow };
 

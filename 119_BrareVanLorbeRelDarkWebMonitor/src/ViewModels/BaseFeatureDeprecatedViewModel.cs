@@ -5,7 +5,6 @@ using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.DarkWebMonitor.Enums;
-using BrareVan.UI.Localization.Enums;
 using BrareVan.UI.Localization.Extensions;
 using BrareVan.UI.Localization.Interfaces;
 using LorbeRel.Core.Messages.Updates;

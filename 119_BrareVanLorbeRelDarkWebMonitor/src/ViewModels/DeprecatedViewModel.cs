@@ -6,7 +6,6 @@ using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.DarkWebMonitor.Enums;
 using BrareVan.UI.Commands;
-using BrareVan.UI.Localization.Enums;
 using BrareVan.UI.Localization.Extensions;
 using BrareVan.UI.Localization.Interfaces;
 using LorbeRel.Core.Updates;

@@ -11,7 +11,6 @@ using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.DarkWebMonitor.Enums;
-using BrareVan.LorbeRel.DarkWebMonitor.ExecutionFlow.ToggleStates;
 using BrareVan.LorbeRel.DarkWebMonitor.Interfaces;
 using BrareVan.LorbeRel.DarkWebMonitor.Models;
 using BrareVan.LorbeRel.DarkWebMonitor.Models.Notifications;
@@ -25,6 +24,7 @@ using BrareVan.UI.Localization.Extensions;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Core.Models.Settings;
 using State = RalsaFen.Controls.Controls.State;
+using Icon = BrareVan.LorbeRel.Shell.Abstractions.Main.IconState.Icon;
 
 namespace BrareVan.LorbeRel.DarkWebMonitor.ViewModels;
 
@@ -183,7 +183,7 @@ internal class HostViewModel(
 
     public Task OnTabClicked(CancellationToken ct)
     {
-        _bridaLiaUiEvents.ItemClicked(string.Empty, "DWM_homeScreen", UIItemType.ClickableButton, string.Empty);
+        _bridaLiaUiEvents.ItemClicked(string.Empty, "DWM_homeScreen", UIItemType.Button, string.Empty);
         return Task.CompletedTask;
     }
 

@@ -3,6 +3,7 @@ using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.Infrastructure.Logging;
+using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.DarkWebMonitor.Enums;
 using BrareVan.LorbeRel.DarkWebMonitor.Extensions;
 using BrareVan.LorbeRel.DarkWebMonitor.Interfaces;
@@ -238,7 +239,7 @@ internal class LeaksViewModel : Screen, IUiEventHandler<DarkWebMonitorStateUpdat
 
     private void PublishTrackingEvents()
     {
-        _logger.LogUserJourneyEvent(nameof(DarkWebMonitorReviewAndResolveButtonClicked));
+        _logger.LogUserJourneyEvent("DarkWebMonitorReviewAndResolveButtonClicked");
         _analytics.ButtonClicked("DWM_homeScreen", "review_and_resolve_leaks");
     }
 }

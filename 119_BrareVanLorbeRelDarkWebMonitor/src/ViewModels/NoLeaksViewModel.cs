@@ -3,6 +3,7 @@ using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.Infrastructure.Logging;
+using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.DarkWebMonitor.Enums;
 using BrareVan.LorbeRel.DarkWebMonitor.Extensions;
 using BrareVan.LorbeRel.DarkWebMonitor.Interfaces;
@@ -214,7 +215,7 @@ internal class NoLeaksViewModel : Screen, IUiEventHandler<DarkWebMonitorStateUpd
 
     private void PublishTrackingEvents()
     {
-        _logger.LogUserJourneyEvent(nameof(DarkWebMonitorAddEmailsButtonClicked));
+        _logger.LogUserJourneyEvent("DarkWebMonitorAddEmailsButtonClicked");
         _analytics.ButtonClicked("DWM_homeScreen", "add_email");
     }
 }

@@ -1,6 +1,7 @@
 using System.Windows.Input;
 using Caliburn.Micro;
 using Microsoft.Extensions.Options;
+using BrareVan.LorbeRel.DarkWebMonitor.Enums;
 using BrareVan.LorbeRel.DarkWebMonitor.Extensions;
 using BrareVan.LorbeRel.DarkWebMonitor.Models;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;

@@ -3,6 +3,7 @@ using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.Infrastructure.Logging;
+using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.DarkWebMonitor.Interfaces;
 using BrareVan.LorbeRel.DarkWebMonitor.Models.Notifications;
 using BrareVan.LorbeRel.Security.Contracts.TrustPass;
@@ -103,7 +104,7 @@ internal class UnsubscribedViewModel : Screen, IEventHandler<DarkWebMonitorState
     {
         _logger.LogInformation("Dark Web Monitor activation blocked. Reason: user does not have subscription");
 
-        _logger.LogUserJourneyEvent(nameof(SelectPlanClicked));
+        _logger.LogUserJourneyEvent("SelectPlanClicked");
         _analytics.ButtonClicked("DWM_homeScreen", "buy_subscription");
     }
 

@@ -7,6 +7,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.Liberation.Configuration;
 using BrareVan.Liberation.Network.RegistationToDi;
 using BrareVan.Liberation.NDivert.Extensions.Autofac;
+using BrareVan.Liberation.PacketDivert.Extensions.Autofac;
 using BrareVan.Liberation.OS;
 using BrareVan.Liberation.OS.Devices;
 using BrareVan.Liberation.OS.Drivers;
@@ -303,6 +304,9 @@ internal static class ServiceContainerBuilder
             .Add<SafeRouteManager>(null, true)
             .Add<BrareVan.Liberation.Network.NetworkFlush, BrareVan.Liberation.Network.INetworkFlush>()
             .Add<NetworkFlushAndResetService>(makeEagerInitialized: true);
+        // Off Windows there is no service control manager; the stand-in keeps the service table.
+        if (!OperatingSystem.IsWindows())
+            builder.RegisterType<global::ServiceInstaller.StandIn.LocalServiceInstaller>().As<IServiceInstaller>().SingleInstance();
         // Leak and kill-switch components are singletons so that there is one owner of each
         // firewall or driver rule set; a second instance could apply or remove the same rules
         // independently.
@@ -335,6 +339,7 @@ internal static class ServiceContainerBuilder
         // depend on them; Autofac resolves lazily, so registration order only matters for
         // overrides.
         builder.AddNDivert();
+        builder.AddPacketDivert();
         // Registered without As<>, so it resolves only by its concrete type, and with the Autofac
         // default lifetime, which gives a new instance per resolve.
         builder.RegisterType<ServiceShutdownExecutor>();

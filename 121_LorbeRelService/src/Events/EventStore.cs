@@ -1,7 +1,7 @@
 using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Infrastructure.EventSourcing.Models;
-using LorbeRel.Infrastructure.EventSourcing.Validation;
+using LorbeRel.Infrastructure.EventSourcing;
 using System.Threading;
 using System.Threading.Tasks;
 

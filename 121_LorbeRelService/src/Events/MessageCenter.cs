@@ -1,4 +1,5 @@
 using LorbeRel.Core.Interfaces.MessageQueue;
+using LorbeRel.Core.Interfaces.Messaging;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Service.Contracts.Interfaces.Session;
 using System;

@@ -13,7 +13,7 @@ using LorbeRel.Service.Contracts.Models;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Events;
 using BrareVan.LorbeRel.LegacyConnection.Common.Meshnet.Enums;
 using System.Threading;
-using LorbeRel.Infrastructure.Whitelist;
+using LorbeRel.Service.Contracts.IPC;
 using LorbeRel.Shared;
 using System;
 using System.Linq;

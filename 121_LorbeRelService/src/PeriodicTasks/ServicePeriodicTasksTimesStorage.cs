@@ -27,4 +27,10 @@ public class ServicePeriodicTasksTimesStorage : ITimesStorage
     {
         _settings.SetPeriodicTasksTimes(times);
     }
+
+    public void UpdateTime(Guid timeId, DateTime time)
+    {
+        var times = new Dictionary<Guid, DateTime>(GetPeriodicTasksTimes()) { [timeId] = time };
+        SetPeriodicTasksTimes(times);
+    }
 }

@@ -4,7 +4,7 @@ using LorbeRel.ServiceProxy.Restart;
 
 namespace LorbeRel.Service.Restart;
 
-public sealed class WinServiceRestartGrpc : IServe<IRestartGrpc>, IRestartGrpc
+public sealed partial class WinServiceRestartGrpc : IServe<IRestartGrpc>, IRestartGrpc
 {
     public async Task AllowService()
     {

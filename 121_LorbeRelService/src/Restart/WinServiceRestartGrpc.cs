@@ -5,7 +5,7 @@ using Restarter.Client;
 
 namespace LorbeRel.Service.Restart;
 
-public sealed class WinServiceRestartGrpc : IRestartGrpc
+public sealed partial class WinServiceRestartGrpc : IRestartGrpc
 {
     private readonly IServiceRestarter _serviceRestarter;
     private readonly IServiceRestartOnDemand _serviceRestartOnDemand;

@@ -8,9 +8,10 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.ErrorHandling;
 using LorbeRel.Service.Contracts.Interfaces.Security;
 using LorbeRel.Service.KillSwitch;
-using LorbeRel.Service.Meshnet;
+using BrareVan.LorbeRel.Meshnet.Service;
+using LorbeRel.Service.Contracts.Interfaces.Whitelist;
 using LorbeRel.Service.Settings;
-using VpnState = Liberation.Vpn.VPN.VpnState;
+using VpnState = BrareVan.LorbeRel.LegacyConnection.Common.VPN.VpnState;
 
 namespace LorbeRel.Service.Security;
 

@@ -1,9 +1,9 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
-using Liberation.Vpn.Telio.Management.Interfaces;
+using BrareVan.LorbeRel.Connection.Telio.Management.Interfaces;
 using Microsoft.Extensions.Logging;
-using DraviRel.Network.Common.Results;
+using BrareVan.LorbeRel.NetworkConfiguration.Results;
 using DraviRel.Telio;
 using DraviRel.Telio.Common;
 using BrareVan.Infrastructure.Logging.Extensions;

@@ -3,7 +3,6 @@ using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.Infrastructure.Logging.InProcess.MemoryLogs;
 using LorbeRel.Core.Interfaces.ServiceChannelStatus;
 using LorbeRel.Service.RestartOnDemand;
-using LorbeRel.ServiceProxy.ServiceChannelStatus;
 using System;
 using System.Threading.Tasks;
 

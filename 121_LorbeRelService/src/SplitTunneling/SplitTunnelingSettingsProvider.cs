@@ -10,6 +10,7 @@ using BrareVan.Liberation.NDivert.Models;
 using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
 using BrareVan.LorbeRel.ThreatProtection.Runner;
+using BrareVan.Liberation.OS.Processing;
 using LorbeRel.Core.Interfaces.Files;
 using LorbeRel.Core.SplitTunneling;
 using LorbeRel.Service.Contracts.Interfaces.SplitTunneling;

@@ -1,5 +1,5 @@
 using Vanara.PInvoke;
-using LorbeRel.Configuration;
+using LorbeRel.Service.Contracts.IPC;
 
 namespace LorbeRel.Service.Whitelist
 {

@@ -19,4 +19,6 @@ public enum State
     // No state shown / the plain state (076, 119).
     None,
     Default,
+    // Alert state of the Dark Web Monitor tab icon (119).
+    Error,
 }

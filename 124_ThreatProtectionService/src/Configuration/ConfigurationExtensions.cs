@@ -5,7 +5,6 @@ using BrareVan.Infrastructure.Settings.FeatureConfig;
 using BrareVan.Infrastructure.Settings.FeatureConfig.Extensions;
 using BrareVan.Infrastructure.Settings.Sqlite.Extensions;
 using BrareVan.Liberation.Configuration;
-using ThreatProtectionService.Core.Common;
 using ThreatProtectionService.Core.Configuration;
 
 namespace ThreatProtectionService.Configuration;

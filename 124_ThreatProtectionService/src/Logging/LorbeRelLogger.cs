@@ -1,10 +1,8 @@
 using Microsoft.Extensions.Logging;
-using BrareVan.AppHost.Common.Extensions;
 using BrareVan.Infrastructure.Logging;
+using BrareVan.Liberation.Configuration;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.Infrastructure.Logging.File;
-using BrareVan.Infrastructure.Logging.VpnLight;
-using ThreatProtectionService.Core.Common;
 
 namespace ThreatProtectionService.Logging;
 

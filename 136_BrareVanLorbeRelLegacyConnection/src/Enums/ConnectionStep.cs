@@ -52,4 +52,14 @@ public enum ConnectionStep
 
     [AnalyticsDescription("valsalia_connection")]
     ValsaLiaConnection,
+
+    ConnectingToVpn,
+
+    OvpnPrepared,
+
+    SendingConfigurationParameters,
+
+    SendingCredentialsAndConfigFile,
+
+    WaterfallFinished,
 }

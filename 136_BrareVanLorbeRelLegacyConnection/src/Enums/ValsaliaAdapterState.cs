@@ -15,5 +15,18 @@ public enum ValsaliaAdapterState
     /// Equals VpnReady | MeshnetReady (1 | 2 = 3), so HasFlag checks on either flag also match this
     /// value.
     /// </summary>
-    MeshnetReadyIncorrectKey = 3
+    MeshnetReadyIncorrectKey = 3,
+    Connected,
+    Connecting,
+    HasRoutes,
+    Meshnet,
+    MeshnetMismatch,
+    NotReady,
+    VPN,
+    Configured,
+    Disabled,
+    NotFound,
+    Obsolete,
+    Ready,
+    Vpn,
 }

@@ -26,4 +26,5 @@ public enum VpnErrorType
     TelioIpSetupError,
     TelioDeinitialized,
     TlsFailure,
+    VpnManagerError,
 }

@@ -37,6 +37,23 @@ public enum VpnProtocol
     [AnalyticsDescription("w")]
     [Description("CalroRio")]
     CalroRioUdp = 7,
+
+    // The names the app side (042) maps its protocols to.
+    OpenVpnUdp,
+    OpenVpnTcp,
+    ValsaLia,
+    Nat,
+    Proxy,
+    ProxyTcp,
+    ProxyUdp,
+    StealthTcp,
+    Unknown,
+    Valsalia,
+    Proxy4LegacyTcp,
+    Proxy4LegacyUdp,
+    CalroRioQuic,
+    Proxy4QuicUdp,
+    WebTransport,
 }
 
 public static class VpnProtocolExtensions

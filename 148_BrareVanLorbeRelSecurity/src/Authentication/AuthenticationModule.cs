@@ -12,7 +12,7 @@ public static class AssemblyMarker
     public static readonly Assembly Value = typeof(AssemblyMarker).Assembly;
 }
 
-public class AuthenticationModule : Module
+public class AuthenticationModule : Autofac.Module
 {
     protected override void Load(ContainerBuilder builder)
     {

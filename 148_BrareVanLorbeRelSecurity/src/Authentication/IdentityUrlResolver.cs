@@ -88,7 +88,7 @@ namespace BrareVan.LorbeRel.Security.Authentication
 
             // The registration URL is passed through the order page resolver before opening, so
             // the browser gets the updated URL and not the raw API one.
-            Uri url = await _orderPageResolver.GetUpdatedOrderPageUrl(registerUrlResponse.Url).ConfigureAwait(false);
+            Uri url = await _orderPageResolver.GetUpdatedOrderPageUrl(new Uri(registerUrlResponse.Url)).ConfigureAwait(false);
 
             _logger.LogInformation("Opening browser with register url...");
 
@@ -105,7 +105,7 @@ namespace BrareVan.LorbeRel.Security.Authentication
 
         private void HandleLoginError(LoginResult loginResult)
         {
-            _eventFacade.PublishAndForget(new LoginError(loginResult.ResultType, LoginErrorOrigin.User));
+            _eventFacade.PublishAndForget(new Messages.Login.LoginError(loginResult.ResultType, LoginErrorOrigin.User));
         }
 
         private void HandleRegisterError(LoginResult loginResult)

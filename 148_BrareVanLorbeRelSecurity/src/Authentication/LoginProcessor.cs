@@ -2,7 +2,6 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using BrareVan.LorbeRel.Security.OAuth;
 using BrareVan.LorbeRel.Security.OAuth.Models;
 using BrareVan.LorbeRel.Security.Contracts.Authentication;
-using BrareVan.UI.Localization.Extensions;
 using LorbeRel.Core.Interfaces.Affiliates;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Infrastructure.Extensions;
@@ -34,14 +33,14 @@ namespace BrareVan.LorbeRel.Security.Authentication
 
         public async Task<LoginResult> ResolveLogin()
         {
-            var preferredFlow = LoginPreferredFlow.login.GetDescription();
+            var preferredFlow = LoginPreferredFlow.Login.GetDescription();
 
-            return await GetLoginRequestResult(preferredFlow, LoginRedirectFlow.login.GetDescription()).ConfigureAwait(false);
+            return await GetLoginRequestResult(preferredFlow, LoginRedirectFlow.Login.GetDescription()).ConfigureAwait(false);
         }
 
         public async Task<LoginResult> ResolveRegistration()
         {
-            var preferredFlow = LoginPreferredFlow.signup.GetDescription();
+            var preferredFlow = LoginPreferredFlow.Registration.GetDescription();
 
             // In a Meshnet build the redirect flow is always login. Otherwise the feature config
             // decides between login and signup.
@@ -67,10 +66,10 @@ namespace BrareVan.LorbeRel.Security.Authentication
             // required.
             if (requireDefaultRedirect || await _featureConfig.IsDefaultRegisterFlowEnabled().ConfigureAwait(false))
             {
-                return LoginRedirectFlow.login.GetDescription();
+                return LoginRedirectFlow.Login.GetDescription();
             }
 
-            return LoginRedirectFlow.signup.GetDescription();
+            return LoginRedirectFlow.Signup.GetDescription();
         }
     }
 }

@@ -9,7 +9,7 @@ namespace BrareVan.LorbeRel.Security.Extensions;
 /// </summary>
 public static class SHA256Generator
 {
-    public static string GetSHA256Hash(string input)
+    public static string GetSHA256Hash(this string input)
     {
         byte[] bytes = Encoding.UTF8.GetBytes(input);
 

@@ -36,7 +36,7 @@ public class HttpTokenProvider : ITokenProvider
             var result = await _tokenService.TryRenew(token, ct).ConfigureAwait(false);
             // Any unsuccessful result, including NoChange, Throttled and TokenExpired, is reported
             // as Unauthorized.
-            return result.Success ? ErrorType.None : ErrorType.Unauthorized;
+            return result.Success ? ErrorType.NoError : ErrorType.Unauthorized;
         }
         catch (TokenRenewalHttpException exception)
         {

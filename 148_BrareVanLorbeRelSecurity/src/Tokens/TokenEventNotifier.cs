@@ -5,6 +5,7 @@ using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Models;
 using BrareVan.LorbeRel.Security.Contracts.Tokens;
 using BrareVan.LorbeRel.Security.Contracts.Tokens.Events;
+using LorbeRel.Core.Models.Notifications.Login;
 
 namespace BrareVan.LorbeRel.Security.Tokens;
 

@@ -107,9 +107,9 @@ internal class TokenService : ITokenService
     {
         switch (renewalResult.Error)
         {
-            case Infrastructure.Http.Models.Result.ErrorType.TransportError_ConnectionError:
+            case Infrastructure.Http.Models.Result.ErrorType.ConnectionError:
                 throw new NoInternetException();
-            case Infrastructure.Http.Models.Result.ErrorType.TransportError_Blocked:
+            case Infrastructure.Http.Models.Result.ErrorType.BlockedEndpoint:
                 throw new BlockedEndpointException();
             default:
                 LogError(renewalResult);

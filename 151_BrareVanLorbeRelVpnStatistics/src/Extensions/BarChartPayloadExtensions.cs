@@ -65,14 +65,14 @@ internal static class BarChartPayloadExtensions
         payload.Series.Add(new ColumnSeries
         {
             LegendValuePostfix = StatisticsTranslationKeys.VpnStatsSegmentLabelValuePostfix.GetEnumValue(),
-            Identifier = SeriesIdentifier.SecuredVpnUse,
+            Identifier = SeriesIdentifier.Series1,
             Label = "Secured",
         });
 
         payload.Series.Add(new ColumnSeries
         {
             LegendValuePostfix = StatisticsTranslationKeys.VpnStatsSegmentLabelValuePostfix.GetEnumValue(),
-            Identifier = SeriesIdentifier.UnsecuredVpnUse,
+            Identifier = SeriesIdentifier.Series2,
             Label = "Not Secured",
         });
     }
@@ -111,7 +111,7 @@ internal static class BarChartPayloadExtensions
     {
         // Columns are numbered from Monday regardless of weekStart, so the first chart slot is
         // always the Monday identifier and holds weekStart's data.
-        ColumnIdentifier columnIdentifier = ColumnIdentifier.Monday;
+        ColumnIdentifier columnIdentifier = ColumnIdentifier.First;
 
         // Days after the current weekday get no column here. AddMissingColumns fills them with
         // zeros later.
@@ -165,10 +165,10 @@ internal static class BarChartPayloadExtensions
     }
 
     private static ColumnSeries? GetSecuredSeries(this BarChartPayload payload)
-        => payload.Series.FirstOrDefault(x => x.Identifier == SeriesIdentifier.SecuredVpnUse);
+        => payload.Series.FirstOrDefault(x => x.Identifier == SeriesIdentifier.Series1);
 
     private static ColumnSeries? GetNotSecuredSeries(this BarChartPayload payload)
-        => payload.Series.FirstOrDefault(x => x.Identifier == SeriesIdentifier.UnsecuredVpnUse);
+        => payload.Series.FirstOrDefault(x => x.Identifier == SeriesIdentifier.Series2);
 
     private static int GetUnsecuredValue(DayOfWeek day, TimeSpan timeVpnOn, ref int securedFor, DateTime now)
     {

@@ -20,9 +20,9 @@ internal static class ColumnDtoUtils
         // displayed week.
         return new ObservableCollection<ColumnDto>(weekStart.GetWeekDaysFrom()
             .Select(x => new ColumnDto(
-                translationKeyForDayOfWeek: TranslationKeysUtils.GetLabelTranslationKey(x).GetEnumValue(),
-                isToday: x == now.DayOfWeek,
-                tooltipHeading: GetTooltipHeading(x, weekStart, now)
+                Label: TranslationKeysUtils.GetLabelTranslationKey(x).GetEnumValue(),
+                IsSelected: x == now.DayOfWeek,
+                TooltipHeading: GetTooltipHeading(x, weekStart, now)
             )));
     }
 

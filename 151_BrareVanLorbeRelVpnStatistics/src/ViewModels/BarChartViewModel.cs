@@ -21,7 +21,6 @@ using BrareVan.LorbeRel.Vpn.Statistics.Interfaces;
 using BrareVan.LorbeRel.Vpn.Statistics.Utils;
 using BrareVan.LorbeRel.Vpn.Statistics.ViewModels;
 using BrareVan.UI.BarChart.Controls.Contracts;
-using BrareVan.UI.BarChart.Controls.Contracts.Args;
 using LorbeRel.Core.Models.Vpn;
 
 namespace BrareVan.LorbeRel.Vpn.Statistics.ViewModels

@@ -14,6 +14,8 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Notifications;
 using LorbeRel.Core.Interfaces.NotificationCenter;
 using LorbeRel.Core.Interfaces.ToastNotifications;
 using LorbeRel.Shared;
+using BrareVan.LorbeRel.Mqtt.Contracts;
+using BrareVan.LorbeRel.Mqtt.Extensions;
 using BrareVan.LorbeRel.Notifications.ViewModels.Notifications;
 using BrareVan.LorbeRel.Notifications.ViewModels.Notifications.Titlebar;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
@@ -55,6 +57,8 @@ public static class NotificationsModule
             .AddSingleton<IUniqueMachineUserIdGenerator, UniqueMachineUserIdGenerator>()
             .AddSingleton<INotificationCenterHistory, NotificationCenterHistory>()
             .AddAsSelfAndImplementedInterfaces<NotificationCenterClient>(ServiceLifetime.Singleton)
+            .AddMqtt()
+            .AddSingleton<IMqttSubscriptionTagProvider, NotificationCenterSubscriptionTags>()
             .AddSingleton<INotificationCenterPeriodicTaskDurationProvider, NotificationCenterPeriodicTaskDurationProvider>()
             .AddSingleton<IInAppNotificationRepository, InAppNotificationRepository>()
             .AddSingleton<INotificationSubscriptionTopicProvider, AutoConnectTagProvider>()

@@ -130,6 +130,20 @@ public static class HttpRequestCommandExtensions
         return command;
     }
 
+    /// <summary>
+    /// Also rotates to the next domain when the response has one of these status codes.
+    /// </summary>
+    public static HttpRequestCommand WithDomainRotationOnStatusCodes(this HttpRequestCommand command, IEnumerable<System.Net.HttpStatusCode> statusCodes)
+    {
+        command.DomainRotationSettings = command.DomainRotationSettings with
+        {
+            Enabled = true,
+            RotateOnStatusCodes = command.DomainRotationSettings.RotateOnStatusCodes.Concat(statusCodes).ToHashSet()
+        };
+
+        return command;
+    }
+
     public static HttpRequestCommand WithoutErrorReporting(this HttpRequestCommand command)
     {
         command.ErrorReportingSettings = ErrorReportingSettings.Disabled;

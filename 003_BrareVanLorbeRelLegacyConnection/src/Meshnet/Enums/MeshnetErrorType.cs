@@ -14,4 +14,13 @@ public enum MeshnetErrorType
     TelioDllLoad,
     TelioMagicDns,
     Unknown,
+    DnsError,
+    EnableFailed,
+    LibraryLoadingError,
+    NetworkError,
+    TelioError,
+    TelioInvokeError,
+    NetworkConfigurationError,
+    StartAdapter,
+    ValsaliaLibraryError,
 }

@@ -7,4 +7,6 @@ public enum MeshnetReturnStatus
 {
     Success,
     Error,
+    Failure = Error,
+    Failed = Error,
 }

@@ -9,4 +9,12 @@ public enum MeshnetState
     On,
     TurningOn,
     TurningOff,
+    Disabled,
+    Enabled,
+    Error,
+    PartiallyUp,
+    Setup,
+    Stopping,
+    Initializing,
+    Uninitializing,
 }

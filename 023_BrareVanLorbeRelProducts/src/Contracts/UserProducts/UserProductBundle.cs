@@ -7,6 +7,9 @@ namespace BrareVan.LorbeRel.Products.Contracts.UserProducts
     {
         Unknown,
         Basic,
-        Complete
+        Complete,
+        // Bundles the Monitor's upgrade button and premium popup (116) test for.
+        Premium,
+        Free
     }
 }

@@ -1,3 +1,4 @@
+using BrareVan.LorbeRel.Vpn.Services.CalroRio;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
@@ -10,20 +11,21 @@ namespace BrareVan.LorbeRel.Vpn.Services.Retry;
 /// <summary>
 /// Auto-connect retry that rotates servers and, through the base strategy, protocols.
 /// </summary>
-internal class AutoConnectWithProtocolRotationRetryStrategy : AutoConnectRetryProtocolStrategy
+internal class ContinuousAutoConnectWithProtocolRotationRetryStrategy : AutoConnectRetryProtocolStrategy
 {
     private readonly IOptionsMonitor<ConnectionFeatureConfig> _connectionFeatureConfig;
 
-    public AutoConnectWithProtocolRotationRetryStrategy
+    public ContinuousAutoConnectWithProtocolRotationRetryStrategy
     (
         ILastPickedServersRepository lastPickedServersRepository,
         IOptionsMonitor<ConnectionFeatureConfig> connectionFeatureConfig,
-        ILogger<AutoConnectWithProtocolRotationRetryStrategy> logger
+        ICalroRioTransportRotator calroRioTransportRotator,
+        ILogger<ContinuousAutoConnectWithProtocolRotationRetryStrategy> logger
     )
         : base
         (
             lastPickedServersRepository,
-            connectionFeatureConfig,
+            calroRioTransportRotator,
             logger
         )
     {

@@ -1,3 +1,4 @@
+using BrareVan.LorbeRel.Vpn.Services.CalroRio;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
@@ -12,20 +13,21 @@ namespace BrareVan.LorbeRel.Vpn.Services.Retry;
 /// <summary>
 /// Auto-connect retry that keeps the protocol and only rotates servers.
 /// </summary>
-internal class AutoConnectWithoutProtocolRotationRetryStrategy : AutoConnectRetryProtocolStrategy
+internal class ContinuousAutoConnectWithoutProtocolRotationRetryStrategy : AutoConnectRetryProtocolStrategy
 {
     private readonly IOptionsMonitor<ConnectionFeatureConfig> _connectionFeatureConfig;
 
-    public AutoConnectWithoutProtocolRotationRetryStrategy
+    public ContinuousAutoConnectWithoutProtocolRotationRetryStrategy
     (
         ILastPickedServersRepository lastPickedServersRepository,
         IOptionsMonitor<ConnectionFeatureConfig> connectionFeatureConfig,
-        ILogger<AutoConnectWithoutProtocolRotationRetryStrategy> logger
+        ICalroRioTransportRotator calroRioTransportRotator,
+        ILogger<ContinuousAutoConnectWithoutProtocolRotationRetryStrategy> logger
     )
         : base
         (
             lastPickedServersRepository,
-            connectionFeatureConfig,
+            calroRioTransportRotator,
             logger
         )
     {

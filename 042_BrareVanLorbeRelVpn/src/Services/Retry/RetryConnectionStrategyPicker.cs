@@ -83,8 +83,8 @@ internal class RetryConnectionStrategyPicker : IRetryConnectionStrategyPicker
         }
         return _abTestsConfig.CurrentValue.GetServerRotationTestGroup() switch
         {
-            AbTesting.AbGroup.Group1 => ConnectionRetryStrategy.WithContinuousProtocolRotationGroupA,
-            AbTesting.AbGroup.Group2 => ConnectionRetryStrategy.WithContinuousProtocolRotationGroupB,
+            AbTesting.AbGroup.A => ConnectionRetryStrategy.WithContinuousProtocolRotationGroupA,
+            AbTesting.AbGroup.B => ConnectionRetryStrategy.WithContinuousProtocolRotationGroupB,
             _ => ConnectionRetryStrategy.WithProtocolRotation,
         };
     }

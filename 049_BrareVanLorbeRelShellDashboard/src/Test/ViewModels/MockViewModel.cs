@@ -25,33 +25,33 @@ public class MockViewModel
         // Each day's Secured and Not Secured values add up to 24, for example Monday 6 plus 18.
         BarChartData.Series.Add(new ColumnSeries
         {
-            Identifier = SeriesIdentifier.Secured,
+            Identifier = SeriesIdentifier.Series1,
             Label = "Secured",
             Columns = new ObservableCollection<ColumnData>
             {
-                new ColumnData { Column = ColumnIdentifier.Sunday, Value = 1 },
-                new ColumnData { Column = ColumnIdentifier.Monday, Value = 6 },
-                new ColumnData { Column = ColumnIdentifier.Tuesday, Value = 2 },
-                new ColumnData { Column = ColumnIdentifier.Wednesday, Value = 1 },
-                new ColumnData { Column = ColumnIdentifier.Thursday, Value = 0 },
-                new ColumnData { Column = ColumnIdentifier.Friday, Value = 0 },
-                new ColumnData { Column = ColumnIdentifier.Saturday, Value = 1 },
+                new ColumnData { Column = ColumnIdentifier.First, Value = 1 },
+                new ColumnData { Column = ColumnIdentifier.Second, Value = 6 },
+                new ColumnData { Column = ColumnIdentifier.Third, Value = 2 },
+                new ColumnData { Column = ColumnIdentifier.Fourth, Value = 1 },
+                new ColumnData { Column = ColumnIdentifier.Fifth, Value = 0 },
+                new ColumnData { Column = ColumnIdentifier.Sixth, Value = 0 },
+                new ColumnData { Column = ColumnIdentifier.Seventh, Value = 1 },
             }
         });
 
         BarChartData.Series.Add(new ColumnSeries
         {
-            Identifier = SeriesIdentifier.NotSecured,
+            Identifier = SeriesIdentifier.Series2,
             Label = "Not Secured",
             Columns = new ObservableCollection<ColumnData>
             {
-                new ColumnData { Column = ColumnIdentifier.Sunday, Value = 23 },
-                new ColumnData { Column = ColumnIdentifier.Monday, Value = 18 },
-                new ColumnData { Column = ColumnIdentifier.Tuesday, Value = 22 },
-                new ColumnData { Column = ColumnIdentifier.Wednesday, Value = 23 },
-                new ColumnData { Column = ColumnIdentifier.Thursday, Value = 24 },
-                new ColumnData { Column = ColumnIdentifier.Friday, Value = 24 },
-                new ColumnData { Column = ColumnIdentifier.Saturday, Value = 23 },
+                new ColumnData { Column = ColumnIdentifier.First, Value = 23 },
+                new ColumnData { Column = ColumnIdentifier.Second, Value = 18 },
+                new ColumnData { Column = ColumnIdentifier.Third, Value = 22 },
+                new ColumnData { Column = ColumnIdentifier.Fourth, Value = 23 },
+                new ColumnData { Column = ColumnIdentifier.Fifth, Value = 24 },
+                new ColumnData { Column = ColumnIdentifier.Sixth, Value = 24 },
+                new ColumnData { Column = ColumnIdentifier.Seventh, Value = 23 },
             }
         });
     }

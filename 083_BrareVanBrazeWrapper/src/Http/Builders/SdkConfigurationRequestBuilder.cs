@@ -2,7 +2,6 @@ using BrareVan.BrazeWrapper.Http.Builders.Abstract;
 using BrareVan.BrazeWrapper.Http.Models;
 using BrareVan.BrazeWrapper.Models.Misc;
 using BrareVan.BrazeWrapper.Models.Requests;
-using BrareVan.BrazeWrapper.Sdk.Models.Internal;
 
 namespace BrareVan.BrazeWrapper.Http.Builders;
 

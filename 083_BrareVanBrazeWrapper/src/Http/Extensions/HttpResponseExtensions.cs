@@ -52,14 +52,14 @@ internal static class HttpResponseExtensions
     {
         var response = new HttpResponse<T>
         {
-            Request = httpResponse.Request, Response = httpResponse.Response, StatusCode = statusCode
+            Request = httpResponse.Request, Response = httpResponse.Response, StatusCode = statusCode,
+            // A JSON body of literal null deserializes to null and throws here; malformed JSON throws
+            // JsonException from the serializer instead.
+            Payload = JsonSerializer.Deserialize<T>(responseBytes) ??
+                      throw new BrazeProcessingException(
+                          "Unable to parse response payload JSON because the response was null.")
         };
 
-        // A JSON body of literal null deserializes to null and throws here; malformed JSON throws
-        // JsonException from the serializer instead.
-        response.Payload = JsonSerializer.Deserialize<T>(responseBytes) ??
-                           throw new BrazeProcessingException(
-                               "Unable to parse response payload JSON because the response was null.");
         return response;
     }
 }

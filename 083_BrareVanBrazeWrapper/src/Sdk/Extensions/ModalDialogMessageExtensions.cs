@@ -153,25 +153,25 @@ public static class ModalDialogMessageExtensions
     {
         return buttonAction.ActionType switch
         {
-            ButtonActionType.RedirectToUrl =>
+            var t when t == ButtonActionType.RedirectToUrl =>
                 openUrlAction.Invoke(((RedirectToUrl)buttonAction).ActionTarget, ct),
 
-            ButtonActionType.DeepLink =>
+            var t when t == ButtonActionType.DeepLink =>
                 openDeepLinkAction.Invoke(((DeepLink)buttonAction).ActionTarget, ct),
 
-            ButtonActionType.GoToPage =>
+            var t when t == ButtonActionType.GoToPage =>
                 navigateToPageAction.Invoke(((GoToPage)buttonAction).TargetPageId, ct),
 
-            ButtonActionType.CloseMessage =>
+            var t when t == ButtonActionType.CloseMessage =>
                 closeDialogAction.Invoke(ct),
 
-            ButtonActionType.LogClick =>
+            var t when t == ButtonActionType.LogClick =>
                 SendButtonClickEvent(eventService, triggerId, ((LogClick)buttonAction).Value, logger, ct),
 
-            ButtonActionType.RequestImmediateDataFlush =>
+            var t when t == ButtonActionType.RequestImmediateDataFlush =>
                 eventService.FlushEvents(ct),
 
-            ButtonActionType.None =>
+            var t when t == ButtonActionType.None =>
                 Task.CompletedTask,
 
             _ => throw new ArgumentOutOfRangeException(

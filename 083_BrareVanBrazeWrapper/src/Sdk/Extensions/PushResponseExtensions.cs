@@ -24,7 +24,7 @@ internal static class PushResponseExtensions
         CampaignId = payload.CampaignId,
         ExtraData = payload.ExtraData,
         PushFetchTestTriggersKey = payload.PushFetchTestTriggersKey,
-        CardData = payload.CardData?.GetContentCard(assetsConfirmed: true, eventService),
+        CardData = payload.CardData?.GetContentCard(isTestCard: true, eventService),
         CardDataUserId = payload.CardDataUserId,
         ActionButtons = Array.ConvertAll(payload.ActionButtons, GetPushActionButton),
         EventService = eventService,

@@ -101,6 +101,14 @@ internal static class TemplateResponseExtensions
     }
 
     /// <summary>
+    /// Mirrors the checks in GetSlideUpMessageData.
+    /// </summary>
+    public static bool ContainsSlideUpMessageData(this TemplatedMessageData payloadData) =>
+        payloadData.Type == InAppMessageTemplateType.SlideUp &&
+        payloadData is { Message: not null, MessageClose: not null, SlideDirection: not null, ClickAction: not null,
+            CloseButtonColor: not null, BackgroundColor: not null, TextColor: not null };
+
+    /// <summary>
     /// NotNull tells the compiler the field is non-null once this returns.
     /// </summary>
     private static void ThrowIfNull<T>([NotNull] T? field, string fieldName)

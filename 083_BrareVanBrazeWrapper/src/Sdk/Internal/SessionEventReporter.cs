@@ -83,7 +83,7 @@ internal class SessionEventReporter
                 .RespondWithTriggers()
                 .Execute(ct)
                 .ThrowIfError(ct)
-                .ProcessPayload(ct)
+                .ProcessPayload<TriggersResponsePayload>(ct)
                 .ConfigureAwait(false);
         
         // Triggers are replaced only after a successful response; ThrowIfError stops a failed

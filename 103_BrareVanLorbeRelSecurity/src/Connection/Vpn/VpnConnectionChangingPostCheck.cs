@@ -5,7 +5,7 @@ namespace BrareVan.LorbeRel.Security.Connection.Vpn;
 using Infrastructure.Http.Models.Result;
 
 /// <summary>
-/// Overrides http error with <see cref="ErrorType.HttpVpnConnectionChanging"/> when the VPN state changed while the http request was performed 
+/// Overrides http error with <see cref="ErrorType.VpnConnectionStateChanged"/> when the VPN state changed while the http request was performed 
 /// </summary>
 /// <param name="vpnConnectionState">Vpn connection state</param>
 public class VpnConnectionChangingPostCheck(IVpnConnectionState vpnConnectionState) 
@@ -20,6 +20,6 @@ public class VpnConnectionChangingPostCheck(IVpnConnectionState vpnConnectionSta
             return PostRequestErrorCheckResult.Ignore;
         }
 
-        return PostRequestErrorCheckResult.OverrideError(ErrorType.HttpVpnConnectionChanging);
+        return PostRequestErrorCheckResult.OverrideError(ErrorType.VpnConnectionStateChanged);
     }
 }

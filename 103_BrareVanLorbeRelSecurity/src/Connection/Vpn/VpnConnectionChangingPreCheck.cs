@@ -20,6 +20,6 @@ public class VpnConnectionChangingPreCheck(IVpnConnectionState vpnConnectionStat
             return PreRequestGateResult.Pass;
         }
 
-        return PreRequestGateResult.Delay(ErrorType.HttpVpnConnectionChanging);
+        return PreRequestGateResult.Delay(ErrorType.VpnConnectionStateChanged);
     }
 }

@@ -23,7 +23,7 @@ internal class UserPurchasesProvider : IUserPurchasesProvider
             HttpRequestCommandFactory.CreateAuthorized((ResourceUri)"v1/users/purchases", HttpMethod.Get);
 
         var result = await _httpRequestProcessor
-            .Execute<Contracts.Models.Users.Contracts.Purchases.UserPurchasesResponse>(
+            .Execute<Security.Contracts.Models.Users.Contracts.Purchases.UserPurchasesResponse>(
                 httpRequestCommand, ct)
             .ConfigureAwait(false);
 
@@ -40,6 +40,6 @@ internal class UserPurchasesProvider : IUserPurchasesProvider
         // array if the body is missing.
         return result.StatusCode == System.Net.HttpStatusCode.Accepted
             ? UserPurchasesResult.NotReady(result.Headers?.RetryAfter?.Delta)
-            : UserPurchasesResult.Ready(result.Data?.Data ?? Array.Empty<Contracts.Models.Users.Contracts.Purchases.Purchase>());
+            : UserPurchasesResult.Ready(result.Data?.Data ?? Array.Empty<Security.Contracts.Models.Users.Contracts.Purchases.Purchase>());
     }
 }

@@ -15,7 +15,7 @@ internal static class UserServiceHelper
     /// </summary>
     public static DedicatedIPServer[] GetDedicatedIPServers(UserService[] userServices)
     {
-        var dedicatedIPUserServices = Array.Find(userServices, x => x.Service!.Type == ServiceType.DEDICATED_IP);
+        var dedicatedIPUserServices = Array.Find(userServices, x => x.Service!.Type == ServiceType.DedicatedIP);
 
         return dedicatedIPUserServices?.Details?.Servers ?? [];
     }

@@ -1,5 +1,4 @@
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts;
-using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.ServiceCredentials;
 using BrareVan.LorbeRel.Security.UserData.Contracts;
 
 namespace BrareVan.LorbeRel.Security.UserData.Models;

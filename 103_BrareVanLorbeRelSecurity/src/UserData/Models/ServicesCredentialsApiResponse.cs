@@ -4,7 +4,6 @@ using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Request;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Result;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts;
-using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.ServiceCredentials;
 using BrareVan.LorbeRel.Security.UserData.Contracts;
 
 namespace BrareVan.LorbeRel.Security.UserData.Models;

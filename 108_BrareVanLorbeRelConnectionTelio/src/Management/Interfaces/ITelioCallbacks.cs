@@ -40,6 +40,6 @@ public interface ITelioCallbacks
     event EventHandler<TelioEventArgs> StateChanged;
     event EventHandler<TelioLinkStateEventArgs> TelioLinkStateChanged;
     event EventHandler<MeshnetPeerStatusArgs> PeerStateChanged;
-    event EventHandler<ErrorNotificationService.EnsConnectionError> TelioVpnConnectionErrorOccurred;
+    event EventHandler<BrareVan.LorbeRel.Connection.Contracts.ErrorNotificationService.EnsConnectionError> TelioVpnConnectionErrorOccurred;
     string LastError { get; }
 }

@@ -9,6 +9,8 @@ namespace BrareVan.LorbeRel.Security.Contracts.BillingAlert.Models
         CreditCardExpired,
         ServiceExpiresSoon,
         BillingInfoExpired,
-        RecurringPaymentDisabled
+        RecurringPaymentDisabled,
+        CriticalPaymentError,
+        Generic
     }
 }

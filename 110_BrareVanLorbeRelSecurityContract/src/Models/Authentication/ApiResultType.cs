@@ -11,5 +11,13 @@ public enum ApiResultType
     BlockedEndpoint,
     SerializationError,
     UnexpectedResponse,
-    Unknown
+    Unknown,
+    NoTokenAvailable,
+    Failed,
+    NotConnected,
+    Failure,
+    Error,
+    IncorrectCredentials,
+    InvalidToken,
+    UserCannotLoginToMelranex
 }

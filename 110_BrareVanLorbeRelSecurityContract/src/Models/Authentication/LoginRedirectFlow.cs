@@ -9,5 +9,9 @@ public enum LoginRedirectFlow
     /// </summary>
     [Description("default")] Default,
 
-    [Description("checkout")] Checkout
+    [Description("checkout")] Checkout,
+
+    [Description("login")] Login,
+
+    [Description("signup")] Signup
 }

@@ -9,5 +9,16 @@ public enum AuthorizationResponse
     Success,
     TokenExpired,
     RenewalTokenNotFound,
-    TokenNotRenewedWithTooManyRequests
+    TokenNotRenewedWithTooManyRequests,
+    SessionExpired,
+    Failed,
+    RequestFailedWithTooManyRequests,
+    NoRenewToken,
+    AlreadyLoggedOut,
+    Authorized,
+    LoginRequired,
+    AuthorizationProcessFailed,
+    NoChange,
+    NoToken,
+    Throttled
 }

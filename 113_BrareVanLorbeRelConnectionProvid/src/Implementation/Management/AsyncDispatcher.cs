@@ -3,6 +3,8 @@ using System.Collections.Concurrent;
 using System.Threading;
 using System.Threading.Tasks;
 
+using BrareVan.LorbeRel.Connection.Telio.Management;
+
 namespace BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Management;
 
 /// <summary>

@@ -1,3 +1,5 @@
+using BrareVan.LorbeRel.Connection.Telio.Management;
+
 namespace BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Management;
 
 public class AsyncDispatcherFactory : IAsyncDispatcherFactory

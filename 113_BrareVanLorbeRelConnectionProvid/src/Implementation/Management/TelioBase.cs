@@ -31,6 +31,8 @@ using AdapterCreationReason = BrareVan.LorbeRel.Connection.Telio.Management.Adap
 using IPAddress = System.Net.IPAddress;
 using IEventFacade = BrareVan.Communication.InProcess.IEventFacade;
 
+using IAsyncDispatcherFactory = BrareVan.LorbeRel.Connection.Telio.Management.IAsyncDispatcherFactory;
+
 namespace BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Management
 {
     /// <summary>

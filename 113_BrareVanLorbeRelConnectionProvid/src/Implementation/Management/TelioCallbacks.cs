@@ -11,6 +11,10 @@ using LorbeRel.Service.Contracts.Models.Settings;
 using System.Text.RegularExpressions;
 using LorbeRel.Shared;
 
+using BrareVan.LorbeRel.Connection.Telio.Management;
+
+using BrareVan.LorbeRel.Connection.Telio.Management.Entities;
+
 namespace BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Management;
 
 public partial class TelioCallbacks : ITelioCallbacks

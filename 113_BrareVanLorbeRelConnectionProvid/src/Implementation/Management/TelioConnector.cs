@@ -35,6 +35,10 @@ using Polly;
 using Polly.Retry;
 using static BrareVan.Liberation.OS.IniConfig.VpnConnectionSettingsExtractorExtensions;
 
+using BrareVan.LorbeRel.Connection.Telio.Routes;
+
+using BrareVan.LorbeRel.Connection.Telio.Management.Entities;
+
 namespace BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Management;
 
 public class TelioConnector : ITelioConnector
@@ -142,7 +146,7 @@ public class TelioConnector : ITelioConnector
     /// </summary>
     public async Task SendConnectCommand(VpnConnection connection, CancellationToken cancellationToken)
     {
-        var iniConfig = new IniConfig(connection.ConfigFilePath);
+        var iniConfig = IniConfigParser.Parse(connection.VpnConfig);
         int retryCount = 0;
 
         await _adapterSetupRetryPolicy.ExecuteAsync(

@@ -31,6 +31,10 @@ using LorbeRel.Service.Contracts.Models.Settings;
 using Polly;
 using Polly.Retry;
 
+using BrareVan.LorbeRel.Connection.Telio.Routes;
+
+using AdapterCreationReason = BrareVan.LorbeRel.Connection.Telio.Management.AdapterCreationReason;
+
 namespace BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Meshnet;
 
 public class MeshnetConnector : IMeshnetConnector
@@ -139,7 +143,7 @@ public class MeshnetConnector : IMeshnetConnector
                 }
 
                 var updateResult = await _telioBase
-                    .EnsureCreateAdapter(privateKey, AdapterCreationReason.MeshnetEnable)
+                    .EnsureCreateAdapter(privateKey, AdapterCreationReason.MeshnetEnable, CancellationToken.None)
                     .ConfigureAwait(false);
 
                 // The state is reset before throwing so the finally block sees Disabled and
@@ -286,7 +290,7 @@ public class MeshnetConnector : IMeshnetConnector
                     var isTelioKeysUpdatingEnabled = _serviceFeatureConfig.CurrentValue.TelioKeysUpdatingEnabled;
                     _logger.LogErrorReport(new MeshnetWrongAdapterKeyException(
                             "On meshnet setup adapter key does not match with meshnet private key",
-                            isTelioKeysUpdatingEnabled: isTelioKeysUpdatingEnabled),
+                            null!, isTelioKeysUpdatingEnabled),
                         $"Provided meshnet key miss-match with adapter one");
                     // A mismatch is reported but not thrown; the finally block still marks meshnet
                     // Enabled.

@@ -9,6 +9,8 @@ using BrareVan.LorbeRel.LegacyConnection.Common.Meshnet;
 using BrareVan.LorbeRel.LegacyConnection.Common.Meshnet.Enums;
 using BrareVan.LorbeRel.NetworkConfiguration.Results;
 
+using BrareVan.LorbeRel.Connection.Telio.Meshnet;
+
 namespace BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Meshnet;
 
 public class MeshnetErrorHandler : IMeshnetErrorHandler

@@ -12,6 +12,8 @@ using BrareVan.Liberation.Network;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Exceptions;
 using LorbeRel.Service.Contracts.Interfaces.Route;
 
+using BrareVan.LorbeRel.Connection.Telio.Meshnet;
+
 namespace BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Meshnet;
 public class MeshnetManager : IMeshnetManager
 {
@@ -46,7 +48,7 @@ public class MeshnetManager : IMeshnetManager
     /// </summary>
     public async Task<MeshnetReturnStatus> Enable(string privateKey, bool needToDelayStartup)
     {
-        await _routeConfigurationSelfHealer.TryStop(TimeSpan.FromSeconds(5), force: false).ConfigureAwait(false);
+        await _routeConfigurationSelfHealer.TryStop(TimeSpan.FromSeconds(5), false).ConfigureAwait(false);
 
         // Every failure becomes MeshnetReturnStatus.Failed instead of throwing. Only the
         // MeshnetException path raises ErrorOccurred directly from here.

@@ -1,5 +1,7 @@
 using BrareVan.LorbeRel.NetworkConfiguration.Routes;
 
+using BrareVan.LorbeRel.Connection.Telio.Routes;
+
 namespace BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Routes;
 
 /// <summary>

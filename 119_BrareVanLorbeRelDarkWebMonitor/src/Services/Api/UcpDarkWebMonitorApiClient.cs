@@ -7,6 +7,7 @@ using BrareVan.LorbeRel.DarkWebMonitor.Models;
 using BrareVan.LorbeRel.Infrastructure.Http;
 using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Request;
+using BrareVan.LorbeRel.Infrastructure.Http.Models.Commands;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Result;
 
 namespace BrareVan.LorbeRel.DarkWebMonitor.Services.Api;

@@ -314,15 +314,15 @@ internal class DwmSecuritySuiteCardViewModelBase :
         switch (Status)
         {
             case DwmSecuritySuiteCardStatus.LeaksFound:
-                _events.ItemClicked(AnalyticsFromReference, "dwm", UIItemType.Box, "leaks_found");
+                _events.ItemClicked(AnalyticsFromReference, "dwm", UIItemType.Button, "leaks_found");
                 await OpenLeaksUrl();
                 break;
             case DwmSecuritySuiteCardStatus.On:
-                _events.ItemClicked(AnalyticsFromReference, "dwm", UIItemType.Box, "no_leaks");
+                _events.ItemClicked(AnalyticsFromReference, "dwm", UIItemType.Button, "no_leaks");
                 await OpenDashboardUrl();
                 break;
             case DwmSecuritySuiteCardStatus.Off:
-                _events.ItemClicked(AnalyticsFromReference, "dwm", UIItemType.Box, "turn_on");
+                _events.ItemClicked(AnalyticsFromReference, "dwm", UIItemType.Button, "turn_on");
                 await _navigator.NavigateToMainTab((NavigationUri)"darkWebMonitor", ct);
                 break;
             default:

@@ -625,5 +625,13 @@ public enum IconTypes
     None,
 
     // Default main-zone tab icon (154 DefaultIconState); no glyph of its own yet.
-    UnderConstruction
+    UnderConstruction,
+
+    // Settings tab icons (054); no glyphs of their own yet.
+    [Size(24, 24)] Settings,
+    [Size(24, 24)] SettingsSelected,
+
+    // Dark Web Monitor tab icons (119); no glyphs of their own yet.
+    [Size(24, 24)] ShieldFlame,
+    [Size(24, 24)] ShieldFlameWarning
 }

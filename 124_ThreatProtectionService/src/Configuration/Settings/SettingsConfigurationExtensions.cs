@@ -1,8 +1,8 @@
 using Microsoft.Extensions.DependencyInjection;
 using BrareVan.Infrastructure.Settings.Configuration;
 using BrareVan.Infrastructure.Settings.Extensions;
+using BrareVan.Liberation.Configuration;
 using BrareVan.Infrastructure.Settings.Sqlite.Extensions;
-using ThreatProtectionService.Core.Common;
 using ThreatProtectionService.Configuration.Settings.Migration;
 
 namespace ThreatProtectionService.Configuration.Settings;

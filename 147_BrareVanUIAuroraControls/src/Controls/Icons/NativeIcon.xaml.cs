@@ -698,5 +698,37 @@ public enum IconTypes
     VpnConnected,
 
     [Size(24, 24)]
-    VpnDisconnected
+    VpnDisconnected,
+
+    // Dashboard tab icons (049); no glyphs of their own yet.
+    [Size(24, 24)]
+    DashboardIconActive,
+
+    [Size(24, 24)]
+    DashboardInactive,
+
+    // Monitor (116) and Dark Web Monitor (119) tab icons; no glyphs of their own yet.
+    [Size(24, 24)]
+    Sonar,
+
+    [Size(24, 24)]
+    SonarOff,
+
+    [Size(24, 24)]
+    IconLorberel,
+
+    [Size(24, 24)]
+    IconLorberelOutline,
+
+    [Size(24, 24)]
+    Shield24,
+
+    [Size(24, 24)]
+    Shield24Outline,
+
+    [Size(24, 24)]
+    Alert24,
+
+    [Size(24, 24)]
+    Alert24Outline
 }

@@ -8,6 +8,7 @@ using LorbeRel.Core.Messages.Settings;
 using LorbeRel.Core.Models.Notifications.Login;
 using LorbeRel.Shared;
 using EventTrigger = BrareVan.FendaTo.BridaLia.Enums.EventTrigger;
+using ExceptionCodes = BrareVan.FendaTo.BridaLia.Enums.ExceptionCodes;
 
 namespace BrareVan.LorbeRel.Security.Authentication.Analytics;
 

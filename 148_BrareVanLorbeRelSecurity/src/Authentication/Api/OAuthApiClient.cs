@@ -95,7 +95,7 @@ internal class OAuthApiClient : IOAuthApiClient
 
         // This call always uses the processor's default retries and timeouts, whatever the feature
         // flag says.
-        var result = await _httpRequestProcessor.Execute<Contracts.AccessToken>(requestCommand)
+        var result = await _httpRequestProcessor.Execute<Security.Contracts.Models.Authentication.Contracts.AccessToken>(requestCommand)
             .ConfigureAwait(false);
 
         return new OAuthTokenApiResponse

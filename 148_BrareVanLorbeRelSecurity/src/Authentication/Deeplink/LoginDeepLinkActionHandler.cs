@@ -14,6 +14,7 @@ using BrareVan.LorbeRel.Shell.Abstractions.Startup;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Security.Messages.Login;
 using LorbeRel.Core.Models.Notifications.Login;
+using ExchangeTokenSetError = BrareVan.LorbeRel.Security.Contracts.Messages.Login.ExchangeTokenSetError;
 
 namespace BrareVan.LorbeRel.Security.Authentication.Deeplink
 {

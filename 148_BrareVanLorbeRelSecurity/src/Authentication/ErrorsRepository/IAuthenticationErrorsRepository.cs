@@ -1,4 +1,3 @@
-using BrareVan.LorbeRel.Security.Contracts.Models.Login;
 
 namespace BrareVan.LorbeRel.Security.Authentication.ErrorsRepository;
 

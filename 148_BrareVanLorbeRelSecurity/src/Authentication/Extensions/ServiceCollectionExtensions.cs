@@ -12,7 +12,6 @@ using BrareVan.LorbeRel.Security.Authentication.Deeplink;
 using BrareVan.LorbeRel.Security.Authentication.ErrorsRepository;
 using BrareVan.LorbeRel.Security.Authentication.Login;
 using BrareVan.LorbeRel.Security.Authentication.Login.ViewModels;
-using BrareVan.LorbeRel.Security.Authentication.Login.ViewModels.Notifications;
 using BrareVan.LorbeRel.Security.Authentication.Logout;
 using BrareVan.LorbeRel.Security.Authentication.NotificationCenter;
 using BrareVan.LorbeRel.Security.Authentication.Startup;
@@ -27,6 +26,7 @@ using BrareVan.LorbeRel.Shell.Abstractions.DeepLinks.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Registration;
 using BrareVan.LorbeRel.Shell.Abstractions.Startup.Extensions;
 using LorbeRel.Core.Interfaces;
+using LorbeRel.Infrastructure.Browser;
 using LorbeRel.Core.Interfaces.NotificationCenter;
 using static LorbeRel.Shared.ServiceCollectionExtensions;
 
@@ -36,7 +36,8 @@ public static class ServiceCollectionExtensions
 {
     /// <summary>
     /// Registers sign-in, token, logout, start-up and deep-link services. Most are singletons
-    /// because they hold shared state such as the error queue, tokens and login state.
+    /// because they hold shared state such as the error queue, tokens and login state. The login
+    /// screens are added by AddLoginScreens (BrareVan.LorbeRel.Security.Login).
     /// </summary>
     public static IServiceCollection AddAuthentication(this IServiceCollection services)
     {
@@ -47,9 +48,7 @@ public static class ServiceCollectionExtensions
             .AddSingleton<IAuthAttemptRepository, AuthAttemptRepository>()
             .AddSingleton<IAuthenticationFlowService, AuthenticationFlowService>()
             .AddSingleton<IKillSwitchAuthState, KillSwitchAuthState>()
-            .AddSingleton<ILoginAlertsHandler, LoginAlertsHandler>()
             .AddSingleton<ILoginNetworkPoller, LoginNetworkPoller>()
-            .AddSingleton<ILoginTroubleshootingModalPresenter, LoginTroubleshootingModalPresenter>()
             .AddSingleton<ILoginProcessValidation, LoginProcessValidation>()
             .AddSingleton<IEventHandler<UserLoggedIn>>(provider
                     => provider.GetRequiredService<LoginScreenStateWaiter>())
@@ -68,17 +67,15 @@ public static class ServiceCollectionExtensions
             .AddTransient<Contracts.Authentication.IAuthentificationResolver, AuthentificationResolver>()
             .AddTransient<ICredentialManager, CredentialManager>()
             .AddTransient<ICredentialManagerWrapper, CredentialManagerWrapper>()
+            .AddTransient<IBrowserInfoProvider, BrowserInfoProvider>()
             .AddTransient<IIdentityResolver, IdentityUrlResolver>()
             .AddTransient<ILoginProcessor, LoginProcessor>()
             .AddTransient<ILogoutApiClient, LogoutApiClient>()
             .AddTransient<ILorbeRelAuthorizer, LorbeRelAuthorizer>()
             .AddTransient<IOAuthApiClient, OAuthApiClient>()
             .AddTransient<IOAuthChallengeProvider, OAuthChallengeProvider>()
-            .AddTransient<LoginTroubleshootingModalViewModel>()
             .AddAsSelfAndImplementedInterfaces<AuthenticationErrorsRepository>(ServiceLifetime.Singleton)
             .AddAsSelfAndImplementedInterfaces<LoginNetworkStateHandler>(ServiceLifetime.Singleton)
-            .AddAsSelfAndImplementedInterfaces<LoginStateHandler>(ServiceLifetime.Singleton)
-            .AddAsSelfAndImplementedInterfaces<LoginViewModel>(ServiceLifetime.Singleton)
             .AddAsSelfAndImplementedInterfaces<LogoutAnalyticsHandler>(ServiceLifetime.Singleton)
             .AddAsSelfAndImplementedInterfaces<LogoutHandler>(ServiceLifetime.Singleton)
             .AddAsSelfAndImplementedInterfaces<NoNetRecoveryWaiter>(ServiceLifetime.Singleton)
@@ -86,7 +83,6 @@ public static class ServiceCollectionExtensions
             .AddAsSelfAndImplementedInterfaces<OAuthFlowHandler>(ServiceLifetime.Singleton)
             .AddAsSelfAndImplementedInterfaces<PeriodicTokenRenewalInitializer>(ServiceLifetime.Singleton)
             .AddAsSelfAndImplementedInterfaces<LogoutStartupFlowInitiator>(ServiceLifetime.Transient)
-            .AddTransientNavigationTarget<LoginViewModel>("Login")
             .AddStartupViewHandler<AuthorizationHandler>("authorization")
             .AddStartupViewHandler<CurrentUserHandler>("current_user")
             .AddStartupViewHandler<InternetCheckHandler>("internet_check")

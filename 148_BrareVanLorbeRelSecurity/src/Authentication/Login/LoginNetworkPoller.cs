@@ -53,7 +53,7 @@ public class LoginNetworkPoller : ILoginNetworkPoller
 
         _currentNetwork.NetworkChanged += HandleNetworkChanged;
         // runAfterStart makes the first check run immediately instead of after one interval.
-        _pollingTimer.Start(PeriodicCheckNetworkConnection, runAfterStart: true);
+        _pollingTimer.Start(PeriodicCheckNetworkConnection, startImmediately: true);
     }
 
     public void Stop()

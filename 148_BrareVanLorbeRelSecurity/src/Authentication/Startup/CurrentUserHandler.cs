@@ -46,8 +46,8 @@ internal class CurrentUserHandler : IStartupViewHandler
         // The origin is read before the user lookup so the error reports whether a login was
         // attempted before this step ran.
         var origin = _authAttemptRepository.WasLoginAttempted()
-            ? LoginErrorOrigin.FromLogin
-            : LoginErrorOrigin.FromStartup;
+            ? LoginErrorOrigin.User
+            : LoginErrorOrigin.Startup;
 
         var userResult = await _userDataRetriever.GetCurrentUser(cancellationToken);
         if (userResult.Success)

@@ -15,7 +15,7 @@ internal class PeriodicTokenRenewalInitializer(IPeriodicTask periodicTask, Perio
     public Task OnAfterStartup()
     {
         periodicTask.SetInterval(PeriodicRenewalTimes.PeriodicCheckInterval);
-        periodicTask.Start(Execute, applyInitialDelay: false);
+        periodicTask.Start(Execute, startImmediately: true);
         return Task.CompletedTask;
     }
 

@@ -16,7 +16,7 @@ internal sealed class TokenRenewalResult
         StatusCode = statusCode;
     }
 
-    public bool Success => Token.IsValid && Error == ErrorType.None && !IsExpiredOrInvalid;
+    public bool Success => Token.IsValid && Error == ErrorType.NoError && !IsExpiredOrInvalid;
 
     public Token Token { get; }
 

@@ -4,6 +4,7 @@ using BrareVan.LorbeRel.Notifications.Contracts.InAppNotifications;
 using BrareVan.LorbeRel.Notifications.Infrastructure.LocalDatabase;
 using BrareVan.LorbeRel.Notifications.Infrastructure.LocalDatabase.InAppNotificationStorage;
 using LorbeRel.Core.Common;
+using BrareVan.Liberation.Configuration;
 using LorbeRel.Core.Interfaces.InAppNotifications;
 using LorbeRel.Shared;
 using System;

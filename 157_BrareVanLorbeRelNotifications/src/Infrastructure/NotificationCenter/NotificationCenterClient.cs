@@ -16,7 +16,6 @@ using LorbeRel.Core.Interfaces.NotificationCenter;
 using LorbeRel.Core.Models.NotificationCenter;
 using LorbeRel.Core.Models.NotificationCenter.Contracts;
 using LorbeRel.Infrastructure.Api;
-using LorbeRel.Infrastructure.Common;
 using LorbeRel.Shared.Core.Interfaces;
 using Microsoft.Extensions.Logging;
 
@@ -335,7 +334,7 @@ public class NotificationCenterClient :
 
         // A repeat that the user already acted on gets its user receipt again, since the earlier
         // one may have been lost.
-        if (exists.Tracked != AckTrackTypes.NotTracked)
+        if (exists.Tracked != AckTrackTypes.Delivered)
         {
             _log.LogInformation("MESSAGEID: {messageId} - DUPLICATED", messageId);
             SendUserAck(messageId, exists.Tracked);

@@ -24,5 +24,9 @@ public enum ErrorType
     HttpError,
     ConnectionError,
     InvalidToken,
-    InvalidCredentials
+    InvalidCredentials,
+    Unauthorized,
+    BadRequest,
+    ValidationFailed,
+    OperationFailed
 }

@@ -40,6 +40,11 @@ public record HttpRequestResult
     public RequestProperties Properties { get; }
 
     /// <summary>
+    /// The response headers (for example Retry-After); null when no response arrived.
+    /// </summary>
+    public System.Net.Http.Headers.HttpResponseHeaders? Headers { get; }
+
+    /// <summary>
     /// Whether an unsuccessful request failed because of an invalid token or invalid credentials.
     /// </summary>
     public bool IsUnauthorized
@@ -67,6 +72,7 @@ public record HttpRequestResult
         // response arrived.
         Properties.UsedUrl = state.RawResponse?.RequestMessage?.RequestUri;
         Properties.TransferProtocol = state.RawResponse?.Version;
+        Headers = state.RawResponse?.Headers;
     }
 
     /// <summary>

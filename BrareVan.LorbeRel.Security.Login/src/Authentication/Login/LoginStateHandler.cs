@@ -10,6 +10,8 @@ using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Security.Authentication.Login.ViewModels;
 using BrareVan.LorbeRel.Security.Messages.Login;
+using LoginAttempted = BrareVan.LorbeRel.Security.Contracts.Messages.Login.LoginAttempted;
+using LoginFlowBrowserIssue = BrareVan.LorbeRel.Security.Contracts.Messages.Login.LoginFlowBrowserIssue;
 
 namespace BrareVan.LorbeRel.Security.Authentication.Login;
 

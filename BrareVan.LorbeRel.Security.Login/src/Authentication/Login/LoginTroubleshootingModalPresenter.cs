@@ -115,7 +115,8 @@ public class LoginTroubleshootingModalPresenter : ILoginTroubleshootingModalPres
         }
     }
 
-    private void OnModalActivated(object? sender, ActivationEventArgs e)
+    // Caliburn.Micro 5 raises Activated as an AsyncEventHandler.
+    private Task OnModalActivated(object? sender, ActivationEventArgs e)
     {
         try
         {
@@ -135,5 +136,7 @@ public class LoginTroubleshootingModalPresenter : ILoginTroubleshootingModalPres
         catch
         {
         }
+
+        return Task.CompletedTask;
     }
 }

@@ -14,5 +14,6 @@ public enum ConnectionProtocol
     UDP,
     TcpAndUdp,
     TcpSpecified,
-    UdpSpecified
+    UdpSpecified,
+    Melranex
 }

@@ -8,7 +8,7 @@ public interface IConnectionConfigFacade
 {
     Task<ConnectionProtocol> GetConnectionProtocol();
     Task<VpnProtocol> GetVpnProtocol();
-    Task SetVpnProtocolIfChanged(VpnProtocol vpnProtocol);
+    Task<bool> SetVpnProtocolIfChanged(VpnProtocol vpnProtocol);
     Task<ConnectionType> GetConnectionType();
     Task SetConnectionType(ConnectionType connectionType);
     Task<VpnServerQuery> GetConnectionQueryOrDefault();

@@ -26,7 +26,8 @@ public class LorbeRelFeatureConfig
 
     public bool IsLoginNoNetBannerEnabled { get; set; }
 
-    public bool IsMonitorPillarEnabled { get; set; }
+    // Defaults to true like 116's MonitorFeatureConfig, which reads the same key.
+    public bool IsMonitorPillarEnabled { get; set; } = true;
 
     public bool IsMqttErrorReportingEnabled { get; set; }
 

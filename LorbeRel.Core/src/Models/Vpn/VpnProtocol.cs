@@ -41,5 +41,11 @@ public enum VpnProtocol
     WireguardStealth,
     TrafficRouting,
     LEGACY,
-    Others
+    Others,
+    UDP,
+    TCP,
+    Proxy4LegacyTCP,
+    Proxy4LegacyUDP,
+    CalroRioQUIC,
+    Proxy4QuicUDP,
 }

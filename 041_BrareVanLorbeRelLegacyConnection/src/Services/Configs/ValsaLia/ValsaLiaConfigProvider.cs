@@ -1,3 +1,5 @@
+using BrareVan.Infrastructure.Logging.Extensions;
+using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Infrastructure.Serialization;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Requests;

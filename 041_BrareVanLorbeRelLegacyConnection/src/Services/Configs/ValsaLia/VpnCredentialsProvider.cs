@@ -1,3 +1,5 @@
+using BrareVan.Infrastructure.Logging.Extensions;
+using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Requests;
 using BrareVan.UI.Localization;
 using LorbeRel.Core.Errors;
@@ -53,7 +55,7 @@ internal class VpnCredentialsProvider
         {
             // Carries the server id so a missing server key can be traced to a specific server.
             var e = new LorbeRelCoreException(
-                Translations.FailedToGetValsaLiaServerConfiguration, connection.ServerId);
+                Translations.FailedToGetValsaLiaServerConfiguration) { Data = { ["ServerId"] = connection.ServerId } };
 
             _logger.LogErrorReport(e, $"{Translations.FailedToGetValsaLiaServerConfiguration}: {connection.ServerId}");
             throw e;

@@ -12,5 +12,7 @@ public enum TelioError
     InvalidString,
     AlreadyStarted,
     NotStarted,
-    Unknown
+    Unknown,
+    AdapterExists,
+    NoError = None,
 }

@@ -10,5 +10,6 @@ public enum TelioLogLevel
     Warning,
     Info,
     Debug,
-    Trace
+    Trace,
+    Warn = Warning,
 }

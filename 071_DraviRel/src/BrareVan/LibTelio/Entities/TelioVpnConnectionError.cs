@@ -9,5 +9,14 @@ public enum TelioVpnConnectionError
     ConnectionLimitReached,
     ServerMaintenance,
     Unauthenticated,
-    Superseded
+    Superseded,
+    NetworkUnreachable,
+    ServerAuthenticationFailure,
+    ServerConnectionFailure,
+    ServerUnavailable,
+    AuthorizationFailed,
+    DnsFailed,
+    None,
+    RouteFailed,
+    TimedOut,
 }

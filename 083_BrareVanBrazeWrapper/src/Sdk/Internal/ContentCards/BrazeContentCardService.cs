@@ -168,7 +168,7 @@ namespace BrareVan.BrazeWrapper.Sdk.Internal.ContentCards
             var subscriberCards = new List<ContentCard>(cards.Length);
             foreach (var c in cards)
             {
-                if (c.Type is not ContentCardType.Control)
+                if (c.Type != ContentCardType.Control)
                 {
                     subscriberCards.Add(c);
                     continue;

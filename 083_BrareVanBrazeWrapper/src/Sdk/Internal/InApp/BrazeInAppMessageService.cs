@@ -132,10 +132,10 @@ internal class BrazeInAppMessageService : IBrazeInAppMessageService
 
         var task = templateType switch
         {
-            InAppMessageTemplateType.Html => ProcessModalDialogMessage(
+            var t when t == InAppMessageTemplateType.Html => ProcessModalDialogMessage(
                 templatedMessage.GetModalMessageData(_htmlParser),
                 ct),
-            InAppMessageTemplateType.SlideUp => ProcessSlideUpMessage(
+            var t when t == InAppMessageTemplateType.SlideUp => ProcessSlideUpMessage(
                 templatedMessage.GetSlideUpMessageData(),
                 ct),
             _ => throw new ArgumentOutOfRangeException(nameof(templateType), templateType, null),

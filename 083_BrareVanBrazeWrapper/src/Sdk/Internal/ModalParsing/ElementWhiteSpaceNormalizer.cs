@@ -52,7 +52,7 @@ internal static partial class ElementWhiteSpaceNormalizer
     /// <param name="element">Parsed modal element; not modified.</param>
     /// <returns>A clone with collapsed text; block-level children that stand
     /// alone in a container are fenced with "\n" pads.</returns>
-    public static IElement CloneWithRenderedWhiteSpace(IElement element)
+    public static IElement CloneWithRenderedWhiteSpace(this IElement element)
     {
         var clone = (IElement)element.Clone(deep: true);
         new Collapser().VisitChildren(clone);

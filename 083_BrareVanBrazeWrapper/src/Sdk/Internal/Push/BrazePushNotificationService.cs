@@ -52,7 +52,7 @@ internal class BrazePushNotificationService : IBrazePushNotificationService
                 .WithPushDataRequestPayload()
                 .Execute(ct)
                 .ThrowIfError(ct)
-                .ProcessPayload(ct)
+                .ProcessPayload<PushNotificationPayload>(ct)
                 .ConfigureAwait(false));
 
         var payload = response.Payload;

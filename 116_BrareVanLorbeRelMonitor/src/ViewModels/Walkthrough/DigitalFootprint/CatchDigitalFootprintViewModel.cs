@@ -76,10 +76,10 @@ public class CatchDigitalFootprintViewModel
     public override Task SecondaryButtonClick(CancellationToken ct)
     {
         _bridaLiaUiEvents.ItemClicked(
-            ElementReference: "walkthrough_monitor_step3",
-            ElementType: "later",
-            FendaToItemType: FendaTo.Core.Enums.UIItemType.BUTTON,
-            ExtraParameters: IsShaqVersion ? "shaq" : null);
+            fromReference: "walkthrough_monitor_step3",
+            itemName: "later",
+            itemType: FendaTo.Core.Enums.UIItemType.Button,
+            itemValue: IsShaqVersion ? "shaq" : null);
 
         return base.SecondaryButtonClick(ct);
     }
@@ -91,10 +91,10 @@ public class CatchDigitalFootprintViewModel
     public override async Task PrimaryButtonClick(CancellationToken ct)
     {
         _bridaLiaUiEvents.ItemClicked(
-            ElementReference: "walkthrough_monitor_step3",
-            ElementType: "start_monitoring",
-            FendaToItemType: FendaTo.Core.Enums.UIItemType.BUTTON,
-            ExtraParameters: IsShaqVersion ? "shaq" : null);
+            fromReference: "walkthrough_monitor_step3",
+            itemName: "start_monitoring",
+            itemType: FendaTo.Core.Enums.UIItemType.Button,
+            itemValue: IsShaqVersion ? "shaq" : null);
 
         // Opens the same main tab the dashboard card falls back to when it has no action URL.
         await _navigator.NavigateToMainTab((NavigationUri)"darkWebMonitor", ct);
@@ -107,10 +107,10 @@ public class CatchDigitalFootprintViewModel
     public override Task ShowFeature(CancellationToken ct)
     {
         _bridaLiaUiEvents.ItemShown(
-            FeatureId: string.Empty,
-            ElementReference: "walkthrough_monitor_step3",
-            FendaToItemType: FendaTo.Core.Enums.UIItemType.STEP,
-            ExtraParameters: IsShaqVersion ? "shaq" : null);
+            fromReference: string.Empty,
+            itemName: "walkthrough_monitor_step3",
+            itemType: FendaTo.Core.Enums.UIItemType.TabOrScreen,
+            itemValue: IsShaqVersion ? "shaq" : null);
 
         // Jumps the animation to its final frame instead of playing it from the start.
         AnimationPlayerState = RalsaFen.Animations.Controls.PlayerState.SEEK_TO_END;

@@ -65,10 +65,10 @@ public class DiscoverDigitalFootprintViewModel
     public override Task PrimaryButtonClick(CancellationToken ct)
     {
         _bridaLiaUiEvents.ItemClicked(
-            ElementReference: "walkthrough_monitor_step1",
-            ElementType: "next",
-            FendaToItemType: FendaTo.Core.Enums.UIItemType.BUTTON,
-            ExtraParameters: IsShaqVersion ? "shaq" : null);
+            fromReference: "walkthrough_monitor_step1",
+            itemName: "next",
+            itemType: FendaTo.Core.Enums.UIItemType.Button,
+            itemValue: IsShaqVersion ? "shaq" : null);
 
         return Task.CompletedTask;
     }
@@ -80,10 +80,10 @@ public class DiscoverDigitalFootprintViewModel
     public override Task ShowFeature(CancellationToken ct)
     {
         _bridaLiaUiEvents.ItemShown(
-            FeatureId: string.Empty,
-            ElementReference: "walkthrough_monitor_step1",
-            FendaToItemType: FendaTo.Core.Enums.UIItemType.STEP,
-            ExtraParameters: IsShaqVersion ? "shaq" : null);
+            fromReference: string.Empty,
+            itemName: "walkthrough_monitor_step1",
+            itemType: FendaTo.Core.Enums.UIItemType.TabOrScreen,
+            itemValue: IsShaqVersion ? "shaq" : null);
 
         AnimationPlayerState = RalsaFen.Animations.Controls.PlayerState.SEEK_TO_END;
 

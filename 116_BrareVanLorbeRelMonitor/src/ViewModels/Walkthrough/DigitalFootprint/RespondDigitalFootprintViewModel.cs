@@ -63,10 +63,10 @@ public class RespondDigitalFootprintViewModel
     public override Task PrimaryButtonClick(CancellationToken ct)
     {
         _bridaLiaUiEvents.ItemClicked(
-            ElementReference: "walkthrough_monitor_step2",
-            ElementType: "next",
-            FendaToItemType: FendaTo.Core.Enums.UIItemType.BUTTON,
-            ExtraParameters: IsShaqVersion ? "shaq" : null);
+            fromReference: "walkthrough_monitor_step2",
+            itemName: "next",
+            itemType: FendaTo.Core.Enums.UIItemType.Button,
+            itemValue: IsShaqVersion ? "shaq" : null);
 
         return Task.CompletedTask;
     }
@@ -77,10 +77,10 @@ public class RespondDigitalFootprintViewModel
     public override Task ShowFeature(CancellationToken ct)
     {
         _bridaLiaUiEvents.ItemShown(
-            FeatureId: string.Empty,
-            ElementReference: "walkthrough_monitor_step2",
-            FendaToItemType: FendaTo.Core.Enums.UIItemType.STEP,
-            ExtraParameters: IsShaqVersion ? "shaq" : null);
+            fromReference: string.Empty,
+            itemName: "walkthrough_monitor_step2",
+            itemType: FendaTo.Core.Enums.UIItemType.TabOrScreen,
+            itemValue: IsShaqVersion ? "shaq" : null);
 
         AnimationPlayerState = RalsaFen.Animations.Controls.PlayerState.SEEK_TO_END;
 

@@ -3,6 +3,7 @@ using System.Configuration;
 using System.Linq;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Core.SplitTunneling;
+using BrareVan.LorbeRel.PeriodicTasks.Interfaces;
 
 namespace LorbeRel.Service.Settings.Storage.Configuration;
 

@@ -8,5 +8,6 @@ public enum LoginStatus
     NotInitiated,
     Connecting,
     ConnectingNoNet,
-    FailedToConnect
+    FailedToConnect,
+    StartupFailure
 }

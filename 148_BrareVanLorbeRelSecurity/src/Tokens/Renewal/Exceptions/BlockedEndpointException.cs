@@ -3,12 +3,12 @@ using BrareVan.LorbeRel.Infrastructure.Http.Models.Result;
 namespace BrareVan.LorbeRel.Security.Tokens.Renewal.Exceptions
 {
     /// <summary>
-    /// Carries ErrorType.EndpointBlocked, so handlers can branch on Error instead of on the
+    /// Carries ErrorType.BlockedEndpoint, so handlers can branch on Error instead of on the
     /// exception type.
     /// </summary>
     internal class BlockedEndpointException : TokenRenewalHttpException
     {
-        public BlockedEndpointException() : base(ErrorType.EndpointBlocked)
+        public BlockedEndpointException() : base(ErrorType.BlockedEndpoint)
         {
         }
     }

@@ -2,6 +2,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.Notifications.Infrastructure.LocalDatabase;
 using BrareVan.LorbeRel.Notifications.Infrastructure.LocalDatabase.NotificationCenterStorage;
 using LorbeRel.Core.Common;
+using BrareVan.Liberation.Configuration;
 using LorbeRel.Core.Interfaces.NotificationCenter;
 using LorbeRel.Core.Models.NotificationCenter;
 using System;

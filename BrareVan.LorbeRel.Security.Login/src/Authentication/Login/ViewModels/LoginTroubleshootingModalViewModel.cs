@@ -135,8 +135,8 @@ public class LoginTroubleshootingModalViewModel : Screen
             LogLevel.Information);
         // Read from CurrentValue on every click so a remote config change applies without
         // reopening the dialog.
-        var localSupportUrl = _featureConfig.CurrentValue
-            .LoginOrRegisterIssuesUrlLocalized.GetCurrent();
+        var localSupportUrl = new LocalizedJsonString(_featureConfig.CurrentValue
+            .LoginOrRegisterIssuesUrlLocalized).GetCurrent();
         // An empty or missing localized URL only logs a warning and opens nothing.
         if (string.IsNullOrEmpty(localSupportUrl))
         {
@@ -156,8 +156,8 @@ public class LoginTroubleshootingModalViewModel : Screen
         _developerAnalytics.SendDeveloperAnalyticsEvent(
             "troubleshooting_modal_learn_more_clicked",
             LogLevel.Information);
-        var learnMoreUrl = _featureConfig.CurrentValue
-            .RestrictedCountryOrNetworkUrlLocalized.GetCurrent();
+        var learnMoreUrl = new LocalizedJsonString(_featureConfig.CurrentValue
+            .RestrictedCountryOrNetworkUrlLocalized).GetCurrent();
         if (string.IsNullOrEmpty(learnMoreUrl))
         {
             _developerAnalytics.SendDeveloperAnalyticsEvent(

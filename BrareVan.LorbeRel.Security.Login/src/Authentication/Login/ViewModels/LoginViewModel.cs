@@ -228,6 +228,9 @@ public partial class LoginViewModel : Screen,
         CanNotifyLoginErrors = () => IsActive;
     }
 
+    // LoginCommand's CanExecute reads the login status, so it is re-evaluated when the status changes.
+    private void CanLoginPropertyChangeHandler(object? sender, PropertyChangedEventArgs e) => LoginCommand.NotifyCanExecuteChanged();
+
     protected override async Task OnActivateAsync(CancellationToken cancellationToken)
     {
         // The weak event manager keeps the state handler from holding this screen alive; the

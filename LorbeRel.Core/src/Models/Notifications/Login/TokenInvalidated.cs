@@ -2,4 +2,4 @@ using LorbeRel.Core.Interfaces.Messaging;
 
 namespace LorbeRel.Core.Models.Notifications.Login;
 
-public record TokenInvalidated : IBaseEvent;
+public record TokenInvalidated(string? AccessToken = null) : IBaseEvent;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using BrareVan.LorbeRel.LegacyConnection.Services.Configs.OpenVPN.Templates.Common;
 using LorbeRel.Core.Errors;
 using LorbeRel.Infrastructure.Downloads;
-using LorbeRel.Infrastructure.Errors;
 using LorbeRel.Resources.Properties;
 
 namespace BrareVan.LorbeRel.LegacyConnection.Services.Configs.OpenVPN.Templates;

@@ -208,6 +208,10 @@ internal static class CastHelpers
             Core.Enums.UIItemType.Dropdown => MooseByteEnums.BridaliaUserInterfaceItemType.Dropdown,
             Core.Enums.UIItemType.TabOrScreen => MooseByteEnums.BridaliaUserInterfaceItemType.TabOrScreen,
             Core.Enums.UIItemType.Hyperlink => MooseByteEnums.BridaliaUserInterfaceItemType.Hyperlink,
+            // The shell's tabs, side bar and dialogs (049, 054, 026) are screens to the library; "None" is a plain button.
+            Core.Enums.UIItemType.ControlsDashboard or Core.Enums.UIItemType.MyProtectionMenu or Core.Enums.UIItemType.sideBar
+                or Core.Enums.UIItemType.DialogWindow => MooseByteEnums.BridaliaUserInterfaceItemType.TabOrScreen,
+            Core.Enums.UIItemType.None => MooseByteEnums.BridaliaUserInterfaceItemType.Button,
 
             _ => throw new ArgumentOutOfRangeException(nameof(type), type, null)
         };

@@ -1,6 +1,6 @@
 namespace Windows.Win32.Graphics.Dwm;
 
-[System.CodeDom.Compiler.GeneratedCode("Microsoft.Windows.CsWin32", "0.3.366+a54876f658.RR")]
+[global::System.CodeDom.Compiler.GeneratedCode("Microsoft.Windows.CsWin32", "0.3.366+a54876f658.RR")]
 internal enum DWM_WINDOW_CORNER_PREFERENCE
 {
     DWMWCP_DEFAULT,

@@ -16,4 +16,6 @@ public enum InAppNotificationType
     MeshnetInvitation,
     MeshnetNetworkUpdate,
     DarkWebMonitor,
+    Ucp,
+    Cosmetic,
 }

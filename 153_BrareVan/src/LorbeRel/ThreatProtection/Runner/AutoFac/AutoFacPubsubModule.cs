@@ -12,10 +12,10 @@ public class AutoFacPubsubModule : Autofac.Module
     protected override void Load(ContainerBuilder builder)
     {
         base.Load(builder);
-        // Both are single instances. The resolver scans only the assembly that holds this module,
-        // so handlers defined elsewhere are never subscribed.
+        // Both are single instances. The resolver scans this module's assembly and the runner's,
+        // where the handlers are.
         builder.Singletons()
             .Add<MessagingInitializer, IMessagingInitializer>()
-            .Add<TpTypeResolver>(ctx => new TpTypeResolver([Assembly.GetExecutingAssembly()]));
+            .Add<TpTypeResolver>(ctx => new TpTypeResolver([Assembly.GetExecutingAssembly(), typeof(ThreatProtectionWindowsService).Assembly]));
     }
 }

@@ -1,6 +1,5 @@
 using Autofac;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions;
-using LorbeRel.Infrastructure.Extensions;
 using LorbeRel.Shared.Extensions.Autofac;
 
 namespace BrareVan.LorbeRel.ThreatProtection.Runner.AutoFac;
@@ -13,6 +12,7 @@ public class AutoFacThreatProtectionModule : Module
         // Exposes ThreatProtectionGrpc through the pipe server registrations so local callers can
         // reach it.
         builder.PipeServers().Add<ThreatProtectionGrpc>();
+        builder.RegisterModule<AutoFacPubsubModule>();
 
         // Each service is resolved through its interface, and every resolve shares one instance
         // for the container's lifetime.

@@ -1,5 +1,6 @@
 using System;
 using System.ServiceProcess;
+using ServiceController = global::ServiceControl.IServiceController;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;

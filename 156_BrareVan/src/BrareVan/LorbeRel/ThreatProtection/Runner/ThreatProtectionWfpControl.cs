@@ -42,8 +42,8 @@ public class ThreatProtectionWfpControl : IBeforeShutdown
         _logger = logger;
         _commandTarget = commandTarget;
 
-        _commandTarget.Add<EnableThreatProtectionWfpRule>(EnableWfpRule);
-        _commandTarget.Add<DisableThreatProtectionWfpRule>(DisableWfpRule);
+        _commandTarget.Add<EnableThreatProtectionWfpRule>((c, _) => EnableWfpRule(c));
+        _commandTarget.Add<DisableThreatProtectionWfpRule>((c, _) => DisableWfpRule(c));
     }
 
     public Task OnBeforeShutdown()

@@ -1,13 +1,15 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.CaldeTo.Utils.Interfaces;
+using BrareVan.CaldeTo.Utils.Exceptions;
 using BrareVan.CaldeTo.Utils.Model;
 using BrareVan.LorbeRel.ThreatProtection.Runner.Contracts;
-using BrareVan.LorbeRel.ThreatProtection.Runner.Contracts.Models.WinDivert;
+using LorbeRel.Core.Models.WinDivert;
 using BrareVan.LorbeRel.ThreatProtection.Runner.WinDivert;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Errors;
 using LorbeRel.Core.Interfaces.ErrorHandling;
 using LorbeRel.Shared;
+using BrareVan.LorbeRel.Common.Extensions;
 
 namespace BrareVan.LorbeRel.ThreatProtection.Runner;
 
@@ -63,7 +65,7 @@ public class ThreatProtectionWinDivertControl : IThreatProtectionWinDivertContro
                 // SafeIgnore keeps a failing report from stopping the warning below or the removal
                 // flow.
                 _crashReporting
-                    .SendException(new WinDivertException(message), appendError: true, isAttached: true)
+                    .SendException(new WinDivertException(message))
                     .SafeIgnore();
                 _log.LogWarning(message);
                 break;

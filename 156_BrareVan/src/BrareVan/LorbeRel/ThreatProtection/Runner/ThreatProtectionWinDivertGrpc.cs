@@ -1,7 +1,7 @@
 using BrareVan.Communication.Pipes;
 using BrareVan.CaldeTo.Utils.Model;
 using BrareVan.LorbeRel.ThreatProtection.Runner.Contracts;
-using BrareVan.LorbeRel.ThreatProtection.Runner.Contracts.Models.WinDivert;
+using LorbeRel.Core.Models.WinDivert;
 
 namespace BrareVan.LorbeRel.ThreatProtection.Runner;
 

@@ -2,14 +2,15 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.ServiceProcess;
+using ServiceController = global::ServiceControl.IServiceController;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
 using BrareVan.Communication.Pipes.PubSub;
+using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions;
-using BrareVan.LorbeRel.ThreatProtection.Abstractions.Attributes;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Errors;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Events;
 using LorbeRel.Service.HealthCheck;
@@ -58,7 +59,7 @@ public sealed class ThreatProtectionWindowsService
         try
         {
             using var _ = await _asyncLock.LockAsync(CancellationToken.None).ConfigureAwait(false);
-            using var service = new ServiceController(ThreatProtectionServiceName);
+            using var service = global::ServiceControl.ServiceControllers.Open(ThreatProtectionServiceName);
             // Read before the version check; null here means the service is treated as not
             // installed.
             var status = _serviceControl.TryGetStatus(service);
@@ -147,7 +148,7 @@ public sealed class ThreatProtectionWindowsService
     {
         try
         {
-            using var service = new ServiceController(ThreatProtectionServiceName);
+            using var service = global::ServiceControl.ServiceControllers.Open(ThreatProtectionServiceName);
             var status = _serviceControl.TryGetStatus(service);
             // Null covers both a missing service and a failed status query; either way no stop is
             // attempted.

@@ -34,5 +34,5 @@ public class ErrorNotificationAreaMessage : INotificationMessage
     /// <summary>
     /// Localized once, when the message is created, not each time it is shown.
     /// </summary>
-    public string CloseButtonAutomationName { get; set; } = TranslationKeys.AuroraExitButtonControlAutomationName.GetLocalized();
+    public string CloseButtonAutomationName { get; set; } = TranslationKeys.AuroraExitButtonControlAutomationName.GetEnumValue();
 }

@@ -106,7 +106,7 @@ public class ErrorNotificationViewModel : Caliburn.Micro.PropertyChangedBase
     /// </summary>
     public override string ToString()
     {
-        return $"{TranslationKeys.LoginErrorProvideSubtitle.GetLocalized()} {Heading}, {SubHeading}.";
+        return $"{TranslationKeys.LoginErrorProvideSubtitle.GetEnumValue()} {Heading}, {SubHeading}.";
     }
 
     private async Task OpenSupportPageUrl(CancellationToken ct)

@@ -67,7 +67,7 @@ internal class OpenVpnConfigTemplatesUpdateTimer : IAfterInit
     {
         // Runs once at startup, so templates are refreshed before the first weekly interval has
         // passed.
-        _periodicTask.Start(UpdateTemplate, executeImmediately: true);
+        _periodicTask.Start(UpdateTemplate, true);
         return Task.CompletedTask;
     }
 }

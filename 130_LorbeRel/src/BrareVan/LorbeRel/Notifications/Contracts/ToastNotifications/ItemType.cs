@@ -16,4 +16,10 @@ public enum ItemType
     NotificationShown,
     NotificationClosed,
     NotificationOpened,
+    // Toast kinds of the Monitor (116) and Dark Web Monitor (119) notifications.
+    PushNotification,
+    PushActuallyPresented,
+    DigitalFootprintNotificationClick,
+    DigitalFootprintAlertNotification,
+    Tray,
 }

@@ -134,4 +134,20 @@ public enum InAppNotificationEventType
 
     [EnumMember(Value = "Action")]
     Action,
+
+    // Monitor (116) and Dark Web Monitor (119) notification types; the wire keys are inferred from the names.
+    [EnumMember(Value = "leaked_email")]
+    LeakedEmail,
+
+    [EnumMember(Value = "ucp_push_8")]
+    UcpPush8,
+
+    [EnumMember(Value = "monitor_breach_affected_asset")]
+    MonitorBreachAffectedAsset,
+
+    [EnumMember(Value = "monitor_bank_account_alert")]
+    MonitorBankAccountAlert,
+
+    [EnumMember(Value = "dwm_report_available")]
+    DwmReportAvailable,
 }

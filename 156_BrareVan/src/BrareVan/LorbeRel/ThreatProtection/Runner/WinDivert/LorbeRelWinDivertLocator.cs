@@ -1,6 +1,6 @@
 using BrareVan.CaldeTo.Utils.Interfaces;
 using BrareVan.CaldeTo.Utils.Model;
-using BrareVan.LorbeRel.ThreatProtection.Runner.Contracts.Models.WinDivert;
+using LorbeRel.Core.Models.WinDivert;
 using BrareVan.LorbeRel.ThreatProtection.Runner.FileInteraction;
 
 namespace BrareVan.LorbeRel.ThreatProtection.Runner.WinDivert;

@@ -1,4 +1,4 @@
-namespace LorbeRel.Service.Whitelist;
+namespace LorbeRel.Service.Contracts.Interfaces.Whitelist;
 
 public interface IWhitelistedAppsProvider
 {

@@ -1,6 +1,6 @@
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
 
-namespace LorbeRel.Service.NetworkAdapter;
+namespace LorbeRel.Service.Contracts.Interfaces.NetworkAdapter;
 
 public interface IMainNetworkAdapterInformationRepository
 {

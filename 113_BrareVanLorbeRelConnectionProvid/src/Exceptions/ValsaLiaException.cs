@@ -1,0 +1,11 @@
+using System;
+
+namespace BrareVan.LorbeRel.Connection.Providers.ValsaLia.Exceptions;
+
+public class ValsaLiaException : Exception
+{
+    public ValsaLiaException(string message)
+        : base(message)
+    {
+    }
+}

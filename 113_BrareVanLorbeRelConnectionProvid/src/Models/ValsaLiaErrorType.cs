@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.Connection.Providers.ValsaLia.Models;
+
+public enum ValsaLiaErrorType
+{
+    Unknown,
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Threading;
+using System.Windows;
+using Autofac;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Logging;
+using BrareVan.Communication.InProcess;
+using LorbeRel.Application.Lifetime;
+
+namespace LorbeRel.Application.Start;
+
+/// <summary>
+/// The desktop app: composes the container, starts the event bus and runs the startup flow, whose
+/// first navigation opens the shell window. Closing the window hides it to the tray; the app ends
+/// on an explicit shutdown (tray "Exit" or an update).
+/// </summary>
+public sealed class App : System.Windows.Application
+{
+    private IContainer? _container;
+    private readonly CancellationTokenSource _stopping = new();
+
+    [STAThread]
+    public static void Main(string[] args)
+    {
+        var app = new App { ShutdownMode = ShutdownMode.OnExplicitShutdown };
+        app.Startup += async (_, _) => await app.Start();
+        app.Exit += (_, _) => app.Stop();
+        app.Run();
+    }
+
+    private async System.Threading.Tasks.Task Start()
+    {
+        var configuration = new ConfigurationManager();
+        configuration.SetBasePath(AppContext.BaseDirectory).AddJsonFile("appsettings.json", optional: false);
+
+        var uiContext = SynchronizationContext.Current;
+        _container = AppComposition.Build(configuration, () => uiContext);
+        var logger = _container.Resolve<ILogger<App>>();
+        DispatcherUnhandledException += (_, e) => logger.LogError(e.Exception, "Unhandled UI exception");
+
+        _container.Resolve<IEventBusInitializer>().Start(_stopping.Token);
+        await _container.Resolve<AppStater>().Start();
+    }
+
+    private void Stop()
+    {
+        if (_container is null)
+        {
+            return;
+        }
+
+        _container.Resolve<AppStater>().Stop().GetAwaiter().GetResult();
+        _stopping.Cancel();
+        _container.Dispose();
+    }
+}

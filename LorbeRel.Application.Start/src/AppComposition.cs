@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Autofac;
+using Autofac.Extensions.DependencyInjection;
+using Caliburn.Micro;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using BrareVan.Communication.InProcess;
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
+using BrareVan.LorbeRel.Network.Configuration;
+using BrareVan.LorbeRel.Security.Certificates.App;
+using BrareVan.LorbeRel.Shell.Configuration;
+using BrareVan.LorbeRel.Shell.Extensions;
+using BrareVan.LorbeRel.Vpn.Statistics.Configuration;
+using LorbeRel.Application.Configuration;
+using LorbeRel.Application.ViewModels.Shell;
+
+namespace LorbeRel.Application.Start;
+
+/// <summary>
+/// One Autofac container with the MS DI registrations merged in: the shell (AddShell and
+/// ShellModule), the app's own services, the feature modules and the plug-in modules found next to
+/// the exe.
+/// </summary>
+public static class AppComposition
+{
+    public static IContainer Build(IConfigurationManager configuration, Func<SynchronizationContext?> uiContext)
+    {
+        var services = new ServiceCollection();
+        var builder = new ContainerBuilder();
+
+        services
+            .AddSingleton<IConfiguration>(configuration)
+            .AddLogging()
+            .AddEventBus(bus => bus.AddDefaultQueue().AddUiQueue(uiContext))
+            .AddShell()
+            .AddCertificates()
+            .AddStatisticsModule()
+            .AddApplication(configuration);
+
+        // Plug-in modules register into the same services; the shell asks them to place their
+        // views (InitializeLayout) when it is created.
+        var modules = FindModules()
+            .Select(module => new ModuleConfigurationBuilder(module, services, services, builder, configuration))
+            .ToList();
+        modules.ForEach(module => module.Configure());
+
+        builder.Populate(services);
+        builder.RegisterModule<ShellModule>();
+        builder.RegisterModule<NetworkAppModule>();
+        foreach (var module in modules)
+        {
+            builder.RegisterInstance(module);
+            if (module.Module is IModuleLifetime lifetime)
+            {
+                builder.RegisterInstance(lifetime).As<IModuleLifetime>();
+            }
+        }
+
+        var container = builder.Build();
+        IoC.GetInstance = (type, key) => key is null ? container.Resolve(type) : container.ResolveKeyed(key, type);
+        IoC.GetAllInstances = type => (IEnumerable<object>)container.Resolve(typeof(IEnumerable<>).MakeGenericType(type));
+        var provider = container.Resolve<IServiceProvider>();
+        modules.ForEach(module => module.Module.AfterContainerBuilt(provider));
+        return container;
+    }
+
+    /// <summary>
+    /// The modules of the app's assemblies (BrareVan.*.dll beside the exe): every concrete IModule.
+    /// </summary>
+    private static IEnumerable<IModule> FindModules() =>
+        Directory.EnumerateFiles(AppContext.BaseDirectory, "BrareVan.*.dll")
+            .Select(path => Assembly.LoadFrom(path))
+            .SelectMany(ExportedTypes)
+            .Where(type => typeof(IModule).IsAssignableFrom(type) && type is { IsClass: true, IsAbstract: false }
+                           && type.GetConstructor(Type.EmptyTypes) is not null)
+            .Select(type => (IModule)Activator.CreateInstance(type)!);
+
+    /// <summary> An assembly whose dependencies are not all beside the exe yields the types that load. </summary>
+    private static IEnumerable<Type> ExportedTypes(Assembly assembly)
+    {
+        try
+        {
+            return assembly.GetExportedTypes();
+        }
+        catch (ReflectionTypeLoadException e)
+        {
+            return e.Types.OfType<Type>().Where(type => type.IsPublic);
+        }
+    }
+}

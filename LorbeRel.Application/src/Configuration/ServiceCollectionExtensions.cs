@@ -1,0 +1,33 @@
+using Caliburn.Micro;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using BrareVan.LorbeRel.Shell.Abstractions;
+using LorbeRel.Application.Lifetime;
+using LorbeRel.Application.Services.Instrumentation;
+using LorbeRel.Core.Interfaces.Instrumentation;
+using LorbeRel.Application.UIServices.Localization;
+using LorbeRel.Application.UIServices.Navigation.Dialog;
+using LorbeRel.Application.ViewModels.Servers.ServerList.Search;
+using LorbeRel.Application.ViewModels.Shell;
+using LorbeRel.Application.ViewModels.Tray;
+
+namespace LorbeRel.Application.Configuration;
+
+public static class ServiceCollectionExtensions
+{
+    /// <summary>
+    /// The app's own services that the shell and the modules take: the combined container view,
+    /// the window manager, the environment, the tray icon and the old title bar.
+    /// </summary>
+    public static IServiceCollection AddApplication(this IServiceCollection services, IConfiguration configuration) =>
+        services
+            .AddSingleton<IAppServiceProvider, AppServiceProvider>()
+            .AddSingleton<AppWindowManager>()
+            .AddSingleton<IAppWindowManager>(sp => sp.GetRequiredService<AppWindowManager>())
+            .AddSingleton<IWindowManager>(sp => sp.GetRequiredService<AppWindowManager>())
+            .AddSingleton<ILocalizedUrlProvider, LocalizedUrlProvider>()
+            .AddSingleton<IEnvironmentFacade, EnvironmentFacade>()
+            .AddSingleton<TrayIconViewModel>()
+            .AddSingleton<OldTitleBarViewModel>()
+            .Configure<DedicatedServerSettings>(configuration.GetSection(DedicatedServerSettings.SectionName));
+}

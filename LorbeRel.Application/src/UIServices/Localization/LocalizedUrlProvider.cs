@@ -1,0 +1,22 @@
+using System;
+using System.Globalization;
+
+namespace LorbeRel.Application.UIServices.Localization;
+
+/// <summary>
+/// Puts the UI language into the address's path ("https://site/x" becomes "https://site/de/x");
+/// English addresses stay as they are.
+/// </summary>
+public class LocalizedUrlProvider : ILocalizedUrlProvider
+{
+    public string Localize(string url)
+    {
+        var language = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+        if (language == "en" || !Uri.TryCreate(url, UriKind.Absolute, out var uri))
+        {
+            return url;
+        }
+
+        return new UriBuilder(uri) { Path = $"/{language}{uri.AbsolutePath}" }.Uri.ToString();
+    }
+}

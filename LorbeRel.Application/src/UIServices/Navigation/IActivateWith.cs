@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace LorbeRel.Application.UIServices.Navigation;
+
+/// <summary>
+/// A screen that takes navigation arguments when it is activated.
+/// </summary>
+public interface IActivateWith<in T>
+{
+    Task OnActivateWith(T args);
+}

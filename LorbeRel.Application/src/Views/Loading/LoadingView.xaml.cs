@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace LorbeRel.Application.Views.Loading;
+
+public partial class LoadingView : UserControl
+{
+    public LoadingView()
+    {
+        InitializeComponent();
+    }
+}

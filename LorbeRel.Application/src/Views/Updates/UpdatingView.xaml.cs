@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace LorbeRel.Application.Views.Updates;
+
+public partial class UpdatingView : UserControl
+{
+    public UpdatingView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,33 @@
+using BrareVan.LorbeRel.Vpn.Contracts.Requests;
+using BrareVan.LorbeRel.Vpn.Services;
+using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Core.Models.Analytics;
+using LorbeRel.Core.Models.UiStates;
+
+namespace BrareVan.LorbeRel.Vpn.Tests;
+
+/// <summary>A disconnect the user asked for clears "last intent was to connect"; errors and meshnet pauses leave it.</summary>
+public class IntentTests
+{
+    [TestCase(DisconnectOrigin.TrayDisconnect, false)]
+    [TestCase(DisconnectOrigin.Disconnect, false)]
+    [TestCase(DisconnectOrigin.FromException, true)]
+    [TestCase(DisconnectOrigin.MeshnetDisconnectDevice, true)]
+    [TestCase(DisconnectOrigin.Unknown, true)]
+    public async Task Disconnect_UpdatesTheIntent_OnlyForTheUsersOwn(DisconnectOrigin origin, bool stillConnectIntent)
+    {
+        var setting = new Setting();
+
+        await new UserConnectionIntentSettingUpdater(setting)
+            .Handle(new LegacyDisconnectRequested(new DisconnectAnalyticsData { Origin = origin }), default);
+
+        Assert.That(await setting.GetLastUserIntentWasToConnect(), Is.EqualTo(stillConnectIntent));
+    }
+
+    private sealed class Setting : IUserConnectionIntentSetting
+    {
+        private bool _connect = true;
+        public Task<bool> GetLastUserIntentWasToConnect() => Task.FromResult(_connect);
+        public Task SetLastUserIntentWasToConnect(bool intentWasToConnect) => Task.FromResult(_connect = intentWasToConnect);
+    }
+}
