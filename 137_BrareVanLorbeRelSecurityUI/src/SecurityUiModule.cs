@@ -74,6 +74,7 @@ public class SecurityUiModule : Module
         builder.RegisterType<ReferralInfoProvider>().As<IReferralInfoProvider>().SingleInstance();
         // Registered without a lifetime, so each consumer gets its own client.
         builder.RegisterType<ReferralsUrlApiClient>().As<IReferralsUrlApiClient>();
+        builder.RegisterType<Account.UpsellInviteApiClient>().AsImplementedInterfaces();
         builder.RegisterType<SocialMediaLinkProvider>().As<ISocialMediaLinkProvider>().SingleInstance();
         // Must stay a single instance: listener lists and cancellation of pending status
         // notifications live in this one object.

@@ -10,6 +10,19 @@ using Caliburn.Micro;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using BrareVan.Communication.InProcess;
+using BrareVan.FendaTo.BridaLia.Extensions.Autofac;
+using BrareVan.FendaTo.BridaLia.ServiceCollection;
+using BrareVan.LorbeRel.AbTesting.Extensions;
+using BrareVan.LorbeRel.DarkWebMonitor.Configuration;
+using BrareVan.LorbeRel.DarkWebMonitor.Extensions;
+using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
+using BrareVan.LorbeRel.Monitor.Configuration;
+using BrareVan.LorbeRel.Monitor.Extensions;
+using BrareVan.LorbeRel.PeriodicTasks.Extensions;
+using BrareVan.LorbeRel.Security;
+using BrareVan.LorbeRel.Security.Authentication;
+using BrareVan.LorbeRel.Security.Authentication.Extensions;
+using BrareVan.LorbeRel.Security.UserData.DataConsent;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 using BrareVan.LorbeRel.Network.Configuration;
 using BrareVan.LorbeRel.Security.Certificates.App;
@@ -18,6 +31,8 @@ using BrareVan.LorbeRel.Shell.Extensions;
 using BrareVan.LorbeRel.Vpn.Statistics.Configuration;
 using LorbeRel.Application.Configuration;
 using LorbeRel.Application.ViewModels.Shell;
+using LorbeRel.Core.Interfaces.Analytics;
+using LorbeRel.Infrastructure.Analytics;
 
 namespace LorbeRel.Application.Start;
 
@@ -40,7 +55,20 @@ public static class AppComposition
             .AddShell()
             .AddCertificates()
             .AddStatisticsModule()
-            .AddApplication(configuration);
+            .AddApplication(configuration)
+            .AddMonitor()
+            .AddDarkWebMonitor()
+            .AddPeriodicTasks(Path.Combine(
+                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "LorbeRel"))
+            .AddHttpProcessor(_ => { })
+            .AddSingleton(TimeProvider.System)
+            // Analytics: the BridaLia bindings (063), the app's facade over them and the A/B groups (072).
+            .AddFendato(configuration)
+            .AddSingleton<IBridaLiaAnalytics, BridaLiaAnalytics>()
+            .AddAbTesting();
+        // AddAuthentication has a namesake in MS DI's authorization packages: called by its full name.
+        BrareVan.LorbeRel.Security.Authentication.Extensions.ServiceCollectionExtensions.AddAuthentication(services)
+            .AddLoginScreens();
 
         // Plug-in modules register into the same services; the shell asks them to place their
         // views (InitializeLayout) when it is created.
@@ -49,9 +77,18 @@ public static class AppComposition
             .ToList();
         modules.ForEach(module => module.Configure());
 
+        // Before Populate: the singletons AddFendato registered stay the ones resolved.
+        builder.AddFendaToForBridaLia();
         builder.Populate(services);
         builder.RegisterModule<ShellModule>();
         builder.RegisterModule<NetworkAppModule>();
+        builder.RegisterModule<MonitorModule>();
+        builder.RegisterModule<DarkWebMonitorModule>();
+        builder.RegisterModule<BrareVan.LorbeRel.Vpn.Configuration.VpnModule>();
+        builder.RegisterModule<BrareVan.LorbeRel.Vpn.Configuration.VpnConnectionModule>();
+        builder.RegisterModule<SecurityModule>();
+        builder.RegisterModule<DataConsentModule>();
+        builder.RegisterModule<AuthenticationModule>();
         foreach (var module in modules)
         {
             builder.RegisterInstance(module);

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using LorbeRel.Application.Collections;
+using BrareVan.LorbeRel.Meshnet.App.Collections;
 using LorbeRel.Application.Collections.Interfaces;
 
 namespace BrareVan.LorbeRel.Meshnet.App.Collections;

@@ -25,6 +25,7 @@ using BrareVan.LorbeRel.Meshnet.App.UIServices.Meshnet.LinkedDevices;
 using BrareVan.LorbeRel.Meshnet.App.UIServices.Meshnet.SafetyBasics;
 using BrareVan.LorbeRel.Meshnet.App.UIServices.Meshnet.Service;
 using BrareVan.LorbeRel.Meshnet.App.UIServices.DalroFen;
+using BrareVan.LorbeRel.Meshnet.App.UIServices.MelranexDrop;
 using BrareVan.LorbeRel.Meshnet.App.UIServices.Settings;
 using BrareVan.Liberation.OS.ContextMenu;
 using BrareVan.UI.Aurora.Controls.Controls.Icons;
@@ -43,7 +44,7 @@ using BrareVan.LorbeRel.Meshnet.App.Views.Settings.Meshnet;
 using BrareVan.LorbeRel.Meshnet.App.Views.Meshnet.SecuritySuite;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.SecuritySuite;
 using BrareVan.LorbeRel.Meshnet.App.Configuration;
-using LorbeRel.Application.ViewModels.Meshnet.Utilities;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Utilities;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.NotificationCenter;
 using LorbeRel.Resources;
@@ -198,9 +199,9 @@ public static class ServiceCollectionExtensions
             .AddSingleton<IMeshnetStartDemander, MeshnetMultiWindowsUsersDemander>()
             .AddAsSelfAndImplementedInterfaces<MeshnetStateController>(ServiceLifetime.Singleton)
             .AddSingleton<IMeshnetAvailabilityChecker, MeshnetAvailabilityChecker>()
-            .AddAsSelfAndImplementedInterfaces<DalroFenService>(ServiceLifetime.Singleton)
+            .AddAsSelfAndImplementedInterfaces<MelranexDropService>(ServiceLifetime.Singleton)
             .AddAsSelfAndImplementedInterfaces<DalroFenNotificationIntermediateHandler>(ServiceLifetime.Singleton)
-            .AddAsSelfAndImplementedInterfaces<DalroFenNotificationHandler>(ServiceLifetime.Singleton)
+            .AddAsSelfAndImplementedInterfaces<MelranexDropNotificationHandler>(ServiceLifetime.Singleton)
             .AddAsSelfAndImplementedInterfaces<MeshnetService>(ServiceLifetime.Singleton)
             .AddAsSelfAndImplementedInterfaces<MeshnetErrorInformer>(ServiceLifetime.Singleton)
             .AddSingleton<IMeshnetServiceRefresher, MeshnetServiceRefresher>()

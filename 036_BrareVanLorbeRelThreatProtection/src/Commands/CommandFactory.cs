@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Input;
+using BrareVan.UI.Commands;
 using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.ThreatProtection.UI.Commands.Decorators;
 

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;using BrareVan.LorbeRel.ThreatProtection.Abstractions;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Messages.Statistics;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
+using Referrer = BrareVan.LorbeRel.ThreatProtection.UI.Models.Referrer;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Web;
 using BrareVan.Communication.InProcess;

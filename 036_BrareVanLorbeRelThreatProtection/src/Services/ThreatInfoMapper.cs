@@ -5,8 +5,8 @@ using BrareVan.LorbeRel.ThreatProtection.UI.Enums;
 using BrareVan.LorbeRel.ThreatProtection.UI.Models;
 using ThreatProtection.Contracts.FileProtection;
 using ThreatProtection.Contracts.VulnerabilityDetection;
-using ThreatProtection.Contracts.WebMonitor;
 using ThreatProtection.Contracts.WebProtection;
+using Referrer = ThreatProtection.Contracts.Ipc.Models.WebMonitor.Referrer;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Services;
 

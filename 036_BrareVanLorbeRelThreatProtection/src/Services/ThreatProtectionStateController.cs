@@ -31,7 +31,8 @@ using BrareVan.LorbeRel.ThreatProtection.UI.Services.UserData;
 using BrareVan.LorbeRel.ThreatProtection.UI.Messages;
 
 using global::ThreatProtection.Contracts;
-using global::ThreatProtection.Contracts.SettingsCommands;
+using static global::ThreatProtection.Contracts.SettingsCommands;
+using ThreatProtectionSettings = BrareVan.LorbeRel.ThreatProtection.UI.Services.Settings.ThreatProtectionSettings;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Services;
 

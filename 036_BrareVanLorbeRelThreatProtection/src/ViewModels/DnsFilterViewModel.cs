@@ -1,3 +1,4 @@
+using BrareVan.UI.Commands;
 using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;

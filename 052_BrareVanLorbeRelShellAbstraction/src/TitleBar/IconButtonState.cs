@@ -7,5 +7,7 @@ public enum IconButtonState
     /// </summary>
     Closed,
     Opened,
-    NotificationsAvailable
+    NotificationsAvailable,
+    Active,
+    Normal
 }

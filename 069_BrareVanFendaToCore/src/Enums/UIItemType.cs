@@ -16,6 +16,19 @@ namespace BrareVan.FendaTo.Core.Enums
         MyProtectionMenu = 11,
         sideBar = 12,
         None = 13,
-        DialogWindow = 14
+        DialogWindow = 14,
+        ButtonNavigation = 15,
+        AlertBanner = 16,
+        ButtonSetting = 17,
+        Page = 18,
+        TextToggle = 19,
+        Table = 20,
+        Request = 21,
+        Overlay = 22,
+        Toggle = 23,
+        Form = 24,
+        CustomAction = 25,
+        Link = 26,
+        Menu = 27
     }
 }

@@ -123,7 +123,7 @@ internal sealed class FamilyAnalyticsContextInitializer
     {
         FamilyRole.Manager => BridaliaFamilyRole.Manager,
         FamilyRole.Member => BridaliaFamilyRole.Member,
-        FamilyRole.Supervised => BridaliaFamilyRole.Monitored,
+        FamilyRole.Supervised => BridaliaFamilyRole.Supervised,
         _ => null
     };
 }

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using BrareVan.LorbeRel.Family.Models;
 using BrareVan.LorbeRel.Infrastructure.Http;
 using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
+using BrareVan.LorbeRel.Infrastructure.Http.Models.Commands;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Request;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Result;
 
@@ -129,8 +130,8 @@ internal sealed class FamilyApiClient : IFamilyApiClient
         // through to temporary.
         return result.ErrorType switch
         {
-            ErrorType.AuthenticationFailed => true,
-            ErrorType.FailedWithResponse => result.StatusCode is >= HttpStatusCode.BadRequest and < HttpStatusCode.InternalServerError
+            ErrorType.Unauthorized or ErrorType.InvalidToken or ErrorType.InvalidOrExpiredToken => true,
+            ErrorType.HttpError => result.StatusCode is >= HttpStatusCode.BadRequest and < HttpStatusCode.InternalServerError
                 and not HttpStatusCode.RequestTimeout and not HttpStatusCode.TooManyRequests,
             _ => false
         };

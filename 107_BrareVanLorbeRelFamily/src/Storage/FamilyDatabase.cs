@@ -4,6 +4,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.ErrorDrain.Types;
 using BrareVan.Infrastructure.Logging.Extensions;
 using LorbeRel.Core.Common;
+using BrareVan.Liberation.Configuration;
 using SQLite;
 
 namespace BrareVan.LorbeRel.Family.Storage;

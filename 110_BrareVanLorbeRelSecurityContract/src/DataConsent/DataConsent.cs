@@ -13,5 +13,14 @@ public enum DataConsent
     EssentialOnly,
     All,
     Analytics,
-    Advertising
+    Advertising,
+    Consented,
+    Full,
+    Essentials,
+    SelectAll,
+    OnlyAnalytics,
+    OnlyDiagnostics,
+    NecessityOnly,
+    // The name the consent screen checks for a user who has not chosen yet.
+    NotSet = Undefined
 }

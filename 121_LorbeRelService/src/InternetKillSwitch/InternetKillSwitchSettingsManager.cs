@@ -1,6 +1,5 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.Infrastructure.Time;
 using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Interfaces;
 using BrareVan.LorbeRel.Meshnet.Service;

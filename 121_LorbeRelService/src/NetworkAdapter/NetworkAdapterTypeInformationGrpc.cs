@@ -4,7 +4,6 @@ using BrareVan.Communication.InProcess;
 using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
-using BrareVan.LorbeRel.LegacyConnection.Contracts.Messages.Network;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
 using BrareVan.LorbeRel.Connection.Telio.Meshnet.Interfaces;
 using LorbeRel.ServiceProxy.NetworkAdapter;

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using BrareVan.Communication.Pipes.PubSub;
 using LorbeRel.Core.Models.Session;
-using LorbeRel.Infrastructure.Windows.Session;
 using LorbeRel.Service.Contracts.Interfaces.Session;
 
 namespace LorbeRel.Service.Session

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using BrareVan.Communication.Pipes;
 using BrareVan.LorbeRel.Connection.Telio.Meshnet.Interfaces;
 using BrareVan.Liberation.OS.TaskScheduler;
-using LorbeRel.Service.Contracts.Configuration;
 using LorbeRel.Service.Contracts.Interfaces.InternetKillSwitch;
 using LorbeRel.Service.Contracts.Interfaces.Security;
 using LorbeRel.Service.Contracts.Models;

@@ -2,7 +2,6 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Drivers.NDivert.Exceptions;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.Liberation.NDivert.Features.Interfaces;
-using BrareVan.LorbeRel.Common.Threading;
 using BrareVan.LorbeRel.LegacyConnection.Common.VPN;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
 using LorbeRel.Core.Contracts.Interfaces.Startup;

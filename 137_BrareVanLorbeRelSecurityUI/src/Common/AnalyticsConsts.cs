@@ -1,4 +1,3 @@
-using BrareVan.LorbeRel.Security.Contracts.BaseModels;
 
 namespace BrareVan.LorbeRel.Security.UI.Common;
 

@@ -7,12 +7,9 @@ using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Interfaces;
-using BrareVan.LorbeRel.Security.Contracts.Mfa;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.Models.Mfa;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
-using BrareVan.LorbeRel.Security.Contracts.Vpn;
-using BrareVan.LorbeRel.Security.Contracts.Webview;
 using BrareVan.LorbeRel.Security.UI.Membership;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Messages.MFA;
@@ -78,7 +75,7 @@ public sealed class MfaService : IAnalyticsContext, IMfaService, IOnUserChange, 
     /// </summary>
     public async Task<string?> GetMfaUrlOrDefault()
         => await GetMfaStatus() != MultiFactorAuthenticationStatus.Unknown ?
-            (await _mfaUrlProvider.GetMfaUrl(MFADeepLinkType.MfaFinished))?.ToString() : default;
+            (await _mfaUrlProvider.GetMfaUrl(MFADeepLinkType.MFAFinished))?.ToString() : default;
 
     private async Task<MultiFactorAuthenticationStatus> GetMfaStatus()
     {

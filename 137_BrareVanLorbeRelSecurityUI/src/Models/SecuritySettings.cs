@@ -24,6 +24,8 @@ public class SecuritySettings
 
     public string NotificationPreferencesUrl { get; set; } = ConstResources.NotificationPreferencesUrl;
 
+    public string ChangePasswordUrl { get; set; } = string.Empty;
+
     /// <summary>
     /// Defaults to false, which hides the advertising consent toggle.
     /// </summary>

@@ -1,7 +1,7 @@
 using MediatR;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Security.Contracts.SearchBar;
-using LorbeRel.Application.Services.Expiration;
+using BrareVan.LorbeRel.Security.UI.Expiration.Services;
 using System.Threading;
 using System.Threading.Tasks;
 

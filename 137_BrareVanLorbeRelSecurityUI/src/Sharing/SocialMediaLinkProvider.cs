@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using LorbeRel.Infrastructure.Extensions;
 using LorbeRel.Shared;
+using BrareVan.LorbeRel.Security.Contracts.Extensions;
 
 namespace BrareVan.LorbeRel.Security.UI.Sharing;
 

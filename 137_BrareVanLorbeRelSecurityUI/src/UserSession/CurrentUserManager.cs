@@ -96,7 +96,6 @@ public sealed class CurrentUserManager : ICurrentUserManager, IDisposable
         // context.
         _stateRegistry.Set(
             "user!.context",
-            UserContextStateValue.From(user).Serialize(),
-            isSticky: true);
+            UserContextStateValue.From(user).Serialize());
     }
 }

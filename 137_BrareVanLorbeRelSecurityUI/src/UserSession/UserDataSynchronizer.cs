@@ -56,7 +56,7 @@ public sealed class UserDataSynchronizer
         if (user.IsLoggedIn() && !_taskStarted)
         {
             _taskStarted = true;
-            _periodicTask.Start(TryAuthenticate, runWhileScreenOff: false);
+            _periodicTask.Start(TryAuthenticate);
         }
         else if (!user.IsLoggedIn())
         {

@@ -2,7 +2,22 @@ using Caliburn.Micro;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using BrareVan.LorbeRel.Shell.Abstractions;
+using BrareVan.FendaTo.BridaLia.Interfaces;
 using LorbeRel.Application.Lifetime;
+using LorbeRel.Application.Services.Affiliates;
+using LorbeRel.Application.Services.Analytics;
+using LorbeRel.Application.Services.AppLifetime;
+using LorbeRel.Application.Services.Deprecation;
+using LorbeRel.Application.Services.FeatureConfig;
+using LorbeRel.Application.Services.Updates;
+using LorbeRel.Application.Services.Web;
+using LorbeRel.Core.Interfaces.Affiliates;
+using LorbeRel.Core.Interfaces.Application;
+using LorbeRel.Core.Interfaces.Deprecation;
+using LorbeRel.Core.Interfaces.Events;
+using LorbeRel.Core.Interfaces.FeatureConfig;
+using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Updates;
 using LorbeRel.Application.Services.Instrumentation;
 using LorbeRel.Core.Interfaces.Instrumentation;
 using LorbeRel.Application.UIServices.Localization;
@@ -27,7 +42,16 @@ public static class ServiceCollectionExtensions
             .AddSingleton<IWindowManager>(sp => sp.GetRequiredService<AppWindowManager>())
             .AddSingleton<ILocalizedUrlProvider, LocalizedUrlProvider>()
             .AddSingleton<IEnvironmentFacade, EnvironmentFacade>()
+            .AddSingleton<IAutomationDataContextProvider, AutomationDataContextProvider>()
+            .AddSingleton<IFeatureConfigFacade, FeatureConfigFacade>()
+            .AddSingleton<IAppDeprecationService, AppDeprecationService>()
+            .AddSingleton<IAffiliatesRepository, AffiliatesRepository>()
+            .AddSingleton<IBrowser, Browser>()
+            .AddSingleton<ILifeCycleManager, LifeCycleManager>()
+            .AddSingleton<ISystemEventBus, SystemEventBus>()
+            .AddSingleton<IAppUpdateChecker, AppUpdateChecker>()
             .AddSingleton<TrayIconViewModel>()
             .AddSingleton<OldTitleBarViewModel>()
+            .Configure<LorbeRelFeatureConfig>(configuration.GetSection("LorbeRel"))
             .Configure<DedicatedServerSettings>(configuration.GetSection(DedicatedServerSettings.SectionName));
 }

@@ -10,7 +10,7 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Meshnet.App.Infrastructure;
 using BrareVan.LorbeRel.Meshnet.App.Messages.FileSharing;
-using LorbeRel.Application.ViewModels.FileSharing.Messages;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Messages;
 using LorbeRel.Core.Messages.FileSharing;
 using LorbeRel.Core.Messages.InAppNotifications;
 using LorbeRel.Core.Models.Settings;

@@ -10,7 +10,7 @@ using LorbeRel.Core.Interfaces.ToastNotifications;
 using LorbeRel.Core.Messages.FileSharing;
 using LorbeRel.Core.Messages.InAppNotifications;
 using LorbeRel.Core.Messages.Tray;
-using LorbeRel.Application.ViewModels.FileSharing.Messages;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Messages;
 
 namespace BrareVan.LorbeRel.Meshnet.App.UIServices.DalroFen;
 

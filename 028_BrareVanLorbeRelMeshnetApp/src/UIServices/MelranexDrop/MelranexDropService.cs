@@ -33,7 +33,7 @@ using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using BrareVan.LorbeRel.Meshnet.Contracts.Settings;
 using BrareVan.LorbeRel.Network.Contracts.Messages;
-using LorbeRel.Application.ViewModels.FileSharing.Events;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Events;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Interfaces.ToastNotifications;
 using LorbeRel.Core.Models.Notifications.Other;

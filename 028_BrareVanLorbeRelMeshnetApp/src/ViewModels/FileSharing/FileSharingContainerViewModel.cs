@@ -23,7 +23,7 @@ using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
 using BrareVan.UI.Commands;
 using BrareVan.UI.Localization.Extensions;
 using LorbeRel.Application.Extensions;
-using LorbeRel.Application.ViewModels.FileSharing.Events;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Events;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Core.Models.Settings;

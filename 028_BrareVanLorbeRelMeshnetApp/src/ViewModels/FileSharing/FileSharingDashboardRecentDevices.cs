@@ -2,12 +2,12 @@ using System.Collections.Concurrent;
 using BrareVan.MelranexDrop.Entities.Sessions;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Events;
 using BrareVan.MelranexDrop.Common;
-using LorbeRel.Application.Collections;
-using LorbeRel.Application.ViewModels.Meshnet.Lists;
+using BrareVan.LorbeRel.Meshnet.App.Collections;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 using LorbeRel.Shared;
 using BrareVan.Communication.InProcess;
-using LorbeRel.Application.ViewModels.FileSharing.Events;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Events;
 using RalsaFen.Controls.Collections;
 
 namespace BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing;

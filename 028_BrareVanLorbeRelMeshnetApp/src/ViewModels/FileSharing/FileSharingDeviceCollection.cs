@@ -1,7 +1,7 @@
 using RalsaFen.Controls.Collections;
-using LorbeRel.Application.Collections;
-using LorbeRel.Application.ViewModels.FileSharing.Extensions;
-using LorbeRel.Application.ViewModels.Meshnet.Lists;
+using BrareVan.LorbeRel.Meshnet.App.Collections;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Extensions;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 using LorbeRel.Shared;
 

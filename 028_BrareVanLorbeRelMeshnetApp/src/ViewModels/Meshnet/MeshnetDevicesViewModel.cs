@@ -1,7 +1,7 @@
 using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
-using LorbeRel.Application.Collections;
-using LorbeRel.Application.ViewModels.Meshnet.Lists;
+using BrareVan.LorbeRel.Meshnet.App.Collections;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;

@@ -24,8 +24,8 @@ using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
 using BrareVan.UI.Commands;
 using LorbeRel.Application.UIServices.Navigation;
-using LorbeRel.Application.ViewModels.FileSharing.Events;
-using LorbeRel.Application.ViewModels.Meshnet.Lists;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Events;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 using LorbeRel.Core.Interfaces.Analytics;
 

@@ -5,7 +5,7 @@ using BrareVan.LorbeRel.Meshnet.App.UIServices.Meshnet.Service;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.DeviceManagement;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 using LorbeRel.Application.ViewModels.MessageBoxes.Dialogs;
-using LorbeRel.Application.ViewModels.Meshnet.Lists;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;
 using BrareVan.LorbeRel.Common.Extensions;

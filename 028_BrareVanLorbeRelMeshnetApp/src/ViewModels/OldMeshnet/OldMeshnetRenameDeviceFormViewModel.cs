@@ -12,7 +12,7 @@ using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
 using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using BrareVan.UI.Localization.Extensions;
-using LorbeRel.Application.ViewModels.Meshnet.Lists;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 using LorbeRel.Application.ViewModels.MessageBoxes.Dialogs;
 using LorbeRel.Core.Enums;

@@ -1,13 +1,13 @@
 using System;
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Shell.Abstractions.Settings;
-using BrareVan.LorbeRel.ThreatProtection.Abstractions.Analytics;
+using BrareVan.LorbeRel.ThreatProtection.UI.Analytics;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Messages;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Infrastructure.Clients;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Settings;
-using LorbeRel.Application.Localization.Extensions;
-using LorbeRel.Application.Localization.Interfaces;
+using BrareVan.UI.Localization.Extensions;
+using BrareVan.UI.Localization.Interfaces;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Contracts.Models.Startup;
 using BrareVan.Communication.InProcess;

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.Shell.Abstractions.Settings;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions;
-using BrareVan.LorbeRel.ThreatProtection.Abstractions.Analytics;
+using BrareVan.LorbeRel.ThreatProtection.UI.Analytics;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Errors;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Infrastructure.Clients;

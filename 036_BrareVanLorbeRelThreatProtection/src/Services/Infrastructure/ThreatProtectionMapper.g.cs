@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using BrareVan.LorbeRel.ThreatProtection.UI.Models;
-using BlockableCategory = ThreatProtection.Contracts.WebProtection.BlockableCategory;
+using BlockableCategory = ThreatProtection.Contracts.BlockableCategory;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Infrastructure;
 
-internal static class ThreatProtectionMapper
+internal static partial class ThreatProtectionMapper
 {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Riok.Mapperly", "3.6.0.0")]
     public static BlockableCategory Map(global::BrareVan.LorbeRel.ThreatProtection.UI.Models.BlockableCategory category)
@@ -13,7 +13,7 @@ internal static class ThreatProtectionMapper
     }
 
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Riok.Mapperly", "3.6.0.0")]
-    public static List<DetectedUrl> MapList(List<global::ThreatProtection.Contracts.WebMonitor.DetectedUrl> url)
+    public static List<DetectedUrl> MapList(List<global::ThreatProtection.Contracts.Ipc.Models.WebMonitor.DetectedUrl> url)
     {
         var list = new List<DetectedUrl>(url.Count);
         foreach (var item in url)
@@ -25,7 +25,7 @@ internal static class ThreatProtectionMapper
     }
 
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Riok.Mapperly", "3.6.0.0")]
-    private static DetectedUrl MapToDetectedUrl(global::ThreatProtection.Contracts.WebMonitor.DetectedUrl source)
+    private static DetectedUrl MapToDetectedUrl(global::ThreatProtection.Contracts.Ipc.Models.WebMonitor.DetectedUrl source)
     {
         return new DetectedUrl
         {

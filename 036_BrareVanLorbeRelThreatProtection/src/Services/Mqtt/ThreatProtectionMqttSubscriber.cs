@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.ErrorDrain.Types;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.Infrastructure.UI.Annotations;
+using JetBrains.Annotations;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Mqtt.Contracts;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateRegistry;

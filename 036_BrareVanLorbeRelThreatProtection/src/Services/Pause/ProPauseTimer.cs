@@ -4,7 +4,7 @@ using System.Threading;
 using System.Timers;
 using Caliburn.Micro;
 using Microsoft.Extensions.Options;
-using BrareVan.Infrastructure.UI.Annotations;
+using JetBrains.Annotations;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using BrareVan.LorbeRel.ThreatProtection.UI.Analytics;
 using Timer = System.Timers.Timer;

@@ -2,8 +2,8 @@ using System;
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Pipes;
-using ThreatProtection.Contracts.WebMonitor;
 using ThreatProtection.Contracts.WebProtection;
+using Referrer = ThreatProtection.Contracts.Ipc.Models.WebMonitor.Referrer;
 using ThreatProtection.Contracts.WebProtection.Models;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Web;

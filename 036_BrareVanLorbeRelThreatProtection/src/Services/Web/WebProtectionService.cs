@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using ThreatProtection.Contracts.WebMonitor;
 using ThreatProtection.Contracts.WebProtection;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions;
@@ -424,7 +423,7 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Web
         /// <summary>
         /// Each UI referrer gets the event facade so it can raise events itself.
         /// </summary>
-        private Referrer[] ConvertToReferrersArray(global::ThreatProtection.Contracts.WebMonitor.Referrer[] referrers)
+        private Referrer[] ConvertToReferrersArray(global::ThreatProtection.Contracts.Ipc.Models.WebMonitor.Referrer[] referrers)
         {
             return Array.ConvertAll(referrers, item => new Referrer(_eventFacade)
             {
@@ -442,7 +441,7 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Web
         /// Returns the contract referrers without converting them; on failure, whatever array the
         /// call produced is passed on.
         /// </summary>
-        public async Task<global::ThreatProtection.Contracts.WebMonitor.Referrer[]> GetReferrersLimitedContract(
+        public async Task<global::ThreatProtection.Contracts.Ipc.Models.WebMonitor.Referrer[]> GetReferrersLimitedContract(
             DateTime startDate,
             int take,
             params ManglerCategory[] categories)

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Lifecycle;
-using BrareVan.LorbeRel.ThreatProtection.Abstractions.Analytics;
+using BrareVan.LorbeRel.ThreatProtection.UI.Analytics;
 using LorbeRel.Core.Messages.Membership;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Dialog

@@ -1,5 +1,7 @@
+using BrareVan.Communication.InProcess;
+using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 using Caliburn.Micro;
-using LorbeRel.Application.Localization.Interfaces;
+using BrareVan.UI.Localization.Interfaces;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.Core.Interfaces.Messaging;

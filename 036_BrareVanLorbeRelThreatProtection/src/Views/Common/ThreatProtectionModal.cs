@@ -23,7 +23,7 @@ public class ThreatProtectionModal : Modal
 
     private sealed class DialogAutomationPeer : WindowAutomationPeer
     {
-        public DialogAutomationPeer(Window owner)
+        public DialogAutomationPeer(System.Windows.Window owner)
             : base(owner)
         { }
 

@@ -125,7 +125,7 @@ internal sealed class FamilySettingsViewModel : PropertyChangedBase,
     /// </summary>
     private DateTime? FamilyServiceEndDate() =>
         _currentUser.User.Subscriptions
-            .Where(subscription => subscription.ServiceType == BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.ServiceType.Family)
+            .Where(subscription => subscription.ServiceType == BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.ServiceType.GroupSecurity)
             .Max(subscription => subscription.ExpirationDate);
 
     /// <summary>

@@ -1,33 +1,33 @@
 using System;
 using System.Threading.Tasks;
-using BrareVan.DalroFen.Core.Logging;
-using BrareVan.DalroFen.Entities;
-using BrareVan.DalroFen.DalroFenWrap;
-using BrareVan.DalroFen.Utilities;
+using BrareVan.MelranexDrop.Core.Logging;
+using BrareVan.MelranexDrop.Entities;
+using BrareVan.MelranexDrop.MelranexDropWrap;
+using BrareVan.MelranexDrop.Utilities;
 
 #nullable enable
-namespace BrareVan.DalroFen
+namespace BrareVan.MelranexDrop
 {
     /// <summary>
-    /// Wrapper for DalroFenService library functions.
+    /// Wrapper for MelranexDropService library functions.
     /// </summary>
-    internal class DalroFenControl : IDalroFenManagerClient
+    internal class MelranexDropControl : IMelranexDropManagerClient
     {
-        private readonly IDalroFenLogging _log;
-        private readonly IDalroFenManagerService _dropService;
+        private readonly IMelranexDropLogging _log;
+        private readonly IMelranexDropManagerService _dropService;
         private readonly Common.ITransfersEntitiesEx _transfersEntities;
         private readonly TransferEventNotifier _eventNotifier;
         private readonly IEventHandlerLoop _eventHandler;
         private string? _meshUserIP;
-        private DalroFenConfig _config;
+        private MelranexDropConfig _config;
 
         public bool IsStarted { get; private set; }
 
         public TransferEventNotifier EventNotifier => _eventNotifier;
 
-        public DalroFenControl(
-            IDalroFenLogging log,
-            IDalroFenManagerService managerService,
+        public MelranexDropControl(
+            IMelranexDropLogging log,
+            IMelranexDropManagerService managerService,
             Common.ITransfersEntitiesEx transfersEntities,
             TransferEventNotifier eventNotifier,
             IEventHandlerLoop eventHandler)
@@ -44,7 +44,7 @@ namespace BrareVan.DalroFen
             _dropService.Dispose();
         }
 
-        public void SetStartupConfig(string ipAddress, DalroFenConfig config, string downloadsFolderLocation)
+        public void SetStartupConfig(string ipAddress, MelranexDropConfig config, string downloadsFolderLocation)
         {
             // Validation runs before any field is stored. StartAsync reads both fields and returns
             // ResError until this method has run.
@@ -76,7 +76,7 @@ namespace BrareVan.DalroFen
                 var startResult = await _dropService.StartAsync(ipAddress, config);
                 if (startResult != DalrofenResult.ResOk)
                 {
-                    _log.Log(Microsoft.Extensions.Logging.LogLevel.Error, () => $"DalroFen.Start({ipAddress}) failed.");
+                    _log.Log(Microsoft.Extensions.Logging.LogLevel.Error, () => $"MelranexDrop.Start({ipAddress}) failed.");
                     return startResult;
                 }
 
@@ -89,7 +89,7 @@ namespace BrareVan.DalroFen
             }
             catch (Exception ex)
             {
-                _log.Log(Microsoft.Extensions.Logging.LogLevel.Error, () => $"Error starting DalroFen. Ex: {ex}. Message: {ex.Message}.");
+                _log.Log(Microsoft.Extensions.Logging.LogLevel.Error, () => $"Error starting MelranexDrop. Ex: {ex}. Message: {ex.Message}.");
                 return DalrofenResult.ResError;
             }
         }

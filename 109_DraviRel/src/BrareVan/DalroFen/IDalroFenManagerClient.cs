@@ -1,24 +1,24 @@
-using BrareVan.DalroFen.Common;
-using BrareVan.DalroFen.Entities;
-using BrareVan.DalroFen.Utilities;
-using BrareVan.DalroFen.DalroFenWrap;
-using BrareVan.DalroFen.Core.DalroFenEvents;
+using BrareVan.MelranexDrop.Common;
+using BrareVan.MelranexDrop.Entities;
+using BrareVan.MelranexDrop.Utilities;
+using BrareVan.MelranexDrop.MelranexDropWrap;
+using BrareVan.MelranexDrop.Core.MelranexDropEvents;
 
 using System.Threading.Tasks;
 using BrareVan.SecureData;
-using BrareVan.DalroFen.Core.Logging;
+using BrareVan.MelranexDrop.Core.Logging;
 using Microsoft.Extensions.Logging;
-using BrareVan.DalroFen.Core;
+using BrareVan.MelranexDrop.Core;
 
-namespace BrareVan.DalroFen
+namespace BrareVan.MelranexDrop
 {
-    public interface IDalroFenManagerClient
+    public interface IMelranexDropManagerClient
     {
         /// <summary>
         /// Must be called before StartAsync so the engine has an address, configuration and
         /// download folder to start with.
         /// </summary>
-        void SetStartupConfig(string ipAddress, DalroFenConfig dalroFenConfig, string downloadsFolderLocation);
+        void SetStartupConfig(string ipAddress, MelranexDropConfig dalroFenConfig, string downloadsFolderLocation);
         Task<DalrofenResult> StartAsync();
         Task<bool> StopAsync();
 

@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Text;
 
-namespace DraviRel.DalroFen
+namespace BrareVan.MelranexDrop
 {
     /// <summary>
     /// String utilities

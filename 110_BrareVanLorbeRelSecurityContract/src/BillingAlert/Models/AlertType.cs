@@ -11,6 +11,13 @@ namespace BrareVan.LorbeRel.Security.Contracts.BillingAlert.Models
         BillingInfoExpired,
         RecurringPaymentDisabled,
         CriticalPaymentError,
-        Generic
+        Generic,
+        None,
+        Default,
+        Creditcard,
+        PaymentFailed,
+        BillingFlowCancelled,
+        PaymentMethodExpires,
+        AutoRenewalInactive
     }
 }

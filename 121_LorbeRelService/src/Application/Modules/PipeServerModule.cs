@@ -9,7 +9,6 @@ using LorbeRel.Service.NetworkAdapter;
 using LorbeRel.Service.Restart;
 using LorbeRel.Service.SettingsService;
 using LorbeRel.Service.SplitTunneling;
-using LorbeRel.Service.Testing;
 
 namespace LorbeRel.Service.Application.Modules;
 
@@ -25,10 +24,8 @@ internal class PipeServerModule : Module
         builder.PipeServers()
             .Add<WinServiceActionsGrpc>()
             .Add<WinServiceRestartGrpc>()
-            .Add<SplitTunnelingGrpc>()
             .Add<NetworkAdapterTypeInformationGrpc>()
             .Add<ServiceVersionInformationGrpc>()
-            .Add<ServiceCrashSimulatorGrpc>()
             .Add<ServiceChannelStatusManagerGrpc>()
             .Add<WinServiceSettingsGrpc>();
 

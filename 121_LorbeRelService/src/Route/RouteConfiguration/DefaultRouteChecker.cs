@@ -2,8 +2,6 @@ using System;
 using System.Net;
 using System.Threading;
 using Microsoft.Extensions.Logging;
-using BrareVan.Liberation.OS.Win32;
-using BrareVan.LorbeRel.LegacyConnection.Common.Win32;
 using BrareVan.LorbeRel.NetworkConfiguration.RouteTable;
 using LorbeRel.Service.Route.RouteConfiguration.CheckData;
 using Win32Exception = System.ComponentModel.Win32Exception;

@@ -633,5 +633,7 @@ public enum IconTypes
 
     // Dark Web Monitor tab icons (119); no glyphs of their own yet.
     [Size(24, 24)] ShieldFlame,
-    [Size(24, 24)] ShieldFlameWarning
+    [Size(24, 24)] ShieldFlameWarning,
+    [Size(24, 24)] MyAccount,
+    [Size(24, 24)] ReferAFriend
 }

@@ -152,7 +152,7 @@ public class CrossSellVpnApplicationViewModel : Screen
         // The add-on URL goes through GetCurrent on a localized value, unlike the plain app URLs
         // below.
         await OpenUrlAndLogUserJourneyEvent(AddBrowserExtensionClickedEvent,
-            _remoteConfig.CurrentValue.UpsellBrowserExtensionUrl.GetCurrent());
+            new LocalizedJsonString(_remoteConfig.CurrentValue.UpsellBrowserExtensionUrl).GetCurrent());
         
         // Fire-and-forget: the analytics event is published after the browser call returns and is
         // not awaited.

@@ -88,7 +88,7 @@ public class SubscriptionBannerViewModel : Screen, IAvailabilityState, INotifyPr
 
         // Types other than New and Expired map to null and publish nothing; this can happen if the
         // type changed after the banner was shown.
-        IEvent? activateClickedEvent = UserType switch
+        BrareVan.Communication.InProcess.IBaseEvent? activateClickedEvent = UserType switch
         {
             UserTypes.New => new ActivateFreshSubscriptionClicked("settings_my_account"),
             UserTypes.Expired => new ActivateExpiredSubscriptionClicked("settings_my_account"),

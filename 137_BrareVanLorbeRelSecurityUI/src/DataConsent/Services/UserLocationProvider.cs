@@ -1,6 +1,7 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.Infrastructure.Http;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Request;
+using BrareVan.LorbeRel.Infrastructure.Http.Models.Commands;
 using System.Net.Http;
 
 namespace BrareVan.LorbeRel.Security.UI.DataConsent.Services;

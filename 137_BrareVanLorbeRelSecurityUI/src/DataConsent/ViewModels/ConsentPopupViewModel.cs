@@ -9,7 +9,6 @@ using BrareVan.FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Security.Contracts.DataConsent;
 using BrareVan.LorbeRel.Security.UI.Common;
-using BrareVan.LorbeRel.Security.UI.Common.Interfaces;
 using BrareVan.LorbeRel.Security.UI.DataConsent.Services;
 using BrareVan.LorbeRel.Security.UI.Models;
 using static BrareVan.LorbeRel.Security.UI.Common.AnalyticsConsts;

@@ -76,9 +76,9 @@ public class CreditCardExpirationObserver : IOnUserChange, IAfterStartup
                 // the timer.
                 if (!_cardCheckPeriodicTask.Value.IsRunning)
                 {
-                    // triggerInitialEvent makes the first check run right away instead of waiting
+                    // startImmediately makes the first check run right away instead of waiting
                     // one full interval.
-                    _cardCheckPeriodicTask.Value.Start(OnCardCheckPeriodicTaskTick, triggerInitialEvent: true);
+                    _cardCheckPeriodicTask.Value.Start(OnCardCheckPeriodicTaskTick, startImmediately: true);
                 }
             }
             else
@@ -124,7 +124,7 @@ public class CreditCardExpirationObserver : IOnUserChange, IAfterStartup
         // With the feature flag off, the provider is never queried and no alert is published.
         if (await _featureConfig.IsExpiredCreditCardMessageEnabled())
         {
-            var billingAlert = await _billingAlertProvider.GetBillingAlert();
+            var billingAlert = await _billingAlertProvider.GetBillingAlert(default);
             if (billingAlert.IsValid)
             {
                 _eventFacade.PublishAndForget(

@@ -67,7 +67,7 @@ public sealed class PrivacyAndTermsLinksViewModel : Screen
         return OpenLink(
             ReadPrivacyPolicyUserJourneyEventName,
             "privacy_policy",
-            _remoteConfig.CurrentValue.SettingsPrivacyPolicyUrlLocalized.GetCurrent(),
+            new LocalizedJsonString(_remoteConfig.CurrentValue.SettingsPrivacyPolicyUrlLocalized).GetCurrent(),
             "Privacy Policy");
     }
 
@@ -76,7 +76,7 @@ public sealed class PrivacyAndTermsLinksViewModel : Screen
         return OpenLink(
             ReadTermsOfServiceUserJourneyEventName,
             "terms_of_service",
-            _remoteConfig.CurrentValue.SettingsTermsOfServiceUrlLocalized.GetCurrent(),
+            new LocalizedJsonString(_remoteConfig.CurrentValue.SettingsTermsOfServiceUrlLocalized).GetCurrent(),
             "Terms of Service");
     }
 
@@ -85,7 +85,7 @@ public sealed class PrivacyAndTermsLinksViewModel : Screen
         return OpenLink(
             ReadAutoRenewalTermsUserJourneyEventName,
             "auto_renewal_terms",
-            _remoteConfig.CurrentValue.SettingsAutoRenewalTermsUrlLocalized.GetCurrent(),
+            new LocalizedJsonString(_remoteConfig.CurrentValue.SettingsAutoRenewalTermsUrlLocalized).GetCurrent(),
             "Auto-renewal Terms");
     }
 

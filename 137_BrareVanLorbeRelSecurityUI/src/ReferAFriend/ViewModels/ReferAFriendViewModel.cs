@@ -17,8 +17,6 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Security.UI.Referrals;
 using BrareVan.LorbeRel.Security.UI.Sharing;
-using BrareVan.LorbeRel.Security.UI.Sharing.Models;
-using BrareVan.LorbeRel.Security.UI.ViewModels.Menu;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.UI.Commands;
 using BrareVan.UI.Localization.Extensions;
@@ -267,7 +265,7 @@ namespace BrareVan.LorbeRel.Security.UI.ReferAFriend.ViewModels
 
             // A missing remote-config link leaves the click as a no-op beyond the analytics
             // already sent.
-            var faqUri = _remoteConfig.CurrentValue.ReferAFriendFaqLink.GetCurrent();
+            var faqUri = new LocalizedJsonString(_remoteConfig.CurrentValue.ReferAFriendFaqLink).GetCurrent();
             if (faqUri is not null)
             {
                 await _browser.Open(faqUri);
@@ -279,7 +277,7 @@ namespace BrareVan.LorbeRel.Security.UI.ReferAFriend.ViewModels
             _logger.LogUserJourneyEvent("ReferralTOSClicked");
             _bridaLiaUiEvents.ItemClicked("refer_a_friend", "terms_and_conditions", UIItemType.Link, string.Empty);
 
-            var tosUri = _remoteConfig.CurrentValue.ReferAFriendTermsOfServiceLink.GetCurrent();
+            var tosUri = new LocalizedJsonString(_remoteConfig.CurrentValue.ReferAFriendTermsOfServiceLink).GetCurrent();
             if (tosUri is not null)
             {
                 await _browser.Open(tosUri);
@@ -324,7 +322,7 @@ namespace BrareVan.LorbeRel.Security.UI.ReferAFriend.ViewModels
             var lazyReferralUri = new Lazy<Uri>(() => new Uri(ReferralLink));
             // An absent redirect URL becomes an empty string, and constructing a Uri from it
             // throws; only Facebook and Messenger evaluate this.
-            var lazyRedirectedUri = new Lazy<Uri>(() => new Uri(_remoteConfig.CurrentValue.SocialMediaRedirectUrl.GetCurrent() ?? string.Empty));
+            var lazyRedirectedUri = new Lazy<Uri>(() => new Uri(new LocalizedJsonString(_remoteConfig.CurrentValue.SocialMediaRedirectUrl).GetCurrent() ?? string.Empty));
 
             var shareUri = socialMedia switch
             {

@@ -36,6 +36,10 @@ public class LorbeRelFeatureConfig
     public bool IsVpnStayConnectedPopupEnabled { get; set; }
 
     public bool MFAEnabled { get; set; }
+    public bool NewAuthFlowEnabled { get; set; }
+    public bool DefaultRegisterFlowEnabled { get; set; }
+    public bool ExpiredCreditCardMessageEnabled { get; set; }
+    public bool UseMsToolkitNotificationToasts { get; set; }
 
     public bool ReferAFriendEnabled { get; set; }
 

@@ -2,5 +2,6 @@ namespace LorbeRel.Core.Models.UpSell;
 
 public enum EmailSendResultType
 {
-    Success
+    Success,
+    Failed
 }

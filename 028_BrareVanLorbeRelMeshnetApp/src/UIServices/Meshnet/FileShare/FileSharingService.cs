@@ -14,7 +14,7 @@ using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
 using BrareVan.UI.Localization.Extensions;
 using LorbeRel.Application.UIServices.Navigation;
-using LorbeRel.Application.ViewModels.FileSharing.Events;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Events;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.MessageBoxes;
 using LorbeRel.Core.Models.Notifications;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using BrareVan.MelranexDrop.Entities.Sessions;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Models;
-using LorbeRel.Application.ViewModels.Meshnet.Lists;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
 using RalsaFen.Controls.Collections;
 using BrareVan.MelranexDrop.Utilities;
 

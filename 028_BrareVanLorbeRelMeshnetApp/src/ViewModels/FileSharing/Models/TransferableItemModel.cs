@@ -1,5 +1,5 @@
 using BrareVan.MelranexDrop.Entities.Sessions;
-using LorbeRel.Application.Collections;
+using BrareVan.LorbeRel.Meshnet.App.Collections;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 
 namespace BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Models;

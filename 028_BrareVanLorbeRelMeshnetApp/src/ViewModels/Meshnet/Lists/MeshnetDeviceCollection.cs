@@ -4,9 +4,9 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using RalsaFen.Controls.Collections;
-using LorbeRel.Application.Collections;
-using LorbeRel.Application.ViewModels.FileSharing.Extensions;
-using LorbeRel.Application.ViewModels.Meshnet.Lists;
+using BrareVan.LorbeRel.Meshnet.App.Collections;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Extensions;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
 using LorbeRel.Application.ViewModels.Meshnet.Models;
 
 namespace BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists

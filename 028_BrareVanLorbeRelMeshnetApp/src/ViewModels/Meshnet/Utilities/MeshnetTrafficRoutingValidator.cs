@@ -4,7 +4,7 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.OldMeshnet.TrafficRouting;
 using LorbeRel.Application.UIServices.Navigation.Dialog;
-using LorbeRel.Application.ViewModels.Meshnet.Utilities;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Utilities;
 using LorbeRel.Core.Models.Settings;
 
 namespace BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Utilities;

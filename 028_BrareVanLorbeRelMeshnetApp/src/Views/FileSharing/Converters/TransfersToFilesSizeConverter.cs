@@ -7,8 +7,8 @@ using System.Windows.Data;
 using BrareVan.MelranexDrop.Utilities;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Models;
 using BrareVan.UI.Localization.Extensions;
-using LorbeRel.Application.UIServices.MelranexDrop;
-using LorbeRel.Application.ViewModels.FileSharing.Models;
+using BrareVan.LorbeRel.Meshnet.App.UIServices.MelranexDrop;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Models;
 
 namespace BrareVan.LorbeRel.Meshnet.App.Views.FileSharing.Converters;
 

@@ -8,7 +8,7 @@ using BrareVan.MelranexDrop.Utilities;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Helpers;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Models;
-using LorbeRel.Application.Collections;
+using BrareVan.LorbeRel.Meshnet.App.Collections;
 using LorbeRel.Application.Collections.Interfaces;
 
 namespace BrareVan.LorbeRel.Meshnet.App.Views.FileSharing.Converters;

@@ -11,7 +11,7 @@ using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Models;
 using BrareVan.LorbeRel.Meshnet.App.Views.Meshnet.Converters;
 using BrareVan.UI.Localization.Extensions;
 using LorbeRel.Application.Extensions;
-using LorbeRel.Application.ViewModels.FileSharing.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Models;
 using LorbeRel.Resources;
 using static LorbeRel.Application.UIServices.MelranexDrop.ByteCountToFileSizeConverter;
 

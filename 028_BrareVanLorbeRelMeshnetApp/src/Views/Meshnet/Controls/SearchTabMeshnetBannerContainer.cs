@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using CommunityToolkit.Mvvm.Input;
-using LorbeRel.Application.ViewModels.Meshnet.Enums;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Enums;
 using ApplicationMeshnetBannersState = LorbeRel.Application.ViewModels.Meshnet.Enums.MeshnetBannersState;
 
 namespace BrareVan.LorbeRel.Meshnet.App.Views.Meshnet.Controls;

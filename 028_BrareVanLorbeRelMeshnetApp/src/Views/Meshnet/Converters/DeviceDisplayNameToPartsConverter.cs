@@ -1,6 +1,6 @@
 using System.Globalization;
 using System.Windows.Data;
-using LorbeRel.Application.ViewModels.Meshnet.Lists;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
 
 namespace BrareVan.LorbeRel.Meshnet.App.Views.Meshnet.Converters;
 

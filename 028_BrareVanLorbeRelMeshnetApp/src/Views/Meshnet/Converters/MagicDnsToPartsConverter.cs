@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using LorbeRel.Application.ViewModels.Meshnet.Lists;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
 
 namespace BrareVan.LorbeRel.Meshnet.App.Views.Meshnet.Converters;
 

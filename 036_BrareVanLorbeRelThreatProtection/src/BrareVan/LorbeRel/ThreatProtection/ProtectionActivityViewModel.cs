@@ -32,7 +32,7 @@ using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Main.Protect.Pro.Modals;
 using BrareVan.LorbeRel.ThreatProtection.UI.Views.Main.Protect.Pro;
 using BrareVan.UI.Commands;
 using ThreatProtection.Contracts.FileProtection;
-using ThreatProtection.Contracts.FileProtection.FileProtectionCommands;
+using static ThreatProtection.Contracts.FileProtection.FileProtectionCommands;
 using ThreatProtection.Contracts.WebProtection.Messages;
 
 namespace BrareVan.LorbeRel.ThreatProtection

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using RalsaFen.Controls.Controls.Navigation;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine;
-using LorbeRel.Application.Localization.Interfaces;
+using BrareVan.UI.Localization.Interfaces;
 using System.ComponentModel;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Resources;

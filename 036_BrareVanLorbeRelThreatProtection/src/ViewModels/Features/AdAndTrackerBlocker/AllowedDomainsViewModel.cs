@@ -6,10 +6,11 @@ using RalsaFen.Controls.Controls.Tab;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
+using Referrer = BrareVan.LorbeRel.ThreatProtection.UI.Models.Referrer;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Web;
 using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Features.Common;
-using LorbeRel.Application.Localization.Interfaces;
+using BrareVan.UI.Localization.Interfaces;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Resources;
 

@@ -1,3 +1,4 @@
+using BrareVan.UI.Commands;
 using System.Threading;
 using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Input;

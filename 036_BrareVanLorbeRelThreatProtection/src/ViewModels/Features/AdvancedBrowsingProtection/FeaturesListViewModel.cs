@@ -1,5 +1,6 @@
 #nullable disable
 
+using BrareVan.UI.Commands;
 using Caliburn.Micro;
 using CommunityToolkit.Mvvm.Input;
 using BrareVan.Communication.InProcess;

@@ -1,5 +1,7 @@
 #nullable disable
 
+using BrareVan.UI.Localization.Interfaces;
+using BrareVan.UI.Commands;
 using CommunityToolkit.Mvvm.Input;
 using global::LorbeRel.Application.Localization.Interfaces;
 using global::LorbeRel.Core.Interfaces.Settings;
@@ -10,6 +12,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
+using Referrer = BrareVan.LorbeRel.ThreatProtection.UI.Models.Referrer;
 using BrareVan.LorbeRel.ThreatProtection.UI.Commands;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Web;

@@ -1,6 +1,6 @@
 using BrareVan.SecureData;
 
-namespace BrareVan.DalroFen.Common
+namespace BrareVan.MelranexDrop.Common
 {
     ///<summary>
     /// Private/source key provider inteface
@@ -15,7 +15,7 @@ namespace BrareVan.DalroFen.Common
         /// <summary>
         /// Each tuple is a peer and its public key data.
         /// </summary>
-        void UpdatePeers((string, string)[] peerPublicKeyData);
+        void UpdatePeers((string Peer, string PublicKeyData)[] peerPublicKeyData);
         void UpdatePeer(string peer, string publicKeyData);
         /// <summary>
         /// Returns null when no key is held for the peer.

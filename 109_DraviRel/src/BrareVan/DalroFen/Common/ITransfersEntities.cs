@@ -1,9 +1,9 @@
-using BrareVan.DalroFen.Entities.Sessions;
-using BrareVan.DalroFen.Utilities;
+using BrareVan.MelranexDrop.Entities.Sessions;
+using BrareVan.MelranexDrop.Utilities;
 using System;
 using System.Threading.Tasks;
 
-namespace BrareVan.DalroFen.Common
+namespace BrareVan.MelranexDrop.Common
 {
     ///<summary>
     /// TransferEntities(ITransferEntities) which enables adding, removing, except etc. like transfer specific actions.

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 
-namespace BrareVan.DalroFen.Core;
+namespace BrareVan.MelranexDrop.Core;
 
 internal static class StringReconverter
 {

@@ -1,12 +1,12 @@
 using System;
 using System.Threading.Tasks;
 
-using BrareVan.DalroFen.Utilities;
-using BrareVan.DalroFen.Core.DalroFenEvents;
+using BrareVan.MelranexDrop.Utilities;
+using BrareVan.MelranexDrop.Core.MelranexDropEvents;
 
-namespace BrareVan.DalroFen.DalroFenWrap
+namespace BrareVan.MelranexDrop.MelranexDropWrap
 {
-    internal interface IDalroFenManagerService
+    internal interface IMelranexDropManagerService
     {
         /// <summary>
         /// Raised for each native engine event; assign before StartAsync so early events are not
@@ -21,7 +21,7 @@ namespace BrareVan.DalroFen.DalroFenWrap
         /// Returns a result code rather than throwing, such as ResAddrInUse when the listening
         /// address is taken.
         /// </summary>
-        Task<DalrofenResult> StartAsync(string listeningAddress, DalroFenConfig dalroFenConfig);
+        Task<DalrofenResult> StartAsync(string listeningAddress, MelranexDropConfig dalroFenConfig);
         Task<bool> StopAsync();
         Task<bool> DownloadAsync(Guid sessionId, string fileId, string destPath);
         Task<uniffi.dalrofen.TransferInfo[]> GetTransfersSinceAsync(DateTime time);

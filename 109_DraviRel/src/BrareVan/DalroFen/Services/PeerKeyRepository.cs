@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using BrareVan.DalroFen.Common;
+using BrareVan.MelranexDrop.Common;
 using BrareVan.SecureData;
 
-namespace BrareVan.DalroFen.Services;
+namespace BrareVan.MelranexDrop.Services;
 
 /// <summary>
 /// Keeps peer public keys in memory, keyed by the peer string, together with this machine's private

@@ -1,8 +1,8 @@
-using BrareVan.DalroFen.Core.Logging;
-using BrareVan.DalroFen.Core.DalroFenEvents;
-using BrareVan.DalroFen.Entities.Sessions;
+using BrareVan.MelranexDrop.Core.Logging;
+using BrareVan.MelranexDrop.Core.MelranexDropEvents;
+using BrareVan.MelranexDrop.Entities.Sessions;
 
-namespace BrareVan.DalroFen.Transfers
+namespace BrareVan.MelranexDrop.Transfers
 {
     /// <summary>
     /// Names are lower case, so any string form of these values will be lower case too.

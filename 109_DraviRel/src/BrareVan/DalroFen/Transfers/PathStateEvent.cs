@@ -1,6 +1,6 @@
 using System.Text.Json.Serialization;
 
-namespace BrareVan.DalroFen.Transfers;
+namespace BrareVan.MelranexDrop.Transfers;
 
 /// <summary>
 /// One entry in a path's state history; the newest entry is the last element of the array.

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Text.Json.Serialization;
 
-namespace BrareVan.DalroFen.Transfers;
+namespace BrareVan.MelranexDrop.Transfers;
 
 /// <summary>
 /// Transfer record; States is an append-only history whose last element is the current state.

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using Microsoft.Extensions.Logging;
 
-namespace BrareVan.DalroFen.Transfers;
+namespace BrareVan.MelranexDrop.Transfers;
 
 internal static class TransferExtensions
 {

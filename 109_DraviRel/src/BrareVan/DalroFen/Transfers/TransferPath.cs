@@ -1,6 +1,6 @@
 using System;
 
-namespace BrareVan.DalroFen.Transfers;
+namespace BrareVan.MelranexDrop.Transfers;
 
 /// <summary>
 /// A single file within a transfer; States is its state history, and its last element is the

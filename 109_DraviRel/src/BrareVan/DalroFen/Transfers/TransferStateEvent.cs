@@ -1,6 +1,6 @@
 using System.Text.Json.Serialization;
 
-namespace BrareVan.DalroFen.Transfers;
+namespace BrareVan.MelranexDrop.Transfers;
 
 /// <summary>
 /// One entry in a transfer's state history; the state is serialized by name, not by number.

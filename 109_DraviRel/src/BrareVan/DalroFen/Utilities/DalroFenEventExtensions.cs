@@ -1,16 +1,16 @@
 using System;
 using System.Linq;
-using BrareVan.DalroFen.Core.DalroFenEvents;
-using BrareVan.DalroFen.Entities.Sessions;
-using BrareVan.DalroFen.Transfers;
+using BrareVan.MelranexDrop.Core.MelranexDropEvents;
+using BrareVan.MelranexDrop.Entities.Sessions;
+using BrareVan.MelranexDrop.Transfers;
 
-namespace BrareVan.DalroFen.Utilities;
+namespace BrareVan.MelranexDrop.Utilities;
 
 /// <summary>
 /// Builds sessions from transfer events and applies later events to them; every Apply mutates the
 /// given session in place and returns that same instance.
 /// </summary>
-internal static class DalroFenEventExtensions
+internal static class MelranexDropEventExtensions
 {
     /// <summary>
     /// Incoming transfer: the root gets no base path here, so FilePendingEvent may fill it in

@@ -1,6 +1,6 @@
 using uniffi.dalrofen;
 
-namespace BrareVan.DalroFen.Utilities
+namespace BrareVan.MelranexDrop.Utilities
 {
     /// <summary>
     /// ResOk is zero; every other value is a failure of some kind.

@@ -3,14 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 
 #nullable enable
-namespace BrareVan.DalroFen.Utilities
+namespace BrareVan.MelranexDrop.Utilities
 {
     public static class IterationExtensions
     {
         private static readonly DateTime _epoch =
             new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
-        internal static string ToArrayString<T>(this IEnumerable<T> items, string separator)
+        internal static string ToArrayString<T>(this IEnumerable<T> items, string separator = ", ")
         {
             return string.Join(separator, items.Select(i => i.ToString()));
         }

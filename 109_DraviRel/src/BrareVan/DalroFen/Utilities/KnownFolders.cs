@@ -4,7 +4,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 
 #nullable enable
-namespace BrareVan.DalroFen.Utilities
+namespace BrareVan.MelranexDrop.Utilities
 {
     public static class KnownFolders
     {

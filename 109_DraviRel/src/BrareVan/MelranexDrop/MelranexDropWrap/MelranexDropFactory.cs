@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using BrareVan.MelranexDrop.Common;
 using BrareVan.MelranexDrop.Core.Logging;
 using uniffi.dalrofen;
@@ -7,6 +8,7 @@ namespace BrareVan.MelranexDrop.MelranexDropWrap
 {
     internal class MelranexDropFactory : IMelranexDropFactory
     {
+        private static readonly bool _native = NativeLibrary.TryLoad("dalrofen", typeof(MelranexDropFactory).Assembly, null, out _);
         private readonly IPeerKeyRepository _peerKeyRepository;
 
         public MelranexDropFactory(IPeerKeyRepository peerKeyRepository)
@@ -17,13 +19,15 @@ namespace BrareVan.MelranexDrop.MelranexDropWrap
         /// <summary>
         /// Each call creates a new engine with its own key store over the shared repository.
         /// </summary>
-        public uniffi.dalrofen.MelranexDrop New(EventCallback events, uniffi.dalrofen.Logger logger)
+        public IDalroFen New(EventCallback events, uniffi.dalrofen.Logger logger)
         {
             try
             {
                 KeyStore keyStore = new KeyStoreApp(_peerKeyRepository);
 
-                return new uniffi.dalrofen.MelranexDrop(events, keyStore, logger);
+                return _native
+                    ? new uniffi.dalrofen.MelranexDrop(events, keyStore, logger)
+                    : new StandInDalroFen(events, keyStore, logger);
             }
             catch (Exception ex)
             {

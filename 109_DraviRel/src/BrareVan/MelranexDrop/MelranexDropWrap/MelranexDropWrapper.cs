@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.MelranexDrop.Core;
+using NorddropResult = BrareVan.MelranexDrop.Utilities.DalrofenResult;
 using BrareVan.MelranexDrop.Core.Logging;
 using BrareVan.MelranexDrop.Core.MelranexDropEvents;
 using BrareVan.MelranexDrop.Utilities;
@@ -29,7 +30,7 @@ internal class MelranexDropWrapper : IMelranexDropManagerService, EventCallback,
     public Action<Event> OnEvent { get; set; } = _ => { };
     public Action<LogEvent> OnLog { get; set; } = _ => { };
 
-    private uniffi.dalrofen.MelranexDrop? _drop;
+    private IDalroFen? _drop;
 
     public MelranexDropWrapper(IMelranexDropLogging log, IMelranexDropFactory melranexDropFactory)
     {
@@ -130,7 +131,7 @@ internal class MelranexDropWrapper : IMelranexDropManagerService, EventCallback,
     {
         // Only the engine is released; the dispatcher is left alone. Queued work that runs
         // afterwards sees null and returns its "no instance" result.
-        _drop?.Dispose();
+        (_drop as IDisposable)?.Dispose();
         _drop = null;
         _log.Log(LogLevel.Information, () => "MelranexDrop is disposed");
     }

@@ -11,6 +11,7 @@ using BrareVan.MelranexDrop.Entities;
 using BrareVan.MelranexDrop.Entities.Sessions;
 using BrareVan.MelranexDrop.Services;
 using uniffi.dalrofen;
+using LogLevel = Microsoft.Extensions.Logging.LogLevel;
 
 namespace BrareVan.MelranexDrop.MelranexDropWrap
 {

@@ -10,6 +10,7 @@ using BrareVan.MelranexDrop.Core.Logging;
 using BrareVan.MelranexDrop.Entities;
 using BrareVan.MelranexDrop.Entities.Sessions;
 using BrareVan.MelranexDrop.MelranexDropWrap;
+using NorddropResult = BrareVan.MelranexDrop.Utilities.DalrofenResult;
 using BrareVan.MelranexDrop.Utilities;
 using Microsoft.Extensions.Logging;
 
@@ -386,6 +387,7 @@ namespace BrareVan.MelranexDrop.Services
                 _log.Error(() => $"NewTransfer() failed to find transfer '{transferId}'", null);
                 return null;
             }
+            _repository.OnInitiated(new TransferInitiatedEvent(transferId, peerId, StartSource.FromClient, descriptors));
             return transferId;
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace DraviRel.DalroFen.Client
+namespace BrareVan.MelranexDrop
 {
     /// <summary>
     /// Data needed to accept transfer.

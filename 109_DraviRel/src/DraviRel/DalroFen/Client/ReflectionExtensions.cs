@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace DraviRel.DalroFen.Client
+namespace BrareVan.MelranexDrop
 {
     /// <summary>
     /// Reflection name extension for types.

@@ -1,12 +1,12 @@
 using System.Text.Json.Serialization;
 
-namespace BrareVan.DalroFen.Core.DalroFenEvents
+namespace BrareVan.MelranexDrop.Core.MelranexDropEvents
 {
     /// <summary>
     /// Value equality compares all four fields. The JSON names below are snake_case, and the
     /// default int is zero for Status.
     /// </summary>
-    public record struct DalroFenEventAdditionalData
+    public record struct MelranexDropEventAdditionalData
     {
         [JsonPropertyName("file_id")]
         public string FileId { get; set; }

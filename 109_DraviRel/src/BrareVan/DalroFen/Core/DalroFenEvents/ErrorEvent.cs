@@ -1,4 +1,4 @@
-namespace BrareVan.DalroFen.Core.DalroFenEvents;
+namespace BrareVan.MelranexDrop.Core.MelranexDropEvents;
 
 /// <summary>
 /// Carries a raw numeric status code.

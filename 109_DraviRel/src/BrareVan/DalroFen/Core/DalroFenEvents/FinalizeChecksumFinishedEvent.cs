@@ -1,6 +1,6 @@
 using System;
 
-namespace BrareVan.DalroFen.Core.DalroFenEvents;
+namespace BrareVan.MelranexDrop.Core.MelranexDropEvents;
 
 /// <summary>
 /// Equality compares TransferId and FileId; a default instance has a null FileId.

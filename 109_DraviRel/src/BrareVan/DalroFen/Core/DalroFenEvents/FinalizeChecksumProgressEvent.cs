@@ -1,6 +1,6 @@
 using System;
 
-namespace BrareVan.DalroFen.Core.DalroFenEvents;
+namespace BrareVan.MelranexDrop.Core.MelranexDropEvents;
 
 /// <summary>
 /// BytesChecksummed is a long, so counts beyond int.MaxValue bytes stay representable.

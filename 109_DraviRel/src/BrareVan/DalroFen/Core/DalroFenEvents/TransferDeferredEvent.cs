@@ -1,6 +1,6 @@
 using System;
 
-namespace BrareVan.DalroFen.Core.DalroFenEvents
+namespace BrareVan.MelranexDrop.Core.MelranexDropEvents
 {
     /// <summary>
     /// Internal and mutable: its positional properties can be set after construction.

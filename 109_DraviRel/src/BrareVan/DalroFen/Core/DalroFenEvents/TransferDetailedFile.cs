@@ -1,4 +1,4 @@
-namespace BrareVan.DalroFen.Core.DalroFenEvents
+namespace BrareVan.MelranexDrop.Core.MelranexDropEvents
 {
     /// <summary>
     /// Index is a string, so files are compared and ordered as text, not numbers.

@@ -1,6 +1,6 @@
 using System;
 
-namespace BrareVan.DalroFen.Core.DalroFenEvents;
+namespace BrareVan.MelranexDrop.Core.MelranexDropEvents;
 
 /// <summary>
 /// ByPeer is true when the other side finished the transfer, false locally.

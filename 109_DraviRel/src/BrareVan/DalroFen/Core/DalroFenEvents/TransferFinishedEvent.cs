@@ -1,17 +1,17 @@
 using System;
-using BrareVan.DalroFen.Entities.Sessions;
+using BrareVan.MelranexDrop.Entities.Sessions;
 using System.Text.Json.Serialization;
 
-namespace BrareVan.DalroFen.Core.DalroFenEvents
+namespace BrareVan.MelranexDrop.Core.MelranexDropEvents
 {
     /// <summary>
     /// A plain struct, not a record, so it has no generated member-wise equality or readable
     /// ToString. Being a value type, it is copied on assignment.
     /// </summary>
-    public struct TransferFinishedEvent : IDalroFenEvent
+    public struct TransferFinishedEvent : IMelranexDropEvent
     {
         [property: JsonPropertyName("additional_event_data")]
-        public DalroFenEventAdditionalData AdditionalEventData { get; set; }
+        public MelranexDropEventAdditionalData AdditionalEventData { get; set; }
 
         [property: JsonPropertyName("reason")]
         public TransferFinishedEventReason Reason { get; set; }

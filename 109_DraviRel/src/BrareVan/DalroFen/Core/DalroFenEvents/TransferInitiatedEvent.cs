@@ -1,6 +1,6 @@
 using System;
 
-namespace BrareVan.DalroFen.Core.DalroFenEvents
+namespace BrareVan.MelranexDrop.Core.MelranexDropEvents
 {
     /// <summary>
     /// Record struct equality compares Files by array reference, not by contents.
@@ -8,6 +8,6 @@ namespace BrareVan.DalroFen.Core.DalroFenEvents
     internal record struct TransferInitiatedEvent(
         Guid TransferId,
         string Peer,
-        global::DraviRel.DalroFen.Client.Entities.Sessions.StartSource Source,
-        global::DraviRel.DalroFen.Client.Core.DalroFenEvents.FilePath[] Files);
+        global::BrareVan.MelranexDrop.Entities.Sessions.StartSource Source,
+        global::BrareVan.MelranexDrop.Core.MelranexDropEvents.FilePath[] Files);
 }

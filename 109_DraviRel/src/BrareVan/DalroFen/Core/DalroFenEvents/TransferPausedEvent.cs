@@ -1,9 +1,9 @@
 using System;
 
-namespace BrareVan.DalroFen.Core.DalroFenEvents
+namespace BrareVan.MelranexDrop.Core.MelranexDropEvents
 {
     /// <summary>
-    /// Unlike the deferred event, this one is public and implements IDalroFenEvent.
+    /// Unlike the deferred event, this one is public and implements IMelranexDropEvent.
     /// </summary>
-    public record struct TransferPausedEvent(Guid TransferId, string FileId) : IDalroFenEvent;
+    public record struct TransferPausedEvent(Guid TransferId, string FileId) : IMelranexDropEvent;
 }

@@ -1,6 +1,6 @@
 using System;
 
-namespace BrareVan.DalroFen.Core.DalroFenEvents;
+namespace BrareVan.MelranexDrop.Core.MelranexDropEvents;
 
 /// <summary>
 /// BytesChecksummed tells how far this file's checksum check has got.

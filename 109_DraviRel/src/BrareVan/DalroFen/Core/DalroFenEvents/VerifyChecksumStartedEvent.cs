@@ -1,6 +1,6 @@
 using System;
 
-namespace BrareVan.DalroFen.Core.DalroFenEvents
+namespace BrareVan.MelranexDrop.Core.MelranexDropEvents
 {
     /// <summary>
     /// Value type that compares by all three fields; its properties are settable.

@@ -1,11 +1,11 @@
 using Microsoft.Extensions.Logging;
 
 using System;
-using BrareVan.DalroFen.DalroFenWrap;
+using BrareVan.MelranexDrop.MelranexDropWrap;
 
-namespace BrareVan.DalroFen.Core.Logging
+namespace BrareVan.MelranexDrop.Core.Logging
 {
-    public interface IDalroFenLogging
+    public interface IMelranexDropLogging
     {
         Action<LogLevel, string> LogAction { set; get; }
 
@@ -14,7 +14,7 @@ namespace BrareVan.DalroFen.Core.Logging
         LogLevel LogLevel { set; get; }
     }
 
-    public class DalroFenLogging : IDalroFenLogging
+    public class MelranexDropLogging : IMelranexDropLogging
     {
         /// <summary>
         /// Defaults to a no-op so logging before a sink is assigned never throws.
@@ -22,7 +22,7 @@ namespace BrareVan.DalroFen.Core.Logging
         public Action<LogLevel, string> LogAction { set; get; } = (LogLevel _, string _) => { };
         public LogLevel LogLevel { set; get; } = LogLevel.Information;
 
-        private readonly AsyncDispatcher _dispatcher = new AsyncDispatcher(nameof(DalroFenLogging), true);
+        private readonly AsyncDispatcher _dispatcher = new AsyncDispatcher(nameof(MelranexDropLogging), true);
 
         public void Log(LogLevel messageLogLevel, Func<string> messageFunc)
         {

@@ -1,4 +1,4 @@
-namespace BrareVan.DalroFen.Entities.Sessions
+namespace BrareVan.MelranexDrop.Entities.Sessions
 {
     public enum InOut
     {
@@ -32,6 +32,7 @@ namespace BrareVan.DalroFen.Entities.Sessions
         Rejected = 6,
         Fail = 7,
         Paused = 8,
+        TerminalRejected = 9,
     }
 
     /// <summary>

@@ -61,8 +61,8 @@ public static class BuildSessionsHelper
                     Created = x.createdAt,
                     ByPeer = false,
                     State = x is { kind: uniffi.dalrofen.TransferStateKind.Failed } 
-                        ? InternalTransferState.TRANSFER_FAILED 
-                        : InternalTransferState.TRANSFER_CANCELED,
+                        ? InternalTransferState.failed 
+                        : InternalTransferState.cancel,
                     StatusCode = x.kind is uniffi.dalrofen.TransferStateKind.Failed failed
                         ? failed.status.StatusCodeToLong()
                         : 0,
@@ -145,8 +145,8 @@ public static class BuildSessionsHelper
                     Created = x.createdAt,
                     ByPeer = true,
                     State = x is { kind: uniffi.dalrofen.TransferStateKind.Failed } 
-                        ? InternalTransferState.TRANSFER_FAILED 
-                        : InternalTransferState.TRANSFER_CANCELED,
+                        ? InternalTransferState.failed 
+                        : InternalTransferState.cancel,
                     StatusCode = x.kind is uniffi.dalrofen.TransferStateKind.Failed failed
                         ? failed.status.StatusCodeToLong()
                         : 0,

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace DraviRel.DalroFen.Client.Repository
+namespace BrareVan.MelranexDrop.Repository
 {
     /// <summary>
     /// Multimap from a key, taken from each value, to a list of values. Keys appear only while they

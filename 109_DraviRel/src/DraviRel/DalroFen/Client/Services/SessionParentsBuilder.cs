@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using DraviRel.DalroFen.Client.Entities.Sessions;
+using BrareVan.MelranexDrop.Entities.Sessions;
 
-namespace DraviRel.DalroFen.Client.Services
+namespace BrareVan.MelranexDrop.Services
 {
     /// <summary>
     /// Builds child-to-parent links for a session tree, keyed by node Id, with the root mapped to

@@ -1,9 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
-using DraviRel.DalroFen.Client.Core;
+using BrareVan.MelranexDrop.Core;
 
-namespace DraviRel.DalroFen.Client.Utilities;
+namespace BrareVan.MelranexDrop.Utilities;
 
 public static class DirectoryScanning
 {

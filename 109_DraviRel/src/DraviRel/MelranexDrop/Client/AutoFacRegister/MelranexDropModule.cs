@@ -1,11 +1,11 @@
 using Autofac;
-using DraviRel.MelranexDrop.Client.Common;
-using DraviRel.MelranexDrop.Client.Core.Logging;
-using DraviRel.MelranexDrop.Client.Entities;
-using DraviRel.MelranexDrop.Client.MelranexDropWrap;
-using DraviRel.MelranexDrop.Client.Services;
+using BrareVan.MelranexDrop.Common;
+using BrareVan.MelranexDrop.Core.Logging;
+using BrareVan.MelranexDrop.Entities;
+using BrareVan.MelranexDrop.MelranexDropWrap;
+using BrareVan.MelranexDrop.Services;
 
-namespace DraviRel.MelranexDrop.Client.AutoFacRegister
+namespace BrareVan.MelranexDrop.AutoFacRegister
 {
     internal static class AutofacExtensions
     {
@@ -36,7 +36,7 @@ namespace DraviRel.MelranexDrop.Client.AutoFacRegister
             // One Transfers instance serves both interfaces, so the public and internal views
             // share the same state.
             builder
-                .RegisterType<Transfers>()
+                .RegisterType<Services.Transfers>()
                 .As<ITransfersEntities>()
                 .As<ITransfersEntitiesEx>()
                 .SingleInstance();

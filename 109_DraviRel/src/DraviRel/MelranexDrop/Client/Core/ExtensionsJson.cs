@@ -1,7 +1,7 @@
 using System;
 using System.Text.Json;
 
-namespace DraviRel.MelranexDrop.Client.Core {
+namespace BrareVan.MelranexDrop.Core {
     /// <summary>
     /// Json extensions.
     /// </summary>

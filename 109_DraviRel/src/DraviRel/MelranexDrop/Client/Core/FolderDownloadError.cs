@@ -1,8 +1,8 @@
-using DraviRel.MelranexDrop.Client.Utilities;
+using BrareVan.MelranexDrop.Utilities;
 
 #nullable enable
 
-namespace DraviRel.MelranexDrop.Client.Core;
+namespace BrareVan.MelranexDrop.Core;
 
 /// <summary>
 /// None means the folder passed all checks.

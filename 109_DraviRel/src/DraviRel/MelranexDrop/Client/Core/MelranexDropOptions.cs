@@ -1,4 +1,4 @@
-namespace DraviRel.MelranexDrop.Client.Core
+namespace BrareVan.MelranexDrop.Core
 {
     /// <summary>
     /// Default settings. The database file name gets ".json" appended when the database starts.

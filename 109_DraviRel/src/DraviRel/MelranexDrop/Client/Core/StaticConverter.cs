@@ -1,6 +1,6 @@
 using System.Globalization;
 
-namespace DraviRel.MelranexDrop.Client.Core
+namespace BrareVan.MelranexDrop.Core
 {
     public static class StaticConverter
     {

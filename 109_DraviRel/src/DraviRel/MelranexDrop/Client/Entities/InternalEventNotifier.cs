@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using Newtonsoft.Json;
 
-namespace DraviRel.MelranexDrop.Client.Entities
+namespace BrareVan.MelranexDrop.Entities
 {
     /// <summary>
     /// Routes values to one listener per type, and lets JSON payloads be dispatched by the type's

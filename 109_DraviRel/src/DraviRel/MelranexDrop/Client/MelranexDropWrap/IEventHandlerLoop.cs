@@ -1,6 +1,6 @@
 #nullable enable
 
-namespace DraviRel.MelranexDrop.Client.MelranexDropWrap
+namespace BrareVan.MelranexDrop.MelranexDropWrap
 {
     /// <summary>
     /// Start and Stop control the loop that handles events.

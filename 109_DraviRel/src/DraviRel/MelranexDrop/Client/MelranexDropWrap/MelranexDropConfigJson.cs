@@ -1,6 +1,6 @@
 using System;
 
-namespace DraviRel.MelranexDrop.Client.MelranexDropWrap
+namespace BrareVan.MelranexDrop.MelranexDropWrap
 {
     public class MelranexDropConfigJson
     {

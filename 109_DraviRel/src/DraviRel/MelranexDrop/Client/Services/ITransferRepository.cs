@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using DraviRel.MelranexDrop.Client.Core.Logging;
-using DraviRel.MelranexDrop.Client.Core;
-using DraviRel.MelranexDrop.Client.Core.MelranexDropEvents;
-using DraviRel.MelranexDrop.Client.Entities;
-using DraviRel.MelranexDrop.Client.Entities.Sessions;
-using DraviRel.MelranexDrop.Client.MelranexDropWrap;
+using BrareVan.MelranexDrop.Core.Logging;
+using BrareVan.MelranexDrop.Core;
+using BrareVan.MelranexDrop.Core.MelranexDropEvents;
+using BrareVan.MelranexDrop.Entities;
+using BrareVan.MelranexDrop.Entities.Sessions;
+using BrareVan.MelranexDrop.MelranexDropWrap;
 using BrareVan.MelranexDrop.Core.MelranexDropEvents;
 
-namespace DraviRel.MelranexDrop.Client.Services;
+namespace BrareVan.MelranexDrop.Services;
 
 /// <summary>
 /// Holds session state and updates it from transfer events; each handler applies one event type to

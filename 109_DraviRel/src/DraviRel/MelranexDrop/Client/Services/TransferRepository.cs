@@ -4,13 +4,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using DraviRel.MelranexDrop.Client.Core.MelranexDropEvents;
-using DraviRel.MelranexDrop.Client.Entities.Sessions;
-using DraviRel.MelranexDrop.Client.MelranexDropWrap;
+using BrareVan.MelranexDrop.Core.MelranexDropEvents;
+using BrareVan.MelranexDrop.Entities.Sessions;
+using BrareVan.MelranexDrop.MelranexDropWrap;
 using BrareVan.MelranexDrop.Core.MelranexDropEvents;
 using BrareVan.MelranexDrop.Utilities;
 
-namespace DraviRel.MelranexDrop.Client.Services
+namespace BrareVan.MelranexDrop.Services
 {
 	internal class TransferRepository : ITransferRepository
 	{

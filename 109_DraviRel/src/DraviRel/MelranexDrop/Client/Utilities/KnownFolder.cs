@@ -1,6 +1,6 @@
 #nullable enable
 
-namespace DraviRel.MelranexDrop.Client.Utilities;
+namespace BrareVan.MelranexDrop.Utilities;
 
 /// <summary>
 /// Named folder identifiers rather than file system paths.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using DraviRel.MelranexDrop.Client.Entities.Sessions;
+using BrareVan.MelranexDrop.Entities.Sessions;
 
-namespace DraviRel.MelranexDrop.Client.Utilities
+namespace BrareVan.MelranexDrop.Utilities
 {
 	/// <summary>
 	/// Orders nodes with children before nodes without, then by file name using ordinal

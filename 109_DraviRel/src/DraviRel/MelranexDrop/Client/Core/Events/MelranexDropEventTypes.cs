@@ -1,5 +1,5 @@
 #nullable enable
-namespace DraviRel.MelranexDrop.Client.Core.Events
+namespace BrareVan.MelranexDrop.Core.Events
 {
     internal static class MelranexDropEventTypes
     {

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Extensions.Logging;
-using DraviRel.MelranexDrop.Client.Utilities;
+using BrareVan.MelranexDrop.Utilities;
 
-namespace DraviRel.MelranexDrop.Client.Core.MelranexDropEvents;
+namespace BrareVan.MelranexDrop.Core.MelranexDropEvents;
 
 public class FilePath
 {

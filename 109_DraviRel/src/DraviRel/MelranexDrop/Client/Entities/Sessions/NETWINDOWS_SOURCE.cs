@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using DraviRel.MelranexDrop.Client.Core;
-using DraviRel.MelranexDrop.Client.Utilities;
+using BrareVan.MelranexDrop.Core;
+using BrareVan.MelranexDrop.Utilities;
+using BrareVan.MelranexDrop.Transfers;
 
-namespace DraviRel.MelranexDrop.Client.Entities.Sessions {
+namespace BrareVan.MelranexDrop.Entities.Sessions {
     public static class BuildSessionTreeItems {
         private const char EscapeSlash = '\\';
         private const char Underscore = '_';
@@ -211,7 +212,7 @@ namespace DraviRel.MelranexDrop.Client.Entities.Sessions {
 }
 
 
-namespace DraviRel.MelranexDrop.Client.Entities.Sessions
+namespace BrareVan.MelranexDrop.Entities.Sessions
 {
     /// <summary>
     /// API session entity
@@ -303,7 +304,7 @@ namespace DraviRel.MelranexDrop.Client.Entities.Sessions
 }
 
 
-namespace DraviRel.MelranexDrop.Client.Entities.Sessions
+namespace BrareVan.MelranexDrop.Entities.Sessions
 {
     /// <summary>
     /// API session node.
@@ -400,8 +401,8 @@ namespace DraviRel.MelranexDrop.Client.Entities.Sessions
     }
 }
 
-namespace DraviRel.MelranexDrop.Client.Entities.Sessions {
-    public static class SessionUtilities {
+namespace BrareVan.MelranexDrop.Entities.Sessions {
+    public static partial class SessionUtilities {
 
         /// <summary>
         /// Locates file in session
@@ -613,7 +614,7 @@ namespace DraviRel.MelranexDrop.Client.Entities.Sessions {
     #nullable enable
 }
 
-namespace DraviRel.MelranexDrop.Client.Entities.Sessions
+namespace BrareVan.MelranexDrop.Entities.Sessions
 {
     /// <summary>
     /// Transfer finish status.

@@ -150,4 +150,7 @@ public enum InAppNotificationEventType
 
     [EnumMember(Value = "dwm_report_available")]
     DwmReportAvailable,
+
+    [EnumMember(Value = "family_group_updated")]
+    FamilyGroupUpdated,
 }

@@ -1,7 +1,7 @@
-using DraviRel.MelranexDrop.Client.Entities.Sessions;
-using Session = DraviRel.MelranexDrop.Client.Entities.Sessions.Session;
+using BrareVan.MelranexDrop.Entities.Sessions;
+using Session = BrareVan.MelranexDrop.Entities.Sessions.Session;
 
-namespace DraviRel.MelranexDrop.Client.Entities.Common.ClientNotifications
+namespace BrareVan.MelranexDrop.Entities.Common.ClientNotifications
 {
     /// <summary>
     /// Wraps a session offered by a peer.

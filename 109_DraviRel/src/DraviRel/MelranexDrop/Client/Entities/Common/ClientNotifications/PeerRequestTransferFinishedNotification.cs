@@ -1,6 +1,6 @@
-using DraviRel.MelranexDrop.Client.Core.MelranexDropEvents;
+using BrareVan.MelranexDrop.Core.MelranexDropEvents;
 
-namespace DraviRel.MelranexDrop.Client.Entities.Common.ClientNotifications
+namespace BrareVan.MelranexDrop.Entities.Common.ClientNotifications
 {
     /// <summary>
     /// Wraps the data of a finished transfer.

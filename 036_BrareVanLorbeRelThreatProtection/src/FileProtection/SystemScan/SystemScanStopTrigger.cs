@@ -1,0 +1,8 @@
+namespace BrareVan.LorbeRel.ThreatProtection.UI.FileProtection.SystemScan;
+
+public enum SystemScanStopTrigger
+{
+    RealTimeProtection,
+    MalwareScanner,
+    VulnerabilityScanner,
+}

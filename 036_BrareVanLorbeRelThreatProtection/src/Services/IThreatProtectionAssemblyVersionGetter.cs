@@ -1,0 +1,9 @@
+using System.Linq;
+using System.Reflection;
+
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Services;
+
+public interface IThreatProtectionAssemblyVersionGetter
+{
+    string GetAssemblyVersion();
+}

@@ -1,0 +1,8 @@
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Services;
+
+public enum ReferrerDetailsPopupKind
+{
+    AdAndTrackerBlocker,
+    AdvancedBrowsingProtection,
+    ScamAndFraudAlert,
+}

@@ -1,0 +1,7 @@
+using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine.Actions;
+
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine.Actions.AdvancedBrowsingProtection;
+
+public class AdvancedBrowsingProtectionAction : IThreatProtectionStateMachineAction
+{
+}

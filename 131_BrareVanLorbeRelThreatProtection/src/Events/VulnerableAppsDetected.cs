@@ -1,0 +1,3 @@
+namespace BrareVan.LorbeRel.ThreatProtection.Abstractions.Events;
+
+public sealed record VulnerableAppsDetected(int Count);

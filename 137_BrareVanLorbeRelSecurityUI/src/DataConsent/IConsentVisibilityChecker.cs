@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.Security.UI.DataConsent;
+
+public interface IConsentVisibilityChecker
+{
+    bool ShouldShowConsent();
+}

@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.Security.UI.DataConsent.Services;
+
+public interface IUserLocationProvider
+{
+    Task<string> GetCurrentUserCountryCode();
+}

@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.Security.UI.DataConsent.State;
+
+public interface IConsentReader
+{
+    Contracts.DataConsent.DataConsent Consent { get; }
+}

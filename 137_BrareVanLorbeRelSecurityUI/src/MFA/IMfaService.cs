@@ -1,0 +1,8 @@
+namespace BrareVan.LorbeRel.Security.UI.MFA;
+
+public interface IMfaService
+{
+    Task RefreshMfaStatus();
+
+    Task<string?> GetMfaUrlOrDefault();
+}
