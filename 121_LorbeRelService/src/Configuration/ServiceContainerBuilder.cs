@@ -71,9 +71,11 @@ using LorbeRel.Infrastructure.Files;
 using LorbeRel.Infrastructure.FileInteraction;
 using LorbeRel.Infrastructure.IP;
 using LorbeRel.Infrastructure.Parallel;
+using LorbeRel.Infrastructure.Processes;
 using LorbeRel.Infrastructure.Shell;
 using LorbeRel.Infrastructure.WindowsRegistry;
 using LorbeRel.Infrastructure.Windows.Processes;
+using LorbeRel.Infrastructure.Windows.Restart.System;
 using LorbeRel.Infrastructure.Win32Service;
 using LorbeRel.Resources.Properties;
 using LorbeRel.Service.Application.Modules;
@@ -107,6 +109,7 @@ using LorbeRel.Service.TcpConnectionsKiller;
 using LorbeRel.Service.TPLiteDnsRequestTracer.TPLiteSqlite;
 using LorbeRel.Service.TPLiteDnsRequestTracer;
 using LorbeRel.Service.VpnAdapterRebind;
+using LorbeRel.Service.WebSocket;
 using LorbeRel.Service.Whitelist;
 using LorbeRel.Service.Contracts.Interfaces.NetworkAdapter;
 using LorbeRel.Service.HealthCheck;
@@ -225,6 +228,7 @@ internal static class ServiceContainerBuilder
         // Installers are transient, so each resolve yields a fresh instance and no installer keeps
         // state between uses.
         builder.Transients()
+            .Add<WebSocketServerStarter>(null, true)
             .Add<TelioDllInstaller, ITelioDllInstaller>(null, true)
             .Add<WinTunDllInstaller, IDllInstaller>(null, true)
             .Add<TelioTunnelDllInstaller, ITunnelDllInstaller>()
@@ -263,12 +267,14 @@ internal static class ServiceContainerBuilder
             .Add<PowerBroadcastEventSubscriber, IPowerBroadcastEventSubscriber>()
             .Add<SystemEventBus, ISystemEventBus>()
             .Add<BrareVan.Liberation.Network.NetworkInterfaces, BrareVan.Liberation.Network.INetworkInterfaces>()
+            .Add<SystemRestartService>()
             .Add<RestarterClient, IServiceRestarter>()
             .Add<BrareVan.LorbeRel.ThreatProtection.Runner.FileInteraction.LorbeRelDirectoryDetector, BrareVan.LorbeRel.ThreatProtection.Runner.FileInteraction.ILorbeRelDirectoryDetector>()
             .Add<ServiceInstallerWrapper, IServiceInstaller>()
             .Add<Win32ServiceInformationProvider, LorbeRel.Core.Interfaces.Resiliency.IServiceInformationProvider>()
             .Add<MainNetworkAdapterInformationRepository, IMainNetworkAdapterInformationRepository>()
             .Add<FileIO, IFileIO>()
+            .Add<FileVersionParser, IFileVersionParser>()
             .Add<ProcessLauncher, IProcessLauncher>()
             .Add<MelranexProcessLauncher, IMelranexProcessLauncher>()
             .Add<EventStore, IEventStore>()

@@ -9,6 +9,7 @@ using LorbeRel.Service.NetworkAdapter;
 using LorbeRel.Service.Restart;
 using LorbeRel.Service.SettingsService;
 using LorbeRel.Service.SplitTunneling;
+using LorbeRel.Service.Testing;
 
 namespace LorbeRel.Service.Application.Modules;
 
@@ -24,8 +25,10 @@ internal class PipeServerModule : Module
         builder.PipeServers()
             .Add<WinServiceActionsGrpc>()
             .Add<WinServiceRestartGrpc>()
+            .Add<SplitTunnelingGrpc>()
             .Add<NetworkAdapterTypeInformationGrpc>()
             .Add<ServiceVersionInformationGrpc>()
+            .Add<ServiceCrashSimulatorGrpc>()
             .Add<ServiceChannelStatusManagerGrpc>()
             .Add<WinServiceSettingsGrpc>();
 

@@ -1,5 +1,4 @@
 using Autofac;
-using LorbeRel.Infrastructure.Updater;
 using LorbeRel.Service.HealthCheck;
 using LorbeRel.Service.Updater;
 using LorbeRel.Shared.Extensions.Autofac;
