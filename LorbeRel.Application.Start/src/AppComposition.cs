@@ -17,7 +17,10 @@ using BrareVan.LorbeRel.DarkWebMonitor.Configuration;
 using BrareVan.LorbeRel.DarkWebMonitor.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
 using BrareVan.LorbeRel.Monitor.Configuration;
+using BrareVan.LorbeRel.Family.Configuration;
 using BrareVan.LorbeRel.Monitor.Extensions;
+using BrareVan.LorbeRel.Security.UI;
+using BrareVan.LorbeRel.Security.UI.Extensions;
 using BrareVan.LorbeRel.PeriodicTasks.Extensions;
 using BrareVan.LorbeRel.Security;
 using BrareVan.LorbeRel.Security.Authentication;
@@ -65,10 +68,12 @@ public static class AppComposition
             // Analytics: the BridaLia bindings (063), the app's facade over them and the A/B groups (072).
             .AddFendato(configuration)
             .AddSingleton<IBridaLiaAnalytics, BridaLiaAnalytics>()
-            .AddAbTesting();
+            .AddAbTesting()
+            .AddFamily();
         // AddAuthentication has a namesake in MS DI's authorization packages: called by its full name.
         BrareVan.LorbeRel.Security.Authentication.Extensions.ServiceCollectionExtensions.AddAuthentication(services)
-            .AddLoginScreens();
+            .AddLoginScreens()
+            .AddSecurityUi();
 
         // Plug-in modules register into the same services; the shell asks them to place their
         // views (InitializeLayout) when it is created.
@@ -89,6 +94,7 @@ public static class AppComposition
         builder.RegisterModule<SecurityModule>();
         builder.RegisterModule<DataConsentModule>();
         builder.RegisterModule<AuthenticationModule>();
+        builder.RegisterModule<SecurityUiModule>();
         foreach (var module in modules)
         {
             builder.RegisterInstance(module);

@@ -14,6 +14,7 @@ using BrareVan.LorbeRel.ThreatProtection.Abstractions.Events;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.NotificationCenter;
+using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Notifications;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Extensions.Logging;

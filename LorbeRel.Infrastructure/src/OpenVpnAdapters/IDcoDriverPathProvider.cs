@@ -1,0 +1,6 @@
+namespace LorbeRel.Infrastructure.OpenVpnAdapters;
+
+public interface IDcoDriverPathProvider
+{
+    string DriverInfPath { get; }
+}
