@@ -1,0 +1,5 @@
+namespace LorbeRel.Infrastructure.Processes;
+
+public class FileVersionParser : IFileVersionParser
+{
+}
