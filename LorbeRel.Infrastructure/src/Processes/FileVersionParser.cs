@@ -1,5 +1,0 @@
-namespace LorbeRel.Infrastructure.Processes;
-
-public class FileVersionParser : IFileVersionParser
-{
-}
