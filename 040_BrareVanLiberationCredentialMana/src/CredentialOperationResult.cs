@@ -5,6 +5,9 @@ namespace BrareVan.Liberation.CredentialManager.Credential
         Success = 0,
         NotFound = 1,
         Error = 2,
+        // The names the VPN service's token storage checks.
+        Ok = Success,
+        ErrorOperationFailed = Error,
     }
 
     /// <summary>

@@ -9,4 +9,6 @@ public enum AbGroup
     B,
     Control,
     None
+    ,Candidate = B,
+    NotAssigned = None
 }

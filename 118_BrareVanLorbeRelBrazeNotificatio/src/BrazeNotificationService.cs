@@ -142,7 +142,7 @@ internal class BrazeNotificationService : IBrazeNotificationService
         };
 
         // Pushes are always shown at maximum urgency.
-        _actionCenterNotificationManager.ShowNotificationAsync(notification, UrgencyLevel.Max).SafeIgnore(_logger);
+        _actionCenterNotificationManager.ShowNotificationAsync(notification, (int)System.Windows.Threading.DispatcherPriority.Send).SafeIgnore(_logger);
     }
 
     public Task RefreshContentCards(IEnumerable<ContentCardNotificationData> cards)
@@ -170,10 +170,10 @@ internal class BrazeNotificationService : IBrazeNotificationService
                 Body = data.Description,
                 Actions = BuildContentCardActions(data.Link, data.LinkText)
             },
-            Origin = NotificationOrigin.CloudNotification,
+            Origin = NotificationOrigin.Braze,
             Priority = data.Pinned
-                ? InAppNotificationPriority.Max
-                : InAppNotificationPriority.Min,
+                ? InAppNotificationPriority.High
+                : InAppNotificationPriority.Medium,
             SkipPreview = true,
             Created = data.CreatedAt.UtcDateTime,
             ImageUrl = data.Image,
@@ -272,8 +272,8 @@ internal class BrazeNotificationService : IBrazeNotificationService
         }
 
         var args = new NotificationActionArgs(
-            Group: BrazePushGroup,
-            Data: data);
+            group: BrazePushGroup,
+            arguments: data);
 
         // The arguments are packed into one compressed string, because the toast carries only a
         // string.
@@ -292,8 +292,8 @@ internal class BrazeNotificationService : IBrazeNotificationService
         };
 
         var args = new NotificationActionArgs(
-            Group: BrazePushGroup,
-            Data: data);
+            group: BrazePushGroup,
+            arguments: data);
 
         return ObjectCompressor.CompressObject(args);
     }

@@ -6,6 +6,7 @@ using BrareVan.ErrorDrain.Types;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.Liberation.Network.Firewall;
 using LorbeRel.Core.Errors;
+using BrareVan.LorbeRel.Meshnet.Contracts.Errors;
 
 namespace LorbeRel.Service;
 
@@ -17,7 +18,7 @@ internal static class FirewallExceptionsReporter
     public const string ExceptionReasonUnexpected = "due to unexpected exception";
 
     public static async Task Report(ILogger logger, string baseMessage,
-        IEnumerable<Exception> firewallExceptions)
+        IEnumerable<Exception> firewallExceptions, Func<string, Exception, Exception>? createUnknownException = null)
     {
         foreach (var e in firewallExceptions)
         {
@@ -43,7 +44,7 @@ internal static class FirewallExceptionsReporter
                 // Any exception that is neither firewall type lands here; its message keeps only
                 // the base text, while the logged message adds the unknown reason.
                 message = $"{baseMessage} {ExceptionReasonUnknown}";
-                exception = new MeshnetException(
+                exception = createUnknownException?.Invoke(baseMessage, e) ?? new MeshnetException(
                     MeshnetExceptionType.FailedToDisableFirewall, baseMessage, e);
             }
 

@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Security.Principal;
 using BrareVan.Communication.Pipes;
+using BrareVan.Communication.Pipes.Client;
+using BrareVan.Communication.Pipes.Server;
+using ThreatProtection.Contracts;
 using BrareVan.Infrastructure.Settings.Sqlite.Migrations;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Service.Configuration;
@@ -31,49 +35,101 @@ internal static class Program
             stop.Cancel();
         };
 
+        var container = await Start(stop.Token);
+
+        ServiceTrace.Log.ExecuteStep(ServiceExecuteStep.WaitingForExitSignal);
+        await Task.Delay(Timeout.Infinite, stop.Token).ContinueWith(_ => { });
+
+        await Shutdown(container);
+        return 0;
+    }
+
+    /// <summary>
+    /// The service's container, as the program composes it: configuration, logging, the pipes of
+    /// the Windows service, then every registration of the service.
+    /// </summary>
+    internal static MelranexContainer Compose()
+    {
         ServiceTrace.Log.ExecuteStep(ServiceExecuteStep.Construct);
         var configuration = ConfigurationManagerFactory.Create();
         var services = ServiceLoggingConfigurator.CreateConfiguration(isQa: false);
+        services.AddPipeDefaultTrust()
+            .AddPipes(new PipeServerSettings
+            {
+                ServerNamePublic = new PipePublicName(PipeServerNames.WindowsServiceServerBaseName),
+                // Pipe ACLs are Windows-only; elsewhere the pipe is a plain socket.
+                AllowedReadWrite = OperatingSystem.IsWindows() ? [
+                    new SecurityIdentifier(WellKnownSidType.LocalSystemSid, null),
+                    new SecurityIdentifier(WellKnownSidType.AuthenticatedUserSid, null)
+                ] : []
+            },
+            new PipeClientSettings
+            {
+                PipeNamesObserved =
+                [
+                    new PipePublicName(PipeServerNames.ThreatProtectionServiceServerBaseName),
+                    new PipePublicName(PipeServerNames.BridaLiaServerBaseName)
+                ]
+            });
 
         ServiceTrace.Log.DIBuildStart();
         var container = ServiceContainerBuilder.Build(services, configuration);
         ServiceTrace.Log.DIBuildStop();
+        return container;
+    }
+
+    /// <summary>
+    /// Composes the service and runs its start steps up to serving its pipes.
+    /// </summary>
+    internal static async Task<MelranexContainer> Start(CancellationToken stop)
+    {
+        var container = Compose();
         var logger = container.Resolve<ILoggerFactory>().CreateLogger("LorbeRel.Service");
 
         ServiceTrace.Log.ExecuteStep(ServiceExecuteStep.Startup);
         ServiceTrace.Log.AfterInitStart();
+        logger.LogInformation("Step: after init");
         foreach (var step in container.Resolve<IEnumerable<IAfterInit>>())
             await step.OnAfterInit();
         ServiceTrace.Log.AfterInitStop();
 
         ServiceTrace.Log.PreloadLibrariesStart();
+        logger.LogInformation("Step: preload libraries");
         container.Resolve<ILibraryPreloader>().PreloadLibraries([AppContext.BaseDirectory]);
         ServiceTrace.Log.PreloadLibrariesStop();
 
         ServiceTrace.Log.SettingsMigrateStart();
+        logger.LogInformation("Step: settings migration");
         container.Resolve<IMigrationsRunner>().RunMigrations();
         ServiceTrace.Log.SettingsMigrateStop();
 
         ServiceTrace.Log.BeforeStartupStart();
+        logger.LogInformation("Step: before startup");
         foreach (var step in container.Resolve<IEnumerable<IBeforeStartup>>())
             await step.OnBeforeStartup();
         ServiceTrace.Log.BeforeStartupStop();
 
         ServiceTrace.Log.ExecuteStep(ServiceExecuteStep.PipeHostStart);
-        await container.Resolve<PipeHost>().Start(stop.Token);
+        logger.LogInformation("Step: pipe host");
+        await container.Resolve<PipeHost>().Start(stop);
         ServiceTrace.Log.ExecuteStep(ServiceExecuteStep.PipeHostStarted);
 
         ServiceTrace.Log.AfterStartupStart();
+        logger.LogInformation("Step: after startup");
         foreach (var step in container.Resolve<IEnumerable<IAfterStartup>>())
             await step.OnAfterStartup();
         ServiceTrace.Log.AfterStartupStop();
         logger.LogInformation("LorbeRel service started");
+        return container;
+    }
 
-        ServiceTrace.Log.ExecuteStep(ServiceExecuteStep.WaitingForExitSignal);
-        await Task.Delay(Timeout.Infinite, stop.Token).ContinueWith(_ => { });
-
+    /// <summary>
+    /// The shutdown steps (IBeforeShutdown, within the timeout), then the container's disposal.
+    /// </summary>
+    internal static async Task Shutdown(MelranexContainer container)
+    {
         ServiceTrace.Log.ExecuteStep(ServiceExecuteStep.Stopping);
-        logger.LogInformation("LorbeRel service stopping");
+        container.Resolve<ILoggerFactory>().CreateLogger("LorbeRel.Service").LogInformation("LorbeRel service stopping");
         ServiceTrace.Log.OnBeforeShutdownStart();
         using (var shutdownTimeout = new CancellationTokenSource(ShutdownTimeout))
             await container.Resolve<ServiceShutdownExecutor>().Execute(shutdownTimeout.Token);
@@ -82,6 +138,5 @@ internal static class Program
         ServiceTrace.Log.ContainerDisposeStart();
         container.Dispose();
         ServiceTrace.Log.ContainerDisposeStop();
-        return 0;
     }
 }

@@ -11,7 +11,7 @@ using Liberation.Vpn.Telio.Management.Entities;
 using Liberation.Vpn.Telio.Management.Interfaces;
 using Liberation.Vpn.VPN;
 using Microsoft.Extensions.Logging;
-using DraviRel.Network.Common.Results;
+using BrareVan.LorbeRel.NetworkConfiguration.Results;
 using BrareVan.Liberation.Network.Firewall;
 using BrareVan.Liberation.OS.IniConfig;
 using LorbeRel.Core.Errors;

@@ -5,6 +5,7 @@ using Autofac;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
+using BrareVan.Communication.Pipes;
 using LorbeRel.Application.Lifetime;
 
 namespace LorbeRel.Application.Start;
@@ -39,6 +40,7 @@ public sealed class App : System.Windows.Application
         DispatcherUnhandledException += (_, e) => logger.LogError(e.Exception, "Unhandled UI exception");
 
         _container.Resolve<IEventBusInitializer>().Start(_stopping.Token);
+        await _container.Resolve<PipeHost>().Start(_stopping.Token);
         await _container.Resolve<AppStater>().Start();
     }
 

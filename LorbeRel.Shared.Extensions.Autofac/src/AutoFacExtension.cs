@@ -160,7 +160,7 @@ public readonly struct FluentContainerBuilder
         bool isManuallyInitialized = false, bool registerAsSelf = false, bool generateInterfaceProxy = false,
         bool generateNotStartable = false, bool makeEagerInitialized = false, bool makeAutoActivate = false,
         bool isAutoActivated = false, bool enableAutoActivation = false, bool eager = false, bool isLoaded = false,
-        bool registerAsImmediateDependency = false)
+        bool registerAsImmediateDependency = false, bool isSingleInstance = false)
         where TImpl : TInterface
     {
         var (interfaces, self, activate) = Fold(asImplementedInterfaces, asSelf, autoActivate,
@@ -169,7 +169,7 @@ public readonly struct FluentContainerBuilder
             enableAutoActivation, eager, isLoaded, registerAsImmediateDependency);
         ContainerSetup.BuilderAndInterfaces(
             _builder.RegisterType<TImpl>().As<TInterface>(),
-            interfaces, self, activate, setup, _isSingleton);
+            interfaces, self, activate, setup, _isSingleton || isSingleInstance);
         return this;
     }
 
@@ -221,9 +221,11 @@ public readonly struct FluentContainerBuilder
             asSingletonImplementedInterfaces, isShared, exposeDisposable, isManuallyInitialized, registerAsSelf,
             generateInterfaceProxy, generateNotStartable, makeEagerInitialized, makeAutoActivate, isAutoActivated,
             enableAutoActivation, eager, isLoaded, registerAsImmediateDependency);
+        // A registration without an interface is always exposed as its own type too; exposing its
+        // interfaces must not hide it from callers that take the class.
         ContainerSetup.BuilderAndInterfaces(
             _builder.RegisterType<TImpl>(),
-            interfaces, self, activate, setup, _isSingleton);
+            interfaces, true, activate, setup, _isSingleton);
         return this;
     }
 

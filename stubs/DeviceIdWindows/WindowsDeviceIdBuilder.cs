@@ -1,5 +1,6 @@
 // Stand-in for the DeviceId.Windows package (not served): OnWindows and the three Windows components the code
 // adds. The builder action runs only on Windows; the values come from the registry (MachineGuid) and WMI.
+using System.IO;
 using System.Management;
 using System.Runtime.Versioning;
 using DeviceId.Components;

@@ -38,7 +38,7 @@ public class ConnectionFlowTests
         public void Unregister<TRequest, TResult>() { }
     }
 
-    [Test, Explicit("hangs here: the composed flow (CalroRio stand-in, OpenVPN provider, stubs) does not reach Connected/return; not yet diagnosed")]
+    [Test]
     public async Task Connect_request_goes_through_the_first_provider_to_Connected_and_disconnect_ends_Disconnected()
     {
         var states = new RecordingStates();

@@ -7,6 +7,12 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using Autofac;
 using Autofac.Extensions.DependencyInjection;
+using BrareVan.LorbeRel.Http.Resiliency.Url;
+using BrareVan.LorbeRel.Infrastructure.Http.Authorization;
+using BrareVan.LorbeRel.Infrastructure.Http.Certificates;
+using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
+using BrareVan.LorbeRel.Infrastructure.Http.Models.Result;
+using BrareVan.LorbeRel.Infrastructure.Serialization;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Notifications;
 using BrareVan.LorbeRel.Mqtt.Contracts;
 using BrareVan.LorbeRel.Mqtt.Extensions;
@@ -19,6 +25,10 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 using LorbeRel.Core.Interfaces.NotificationCenter;
 using LorbeRel.Core.Models.NotificationCenter;
 using LorbeRel.Infrastructure.Api;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using MQTTnet;
 using MQTTnet.Server;
@@ -33,6 +43,8 @@ public class NotificationCenterClientTests
     private int _port;
     private readonly List<string> _subscribed = [];
     private readonly List<string> _published = [];
+    private readonly List<string> _optInsAsked = [];
+    private WebApplication _api = null!;
 
     [OneTimeSetUp]
     public void PointAppDataAtTemp()
@@ -53,6 +65,19 @@ public class NotificationCenterClientTests
         _broker.ClientSubscribedTopicAsync += e => { lock (_subscribed) _subscribed.Add(e.TopicFilter.Topic); return Task.CompletedTask; };
         _broker.InterceptingPublishAsync += e => { lock (_published) _published.Add(e.ApplicationMessage.Topic + " " + e.ApplicationMessage.ConvertPayloadToString()); return Task.CompletedTask; };
         await _broker.StartAsync();
+
+        // Stand-in for the notification-center API: answers the opt-in with credentials for the local broker, for the user id it was sent.
+        var builder = WebApplication.CreateSlimBuilder();
+        builder.WebHost.ConfigureKestrel(k => k.Listen(IPAddress.Loopback, 0, l => l.UseHttps(BrokerCertificate)));
+        _api = builder.Build();
+        _api.MapPost("/v1/notifications/tokens", async (HttpRequest request) =>
+        {
+            var appUserId = (await System.Text.Json.JsonDocument.ParseAsync(request.Body)).RootElement.GetProperty("app_user_id").GetString()!;
+            lock (_optInsAsked) _optInsAsked.Add(appUserId);
+            return Results.Json(new Dictionary<string, object> { ["endpoint"] = $"mqtts://127.0.0.1:{_port}", ["username"] = appUserId, ["password"] = "p", ["expires_in"] = 3600 });
+        });
+        await _api.StartAsync();
+        Environment.SetEnvironmentVariable("LORBEREL_API_DOMAINS", $"127.0.0.1:{new Uri(_api.Urls.First()).Port}");
     }
 
     [TearDown]
@@ -60,6 +85,7 @@ public class NotificationCenterClientTests
     {
         await _broker.StopAsync();
         _broker.Dispose();
+        await _api.DisposeAsync();
     }
 
     [Test]
@@ -84,6 +110,7 @@ public class NotificationCenterClientTests
         await Until(() => _published.Count(p => p.StartsWith("delivered")) == delivered + 1);
 
         Assert.That(_subscribed, Is.SupersetOf(new[] { "windows", System.Runtime.InteropServices.RuntimeInformation.OSArchitecture.ToString().ToLowerInvariant(), "topic-from-another-module" }));
+        Assert.That(_optInsAsked, Does.Contain(target));
         Assert.That(received, Is.EqualTo(new[] { id }));
         Assert.That(sp.GetRequiredService<INotificationCenterHistory>().Get().Where(h => h.Id.ToString() is var i && (i == id || i == other)).Select(h => (h.Id.ToString(), h.Topic, h.Tracked)),
             Is.EqualTo(new[] { (id, "windows", AckTrackTypes.Delivered) }));
@@ -144,7 +171,13 @@ public class NotificationCenterClientTests
             .AddSingleton<INotificationSubscriptionTopicProvider, PlatformTagProvider>()
             .AddSingleton<INotificationSubscriptionTopicProvider>(new OtherModuleTopics())
             .ConfigureMqttCertificateValidation<BrokerCertificateValidator>()
-            .AddSingleton<INotificationCenterApiClient>(new StandInApi($"mqtts://127.0.0.1:{_port}"));
+            .AddSingleton<IConfiguration>(new ConfigurationBuilder().Build())
+            .AddSerialization()
+            .AddSingleton<IBlockedDomainProvider, NoBlockedDomains>()
+            .AddHttpProcessor(_ => { })
+            .AddTokenProvider<Tokens>()
+            .AddCertificateValidator<PinnedCertificate>()
+            .AddSingleton<INotificationCenterApiClient, NotificationCenterApiClient>();
         var builder = new ContainerBuilder();
         builder.Populate(services);
         return new AutofacServiceProvider(builder.Build());
@@ -169,15 +202,19 @@ public class NotificationCenterClientTests
         public Task<string[]> GetTopics() => Task.FromResult(new[] { "topic-from-another-module", "windows" });
     }
 
-    // Stand-in for the notification-center API: MQTT credentials for the local broker, valid one hour.
-    private sealed class StandInApi(string endpoint) : INotificationCenterApiClient
+    private sealed class Tokens : ITokenProvider
     {
-        public Task<OptIn?> GetOptInData(string uniqueAppUserId, CancellationToken ct) => Task.FromResult<OptIn?>(new OptIn
-        {
-            Endpoint = new Uri(endpoint), UserName = uniqueAppUserId, Password = "p", AppUserId = uniqueAppUserId,
-            IssuedAt = DateTime.UtcNow, ExpiresAt = DateTime.UtcNow.AddHours(1),
-        });
+        public Task<AuthorizationToken> Get(CancellationToken ct) => Task.FromResult(new AuthorizationToken("abc", "renew", DateTimeOffset.UtcNow.AddHours(1)));
+        public Task<ErrorType> TryRenew(AuthorizationToken current, CancellationToken ct) => Task.FromResult(ErrorType.NoError);
+    }
 
-        public Task TryRevokeToken(string appUserId) => Task.CompletedTask;
+    private sealed class PinnedCertificate : IHttpCertificateValidator
+    {
+        public bool IsValid(HttpCertificateValidationData data) => data.Certificate.GetCertHashString() == BrokerCertificate.Thumbprint;
+    }
+
+    private sealed class NoBlockedDomains : IBlockedDomainProvider
+    {
+        public IEnumerable<string> GetDomains() => [];
     }
 }

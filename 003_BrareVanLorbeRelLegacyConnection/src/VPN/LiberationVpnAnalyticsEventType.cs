@@ -33,4 +33,5 @@ public enum LiberationVpnAnalyticsEventType
     ConnectionStep,
     MagicDnsFailed,
     MonitorTelioAdapterRetrySuccessfulSetup,
+    TelioDllMissing,
 }

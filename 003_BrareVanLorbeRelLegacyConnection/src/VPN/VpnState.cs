@@ -21,4 +21,11 @@ public enum VpnState
     Pausing,
     Resuming,
     RetryLimitReached,
+    // The names the VPN service's leak guards and adapter rebind check.
+    Exit,
+    Disabled,
+    WaitingForNetwork,
+    ConnectingToTargetServer,
+    ChangingServer,
+    Reconnecting,
 }

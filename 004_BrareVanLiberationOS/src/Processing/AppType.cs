@@ -18,4 +18,7 @@ public enum AppType
     MeshnetQuickLauncher,
     WindowsApp,
     WindowsAppx,
+    // The names the VPN service's split tunneling uses.
+    Service = HostedService,
+    Executable = Native,
 }

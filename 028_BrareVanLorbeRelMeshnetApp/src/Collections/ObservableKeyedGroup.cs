@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using BrareVan.LorbeRel.Meshnet.App.Collections;
-using LorbeRel.Application.Collections.Interfaces;
+using BrareVan.LorbeRel.Meshnet.App.Collections;
 
 namespace BrareVan.LorbeRel.Meshnet.App.Collections;
 

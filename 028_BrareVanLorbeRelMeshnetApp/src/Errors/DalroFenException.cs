@@ -2,9 +2,9 @@ using System;
 
 namespace BrareVan.LorbeRel.Meshnet.App.Errors;
 
-internal sealed class DalroFenException : Exception
+internal sealed class MelranexDropException : Exception
 {
-    public DalroFenException(DalroFenExceptionType exceptionType, string message, string libdropErrorCode)
+    public MelranexDropException(MelranexDropExceptionType exceptionType, string message, string libdropErrorCode)
         : base(message)
     {
         ExceptionType = exceptionType;
@@ -16,5 +16,5 @@ internal sealed class DalroFenException : Exception
         Data.Add("LibdropErrorCode", libdropErrorCode);
     }
 
-    public DalroFenExceptionType ExceptionType { get; }
+    public MelranexDropExceptionType ExceptionType { get; }
 }

@@ -10,7 +10,7 @@ internal sealed class MeshnetDisablePipeCryptoException : MeshnetDisableExceptio
     /// keep them.
     /// </summary>
     public MeshnetDisablePipeCryptoException(string message, Exception pipeException)
-        : base(MeshnetExceptionType.DisableError, message)
+        : base(MeshnetExceptionType.DisableFailed, message)
     {
         Add("PipeExceptionType", pipeException.GetType().Name);
         Add("PipeExceptionMessage", pipeException.Message);

@@ -10,7 +10,7 @@ internal sealed class MeshnetEnablePipeCryptoException : MeshnetEnableException
     /// keep them.
     /// </summary>
     public MeshnetEnablePipeCryptoException(string message, Exception pipeException)
-        : base(MeshnetExceptionType.EnableError, message)
+        : base(MeshnetExceptionType.EnableFailed, message)
     {
         Add("PipeExceptionType", pipeException.GetType().Name);
         Add("PipeExceptionMessage", pipeException.Message);

@@ -9,6 +9,7 @@ using BrareVan.LorbeRel.Meshnet.App.NotificationCenter;
 using BrareVan.LorbeRel.Meshnet.App.Resiliency;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.DeviceManagement;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Utilities;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.MeshnetShared;
@@ -120,7 +121,7 @@ public static class ServiceCollectionExtensions
             .AddSettingsGroup("meshnet", registration =>
             {
                 registration
-                    .WithIcon(IconTypes.Meshnet)
+                    .WithIcon(IconTypes.MeshnetMd)
                     .WithAutomationId("MeshnetSettings")
                     .WithUserJourneyEvent("MeshnetSettingsSelected")
                     .WithMenuTitle(TranslationKeys.SettingsMenuItemTitleMeshnet);
@@ -146,6 +147,7 @@ public static class ServiceCollectionExtensions
 
             .AddAsSelfAndImplementedInterfaces<MeshnetPopupHandler>(ServiceLifetime.Singleton)
             .AddAsSelfAndImplementedInterfaces<MeshnetMainWindowConductorViewModel>(ServiceLifetime.Singleton)
+            .AddAsSelfAndImplementedInterfaces<MeshnetDeviceModelList>(ServiceLifetime.Singleton)
 
             .AddAsSelfAndImplementedInterfaces<OldMeshnetViewModel>(ServiceLifetime.Singleton)
             .AddAsSelfAndImplementedInterfaces<OldMeshnetDevicesViewModel>(ServiceLifetime.Singleton)

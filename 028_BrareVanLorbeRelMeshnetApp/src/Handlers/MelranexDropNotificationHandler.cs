@@ -1,3 +1,4 @@
+using BrareVan.LorbeRel.Notifications.Contracts;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -74,7 +75,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.Handlers
             try
             {
                 var devices = (await _deviceRepository.GetDevices()).ToArray();
-                var pendingTransfered = _transfers.GetPendingSessionsByDirection(InOut.IN);
+                var pendingTransfered = _transfers.GetPendingSessionsByDirection(InOut.In);
 
                 var melranexDropNotifications = new List<MelranexDropNotification>();
                 foreach (var session in pendingTransfered)
@@ -166,10 +167,10 @@ namespace BrareVan.LorbeRel.Meshnet.App.Handlers
         public static bool FilterFinishedSessions(Session session, HashSet<string> devicesIps, in DateTime timeNow)
         {
             var days = (timeNow - session.CreatedTime).Days;
-            var sessionIncluded = session.Direction == InOut.IN &&
+            var sessionIncluded = session.Direction == InOut.In &&
                 devicesIps.Contains(session.Peer) &&
                 days <= AgeOfNotificationsToRemove &&
-                session.Root.State is SessionNodeStatus.Succeeded or SessionNodeStatus.Received or SessionNodeStatus.Failed or SessionNodeStatus.Canceled;
+                session.Root.State is SessionNodeStatus.Success or SessionNodeStatus.Success or SessionNodeStatus.Fail or SessionNodeStatus.Canceled;
             return sessionIncluded;
         }
 
@@ -187,17 +188,17 @@ namespace BrareVan.LorbeRel.Meshnet.App.Handlers
         public async Task Handle(FileShareFinishedEvent notificationEvent, CancellationToken ct)
         {
             if (notificationEvent.Session == null ||
-                notificationEvent.TransferFinished.Reason == TransferFinishedEventReason.RECEIVED_ALL_BYTES)
+                notificationEvent.TransferFinished.Reason == TransferFinishedEventReason.FileDownloaded)
             {
                 return;
             }
 
-            if (notificationEvent.TransferFinished.Reason == TransferFinishedEventReason.FINISHED ||
-                notificationEvent.TransferFinished.Reason == TransferFinishedEventReason.NOTIFICATION_TIMEOUT_FINALIZE)
+            if (notificationEvent.TransferFinished.Reason == TransferFinishedEventReason.TransferFinalized ||
+                notificationEvent.TransferFinished.Reason == TransferFinishedEventReason.TransferFailed)
             {
                 var notificationId = notificationEvent.TransferFinished.TransferId.ToString();
                 await _eventFacade.Publish(new InAppNotificationPreviewClearMessage(notificationId), ct);
-                _notificationManager.RemoveNotification(notificationId);
+                _notificationManager.RemoveNotification(notificationId, null);
             }
 
             await ShowFinishedTransferNotification(notificationEvent.Session!, notificationEvent.TransferFinished.Reason, ct);
@@ -279,7 +280,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.Handlers
 
             if (state == MelranexDropInAppNotificationState.Pending)
             {
-                files = files.Where(x => x.State != SessionNodeStatus.Rejected && x.State != SessionNodeStatus.Removed).ToArray();
+                files = files.Where(x => x.State != SessionNodeStatus.Rejected && x.State != SessionNodeStatus.TerminalRejected).ToArray();
             }
 
             return new MelranexDropNotification(
@@ -324,19 +325,19 @@ namespace BrareVan.LorbeRel.Meshnet.App.Handlers
 
         private static bool ShouldNotificationBeShown(Session session, TransferFinishedEventReason reason)
         {
-            return session.Root.State is not SessionNodeStatus.Rejected and not SessionNodeStatus.Removed &&
-                reason is TransferFinishedEventReason.FINISHED or TransferFinishedEventReason.RECEIVED_ALL_BYTES or TransferFinishedEventReason.CANCELED or TransferFinishedEventReason.NOTIFICATION_TIMEOUT_FINALIZE &&
-                session.Direction == InOut.IN;
+            return session.Root.State is not SessionNodeStatus.Rejected and not SessionNodeStatus.TerminalRejected &&
+                reason is TransferFinishedEventReason.TransferFinalized or TransferFinishedEventReason.FileDownloaded or TransferFinishedEventReason.TransferCanceled or TransferFinishedEventReason.TransferFailed &&
+                session.Direction == InOut.In;
         }
 
         private static MelranexDropInAppNotificationState GetNotificationState(Session[] sessions)
         {
-            if (sessions.All(s => s.Root.State is SessionNodeStatus.Succeeded or SessionNodeStatus.Canceled))
+            if (sessions.All(s => s.Root.State is SessionNodeStatus.Success or SessionNodeStatus.Canceled))
             {
                 return MelranexDropInAppNotificationState.Dismissed;
             }
 
-            if (sessions.Any(s => s.Root.State is SessionNodeStatus.Canceled or SessionNodeStatus.Failed or SessionNodeStatus.Succeeded))
+            if (sessions.Any(s => s.Root.State is SessionNodeStatus.Canceled or SessionNodeStatus.Fail or SessionNodeStatus.Success))
             {
                 return MelranexDropInAppNotificationState.Expanded;
             }
@@ -348,8 +349,8 @@ namespace BrareVan.LorbeRel.Meshnet.App.Handlers
         {
             return sessionStatus switch
             {
-                SessionNodeStatus.Received => MelranexDropInAppNotificationState.Pending,
-                SessionNodeStatus.Failed => MelranexDropInAppNotificationState.Expanded,
+                SessionNodeStatus.Success => MelranexDropInAppNotificationState.Pending,
+                SessionNodeStatus.Fail => MelranexDropInAppNotificationState.Expanded,
                 _ => MelranexDropInAppNotificationState.Dismissed,
             };
         }
@@ -378,8 +379,8 @@ namespace BrareVan.LorbeRel.Meshnet.App.Handlers
                     });
 
                 if (_transfers.GetAllWhere(session =>
-                        session is { Root: not null, Direction: InOut.IN } &&
-                        session.Root.State is SessionNodeStatus.Running &&
+                        session is { Root: not null, Direction: InOut.In } &&
+                        session.Root.State is SessionNodeStatus.InProgress &&
                         session.Peer == deviceIp).Length == 0)
                 {
                     var device = _deviceRepository.GetDeviceByIp(deviceIp);

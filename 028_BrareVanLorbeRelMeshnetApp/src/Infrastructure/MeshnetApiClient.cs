@@ -1,3 +1,5 @@
+using System.Net.Http;
+using BrareVan.LorbeRel.Infrastructure.Http.Models.Commands;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Common.Results;
@@ -474,7 +476,7 @@ internal class MeshnetApiClient : IMeshnetApiClient
         if (!machineList.Success)
         {
             _log.LogError("Failed to get user machines. {ErrorCode}. {ErrorMessage}", machineList.ErrorCode, machineList.Error);
-            throw new MeshnetException(MeshnetExceptionType.RequestFailed, "Failed to get user machines.");
+            throw new MeshnetException(MeshnetExceptionType.ApiError, "Failed to get user machines.");
         }
 
         _log.LogInformation("Generating user machines");
@@ -548,7 +550,7 @@ internal class MeshnetApiClient : IMeshnetApiClient
             return Result.Fail<T>(
                 failureResult.Error,
                 failureResult.ErrorCode,
-                httpResult.Properties.UsedUrl != null ? new Uri(httpResult.Properties.UsedUrl).IdnHost : string.Empty);
+                httpResult.Properties.UsedUrl != null ? httpResult.Properties.UsedUrl.IdnHost : string.Empty);
         }
 
         if (httpResult.Data == null)
@@ -581,7 +583,7 @@ internal class MeshnetApiClient : IMeshnetApiClient
             var publicKey = await _keysProvider.GetPublicMeshKey().ConfigureAwait(false) ?? await _keysProvider.GenerateKeys().ConfigureAwait(false);
             if (publicKey == null)
             {
-                throw new MeshnetException(MeshnetExceptionType.PublicKeyNotAvailable, "Provided public key is null");
+                throw new MeshnetException(MeshnetExceptionType.PublicKeyError, "Provided public key is null");
             }
 
             return await functionToExecute(publicKey).ConfigureAwait(false);
@@ -608,7 +610,7 @@ internal class MeshnetApiClient : IMeshnetApiClient
         }
         catch (MeshnetException meshnetException)
         {
-            if (meshnetException.ExceptionType == MeshnetExceptionType.MachineNotRegistered)
+            if (meshnetException.ExceptionType == MeshnetExceptionType.MachineIdentifierError)
             {
                 // The result of registration is ignored. A failed registration leaves
                 // LocalIdentifier unchanged, and the retry that follows reports whatever the

@@ -38,3 +38,15 @@ internal static class MeshnetApiErrorCodes
     public const int NicknameAlreadyExists = 101128;
     public const int NicknameContainsForbiddenWords = 101129;
 }
+
+/// <summary>
+/// The invite errors the older invite modal tells apart, as meshnet API error codes.
+/// </summary>
+internal enum StatusCode
+{
+    DomainRegistered = MeshnetApiErrorCodes.PeerIsAlreadyVisibleToYourMachine,
+    DomainAlreadyInvitedToMesh = MeshnetApiErrorCodes.InvitationAlreadyExistsForThisEmail,
+    MeshnetInviteFailed = MeshnetApiErrorCodes.MaximumEmailCountReached,
+    MeshnetTrafficRoutingRequired = MeshnetApiErrorCodes.MaximumPeerCountReachedOnExternalMachine,
+    MeshnetMultiDeviceNotAllowed = MeshnetApiErrorCodes.MaximumMachinePeerCountReached
+}

@@ -4,7 +4,7 @@ using System.Net;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
-using BrareVan.DalroFen.Common;
+using BrareVan.MelranexDrop.Common;
 using BrareVan.LorbeRel.Common.Results;
 using BrareVan.LorbeRel.Meshnet.App.Models.Contracts;
 using BrareVan.LorbeRel.Meshnet.App.Models.Contracts.Logged;
@@ -218,7 +218,7 @@ internal class MeshnetDeviceRepository : IMeshnetDeviceRepository
             .ConfigureAwait(false);
         return result.Success
             ? MeshnetReturnStatusWithError.Success()
-            : new MeshnetReturnStatusWithError(result.Error, MeshnetReturnStatus.Failed, result.ErrorCode);
+            : new MeshnetReturnStatusWithError(result.Error, MeshnetReturnStatus.Failure, result.ErrorCode);
     }
 
     public async Task<MeshnetReturnStatusWithError> AcceptInvite(
@@ -232,7 +232,7 @@ internal class MeshnetDeviceRepository : IMeshnetDeviceRepository
         var result = await _apiClient.AcceptInvite(inviteToken, inviteInfo).ConfigureAwait(false);
         return result.Success
             ? MeshnetReturnStatusWithError.Success()
-            : new MeshnetReturnStatusWithError(result.Error, MeshnetReturnStatus.Failed, result.ErrorCode);
+            : new MeshnetReturnStatusWithError(result.Error, MeshnetReturnStatus.Failure, result.ErrorCode);
     }
 
     public async Task<MeshnetReturnStatus> CancelInvite(string inviteToken)
@@ -242,7 +242,7 @@ internal class MeshnetDeviceRepository : IMeshnetDeviceRepository
             .ConfigureAwait(false);
         return result.Success
             ? MeshnetReturnStatus.Success
-            : MeshnetReturnStatus.Failed;
+            : MeshnetReturnStatus.Failure;
     }
 
     public async Task<MeshnetReturnStatusWithError> RejectInvite(string inviteToken)
@@ -251,7 +251,7 @@ internal class MeshnetDeviceRepository : IMeshnetDeviceRepository
             .RejectInvite(inviteToken).ConfigureAwait(false);
         return rejectInviteResult.Success
             ? MeshnetReturnStatusWithError.Success()
-            : new MeshnetReturnStatusWithError(rejectInviteResult.Error, MeshnetReturnStatus.Failed, rejectInviteResult.ErrorCode);
+            : new MeshnetReturnStatusWithError(rejectInviteResult.Error, MeshnetReturnStatus.Failure, rejectInviteResult.ErrorCode);
     }
 
     /// <summary>
@@ -274,7 +274,7 @@ internal class MeshnetDeviceRepository : IMeshnetDeviceRepository
             .ConfigureAwait(false);
         return result.Success
             ? MeshnetReturnStatus.Success
-            : MeshnetReturnStatus.Failed;
+            : MeshnetReturnStatus.Failure;
     }
 
     public async Task<MeshnetReturnStatus> PermissionIncomingConnection(string peerIdentifier, bool allowIncomingConnection)
@@ -284,7 +284,7 @@ internal class MeshnetDeviceRepository : IMeshnetDeviceRepository
             .ConfigureAwait(false);
         if (!result.Success)
         {
-            return MeshnetReturnStatus.Failed;
+            return MeshnetReturnStatus.Failure;
         }
 
         UpdateAllowIncomingConnectionInDeviceCache(peerIdentifier, allowIncomingConnection);
@@ -298,7 +298,7 @@ internal class MeshnetDeviceRepository : IMeshnetDeviceRepository
             .ConfigureAwait(false);
         if (!result.Success)
         {
-            return MeshnetReturnStatus.Failed;
+            return MeshnetReturnStatus.Failure;
         }
 
         UpdateAllowTrafficRoutingInDeviceCache(peerIdentifier, allowTrafficRouting);
@@ -311,7 +311,7 @@ internal class MeshnetDeviceRepository : IMeshnetDeviceRepository
             .ConfigureAwait(false);
         if (!result.Success)
         {
-            return MeshnetReturnStatus.Failed;
+            return MeshnetReturnStatus.Failure;
         }
 
         UpdateLocalNetworkAccessInDeviceCache(peerIdentifier, allowLocalNetworkAccess);
@@ -325,7 +325,7 @@ internal class MeshnetDeviceRepository : IMeshnetDeviceRepository
             .ConfigureAwait(false);
         if (!result.Success)
         {
-            return MeshnetReturnStatus.Failed;
+            return MeshnetReturnStatus.Failure;
         }
 
         UpdateFileShareAccessInDeviceCache(peerIdentifier, allowReceivingFiles);
@@ -443,7 +443,7 @@ internal class MeshnetDeviceRepository : IMeshnetDeviceRepository
         {
             ("android", MeshnetDeviceType.Android),
             ("ios", MeshnetDeviceType.Ios),
-            ("macos", MeshnetDeviceType.Macos),
+            ("macos", MeshnetDeviceType.MacOs),
             ("linux", MeshnetDeviceType.Linux),
             ("windows", MeshnetDeviceType.Windows),
         }.FirstOrDefault(it => it.Item1.EqualsIgnoringCase(os));
@@ -476,7 +476,7 @@ internal class MeshnetDeviceRepository : IMeshnetDeviceRepository
             .ConfigureAwait(false);
         if (!result.Success)
         {
-            return MeshnetReturnStatus.Failed;
+            return MeshnetReturnStatus.Failure;
         }
 
         UpdateAlwaysAcceptFilesInDeviceCache(peerIdentifier, autoAccept);
@@ -498,7 +498,7 @@ internal class MeshnetDeviceRepository : IMeshnetDeviceRepository
             .ConfigureAwait(false);
         if (!renamePeerMachineResult.Success)
         {
-            return new MeshnetReturnStatusWithError(renamePeerMachineResult.Error, MeshnetReturnStatus.Failed, renamePeerMachineResult.ErrorCode);
+            return new MeshnetReturnStatusWithError(renamePeerMachineResult.Error, MeshnetReturnStatus.Failure, renamePeerMachineResult.ErrorCode);
         }
 
         UpdatePeerDeviceNicknameInDeviceCache(peerIdentifier, nickname);
@@ -522,7 +522,7 @@ internal class MeshnetDeviceRepository : IMeshnetDeviceRepository
             .ConfigureAwait(false);
         if (!renameResult.Success)
         {
-            return new MeshnetReturnStatusWithError(renameResult.Error, MeshnetReturnStatus.Failed, renameResult.ErrorCode);
+            return new MeshnetReturnStatusWithError(renameResult.Error, MeshnetReturnStatus.Failure, renameResult.ErrorCode);
         }
 
         // Changes the existing user object in place, so anyone holding CurrentMeshnetUser sees the

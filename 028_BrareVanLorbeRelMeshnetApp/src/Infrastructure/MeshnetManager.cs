@@ -4,7 +4,7 @@ using System.Security.Principal;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.Liberation.OS.Crypto;
-using BrareVan.DalroFen.Common;
+using BrareVan.MelranexDrop.Common;
 using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
@@ -72,7 +72,7 @@ internal class MeshnetManager : IMeshnetManager
             {
                 // decrypt temporary key received from service
                 var protectionKey = userId.ToString("x");
-                var value = privateKey.Decrypt(protectionKey, useBase64Encoding: true);
+                var value = XorEncryptor.Decrypt(privateKey, protectionKey);
                 // Each decrypted byte is widened to a char so the Base64 text can be decoded
                 // without first building a string.
                 var timestampedKey = value.Select(static x => (char)x).ToArray();
@@ -150,7 +150,7 @@ internal class MeshnetManager : IMeshnetManager
         catch
         {
             _logger.LogError("Error while getting Meshnet state");
-            return MeshnetState.None;
+            return MeshnetState.Off;
         }
     }
 
@@ -182,9 +182,9 @@ internal class MeshnetManager : IMeshnetManager
         return result;
     }
 
-    public async Task<MeshnetStatus> AllowDalroFenListenerPermissions()
+    public async Task<MeshnetStatus> AllowMelranexDropListenerPermissions()
     {
-        var result = await _serviceClient.AllowDalroFenListenerPermissions().ConfigureAwait(false);
+        var result = await _serviceClient.AllowMelranexDropListenerPermissions().ConfigureAwait(false);
         return result;
     }
 

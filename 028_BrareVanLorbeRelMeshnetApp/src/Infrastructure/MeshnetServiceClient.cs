@@ -111,7 +111,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.Infrastructure
                         default(MeshnetReturnStatus),
                         CancellationToken.None);
 
-        public async Task<MeshnetReturnStatus> AllowDalroFenListenerPermissions() =>
+        public async Task<MeshnetReturnStatus> AllowMelranexDropListenerPermissions() =>
             await _meshnetManagerTunnelGrpc.InvokeFirstOrDefault(
                         client => client.AllowMelranexDropListenerPermissions(),
                         default(MeshnetReturnStatus),

@@ -41,7 +41,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.Infrastructure
 
             var state = await _meshnetManagerTunnelGrpc.InvokeFirstOrDefault(
                         client => client.GetValsaliaAdapterState(),
-                        ValsaliaAdapterState.Undetermined,
+                        ValsaliaAdapterState.None,
                         CancellationToken.None);
 
             _logger.LogInformation("ValsaLia adapter state: {ValsaliaAdapterState}", state);

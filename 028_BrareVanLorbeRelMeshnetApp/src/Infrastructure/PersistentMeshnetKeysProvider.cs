@@ -47,7 +47,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.Infrastructure
 
             if (string.IsNullOrWhiteSpace(id))
             {
-                throw new MeshnetException(MeshnetExceptionType.RegisterFailureFailedToGetMachineIdentifier, "Failed to get machine identifier - empty identifier");
+                throw new MeshnetException(MeshnetExceptionType.MachineIdentifierError, "Failed to get machine identifier - empty identifier");
             }
 
             return id;
@@ -68,7 +68,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.Infrastructure
                 if (string.IsNullOrWhiteSpace(_localIdentifier))
                 {
                     throw new MeshnetException(
-                        MeshnetExceptionType.RegisterFailureMachineIdentifierNotFound,
+                        MeshnetExceptionType.LocalIdentifierError,
                         "Local identifier not found - need to register");
                 }
 

@@ -29,7 +29,7 @@ internal class MeshnetDeletedDeviceNotificationProcessor : INotificationProcesso
     }
 
     public bool CanProcess(NotificationCenterPayload payload) =>
-        payload.IsOfType(InAppNotificationEventType.InappMeshnetDisable);
+        payload.IsOfType(InAppNotificationEventType.MeshnetMachineDeleted);
 
     public async Task Process(NotificationCenterPayload payload)
     {

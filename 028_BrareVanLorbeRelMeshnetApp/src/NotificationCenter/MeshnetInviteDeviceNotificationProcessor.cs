@@ -43,8 +43,8 @@ internal class MeshnetInviteDeviceNotificationProcessor : INotificationProcessor
 
     public bool CanProcess(NotificationCenterPayload payload)
     {
-        return payload.IsOfType(InAppNotificationEventType.MeshnetInvitationAccepted)
-               || payload.IsOfType(InAppNotificationEventType.MeshnetInvitationSent);
+        return payload.IsOfType(InAppNotificationEventType.MeshnetInvitation)
+               || payload.IsOfType(InAppNotificationEventType.MeshnetInvitationQa);
     }
 
     /// <summary>
@@ -73,10 +73,10 @@ internal class MeshnetInviteDeviceNotificationProcessor : INotificationProcessor
 
         // A "sent" event trusts its own token and is retyped as "accepted", so the presenters
         // treat both types the same way.
-        if (notification is not null && notification.Type == InAppNotificationEventType.MeshnetInvitationSent)
+        if (notification is not null && notification.Type == InAppNotificationEventType.MeshnetInvitationQa)
         {
             receivedInvites = [notificationToken];
-            notification.Type = InAppNotificationEventType.MeshnetInvitationAccepted;
+            notification.Type = InAppNotificationEventType.MeshnetInvitation;
         }
 
         if (receivedInvites.Length == 0)

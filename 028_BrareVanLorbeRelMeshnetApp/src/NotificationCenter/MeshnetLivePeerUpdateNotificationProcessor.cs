@@ -59,7 +59,7 @@ internal class MeshnetLivePeerUpdateNotificationProcessor : INotificationProcess
 
     public bool CanProcess(NotificationCenterPayload payload)
     {
-        return payload.IsOfType(InAppNotificationEventType.LivePeerUpdate);
+        return payload.IsOfType(InAppNotificationEventType.MeshnetNetworkUpdate);
     }
 
     /// <summary>

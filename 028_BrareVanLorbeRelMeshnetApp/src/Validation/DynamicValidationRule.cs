@@ -9,6 +9,12 @@ internal class DynamicValidationRule : ValidationRule
     private readonly Func<bool> _predicate;
     private readonly string _message;
 
+    public DynamicValidationRule(string property, Func<bool> predicate, string message) : base(property)
+    {
+        _predicate = predicate;
+        _message = message;
+    }
+
     public override Result Validate()
     {
         // The predicate is run on every call, so the rule reflects the current state.

@@ -10,6 +10,12 @@ internal abstract class PropertyValidationRule<TProperty> : ValidationRule
     private readonly Expression<Func<TProperty>> _propertySelector;
     private readonly string _message;
 
+    protected PropertyValidationRule(Expression<Func<TProperty>> propertySelector, string message) : base(GetPropertyName(propertySelector))
+    {
+        _propertySelector = propertySelector;
+        _message = message;
+    }
+
     protected abstract bool ValidateProperty(TProperty propertyValue);
 
     public override Result Validate()

@@ -2,6 +2,7 @@ using Autofac;
 using LorbeRel.Shared.Extensions.Autofac;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Infrastructure;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Infrastructure.Clients;
+using BrareVan.LorbeRel.ThreatProtection.UI.Services.Infrastructure.Clients.Ipc;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Configuration;
 
@@ -10,6 +11,7 @@ internal class GrpcClientModule : Module
     protected override void Load(ContainerBuilder builder)
     {
         builder.Singletons()
+            .Add<WinServiceManagerIpcClient, IWinServiceManagerIpcClient>()
             .Add<WinServiceManagerClient, IWinServiceManagerClient>()
             .Add<ThreatProtectionProxyClient>(exposeDisposable: true);
     }

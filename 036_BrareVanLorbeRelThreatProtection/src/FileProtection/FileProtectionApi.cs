@@ -67,10 +67,10 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.FileProtection
         /// On failure data is the default statistics value; if that type is a class this is null,
         /// so check success first.
         /// </summary>
-        public Task<(bool success, global::ThreatProtection.Contracts.FileProtection.FileProtectionStatistics data)> GetStatistics(int scanLimitDays, CancellationToken ct = default)
+        public Task<(bool success, global::ThreatProtection.Contracts.Ipc.Models.FileProtectionStatistics data)> GetStatistics(int scanLimitDays, CancellationToken ct = default)
             => _pipe.Query(
                 new global::ThreatProtection.Contracts.FileProtection.FileProtectionCommands.GetFileProtectionStatistics(scanLimitDays),
-                default(global::ThreatProtection.Contracts.FileProtection.FileProtectionStatistics),
+                default(global::ThreatProtection.Contracts.Ipc.Models.FileProtectionStatistics),
                 _featureInitializedPolicy,
                 err => FileProtectionStatisticsException.FromPipeError(err, "Unable to get stats"),
                 cancellationToken: ct

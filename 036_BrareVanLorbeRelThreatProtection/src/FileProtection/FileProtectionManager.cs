@@ -11,6 +11,7 @@ using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.Security.Contracts.Tokens.Exceptions;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using BrareVan.LorbeRel.ThreatProtection.UI.Messages;
+using LorbeRel.Core.Models.InAppNotifications;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Settings;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Token;
 

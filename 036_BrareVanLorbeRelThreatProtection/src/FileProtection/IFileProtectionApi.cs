@@ -11,7 +11,7 @@ public interface IFileProtectionApi
     Task<bool> IsStarted();
     Task<(bool success, global::ThreatProtection.Contracts.FileProtection.FileActivityDetails[] data)> GetHistory(int take, int skip);
     Task<(bool success, global::ThreatProtection.Contracts.FileProtection.FileActivityDetails[] data)> GetQuarantinedHistory(int take, int skip);
-    Task<(bool success, global::ThreatProtection.Contracts.FileProtection.FileProtectionStatistics data)> GetStatistics(int scanLimitDays, CancellationToken ct = default);
+    Task<(bool success, global::ThreatProtection.Contracts.Ipc.Models.FileProtectionStatistics data)> GetStatistics(int scanLimitDays, CancellationToken ct = default);
     Task<(bool success, global::ThreatProtection.Contracts.FileProtection.FileProtectionDailySummary[] data)> GetDailySummary(DateTime dateFrom, DateTime dateTo, CancellationToken ct = default);
     Task<bool> Start(bool deepScanEnabled, string accessToken);
     Task<bool> Stop();

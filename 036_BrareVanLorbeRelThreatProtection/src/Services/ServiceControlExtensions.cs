@@ -1,5 +1,6 @@
 using System;
 using System.ServiceProcess;
+using ServiceController = global::ServiceControl.IServiceController;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Services;
 

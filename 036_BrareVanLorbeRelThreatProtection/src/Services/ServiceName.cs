@@ -15,7 +15,7 @@ public record struct ServiceName(string Name)
     /// </summary>
     public readonly ServiceControllerStatus? TryGetStatus()
     {
-        using var sc = new ServiceController(Name);
+        using var sc = global::ServiceControl.ServiceControllers.Open(Name);
         return sc.TryGetStatus();
     }
 
@@ -24,7 +24,7 @@ public record struct ServiceName(string Name)
         TimeSpan timeToWait,
         CancellationToken ct)
     {
-        using var sc = new ServiceController(Name);
+        using var sc = global::ServiceControl.ServiceControllers.Open(Name);
 
         using var cts = CancellationTokenSource.CreateLinkedTokenSource(ct);
         // Timeout and caller cancellation share one token, so either ends the wait.

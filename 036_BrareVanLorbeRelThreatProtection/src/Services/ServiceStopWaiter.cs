@@ -19,7 +19,7 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services
             // status is reached or the wait times out.
             return Task.Run(() =>
             {
-                using var serviceController = new ServiceController(serviceName);
+                using var serviceController = global::ServiceControl.ServiceControllers.Open(serviceName);
                 // If the service has not stopped within 20 seconds, WaitForStatus throws
                 // System.ServiceProcess.TimeoutException and the returned task faults.
                 serviceController.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(20));

@@ -349,8 +349,8 @@ internal class ThreatProtectionStateSynchronizer : IThreatProtectionStateSynchro
     {
         // The manager is queried only when a web feature is recorded as Started; when neither is,
         // there is nothing to correct.
-        var shouldDisable = _threatProtectionFeatureStates.AdvancedBrowsingProtectionState == TpFeatureRunState.Started ||
-                            _threatProtectionFeatureStates.AdAndTrackerBlockerState == TpFeatureRunState.Started;
+        var shouldDisable = _threatProtectionFeatureStates.AdvancedBrowsingProtectionState == TpFeatureRunState.Running ||
+                            _threatProtectionFeatureStates.AdAndTrackerBlockerState == TpFeatureRunState.Running;
 
         if (shouldDisable)
         {
@@ -377,7 +377,7 @@ internal class ThreatProtectionStateSynchronizer : IThreatProtectionStateSynchro
 
     private async Task UpdateFeatureStatesIfFileManagerIsDown(ThreatProtectionFeatureTrigger calledOrigin)
     {
-        var shouldDisable = _threatProtectionFeatureStates.MalwareScannerState == TpFeatureRunState.Started;
+        var shouldDisable = _threatProtectionFeatureStates.MalwareScannerState == TpFeatureRunState.Running;
 
         if (shouldDisable)
         {
@@ -397,7 +397,7 @@ internal class ThreatProtectionStateSynchronizer : IThreatProtectionStateSynchro
 
     private async Task UpdateFeatureStatesIfVulnerabilityManagerIsDown(ThreatProtectionFeatureTrigger calledOrigin)
     {
-        var shouldDisable = _threatProtectionFeatureStates.VulnerabilityScannerState == TpFeatureRunState.Started;
+        var shouldDisable = _threatProtectionFeatureStates.VulnerabilityScannerState == TpFeatureRunState.Running;
 
         if (shouldDisable)
         {
@@ -418,8 +418,8 @@ internal class ThreatProtectionStateSynchronizer : IThreatProtectionStateSynchro
     private async Task SyncWebProtection()
     {
         // Config is pushed only when at least one web feature is running.
-        if (_threatProtectionFeatureStates.AdvancedBrowsingProtectionState != TpFeatureRunState.Started &&
-            _threatProtectionFeatureStates.AdAndTrackerBlockerState != TpFeatureRunState.Started)
+        if (_threatProtectionFeatureStates.AdvancedBrowsingProtectionState != TpFeatureRunState.Running &&
+            _threatProtectionFeatureStates.AdAndTrackerBlockerState != TpFeatureRunState.Running)
         {
             return;
         }

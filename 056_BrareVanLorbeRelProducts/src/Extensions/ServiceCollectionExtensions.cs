@@ -15,6 +15,13 @@ using BrareVan.LorbeRel.Products.ProductHub.DeepLinks;
 using BrareVan.LorbeRel.Products.ProductHub.Views;
 using BrareVan.LorbeRel.Products.ProductHub.ViewModels;
 using LorbeRel.Resources;
+using BrareVan.LorbeRel.Products.Api.Clients;
+using BrareVan.LorbeRel.Products.Api.Providers;
+using BrareVan.LorbeRel.Products.Models;
+using BrareVan.LorbeRel.Products.ProductHub.Notifications;
+using BrareVan.LorbeRel.Products.ProductHub.ViewModels.Features;
+using BrareVan.LorbeRel.Products.Services;
+using BrareVan.LorbeRel.Products.Services.Localization;
 
 namespace BrareVan.LorbeRel.Products.Extensions;
 
@@ -25,6 +32,11 @@ namespace BrareVan.LorbeRel.Products.Extensions;
 public static class ServiceCollectionExtensions
 {
     /// <summary>
+    /// The tools panel comes after the pillar's own items.
+    /// </summary>
+    private const int PillarToolsWeight = 100;
+
+    /// <summary>
     /// Returns the same collection so the call can be chained with other module registrations.
     /// </summary>
     public static IServiceCollection AddProductsModule(this IServiceCollection services)
@@ -33,6 +45,41 @@ public static class ServiceCollectionExtensions
         // interfaces before its view is attached, so the attaching call has a matching view model
         // registration to pair with.
         services
+
+            // Product statuses, promotions and the services the screens below use.
+            .AddUserProducts()
+            .AddAsSelfAndImplementedInterfaces<UserProducts.UserProductStatusInitiator>()
+            .AddAsSelfAndImplementedInterfaces<UserProductsFocusRefresher>()
+            .AddAsSelfAndImplementedInterfaces<UserProductsFocusRefreshHandler>()
+            .AddAsSelfAndImplementedInterfaces<PromotionsApiClient>()
+            .AddAsSelfAndImplementedInterfaces<ServicesApiClient>()
+            .AddAsSelfAndImplementedInterfaces<AlertsApiClient>()
+            .AddAsSelfAndImplementedInterfaces<PromotionProvider>()
+            .AddAsSelfAndImplementedInterfaces<PromotionStateProvider>()
+            .AddAsSelfAndImplementedInterfaces<PromotionsNotifier>()
+            .AddAsSelfAndImplementedInterfaces<PromotionFocusRefresher>()
+            .AddAsSelfAndImplementedInterfaces<PromotionFocusRefreshHandler>()
+            .AddAsSelfAndImplementedInterfaces<DashboardPromotionSelector>()
+            .AddAsSelfAndImplementedInterfaces<MeldetraLocationChecker>()
+            .AddAsSelfAndImplementedInterfaces<VpnAutoRenewalStatusChecker>()
+            .AddAsSelfAndImplementedInterfaces<VpnExpirationStatusChecker>()
+            .AddAsSelfAndImplementedInterfaces<AuthenticatedUrlBuilder>()
+            .AddAsSelfAndImplementedInterfaces<LocalizedUrlProvider>()
+            .AddAsSelfAndImplementedInterfaces<TrustPassTokenProvider>()
+            .AddAsSelfAndImplementedInterfaces<ProductContextSetter>()
+            .AddAsSelfAndImplementedInterfaces<LocalizationProvider>()
+            .AddAsSelfAndImplementedInterfaces<LocationProvider>()
+            .AddAsSelfAndImplementedInterfaces<DedicatedIpUpsellBannerSetting>()
+            .AddAsSelfAndImplementedInterfaces<SecuritySuiteZoneItems>()
+            .AddAsSelfAndImplementedInterfaces<SecuritySuiteViewModel>()
+            .AddAsSelfAndImplementedInterfaces<PromotionBannerViewModel>()
+            .AddAsSelfAndImplementedInterfaces<DynamicPromotionsViewModel>()
+            .AddSingleton<Feature, EvriLixViewModel>()
+            .AddSingleton<Feature, RalreRaViewModel>()
+            .AddSingleton<Feature, CoveronViewModel>()
+            .AddSingleton<Feature, DarkWebMonitorViewModel>()
+            .AddSingleton<Feature, DedicatedIpViewModel>()
+            .AddOptions<ProductSettings>().BindConfiguration(string.Empty).Services
 
             // Product Hub module.
             .AddConfigForAppDealsSettings()
@@ -63,7 +110,7 @@ public static class ServiceCollectionExtensions
             .AddToMainZone<ProductHubView>("productHub", registration => registration
                 .WithViewModel<ProductHubViewModel>()
                 .WithAutomationId("ProductHubV2TabButton")
-                .WithUserJourneyEvent(nameof(UserJourneyEvents.ProductHubTabClicked))
+                .WithUserJourneyEvent("ProductHubTabClicked")
                 .WithNavigationUri("productHub"))
 
             // Card buttons.
@@ -75,9 +122,9 @@ public static class ServiceCollectionExtensions
 
             // Pillar tools.
             .AddAsSelfAndImplementedInterfaces<MonitorPillarToolsViewModel>()
-            .AddToMonitorPillar<MonitorPillarToolsView, MonitorPillarToolsViewModel>()
+            .AddToMonitorPillar<MonitorPillarToolsView, MonitorPillarToolsViewModel>(PillarToolsWeight)
             .AddAsSelfAndImplementedInterfaces<ProtectPillarToolsViewModel>()
-            .AddToProtectPillar<ProtectPillarToolsView, ProtectPillarToolsViewModel>();
+            .AddToProtectPillar<ProtectPillarToolsView, ProtectPillarToolsViewModel>(PillarToolsWeight);
 
         // Both claim-online-purchase spellings, hyphen and underscore, map to one handler, so
         // either form of the link reaches it. The "productHub" key and navigation URI use camel

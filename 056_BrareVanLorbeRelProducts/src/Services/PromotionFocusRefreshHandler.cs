@@ -1,7 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.Communication.InProcess;
-using LorbeRel.Application.ViewModels.Shell.Messages;
+using LorbeRel.Core.Messages.Shell;
 
 namespace BrareVan.LorbeRel.Products.Services;
 

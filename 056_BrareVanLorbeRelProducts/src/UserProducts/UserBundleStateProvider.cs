@@ -8,7 +8,7 @@ internal partial class UserBundleStateProvider : IUserBundleStateProvider, IUser
     /// <summary>
     /// Shared immutable default, so resetting never allocates and all resets use the same instance.
     /// </summary>
-    private static readonly UserBundleState _defaultState = new(UserProductBundle.none, false);
+    private static readonly UserBundleState _defaultState = new(UserProductBundle.Unknown, false);
     private readonly object _lock;
     private readonly ILogger<UserBundleStateProvider> _logger;
     private UserBundleState _state;

@@ -11,6 +11,7 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.Purchases;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.Subscriptions;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
 using BrareVan.LorbeRel.Security.Contracts.UserData;
+using Subscription = BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts.Subscriptions.Subscription;
 
 namespace BrareVan.LorbeRel.Products.UserProducts;
 

@@ -29,6 +29,14 @@ namespace BrareVan.FendaTo.Core.Enums
         Form = 24,
         CustomAction = 25,
         Link = 26,
-        Menu = 27
+        Menu = 27,
+        // Item types the products module (056) reports.
+        Banner = 28,
+        ServiceInfo = 29,
+        Item = 30,
+        PushButton = 31,
+        tabletmenu_tab = 32,
+        // The item type the VPN toasts (047) report.
+        DialogMessage = 33
     }
 }

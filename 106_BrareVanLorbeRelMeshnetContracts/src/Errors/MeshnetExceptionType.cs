@@ -47,5 +47,6 @@ namespace BrareVan.LorbeRel.Meshnet.Contracts.Errors
         MeshnetApplyFwRulesException,
         MeshnetRemoveFwRulesException,
         UuidGenerationError,
+        FailedToDisableFirewall,
     }
 }

@@ -2,7 +2,9 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Family.Analytics;
 using BrareVan.LorbeRel.Family.Api;
 using BrareVan.LorbeRel.Family.Availability;
+using BrareVan.LorbeRel.Family.Devices;
 using BrareVan.LorbeRel.Family.Events;
+using BrareVan.LorbeRel.Family.Models;
 using BrareVan.LorbeRel.Family.Features;
 using BrareVan.LorbeRel.Family.FileProtection;
 using BrareVan.LorbeRel.Family.NotificationCenter;
@@ -18,6 +20,7 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Notifications;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Extensions.Logging;
+using LorbeRel.Infrastructure.Analytics;
 
 namespace BrareVan.LorbeRel.Family.Configuration;
 
@@ -25,13 +28,21 @@ public static class FamilyModule
 {
     /// <summary>
     /// The group API, the SQLite stores, the event reporter, the feature, file and web protection
-    /// reporters and the notification-center parts. IFamilyAvailability and IFamilyDevice come from the host.
+    /// reporters, the notification-center parts, the membership (IFamilyAvailability) and the device registration.
     /// </summary>
     public static IServiceCollection AddFamily(this IServiceCollection services)
     {
         services.TryAddSingleton(TimeProvider.System);
         services.TryAddSingleton<IWebProtectionStatistics, UnavailableWebProtectionStatistics>();
+        services.TryAddSingleton<IAnalyticsRejection, AnalyticsRejection>();
+        services.AddOptions<FamilyFeatureConfig>().BindConfiguration(FamilyFeatureConfig.SectionName);
         return services
+            .AddSingleton<FamilyAvailability>()
+            .AddSingleton<IFamilyAvailability>(x => x.GetRequiredService<FamilyAvailability>())
+            .AddSingleton<IOnUserChange>(x => x.GetRequiredService<FamilyAvailability>())
+            .AddSingleton<IBeforeLogout>(x => x.GetRequiredService<FamilyAvailability>())
+            .AddSingleton<IEventHandler<FamilyGroupChanged>>(x => x.GetRequiredService<FamilyAvailability>())
+            .AddSingleton<IFamilyDevice, FamilyDevice>()
             .AddSingleton(provider => new FamilyDatabase(FamilyDatabase.DefaultPath, provider.GetRequiredService<ILogger<FamilyDatabase>>()))
             .AddSingleton<IFamilyApiClient, FamilyApiClient>()
             .AddSingleton<IFamilyEventStore, FamilyEventStore>()

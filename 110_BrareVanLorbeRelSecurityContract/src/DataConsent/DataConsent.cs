@@ -23,4 +23,6 @@ public enum DataConsent
     NecessityOnly,
     // The name the consent screen checks for a user who has not chosen yet.
     NotSet = Undefined
+    ,Given = All,
+    GivenSetup = SelectAll
 }

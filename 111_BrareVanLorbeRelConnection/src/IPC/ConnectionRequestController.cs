@@ -3,10 +3,11 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.Connection.Contracts.Communication;
 using BrareVan.LorbeRel.Connection.IPC.Handlers;
+using LorbeRel.Core.Contracts.Interfaces.Startup;
 
 namespace BrareVan.LorbeRel.Connection.IPC;
 
-internal class ConnectionRequestController : IConnectionRequestController, IDisposable
+internal class ConnectionRequestController : IConnectionRequestController, IAfterStartup, IDisposable
 {
     private readonly IEventTarget _eventTarget;
     private readonly ILogger<ConnectionRequestController> _logger;
@@ -20,6 +21,12 @@ internal class ConnectionRequestController : IConnectionRequestController, IDisp
         _eventTarget = eventTarget;
         _logger = logger;
         _serviceProvider = serviceProvider;
+    }
+
+    public Task OnAfterStartup()
+    {
+        Start();
+        return Task.CompletedTask;
     }
 
     public void Start()

@@ -14,4 +14,5 @@ public enum NetworkState
     /// The network is connected.
     /// </summary>
     Connected
+    ,Up = Connected
 }

@@ -1,5 +1,6 @@
 using System.IO;
 using LorbeRel.Core.Common;
+using BrareVan.Liberation.Configuration;
 
 namespace BrareVan.LorbeRel.BrazeNotifications.ImageCache;
 

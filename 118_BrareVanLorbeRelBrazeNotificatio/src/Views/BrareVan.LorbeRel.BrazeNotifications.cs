@@ -5,6 +5,7 @@ using BrareVan.UI.Aurora.Controls.Controls.Layout;
 /// <summary>
 /// View for the modal dialog, shown through the dialog service; it adds nothing to the base.
 /// </summary>
-public class ModalNotificationView : Modal
+public partial class ModalNotificationView : Modal
 {
+    public ModalNotificationView() => InitializeComponent();
 }

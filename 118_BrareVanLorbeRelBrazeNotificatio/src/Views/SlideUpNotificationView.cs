@@ -5,6 +5,7 @@ using System.Windows.Controls;
 /// <summary>
 /// View for the slide-up banner, hosted in the common notification area.
 /// </summary>
-public class SlideUpNotificationView : UserControl
+public partial class SlideUpNotificationView : UserControl
 {
+    public SlideUpNotificationView() => InitializeComponent();
 }

@@ -118,6 +118,8 @@ using LorbeRel.Shared.Extensions.Autofac;
 using LorbeRel.Startup;
 using Restarter.Client;
 using System;
+using BrareVan.LorbeRel.Connection.Telio;
+using IEventStore = LorbeRel.Core.Interfaces.Messaging.IEventStore;
 
 namespace LorbeRel.Service.Configuration;
 
@@ -161,9 +163,7 @@ internal static class ServiceContainerBuilder
         // Periodic task state is kept under the machine-wide ProgramData folder, for example
         // C:\ProgramData\LorbeRel. That folder is shared by all users, which suits a service
         // running outside any user session.
-        serviceCollection.AddPeriodicTasks(System.IO.Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-            "LorbeRel"));
+        serviceCollection.AddPeriodicTasks(ApplicationPaths.ProgramData);
 
         serviceCollection
             .AddStateRegistry()

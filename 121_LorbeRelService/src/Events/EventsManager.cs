@@ -50,13 +50,13 @@ public class EventsManager : IDisposable
         _query.Unregister<EventsRequest, EventsResponse>();
     }
 
-    private async Task SaveEvent(SaveEvent command, System.Threading.CancellationToken ct)
+    internal async Task SaveEvent(SaveEvent command, System.Threading.CancellationToken ct)
     {
         using var _ = await _lock.LockAsync();
         _eventsDictionary.Add(command.EventType, command.EventJson);
     }
 
-    private async Task<EventsResponse> GetEvents(EventsRequest request)
+    internal async Task<EventsResponse> GetEvents(EventsRequest request)
     {
         using var _ = await _lock.LockAsync();
         return new EventsResponse(_eventsDictionary.GetEvents(request.EventType));
@@ -68,13 +68,13 @@ public class EventsManager : IDisposable
         return Task.CompletedTask;
     }
 
-    private Task ClearUnprocessedEvents(ClearUnprocessedEvents _1, System.Threading.CancellationToken _2)
+    internal Task ClearUnprocessedEvents(ClearUnprocessedEvents _1, System.Threading.CancellationToken _2)
     {
         _eventsDictionary.ClearUnprocessedEvents();
         return Task.CompletedTask;
     }
 
-    private Task<UnprocessedEventsResponse> GetUnprocessedEvents(UnprocessedEventsRequest request)
+    internal Task<UnprocessedEventsResponse> GetUnprocessedEvents(UnprocessedEventsRequest request)
     {
         return Task.FromResult(new UnprocessedEventsResponse(_eventsDictionary.GetUnprocessedEvents()));
     }

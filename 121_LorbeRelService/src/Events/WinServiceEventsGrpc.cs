@@ -1,10 +1,11 @@
 using System.Threading.Tasks;
 using BrareVan.Communication.Pipes;
+using LorbeRel.Infrastructure.EventSourcing.Models;
 using LorbeRel.ServiceProxy.Events;
 
 namespace LorbeRel.Service.Events;
 
-public sealed class WinServiceEventsGrpc : IEventsGrpc
+public sealed class WinServiceEventsGrpc : IEventsGrpc, IServe<IEventsGrpc>
 {
     private readonly EventsManager _eventsManager;
 
@@ -13,32 +14,22 @@ public sealed class WinServiceEventsGrpc : IEventsGrpc
         _eventsManager = eventsManager;
     }
 
-    /// <summary>
-    /// The save runs synchronously; the await only makes the method return a completed task.
-    /// </summary>
     public async Task SaveEvent(string eventJson, string eventType)
     {
-        _eventsManager.SaveEvent(eventJson, eventType);
-        await Task.CompletedTask;
+        await _eventsManager.SaveEvent(new SaveEvent(eventType, eventJson), default);
     }
 
     public async Task SaveUnprocessedEvent(string eventJson)
     {
-        _eventsManager.SaveUnprocessedEvent(eventJson);
-        await Task.CompletedTask;
+        await _eventsManager.SaveUnprocessedEvent(new SaveUnprocessedEvents(eventJson), default);
     }
 
-    /// <summary>
-    /// Only this call awaits real asynchronous work from the events manager. The other members wrap
-    /// synchronous calls.
-    /// </summary>
-    public async Task<string[]> GetEvents(string eventType) => await _eventsManager.GetEvents(eventType);
+    public async Task<string[]> GetEvents(string eventType) => (await _eventsManager.GetEvents(new EventsRequest(eventType))).Events;
 
-    public async Task<string[]> GetUnprocessedEvents() => await Task.FromResult(_eventsManager.GetUnprocessedEvents());
+    public async Task<string[]> GetUnprocessedEvents() => (await _eventsManager.GetUnprocessedEvents(new UnprocessedEventsRequest())).Events;
 
     public async Task ClearUnprocessedEvents()
     {
-        _eventsManager.ClearUnprocessedEvents();
-        await Task.CompletedTask;
+        await _eventsManager.ClearUnprocessedEvents(new ClearUnprocessedEvents(), default);
     }
 }

@@ -49,7 +49,7 @@ public class DriverBasedKillSwitchManager(
 
             // The DERP server list is read here and handed to the native block along with the
             // whitelists.
-            var derpList = _derpServersRepository.Get(cleanCacheIntervalMinutes: 20);
+            var derpList = _derpServersRepository.Get(20);
             // The caller's disableAllowIncomingConnection overrides the saved setting; incoming
             // connections are allowed only when the caller does not disable them and the setting
             // is on.

@@ -46,8 +46,7 @@ internal sealed class KillSwitchStateNotifier : IAfterStartup, IDisposable
         // always publish.
         if (value == _lastPublished) return;
         _lastPublished = value;
-        // transient: true is passed for this entry; _lastPublished is not locked, so calls are not
-        // synchronized.
-        _stateRegistry.Set("vpn.killswitch", value, transient: true);
+        // _lastPublished is not locked, so calls are not synchronized.
+        _stateRegistry.Set("vpn.killswitch", value);
     }
 }

@@ -12,7 +12,7 @@ public class IpInfoRepository
     public IpInfoRepository(IEventTarget events, IQueryTarget queries)
     {
         events.Subscribe<IpInfo>(SaveIpInfo);
-        queries.Add(GetSavedIpInfo);
+        queries.Add<IpInfoRequest, IpInfo?>((request, _) => GetSavedIpInfo(request));
     }
 
     private Task<IpInfo?> GetSavedIpInfo(IpInfoRequest location)

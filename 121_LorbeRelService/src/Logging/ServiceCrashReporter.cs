@@ -26,8 +26,8 @@ public class ServiceCrashReporter : IMandatoryAdditionalInfoProvider
         var appLogsGetter = _pipeDiscovery.GetCaller<IAppLogGetterGrpc>();
         // When no app endpoint answers, the fallback is an empty string, and a null result is also
         // turned into an empty string, so neither value is ever null.
-        var appLogs = await appLogsGetter.InvokeFirstOrDefault(async c => await c.GetAppLogs(), string.Empty) ?? string.Empty;
-        var appJourneyEvents = await appLogsGetter.InvokeFirstOrDefault(async c => await c.GetAppUserJourneyEvents(), string.Empty) ?? string.Empty;
+        var appLogs = await appLogsGetter.InvokeFirstOrDefault(async c => await c.GetAppLogs(), string.Empty, System.Threading.CancellationToken.None) ?? string.Empty;
+        var appJourneyEvents = await appLogsGetter.InvokeFirstOrDefault(async c => await c.GetAppUserJourneyEvents(), string.Empty, System.Threading.CancellationToken.None) ?? string.Empty;
 
         // Service logs and app logs are trimmed from the start to 30000 characters, keeping the
         // newest text. The journey events are not trimmed.

@@ -141,7 +141,7 @@ public class LeakGuard : ILeakGuard, IAfterInit, IBeforeShutdown, IOrderedStep,
         {
             _logger.LogDebug("checking implementation: {vpnProviderVersion}, previous: {previous}", vpnProviderVersion, _lastUsedImplementation);
             didProviderversionChange = _lastUsedImplementation != vpnProviderVersion;
-            isLorbeRelImplementation = vpnProviderVersion == nameof(ModernCalroRioVpnManager);
+            isLorbeRelImplementation = vpnProviderVersion == nameof(BrareVan.LorbeRel.LegacyConnection.Services.ModernCalroRioVpnManager);
             _lastUsedImplementation = vpnProviderVersion;
         }
 

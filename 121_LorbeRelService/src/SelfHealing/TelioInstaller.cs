@@ -13,6 +13,7 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Interfaces.SelfHealing;
 using LorbeRel.Shared;
+using BrareVan.LorbeRel.Common.Extensions;
 
 namespace LorbeRel.Service.SelfHealing;
 
@@ -70,7 +71,7 @@ public class TelioInstaller : ITelioInstaller, IAfterStartup
             : $"Failed to install from resources file '{dllFullName}'";
 
         _logger.LogInformationForReport("Dll '{name}' was not installed, install result: {result}.", dllFullName, resultMessage);
-        _telioAnalytics.Notify(Liberation.Vpn.VPN.LiberationVpnAnalyticsEventType.TelioDllMissing, resultMessage);
+        _telioAnalytics.NotifyAsync(BrareVan.LorbeRel.LegacyConnection.Common.VPN.LiberationVpnAnalyticsEventType.TelioDllMissing, resultMessage).SafeIgnore(_logger);
     }
 
     private (bool IsDllInstalled, bool IsInstalledFromResource, string DllFullName) InstallDll(string directoryName, DllType telioDllType)

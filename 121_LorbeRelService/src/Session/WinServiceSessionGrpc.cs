@@ -6,7 +6,7 @@ using LorbeRel.ServiceProxy.Session;
 
 namespace LorbeRel.Service.Session;
 
-public sealed class WinServiceSessionGrpc : ISessionGrpc
+public sealed class WinServiceSessionGrpc : ISessionGrpc, IServe<ISessionGrpc>
 {
     private readonly ISessionManager _sessionManager;
 

@@ -42,7 +42,7 @@ internal sealed class DiagnosticSettingsFileWriter : ISettingsFileWriter
         {
             return write();
         }
-        catch (SQLiteException ex) when (ex.Result == SQLite3.Result.CantOpen)
+        catch (SQLiteException ex) when (ex.Result == SQLite3.Result.CannotOpen)
         {
             // Probes the path while still inside the catch, so the diagnostic describes the state
             // that caused the failure.

@@ -14,6 +14,7 @@ using BrareVan.Liberation.OS.Processing;
 using LorbeRel.Core.Interfaces.Files;
 using LorbeRel.Core.SplitTunneling;
 using LorbeRel.Service.Contracts.Interfaces.SplitTunneling;
+using AppType = BrareVan.Liberation.OS.Processing.AppType;
 
 namespace LorbeRel.Service.SplitTunneling;
 
@@ -65,7 +66,7 @@ public class SplitTunnelingSettingsProvider : ISplitTunnelingSettingsProvider
         }
 
         return new SplitTunnelingSettings(
-            serviceSettings.Mode,
+            (BrareVan.Drivers.NDivert.Models.SplitTunnelingMode)serviceSettings.Mode,
             GetIncludedApps(serviceSettings),
             mainIpAddress,
             assignedIp,
@@ -76,7 +77,7 @@ public class SplitTunnelingSettingsProvider : ISplitTunnelingSettingsProvider
     {
         var apps = serviceSettings
             .Apps
-            .Select(s => new AppInfo(s.Path, s.Name, s.StartupArgs, SplitTunnelingMapper.Map(s.AppType)))
+            .Select(s => new AppInfo(s.Path, s.Name, s.StartupArgs, (AppType)SplitTunnelingMapper.Map(s.AppType)))
             .ToArray();
 
         var additionalApps = SplitAdditionalRequiredApps(serviceSettings);

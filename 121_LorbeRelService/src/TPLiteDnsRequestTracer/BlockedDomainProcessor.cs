@@ -80,9 +80,9 @@ public sealed class BlockedDomainProcessor : IBlockedDomainProcessor
         }
         
         var entry = MapPrimaryNameServerToTpLiteStatistics(primaryNameServer);
-        if (entry.HasValue)
+        if (entry is not null)
         {
-            await _storageService.Add(entry.Value);
+            await _storageService.Add(entry);
         }
     }
 

@@ -53,8 +53,8 @@ public sealed class TpLiteStatisticsStorageService : ITpLiteStatisticsStorageSer
             GetDailySummary);
 
         _periodicTask = periodicTaskFactory.Create(TimeSpan.FromHours(1));
-        // runNow makes the first purge happen at startup instead of an hour later.
-        _periodicTask.Start(PurgeOldEntries, runNow: true);
+        // startImmediately makes the first purge happen at startup instead of an hour later.
+        _periodicTask.Start(PurgeOldEntries, startImmediately: true);
     }
 
     public async Task Add(TpLiteStatisticsHourlyCounter counter)
@@ -139,8 +139,8 @@ public sealed class TpLiteStatisticsStorageService : ITpLiteStatisticsStorageSer
     {
         return new TpLiteStatisticsDailySummary(
             Date: counters.Key,
-            AdsAndTrackersCount: counters.Sum(x => x.AdsAndTrackersBlocked),
-            MaliciousWebsitesCount: counters.Sum(x => x.MaliciousWebsitesBlocked));
+            AdsAndTrackersBlocked: counters.Sum(x => x.AdsAndTrackersBlocked),
+            MaliciousWebsitesBlocked: counters.Sum(x => x.MaliciousWebsitesBlocked));
     }
 
     public async Task PurgeOldEntries(CancellationToken ct)

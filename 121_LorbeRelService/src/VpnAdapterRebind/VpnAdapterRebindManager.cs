@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using BrareVan.Liberation.OS.Processing;
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;

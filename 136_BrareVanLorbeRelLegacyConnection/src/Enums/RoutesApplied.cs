@@ -9,4 +9,5 @@ public enum RoutesApplied
     Meshnet,
     ValsaLia,
     MeshnetAndValsaLia
+    ,Both = MeshnetAndValsaLia
 }

@@ -29,4 +29,6 @@ public enum ValsaliaAdapterState
     Obsolete,
     Ready,
     Vpn,
+    Down,
+    OldMeshnet,
 }

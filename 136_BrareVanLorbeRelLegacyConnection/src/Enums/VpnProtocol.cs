@@ -54,6 +54,11 @@ public enum VpnProtocol
     CalroRioQuic,
     Proxy4QuicUdp,
     WebTransport,
+    // The names the VPN service's leak guards check.
+    Others,
+    CalroRio,
+    LEGACY,
+    NotSet = None,
 }
 
 public static class VpnProtocolExtensions

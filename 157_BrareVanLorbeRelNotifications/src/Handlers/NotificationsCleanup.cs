@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using BrareVan.UI.Aurora.Controls.Notifications;
+using IDispatcher = BrareVan.LorbeRel.Shell.Abstractions.Dispatchers.IDispatcher;
 
 namespace BrareVan.LorbeRel.Notifications.Handlers;
 

@@ -12,6 +12,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Toolkit.Uwp.Notifications;
 
 using Windows.UI.Notifications;
+using Notification = BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.Notification;
 using BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications;
 
 namespace BrareVan.LorbeRel.Notifications.ToastNotifications;

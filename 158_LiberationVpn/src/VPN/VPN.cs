@@ -126,7 +126,9 @@ namespace Liberation.Vpn.VPN
         TelioRegistryFallback,
         TelioDnsSetupError,
         TelioIpSetupError,
-        TelioDeinitialized
+        TelioDeinitialized,
+        TelioGeneral,
+        FailedToRestartTelio
     }
 
     public class VpnManagerError

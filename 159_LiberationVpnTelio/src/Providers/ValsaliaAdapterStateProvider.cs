@@ -5,7 +5,7 @@ using Liberation.Vpn.Telio.Meshnet.Interfaces;
 using BrareVan.Liberation.OS.Devices.Interfaces;
 using BrareVan.Liberation.OS.Extensions;
 using DraviRel.Telio;
-using LorbeRel.Core.Enums;
+using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 
 namespace Liberation.Vpn.Telio.Providers;
 
@@ -35,7 +35,8 @@ public class ValsaliaAdapterStateProvider : IValsaliaAdapterStateProvider
     /// </summary>
     public async Task<ValsaliaAdapterState> GetAdapterState(string peerIpAddress, int userId)
     {
-        var adapterInfo = _vpnAdapterInformationProvider.GetValsaliaAdapterIPv4Properties();
+        var adapterInfo = _vpnAdapterInformationProvider.TryGetValsaLiaAdapterInterface(out var adapter)
+            ? _vpnAdapterInformationProvider.GetAdapterIPv4Properties(adapter) : null;
         if (adapterInfo is null)
         {
             return ValsaliaAdapterState.Down;

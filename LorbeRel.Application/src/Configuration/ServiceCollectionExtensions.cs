@@ -1,3 +1,4 @@
+using System.IO;
 using Caliburn.Micro;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
@@ -17,6 +18,8 @@ using LorbeRel.Core.Interfaces.Deprecation;
 using LorbeRel.Core.Interfaces.Events;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 using LorbeRel.Core.Models.Settings;
+using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Application.Services.Settings;
 using LorbeRel.Core.Updates;
 using LorbeRel.Application.Services.Instrumentation;
 using LorbeRel.Core.Interfaces.Instrumentation;
@@ -25,6 +28,15 @@ using LorbeRel.Application.UIServices.Navigation.Dialog;
 using LorbeRel.Application.ViewModels.Servers.ServerList.Search;
 using LorbeRel.Application.ViewModels.Shell;
 using LorbeRel.Application.ViewModels.Tray;
+using LorbeRel.Application.Services.Servers;
+using LorbeRel.Application.UIServices.MessageBoxes;
+using LorbeRel.Core.Interfaces.MessageBoxes;
+using LorbeRel.Core.Interfaces.Servers;
+using BrareVan.Liberation.Configuration;
+using BrareVan.Communication.UpdateService.Interfaces;
+using BrareVan.UI.Localization;
+using LorbeRel.Core.Contracts.Interfaces.Application;
+using BrareVan.UI.Localization.Interfaces;
 
 namespace LorbeRel.Application.Configuration;
 
@@ -32,7 +44,7 @@ public static class ServiceCollectionExtensions
 {
     /// <summary>
     /// The app's own services that the shell and the modules take: the combined container view,
-    /// the window manager, the environment, the tray icon and the old title bar.
+    /// the window manager, the environment, the tray icon, the old title bar and the user's settings.
     /// </summary>
     public static IServiceCollection AddApplication(this IServiceCollection services, IConfiguration configuration) =>
         services
@@ -44,14 +56,28 @@ public static class ServiceCollectionExtensions
             .AddSingleton<IEnvironmentFacade, EnvironmentFacade>()
             .AddSingleton<IAutomationDataContextProvider, AutomationDataContextProvider>()
             .AddSingleton<IFeatureConfigFacade, FeatureConfigFacade>()
+            .AddSingleton<ISharedFeatureConfig, SharedFeatureConfigFacade>()
+            .AddSingleton<IRemoteConfigSettingsManager, RemoteConfigSettingsManager>()
             .AddSingleton<IAppDeprecationService, AppDeprecationService>()
             .AddSingleton<IAffiliatesRepository, AffiliatesRepository>()
             .AddSingleton<IBrowser, Browser>()
             .AddSingleton<ILifeCycleManager, LifeCycleManager>()
+            .AddSingleton<IApplicationEvents, ApplicationEvents>()
             .AddSingleton<ISystemEventBus, SystemEventBus>()
             .AddSingleton<IAppUpdateChecker, AppUpdateChecker>()
+            .AddSingleton<UpdaterConnection>()
+            .AddSingleton<IUpdateServiceIpcClient>(sp => sp.GetRequiredService<UpdaterConnection>().Client)
+            .AddSingleton<IProductIpcServer>(sp => sp.GetRequiredService<UpdaterConnection>().Server)
             .AddSingleton<TrayIconViewModel>()
             .AddSingleton<OldTitleBarViewModel>()
+            .AddSingleton<IMessageBoxesHandler, MessageBoxesHandler>()
+            .AddSingleton<IServerUnavailableHandler, ServerUnavailableHandler>()
+            .AddServicePipes()
+            .AddHttpClient()
+            .AddSingleton<ITranslationProvider, TranslationProvider>()
+            .AddAppSettings(Path.Combine(ApplicationPaths.LocalAppData, "settings", "app.db"))
             .Configure<LorbeRelFeatureConfig>(configuration.GetSection("LorbeRel"))
+            .Configure<SharedFeatureConfig>(configuration.GetSection("SharedConfig"))
+            .Configure<RemoteConfigDto>(configuration)
             .Configure<DedicatedServerSettings>(configuration.GetSection(DedicatedServerSettings.SectionName));
 }

@@ -17,4 +17,6 @@ public enum MeshnetState
     Stopping,
     Initializing,
     Uninitializing,
+    Enabling = TurningOn,
+    Connected = On,
 }

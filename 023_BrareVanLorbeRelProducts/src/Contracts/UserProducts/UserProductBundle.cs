@@ -10,6 +10,8 @@ namespace BrareVan.LorbeRel.Products.Contracts.UserProducts
         Complete,
         // Bundles the Monitor's upgrade button and premium popup (116) test for.
         Premium,
-        Free
+        Free,
+        // The VPN-only bundle, the one whose billing may go through an app store.
+        Vpn
     }
 }

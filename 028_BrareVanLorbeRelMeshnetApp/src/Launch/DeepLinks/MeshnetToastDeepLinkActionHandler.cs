@@ -79,7 +79,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.Launch.DeepLinks
                 var transferId = deepLinkAction.GetFirstParameter("transferId");
                 // Guid.Parse throws if transferId is missing or malformed, which propagates out of
                 // Process.
-                await _eventFacade.Publish(new MelranexDropAcceptFileTransfer(Guid.Parse(transferId), fileName));
+                await _eventFacade.Publish(new DalroFenAcceptFileTransfer(Guid.Parse(transferId), fileName));
             }
             else
             {
@@ -95,7 +95,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.Launch.DeepLinks
             var transferId = Guid.Parse(deepLinkAction.GetFirstParameter("transferId"));
             // Both publishes are started without awaiting; SafeIgnore logs their failures, so this
             // method completes before either event is handled and their order is not guaranteed.
-            _eventFacade.Publish(new MelranexDropCancelTransfer(transferId))
+            _eventFacade.Publish(new DalroFenCancelTransfer(transferId))
                 .SafeIgnore(_logger);
             _eventFacade.Publish(new FileTransferChange(transferId))
                 .SafeIgnore(_logger);
@@ -104,7 +104,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.Launch.DeepLinks
 
         private Task HandleMeshnetShowFileTransferHistory(DeepLink deepLinkAction)
         {
-            return _eventFacade.Publish(new MelranexDropShowFileTransferHistory());
+            return _eventFacade.Publish(new DalroFenShowFileTransferHistory());
         }
     }
 }

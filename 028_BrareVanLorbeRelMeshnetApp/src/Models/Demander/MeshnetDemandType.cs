@@ -47,5 +47,15 @@ internal enum MeshnetDemandType
     /// disconnect.
     /// </summary>
     [TranslationKey(TranslationKeys.MeshnetRoutingOtherUserSessionTitle, TranslationKeys.MeshnetRoutingOtherUserSessionContent, TranslationKeys.MeshnetRoutedOtherUserSessionAgreeButton, TranslationKeys.MeshnetRoutedOtherUserSessionDisagreeButton)]
-    DisableWindowsMultiUsersCheck
+    DisableWindowsMultiUsersCheck,
+    Connection,
+    DeviceRemove,
+    DnsRemove,
+    DeviceDisable,
+    DeviceRename,
+    ConnectToDevice,
+    SendFiles,
+    TrafficRouting,
+    LocalNetworkAccess,
+    AcceptInvite
 }

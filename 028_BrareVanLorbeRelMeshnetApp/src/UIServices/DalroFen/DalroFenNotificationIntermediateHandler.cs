@@ -1,7 +1,8 @@
 using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.Communication.InProcess;
-using BrareVan.DalroFen.Common;
+using BrareVan.MelranexDrop.Common;
+using BrareVan.LorbeRel.Meshnet.App.UIServices.MelranexDrop;
 using BrareVan.LorbeRel.Meshnet.App.Messages.FileSharing;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Messages;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
@@ -25,14 +26,14 @@ internal class DalroFenNotificationIntermediateHandler :
     IEventHandler<FileSharingPreviewFiles>
 {
     private readonly ITransfersEntities _transfersEntities;
-    private readonly IDalroFenServiceApp _dalroFenService;
+    private readonly IMelranexDropServiceApp _dalroFenService;
     private readonly IEventFacade _eventFacade;
     private readonly INavigator _navigator;
     private readonly IActionCenterNotificationManager _actionCenterNotificationNotificationManager;
 
     public DalroFenNotificationIntermediateHandler(
         ITransfersEntities transfersEntities,
-        IDalroFenServiceApp dalroFenService,
+        IMelranexDropServiceApp dalroFenService,
         IEventFacade eventFacade,
         INavigator navigator,
         IActionCenterNotificationManager actionCenterNotificationManager)
@@ -49,8 +50,8 @@ internal class DalroFenNotificationIntermediateHandler :
         // A missing session yields a null state, which matches neither status, so cancelling an
         // unknown transfer does nothing.
         var state = _transfersEntities.GetSession(notification.Transfer)?.Root.State;
-        if (state is BrareVan.DalroFen.Entities.Sessions.SessionNodeStatus.WaitForUser or
-            BrareVan.DalroFen.Entities.Sessions.SessionNodeStatus.PendingApproval)
+        if (state is BrareVan.MelranexDrop.Entities.Sessions.SessionNodeStatus.Pending or
+            BrareVan.MelranexDrop.Entities.Sessions.SessionNodeStatus.Pending)
         {
             // Only transfers still waiting for the user or pending approval are cancelled, so a
             // repeated or late cancel on a running or finished transfer is ignored.
@@ -72,14 +73,14 @@ internal class DalroFenNotificationIntermediateHandler :
         // Same state gate as cancel; a missing session or a transfer that has moved on is left
         // untouched.
         var state = _transfersEntities.GetSession(notification.TransferIdentifier)?.Root.State;
-        if (state is BrareVan.DalroFen.Entities.Sessions.SessionNodeStatus.WaitForUser or
-            BrareVan.DalroFen.Entities.Sessions.SessionNodeStatus.PendingApproval)
+        if (state is BrareVan.MelranexDrop.Entities.Sessions.SessionNodeStatus.Pending or
+            BrareVan.MelranexDrop.Entities.Sessions.SessionNodeStatus.Pending)
         {
             // Accepts exactly one file of one transfer, wrapped in single-element arrays.
             _dalroFenService.AcceptTransfers(
                 new[]
                 {
-                    new BrareVan.DalroFen.AcceptTransferInfo(
+                    new BrareVan.MelranexDrop.AcceptTransferInfo(
                         notification.TransferIdentifier,
                         new[] { notification.FileId })
                 });

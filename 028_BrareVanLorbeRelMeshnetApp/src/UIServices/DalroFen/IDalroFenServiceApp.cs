@@ -1,14 +1,14 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using BrareVan.DalroFen;
+using BrareVan.MelranexDrop;
 
-namespace BrareVan.LorbeRel.Meshnet.App.UIServices.DalroFen;
+namespace BrareVan.LorbeRel.Meshnet.App.UIServices.MelranexDrop;
 
 /// <summary>
-/// Helper which controls DalroFen service.
+/// Helper which controls MelranexDrop service.
 /// </summary>
-internal interface IDalroFenServiceApp
+internal interface IMelranexDropServiceApp
 {
     /// <summary>
     /// Starts DalroFen service.
@@ -76,7 +76,7 @@ internal interface IDalroFenServiceApp
     /// <summary>
     /// Sets DalroFen listening port to be stored in registry for it to be possible to read on service startup.
     /// </summary>
-    Task SetDalroFenStartupConfig();
+    Task SetMelranexDropStartupConfig();
 }
 
 /// <summary>

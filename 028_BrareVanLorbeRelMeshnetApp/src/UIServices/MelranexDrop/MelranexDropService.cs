@@ -1,3 +1,5 @@
+using BrareVan.Infrastructure.Logging.Extensions;
+using BrareVan.Liberation.Configuration;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,7 +28,8 @@ using BrareVan.LorbeRel.LegacyConnection.Contracts.Interfaces;
 using BrareVan.LorbeRel.Meshnet.App.Errors;
 using BrareVan.LorbeRel.Meshnet.App.Infrastructure;
 using BrareVan.LorbeRel.Meshnet.App.Messages.Meshnet;
-using BrareVan.LorbeRel.Meshnet.App.UIServices.MelranexDrop.Utils;
+using LorbeRel.Shared.Utilities;
+using NorddropResult = BrareVan.MelranexDrop.Utilities.DalrofenResult;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Events;
 using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
 using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
@@ -183,10 +186,10 @@ namespace BrareVan.LorbeRel.Meshnet.App.UIServices.MelranexDrop
                 catch (OperationCanceledException)
                 {
                     _logger.LogError("MelranexDrop StartAsync timed out after {StartTimeout}", StartTimeout);
-                    startResult = NorddropResult.ErrorUnknown;
+                    startResult = NorddropResult.ResUnknown;
                 }
 
-                if (startResult == NorddropResult.Ok)
+                if (startResult == NorddropResult.ResOk)
                 {
                     await RemoveOrphanedTransfers();
                     await _eventFacade.Publish(new MelranexDropStarted(), ct);
@@ -298,7 +301,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.UIServices.MelranexDrop
             foreach (var transfer in transfers)
             {
                 await _eventFacade.Publish(new InAppNotificationPreviewClearMessage(transfer.Id.ToString()));
-                _actionCenterNotificationManager.RemoveNotification(transfer.Id.ToString());
+                _actionCenterNotificationManager.RemoveNotification(transfer.Id.ToString(), null);
             }
 
             // Accepted files go to KnownFolders.DownloadsFolder here, not to the location chosen
@@ -316,7 +319,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.UIServices.MelranexDrop
             foreach (var transfer in transfers)
             {
                 await _eventFacade.Publish(new InAppNotificationPreviewClearMessage(transfer.ToString()));
-                _actionCenterNotificationManager.RemoveNotification(transfer.ToString());
+                _actionCenterNotificationManager.RemoveNotification(transfer.ToString(), null);
                 // Notifications are cleared before each cancel, so a failure partway through
                 // leaves earlier transfers cancelled and later ones untouched.
                 await _transfersEntities.CancelTransferAsync(transfer);
@@ -343,7 +346,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.UIServices.MelranexDrop
             }
 
             await _eventFacade.Publish(new InAppNotificationPreviewClearMessage(transferID.ToString()));
-            _actionCenterNotificationManager.RemoveNotification(transferID.ToString());
+            _actionCenterNotificationManager.RemoveNotification(transferID.ToString(), null);
             await _transfersEntities.DeleteSessionAsync(transferID);
             await _eventFacade.Publish(new FileShareRemovedEvent(transferID));
         }
@@ -560,10 +563,9 @@ namespace BrareVan.LorbeRel.Meshnet.App.UIServices.MelranexDrop
                 return;
             }
 
-            // excludeThis is false, so this device's own IP stays in the set and its transfers are
-            // not treated as orphaned.
-            var devices = await _deviceRepository.GetDevices(excludeThis: false);
-            var devicesIps = devices.Select(dev => dev.DeviceIp).ToHashSet();
+            // This device's own IP stays in the set, so its transfers are not treated as orphaned.
+            var devices = await _deviceRepository.GetDevices();
+            var devicesIps = devices.Select(dev => dev.DeviceIp).Append(_deviceRepository.CurrentMeshnetUser.IpAddress).ToHashSet();
             // Skips the cleanup when the device IP set matches the last one seen; _peers starts
             // empty, so the first call with any devices always runs the removal.
             if (_peers.SetEquals(devicesIps))
@@ -613,10 +615,10 @@ namespace BrareVan.LorbeRel.Meshnet.App.UIServices.MelranexDrop
             catch (OperationCanceledException)
             {
                 _logger.LogError("MelranexDrop StartAsync timed out after {StartTimeout} during restart", StartTimeout);
-                startResult = NorddropResult.ErrorUnknown;
+                startResult = NorddropResult.ResUnknown;
             }
 
-            if (startResult != NorddropResult.Ok)
+            if (startResult != NorddropResult.ResOk)
             {
                 _logger.LogError("Failed to restart MelranexDrop with result {RestartResult}", startResult);
                 SendExceptionToBugsnag(
@@ -638,8 +640,8 @@ namespace BrareVan.LorbeRel.Meshnet.App.UIServices.MelranexDrop
         }
 
         /// <summary>
-        /// The adapter state is logged first so every failure report carries it; only InitWsSrv and
-        /// InitDrop trigger a restart, any other result publishes MelranexDropStopped.
+        /// The adapter state is logged first so every failure report carries it; only ResAddrInUse and
+        /// ResInstanceStart trigger a restart, any other result publishes MelranexDropStopped.
         /// </summary>
         private async Task HandleMelranexDropStartError(NorddropResult startResult)
         {
@@ -649,7 +651,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.UIServices.MelranexDrop
 
             switch (startResult)
             {
-                case NorddropResult.InitWsSrv:
+                case NorddropResult.ResAddrInUse:
                     // The port check runs before the restart so a process still holding the socket
                     // can be logged, and killed if that feature flag is on; its exceptions are
                     // rethrown and skip the restart.
@@ -664,7 +666,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.UIServices.MelranexDrop
                         startResult);
                     await RestartMelranexDrop();
                     break;
-                case NorddropResult.InitDrop:
+                case NorddropResult.ResInstanceStart:
                     SendExceptionToBugsnag(
                         MelranexDropExceptionType.FailedToStart,
                         "Failed to start MelranexDrop",

@@ -1,3 +1,5 @@
+using BrareVan.LorbeRel.Meshnet.App.Validations;
+using MeshnetCleanupKeysNeeded = LorbeRel.Core.Models.Meshnet.MeshnetCleanupKeysNeeded;
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -84,14 +86,14 @@ internal class MeshnetService : IMeshnetService,
             // adapter has been enabled, a throwing step lands in the catch blocks below, which
             // call DisableMesh.
             if (!registerMachine.ExecuteWithValidate(
-                MeshnetExceptionType.RegisterMachine, "Failed to register machine", _developerAnalytics))
+                MeshnetExceptionType.SetupFailed, "Failed to register machine", _developerAnalytics))
             {
                 return MeshnetTurnOnResult.Error(registerMachine.Error!, registerMachine.ErrorCode);
             }
 
             _logger.LogInformation("Turning on Meshnet adapter");
             (await _meshnetManager.Enable(needToDelayStartup)).ExecuteWithValidate(
-                MeshnetExceptionType.RegisterMachine, "Failed to create meshnet adapter");
+                MeshnetExceptionType.SetupFailed, "Failed to create meshnet adapter");
 
             _logger.LogInformation("Refresh private key");
             await _meshnetManager.RefreshPrivateKey();
@@ -99,7 +101,7 @@ internal class MeshnetService : IMeshnetService,
             _logger.LogInformation("Getting meshmap");
             var meshMap = await _meshnetDeviceRepository.GetMeshMap();
             if (!meshMap.ExecuteWithValidate(
-                MeshnetExceptionType.RegisterMachine, "Failed to get Meshnet map", _developerAnalytics))
+                MeshnetExceptionType.SetupFailed, "Failed to get Meshnet map", _developerAnalytics))
             {
                 // UsedUrl is passed only on this path, so callers can tell which endpoint the map
                 // request went to.
@@ -108,7 +110,7 @@ internal class MeshnetService : IMeshnetService,
 
             _logger.LogInformation("Setting up Meshnet");
             (await _meshnetManager.SetupMesh(meshMap.Value!)).ExecuteWithValidate(
-                MeshnetExceptionType.RegisterMachine, "Failed to setup meshnet on enable");
+                MeshnetExceptionType.SetupFailed, "Failed to setup meshnet on enable");
 
             _logger.LogInformation("Starting up NAT traversal");
 
@@ -120,7 +122,7 @@ internal class MeshnetService : IMeshnetService,
             // Fire-and-forget: turn-on does not wait for NAT traversal, so a NAT failure never
             // rolls back Meshnet; SafeIgnore only keeps the task's exception from going
             // unobserved.
-            _ = Task.Run(async () => await StartUpNatTraversal(_meshnetManager, _logger)).SafeIgnore(_logger);
+            Task.Run(async () => await StartUpNatTraversal(_meshnetManager, _logger)).SafeIgnore(_logger);
 
             _logger.LogInformation("Updating Meshnet peers");
             await _eventFacade.Publish(new MeshnetPeersUpdated());
@@ -128,7 +130,7 @@ internal class MeshnetService : IMeshnetService,
             // Started on the thread pool without awaiting, so the turn-on result does not depend
             // on the file-sharing feature starting, and a Stop from DisableMesh can race this
             // start.
-            _ = Task.Run(SetAndTurnMelranexDropOnThread).SafeIgnore(_logger);
+            Task.Run(SetAndTurnMelranexDropOnThread).SafeIgnore(_logger);
 
             watch.Stop();
             _logger.LogInformation(
@@ -145,7 +147,7 @@ internal class MeshnetService : IMeshnetService,
         catch (Exception e)
         {
             await DisableMesh($"Failed to turn on. Exception - {e}");
-            var exception = new MeshnetException(MeshnetExceptionType.RegisterMachine, $"Failed to turn on Meshnet: {e.Message}", e);
+            var exception = new MeshnetException(MeshnetExceptionType.SetupFailed, $"Failed to turn on Meshnet: {e.Message}", e);
             _logger.LogErrorReport(exception.StampStackTrace(), "Failed to turn on Meshnet");
             // Exceptions not of the Meshnet type carry no error code, so 0 is reported.
             return MeshnetTurnOnResult.Error(e.Message, 0);
@@ -185,7 +187,7 @@ internal class MeshnetService : IMeshnetService,
             this._meshnetDeviceRepository.CleanCache();
 
             var result = (await _meshnetManager.DisableMesh()).ExecuteWithValidate(
-                MeshnetExceptionType.Meshnet, "Failed to disable Meshnet.");
+                MeshnetExceptionType.MeshnetReturnedError, "Failed to disable Meshnet.");
 
             watch.Stop();
 
@@ -199,7 +201,7 @@ internal class MeshnetService : IMeshnetService,
         }
         catch (Exception e)
         {
-            var exception = new MeshnetDisableException(MeshnetExceptionType.Meshnet, $"Failed to disable Meshnet: {e.Message}", e);
+            var exception = new MeshnetDisableException(MeshnetExceptionType.MeshnetReturnedError, $"Failed to disable Meshnet: {e.Message}", e);
             _logger.LogErrorReport(exception.StampStackTrace(), "Failed to disable Meshnet");
             return MeshnetReturnStatus.Failure;
         }
@@ -222,7 +224,7 @@ internal class MeshnetService : IMeshnetService,
         }
         catch (Exception e)
         {
-            var exception = new MeshnetException(MeshnetExceptionType.UnableToGetMeshnetState, $"Failed to get Meshnet state: {e.Message}", e);
+            var exception = new MeshnetException(MeshnetExceptionType.GetMeshStateFailed, $"Failed to get Meshnet state: {e.Message}", e);
             _logger.LogErrorReport(exception.StampStackTrace(), "Failed to get Meshnet state");
             return MeshnetState.Disabled;
         }
@@ -274,7 +276,7 @@ internal class MeshnetService : IMeshnetService,
             return false;
         }
 
-        if (currentVpnProtocol == null || currentVpnProtocol != VpnProtocol.ValsaLia)
+        if (currentVpnProtocol == null || currentVpnProtocol != global::LorbeRel.Core.Models.Vpn.VpnProtocol.ValsaLia)
         {
             _logger.LogInformation("Do not delay because not ValsaLia: {CurrentVpnProtocol}",
                 currentVpnProtocol);
@@ -307,8 +309,8 @@ internal class MeshnetService : IMeshnetService,
         var valsaliaAdapterState = await _networkAdaptersClient.GetValsaliaAdapterState();
 
         var valsaLiaAdapterIsUp = valsaliaAdapterState
-            is ValsaliaAdapterState.Up
-            or ValsaliaAdapterState.Healthy;
+            is ValsaliaAdapterState.Ready
+            or ValsaliaAdapterState.Configured;
 
         if (valsaLiaAdapterIsUp)
         {

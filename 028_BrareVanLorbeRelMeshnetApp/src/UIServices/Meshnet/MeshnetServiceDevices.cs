@@ -1,3 +1,4 @@
+using BrareVan.LorbeRel.Meshnet.App.Validations;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -45,7 +46,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.UIServices.Meshnet
             }
             catch (Exception e)
             {
-                ReportToCrash(MeshnetExceptionType.DeviceGet, "Failed to get Meshnet devices", e);
+                ReportToCrash(MeshnetExceptionType.GetDevicesFailed, "Failed to get Meshnet devices", e);
                 // Callers get an empty list on failure, so a lookup by address or host name yields
                 // null instead of throwing.
                 return [];
@@ -73,7 +74,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.UIServices.Meshnet
             string statusError = allowIncomingConnection ? "Failed to allow incoming connection" : "Failed to block incoming connection";
             // The incoming-connection toggle is reported under the file-permission exception
             // types.
-            var exceptionType = allowIncomingConnection ? MeshnetExceptionType.FilePermissionAllow : MeshnetExceptionType.FilePermissionBlock;
+            var exceptionType = allowIncomingConnection ? MeshnetExceptionType.FailedToAllowReceiveFiles : MeshnetExceptionType.FailedToBlockReceiveFiles;
             try
             {
                 var response = await _meshnetDeviceRepository.PermissionIncomingConnection(meshnetDevice.Identifier, allowIncomingConnection);
@@ -85,19 +86,19 @@ namespace BrareVan.LorbeRel.Meshnet.App.UIServices.Meshnet
                 await _eventFacade.Publish(new MeshnetPeersUpdated(meshnetDevice));
                 // Peer-permission reapply failures are reported as FilePermissionReapply rather
                 // than the allow/block type, so the crash report tells which step failed.
-                return MeshnetValidatedExecution.ExecuteWithValidate(await _meshnetManager.ReapplyPeersPermissions(), MeshnetExceptionType.FilePermissionReapply, $"{statusError}.");
+                return MeshnetValidatedExecution.ExecuteWithValidate(await _meshnetManager.ReapplyPeersPermissions(), MeshnetExceptionType.FailedToApplyFirewallRules, $"{statusError}.");
             }
             catch (Exception e)
             {
                 ReportToCrash(exceptionType, statusError, e);
-                return MeshnetReturnStatus.Fail;
+                return MeshnetReturnStatus.Failure;
             }
         }
 
         public async Task<MeshnetReturnStatus> PermissionTrafficRouting(MeshnetDevice meshnetDevice, bool allowTrafficRouting)
         {
             string statusError = allowTrafficRouting ? "Failed to allow traffic routing" : "Failed to block traffic routing";
-            var exceptionType = allowTrafficRouting ? MeshnetExceptionType.TrafficRoutingAllow : MeshnetExceptionType.TrafficRoutingBlock;
+            var exceptionType = allowTrafficRouting ? MeshnetExceptionType.FailedToAllowTrafficRouting : MeshnetExceptionType.FailedToBlockTrafficRouting;
             try
             {
                 var response = await _meshnetDeviceRepository.PermissionTrafficRouting(meshnetDevice.Identifier, allowTrafficRouting);
@@ -111,14 +112,14 @@ namespace BrareVan.LorbeRel.Meshnet.App.UIServices.Meshnet
             catch (Exception e)
             {
                 ReportToCrash(exceptionType, statusError, e);
-                return MeshnetReturnStatus.Fail;
+                return MeshnetReturnStatus.Failure;
             }
         }
 
         public async Task<MeshnetReturnStatus> PermissionLocalNetworkAccess(MeshnetDevice meshnetDevice, bool allowLocalNetworkAccess)
         {
             string statusError = allowLocalNetworkAccess ? "Failed to allow local network access" : "Failed to block local network access";
-            var exceptionType = allowLocalNetworkAccess ? MeshnetExceptionType.LocalNetworkAccessAllow : MeshnetExceptionType.LocalNetworkAccessBlock;
+            var exceptionType = allowLocalNetworkAccess ? MeshnetExceptionType.FailedToAllowLocalNetworkAccess : MeshnetExceptionType.FailedToBlockLocalNetworkAccess;
             try
             {
                 var response = await _meshnetDeviceRepository.PermissionLocalNetworkAccess(meshnetDevice.Identifier, allowLocalNetworkAccess);
@@ -132,14 +133,14 @@ namespace BrareVan.LorbeRel.Meshnet.App.UIServices.Meshnet
             catch (Exception e)
             {
                 ReportToCrash(exceptionType, statusError, e);
-                return MeshnetReturnStatus.Fail;
+                return MeshnetReturnStatus.Failure;
             }
         }
 
         public async Task<MeshnetReturnStatus> PermissionReceivingFiles(MeshnetDevice meshnetDevice, bool allowReceivingFiles)
         {
             string statusError = allowReceivingFiles ? "Failed to allow receive files" : "Failed to block receive files";
-            var exceptionType = allowReceivingFiles ? MeshnetExceptionType.FileReceivingAllow : MeshnetExceptionType.FileReceivingBlock;
+            var exceptionType = allowReceivingFiles ? MeshnetExceptionType.FailedToAllowReceiveFiles : MeshnetExceptionType.FailedToBlockReceiveFiles;
             try
             {
                 var response = await _meshnetDeviceRepository.PermissionPeerSendFiles(meshnetDevice.Identifier, allowReceivingFiles);
@@ -148,12 +149,12 @@ namespace BrareVan.LorbeRel.Meshnet.App.UIServices.Meshnet
                 MeshnetValidatedExecution.ExecuteWithValidate(response, exceptionType, statusError);
 
                 await _eventFacade.Publish(new MeshnetPeersUpdated(meshnetDevice));
-                return MeshnetValidatedExecution.ExecuteWithValidate(await _meshnetManager.ReapplyPeersPermissions(), MeshnetExceptionType.FilePermissionReapply, $"{statusError}.");
+                return MeshnetValidatedExecution.ExecuteWithValidate(await _meshnetManager.ReapplyPeersPermissions(), MeshnetExceptionType.FailedToApplyFirewallRules, $"{statusError}.");
             }
             catch (Exception e)
             {
                 ReportToCrash(exceptionType, statusError, e);
-                return MeshnetReturnStatus.Fail;
+                return MeshnetReturnStatus.Failure;
             }
         }
 
@@ -164,13 +165,13 @@ namespace BrareVan.LorbeRel.Meshnet.App.UIServices.Meshnet
                 var response = await _meshnetDeviceRepository.DeleteMachine(meshnetDevice);
                 // Only this validation receives the analytics sink, so only a failed delete is
                 // sent to developer analytics.
-                MeshnetValidatedExecution.ExecuteWithValidate(response, MeshnetExceptionType.RemoveDevice, "Failed to delete device.", _developerAnalytics);
+                MeshnetValidatedExecution.ExecuteWithValidate(response, MeshnetExceptionType.DeleteFailed, "Failed to delete device.", _developerAnalytics);
                 await _eventFacade.Publish(new MeshnetPeersUpdated(meshnetDevice));
 
                 // Both reapply results are discarded; any failure must arrive as an exception,
                 // otherwise the method still returns Success.
-                MeshnetValidatedExecution.ExecuteWithValidate(await _meshnetManager.ReapplyPeersPermissions(), MeshnetExceptionType.FilePermissionReapply, $"Failed to delete device.");
-                MeshnetValidatedExecution.ExecuteWithValidate(await _meshnetManager.ReapplyRoutingPermissions(), MeshnetExceptionType.TrafficRoutingBlock, $"Failed to delete device.");
+                MeshnetValidatedExecution.ExecuteWithValidate(await _meshnetManager.ReapplyPeersPermissions(), MeshnetExceptionType.FailedToApplyFirewallRules, $"Failed to delete device.");
+                MeshnetValidatedExecution.ExecuteWithValidate(await _meshnetManager.ReapplyRoutingPermissions(), MeshnetExceptionType.FailedToBlockTrafficRouting, $"Failed to delete device.");
 
                 // Refresh runs last so the reloaded device list already reflects the removal and
                 // the reapplied permissions.
@@ -179,8 +180,8 @@ namespace BrareVan.LorbeRel.Meshnet.App.UIServices.Meshnet
             }
             catch (Exception e)
             {
-                ReportToCrash(MeshnetExceptionType.RemoveDevice, "Failed to delete device", e);
-                return MeshnetReturnStatus.Fail;
+                ReportToCrash(MeshnetExceptionType.DeleteFailed, "Failed to delete device", e);
+                return MeshnetReturnStatus.Failure;
             }
         }
 
@@ -199,7 +200,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.UIServices.Meshnet
         public async Task<MeshnetReturnStatus> PermissionAlwaysAcceptFiles(MeshnetDevice meshnetDevice, bool autoAccept)
         {
             string statusError = autoAccept ? "Failed to allow always accept files" : "Failed to block always accept files";
-            var exceptionType = autoAccept ? MeshnetExceptionType.AlwaysAcceptFilesAllow : MeshnetExceptionType.AlwaysAcceptFilesBlock;
+            var exceptionType = autoAccept ? MeshnetExceptionType.FailedToAllowAcceptAllFiles : MeshnetExceptionType.FailedToBlockAcceptAllFiles;
             try
             {
                 var response = await _meshnetDeviceRepository.PermissionAlwaysAcceptFiles(meshnetDevice.Identifier, autoAccept);
@@ -212,7 +213,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.UIServices.Meshnet
             catch (Exception e)
             {
                 ReportToCrash(exceptionType, statusError, e);
-                return MeshnetReturnStatus.Fail;
+                return MeshnetReturnStatus.Failure;
             }
         }
     }

@@ -1,3 +1,4 @@
+using MeshnetCleanupKeysNeeded = LorbeRel.Core.Models.Meshnet.MeshnetCleanupKeysNeeded;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -153,7 +154,7 @@ internal class MeshnetStateController : IMeshnetStateController,
                 MeshnetState serviceState = await _service.GetMeshnetState();
                 switch (serviceState)
                 {
-                    case MeshnetState.Offline:
+                    case MeshnetState.Off:
                         {
                             MeshnetAdapterAvailability availability = await AllowedToEnableSilently();
 
@@ -177,7 +178,7 @@ internal class MeshnetStateController : IMeshnetStateController,
                             break;
                         }
                     // Other states fall through with nothing done.
-                    case MeshnetState.Online:
+                    case MeshnetState.On:
                         {
                             _logger.LogInformation("Refreshing Meshnet");
                             await _meshnetServiceRefresher.Refresh();
@@ -203,7 +204,7 @@ internal class MeshnetStateController : IMeshnetStateController,
     {
         // This check runs outside the gate. A concurrent Start may still change the state before
         // the gate is taken.
-        if (await GetMeshnetState() == MeshnetState.Offline && !userRequested && !forceStop)
+        if (await GetMeshnetState() == MeshnetState.Off && !userRequested && !forceStop)
         {
             // There is no purpose in stopping meshnet if it's already offline and no user request
             return;
@@ -225,7 +226,7 @@ internal class MeshnetStateController : IMeshnetStateController,
             // Only a successful, user-requested, non-forced stop clears the saved setting. A
             // forced stop leaves the setting enabled, so a later synchronize can start Meshnet
             // again.
-            if (userRequested && result == MeshnetReturnStatus.ReturnSuccess && !forceStop)
+            if (userRequested && result == MeshnetReturnStatus.Success && !forceStop)
             {
                 // Ordinal comparison against FromApi. Key cleanup is requested only for stops that
                 // came from the API handler.
@@ -320,13 +321,13 @@ internal class MeshnetStateController : IMeshnetStateController,
 
         switch (turnOnResult.TurnOnStatus)
         {
-            case MeshnetReturnStatus.ReturnSuccess:
+            case MeshnetReturnStatus.Success:
                 await ChangeMeshnetEnableSetting(true);
                 _logger.LogInformation("Meshnet turned on by periodic worker in background");
                 await _safetyBasicsResolver.SaveAcceptedSafetyBasics();
                 // DalroFen is forced only when the adapter was found already preconfigured for
                 // Meshnet.
-                await _service.SetAndTurnOnDalroFen(adapterAvailability == MeshnetAdapterAvailability.SuitableForMeshnetForceDalroFen);
+                await _service.SetAndTurnOnMelranexDrop(adapterAvailability == MeshnetAdapterAvailability.SuitableForMeshnetForceDalroFen);
                 break;
             default:
                 // Only the maximum-machine error clears the saved setting. Other failures keep it
@@ -353,10 +354,10 @@ internal class MeshnetStateController : IMeshnetStateController,
 
         if (isSuccess)
         {
-            if(turnOnResult.TurnOnStatus == MeshnetReturnStatus.ReturnSuccess)
+            if(turnOnResult.TurnOnStatus == MeshnetReturnStatus.Success)
             {
                 await _safetyBasicsResolver.SaveAcceptedSafetyBasics();
-                await _service.SetAndTurnOnDalroFen(adapterAvailability == MeshnetAdapterAvailability.SuitableForMeshnetForceDalroFen);
+                await _service.SetAndTurnOnMelranexDrop(adapterAvailability == MeshnetAdapterAvailability.SuitableForMeshnetForceDalroFen);
             }
             return;
         }
@@ -383,10 +384,9 @@ internal class MeshnetStateController : IMeshnetStateController,
         var conStatus = connectionStatus.State;
         var currentVpnProtocol = connectionStatus.Description.ServerConnectRelatedInfo.CurrentVpnProtocol;
 
-        // && binds tighter than ||. A disconnected VPN, or a known protocol other than ValsaLia,
-        // is suitable. A connected VPN with a null protocol falls through to the adapter check.
+        // A disconnected VPN, or a protocol other than ValsaLia, is suitable.
         if (conStatus == VpnState.Disconnected
-            || currentVpnProtocol is not null && currentVpnProtocol != global::LorbeRel.Core.Models.Vpn.VpnProtocol.ValsaLia)
+            || currentVpnProtocol != global::LorbeRel.Core.Models.Vpn.VpnProtocol.ValsaLia)
         {
             _logger.LogInformation("Meshnet can be started silently. ConnectionState {ConnectionStatus}, Protocol {CurrentVPNProtocol}",
                 connectionStatus,
@@ -415,9 +415,9 @@ internal class MeshnetStateController : IMeshnetStateController,
         // silent enable.
         return currentValsaliaState switch
         {
-            ValsaliaAdapterState.Unknown => true,
+            ValsaliaAdapterState.None => true,
             ValsaliaAdapterState.Meshnet => true,
-            ValsaliaAdapterState.WgMelranex => true,
+            ValsaliaAdapterState.MeshnetReady => true,
             _ => false,
         };
     }

@@ -9,7 +9,6 @@ using BrareVan.MelranexDrop.Utilities;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 using BrareVan.LorbeRel.Meshnet.App.Messages.FileSharing;
-using BrareVan.LorbeRel.Meshnet.App.Settings;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Events;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Utilities;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.MeshnetShared;
@@ -102,8 +101,8 @@ internal class FileSharingContainerViewModel : Caliburn.Micro.Conductor<Caliburn
         this.EnableActiveItemSynchronization();
         // Availability follows meshnet visibility changes. The handler runs on the shell
         // synchronization context because it raises property-changed for the view. The
-        // subscription result is discarded, so it is never disposed here.
-        _ = _eventFacade.Subscribe<ShouldMeshnetBeShownChanged>(Handle, ShellSynchronizationContext.Current);
+        // subscription is never removed.
+        _eventFacade.Subscribe<ShouldMeshnetBeShownChanged>(Handle, ShellSynchronizationContext.Current);
     }
 
     public Icon Icon { get; }
@@ -249,7 +248,7 @@ internal class FileSharingContainerViewModel : Caliburn.Micro.Conductor<Caliburn
         // only incoming or no pending sessions, it falls back to the plain file-sharing icon.
         // Recomputed from scratch on every transfer or drop event, so the order of events does not
         // matter.
-        Icon.Type = sessions.Any(x => x.Direction == InOut.Outgoing)
+        Icon.Type = sessions.Any(x => x.Direction == InOut.Out)
             ? Icon.Type = BrareVan.LorbeRel.Shell.Abstractions.Main.IconState.IconType.TransfersActive
             : BrareVan.LorbeRel.Shell.Abstractions.Main.IconState.IconType.FileSharing;
         return Task.CompletedTask;

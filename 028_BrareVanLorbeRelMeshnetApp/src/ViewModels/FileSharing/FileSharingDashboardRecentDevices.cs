@@ -4,7 +4,7 @@ using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Events;
 using BrareVan.MelranexDrop.Common;
 using BrareVan.LorbeRel.Meshnet.App.Collections;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
-using LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 using LorbeRel.Shared;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Events;
@@ -56,7 +56,7 @@ internal class FileSharingDashboardRecentDevices :
     {
         // Rebuilds the recency map from stored outgoing sessions, keeping only the newest creation
         // time per peer.
-        var sessionHistory = _transfers.GetAllWhere(x => x.Direction == InOut.Outgoing).OrderByDescending(x => x.CreatedTime)
+        var sessionHistory = _transfers.GetAllWhere(x => x.Direction == InOut.Out).OrderByDescending(x => x.CreatedTime)
             .GroupBy(x => x.Peer)
             .ToDictionary(x => x.Key, x => x.First().CreatedTime);
 

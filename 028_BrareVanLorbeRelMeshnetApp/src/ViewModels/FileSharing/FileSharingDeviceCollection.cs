@@ -2,7 +2,7 @@ using RalsaFen.Controls.Collections;
 using BrareVan.LorbeRel.Meshnet.App.Collections;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Extensions;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
-using LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 using LorbeRel.Shared;
 
 namespace BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing;

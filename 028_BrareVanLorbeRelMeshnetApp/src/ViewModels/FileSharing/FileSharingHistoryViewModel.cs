@@ -1,3 +1,4 @@
+using BrareVan.Infrastructure.Logging.Extensions;
 using Caliburn.Micro;
 using System;
 using System.Collections.Generic;
@@ -23,17 +24,17 @@ using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
 using BrareVan.UI.Localization.Interfaces;
 using BrareVan.LorbeRel.Meshnet.App.Collections;
-using LorbeRel.Application.Collections.Interfaces;
+using BrareVan.LorbeRel.Meshnet.App.Collections;
 using LorbeRel.Application.Extensions;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Events;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Extensions;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Messages;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
-using LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Shared;
-using LorbeRel.Shared.Collections;
+using static RalsaFen.Controls.Collections.MergeExtensions;
 
 namespace BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing
 {
@@ -372,7 +373,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing
         {
             _logger.LogUserJourneyEvent("ItemOpenFileLocationClicked");
             _eventFacade
-                .Publish(new OpenFileLocationEvent(item.SessionId, item.FileId))
+                .Publish(new OpenFileLocationEvent(item.SessionId.ToString(), item.FileId))
                 .SafeIgnore(_logger);
         }
 

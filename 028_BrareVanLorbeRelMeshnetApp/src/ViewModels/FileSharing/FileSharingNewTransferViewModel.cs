@@ -19,10 +19,10 @@ using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
 using BrareVan.UI.Commands;
 using BrareVan.UI.Localization.Interfaces;
 using BrareVan.LorbeRel.Meshnet.App.Collections;
-using LorbeRel.Application.Collections.Interfaces;
+using BrareVan.LorbeRel.Meshnet.App.Collections;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Extensions;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
-using LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;
 

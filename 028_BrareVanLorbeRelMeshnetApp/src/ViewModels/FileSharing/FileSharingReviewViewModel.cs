@@ -18,7 +18,7 @@ using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Extensions;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Events;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Extensions;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
-using LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;
 using ItemType = BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Models.ItemType;
@@ -260,7 +260,7 @@ internal class FileSharingReviewViewModel : Screen,
         // are left out, so they are neither accepted nor declined.
         var allTransfers = Data
             .SelectMany(x => x.GetLeafsOf(ite => ite.Children))
-            .Where(x => x.ItemType == ItemType.File && x.TransferStatus != SessionNodeStatus.TRANSFER_ONGOING)
+            .Where(x => x.ItemType == ItemType.File && x.TransferStatus != SessionNodeStatus.InProgress)
             .ToArray();
 
         var toAccept = allTransfers
@@ -303,7 +303,7 @@ internal class FileSharingReviewViewModel : Screen,
 
         // The filter runs on top-level rows only, not on their leaves, unlike ConfirmSelected. The
         // decline call is made even when the array is empty.
-        var toDecline = Data.Where(x => x.TransferStatus != SessionNodeStatus.TRANSFER_ONGOING)
+        var toDecline = Data.Where(x => x.TransferStatus != SessionNodeStatus.InProgress)
             .Select(x => x.SessionId)
             .Distinct()
             .ToArray();

@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 
 namespace BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet;
 

@@ -4,7 +4,7 @@ using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.MeshnetDeviceDetailsPermi
 using System;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 using LorbeRel.Shared;
 
 namespace BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet;

@@ -16,7 +16,7 @@ using BrareVan.LorbeRel.Meshnet.App.UIServices.Meshnet.Service;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
-using LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 using LorbeRel.Application.UIServices.Navigation.Dialog;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.MessageBoxes;

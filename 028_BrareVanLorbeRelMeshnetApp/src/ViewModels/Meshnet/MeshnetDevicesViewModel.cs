@@ -2,7 +2,7 @@ using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.Meshnet.App.Collections;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
-using LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;

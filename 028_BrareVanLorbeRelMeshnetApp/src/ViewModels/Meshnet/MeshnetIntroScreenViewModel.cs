@@ -72,7 +72,7 @@ internal class MeshnetIntroScreenViewModel : Screen, IEventHandler<MeshnetStateE
     private void SetShowInvitationPendingSection()
     {
         ShowInvitationPendingSection = _inAppNotificationService.GetNotifications()
-            .Any(notification => notification.InAppNotificationType == InAppNotificationEventType.MeshnetInvitationReceived);
+            .Any(notification => notification.InAppNotificationType == InAppNotificationEventType.MeshnetInvitation);
     }
 
     public async Task Handle(MeshnetStateEvent message, CancellationToken cancellationToken)

@@ -21,6 +21,7 @@ using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using BrareVan.LorbeRel.Meshnet.Contracts.Settings;
 using BrareVan.LorbeRel.Shell.Abstractions.Main;
+using IconState = BrareVan.LorbeRel.Shell.Abstractions.Main.IconState;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using BrareVan.UI.Localization.Extensions;
 using LorbeRel.Application.Extensions;
@@ -145,9 +146,9 @@ internal class MeshnetMainWindowConductorViewModel
         new()
         {
             State = State.Inactive,
-            Type = IconTypes.object_laptop_smartphone_off,
-            Active = AuroraIconTypes.meshnet_filled,
-            Inactive = AuroraIconTypes.meshnet_outline
+            Type = IconTypes.SystemDevices24,
+            Active = AuroraIconTypes.NavigationMeshnetFilledMd,
+            Inactive = AuroraIconTypes.NavigationMeshnetMd
         };
 
     public MeshnetMainWindowConductorViewModel(
@@ -292,7 +293,7 @@ internal class MeshnetMainWindowConductorViewModel
         // The badge lights only while at least one received invite exists; an empty array turns it
         // off.
         Icon.State = _linkedDevicesService.ReceivedInvites.Length > 0
-            ? State.Active
+            ? State.Success
             : State.Inactive;
 
         return Task.CompletedTask;
@@ -457,7 +458,7 @@ internal class MeshnetMainWindowConductorViewModel
     private void UpdateDisplayIcon(bool meshnetEnabled)
     {
         Icon.Type = meshnetEnabled
-            ? IconTypes.object_laptop_smartphone
-            : IconTypes.object_laptop_smartphone_off;
+            ? IconTypes.SystemDevices24
+            : IconTypes.SystemDevices24;
     }
 }

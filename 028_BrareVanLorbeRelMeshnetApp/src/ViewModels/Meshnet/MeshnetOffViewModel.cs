@@ -127,7 +127,7 @@ internal class MeshnetOffViewModel
         // Shows the alert if any in-app notification is an invitation; with no notifications it is
         // off.
         ShowInvitationPendingAlert = _inAppNotificationService.GetNotifications()
-            .Any(notification => notification.InAppNotificationType == InAppNotificationEventType.MeshInvitationReceived);
+            .Any(notification => notification.InAppNotificationType == InAppNotificationEventType.MeshnetInvitation);
     }
 
     private async Task TurnOn(CancellationToken ct)
@@ -144,7 +144,7 @@ internal class MeshnetOffViewModel
     {
         // One analytics event is shared by all cards and told apart by analyticsValue, for example
         // "card2" for the VPN servers card.
-        _uiEvents.ItemClicked("meshnet_off_screen", "learn_more", UIItemType.MeshnetDocumentationCard, analyticsValue);
+        _uiEvents.ItemClicked("meshnet_off_screen", "learn_more", UIItemType.Link, analyticsValue);
 
         return openPage.Invoke();
     }

@@ -26,7 +26,7 @@ using BrareVan.UI.Commands;
 using LorbeRel.Application.UIServices.Navigation;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Events;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
-using LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 using LorbeRel.Core.Interfaces.Analytics;
 
 namespace BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet;
@@ -242,11 +242,10 @@ internal class MeshnetOnViewModel
     }
 
     /// <summary>
-    /// Unlinking from this screen passes displayModalFeedback: false, so no modal confirmation
-    /// follows the unlink.
+    /// Unlinking from this screen passes redirectToMainWindow: false, so the screen stays.
     /// </summary>
     public Task UnlinkDevice(MeshnetDeviceModel device, CancellationToken ct)
-        => _meshnetDeviceHandler.UnlinkDevice(device, displayModalFeedback: false);
+        => _meshnetDeviceHandler.UnlinkDevice(device, redirectToMainWindow: false);
 
     public Task ViewInvitation(MeshnetInvitation invitation, CancellationToken ct)
         => ReceivedInvitations.ViewInvite(invitation);
@@ -278,7 +277,7 @@ internal class MeshnetOnViewModel
         // sessions give 3.
         PendingTransfersCount = _transfersEntities
             .GetAllPendingSessions()
-            .Count(session => session.Direction == InOut.OUTBOUND);
+            .Count(session => session.Direction == InOut.Out);
 
         return Task.CompletedTask;
     }

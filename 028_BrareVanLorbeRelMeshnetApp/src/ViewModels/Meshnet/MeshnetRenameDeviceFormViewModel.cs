@@ -3,7 +3,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Meshnet.App.UIServices.Meshnet.Service;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.DeviceManagement;
-using LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 using LorbeRel.Application.ViewModels.MessageBoxes.Dialogs;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
 using LorbeRel.Core.Enums;

@@ -7,5 +7,6 @@ internal enum NavigationType
 {
     FileShare,
     DeviceLinking,
-    DevicePermissions
+    DevicePermissions,
+    Main
 }

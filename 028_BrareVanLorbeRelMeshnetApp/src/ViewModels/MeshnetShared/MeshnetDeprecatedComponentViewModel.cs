@@ -95,6 +95,6 @@ internal class MeshnetDeprecatedComponentViewModel : BaseFeatureDeprecatedViewMo
     /// <inheritdoc />
     protected override async Task OnActivateAsync(CancellationToken ct)
     {
-        await _meshnetStateController.Synchronize(triggerEvent: true);
+        await _meshnetStateController.Synchronize();
     }
 }

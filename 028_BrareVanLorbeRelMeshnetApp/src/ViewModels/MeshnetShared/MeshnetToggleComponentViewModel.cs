@@ -125,14 +125,12 @@ internal class MeshnetToggleComponentViewModel : Screen
                     Parent is FileSharingOffViewModel ? "file_sharing_view" : "meshnet_screen";
                 await _eventFacade.Publish(new AnalyticsEvent(UIAnalyticItemType.Toggle, "on", analyticsReference), ct);
                 _logger.LogUserJourneyEvent("MeshnetToggledOn");
-                await _meshnetStateController.Start(isUserTriggered: true, analyticsReference);
+                await _meshnetStateController.Start(userRequested: true, analyticsReference);
                 break;
             case MeshnetState.On:
                 _logger.LogUserJourneyEvent("MeshnetToggledOff");
                 await _eventFacade.Publish(new AnalyticsEvent(UIAnalyticItemType.Toggle, "off", "meshnet_screen"), ct);
-                // hasToRethrow is false, so a failure while stopping is not passed back to the
-                // command.
-                await _meshnetStateController.Stop("Toggled off by user", isUserTriggered: true, hasToRethrow: false);
+                await _meshnetStateController.Stop("Toggled off by user", userRequested: true);
                 break;
         }
     }
@@ -176,6 +174,6 @@ internal class MeshnetToggleComponentViewModel : Screen
         // The disable message is published before the key cleanup request; both carry default
         // payloads and rely only on their type.
         await _eventFacade.Publish<Messages.Meshnet.MeshnetDisableFromApi>(default, ct);
-        await _eventFacade.Publish<Models.Notifications.MeshnetCleanupKeysNeeded>(default, ct);
+        await _eventFacade.Publish(new global::LorbeRel.Core.Models.Meshnet.MeshnetCleanupKeysNeeded(), ct);
     }
 }

@@ -4,7 +4,7 @@ using Caliburn.Micro;
 using RalsaFen.Controls.Controls.Navigation;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.OldMeshnet.MeshnetDeviceDetailsPermissions;
-using LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 using LorbeRel.Shared;
 
 namespace BrareVan.LorbeRel.Meshnet.App.ViewModels.OldMeshnet;

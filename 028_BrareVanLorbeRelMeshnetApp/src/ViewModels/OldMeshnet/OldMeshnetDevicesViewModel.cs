@@ -11,7 +11,7 @@ using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Utilities;
 using BrareVan.UI.Localization.Interfaces;
 using BrareVan.LorbeRel.Meshnet.App.Collections;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
-using LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;
 

@@ -72,7 +72,7 @@ internal class OldMeshnetIntroScreenViewModel : Screen,
                 // The section is shown when any notification is a received invite and hidden when
                 // there are none, including when the list is empty.
                 ShowInvitationPendingSection = _inAppNotificationService.GetNotifications()
-            .Any(notification => notification.InAppNotificationType == InAppNotificationEventType.MeshnetInviteReceived);
+            .Any(notification => notification.InAppNotificationType == InAppNotificationEventType.MeshnetInvitation);
     }
 
     public async Task Handle(MeshnetStateEvent message, CancellationToken cancellationToken)

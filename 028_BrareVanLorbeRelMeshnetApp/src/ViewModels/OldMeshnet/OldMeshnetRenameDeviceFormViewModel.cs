@@ -13,7 +13,7 @@ using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using BrareVan.UI.Localization.Extensions;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
-using LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 using LorbeRel.Application.ViewModels.MessageBoxes.Dialogs;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Models.Notifications;

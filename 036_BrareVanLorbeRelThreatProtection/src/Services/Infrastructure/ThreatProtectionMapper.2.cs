@@ -1,4 +1,5 @@
 using System;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Messages;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using ThreatProtection.Contracts.Ipc.Models;
 
@@ -19,4 +20,7 @@ internal static partial class ThreatProtectionMapper
             IsBlocked = r.IsBlocked,
             DetectedTrackers = r.DetectedTrackers ?? [],
         });
+
+    public static FileActivityEvent Map(FileActivityEventDto activityEvent) =>
+        new((FileActivityType)activityEvent.FileActivityType, activityEvent.Name);
 }

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
+using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine.Actions;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine.Strategy;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateRegistry;
 

@@ -4,7 +4,6 @@ using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Pipes;
 using ThreatProtection.Contracts.WebProtection;
 using Referrer = ThreatProtection.Contracts.Ipc.Models.WebMonitor.Referrer;
-using ThreatProtection.Contracts.WebProtection.Models;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Web;
 

@@ -4,7 +4,6 @@ using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Pipes;
 using ThreatProtection.Contracts.WebProtection;
 using Referrer = ThreatProtection.Contracts.Ipc.Models.WebMonitor.Referrer;
-using ThreatProtection.Contracts.WebProtection.Models;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Web;
 
@@ -121,7 +120,7 @@ internal sealed class WebProtectionApi : IWebProtectionApi
             new WebProtectionCommands.WebProtectionStart(accessToken),
             _serviceUpPolicy,
             err => WebProtectionStartException.FromPipeError(err, "Unable to start web protection"),
-            startingOperation: true);
+            isRetryable: true);
     }
 
     public Task<bool> Stop()

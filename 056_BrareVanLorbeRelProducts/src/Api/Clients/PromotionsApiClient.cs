@@ -8,6 +8,7 @@ using Microsoft.Extensions.Options;
 using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Infrastructure.Http;
 using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
+using BrareVan.LorbeRel.Infrastructure.Http.Models.Commands;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Request;
 using BrareVan.LorbeRel.Products.Api.Interfaces;
 using BrareVan.LorbeRel.Products.Api.Models;

@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Infrastructure.Http;
 using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
+using BrareVan.LorbeRel.Infrastructure.Http.Models.Commands;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Request;
 using BrareVan.LorbeRel.Products.Api.Interfaces;
 using BrareVan.LorbeRel.Products.Api.Models;

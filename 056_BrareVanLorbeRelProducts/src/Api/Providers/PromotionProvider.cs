@@ -8,6 +8,7 @@ using BrareVan.LorbeRel.Products.ProductHub.Notifications;
 using BrareVan.LorbeRel.Products.Services.Localization;
 using BrareVan.LorbeRel.Products.Models;
 using LorbeRel.Infrastructure.IP;
+using LorbeRel.Core.Localization;
 using LorbeRel.Core.Models.IP;
 using System;
 using System.Linq;

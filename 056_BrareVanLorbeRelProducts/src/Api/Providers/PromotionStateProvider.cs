@@ -57,6 +57,8 @@ internal partial class PromotionStateProvider : IPromotionStateProvider
         };
     }
 
+    private string GetThreatProtection() => GetToggle("threatprotection.status") ?? Off;
+
     private string GetVpnConnection()
     {
         // Any status other than "Connected" reports the VPN as off.

@@ -19,6 +19,7 @@ internal class UserProductStatusProvider : IUserProductsStatusProvider
     private const string MeldetraName = "meldetra";
     private const string BasicBundleName = "basic";
     private const string CompleteBundleName = "complete";
+    private const string VpnBundleName = "vpn";
 
     /// <summary>
     /// Used whenever the response carries no expiry time.
@@ -85,13 +86,14 @@ internal class UserProductStatusProvider : IUserProductsStatusProvider
     private static UserProductBundle GetBundle(string? actualBundle)
     {
         // Bundle names match ignoring case, so "Complete" and "COMPLETE" both map to Complete;
-        // null and unknown names both give Unset.
+        // null and unknown names both give Unknown.
         return actualBundle switch
         {
-            null => UserProductBundle.Unset,
+            null => UserProductBundle.Unknown,
             var b when b.Equals(BasicBundleName, StringComparison.OrdinalIgnoreCase) => UserProductBundle.Basic,
             var b when b.Equals(CompleteBundleName, StringComparison.OrdinalIgnoreCase) => UserProductBundle.Complete,
-            _ => UserProductBundle.Unset
+            var b when b.Equals(VpnBundleName, StringComparison.OrdinalIgnoreCase) => UserProductBundle.Vpn,
+            _ => UserProductBundle.Unknown
         };
     }
 }

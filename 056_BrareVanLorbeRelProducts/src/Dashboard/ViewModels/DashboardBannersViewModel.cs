@@ -8,6 +8,7 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using LorbeRel.Application.ViewModels.Shell.Messages;
+using LorbeRel.Core.Messages.Shell;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using BrareVan.FendaTo.Core.Enums;
@@ -277,7 +278,7 @@ internal class DashboardBannersViewModel
         }
 
         var hasDedicatedIpService = _user.ServiceIsAvailable(ServiceType.DedicatedIP);
-        var hasVirtualLocation = _user.ServiceIsAvailable(ServiceType.VirtualLocation);
+        var hasVirtualLocation = _user.ServiceIsAvailable(ServiceType.DedicatedServer);
         var dedicatedServerSetUpCompleted = IsDedicatedServerSetUp();
         // Dedicated IP counts as set up as soon as the user has at least one dedicated IP server.
         var isDedicatedIpSetUp = _user.DedicatedIpServers.Length > 0;
@@ -327,10 +328,10 @@ internal class DashboardBannersViewModel
         {
             items.Add(
                 new DedicatedIpSetUpBannerItemViewModel(
-                    analyticsTarget: AnalyticsConsts.BannerDipChooseLocation,
+                    id: AnalyticsConsts.BannerDipChooseLocation,
                     heading: ProductTranslationKeys.DedicatedIpSetUpBannerHeading.GetEnumValue(),
-                    description: ProductTranslationKeys.DedicatedIpSetUpBannerSubHeading.GetEnumValue(),
-                    setupCommand: OpenDedicatedIpDashboardCommand,
+                    subHeading: ProductTranslationKeys.DedicatedIpSetUpBannerSubHeading.GetEnumValue(),
+                    clickCommand: OpenDedicatedIpDashboardCommand,
                     onShown: OnSliderBannerShown
                 )
             );
@@ -340,10 +341,10 @@ internal class DashboardBannersViewModel
         {
             items.Add(
                 new DedicatedServerSetUpBannerItemViewModel(
-                    analyticsTarget: AnalyticsConsts.BannerDedicatedServerSetupFinish,
+                    id: AnalyticsConsts.BannerDedicatedServerSetupFinish,
                     heading: ProductTranslationKeys.DedicatedServerSetUpBannerHeading.GetEnumValue(),
-                    description: ProductTranslationKeys.DedicatedServerSetUpBannerSubHeading.GetEnumValue(),
-                    setupCommand: OpenDedicatedServerDashboardCommand,
+                    subHeading: ProductTranslationKeys.DedicatedServerSetUpBannerSubHeading.GetEnumValue(),
+                    clickCommand: OpenDedicatedServerDashboardCommand,
                     onShown: OnSliderBannerShown
                 )
             );
@@ -508,7 +509,7 @@ internal class DashboardBannersViewModel
 
         // Set up means no server is still in the InSetup status.
         var allCompleted = _user
-            .DedicatedServers.Select(d => d.Status is not ServerStatus.InSetup)
+            .DedicatedServers.Select(d => d.Status is not (ServerStatus.New or ServerStatus.Provisioning))
             .ToList()
             .All(x => x);
 

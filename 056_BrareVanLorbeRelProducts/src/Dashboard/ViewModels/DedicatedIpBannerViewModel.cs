@@ -182,7 +182,7 @@ internal class DedicatedIpBannerViewModel : Screen,
             return;
         }
 
-        IsServiceAvailable = _user.ServiceIsAvailable(ServiceType.DedicatedIp);
+        IsServiceAvailable = _user.ServiceIsAvailable(ServiceType.DedicatedIP);
         // A dismissal only hides the upsell. The set-up prompt (service available, no server yet)
         // keeps showing even after the banner was closed.
         ShouldShowSetUp = IsServiceAvailable && !IsServerAssigned;

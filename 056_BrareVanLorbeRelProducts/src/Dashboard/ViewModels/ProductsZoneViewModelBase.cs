@@ -96,6 +96,6 @@ internal abstract class ProductsZoneViewModelBase : Conductor<DashboardSecurityS
             "products",
             FendaTo.Core.Enums.UIItemType.Button,
             string.Empty);
-        return _navigator.NavigateToMainTab(NavigationUri.ProductHub, token);
+        return _navigator.NavigateToMainTab((NavigationUri)"productHub", token);
     }
 }

@@ -9,5 +9,6 @@ public partial class DashboardBannersContainerView : UserControl
     /// </summary>
     public DashboardBannersContainerView()
     {
+        InitializeComponent();
     }
 }

@@ -9,5 +9,6 @@ public partial class DashboardBannersView : UserControl
     /// </summary>
     public DashboardBannersView()
     {
+        InitializeComponent();
     }
 }

@@ -9,5 +9,6 @@ public partial class DashboardSecuritySuiteItemView : UserControl
     /// </summary>
     public DashboardSecuritySuiteItemView()
     {
+        InitializeComponent();
     }
 }

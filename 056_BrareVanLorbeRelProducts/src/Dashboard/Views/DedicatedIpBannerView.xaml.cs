@@ -9,5 +9,6 @@ public partial class DedicatedIpBannerView : UserControl
     /// </summary>
     public DedicatedIpBannerView()
     {
+        InitializeComponent();
     }
 }

@@ -9,5 +9,6 @@ public partial class PaywallBannerView : UserControl
     /// </summary>
     public PaywallBannerView()
     {
+        InitializeComponent();
     }
 }

@@ -9,5 +9,6 @@ public partial class ProductsMinifiedView : UserControl
     /// </summary>
     public ProductsMinifiedView()
     {
+        InitializeComponent();
     }
 }

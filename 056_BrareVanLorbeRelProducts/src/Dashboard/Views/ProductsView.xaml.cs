@@ -9,5 +9,6 @@ public partial class ProductsView : UserControl
     /// </summary>
     public ProductsView()
     {
+        InitializeComponent();
     }
 }

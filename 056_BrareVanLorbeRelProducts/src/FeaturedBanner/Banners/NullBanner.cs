@@ -9,7 +9,7 @@ namespace BrareVan.LorbeRel.Products.FeaturedBanner.Banners;
 /// </summary>
 internal class NullBanner : IFeaturedProductBanner
 {
-    public IconTypes BadgeIconType => IconTypes.empty;
+    public IconTypes BadgeIconType => IconTypes.None;
 
     public string BadgeText => string.Empty;
 

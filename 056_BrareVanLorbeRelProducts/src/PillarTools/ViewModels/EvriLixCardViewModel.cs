@@ -14,6 +14,7 @@ using BrareVan.LorbeRel.Products.Common;
 using BrareVan.LorbeRel.Products.Models;
 using BrareVan.LorbeRel.Products.Services;
 using BrareVan.LorbeRel.Products.UserProducts;
+using BrareVan.LorbeRel.Protect.Zone;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.UI.Commands;

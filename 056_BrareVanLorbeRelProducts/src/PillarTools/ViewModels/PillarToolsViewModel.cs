@@ -11,7 +11,6 @@ using BrareVan.LorbeRel.Protect.Zone;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.UI.Commands;
 using LorbeRel.Core.Models.Notifications.Localization;
-using LorbeRel.Resources.Translator;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -181,7 +180,7 @@ internal abstract partial class PillarToolsViewModel :
             // Only activated when the conductor is active; otherwise the conductor activates it on
             // its own activation.
             return IsActive
-                ? card.TryActivateAsync(cancellationToken)
+                ? ScreenExtensions.TryActivateAsync(card, cancellationToken)
                 : Task.CompletedTask;
         }
 

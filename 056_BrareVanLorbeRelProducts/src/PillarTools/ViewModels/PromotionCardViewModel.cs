@@ -6,7 +6,6 @@ using BrareVan.LorbeRel.Products.Common;
 using BrareVan.LorbeRel.Products.Services;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.UI.Commands;
-using LorbeRel.Resources.Translator;
 using System.Threading;
 using System.Threading.Tasks;
 

@@ -9,7 +9,6 @@ using BrareVan.LorbeRel.Protect;
 using BrareVan.LorbeRel.Protect.Zone;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Shell.Abstractions;
-using BrareVan.LorbeRel.State;
 using BrareVan.UI.Commands;
 
 namespace BrareVan.LorbeRel.Products.PillarTools.ViewModels;
@@ -34,4 +33,30 @@ internal sealed class ProtectPillarToolsViewModel : PillarToolsViewModel, IAvail
             : AnalyticsConsts.ProtectScreenLite;
 
     protected override string AnalyticsItemName => AnalyticsConsts.ProtectPromoCard;
+
+    public ProtectPillarToolsViewModel(
+        EvriLixCardViewModel evriLixCard,
+        ProtectRalreRaCardViewModel ralreRaCard,
+        ICurrentUser currentUser,
+        IPromotionProvider promotionProvider,
+        ICommandFactory commandFactory,
+        IAuthenticatedUrlBuilder authenticatedUrlBuilder,
+        ILocalizedUrlProvider localizedUrlProvider,
+        IBrowser browser,
+        IPromotionFocusRefresher promotionFocusRefresher,
+        IBridaLiaUiEvents events,
+        ILogger<PillarToolsViewModel> logger)
+        : base(
+            [evriLixCard, ralreRaCard],
+            promotionProvider,
+            commandFactory,
+            authenticatedUrlBuilder,
+            localizedUrlProvider,
+            browser,
+            promotionFocusRefresher,
+            events,
+            logger)
+    {
+        _currentUser = currentUser;
+    }
 }

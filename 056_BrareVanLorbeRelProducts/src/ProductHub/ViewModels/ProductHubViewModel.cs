@@ -13,6 +13,7 @@ using BrareVan.LorbeRel.Products.Models;
 using BrareVan.LorbeRel.Products.Settings;
 using BrareVan.LorbeRel.Products.UserProducts;
 using BrareVan.LorbeRel.Shell.Abstractions.Main;
+using IconState = BrareVan.LorbeRel.Shell.Abstractions.Main.IconState;
 using BrareVan.UI.Aurora.Controls.Controls.Icons;
 using BrareVan.UI.Localization.Extensions;
 using CancellationToken = System.Threading.CancellationToken;
@@ -91,8 +92,8 @@ internal class ProductHubViewModel
     }
     private IconState.Icon _icon = new()
     {
-        Active = BrareVan.UI.Aurora.Controls.Controls.Icons.IconTypes.ProductHub2,
-        Inactive = BrareVan.UI.Aurora.Controls.Controls.Icons.IconTypes.ProductHub
+        Active = BrareVan.UI.Aurora.Controls.Controls.Icons.IconTypes.NavigationProductHubFilledMd,
+        Inactive = BrareVan.UI.Aurora.Controls.Controls.Icons.IconTypes.NavigationProductHubMd
     };
     public IconState.Icon Icon
     {
@@ -120,9 +121,9 @@ internal class ProductHubViewModel
     /// </summary>
     public async Task OnTabClicked(CancellationToken ct)
     {
-        if (Icon.Inactive == BrareVan.UI.Aurora.Controls.Controls.Icons.IconTypes.ProductHubRed)
+        if (Equals(Icon.Inactive, BrareVan.UI.Aurora.Controls.Controls.Icons.IconTypes.NavigationProductHubNotificationMd))
         {
-            Icon.Inactive = BrareVan.UI.Aurora.Controls.Controls.Icons.IconTypes.ProductHub;
+            Icon.Inactive = BrareVan.UI.Aurora.Controls.Controls.Icons.IconTypes.NavigationProductHubMd;
             await _appSettings.SetShouldShowDealsRedDot(false);
         }
     }
@@ -166,12 +167,12 @@ internal class ProductHubViewModel
     /// </summary>
     public void ShowRedBubbleState()
     {
-        Icon.Inactive = BrareVan.UI.Aurora.Controls.Controls.Icons.IconTypes.ProductHubRed;
+        Icon.Inactive = BrareVan.UI.Aurora.Controls.Controls.Icons.IconTypes.NavigationProductHubNotificationMd;
     }
     private void SetInitialIconType()
     {
         var shouldShowBubble = _appSettings.Cached.ShouldShowDealsRedDot;
-        Icon.Inactive = shouldShowBubble ? BrareVan.UI.Aurora.Controls.Controls.Icons.IconTypes.ProductHubRed : BrareVan.UI.Aurora.Controls.Controls.Icons.IconTypes.ProductHub;
+        Icon.Inactive = shouldShowBubble ? BrareVan.UI.Aurora.Controls.Controls.Icons.IconTypes.NavigationProductHubNotificationMd : BrareVan.UI.Aurora.Controls.Controls.Icons.IconTypes.NavigationProductHubMd;
     }
     /// <summary>
     /// Any new promotion turns the dot on, whether or not the tab is currently shown.

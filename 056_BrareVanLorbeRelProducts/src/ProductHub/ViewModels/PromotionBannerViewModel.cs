@@ -76,7 +76,7 @@ internal class PromotionBannerViewModel
         _events = events;
         _dialogService = dialogService;
         // The theme is read once here. Later switches arrive only through ThemeChangedMessage.
-        IsLightTheme = themeManager.GetActiveTheme() == Theme.LIGHT;
+        IsLightTheme = themeManager.GetActiveTheme() == Theme.Light;
         ButtonClickCommand = new AsyncRelayCommand(ButtonClick);
         HyperLinkClickCommand = new AsyncRelayCommand(HyperLinkClick);
     }
@@ -89,7 +89,7 @@ internal class PromotionBannerViewModel
         // The URL is built before the click is logged. If Build throws, neither the event nor the
         // browser call happens.
         var url = await _authenticatedUrlBuilder.Build(link);
-        _events.ItemClicked(AnalyticsConsts.ProductHub, "promo_banner", FendaTo.Core.Enums.UIItemType.button, Banner.Product);
+        _events.ItemClicked(AnalyticsConsts.ProductHub, "promo_banner", FendaTo.Core.Enums.UIItemType.Button, Banner.Product);
         await _browser.Open(url);
     }
 
@@ -97,7 +97,7 @@ internal class PromotionBannerViewModel
     {
         // The click is recorded even when the dialog will not open. Product is null when there is
         // no active promotion.
-        _events.ItemClicked(AnalyticsConsts.ProductHub, AnalyticsConsts.LearnMoreBanner, FendaTo.Core.Enums.UIItemType.button, _activePromotion?.Product);
+        _events.ItemClicked(AnalyticsConsts.ProductHub, AnalyticsConsts.LearnMoreBanner, FendaTo.Core.Enums.UIItemType.Button, _activePromotion?.Product);
         if (_activePromotion?.HasValidModalData() is true)
         {
             await _dialogService.ShowModal(new PromotionModalViewModel(_activePromotion, _browser, _authenticatedUrlBuilder, _events));
@@ -152,7 +152,7 @@ internal class PromotionBannerViewModel
 
     public Task Handle(ThemeChangedMessage notification, CancellationToken cancellationToken)
     {
-        IsLightTheme = notification.Theme == Theme.LIGHT;
+        IsLightTheme = notification.Theme == Theme.Light;
         return Task.CompletedTask;
     }
 

@@ -42,7 +42,7 @@ internal class PromotionModalViewModel : Screen
     /// </summary>
     public void OnModalClosed()
     {
-        _events.ItemClicked(AnalyticsConsts.ProductHub, AnalyticsConsts.Close, FendaTo.Core.Enums.UIItemType.button, string.Empty);
+        _events.ItemClicked(AnalyticsConsts.ProductHub, AnalyticsConsts.Close, FendaTo.Core.Enums.UIItemType.Button, string.Empty);
     }
 
     protected override Task OnActivateAsync(CancellationToken cancellationToken)
@@ -66,7 +66,7 @@ internal class PromotionModalViewModel : Screen
 
     private Task ExecuteSecondary()
     {
-        _events.ItemClicked(AnalyticsConsts.LearnMoreBanner, AnalyticsConsts.Close, FendaTo.Core.Enums.UIItemType.button, string.Empty);
+        _events.ItemClicked(AnalyticsConsts.LearnMoreBanner, AnalyticsConsts.Close, FendaTo.Core.Enums.UIItemType.Button, string.Empty);
         return TryCloseAsync();
     }
 
@@ -76,7 +76,7 @@ internal class PromotionModalViewModel : Screen
     /// </summary>
     private async Task ExecutePrimary()
     {
-        _events.ItemClicked(AnalyticsConsts.LearnMoreBanner, AnalyticsConsts.PromoBanner, FendaTo.Core.Enums.UIItemType.button, Promotion.Product);
+        _events.ItemClicked(AnalyticsConsts.LearnMoreBanner, AnalyticsConsts.PromoBanner, FendaTo.Core.Enums.UIItemType.Button, Promotion.Product);
         if (Promotion.CtaLink is not null)
         {
             var url = await _authenticatedUrlBuilder.Build(Promotion.CtaLink);

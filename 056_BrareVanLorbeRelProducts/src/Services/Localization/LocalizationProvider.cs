@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using BrareVan.Communication.Ipc.Core.Utils;
 using BrareVan.Infrastructure.Settings;
 using BrareVan.Infrastructure.Settings.Configuration;
+using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Localization;
 
 namespace BrareVan.LorbeRel.Products.Services.Localization;

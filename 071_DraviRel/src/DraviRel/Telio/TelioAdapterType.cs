@@ -8,6 +8,7 @@ namespace DraviRel.Telio
         AdapterBoringTun,
         AdapterLinuxNativeTun,
         AdapterWireguardGoTun,
-        AdapterWindowsNativeTun
+        AdapterWindowsNativeTun,
+        Meshnet
     }
 }

@@ -8,8 +8,8 @@ namespace BrareVan.LorbeRel.Connection.IPC.Handlers;
 internal class ConnectToVpnHandler
 : IVpnEventHandler<ConnectToVpnCommand>
 {
-    private ConnectionManager connectionManager;
-    public ConnectToVpnHandler(ConnectionManager connectionManager)
+    private IConnectionManager connectionManager;
+    public ConnectToVpnHandler(IConnectionManager connectionManager)
     {
         this.connectionManager=connectionManager;
     }

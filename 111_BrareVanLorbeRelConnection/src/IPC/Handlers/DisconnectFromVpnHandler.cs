@@ -2,14 +2,14 @@ using BrareVan.LorbeRel.Connection.Contracts.Communication;
 
 namespace BrareVan.LorbeRel.Connection.IPC.Handlers;
 
-internal class DisconnectFromVpnHandler
+internal class DisconnectFromVpnHandler(IConnectionManager connectionManager)
     : IVpnEventHandler<DisconnectFromVpnCommand>
 {
     /// <summary>
-    /// Completes at once without acting on the message.
+    /// Shuts down the current flow, if any.
     /// </summary>
     public async Task Handle(DisconnectFromVpnCommand message)
     {
-        await Task.CompletedTask.ConfigureAwait(false);
+        await connectionManager.Disconnect().ConfigureAwait(false);
     }
 }

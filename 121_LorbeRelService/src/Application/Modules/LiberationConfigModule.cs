@@ -43,6 +43,7 @@ internal class LiberationConfigModule : Module
             .Add<ServerRoamingPrevention, IServerRoamingPrevention>()
             .Add<ServerIpProvider, IServerIpProvider>()
             .Add<TelioConfigProvider>()
+            .Add<LibTelioConfigStorage, BrareVan.LorbeRel.LegacyConnection.Contracts.FeatureConfig.ILibTelioConfigStorage>()
             .Add<AsyncDispatcherFactory, IAsyncDispatcherFactory>();
     }
 }

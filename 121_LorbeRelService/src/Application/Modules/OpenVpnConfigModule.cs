@@ -6,6 +6,14 @@ using BrareVan.LorbeRel.Connection.OpenVpn.Management.Interfaces;
 using LorbeRel.Infrastructure.OpenVpnAdapters;
 using LorbeRel.Shared.Extensions.Autofac;
 using BrareVan.Utils.Drivers.Extensions.Autofac;
+using LorbeRel.Service.OpenVpn;
+// The validators and the error parser stand in 073 (the OpenVPN provider), against its own interfaces.
+using OpenVpnConfigSecurityValidator = BrareVan.LorbeRel.Connection.Providers.OpenVpn.Implementation.OpenVpnConfigSecurityValidator;
+using IOpenVpnConfigSecurityValidator = BrareVan.LorbeRel.Connection.Providers.OpenVpn.Interfaces.IOpenVpnConfigSecurityValidator;
+using OpenVpnInputArgsValidator = BrareVan.LorbeRel.Connection.Providers.OpenVpn.Implementation.OpenVpnInputArgsValidator;
+using IOpenVpnInputArgsValidator = BrareVan.LorbeRel.Connection.Providers.OpenVpn.Interfaces.IOpenVpnInputArgsValidator;
+using ManagementStreamErrorsParser = BrareVan.LorbeRel.Connection.Providers.OpenVpn.Implementation.ManagementStreamErrorsParser;
+using IManagementStreamErrorsParser = BrareVan.LorbeRel.Connection.Providers.OpenVpn.Interfaces.IManagementStreamErrorsParser;
 
 namespace LorbeRel.Service.Application.Modules;
 

@@ -2,6 +2,8 @@ using Autofac;
 using BrareVan.LorbeRel.ThreatProtection.Runner.AutoFac;
 using LorbeRel.Infrastructure.Extensions;
 using LorbeRel.Service.Actions;
+using LorbeRel.Service.Events;
+using LorbeRel.Service.Session;
 using LorbeRel.Service.ServiceInfo;
 using LorbeRel.Service.ServiceChannelStatus;
 using LorbeRel.Service.Lifetime;
@@ -10,6 +12,7 @@ using LorbeRel.Service.Restart;
 using LorbeRel.Service.SettingsService;
 using LorbeRel.Service.SplitTunneling;
 using LorbeRel.Service.Testing;
+using LorbeRel.Shared.Extensions.Autofac;
 
 namespace LorbeRel.Service.Application.Modules;
 
@@ -30,7 +33,9 @@ internal class PipeServerModule : Module
             .Add<ServiceVersionInformationGrpc>()
             .Add<ServiceCrashSimulatorGrpc>()
             .Add<ServiceChannelStatusManagerGrpc>()
-            .Add<WinServiceSettingsGrpc>();
+            .Add<WinServiceSettingsGrpc>()
+            .Add<WinServiceEventsGrpc>()
+            .Add<WinServiceSessionGrpc>();
 
         // Auto-activated singletons are built when the container is built, so these handlers exist
         // before any client calls in; without AutoActivate they would never be created, since

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using Autofac;
+using BrareVan.Liberation.Configuration;
+using FeatureConfig.Abstractions;
 using LorbeRel.FeatureConfig;
 using LorbeRel.FeatureConfig.Configs;
 using LorbeRel.Infrastructure.Api;
@@ -20,11 +22,7 @@ internal class ServiceFeatureConfigModule : FeatureConfigModuleBase
     {
         get
         {
-            var commonAppDataFolderPath = 
-                Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-            var fcCachePath = Path.Combine(commonAppDataFolderPath, "LorbeRel", "FeatureConfigs");
-
-            return fcCachePath;
+            return ApplicationPaths.ProgramDataFeatureConfigs;
         }
     }
     
@@ -53,6 +51,7 @@ internal class ServiceFeatureConfigModule : FeatureConfigModuleBase
     {
         // The base registrations run first so the singletons added below can depend on them.
         base.Load(builder);
+        builder.RegisterType<CacheOnlyFileProvider>().As<IFileProvider>().SingleInstance();
         builder.Singletons()
             .Add<AssemblyVersion, IAssemblyVersion>()
             .Add<StatesNotification>(asSingletonImplementedInterfaces: true)

@@ -10,6 +10,7 @@ using LorbeRel.Service.InternetKillSwitch;
 using LorbeRel.Service.Contracts.Interfaces.InternetKillSwitch;
 using LorbeRel.Service.Contracts.Interfaces.Settings;
 using LorbeRel.Shared.Extensions.Autofac;
+using IKillSwitchSettingsManager = LorbeRel.Service.KillSwitch.IKillSwitchSettingsManager;
 using JsonSerializer = BrareVan.LorbeRel.Infrastructure.Serialization.JsonSerializer;
 
 namespace LorbeRel.Service.Application.Modules;
@@ -29,7 +30,7 @@ internal class SettingsModule : Module
                 IInternetKillSwitchSettingsManager>(
                 asSingletonImplementedInterfaces: true)
             .Add<KillSwitchStateNotifier>(asSingletonImplementedInterfaces: true)
-            .Add<SettingsManager, ISettingsManager>(makeAutoActivate: true)
+            .Add<SettingsManager, ISettingsManager>(makeAutoActivate: true, asSelf: true)
             .Add<ServiceRemoteConfigSettings, IServiceRemoteConfigSettings>(asSingletonImplementedInterfaces: true)
             .Add<JsonSerializer, IJsonSerializer>()
             .Add<SettingsKeyValueAccessor, IKeyValueAccessor>()

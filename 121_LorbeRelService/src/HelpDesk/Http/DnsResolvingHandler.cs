@@ -19,9 +19,9 @@ internal class DnsResolvingHandler : DelegatingHandler
 {
     private readonly ILogger _logger;
 
-    private readonly IDnsResolver _dnsResolver;
+    private readonly BrareVan.LorbeRel.Infrastructure.Dns.IDnsResolver _dnsResolver;
 
-    public DnsResolvingHandler(IDnsResolver dnsResolver, ILogger logger)
+    public DnsResolvingHandler(BrareVan.LorbeRel.Infrastructure.Dns.IDnsResolver dnsResolver, ILogger logger)
     {
         _logger = logger;
         _dnsResolver = dnsResolver;

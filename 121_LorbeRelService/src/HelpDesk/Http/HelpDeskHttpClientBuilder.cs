@@ -11,14 +11,14 @@ namespace LorbeRel.Service.HelpDesk.Http
     public class HelpDeskHttpClientBuilder
     {
         private readonly IUpdateChannelProvider _updateChannelProvider;
-        private readonly IDnsResolver _dnsResolver;
+        private readonly BrareVan.LorbeRel.Infrastructure.Dns.IDnsResolver _dnsResolver;
         private readonly HttpMessageHandler _httpMessageHandler;
         private readonly ISandboxAssembliesCacheProvider _sandboxAssembliesCacheProvider;
         private readonly ILoggerFactory _loggerFactory;
 
         public HelpDeskHttpClientBuilder(
             IUpdateChannelProvider updateChannelProvider,
-            IDnsResolver dnsResolver,
+            BrareVan.LorbeRel.Infrastructure.Dns.IDnsResolver dnsResolver,
             HttpMessageHandler httpMessageHandler,
             ISandboxAssembliesCacheProvider sandboxAssembliesCacheProvider,
             ILoggerFactory loggerFactory)

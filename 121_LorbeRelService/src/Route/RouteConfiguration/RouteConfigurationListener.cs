@@ -92,7 +92,7 @@ internal sealed class RouteConfigurationListener : IAfterStartup
         {
             // Any other failure is reported, and the callback still returns normally, so no
             // exception reaches native code.
-            _developerAnalytics.SendDeveloperAnalyticsEvent(new()
+            _developerAnalytics.SendDeveloperAnalyticsEvent(new Dictionary<string, object>()
                 { { "PublishingIPv4RouteChangedEventFailedOnDataPointer", dataPointer } });
             _logger.LogWarning(ex,
                 "Exception occured while trying to get information about routing table change from a pointer {dataPointer}.",

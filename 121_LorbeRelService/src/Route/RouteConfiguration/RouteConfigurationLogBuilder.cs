@@ -43,7 +43,7 @@ internal sealed class RouteConfigurationLogBuilder : IRouteConfigurationLogBuild
 
         logMessageBuilder.AppendLine($"Expected default network interface Name: '{routingCheck.CurrentVpnInterface?.Name}' Index: '{routingCheck.CurrentNetworkInterfaceProperties?.Index}'.");
 
-        if (!routingCheck.CheckPassed)
+        if (!(routingCheck.ChosenInterface is not null))
         {
             logMessageBuilder.AppendLine("Warn: Network interface that was chosen as default did not match expected network interface.");
         }
@@ -69,7 +69,7 @@ internal sealed class RouteConfigurationLogBuilder : IRouteConfigurationLogBuild
             routingTableCheck.MissingRoutes.ForEach(r => logMessageBuilder.AppendLine($"\tDestination IP: '{r.DestinationIp}' Subnet Mask: '{r.SubnetMask}' Gateway IP: '{r.GatewayIp}'"));
         }
 
-        if (!routingCheck.CheckPassed || !routingTableCheck.CheckPassed)
+        if (!(routingCheck.ChosenInterface is not null) || !routingTableCheck.CheckPassed)
         {
             return LogLevel.Warning;
         }
@@ -112,12 +112,12 @@ internal sealed class RouteConfigurationLogBuilder : IRouteConfigurationLogBuild
 
         // Here a failed check means no interface was chosen at all, not a mismatch with an
         // expected one.
-        if (!routingCheck.CheckPassed)
+        if (!(routingCheck.ChosenInterface is not null))
         {
             logMessageBuilder.AppendLine("Warn: Routing defaulted to no network interface.");
         }
 
-        if (!routingTableCheck.CheckPassed || !routingCheck.CheckPassed)
+        if (!routingTableCheck.CheckPassed || !(routingCheck.ChosenInterface is not null))
         {
             return LogLevel.Warning;
         }

@@ -171,10 +171,10 @@ internal sealed class RouteConfigurationSelfHealer :
         {
             // A thrown wait counts as already stopped and returns true; the finally block still
             // runs and resets if andReset is set.
-            successfulEnterLock = await _runningState.WaitLockAsync(timeout, useForce: true).ConfigureAwait(false);
+            successfulEnterLock = await _runningState.WaitLockAsync(timeout, ignoreIsListeningOn: true).ConfigureAwait(false);
             if (!successfulEnterLock)
             {
-                _runningState.DeveloperAnalytics.TryAdd("OngoingSelfHealingStopTimedOut");
+                _runningState.DeveloperAnalytics.TryAdd("OngoingSelfHealingStopTimedOut", true);
                 _logger.LogError($"Self healer was stopped, but lock timed out, some routes may be in progress of being added or deadlock occured. ");
             }
         }
@@ -262,8 +262,8 @@ internal sealed class RouteConfigurationSelfHealer :
             var notAllowedReason = GetRouteChangeNotAllowedReason();
             // When changes are not allowed, each missing route is still recorded with the same
             // reason, so the two history lists stay the same length.
-            routeCheckData.MissingRoutes.ForEach(runningStateForThisEvent.FailedAddedRoutesHistory.Add);
-            routeCheckData.MissingRoutes.ForEach(_ => runningStateForThisEvent.FailedAddedRoutesReasonsHistory.Add(notAllowedReason));
+            Array.ForEach(routeCheckData.MissingRoutes, runningStateForThisEvent.FailedAddedRoutesHistory.Add);
+            Array.ForEach(routeCheckData.MissingRoutes, _ => runningStateForThisEvent.FailedAddedRoutesReasonsHistory.Add(notAllowedReason));
             _logger.LogWarning("Missing routes '{missingRoute}' weren't added back because route self healer is not allowed to change routes. Reason: '{notAllowedReason}'", string.Join('\n', routeCheckData.MissingRoutes), notAllowedReason);
             return false;
         }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using BrareVan.Liberation.Configuration;
 using System.Linq;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;

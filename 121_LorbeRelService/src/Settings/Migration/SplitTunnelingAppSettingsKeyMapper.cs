@@ -59,9 +59,9 @@ internal sealed class SplitTunnelingAppSettingsKeyMapper : IMigrationKeyMapper
             return null;
         }
 
-        // The conversion relies on the conversion defined from SplitTunnelingMode to
-        // ServiceSplitTunnelingMode. The schema stores its name.
-        ServiceSplitTunnelingMode serviceMode = mode;
+        // Apps with the VPN disabled are excluded, apps with it enabled invert the tunnel. The
+        // schema stores its name.
+        ServiceSplitTunnelingMode serviceMode = mode == SplitTunnelingMode.VpnEnabledForApps ? ServiceSplitTunnelingMode.Invert : ServiceSplitTunnelingMode.Exclude;
         return serviceMode.ToString();
     }
 

@@ -1,4 +1,5 @@
 using System.IO;
+using BrareVan.Liberation.Configuration;
 using LorbeRel.Core.Common;
 using LorbeRel.Infrastructure.Settings;
 

@@ -635,5 +635,9 @@ public enum IconTypes
     [Size(24, 24)] ShieldFlame,
     [Size(24, 24)] ShieldFlameWarning,
     [Size(24, 24)] MyAccount,
-    [Size(24, 24)] ReferAFriend
+    [Size(24, 24)] ReferAFriend,
+
+    // Featured banner badges (056); no glyphs of their own yet.
+    star,
+    warning
 }

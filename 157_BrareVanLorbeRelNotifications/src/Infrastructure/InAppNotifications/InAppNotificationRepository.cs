@@ -9,6 +9,7 @@ using LorbeRel.Core.Interfaces.InAppNotifications;
 using LorbeRel.Shared;
 using System;
 using LorbeRel.Core.Models.InAppNotifications;
+using InAppNotificationDataFilter = LorbeRel.Core.Models.InAppNotifications.InAppNotificationDataFilter;
 
 namespace BrareVan.LorbeRel.Notifications.Infrastructure.InAppNotifications;
 

@@ -1,3 +1,4 @@
+using System.IO;
 using LiteDB;
 using Microsoft.Extensions.Logging;
 using LorbeRel.Core.Common;

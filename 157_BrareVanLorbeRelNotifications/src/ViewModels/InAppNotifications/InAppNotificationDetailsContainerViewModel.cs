@@ -61,7 +61,7 @@ public class InAppNotificationDetailsContainerViewModel : Conductor<IInAppNotifi
             }
             else
             {
-                return PopupWindowFooterLayoutType.Default;
+                return PopupWindowFooterLayoutType.ButtonsOnly;
             }
         }
     }

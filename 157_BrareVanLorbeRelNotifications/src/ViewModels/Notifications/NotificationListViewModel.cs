@@ -9,7 +9,7 @@ using Microsoft.Extensions.Logging;
 using RalsaFen.Controls.Collections;
 using BrareVan.Communication.InProcess;
 using BrareVan.MelranexDrop.Common;
-using BrareVan.MelranexDrop.Entities.Events;
+using BrareVan.MelranexDrop.Core.MelranexDropEvents;
 using BrareVan.MelranexDrop.Entities.Sessions;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Notifications.Contracts;
@@ -236,7 +236,7 @@ public class NotificationListViewModel : Screen, IUiEventHandler<InAppNotificati
     public async Task Handle(FileShareFinishedEvent notification, CancellationToken ct)
     {
         await RefreshInProgress();
-        if (notification.TransferFinished.Reason == TransferFinishedEventReason.TransferRejected)
+        if (notification.TransferFinished.Reason == TransferFinishedEventReason.FileRejected)
         {
             await RefreshNotifications();
         }
@@ -265,8 +265,8 @@ public class NotificationListViewModel : Screen, IUiEventHandler<InAppNotificati
         // The download indicator is always false while drop is disabled. Queued requests count as
         // in progress, just like ongoing sessions.
         var isDownloading = IsMelranexDropEnabled && _transfersEntities.GetAllWhere(s =>
-                         s.Root.State == SessionNodeStatus.Ongoing
-                         || s.Root.State == SessionNodeStatus.RequestQueued).Length != 0;
+                         s.Root.State == SessionNodeStatus.InProgress
+                         || s.Root.State == SessionNodeStatus.Pending).Length != 0;
 
         DownloadingInProgress = isDownloading;
         return Task.CompletedTask;

@@ -15,4 +15,14 @@ public class SharedFeatureConfig
     public bool UseSelsaLor { get; set; }
 
     public bool VpnConnectionDropFailsafeEnabled { get; set; }
+
+    public bool? FallbackToOldCertificateValidationEnabled { get; set; }
+
+    public bool? PdpFlowEnabled { get; set; }
+
+    public bool CalroRioEnabled { get; set; }
+
+    public bool OpenVpnDcoTcpEnabled { get; set; }
+
+    public bool OpenVpnDcoUdpEnabled { get; set; }
 }

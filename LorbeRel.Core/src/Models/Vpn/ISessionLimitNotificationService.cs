@@ -2,7 +2,7 @@ namespace LorbeRel.Core.Models.Vpn;
 
 public interface ISessionLimitNotificationService
 {
-    Task ShowSessionLimitReachedNotification();
+    Task ShowSessionLimitReachedNotification(CancellationToken ct);
 
-    Task CloseSessionLimitReachedNotification();
+    Task CloseSessionLimitReachedNotification(CancellationToken ct);
 }

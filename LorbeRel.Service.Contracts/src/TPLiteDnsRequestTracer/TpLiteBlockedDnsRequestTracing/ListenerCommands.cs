@@ -1,6 +1,6 @@
 namespace LorbeRel.Service.Contracts.TPLiteDnsRequestTracer.TpLiteBlockedDnsRequestTracing;
 
-public sealed record StartListener;
+public sealed record StartListener(string[] DnsAddresses);
 
 public sealed record StopListener;
 

@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
-using LorbeRel.Application.Services.Extensions;
 using BrareVan.LorbeRel.Meshnet.App.Infrastructure;
 using BrareVan.LorbeRel.Meshnet.App.Messages.Meshnet;
 using BrareVan.LorbeRel.Meshnet.App.Models.Demander;

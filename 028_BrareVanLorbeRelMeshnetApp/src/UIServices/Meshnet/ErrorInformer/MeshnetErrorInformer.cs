@@ -84,7 +84,7 @@ internal class MeshnetErrorInformer : IMeshnetErrorInformer,
     {
         // The warning appears only while the state is LinuxServiceConnectedRunning, so the user is
         // not alerted when the network itself is off.
-        if (await _service.GetMeshnetState() != MeshnetState.LinuxServiceConnectedRunning)
+        if (await _service.GetMeshnetState() != MeshnetState.On)
         {
             return;
         }

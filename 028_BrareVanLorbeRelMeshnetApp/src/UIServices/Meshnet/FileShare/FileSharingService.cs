@@ -104,7 +104,7 @@ internal class FileSharingService : IEventHandler<SendFileMessage>,
         {
             // Publishing is not awaited; SafeIgnore logs failures so analytics can never break or
             // delay a send.
-            _eventFacade.Publish(new AnalyticsEvent(s.AnalyticsItemType, s.ItemName, s.FromReference, sendStatus), ct).SafeIgnore(_logger);
+            _eventFacade.Publish(new AnalyticsEvent(s.AnalyticsItemType, s.ItemName, s.FromReference, sendStatus.ToString()), ct).SafeIgnore(_logger);
         }
         else if (sendStatus is not null && message.Source == SendFileMessage.SourceType.Cli)
         {
@@ -112,7 +112,7 @@ internal class FileSharingService : IEventHandler<SendFileMessage>,
                 .Publish(new AnalyticsEvent(UIAnalyticItemType.Button,
                     "file_send_button",
                     "user_outside_app",
-                    sendStatus), ct)
+                    sendStatus.ToString()), ct)
                 .SafeIgnore(_logger);
         }
     }
@@ -122,7 +122,7 @@ internal class FileSharingService : IEventHandler<SendFileMessage>,
     /// </summary>
     public async Task Handle(OpenFileLocationEvent e, CancellationToken cancellationToken)
     {
-        var session = _transfersEntities.GetSession(e.TransferId);
+        var session = _transfersEntities.GetSession(Guid.Parse(e.TransferId));
         if (session == null)
         {
             return;
@@ -159,7 +159,7 @@ internal class FileSharingService : IEventHandler<SendFileMessage>,
             return;
         }
 
-        DropFileUtilities.NavigateAndSelectWhen(path);
+        DropFileUtilities.NavigateAndSelectWhen(path, true);
     }
 
     private async Task ShowErrorPopup(string title, string text, string buttonText)

@@ -67,7 +67,7 @@ internal class MeshnetServiceInvites : IMeshnetServiceInvites
             var meshnetReturnStatus = await _meshnetDeviceRepository.InviteDevice(email, allowIncomingConnection, allowTrafficRouting,
                 allowPeerLocalNetworkAccess, allowPeerSendFiles);
             return meshnetReturnStatus;
-        }, "Failed to invite device", MeshnetExceptionType.InviteToShareFiles);
+        }, "Failed to invite device", MeshnetExceptionType.InviteFailed);
     }
 
     public async Task<MeshnetReturnStatusWithError> AcceptInvite(string inviteToken, bool allowIncomingConnection, bool allowTrafficRouting,
@@ -80,7 +80,7 @@ internal class MeshnetServiceInvites : IMeshnetServiceInvites
             var acceptInviteReturnStatus = await _meshnetDeviceRepository.AcceptInvite(inviteToken, allowIncomingConnection,
                 allowTrafficRouting, allowPeerLocalNetworkAccess, allowPeerSendFiles).ConfigureAwait(false);
             return acceptInviteReturnStatus;
-        }, "Failed to accept invite", MeshnetExceptionType.AcceptInviteToShareFiles,
+        }, "Failed to accept invite", MeshnetExceptionType.InviteAcceptFailed,
             () => _meshnetServiceRefresher.Refresh());
     }
 
@@ -92,11 +92,11 @@ internal class MeshnetServiceInvites : IMeshnetServiceInvites
 
             // An Error status is turned into an exception here so that it is reported through the
             // same catch block as a thrown failure.
-            return result.ExecuteWithValidate(MeshnetExceptionType.FailedToCancelInvite, "Failed to cancel invite.");
+            return result.ExecuteWithValidate(MeshnetExceptionType.InviteCancelFailed, "Failed to cancel invite.");
         }
         catch (Exception ex)
         {
-            ReportToCrash(MeshnetExceptionType.FailedToCancelInvite, "Failed to cancel invite", ex);
+            ReportToCrash(MeshnetExceptionType.InviteCancelFailed, "Failed to cancel invite", ex);
             return MeshnetReturnStatus.Error;
         }
     }
@@ -110,7 +110,7 @@ internal class MeshnetServiceInvites : IMeshnetServiceInvites
         }
         catch (Exception e)
         {
-            ReportToCrash(MeshnetExceptionType.FailedToRejectInvite, "Failed to reject invite", e);
+            ReportToCrash(MeshnetExceptionType.InviteRejectFailed, "Failed to reject invite", e);
             // A thrown failure is reported, but the caller is still told the reject succeeded.
             return MeshnetReturnStatusWithError.Success();
         }
@@ -124,7 +124,7 @@ internal class MeshnetServiceInvites : IMeshnetServiceInvites
     {
         foreach (var notificationData in _notificationService.GetNotifications())
         {
-            if (notificationData.InAppNotificationType == InAppNotificationEventType.InviteToJoinSomeonesMesh)
+            if (notificationData.InAppNotificationType == InAppNotificationEventType.MeshnetInvitation)
             {
                 // Only the first action's parameters are read; First throws if an invite
                 // notification has an empty action list.
@@ -160,7 +160,7 @@ internal class MeshnetServiceInvites : IMeshnetServiceInvites
         }
         catch (Exception e)
         {
-            ReportToCrash(MeshnetExceptionType.FailedToGetSentInvites, "Failed to get sent Meshnet invites", e);
+            ReportToCrash(MeshnetExceptionType.GetSentInvitesFailed, "Failed to get sent Meshnet invites", e);
             return [];
         }
     }
@@ -174,7 +174,7 @@ internal class MeshnetServiceInvites : IMeshnetServiceInvites
         }
         catch (Exception e)
         {
-            ReportToCrash(MeshnetExceptionType.FailedToGetReceivedInvites, "Failed to get received Meshnet invites", e);
+            ReportToCrash(MeshnetExceptionType.GetReceivedInvitesFailed, "Failed to get received Meshnet invites", e);
             return [];
         }
     }
@@ -225,7 +225,7 @@ internal class MeshnetServiceInvites : IMeshnetServiceInvites
     private string GetNotificationId(string inviteToken)
     {
         return
-            _notificationService.GetNotifications().Find(notificationData => notificationData.AppNotification?.Actions?.First().Parameters.Contains(inviteToken) ?? false)?
+            _notificationService.GetNotifications().FirstOrDefault(notificationData => notificationData.AppNotification?.Actions?.First().Parameters.Contains(inviteToken) ?? false)?
                 .MessageId ?? string.Empty;
     }
 }

@@ -4,7 +4,7 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Meshnet.App.Errors;
 using BrareVan.LorbeRel.Meshnet.App.Infrastructure;
-using BrareVan.LorbeRel.Meshnet.App.UIServices.DalroFen;
+using BrareVan.LorbeRel.Meshnet.App.UIServices.MelranexDrop;
 using BrareVan.LorbeRel.Meshnet.App.Validations;
 using BrareVan.LorbeRel.Meshnet.Contracts.Errors;
 using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
@@ -20,7 +20,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.UIServices.Meshnet.Service;
 internal class MeshnetServiceRefresher : IMeshnetServiceRefresher
 {
     private readonly IMeshnetManager _meshnetManager;
-    private readonly IDalroFenServiceApp _dalroFenService;
+    private readonly IMelranexDropServiceApp _dalroFenService;
     private readonly IDeveloperAnalytics _developerAnalytics;
     private readonly IMeshnetAvailabilityChecker _availabilityChecker;
     private readonly IMeshnetDeviceRepository _meshnetDeviceRepository;
@@ -30,7 +30,7 @@ internal class MeshnetServiceRefresher : IMeshnetServiceRefresher
     public MeshnetServiceRefresher(
         IMeshnetManager meshnetManager,
         IMeshnetDeviceRepository meshnetDeviceRepository,
-        IDalroFenServiceApp dalroFenService,
+        IMelranexDropServiceApp dalroFenService,
         IMeshnetAvailabilityChecker availabilityChecker,
         IEventFacade eventFacade,
         ILogger<MeshnetServiceRefresher> logger,
@@ -54,7 +54,7 @@ internal class MeshnetServiceRefresher : IMeshnetServiceRefresher
             var mapInfo = await _meshnetDeviceRepository.GetMeshMap();
             // Errors in the analytics list return false here rather than throwing; the Success
             // check below then skips the setup.
-            mapInfo.ExecuteWithValidate(MeshnetExceptionType.FailedToRefresh, "Failed to refresh Meshnet", _developerAnalytics);
+            mapInfo.ExecuteWithValidate(MeshnetExceptionType.RefreshFailed, "Failed to refresh Meshnet", _developerAnalytics);
 
             // Stays Error when the map could not be fetched, which keeps file sharing from
             // starting below.
@@ -79,7 +79,7 @@ internal class MeshnetServiceRefresher : IMeshnetServiceRefresher
         {
             _log.LogErrorReport(
                 new MeshnetRefreshException(
-                    MeshnetExceptionType.FailedToRefresh,
+                    MeshnetExceptionType.RefreshFailed,
                     $"Failed to refresh Meshnet: {e.Message}",
                     e
                 ),

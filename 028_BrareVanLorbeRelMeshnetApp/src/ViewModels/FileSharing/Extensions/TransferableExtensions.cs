@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using BrareVan.MelranexDrop.Entities.Sessions;
-using LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Models;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
 using RalsaFen.Controls.Collections;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Caliburn.Micro;
 using BrareVan.UI.Localization.Extensions;
-using LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 

@@ -3,10 +3,9 @@ using Caliburn.Micro;
 using BrareVan.MelranexDrop.Entities.Sessions;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Models;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Utilities;
-using BrareVan.LorbeRel.Meshnet.Contracts.ContractExtensions;
 using BrareVan.UI.Localization;
 using BrareVan.UI.Localization.Extensions;
-using LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 using LorbeRel.Resources;
 using LorbeRel.Shared;
 
@@ -136,7 +135,7 @@ internal class TransferGroupHelper
         model.Device?.AlwaysAcceptFiles is false &&
         model is
         {
-            Direction: InOut.Incoming,
+            Direction: InOut.In,
             TransferStatus: SessionNodeStatus.Pending
         };
 

@@ -1,6 +1,6 @@
 using BrareVan.MelranexDrop.Entities.Sessions;
 using BrareVan.LorbeRel.Meshnet.App.Collections;
-using LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 
 namespace BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Models;
 

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using MediatR;
 using BrareVan.LibTelio;
 using BrareVan.LibTelio.Common;
-using BrareVan.LorbeRel.Meshnet.Contracts.Commands;
 using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using BrareVan.LorbeRel.NetworkConfiguration.Results;

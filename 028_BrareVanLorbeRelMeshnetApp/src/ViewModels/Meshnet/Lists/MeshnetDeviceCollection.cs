@@ -7,7 +7,7 @@ using RalsaFen.Controls.Collections;
 using BrareVan.LorbeRel.Meshnet.App.Collections;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Extensions;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
-using LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 
 namespace BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists
 {
@@ -52,7 +52,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists
                     // Reset rebuilds from the whole source, matching items by Device.Identifier on
                     // both sides, and appends Current since it is kept apart from the list's
                     // entries.
-                    this.MergeFrom(Source.Where(x => !x.IsEmpty).Concat([Source.Current]).ToArray(), new(item => item.Device.Identifier, item => item.Device.Identifier, x => new[] { x }));
+                    this.MergeFrom(Source.Where(x => !x.IsEmpty).Concat([Source.Current]).ToArray(), new MergeExtensions.MergeSettings<MeshnetDeviceModel, MeshnetDeviceModel, string>(item => item.Device.Identifier, item => item.Device.Identifier, x => new[] { x }));
                     break;
                 }
                 default:

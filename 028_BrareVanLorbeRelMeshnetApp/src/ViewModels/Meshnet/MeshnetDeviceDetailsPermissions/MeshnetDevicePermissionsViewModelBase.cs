@@ -1,10 +1,9 @@
 using Caliburn.Micro;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.DependencyInjection;
-using BrareVan.LorbeRel.Infrastructure.UI.Navigator.Navigation;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists;
 using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
-using LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 
 namespace BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.MeshnetDeviceDetailsPermissions;
 

@@ -5,7 +5,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.LorbeRel.Infrastructure.UI.Navigator.Navigation;
 using BrareVan.LorbeRel.Meshnet.App.Models.Notifications.ManagingDevices;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Extensions;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Utilities;

@@ -4,7 +4,6 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Utilities;
-using BrareVan.LorbeRel.Meshnet.App.ViewModels.Modals;
 using BrareVan.UI.Aurora.Controls.Controls.Layout.Text;
 using LorbeRel.Application.ViewModels.MessageBoxes.Dialogs;
 using BrareVan.UI.Commands;

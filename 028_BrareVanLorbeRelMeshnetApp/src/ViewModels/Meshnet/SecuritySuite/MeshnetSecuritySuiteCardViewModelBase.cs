@@ -22,7 +22,6 @@ using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Utilities;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
 using BrareVan.MelranexDrop.Entities.Sessions;
-using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Constants;
 using BrareVan.MelranexDrop.Common;
 
 namespace BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.SecuritySuite;
@@ -331,6 +330,6 @@ internal class MeshnetSecuritySuiteCardViewModelBase : Screen, IInitializeAware,
     private bool IsFilePending()
     {
         return _transferEntities
-            .GetAllPendingSessions().Any(i => i.Direction == InOut.Incoming);
+            .GetAllPendingSessions().Any(i => i.Direction == InOut.In);
     }
 }

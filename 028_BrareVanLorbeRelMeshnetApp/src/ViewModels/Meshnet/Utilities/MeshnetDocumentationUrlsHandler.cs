@@ -1,3 +1,4 @@
+using BrareVan.Infrastructure.Settings.Options.Localized;
 using Microsoft.Extensions.Options;
 using System.Threading.Tasks;
 using BrareVan.Infrastructure.Settings.Options.Localized;
@@ -81,10 +82,10 @@ internal class MeshnetDocumentationUrlsHandler : IMeshnetDocumentationUrlsHandle
     /// a null check instead of calling the browser directly.
     /// </summary>
     public Task OpenTermsOfServicePage()
-        => OpenIfAvailable(_remoteConfig.CurrentValue.SettingsTermsOfServiceUrlLocalized.GetCurrent());
+        => OpenIfAvailable(new LocalizedJsonString(_remoteConfig.CurrentValue.SettingsTermsOfServiceUrlLocalized).GetCurrent());
 
     public Task OpenPrivacyPolicyPage()
-        => OpenIfAvailable(_remoteConfig.CurrentValue.SettingsPrivacyPolicyUrlLocalized.GetCurrent());
+        => OpenIfAvailable(new LocalizedJsonString(_remoteConfig.CurrentValue.SettingsPrivacyPolicyUrlLocalized).GetCurrent());
 
     /// <summary>
     /// A null URL does nothing and completes at once. An empty string is not treated as missing and

@@ -1,6 +1,5 @@
 using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
-using RalsaFen.Controls.Abstract;
 using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.OldMeshnet.Lists.LinkDevices;
 using System.ComponentModel;

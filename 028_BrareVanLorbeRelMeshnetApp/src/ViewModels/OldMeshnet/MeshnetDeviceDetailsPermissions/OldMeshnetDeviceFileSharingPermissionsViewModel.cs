@@ -139,7 +139,7 @@ internal class OldMeshnetDeviceFileSharingPermissionsViewModel
         if (!allowSendFiles)
         {
             await _eventFacade.Publish(
-                new CancelAllTransfersEvent(session: InOut.Outgoing, Device.Device.DeviceIp),
+                new CancelAllTransfersEvent(direction: InOut.Out, Device.Device.DeviceIp),
                 ct);
         }
     }

@@ -1,7 +1,7 @@
 namespace BrareVan.LorbeRel.Meshnet.App.ViewModels.OldMeshnet.MeshnetDeviceDetailsPermissions;
 
 using Caliburn.Micro;
-using global::LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 
 internal abstract class OldMeshnetDevicePermissionsViewModelBase : Screen
 {

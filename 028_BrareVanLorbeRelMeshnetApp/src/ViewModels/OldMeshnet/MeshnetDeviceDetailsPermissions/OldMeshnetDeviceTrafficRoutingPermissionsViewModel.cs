@@ -6,7 +6,6 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Logging.Extensions;
-using BrareVan.LorbeRel.Meshnet.App.Models.Meshnet;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Extensions;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Utilities;
 using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;

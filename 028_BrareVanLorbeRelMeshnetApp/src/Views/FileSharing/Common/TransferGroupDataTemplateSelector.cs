@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Helpers;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Models;
-using LorbeRel.Application.Collections.Interfaces;
+using BrareVan.LorbeRel.Meshnet.App.Collections;
 
 namespace BrareVan.LorbeRel.Meshnet.App.Views.FileSharing.Common;
 

@@ -30,9 +30,9 @@ internal class CompletedFilesToPartialSuccessStatusConverter : IValueConverter
         // Both successful and failed files count as finished, so a failed file still moves the
         // count forward.
         var fileItemsFinishedCount = root.GetLeafsOf(child => child.Children)
-            .Count(child => child.TransferStatus is SessionNodeStatus.FinishedOk or SessionNodeStatus.FinishedFail);
+            .Count(child => child.TransferStatus is SessionNodeStatus.Success or SessionNodeStatus.Fail);
 
-        var transferType = root.Direction == InOut.Outgoing
+        var transferType = root.Direction == InOut.Out
             ? TranslationKeys.Files_From_Two_Files_Sent_Status_Text.GetEnumValue()
             : TranslationKeys.Files_From_Two_Files_Received_Status_Text.GetEnumValue();
 

@@ -28,7 +28,7 @@ internal class SessionStateAndDirectionToStatusNameConverter : IMultiValueConver
 
         // Any direction other than Incoming, including values outside the enum, gets the outgoing
         // wording.
-        return transferDirection == InOut.Incoming
+        return transferDirection == InOut.In
             ? StatusNameForIncomingTransfers(sessionStatus)
             : StatusNameForOutgoingTransfers(sessionStatus);
     }
@@ -46,7 +46,7 @@ internal class SessionStateAndDirectionToStatusNameConverter : IMultiValueConver
         {
             SessionNodeStatus.InProgress => TranslationKeys.Files_From_Card_InProgress_Text.GetEnumValue(),
             SessionNodeStatus.Canceled => TranslationKeys.Files_From_Card_Failed_Text.GetEnumValue(),
-            SessionNodeStatus.FinishedOk => TranslationKeys.Files_From_Card_Completed_Text.GetEnumValue(),
+            SessionNodeStatus.Success => TranslationKeys.Files_From_Card_Completed_Text.GetEnumValue(),
             SessionNodeStatus.Rejected => TranslationKeys.Files_From_Card_Declined_Text.GetEnumValue(),
             _ => string.Empty
         };
@@ -62,7 +62,7 @@ internal class SessionStateAndDirectionToStatusNameConverter : IMultiValueConver
         {
             SessionNodeStatus.InProgress => TranslationKeys.Files_From_Card_Waiting_Text.GetEnumValue(),
             SessionNodeStatus.Canceled => TranslationKeys.Files_From_Card_Failed_Text.GetEnumValue(),
-            SessionNodeStatus.FinishedOk => TranslationKeys.Files_From_Card_Completed_Text.GetEnumValue(),
+            SessionNodeStatus.Success => TranslationKeys.Files_From_Card_Completed_Text.GetEnumValue(),
             SessionNodeStatus.Rejected => TranslationKeys.Files_From_Card_Declined_Text.GetEnumValue(),
             _ => string.Empty
         };

@@ -9,7 +9,7 @@ using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Helpers;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Models;
 using BrareVan.LorbeRel.Meshnet.App.Collections;
-using LorbeRel.Application.Collections.Interfaces;
+using BrareVan.LorbeRel.Meshnet.App.Collections;
 
 namespace BrareVan.LorbeRel.Meshnet.App.Views.FileSharing.Converters;
 
@@ -32,19 +32,19 @@ internal class TransfersToHistoryBadgeInfoConverter : IMultiValueConverter
             // leaf items that are finished, failed or rejected under a finished, failed or
             // rejected root are counted.
             var (transfersCount, state) = incomingGroup is { Count: > 0 }
-                ? (incomingGroup.Count, State.ActiveNotificationRed)
+                ? (incomingGroup.Count, State.Critical)
                 : (groups.Source
                         .Where(x => x.TransferStatus
-                            is SessionNodeStatus.Finished
-                            or SessionNodeStatus.Failed
+                            is SessionNodeStatus.Success
+                            or SessionNodeStatus.Fail
                             or SessionNodeStatus.Rejected)
                         .SelectMany(x => x.GetLeafsOf(x => x.Children))
                         .Where(x => x.TransferStatus
-                            is SessionNodeStatus.Finished
-                            or SessionNodeStatus.Failed
+                            is SessionNodeStatus.Success
+                            or SessionNodeStatus.Fail
                             or SessionNodeStatus.Rejected)
                         .Count(),
-                    State.Active);
+                    State.Success);
 
             // Counts above nine are capped, so 12 shows as "9+" and 9 shows as "9".
             var transfersCountString = transfersCount > _maxTransfersCountDisplayed

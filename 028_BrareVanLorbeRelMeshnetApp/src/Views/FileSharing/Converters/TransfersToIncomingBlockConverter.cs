@@ -1,3 +1,4 @@
+using BrareVan.LorbeRel.Meshnet.App.UIServices.MelranexDrop;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -13,7 +14,7 @@ using BrareVan.UI.Localization.Extensions;
 using LorbeRel.Application.Extensions;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.FileSharing.Models;
 using LorbeRel.Resources;
-using static LorbeRel.Application.UIServices.MelranexDrop.ByteCountToFileSizeConverter;
+using static BrareVan.LorbeRel.Meshnet.App.UIServices.MelranexDrop.ByteCountToFileSizeConverter;
 
 namespace BrareVan.LorbeRel.Meshnet.App.Views.FileSharing.Converters;
 
@@ -77,7 +78,7 @@ internal class TransfersToIncomingBlockConverter : IMultiValueConverter
             Name = name,
             Extension = TranslationKeys.Files.GetEnumValue(),
             Size = size,
-            Icon = IconTypes.Folder,
+            Icon = IconTypes.SystemFolder24,
             IsSingle = false,
         };
     }

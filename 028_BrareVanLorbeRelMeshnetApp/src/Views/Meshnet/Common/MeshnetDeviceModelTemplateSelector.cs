@@ -4,7 +4,7 @@ using System.Windows.Controls;
 
 namespace BrareVan.LorbeRel.Meshnet.App.Views.Meshnet.Common;
 
-using global::LorbeRel.Application.ViewModels.Meshnet.Models;
+using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Models;
 
 internal class MeshnetDeviceModelTemplateSelector : DataTemplateSelector
 {

@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;
+using BrareVan.UI.Localization.Extensions;
 
 namespace BrareVan.LorbeRel.Meshnet.App.Views.Meshnet.Controls;
 
@@ -18,6 +19,17 @@ namespace BrareVan.LorbeRel.Meshnet.App.Views.Meshnet.Controls;
 /// </example>
 internal class AutomationNameSurrogate : Decorator
 {
+    /// <summary>A translation key whose text becomes the automation name.</summary>
+    public static readonly DependencyProperty TranslationStringProperty = DependencyProperty.Register(
+        nameof(TranslationString), typeof(string), typeof(AutomationNameSurrogate),
+        new PropertyMetadata(null, (d, e) => AutomationProperties.SetName(d, (e.NewValue as string)?.GetValue() ?? string.Empty)));
+
+    public string? TranslationString
+    {
+        get => (string?)GetValue(TranslationStringProperty);
+        set => SetValue(TranslationStringProperty, value);
+    }
+
     /// <summary>
     /// Swaps the default peer for one that exposes this decorator as a single text element.
     /// </summary>

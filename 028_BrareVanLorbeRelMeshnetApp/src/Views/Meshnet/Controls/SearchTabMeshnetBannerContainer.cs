@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using CommunityToolkit.Mvvm.Input;
 using BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Enums;
-using ApplicationMeshnetBannersState = LorbeRel.Application.ViewModels.Meshnet.Enums.MeshnetBannersState;
+using ApplicationMeshnetBannersState = BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Enums.MeshnetBannersState;
 
 namespace BrareVan.LorbeRel.Meshnet.App.Views.Meshnet.Controls;
 

@@ -31,7 +31,7 @@ internal class FullFileNameToIconConverter : IValueConverter
             ".rar" or
             ".cab" or
             ".bz2" or
-            ".lzma" => IconTypes.File24Zip,
+            ".lzma" => IconTypes.SystemFile24,
 
             ".doc" or
             ".docx" or
@@ -45,7 +45,7 @@ internal class FullFileNameToIconConverter : IValueConverter
             ".odg" or
             ".pdf" or
             ".mdb" or
-            ".txt" => IconTypes.File24Pdf,
+            ".txt" => IconTypes.SystemFile24,
 
             ".bmp" or
             ".gif" or
@@ -59,7 +59,7 @@ internal class FullFileNameToIconConverter : IValueConverter
             ".raw" or
             ".svg" or
             ".pdn" or
-            ".xcf" => IconTypes.File24Picture,
+            ".xcf" => IconTypes.SystemImage24,
 
             ".avi" or
             ".wmv" or
@@ -70,7 +70,7 @@ internal class FullFileNameToIconConverter : IValueConverter
             ".flv" or
             ".h264" or
             ".h265" or
-            ".rm" => IconTypes.File24Video,
+            ".rm" => IconTypes.SystemFile24,
 
             ".mp3" or
             ".m4a" or
@@ -78,7 +78,7 @@ internal class FullFileNameToIconConverter : IValueConverter
             ".wma" or
             ".aac" or
             ".ogg" or
-            ".flac" => IconTypes.File24AudioMusic,
+            ".flac" => IconTypes.SystemFile24,
 
             ".exe" or
             ".dll" or
@@ -87,9 +87,9 @@ internal class FullFileNameToIconConverter : IValueConverter
             ".cmd" or
             ".run" or
             ".ps1" or
-            ".apk" => IconTypes.File24CodeDocument,
+            ".apk" => IconTypes.SystemFile24,
 
-            _ => IconTypes.File24All,
+            _ => IconTypes.SystemFile24,
         };
 
         return iconTypes24;

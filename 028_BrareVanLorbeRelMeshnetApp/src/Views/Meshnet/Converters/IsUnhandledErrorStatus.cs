@@ -18,9 +18,9 @@ internal class IsUnhandledErrorStatus : ValueConverter<TransferFinishStatus, boo
     protected override bool CoreConvert(TransferFinishStatus value, Type targetType, object parameter, CultureInfo culture) =>
         value switch
         {
-            TransferFinishStatus.Banned => false,
-            TransferFinishStatus.ByPeer => false,
-            TransferFinishStatus.Ok => false,
+            TransferFinishStatus.PermissionDenied => false,
+            TransferFinishStatus.ConnectionClosedByPeer => false,
+            TransferFinishStatus.Finalized => false,
             _ => true
         };
 }

@@ -42,7 +42,7 @@ internal class NotificationStateToIconConverter : IMultiValueConverter
             case DalroFenInAppNotificationState.Success:
                 return State.Success;
             case DalroFenInAppNotificationState.Warning:
-                return State.Warning;
+                return State.Caution;
             case DalroFenInAppNotificationState.Error:
                 return State.Error;
             // None and any value added to the enum later both fall back to Default.
@@ -65,9 +65,9 @@ internal class NotificationStateToIconConverter : IMultiValueConverter
             case DalroFenInAppNotificationState.Success:
                 return State.Default;
             case DalroFenInAppNotificationState.Warning:
-                return State.DefaultNeutralHover;
+                return State.Neutral;
             case DalroFenInAppNotificationState.Error:
-                return State.DefaultNeutral;
+                return State.Default;
             case DalroFenInAppNotificationState.None:
             default:
             {

@@ -2,9 +2,6 @@ using System.Windows.Controls;
 
 namespace BrareVan.LorbeRel.Meshnet.App.Views.Meshnet.MeshnetDeviceDetailsPermissions;
 
-/// <summary>
-/// Not partial, so this class has no XAML part of its own.
-/// </summary>
-public class MeshnetDeviceFileSharingPermissionsView : UserControl
+public partial class MeshnetDeviceFileSharingPermissionsView : UserControl
 {
 }

@@ -21,8 +21,8 @@ internal class MeshnetStateToToggleStateConverter : IValueConverter
             {
                 MeshnetState.Enabled => ToggleState.On,
                 MeshnetState.Disabled => ToggleState.Off,
-                MeshnetState.AwaitsEnabling => ToggleState.TurningOn,
-                MeshnetState.AwaitsDisabling => ToggleState.TurningOff,
+                MeshnetState.TurningOn => ToggleState.TogglingOn,
+                MeshnetState.TurningOff => ToggleState.TogglingOff,
                 _ => throw new ArgumentOutOfRangeException()
             };
         }

@@ -12,7 +12,7 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Infrastructure.Server;
 /// <summary>
 /// Receives file-activity events over IPC and hands them to the UI-side handler.
 /// </summary>
-internal class FileActivityEventsIpcServer : IFileProtectionEventsIpc, IServeAny
+internal class FileActivityEventsIpcServer : IFileProtectionEventsIpc, IServe<IFileProtectionEventsIpc>
 {
     private readonly ILogger _log;
     private readonly IFileProtectionEventHandler _eventHandler;

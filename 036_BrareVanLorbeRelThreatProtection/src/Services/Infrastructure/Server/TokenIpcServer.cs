@@ -9,7 +9,7 @@ using ThreatProtection.Contracts.Ipc;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Infrastructure.Server;
 
-internal class TokenIpcServer : ITokenIpc, IServeAny
+internal class TokenIpcServer : ITokenIpc, IServe<ITokenIpc>
 {
     private readonly IValidAccessTokenProvider _validAccessTokenProvider;
     private readonly ILogger _logger;

@@ -25,7 +25,7 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine.Strategy
                     action == ExecuteAction.StartByUserSettings
                         ? true
                         : false,
-                TpFeatureRunState.Started =>
+                TpFeatureRunState.Running =>
                     action == ExecuteAction.Stop ||
                     action == ExecuteAction.StartByUserSettings
                         ? true
@@ -49,7 +49,7 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine.Strategy
                 TpFeatureRunState.Stopped => action != ExecuteAction.Start
                     ? true
                     : false,
-                TpFeatureRunState.Started => action == ExecuteAction.Start
+                TpFeatureRunState.Running => action == ExecuteAction.Start
                     ? true
                     : false,
                 _ => false,

@@ -10,7 +10,7 @@ using BrareVan.LorbeRel.Products.Common;
 using BrareVan.LorbeRel.Products.Models;
 using BrareVan.LorbeRel.Products.Services;
 using BrareVan.LorbeRel.Shell.Abstractions;
-using LorbeRel.Core.Interfaces.UcpDarkWebMonitor;
+using BrareVan.LorbeRel.DarkWebMonitor.Interfaces;
 using LorbeRel.Core.Models.Notifications.UcpDarkWebMonitor;
 
 namespace BrareVan.LorbeRel.Products.ProductHub.ViewModels.Features;

@@ -6,7 +6,6 @@ using Microsoft.Extensions.Options;
 using BrareVan.Infrastructure.Settings.Options.Localized;
 using BrareVan.FendaTo.Core.Enums;
 using BrareVan.FendaTo.BridaLia.Interfaces;
-using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Services;
 using BrareVan.LorbeRel.Products.Common;
 using BrareVan.LorbeRel.Products.Models;
 using BrareVan.LorbeRel.Products.Services;
@@ -93,7 +92,7 @@ internal class DedicatedIpViewModel : Feature, IOnUserChange
         // The remote value is a localized JSON string, and the entry for the app's current culture
         // is picked. No separate localizer is applied here.
         var url = new LocalizedJsonString(_remoteConfig.CurrentValue.LorbeRelDedicatedIpDashboardUrl)
-            .GetValue(culture);
+            .GetValue(System.Globalization.CultureInfo.GetCultureInfo(culture));
 
         // With no URL for the culture the click only logs a warning. No analytics event is sent
         // and no browser opens.

@@ -14,5 +14,6 @@ public enum FeatureIconType
     LorbeRel40,
     Saily40,
     RalreRa40,
-    Meldetra40
+    Meldetra40,
+    DarkWebMonitor24
 }

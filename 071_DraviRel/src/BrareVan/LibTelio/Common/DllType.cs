@@ -7,4 +7,6 @@ public enum DllType
 {
     Telio = 0,
     WireGuard
+    ,Full = Telio,
+    Lite = WireGuard
 }

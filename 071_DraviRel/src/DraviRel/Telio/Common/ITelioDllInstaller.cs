@@ -21,5 +21,8 @@ namespace DraviRel.Telio.Common
         WinTun,
         Telio,
         WireGuard
+        ,Libteliodll = Telio,
+        Libwg = WireGuard,
+        Libdata
     }
 }

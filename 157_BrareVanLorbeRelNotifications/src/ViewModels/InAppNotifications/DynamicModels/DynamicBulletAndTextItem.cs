@@ -13,6 +13,6 @@ public class DynamicBulletAndTextItem : DynamicGroupedContentItem
     public DynamicBulletAndTextItem(BulletAndTextItem bulletAndText, Communication.InProcess.IEventFacade eventFacade)
         : base(bulletAndText, eventFacade)
     {
-        IsCheckmark = bulletAndText.Style == StyleType.Checkbox;
+        IsCheckmark = bulletAndText.Style == StyleType.Checkmark;
     }
 }

@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 
 namespace BrareVan.LorbeRel.Notifications.ViewModels.InAppNotifications.Models;
 
-using Braze;
+using BrareVan.Communication.InProcess;
 using Common.Extensions;
 using global::LorbeRel.Core.Models.Braze;
 using global::LorbeRel.Core.Models.InAppNotifications;
@@ -16,6 +16,16 @@ public class BrazeInAppNotification : InteractiveInAppNotification
     private readonly Func<Task>? _onClick;
 
     private readonly ILogger<InteractiveInAppNotification> _logger;
+
+    public BrazeInAppNotification(IEventFacade eventFacade, BrazeInAppNotificationData notificationData, ILogger<InteractiveInAppNotification> logger)
+        : base(eventFacade, notificationData, logger)
+    {
+        _onClick = notificationData.OnClick;
+        _logger = logger;
+        ImageUrl = notificationData.ImageUrl;
+        BrazeCardType = notificationData.BrazeCardType;
+        Log = message => logger.LogInformation("{Message}", message);
+    }
 
     public Uri? ImageUrl { get; }
 

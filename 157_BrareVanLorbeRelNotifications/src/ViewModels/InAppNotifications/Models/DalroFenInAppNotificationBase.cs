@@ -11,9 +11,9 @@ namespace BrareVan.LorbeRel.Notifications.ViewModels.InAppNotifications.Models;
 /// Common data for file-share notifications; a transfer counts as a single file only when exactly
 /// one file id is present.
 /// </summary>
-public abstract class DalroFenInAppNotificationBase : NotificationBase
+public abstract class MelranexDropInAppNotificationBase : NotificationBase
 {
-    public DalroFenInAppNotificationBase(DalroFenNotification notificationData)
+    public MelranexDropInAppNotificationBase(MelranexDropNotification notificationData)
         : base(notificationData)
     {
         // The first file name, or empty when there are no names.

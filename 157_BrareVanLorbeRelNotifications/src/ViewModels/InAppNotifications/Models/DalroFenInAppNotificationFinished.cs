@@ -11,6 +11,7 @@ using LorbeRel.Core.Enums;
 using LorbeRel.Core.Messages.FileSharing;
 using LorbeRel.Core.Messages.Header;
 using LorbeRel.Core.Models.Meshnet;
+using LorbeRel.Core.Models.Notifications;
 using static LorbeRel.Resources.TranslationKeys;
 
 namespace BrareVan.LorbeRel.Notifications.ViewModels.InAppNotifications.Models;
@@ -19,17 +20,17 @@ namespace BrareVan.LorbeRel.Notifications.ViewModels.InAppNotifications.Models;
 /// Notification for a finished incoming transfer, offering to open the file location or review
 /// sharing history.
 /// </summary>
-public class DalroFenInAppNotificationFinished : DalroFenInAppNotificationBase
+public class MelranexDropInAppNotificationFinished : MelranexDropInAppNotificationBase
 {
     private readonly IEventFacade _eventFacade;
     private readonly INavigator _navigator;
-    private readonly ILogger<DalroFenInAppNotificationFinished> _logger;
+    private readonly ILogger<MelranexDropInAppNotificationFinished> _logger;
 
-    public DalroFenInAppNotificationFinished(
+    public MelranexDropInAppNotificationFinished(
         IEventFacade eventFacade,
         INavigator navigator,
-        DalroFenNotification notificationData,
-        ILogger<DalroFenInAppNotificationFinished> logger)
+        MelranexDropNotification notificationData,
+        ILogger<MelranexDropInAppNotificationFinished> logger)
         : base(notificationData)
     {
         _eventFacade = eventFacade;
@@ -47,7 +48,7 @@ public class DalroFenInAppNotificationFinished : DalroFenInAppNotificationBase
         EndingOfNotificationHeader = GetEndOfHeader();
     }
 
-    public DalroFenInAppNotificationState NotificationState { get; }
+    public MelranexDropInAppNotificationState NotificationState { get; }
 
     private string beginningOfNotificationHeader = string.Empty;
 
@@ -84,7 +85,7 @@ public class DalroFenInAppNotificationFinished : DalroFenInAppNotificationBase
         _logger.LogUserJourneyEvent("DalroFenFileShareCompletedOpenFileLocationClicked");
 
         // TransferId is a Guid value type, so the null-forgiving operator has no effect here.
-        await _eventFacade.PublishAsync(new OpenFileLocationEvent(TransferId!, base.FileId));
+        await _eventFacade.PublishAsync(new OpenFileLocationEvent(TransferId.ToString(), base.FileId));
         // The popup closes only after the open request has been published.
         await _eventFacade.PublishAsync(new CloseInAppNotificationPopup());
     }
@@ -104,8 +105,8 @@ public class DalroFenInAppNotificationFinished : DalroFenInAppNotificationBase
         // count.
         switch (NotificationState)
         {
-            case DalroFenInAppNotificationState.RejectedByMeFilesReceived:
-            case DalroFenInAppNotificationState.FilesReceivedFrom:
+            case MelranexDropInAppNotificationState.RejectedByMeFilesReceived:
+            case MelranexDropInAppNotificationState.FilesReceivedFrom:
                 return ReceivedFrom.GetEnumValue();
         }
 
@@ -121,9 +122,9 @@ public class DalroFenInAppNotificationFinished : DalroFenInAppNotificationBase
     {
         switch (NotificationState)
         {
-            case DalroFenInAppNotificationState.RejectedByMeFilesReceived:
+            case MelranexDropInAppNotificationState.RejectedByMeFilesReceived:
                 return Skipped.GetEnumValue();
-            case DalroFenInAppNotificationState.FilesReceivedFrom:
+            case MelranexDropInAppNotificationState.FilesReceivedFrom:
                 return Done.GetEnumValue();
             // Other states have no ending part.
             default:

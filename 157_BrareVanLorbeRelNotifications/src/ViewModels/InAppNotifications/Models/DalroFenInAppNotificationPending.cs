@@ -14,14 +14,14 @@ namespace BrareVan.LorbeRel.Notifications.ViewModels.InAppNotifications.Models;
 /// <summary>
 /// Notification for an incoming transfer waiting for the user's decision.
 /// </summary>
-public class DalroFenInAppNotificationPending : DalroFenInAppNotificationBase
+public class MelranexDropInAppNotificationPending : MelranexDropInAppNotificationBase
 {
     private readonly IEventFacade _eventFacade;
     private readonly string _deviceIp;
 
-    public DalroFenInAppNotificationPending(
+    public MelranexDropInAppNotificationPending(
         IEventFacade eventFacade,
-        DalroFenNotification notificationData)
+        MelranexDropNotification notificationData)
         : base(notificationData)
     {
         _eventFacade = eventFacade;

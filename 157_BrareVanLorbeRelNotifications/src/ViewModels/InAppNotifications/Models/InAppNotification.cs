@@ -1,6 +1,5 @@
 namespace BrareVan.LorbeRel.Notifications.ViewModels.InAppNotifications.Models;
 
-using Aurora.UI.Localization;
 using Common.Extensions;
 using global::LorbeRel.Core.Models.InAppNotifications;
 using global::LorbeRel.Resources;

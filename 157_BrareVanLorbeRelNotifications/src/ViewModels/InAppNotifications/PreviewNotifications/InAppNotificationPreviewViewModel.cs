@@ -1,6 +1,5 @@
 namespace BrareVan.LorbeRel.Notifications.ViewModels.InAppNotifications.PreviewNotifications;
 
-using Aurora.UI.Localization;
 using Caliburn.Micro;
 using Common.Extensions;
 using System;

@@ -2,7 +2,6 @@ using BrareVan.LorbeRel.Notifications.ViewModels.InAppNotifications.Models;
 
 namespace BrareVan.LorbeRel.Notifications.ViewModels.InAppNotifications.PreviewNotifications;
 
-using Aurora.UI.Localization;
 using Caliburn.Micro;
 using BrareVan.UI.Localization.Extensions;
 using global::LorbeRel.Resources;

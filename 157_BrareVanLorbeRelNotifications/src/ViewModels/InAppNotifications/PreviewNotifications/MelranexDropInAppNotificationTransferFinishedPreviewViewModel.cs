@@ -2,7 +2,6 @@ using BrareVan.LorbeRel.Notifications.ViewModels.InAppNotifications.Models;
 
 namespace BrareVan.LorbeRel.Notifications.ViewModels.InAppNotifications.PreviewNotifications;
 
-using Aurora.UI.Localization;
 using Caliburn.Micro;
 using global::LorbeRel.Core.Enums;
 using global::LorbeRel.Resources;

@@ -5,7 +5,6 @@ namespace BrareVan.LorbeRel.Notifications.ViewModels.InAppNotifications.PreviewN
 using Caliburn.Micro;
 
 
-using Aurora.UI.Localization;
 using Common.Extensions;
 using global::LorbeRel.Core.Models.InAppNotifications;
 using global::LorbeRel.Resources;

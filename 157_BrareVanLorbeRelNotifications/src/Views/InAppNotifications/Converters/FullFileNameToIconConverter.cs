@@ -26,17 +26,17 @@ public class FullFileNameToIconConverter : IValueConverter
         return extension.ToLowerInvariant() switch
         {
             ".zip" or ".7z" or ".iso" or ".tar" or ".gz" or ".tgz" or
-            ".dmg" or ".rar" or ".cab" or ".bz2" or ".lzma" => IconTypes.FilesArchive32,
+            ".dmg" or ".rar" or ".cab" or ".bz2" or ".lzma" => IconTypes.ArchiveLg,
             ".doc" or ".docx" or ".xls" or ".xlsx" or ".ppt" or ".pptx" or
-            ".odt" or ".ods" or ".odp" or ".odg" or ".pdf" or ".mdb" or ".txt" => IconTypes.FilesDocument32,
+            ".odt" or ".ods" or ".odp" or ".odg" or ".pdf" or ".mdb" or ".txt" => IconTypes.DocumentsLg,
             ".bmp" or ".gif" or ".jpg" or ".jpeg" or ".png" or ".tiff" or
-            ".eps" or ".psd" or ".ai" or ".raw" or ".svg" or ".pdn" or ".xcf" => IconTypes.FilesImage32,
+            ".eps" or ".psd" or ".ai" or ".raw" or ".svg" or ".pdn" or ".xcf" => IconTypes.ImagesLg,
             ".avi" or ".wmv" or ".mpg" or ".mp4" or ".mov" or ".mkv" or
-            ".flv" or ".h264" or ".h265" or ".rm" => IconTypes.FilesMedia32,
-            ".mp3" or ".m4a" or ".wav" or ".wma" or ".aac" or ".ogg" or ".flac" => IconTypes.FilesMusic32,
+            ".flv" or ".h264" or ".h265" or ".rm" => IconTypes.MoviesLg,
+            ".mp3" or ".m4a" or ".wav" or ".wma" or ".aac" or ".ogg" or ".flac" => IconTypes.MusicLg,
             ".exe" or ".dll" or ".jar" or ".bat" or ".cmd" or ".run" or
-            ".ps1" or ".apk" => IconTypes.FilesProgram32,
-            _ => IconTypes.FilesUnknown32
+            ".ps1" or ".apk" => IconTypes.ProgramLg,
+            _ => IconTypes.UnknownLg
         };
     }
 

@@ -2,6 +2,6 @@ using System.Windows.Controls;
 
 namespace BrareVan.LorbeRel.Notifications.Views.InAppNotifications.PreviewNotifications;
 
-public partial class DalroFenInAppNotificationTransferFinishedPreviewView : UserControl
+public partial class MelranexDropInAppNotificationTransferFinishedPreviewView : UserControl
 {
 }

@@ -17,6 +17,7 @@ using BrareVan.LorbeRel.Shell.ViewModels;
 using BrareVan.UI.Aurora.Controls.Notifications;
 using LorbeRel.Application.ViewModels.Shell;
 using LorbeRel.Application.ViewModels.Shell.Messages;
+using LorbeRel.Core.Messages.Shell;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Messages.InAppNotifications;
 using LorbeRel.Core.Models.InAppNotifications;

@@ -9,7 +9,7 @@ public static class RoutingConfigurationUtils
     /// present. An empty table gives false.
     /// </summary>
     public static bool RouteExistsInRoutingTable(
-        Ip4RouteEntry expectedRoute,
+        this Ip4RouteEntry expectedRoute,
         Ip4RouteEntry[] routingTable)
         => routingTable.Any(
             routeInTable => expectedRoute.TargetsEquals(routeInTable));

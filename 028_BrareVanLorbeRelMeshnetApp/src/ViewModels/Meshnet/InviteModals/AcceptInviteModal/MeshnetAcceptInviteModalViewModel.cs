@@ -309,7 +309,7 @@ internal class MeshnetAcceptInviteModalViewModel : Screen
     {
         switch (meshnetReturnStatus.Status)
         {
-            case MeshnetReturnStatus.Failed:
+            case MeshnetReturnStatus.Failure:
                 await HandleInvitationError(meshnetReturnStatus.ErrorCode);
                 break;
 

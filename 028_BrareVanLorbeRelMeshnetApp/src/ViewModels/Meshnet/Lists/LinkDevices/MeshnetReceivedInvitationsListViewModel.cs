@@ -207,7 +207,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists.LinkDevices
         private bool hideBadge;
         private bool isListLoading;
         private string toolTipText = string.Empty;
-        private State badgeState = State.Muted;
+        private State badgeState = State.Inactive;
         /// <summary>
         /// Starts true to match the collection, which starts empty and raises no CollectionChanged
         /// until the first refresh.

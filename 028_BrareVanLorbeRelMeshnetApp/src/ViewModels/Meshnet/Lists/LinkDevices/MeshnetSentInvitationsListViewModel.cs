@@ -221,7 +221,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.ViewModels.Meshnet.Lists.LinkDevices
         /// </summary>
         private bool isListEmpty = true;
         private string toolTipText = string.Empty;
-        private State badgeState = State.Muted;
+        private State badgeState = State.Inactive;
 
         public MeshnetSentInvitationsListViewModel(
             IMeshnetServiceInvites meshnetServiceInvites,

@@ -1,3 +1,4 @@
+using BrareVan.LorbeRel.Meshnet.App.Infrastructure;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

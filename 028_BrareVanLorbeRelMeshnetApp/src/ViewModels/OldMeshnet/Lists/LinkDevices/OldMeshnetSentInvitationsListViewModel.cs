@@ -17,7 +17,6 @@ using BrareVan.UI.Commands;
 using BrareVan.UI.Localization;
 using BrareVan.UI.Localization.Extensions;
 using BrareVan.UI.Localization.Interfaces;
-using BrareVan.UI.Localization.LanguageHelpers;
 using LorbeRel.Core.Enums;
 using LorbeRel.Core.Interfaces.MessageBoxes;
 using LorbeRel.Core.Models.Notifications;

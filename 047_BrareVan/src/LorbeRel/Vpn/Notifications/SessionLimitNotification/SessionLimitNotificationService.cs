@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
+using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.Common.Extensions;
@@ -16,6 +17,7 @@ using BrareVan.LorbeRel.Vpn.Notifications.Translations;
 using BrareVan.UI.Aurora.Controls.Notifications;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Service.Contracts.Models.Settings;
+using IDispatcher = BrareVan.LorbeRel.Shell.Abstractions.Dispatchers.IDispatcher;
 using VpnConnectionStateChanged = BrareVan.LorbeRel.Vpn.Contracts.Notifications.VpnConnectionStateChanged;
 
 namespace BrareVan.LorbeRel.Vpn.Notifications.SessionLimitNotification;
@@ -142,7 +144,7 @@ internal class SessionLimitReachedNotificationHandler
 
     public Task Handle(EnsConnectionErrorOccurred notification, CancellationToken ct)
     {
-        if (notification.Error != EnsConnectionError.SessionLimitReached)
+        if (notification.Error != EnsConnectionError.ConnectionLimitReached)
         {
             return Task.CompletedTask;
         }

@@ -4,6 +4,7 @@ using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using BrareVan.LorbeRel.Vpn.Notifications.ConnectionPauseNotification;
 using BrareVan.LorbeRel.Vpn.Notifications.TrustedWifiNotification.ViewModels;
 using BrareVan.UI.Aurora.Controls.Notifications;
+using IDispatcher = BrareVan.LorbeRel.Shell.Abstractions.Dispatchers.IDispatcher;
 
 namespace BrareVan.LorbeRel.Vpn.Notifications.TrustedWifiNotification;
 

@@ -10,5 +10,6 @@ public enum InAppNotificationActionType
     OpenWebUrlWithoutParams,
     Navigate,
     Command,
+    DeepLink,
     Unknown,
 }

@@ -9,4 +9,9 @@ public enum InAppNotificationState
     Shown,
     NotificationActionExecuted,
     PopupActionExecuted,
+    Undefined,
+    Closed,
+    Present,
+    Active,
+    Inactive,
 }

@@ -18,4 +18,5 @@ public enum InAppNotificationType
     DarkWebMonitor,
     Ucp,
     Cosmetic,
+    BrazeContentCard,
 }

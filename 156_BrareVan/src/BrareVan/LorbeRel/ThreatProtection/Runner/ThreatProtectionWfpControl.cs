@@ -9,8 +9,10 @@ using Microsoft.Extensions.Options;
 using NetFwTypeLib;
 using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.Infrastructure.Logging.Extensions;
+using BrareVan.Liberation.PacketDivert;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Commands;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Errors;
+using BrareVan.LorbeRel.ThreatProtection.Runner.Contracts;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Service.Contracts.Models.Settings;
@@ -20,9 +22,10 @@ namespace BrareVan.LorbeRel.ThreatProtection.Runner;
 
 /// <summary>
 /// Adds and removes inbound allow rules for the threat-protection program in response to pipe
-/// commands; every failure is logged and never thrown to the caller.
+/// commands and calls, and switches the driver's threat-protection layers; every failure is logged
+/// and never thrown to the caller.
 /// </summary>
-public class ThreatProtectionWfpControl : IBeforeShutdown
+public class ThreatProtectionWfpControl : IThreatProtectionWfpControl, IBeforeShutdown
 {
     private const string ThreatProtectionAntivirusFirewallRuleName = "DraviRel ThreatProtection AV";
     private const string FwPolicy2ProgID = "HNetCfg.FwPolicy2";
@@ -32,18 +35,21 @@ public class ThreatProtectionWfpControl : IBeforeShutdown
     private readonly ILogger _logger;
     private readonly IOptionsMonitor<LorbeRelServiceFeatureConfig> _serviceFeatureConfig;
     private readonly ICommandTarget _commandTarget;
+    private readonly IPacketDivertManager _packetDivertManager;
 
     public ThreatProtectionWfpControl(
         IOptionsMonitor<LorbeRelServiceFeatureConfig> serviceFeatureConfig,
         ILogger<ThreatProtectionWfpControl> logger,
-        ICommandTarget commandTarget)
+        ICommandTarget commandTarget,
+        IPacketDivertManager packetDivertManager)
     {
         _serviceFeatureConfig = serviceFeatureConfig;
         _logger = logger;
         _commandTarget = commandTarget;
+        _packetDivertManager = packetDivertManager;
 
-        _commandTarget.Add<EnableThreatProtectionWfpRule>((c, _) => EnableWfpRule(c));
-        _commandTarget.Add<DisableThreatProtectionWfpRule>((c, _) => DisableWfpRule(c));
+        _commandTarget.Add<EnableThreatProtectionWfpRule>((c, _) => EnableWfpRule());
+        _commandTarget.Add<DisableThreatProtectionWfpRule>((c, _) => DisableWfpRule());
     }
 
     public Task OnBeforeShutdown()
@@ -56,16 +62,51 @@ public class ThreatProtectionWfpControl : IBeforeShutdown
         return Task.CompletedTask;
     }
 
-    private Task EnableWfpRule(EnableThreatProtectionWfpRule rule)
+    public Task EnableWfpRule()
     {
         AddWfpRuleForAvs();
 
         return Task.CompletedTask;
     }
 
-    private Task DisableWfpRule(DisableThreatProtectionWfpRule rule)
+    public Task DisableWfpRule()
     {
         RemoveWfpRuleForAvs();
+
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// False only when the driver refuses; the layers let the threat-protection program through.
+    /// </summary>
+    public Task<bool> EnableThreatProtectionLayers()
+    {
+        try
+        {
+            _packetDivertManager.ThreatProtectionFirewallWhitelistRuleEnable(ThreatProtectionConfig.GetThreatProtectionAppPath());
+            return Task.FromResult(true);
+        }
+        catch (Exception exception)
+        {
+            _logger.LogErrorReport(
+                new ThreatProtectionWfpException("Failed to enable ThreatProtection layers.", exception),
+                "Failed to enable ThreatProtection layers");
+            return Task.FromResult(false);
+        }
+    }
+
+    public Task DisableThreatProtectionLayers()
+    {
+        try
+        {
+            _packetDivertManager.ThreatProtectionFirewallWhitelistRuleDisable();
+        }
+        catch (Exception exception)
+        {
+            _logger.LogErrorReport(
+                new ThreatProtectionWfpException("Failed to disable ThreatProtection layers.", exception),
+                "Failed to disable ThreatProtection layers");
+        }
 
         return Task.CompletedTask;
     }

@@ -7,7 +7,7 @@ namespace BrareVan.LorbeRel.ThreatProtection.Runner;
 /// Exposes the filtering controls to other processes; each call runs the blocking control work on
 /// the thread pool so the pipe handler is not held.
 /// </summary>
-public sealed class ThreatProtectionWfpGrpc : IThreatProtectionWfpGrpc
+public sealed class ThreatProtectionWfpGrpc : IServe<IThreatProtectionWfpGrpc>, IThreatProtectionWfpGrpc
 {
     private readonly IThreatProtectionWfpControl _wfpControl;
 

@@ -9,7 +9,7 @@ namespace BrareVan.LorbeRel.ThreatProtection.Runner;
 /// Read-only queries for other processes; results are computed synchronously and wrapped in
 /// completed tasks.
 /// </summary>
-public sealed class ThreatProtectionWinDivertGrpc : IThreatProtectionWinDivertGrpc
+public sealed class ThreatProtectionWinDivertGrpc : IServe<IThreatProtectionWinDivertGrpc>, IThreatProtectionWinDivertGrpc
 {
     private readonly IThreatProtectionWinDivertControl _winDivertControl;
 

@@ -41,7 +41,7 @@ public class ShellUpdateService : IShellUpdateService
     public event EventHandler? NoUpdateFound;
 
     public Task ForceUpdateCheck() =>
-        _client.CheckForProductUpdates(new CheckForProductUpdatesMessage { IsManual = true });
+        _client.CheckForProductUpdates(new CheckForProductUpdatesMessage { Name = UpdaterConnection.ProductName, Channel = UpdaterConnection.Channel, IsManual = true });
 
     public Task ExecuteUserAction(string action, CancellationToken ct)
     {

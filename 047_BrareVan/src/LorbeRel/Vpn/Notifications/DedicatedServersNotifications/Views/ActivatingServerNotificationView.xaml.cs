@@ -7,4 +7,5 @@ namespace BrareVan.LorbeRel.Vpn.Notifications.DedicatedServersNotifications.View
 /// </summary>
 public partial class ActivatingServerNotificationView : ToastNotification
 {
+    public ActivatingServerNotificationView() => InitializeComponent();
 }

@@ -6,6 +6,7 @@ using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Vpn.Notifications.Translations;
 using BrareVan.UI.Commands;
 using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Core.Interfaces.Settings;
 using static BrareVan.FendaTo.Core.Enums.UIItemType;
 
 namespace BrareVan.LorbeRel.Vpn.Notifications.SessionLimitNotification.ViewModels;

@@ -2,4 +2,7 @@ using BrareVan.UI.Aurora.Controls.Controls.Notifications;
 
 namespace BrareVan.LorbeRel.Vpn.Notifications.SessionLimitNotification.Views;
 
-public partial class SessionLimitReachedNotificationView : ToastNotification;
+public partial class SessionLimitReachedNotificationView : ToastNotification
+{
+    public SessionLimitReachedNotificationView() => InitializeComponent();
+}

@@ -153,4 +153,11 @@ public enum InAppNotificationEventType
 
     [EnumMember(Value = "family_group_updated")]
     FamilyGroupUpdated,
+
+    // Monitor alerts with their own preview layout (157); the wire keys are inferred from the names.
+    [EnumMember(Value = "monitor_login_attempt")]
+    MonitorLoginAttempt,
+
+    [EnumMember(Value = "monitor_file_leak")]
+    MonitorFileLeak,
 }

@@ -1,0 +1,7 @@
+using BrareVan.Communication.InProcess;
+
+namespace BrareVan.LorbeRel.Meshnet.App.Messages.FileSharing;
+
+internal readonly struct ShowFileSharingMainWindow : IBaseEvent;
+
+internal readonly struct ShowFileSharingHistory : IBaseEvent;

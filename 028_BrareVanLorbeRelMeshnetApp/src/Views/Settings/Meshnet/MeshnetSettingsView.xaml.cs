@@ -1,0 +1,7 @@
+using System.Windows.Controls;
+
+namespace BrareVan.LorbeRel.Meshnet.App.Views.Settings.Meshnet;
+
+public partial class MeshnetSettingsView : UserControl
+{
+}

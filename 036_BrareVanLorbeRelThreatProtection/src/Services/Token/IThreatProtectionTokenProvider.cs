@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Token;
+
+public interface IThreatProtectionTokenProvider
+{
+    Task<string> GetAccessToken(bool forceNew);
+}

@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.UserData;
+
+public interface IUserContextProvider
+{
+    Task<ThreatProtectionUserContext> GetContext();
+}

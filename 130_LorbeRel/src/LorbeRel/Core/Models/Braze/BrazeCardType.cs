@@ -1,0 +1,8 @@
+namespace LorbeRel.Core.Models.Braze;
+
+public enum BrazeCardType
+{
+    ShortNews,
+    BannerImage,
+    CaptionedImage,
+}

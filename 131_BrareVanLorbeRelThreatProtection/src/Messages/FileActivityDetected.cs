@@ -1,0 +1,12 @@
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
+
+namespace BrareVan.LorbeRel.ThreatProtection.Abstractions.Messages;
+
+/// <summary>
+/// Published in the app for each file-protection event of the service.
+/// </summary>
+public sealed class FileActivityDetected
+{
+    public FileActivityType DetectionState { get; init; }
+    public string? FileName { get; init; }
+}

@@ -1,0 +1,5 @@
+using System;
+
+namespace Liberation.Vpn.Telio.Management;
+
+public sealed class TelioDeInitializedException(string message) : Exception(message);

@@ -1,0 +1,6 @@
+namespace LorbeRel.Infrastructure.Processes;
+
+public interface IFileVersionParser
+{
+    Version? GetFileVersion(string filePath);
+}
