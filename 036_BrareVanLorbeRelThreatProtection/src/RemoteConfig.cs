@@ -7,6 +7,7 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI;
 /// </summary>
 public class RemoteConfig
 {
+    public string MonitoringUrl { get; set; } = string.Empty;
     public LocalizedString OverviewLearnMoreUrl { get; set; } = new();
     public LocalizedString PrivacyPolicyUrlLocalized { get; set; } = new();
     public LocalizedString TermsOfServiceUrlLocalized { get; set; } = new();

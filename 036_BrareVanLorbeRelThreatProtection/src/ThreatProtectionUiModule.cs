@@ -85,7 +85,7 @@ public class ThreatProtectionUiModule : IModule
         // otherwise resolve under BrareVan.LorbeRel.ThreatProtection rather than the root
         // ThreatProtection namespace.
         builder.Services.BindOptions<global::ThreatProtection.Contracts.ThreatProtectionSettings>();
-        builder.Services.BindOptions<AntiMalwareSettings>("AntiMalware");
+        builder.Services.BindOptions<Settings.AntiMalwareSettings>("AntiMalware");
 
         builder.ContainerBuilder.RegisterModule<ThreatProtectionModule>();
 

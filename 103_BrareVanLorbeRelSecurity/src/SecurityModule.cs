@@ -32,6 +32,7 @@ namespace BrareVan.LorbeRel.Security
 
             // Registered per dependency, while its synchronizer below is a singleton.
             builder.RegisterType<UserDedicatedIpProvider>().As<IUserDedicatedIpProvider>();
+            builder.RegisterType<UserDedicatedServerFacade>().As<global::LorbeRel.Core.Interfaces.DedicatedServer.IUserDedicatedServerFacade>();
             builder.RegisterType<UserDedicatedIPDataSynchronizer>().AsImplementedInterfaces().SingleInstance();
             
             builder.RegisterType<UserDedicatedServersDataSynchronizer>().AsImplementedInterfaces().SingleInstance();

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Security.Principal;
+using System.Linq;
 using BrareVan.Communication.Pipes;
+using BrareVan.LorbeRel.Startup.Ordering;
 using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Server;
 using ThreatProtection.Contracts;
@@ -13,6 +15,7 @@ using LorbeRel.Service.Configuration;
 using LorbeRel.Service.Logging;
 using LorbeRel.Service.Preloader.Interfaces;
 using LorbeRel.Service.Trace;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 
 namespace LorbeRel.Service;
@@ -53,6 +56,8 @@ internal static class Program
         ServiceTrace.Log.ExecuteStep(ServiceExecuteStep.Construct);
         var configuration = ConfigurationManagerFactory.Create();
         var services = ServiceLoggingConfigurator.CreateConfiguration(isQa: false);
+        // Run as a console process, the log goes to the console too.
+        services.AddLogging(builder => builder.AddSimpleConsole(o => o.SingleLine = true));
         services.AddPipeDefaultTrust()
             .AddPipes(new PipeServerSettings
             {
@@ -88,9 +93,7 @@ internal static class Program
 
         ServiceTrace.Log.ExecuteStep(ServiceExecuteStep.Startup);
         ServiceTrace.Log.AfterInitStart();
-        logger.LogInformation("Step: after init");
-        foreach (var step in container.Resolve<IEnumerable<IAfterInit>>())
-            await step.OnAfterInit();
+        await RunSteps<IAfterInit>(container, logger, step => step.OnAfterInit());
         ServiceTrace.Log.AfterInitStop();
 
         ServiceTrace.Log.PreloadLibrariesStart();
@@ -104,9 +107,7 @@ internal static class Program
         ServiceTrace.Log.SettingsMigrateStop();
 
         ServiceTrace.Log.BeforeStartupStart();
-        logger.LogInformation("Step: before startup");
-        foreach (var step in container.Resolve<IEnumerable<IBeforeStartup>>())
-            await step.OnBeforeStartup();
+        await RunSteps<IBeforeStartup>(container, logger, step => step.OnBeforeStartup());
         ServiceTrace.Log.BeforeStartupStop();
 
         ServiceTrace.Log.ExecuteStep(ServiceExecuteStep.PipeHostStart);
@@ -115,12 +116,31 @@ internal static class Program
         ServiceTrace.Log.ExecuteStep(ServiceExecuteStep.PipeHostStarted);
 
         ServiceTrace.Log.AfterStartupStart();
-        logger.LogInformation("Step: after startup");
-        foreach (var step in container.Resolve<IEnumerable<IAfterStartup>>())
-            await step.OnAfterStartup();
+        await RunSteps<IAfterStartup>(container, logger, step => step.OnAfterStartup());
         ServiceTrace.Log.AfterStartupStop();
         logger.LogInformation("LorbeRel service started");
         return container;
+    }
+
+    /// <summary>
+    /// Runs the steps in their weight order (IOrderedStep); a failing step is logged and the start
+    /// goes on with the next, as the shutdown executor does.
+    /// </summary>
+    private static async Task RunSteps<T>(MelranexContainer container, ILogger logger, Func<T, Task> run) where T : class
+    {
+        var plan = WeightBasedStepExecutionPlanner.Instance.CreatePlan(container.Resolve<IEnumerable<T>>());
+        foreach (var step in plan.SequentialSteps.Concat(plan.ConcurrentSteps))
+        {
+            logger.LogInformation("Step {StepType} {Step}", typeof(T).Name, step.GetType().Name);
+            try
+            {
+                await run(step);
+            }
+            catch (Exception e)
+            {
+                logger.LogError(e, "Step {Step} failed", step.GetType().Name);
+            }
+        }
     }
 
     /// <summary>

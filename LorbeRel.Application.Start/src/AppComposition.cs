@@ -13,11 +13,14 @@ using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.BridaLia.Extensions.Autofac;
 using BrareVan.FendaTo.BridaLia.ServiceCollection;
 using BrareVan.LorbeRel.AbTesting.Extensions;
+using BrareVan.LorbeRel.BrazeNotifications.Configuration;
+using BrareVan.LorbeRel.Vpn.Notifications.Configuration;
 using BrareVan.LorbeRel.DarkWebMonitor.Configuration;
 using BrareVan.LorbeRel.DarkWebMonitor.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
 using BrareVan.LorbeRel.Monitor.Configuration;
 using BrareVan.LorbeRel.Family.Configuration;
+using BrareVan.LorbeRel.Products.Extensions;
 using BrareVan.LorbeRel.Monitor.Extensions;
 using BrareVan.LorbeRel.Security.UI;
 using BrareVan.LorbeRel.Security.UI.Extensions;
@@ -69,11 +72,17 @@ public static class AppComposition
             .AddFendato(configuration)
             .AddSingleton<IBridaLiaAnalytics, BridaLiaAnalytics>()
             .AddAbTesting()
-            .AddFamily();
+            .AddFamily()
+            .AddProductsModule();
         // AddAuthentication has a namesake in MS DI's authorization packages: called by its full name.
         BrareVan.LorbeRel.Security.Authentication.Extensions.ServiceCollectionExtensions.AddAuthentication(services)
             .AddLoginScreens()
             .AddSecurityUi();
+        // 036 has an AddNotifications of its own: called by its full name.
+        BrareVan.LorbeRel.Notifications.Configuration.NotificationsModule.AddNotifications(services)
+            .AddBrazeSetup()
+            .AddBrazeNotifications()
+            .AddVpnNotifications();
 
         // Plug-in modules register into the same services; the shell asks them to place their
         // views (InitializeLayout) when it is created.

@@ -1,6 +1,6 @@
 // Stands in for SharpVectors (SharpVectors.Converters / SharpVectors.Renderers.Wpf, not served here): the members the
 // SVG converters use. It draws the <path d="..."> elements of an SVG (fill colour or black), nothing else.
-// Linked into the WPF projects whose converters use it (157, 118).
+// Built into SharpVectors.Runtime.Wpf (this folder), which 157, 118 and 097 reference.
 using System.Globalization;
 using System.IO;
 using System.Net.Http;

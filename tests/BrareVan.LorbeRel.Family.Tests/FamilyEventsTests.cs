@@ -29,7 +29,7 @@ namespace BrareVan.LorbeRel.Family.Tests;
 /// <summary>
 /// Family events queued in the SQLite store and sent by the reporter through the real API client to a local group service.
 /// </summary>
-public class FamilyEventsTests
+public partial class FamilyEventsTests
 {
     private static readonly X509Certificate2 Certificate = CreateCertificate();
     private WebApplication _server = null!;
@@ -91,6 +91,7 @@ public class FamilyEventsTests
             _bodies.Add(request.RouteValues["id"] + " " + await new StreamReader(request.Body).ReadToEndAsync());
             return Results.StatusCode(_status);
         });
+        MapGroupsAndDevices();
         await _server.StartAsync();
         Environment.SetEnvironmentVariable("LORBEREL_API_DOMAINS", $"127.0.0.1:{new Uri(_server.Urls.First()).Port}");
     }
@@ -107,7 +108,14 @@ public class FamilyEventsTests
 
     private (FamilyEventReporter Reporter, FamilyEventStore Store) Reporter()
     {
-        var processor = new ServiceCollection()
+        var store = new FamilyEventStore(new FamilyDatabase(_path, NullLogger<FamilyDatabase>.Instance));
+        return (new FamilyEventReporter(store, new FamilyApiClient(Processor()), new Device(), new LoggedIn(), TimeProvider.System,
+            NullLogger<FamilyEventReporter>.Instance), store);
+    }
+
+    private static IHttpRequestProcessor Processor()
+    {
+        return new ServiceCollection()
             .AddLogging()
             .AddSingleton<IConfiguration>(new ConfigurationBuilder().Build())
             .AddSerialization()
@@ -117,9 +125,6 @@ public class FamilyEventsTests
             .AddCertificateValidator<PinnedCertificate>()
             .BuildServiceProvider()
             .GetRequiredService<IHttpRequestProcessor>();
-        var store = new FamilyEventStore(new FamilyDatabase(_path, NullLogger<FamilyDatabase>.Instance));
-        return (new FamilyEventReporter(store, new FamilyApiClient(processor), new Device(), new LoggedIn(), TimeProvider.System,
-            NullLogger<FamilyEventReporter>.Instance), store);
     }
 
     [Test]

@@ -2,6 +2,7 @@ using System.Text.Json;
 using BrareVan.Communication.Ipc.Annotations.Utilities;
 using BrareVan.Communication.Ipc.Core;
 using BrareVan.Communication.UpdateService.Data.Json;
+using BrareVan.Communication.UpdateService.Utils;
 using LorbeRel.Application.Services.Updates;
 using UpdaterWindowsService;
 

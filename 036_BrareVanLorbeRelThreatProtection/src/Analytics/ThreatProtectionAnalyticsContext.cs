@@ -17,7 +17,6 @@ using BrareVan.LorbeRel.ThreatProtection.UI.Services;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Pause;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine.Analytics;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateRegistry;
-using BrareVan.LorbeRel.ThreatProtection.UI.Services.UserSettings;
 using ThreatProtection.Contracts;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Analytics;

@@ -19,7 +19,6 @@ using BrareVan.LorbeRel.ThreatProtection.UI.Models;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services;
 using BrareVan.UI.Localization.Extensions;
 using LorbeRel.Core.Common;
-using LorbeRel.Core.Helper;
 using LorbeRel.Core.Interfaces.ToastNotifications;
 using ThreatProtection.Contracts.FileProtection;
 using ThreatProtection.Contracts.WebProtection;

@@ -57,3 +57,13 @@ public struct WebPopupClose : IUiEvent
 {
     public int Id { get; set; }
 }
+
+/// <summary>
+/// Asks the user whether to delete or restore a quarantined file.
+/// </summary>
+public sealed record ThreatProtectionShowQuarantinedMalwareUserChoicePopup(global::ThreatProtection.Contracts.FileProtection.FileScanInfo File) : IBaseEvent;
+
+/// <summary>
+/// Asks for Firefox to be closed and started again once web protection runs.
+/// </summary>
+public sealed record RestartFirefox : IBaseEvent;

@@ -9,6 +9,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.ThreatProtection.UI.Messages;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Certificates;
+using BrareVan.LorbeRel.Security.Certificates.Contracts;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Initiator;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateRegistry;
 using ThreatProtection.Contracts;

@@ -1,3 +1,4 @@
+using ThreatProtection.Contracts;
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Infrastructure.Interfaces;

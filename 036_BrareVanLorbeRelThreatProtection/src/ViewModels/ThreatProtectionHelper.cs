@@ -9,6 +9,7 @@ using BrareVan.LorbeRel.ThreatProtection.Abstractions;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using BrareVan.UI.Localization.Extensions;
 using ThreatProtection.Contracts.FileProtection;
+using ScanResult = ThreatProtection.Contracts.FileProtection.ScanResult;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.ViewModels;
 

@@ -135,7 +135,8 @@ public class VpnModule : Module
             .Add<VpnConnectionDropFailsafeStarter>()
             .Add<ServerStatusValidator>()
             .Add<ConnectionNotificationsHelper, IConnectionNotificationsHelper>()
-            .Add<UiConnectParametersHelper>();
+            .Add<UiConnectParametersHelper>()
+            .Add<VpnServerQueryHelper>();
 
         // Keeps the A/B test-group strategies registered with the services, in the same container
         // build.

@@ -26,14 +26,14 @@ internal class PopoverTargetBehaviour
 
     public static readonly DependencyProperty TargetItemProperty =
         DependencyProperty.RegisterAttached(
-            nameof(TargetItem),
+            "TargetItem",
             typeof(object),
             typeof(PopoverTargetBehaviour),
             new PropertyMetadata(null, OnTargetItemChanged));
 
     public static readonly DependencyProperty ItemsHostProperty =
         DependencyProperty.RegisterAttached(
-            nameof(ItemsHost),
+            "ItemsHost",
             typeof(ItemsControl),
             typeof(PopoverTargetBehaviour),
             new PropertyMetadata(null));
@@ -44,7 +44,7 @@ internal class PopoverTargetBehaviour
     /// </summary>
     public static readonly DependencyProperty VerticalGapProperty =
         DependencyProperty.RegisterAttached(
-            nameof(VerticalGap),
+            "VerticalGap",
             typeof(double),
             typeof(PopoverTargetBehaviour),
             new PropertyMetadata(8.0));
@@ -54,7 +54,7 @@ internal class PopoverTargetBehaviour
     /// </summary>
     public static readonly DependencyProperty IsOpenProperty =
         DependencyProperty.RegisterAttached(
-            nameof(IsOpen),
+            "IsOpen",
             typeof(bool),
             typeof(PopoverTargetBehaviour),
             new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnIsOpenChanged));

@@ -18,14 +18,14 @@ internal static class PopoverTriangleBehaviour
 
     public static readonly DependencyProperty TargetPopupProperty =
         DependencyProperty.RegisterAttached(
-            nameof(TargetPopup),
+            "TargetPopup",
             typeof(FrameworkElement),
             typeof(PopoverTriangleBehaviour),
             new PropertyMetadata(null, OnTargetPopupChanged));
 
     public static readonly DependencyProperty TrianglePointsProperty =
         DependencyProperty.RegisterAttached(
-            nameof(TrianglePoints),
+            "TrianglePoints",
             typeof(PointCollection),
             typeof(PopoverTriangleBehaviour),
             new PropertyMetadata(null));
@@ -36,14 +36,14 @@ internal static class PopoverTriangleBehaviour
     /// </summary>
     public static readonly DependencyProperty TriangleWidthProperty =
         DependencyProperty.RegisterAttached(
-            nameof(TriangleWidth),
+            "TriangleWidth",
             typeof(double),
             typeof(PopoverTriangleBehaviour),
             new PropertyMetadata(22d));
 
     public static readonly DependencyProperty TriangleHeightProperty =
         DependencyProperty.RegisterAttached(
-            nameof(TriangleHeight),
+            "TriangleHeight",
             typeof(double),
             typeof(PopoverTriangleBehaviour),
             new PropertyMetadata(11d));

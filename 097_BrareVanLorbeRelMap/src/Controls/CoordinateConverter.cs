@@ -80,7 +80,7 @@ internal static class CoordinateConverter
 /// map source resolution;
 /// source low resolution.
 /// </param>
-internal struct MapConfiguration
+internal sealed class MapConfiguration
 {
     public double MapWidth { get; set; }
     public double MapHeight { get; set; }

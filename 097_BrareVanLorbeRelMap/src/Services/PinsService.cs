@@ -13,6 +13,7 @@ using LorbeRel.Core.Interfaces.Servers;
 using LorbeRel.Core.Messages.Servers;
 using LorbeRel.Core.Models.Geo;
 using LorbeRel.Core.Models.Servers;
+using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Shared;
 

@@ -306,7 +306,10 @@ internal static class ServiceContainerBuilder
             .Add<NetworkFlushAndResetService>(makeEagerInitialized: true);
         // Off Windows there is no service control manager; the stand-in keeps the service table.
         if (!OperatingSystem.IsWindows())
+        {
             builder.RegisterType<global::ServiceInstaller.StandIn.LocalServiceInstaller>().As<IServiceInstaller>().SingleInstance();
+            builder.RegisterType<BrareVan.Liberation.Network.StandInNetworkInterfaces>().As<BrareVan.Liberation.Network.INetworkInterfaces>().SingleInstance();
+        }
         // Leak and kill-switch components are singletons so that there is one owner of each
         // firewall or driver rule set; a second instance could apply or remove the same rules
         // independently.

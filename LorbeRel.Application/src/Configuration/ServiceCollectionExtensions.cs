@@ -35,6 +35,7 @@ using LorbeRel.Core.Interfaces.Servers;
 using BrareVan.Liberation.Configuration;
 using BrareVan.Communication.UpdateService.Interfaces;
 using BrareVan.UI.Localization;
+using BrareVan.LorbeRel.Security.Contracts.DataConsent;
 using LorbeRel.Core.Contracts.Interfaces.Application;
 using BrareVan.UI.Localization.Interfaces;
 
@@ -55,8 +56,11 @@ public static class ServiceCollectionExtensions
             .AddSingleton<ILocalizedUrlProvider, LocalizedUrlProvider>()
             .AddSingleton<IEnvironmentFacade, EnvironmentFacade>()
             .AddSingleton<IAutomationDataContextProvider, AutomationDataContextProvider>()
+            .AddSingleton<IAnalyticsConsentApplier, AnalyticsConsentApplier>()
+            .AddSingleton<IDiagnosticsLauncher, DiagnosticsLauncher>()
             .AddSingleton<IFeatureConfigFacade, FeatureConfigFacade>()
             .AddSingleton<ISharedFeatureConfig, SharedFeatureConfigFacade>()
+            .AddSingleton<IConnectionFeatureConfig, ConnectionFeatureConfigFacade>()
             .AddSingleton<IRemoteConfigSettingsManager, RemoteConfigSettingsManager>()
             .AddSingleton<IAppDeprecationService, AppDeprecationService>()
             .AddSingleton<IAffiliatesRepository, AffiliatesRepository>()
@@ -78,6 +82,7 @@ public static class ServiceCollectionExtensions
             .AddAppSettings(Path.Combine(ApplicationPaths.LocalAppData, "settings", "app.db"))
             .Configure<LorbeRelFeatureConfig>(configuration.GetSection("LorbeRel"))
             .Configure<SharedFeatureConfig>(configuration.GetSection("SharedConfig"))
+            .Configure<LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig>(configuration.GetSection("Connection"))
             .Configure<RemoteConfigDto>(configuration)
             .Configure<DedicatedServerSettings>(configuration.GetSection(DedicatedServerSettings.SectionName));
 }

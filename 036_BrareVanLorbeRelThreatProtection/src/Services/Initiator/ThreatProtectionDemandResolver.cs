@@ -11,7 +11,6 @@ using BrareVan.LorbeRel.Products.Contracts;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Errors;
 using BrareVan.LorbeRel.ThreatProtection.UI.Analytics;
 using BrareVan.LorbeRel.ThreatProtection.UI.Analytics.Extensions;
-using BrareVan.LorbeRel.ThreatProtection.UI.Messages.LeapOnboarding;
 using BrareVan.LorbeRel.ThreatProtection.UI.Models;
 using BrareVan.LorbeRel.ThreatProtection.UI.Models.Initiator;
 using BrareVan.LorbeRel.Vpn.Contracts;

@@ -1,8 +1,8 @@
 using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
+using LorbeRel.Core.Models.InAppNotifications;
 using BrareVan.Communication.InProcess;
-using BrareVan.LorbeRel.ThreatProtection.UI.Messages.LeapOnboarding;
 using BrareVan.LorbeRel.ThreatProtection.UI.Models.Initiator;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Initiator;
 

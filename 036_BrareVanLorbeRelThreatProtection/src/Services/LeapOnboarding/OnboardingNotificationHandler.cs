@@ -6,7 +6,6 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Themes;
 using BrareVan.LorbeRel.Notifications.Contracts;
 using BrareVan.LorbeRel.ThreatProtection.UI.Analytics;
-using BrareVan.LorbeRel.ThreatProtection.UI.Messages.LeapOnboarding;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Models.InAppNotifications;
 using BrareVan.LorbeRel.ThreatProtection.UI.Models;

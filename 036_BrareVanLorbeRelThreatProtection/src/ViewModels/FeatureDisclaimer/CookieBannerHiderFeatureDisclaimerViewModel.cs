@@ -24,7 +24,7 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.FeatureDisclaimer;
 /// Intro prompt that offers to switch on cookie-banner hiding; dismissing it in any way writes a
 /// flag so it is not offered again.
 /// </summary>
-public sealed class CookieBannerHiderFeatureDisclaimerViewModel : Infrastructure.UI.Abstractions.FeatureDisclaimer.IFeatureDisclaimer
+public sealed class CookieBannerHiderFeatureDisclaimerViewModel : IFeatureDisclaimer
 {
     /// <summary>
     /// Sort key among disclaimers; the scam alert prompt uses 20, so this one sorts before it.

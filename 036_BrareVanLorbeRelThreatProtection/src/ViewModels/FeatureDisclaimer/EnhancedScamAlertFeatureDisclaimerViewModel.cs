@@ -24,7 +24,7 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.FeatureDisclaimer;
 /// Intro prompt for scam alerts whose text and primary action depend on whether the user already
 /// has scam alerts on.
 /// </summary>
-public sealed class EnhancedScamAlertFeatureDisclaimerViewModel : Infrastructure.UI.Abstractions.FeatureDisclaimer.IFeatureDisclaimer
+public sealed class EnhancedScamAlertFeatureDisclaimerViewModel : IFeatureDisclaimer
 {
     /// <summary>
     /// Sort key among disclaimers; 20 places it after the cookie-banner prompt at 10.

@@ -1,4 +1,5 @@
 using System;
+using ThreatProtection.Contracts.FileProtection;
 using RalsaFen.Controls;
 using BrareVan.LorbeRel.ThreatProtection.UI.Models;
 using BrareVan.UI.Localization.Extensions;

@@ -14,6 +14,7 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.FendaTo.BridaLia.Interfaces;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Lifecycle;
 using BrareVan.LorbeRel.Shell.Abstractions.Main;
+using IconState = BrareVan.LorbeRel.Shell.Abstractions.Main.IconState;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Arguments;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models.CyberSec;

@@ -15,6 +15,7 @@ public class ConnectionFeatureConfig
     public bool IsModernCalroRioProviderEnabled { get; set; }
     public bool IsNewTimeToConnectTrackingEnabled { get; set; }
     public bool IsTalbeZoEnabled { get; set; }
+    public bool IsTcpCompatibleWithThreatProtection { get; set; }
     public bool IsValsaLiaErrorNotificationServiceFlowEnabled { get; set; }
     public bool IsValsaLiaServerMaintenanceFlowEnabled { get; set; }
     public bool IsVpnConnectionRouteSelfHealerEnabled { get; set; }

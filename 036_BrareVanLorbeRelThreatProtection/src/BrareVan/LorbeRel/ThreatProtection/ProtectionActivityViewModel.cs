@@ -33,7 +33,6 @@ using BrareVan.LorbeRel.ThreatProtection.UI.Views.Main.Protect.Pro;
 using BrareVan.UI.Commands;
 using ThreatProtection.Contracts.FileProtection;
 using static ThreatProtection.Contracts.FileProtection.FileProtectionCommands;
-using ThreatProtection.Contracts.WebProtection.Messages;
 
 namespace BrareVan.LorbeRel.ThreatProtection
     .UI.ViewModels.Main.Protect.Pro;

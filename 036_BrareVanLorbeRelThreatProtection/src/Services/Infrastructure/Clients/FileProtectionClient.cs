@@ -1,4 +1,5 @@
 using System;
+using ThreatProtection.Contracts.FileProtection;
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;

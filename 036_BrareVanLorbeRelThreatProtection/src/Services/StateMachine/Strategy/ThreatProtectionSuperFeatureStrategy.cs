@@ -4,7 +4,7 @@ using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine.Strategy
 {
-    internal abstract class ThreatProtectionSuperFeatureStrategy : IThreatProtectionStrategy
+    internal abstract partial class ThreatProtectionSuperFeatureStrategy : IThreatProtectionStrategy
     {
         public abstract Task<bool> Execute(ExecuteAction value, ThreatProtectionFeatureTrigger callerOrigin);
 

@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using System;
+using ThreatProtection.Contracts.FileProtection;
 using System.ComponentModel;
 using System.Linq;
 using Caliburn.Micro;

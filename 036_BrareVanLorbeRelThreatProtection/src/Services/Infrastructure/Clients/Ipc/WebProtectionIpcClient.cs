@@ -48,7 +48,7 @@ internal sealed class WebProtectionIpcClient : IWebProtectionIpcClient
         // 1 gives a flat one-second wait, and a base below 1 makes each wait shorter than the
         // last.
         _startWebProtectionRetryPolicy = Policy
-            .HandleResult<CommandResponseDto>(r => r.State != ResponseState.Success)
+            .HandleResult<CommandResponseDto>(r => r.State != ResponseState.Successful)
             .Or<PipeException>()
             .WaitAndRetryAsync(
                 settings.Value.RetryCount,

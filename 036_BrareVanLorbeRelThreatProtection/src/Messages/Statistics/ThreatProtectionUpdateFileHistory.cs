@@ -1,0 +1,5 @@
+using IBaseEvent = BrareVan.Communication.InProcess.IBaseEvent;
+
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Messages.Statistics;
+
+public class ThreatProtectionUpdateFileHistory : IBaseEvent;

@@ -1,0 +1,8 @@
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Models;
+
+public enum BlockableCategoryArea
+{
+    Blocked,
+    Allowed,
+    File,
+}

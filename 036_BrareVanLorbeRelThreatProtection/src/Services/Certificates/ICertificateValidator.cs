@@ -1,0 +1,6 @@
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Certificates;
+
+public interface ICertificateValidator
+{
+    bool StoredCertIsValid(string issuer);
+}

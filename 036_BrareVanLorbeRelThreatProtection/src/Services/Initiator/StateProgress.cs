@@ -1,0 +1,10 @@
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Initiator;
+
+/// <summary>
+/// Whether the user already accepted a state change a demander asked for.
+/// </summary>
+public enum StateProgress
+{
+    None,
+    Accepted,
+}

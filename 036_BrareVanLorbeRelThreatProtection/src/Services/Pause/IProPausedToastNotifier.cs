@@ -1,0 +1,10 @@
+using System.Threading.Tasks;
+
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Pause;
+
+public interface IProPausedToastNotifier
+{
+    Task Show();
+
+    Task Close();
+}

@@ -1,0 +1,18 @@
+using Microsoft.Extensions.Options;
+using BrareVan.LorbeRel.ThreatProtection.UI.Services.Settings;
+using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateRegistry;
+using ThreatProtection.Contracts;
+using ThreatProtection.Contracts.WebProtection;
+using ThreatProtectionSettings = BrareVan.LorbeRel.ThreatProtection.UI.Services.Settings.ThreatProtectionSettings;
+
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine.Strategy.AdAndTrackerBlocker;
+
+internal sealed class AdBlockerStrategy(
+    ThreatProtectionFeatureStates states,
+    IWebProtectionManager webProtectionManager,
+    IOptionsMonitor<ThreatProtectionSettings> settings) : WebCategoryStrategy(webProtectionManager, settings, ManglerCategory.AdBlock)
+{
+    protected override TpFeatureRunState CurrentState => states.AdBlockerState;
+
+    protected override bool IsEnabledInSettings(WebProtectionSettings settings) => settings.AdsCategoryEnabled;
+}

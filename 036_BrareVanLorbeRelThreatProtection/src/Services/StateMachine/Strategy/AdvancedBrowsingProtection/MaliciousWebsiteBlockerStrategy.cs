@@ -1,0 +1,18 @@
+using Microsoft.Extensions.Options;
+using BrareVan.LorbeRel.ThreatProtection.UI.Services.Settings;
+using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateRegistry;
+using ThreatProtection.Contracts;
+using ThreatProtection.Contracts.WebProtection;
+using ThreatProtectionSettings = BrareVan.LorbeRel.ThreatProtection.UI.Services.Settings.ThreatProtectionSettings;
+
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine.Strategy.AdvancedBrowsingProtection;
+
+internal sealed class MaliciousWebsiteBlockerStrategy(
+    ThreatProtectionFeatureStates states,
+    IWebProtectionManager webProtectionManager,
+    IOptionsMonitor<ThreatProtectionSettings> settings) : WebCategoryStrategy(webProtectionManager, settings, ManglerCategory.Malware)
+{
+    protected override TpFeatureRunState CurrentState => states.MaliciousWebsiteBlockerState;
+
+    protected override bool IsEnabledInSettings(WebProtectionSettings settings) => settings.MalwareCategoryEnabled;
+}

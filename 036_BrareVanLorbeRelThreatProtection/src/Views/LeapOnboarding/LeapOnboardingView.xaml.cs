@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Views.LeapOnboarding;
+
+public partial class LeapOnboardingView : UserControl
+{
+    public LeapOnboardingView()
+    {
+        InitializeComponent();
+    }
+}

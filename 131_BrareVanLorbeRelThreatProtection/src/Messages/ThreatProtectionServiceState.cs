@@ -1,0 +1,7 @@
+namespace BrareVan.LorbeRel.ThreatProtection.Abstractions.Messages;
+
+public enum ThreatProtectionServiceState
+{
+    Stopped,
+    Started,
+}

@@ -1,0 +1,98 @@
+using Microsoft.Extensions.DependencyInjection;
+using BrareVan.Communication.Pipes;
+using BrareVan.Communication.Pipes.Client;
+using BrareVan.Communication.Pipes.Discovery;
+using BrareVan.Communication.Pipes.Encryption;
+using BrareVan.Communication.Pipes.Server;
+using BrareVan.Liberation.Configuration;
+using LorbeRel.Core.Interfaces.ServiceChannelStatus;
+using LorbeRel.Service.Configuration;
+using LorbeRel.Service.Contracts.Interfaces.Settings;
+using LorbeRel.ServiceProxy.Events;
+using LorbeRel.ServiceProxy.Meshnet;
+using LorbeRel.ServiceProxy.ServiceInfo;
+using LorbeRel.ServiceProxy.Settings;
+using ThreatProtection.Contracts;
+
+namespace LorbeRel.Service.Tests;
+
+/// <summary>
+/// The service started as the program starts it; an app-side endpoint calls its pipe servers (sharing the
+/// service's key storage, since both live in this process).
+/// </summary>
+public class ServicePipeTests
+{
+    private static readonly string Root = Path.Combine(Path.GetTempPath(), $"lr-service-tests-{Guid.NewGuid():N}");
+    private readonly CancellationTokenSource _stop = new();
+    private MelranexContainer _service = null!;
+    private ServiceProvider _client = null!;
+
+    [OneTimeSetUp]
+    public async Task StartService()
+    {
+        Environment.SetEnvironmentVariable(ApplicationPaths.RootEnvironmentVariable, Root);
+        _service = await Program.Start(_stop.Token).WaitAsync(TimeSpan.FromSeconds(90));
+        _client = new ServiceCollection()
+            .AddLogging()
+            .AddPipeDefaultTrust()
+            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName($"brarevan\\test\\{Guid.NewGuid():N}") },
+                new PipeClientSettings { PipeNamesObserved = [new PipePublicName(PipeServerNames.WindowsServiceServerBaseName)] })
+            .AddSingleton(_service.Resolve<IKeyStorage>())
+            .BuildServiceProvider();
+        await _client.GetRequiredService<PipeHost>().Start(CancellationToken.None);
+    }
+
+    [OneTimeTearDown]
+    public async Task StopService()
+    {
+        _client.Dispose();
+        _stop.Cancel();
+        await Program.Shutdown(_service).WaitAsync(TimeSpan.FromSeconds(60));
+        Directory.Delete(Root, true);
+    }
+
+    [Test]
+    public async Task Settings_WrittenOverThePipe_AreKeptByTheService()
+    {
+        await Call<ISettingsGrpc>(c => c.SetAllowIncomingConnection(true));
+
+        // The store writes the setting and its options pick the change up from the file.
+        var settings = _service.Resolve<ISettingsManager>();
+        for (var i = 0; i < 100 && !settings.GetAllowIncomingConnection(); i++)
+            await Task.Delay(100);
+        Assert.That(settings.GetAllowIncomingConnection(), Is.True);
+    }
+
+    [Test]
+    public async Task Events_SavedOverThePipe_AreReadBackByType()
+    {
+        await Call<IEventsGrpc>(c => c.SaveEvent("{\"id\":1}", "connect"));
+        await Call<IEventsGrpc>(c => c.SaveUnprocessedEvent("{\"id\":2}"));
+
+        Assert.That(await Ask<IEventsGrpc, string[]>(c => c.GetEvents("connect"), []), Is.EqualTo(new[] { "{\"id\":1}" }));
+        Assert.That(await Ask<IEventsGrpc, string[]>(c => c.GetUnprocessedEvents(), []), Does.Contain("{\"id\":2}"));
+    }
+
+    [Test]
+    public async Task VersionAndChannelStatus_AreAnswered()
+    {
+        Assert.That(await Ask<IServiceVersionInformationGrpc, Version?>(c => c.GetVersion()!, null), Is.Not.Null);
+#pragma warning disable CS0618
+        Assert.That(await Ask<IServiceChannelStatusGrpc, bool>(c => c.IsServiceReady(), false), Is.True);
+#pragma warning restore CS0618
+    }
+
+    [Test]
+    public async Task MeshnetTunnel_AnswersItsState()
+    {
+        var state = await Ask<IMeshnetManagerTunnelGrpc, string?>(async c => (await c.GetMeshnetState()).ToString(), null);
+
+        Assert.That(state, Is.Not.Null);
+    }
+
+    private Task Call<T>(Func<T, Task> call) where T : class =>
+        _client.GetRequiredService<IPipeDiscovery>().GetCaller<T>().InvokeFirst(call, CancellationToken.None);
+
+    private Task<TResult> Ask<T, TResult>(Func<T, Task<TResult>> call, TResult fallback) where T : class =>
+        _client.GetRequiredService<IPipeDiscovery>().GetCaller<T>().InvokeFirstOrDefault(call, fallback, CancellationToken.None);
+}
