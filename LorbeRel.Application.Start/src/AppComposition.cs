@@ -20,6 +20,8 @@ using BrareVan.LorbeRel.DarkWebMonitor.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
 using BrareVan.LorbeRel.Monitor.Configuration;
 using BrareVan.LorbeRel.Family.Configuration;
+using BrareVan.LorbeRel.Map;
+using BrareVan.LorbeRel.Meshnet.App.Extensions;
 using BrareVan.LorbeRel.Products.Extensions;
 using BrareVan.LorbeRel.Monitor.Extensions;
 using BrareVan.LorbeRel.Security.UI;
@@ -73,7 +75,9 @@ public static class AppComposition
             .AddSingleton<IBridaLiaAnalytics, BridaLiaAnalytics>()
             .AddAbTesting()
             .AddFamily()
-            .AddProductsModule();
+            .AddProductsModule()
+            .AddMeshnetApp()
+            .AddMapView();
         // AddAuthentication has a namesake in MS DI's authorization packages: called by its full name.
         BrareVan.LorbeRel.Security.Authentication.Extensions.ServiceCollectionExtensions.AddAuthentication(services)
             .AddLoginScreens()
@@ -104,6 +108,7 @@ public static class AppComposition
         builder.RegisterModule<DataConsentModule>();
         builder.RegisterModule<AuthenticationModule>();
         builder.RegisterModule<SecurityUiModule>();
+        builder.RegisterModule<BrareVan.MelranexDrop.AutoFacRegister.MelranexDropModule>();
         foreach (var module in modules)
         {
             builder.RegisterInstance(module);
@@ -118,6 +123,7 @@ public static class AppComposition
         IoC.GetAllInstances = type => (IEnumerable<object>)container.Resolve(typeof(IEnumerable<>).MakeGenericType(type));
         var provider = container.Resolve<IServiceProvider>();
         modules.ForEach(module => module.Module.AfterContainerBuilt(provider));
+        provider.ActivateMeshnetApp();
         return container;
     }
 

@@ -96,7 +96,7 @@ public class FileSharingTests
             "get_CurrentMeshnetUser" => new MeshnetUser("me.melranex", Ip, ""),
             "GetDevices" => Task.FromResult(Array.Empty<MeshnetDevice>()),
             "GetDeviceByIp" or "RemoveNotification" => null,
-            "GetDownloadsLocation" => Task.FromResult(Dir),
+            "GetDownloadsLocation" => Task.FromResult(Path.Combine(Dir, "downloads")),
             "Get" => new global::LorbeRel.Service.Contracts.Models.Settings.Analytics.AnalyticsSettings(Dir, false),
             "Publish" or "PublishAsync" => Record(args![0]!),
             _ => throw new NotSupportedException(method.Name)
@@ -157,7 +157,6 @@ public class FileSharingTests
     {
         var dir = Directory.CreateTempSubdirectory().FullName;
         Environment.SetEnvironmentVariable(global::BrareVan.Liberation.Configuration.ApplicationPaths.RootEnvironmentVariable, dir);
-        KnownFolders.DownloadsFolder = Path.Combine(dir, "downloads");
         var me = Side("127.0.0.22", dir);
         await me.Service.Start();
         Assert.That(me.Host.Published.OfType<MelranexDropStarted>(), Is.Not.Empty);
@@ -170,7 +169,7 @@ public class FileSharingTests
         engine.NewTransfer("127.0.0.22", [new uniffi.dalrofen.TransferDescriptor.Path(offered)]);
         var session = await WaitFor(() => { lock (me.Host.Published) return me.Host.Published.OfType<FileShareRequestedEvent>().Select(x => x.TransferSession).FirstOrDefault(); });
         await me.Service.AcceptTransfers([new BrareVan.MelranexDrop.AcceptTransferInfo(session.SessionId, session.GetFiles().Select(f => f.Id).ToArray())]);
-        var received = Path.Combine(KnownFolders.DownloadsFolder, "notes.txt");
+        var received = Path.Combine(dir, "downloads", "notes.txt");
         await WaitFor(() => { lock (peer.Events) return peer.Events.OfType<uniffi.dalrofen.EventKind.FileUploaded>().FirstOrDefault(); });
         Assert.That(await File.ReadAllTextAsync(received), Is.EqualTo("shared over meshnet"));
 
@@ -184,5 +183,6 @@ public class FileSharingTests
         Assert.That(me.History.GetAllSessions().Select(x => (x.Peer, x.Direction)), Is.SupersetOf(new[] { ("127.0.0.21", InOut.In), ("127.0.0.21", InOut.Out) }));
         Assert.That(me.History.GetSession(sent!.Value), Is.Not.Null);
         await me.Service.Stop();
+        Directory.Delete(dir, true);
     }
 }

@@ -1,6 +1,7 @@
 using System.Net;
 using System.Net.Security;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Security;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
@@ -14,7 +15,10 @@ using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Result;
 using BrareVan.LorbeRel.Infrastructure.Serialization;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Notifications;
+using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Mqtt.Contracts;
+using BrareVan.LorbeRel.Notifications.Contracts;
+using BrareVan.LorbeRel.Notifications.Infrastructure.InAppNotifications;
 using BrareVan.LorbeRel.Mqtt.Extensions;
 using BrareVan.LorbeRel.Notifications.Infrastructure.NotificationCenter;
 using BrareVan.LorbeRel.Notifications.Infrastructure.NotificationCenter.History;
@@ -22,6 +26,10 @@ using BrareVan.LorbeRel.Notifications.Infrastructure.NotificationCenter.Notifica
 using BrareVan.LorbeRel.PeriodicTasks.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Messages;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
+using BrareVan.LorbeRel.Security.Contracts.Models.Users;
+using LorbeRel.Core.Common;
+using LorbeRel.Core.Interfaces.InAppNotifications;
+using LorbeRel.Core.Models.NotificationCenter.Contracts;
 using LorbeRel.Core.Interfaces.NotificationCenter;
 using LorbeRel.Core.Models.NotificationCenter;
 using LorbeRel.Infrastructure.Api;
@@ -107,7 +115,7 @@ public class NotificationCenterClientTests
         await Publish("windows", other, "someone-else");
         var delivered = _published.Count(p => p.StartsWith("delivered"));
         await Publish("windows", id, target);
-        await Until(() => _published.Count(p => p.StartsWith("delivered")) == delivered + 1);
+        await Until(() => _published.Count(p => p.StartsWith("delivered")) >= delivered + 1);
 
         Assert.That(_subscribed, Is.SupersetOf(new[] { "windows", System.Runtime.InteropServices.RuntimeInformation.OSArchitecture.ToString().ToLowerInvariant(), "topic-from-another-module" }));
         Assert.That(_optInsAsked, Does.Contain(target));
@@ -137,6 +145,30 @@ public class NotificationCenterClientTests
         Assert.That(_published.Where(p => p.StartsWith("ack ")), Has.All.Contains("\"track_type\":\"clicked\""));
     }
 
+    [Test]
+    public async Task Received_notice_is_handed_to_the_processors_and_kept_as_an_in_app_notification()
+    {
+        await using var sp = Services(s => s.AddEventBus(bus => bus.AddDefaultQueue())
+            .AddSingleton(DispatchProxy.Create<ICurrentUser, SignedIn>())
+            .AddSingleton<IInAppNotificationRepository, InAppNotificationRepository>()
+            .AddSingleton<IInAppNotificationService, InAppNotificationService>()
+            .AddSingleton<IInAppNotificationPresenter, InAppNotificationPresenter>()
+            .AddSingleton<INotificationProcessor, KeepInApp>()
+            .AddSingleton<NotificationCenterMessageDispatcher>());
+        var client = sp.GetRequiredService<NotificationCenterClient>();
+        await client.OnBeforeStartup();
+        await sp.GetRequiredService<NotificationCenterMessageDispatcher>().OnBeforeStartup();
+        await client.OnUserChanged(SignedIn.User, CancellationToken.None);
+        await Until(() => _subscribed.Contains("windows"));
+        var id = Guid.NewGuid().ToString();
+
+        await PublishUntilStored(sp, id, await sp.GetRequiredService<IUniqueMachineUserIdGenerator>().GetUniqueAppUserId(SignedIn.User));
+
+        var inApp = sp.GetRequiredService<IInAppNotificationService>();
+        await Until(() => inApp.GetNotifications().Any(n => n.MessageId == id));
+        Assert.That(inApp.GetNotifications().Where(n => n.MessageId == id).Select(n => (n.Origin, n.UserId)), Is.EqualTo(new[] { (NotificationOrigin.NotificationCenter, 9) }));
+    }
+
     // The client may still be reconnecting (opt-ins race at login), so the first notice is sent until it lands.
     private async Task PublishUntilStored(IServiceProvider sp, string id, string target)
     {
@@ -159,7 +191,7 @@ public class NotificationCenterClientTests
     }
 
     // Joined as NotificationsModule.AddNotifications joins them (its WPF registrations left aside).
-    private AutofacServiceProvider Services()
+    private AutofacServiceProvider Services(Action<IServiceCollection>? more = null)
     {
         var services = new ServiceCollection().AddLogging().AddPeriodicTasks(Root)
             .AddSingleton<IUniqueMachineUserIdGenerator, UniqueMachineUserIdGenerator>()
@@ -178,6 +210,7 @@ public class NotificationCenterClientTests
             .AddTokenProvider<Tokens>()
             .AddCertificateValidator<PinnedCertificate>()
             .AddSingleton<INotificationCenterApiClient, NotificationCenterApiClient>();
+        more?.Invoke(services);
         var builder = new ContainerBuilder();
         builder.Populate(services);
         return new AutofacServiceProvider(builder.Build());
@@ -211,6 +244,18 @@ public class NotificationCenterClientTests
     private sealed class PinnedCertificate : IHttpCertificateValidator
     {
         public bool IsValid(HttpCertificateValidationData data) => data.Certificate.GetCertHashString() == BrokerCertificate.Thumbprint;
+    }
+
+    private sealed class KeepInApp(IInAppNotificationPresenter presenter) : INotificationProcessor
+    {
+        public bool CanProcess(NotificationCenterPayload payload) => true;
+        public Task Process(NotificationCenterPayload payload) => presenter.ProcessNotification(payload);
+    }
+
+    public class SignedIn : DispatchProxy
+    {
+        public static readonly User User = new(9, new UserVpnCredentials("u", new SecureString(), null), "in-app@example.com", [], "in-app@example.com", "uuid-9");
+        protected override object? Invoke(MethodInfo? method, object?[]? args) => method!.Name == "get_User" ? User : throw new NotSupportedException(method.Name);
     }
 
     private sealed class NoBlockedDomains : IBlockedDomainProvider

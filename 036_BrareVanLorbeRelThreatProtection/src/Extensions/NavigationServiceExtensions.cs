@@ -19,6 +19,9 @@ internal static class NavigationServiceExtensions
     private static readonly string _trackerBlocker = UriBase + ConstResources.TrackerBlockerUriToken;
     private static readonly string _settings = UriBase + ConstResources.ThreatProtectionSettingsUriToken;
 
+    private static Task Navigate(this INavigator navigator, string uri) =>
+        navigator.Navigate(uri, null, NavigationOptions.Default, System.Threading.CancellationToken.None);
+
     /// <summary>
     /// With no token after "to=", the threat protection tab opens on its default page.
     /// </summary>

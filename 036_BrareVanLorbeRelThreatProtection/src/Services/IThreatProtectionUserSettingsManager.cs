@@ -15,7 +15,7 @@ using System.Threading.Tasks;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Services;
 
-public interface IThreatProtectionUserSettingsManager
+public interface IThreatProtectionUserSettingsManager : System.ComponentModel.INotifyPropertyChanged
 {
     event PropertyChangedEventHandler? PropertyChanged;
     Task OnAfterStartup();

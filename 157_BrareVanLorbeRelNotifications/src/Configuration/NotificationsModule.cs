@@ -19,6 +19,7 @@ using BrareVan.LorbeRel.Mqtt.Extensions;
 using BrareVan.LorbeRel.Notifications.ViewModels.Notifications;
 using BrareVan.LorbeRel.Notifications.ViewModels.Notifications.Titlebar;
 using BrareVan.LorbeRel.Security.Contracts.Startup;
+using LorbeRel.Core.Contracts.Interfaces.Startup;
 using BrareVan.LorbeRel.Shell.Abstractions.Main.Configuration;
 using BrareVan.LorbeRel.Shell.Abstractions.Main.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions.TitleBar.Extensions;
@@ -47,6 +48,7 @@ public static class NotificationsModule
             .AddAsSelfAndImplementedInterfaces<PreviewNotificationsHandler>(ServiceLifetime.Singleton)
             .AddAsSelfAndImplementedInterfaces<PreviewNotificationsValidation>(ServiceLifetime.Singleton)
             .AddAsSelfAndImplementedInterfaces<ToastNotifierAdapter>(ServiceLifetime.Singleton)
+            .AddSingleton<IPushNotificationPresenter, PushNotificationPresenter>()
             .AddSingleton<IOnUserChange, NotificationsCleanup>()
             .AddSingleton<IAppFocusInspector, AppFocusInspector>()
             .AddSingleton<IActionCenterNotificationManager, ActionCenterNotificationManager>()
@@ -59,12 +61,15 @@ public static class NotificationsModule
             .AddSingleton<INotificationCenterHistory, NotificationCenterHistory>()
             .AddSingleton<global::LorbeRel.Infrastructure.Api.INotificationCenterApiClient, NotificationCenterApiClient>()
             .AddAsSelfAndImplementedInterfaces<NotificationCenterClient>(ServiceLifetime.Singleton)
+            .AddSingleton<IBeforeStartup, NotificationCenterMessageDispatcher>()
             .AddMqtt()
             .AddSingleton<IMqttSubscriptionTagProvider, NotificationCenterSubscriptionTags>()
             .AddSingleton<INotificationCenterPeriodicTaskDurationProvider, NotificationCenterPeriodicTaskDurationProvider>()
             .AddSingleton<IInAppNotificationRepository, InAppNotificationRepository>()
             .AddSingleton<global::LorbeRel.Core.Interfaces.Meshnet.IMelranexDropNotificationHandler, Infrastructure.MelranexDrop.MelranexDropNotificationHandler>()
             .AddSingleton<BrareVan.LorbeRel.Notifications.Contracts.IInAppNotificationService, InAppNotificationService>()
+            .AddSingleton<IInAppNotificationPresenter, InAppNotificationPresenter>()
+            .AddSingleton<global::LorbeRel.Core.Interfaces.Connection.IConnectionInAppNotifications, ConnectionInAppNotifications>()
             .AddSingleton<INotificationSubscriptionTopicProvider, AutoConnectTagProvider>()
             .AddSingleton<INotificationSubscriptionTopicProvider, DefaultTagProvider>()
             .AddSingleton<INotificationSubscriptionTopicProvider, PlatformTagProvider>()

@@ -1,15 +1,20 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
+using LorbeRel.Core.Contracts.Interfaces.Startup;
 using Microsoft.Extensions.Logging;
 using BrareVan.LorbeRel.Shell.Abstractions.Startup;
 
 namespace LorbeRel.Application.Lifetime;
 
 /// <summary>
-/// Starts the app: modules' before-startup hooks, then the default startup flow (which opens the
-/// shell's first screen), then the after-startup hooks.
+/// Starts the app: modules' and services' before-startup hooks, then the default startup flow (which
+/// opens the shell's first screen), then the after-startup hooks.
 /// </summary>
 public class AppStater(
     StartupModuleNotifier moduleNotifier,
+    IEnumerable<IBeforeStartup> beforeStartup,
+    IEnumerable<IAfterStartup> afterStartup,
     IStartupViewProcessor startupViewProcessor,
     ILogger<AppStater> logger)
 {
@@ -17,8 +22,10 @@ public class AppStater(
     {
         logger.LogInformation("Starting the application");
         await moduleNotifier.OnBeforeStartup();
+        await Task.WhenAll(beforeStartup.Select(step => step.OnBeforeStartup()));
         await startupViewProcessor.Execute(StartupFlow.Default);
         await moduleNotifier.OnAfterStartup();
+        await Task.WhenAll(afterStartup.Select(step => step.OnAfterStartup()));
     }
 
     public Task Stop() => moduleNotifier.OnShutDown();

@@ -10,7 +10,7 @@ using BrareVan.LorbeRel.ThreatProtection.UI.Analytics;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Pause;
 
-public interface IProPauseTimer
+public interface IProPauseTimer : System.ComponentModel.INotifyPropertyChanged
 {
     bool IsActive { get; }
     TimeSpan TimeLeft { get; }

@@ -22,6 +22,8 @@ public static class ReadinessPolicy
 
     public static readonly ReadinessCondition WebProtectionInitialized = Feature(nameof(WebProtectionInitialized), "WebProtection", "Initialized", "Running", "Stopped");
 
+    public static readonly ReadinessCondition SystemProtection = Feature(nameof(SystemProtection), "SystemProtection", "Running");
+
     private static ReadinessCondition Feature(string name, string feature, params string[] states) =>
         new(name, registry => ServiceUp.IsMet(registry) && states.Contains(registry.Get($"tp.{feature}.PrineVan")));
 }

@@ -9,9 +9,24 @@ using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateRegistry;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine;
 
-public interface IThreatProtectionStateMachine
+public interface IThreatProtectionStateMachine : INotifyPropertyChanged
 {
-    event PropertyChangedEventHandler PropertyChanged;
+    ThreatProtectionFeatureState AntiMalwareState { get; }
+    ThreatProtectionFeatureState AdvancedBrowsingProtectionState { get; }
+    ThreatProtectionFeatureState AdAndTrackerBlockerState { get; }
+    ThreatProtectionFeatureState VulnerabilityScannerState { get; }
+    ThreatProtectionFeatureState MalwareScannerState { get; }
+    ThreatProtectionFeatureState CloudBasedThreatScannerState { get; }
+    ThreatProtectionFeatureState MaliciousWebsiteBlockerState { get; }
+    ThreatProtectionFeatureState ScamAndFraudAlertState { get; }
+    ThreatProtectionFeatureState SearchResultsSafetyIndicatorState { get; }
+    ThreatProtectionFeatureState CryptoWalletAddressCheckerState { get; }
+    ThreatProtectionFeatureState SessionHijackState { get; }
+    ThreatProtectionFeatureState EmailProtectionState { get; }
+    ThreatProtectionFeatureState AdBlockerState { get; }
+    ThreatProtectionFeatureState TrackerBlockerState { get; }
+    ThreatProtectionFeatureState CookieBannerHiderState { get; }
+    ThreatProtectionFeatureState UrlCleanerState { get; }
     TimeSpan AntiMalwarePauseDuration { get; set; }
     TimeSpan AdvancedBrowsingProtectionPauseDuration { get; set; }
     TimeSpan AdAndTrackerBlockerPauseDuration { get; set; }

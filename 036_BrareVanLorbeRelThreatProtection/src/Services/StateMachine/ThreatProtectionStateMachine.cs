@@ -6,6 +6,7 @@ using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine.Actions;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine.Strategy;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateRegistry;
+using ThreatProtection.Contracts;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine;
 
@@ -22,11 +23,30 @@ public class ThreatProtectionStateMachine(IStrategyResolver strategyResolver,
     private readonly ILogger<ThreatProtectionStateMachine> _logger = logger;
 
     /// <summary>
-    /// The pause durations below are auto-properties with no explicit raise of this event; change
-    /// notification for them relies on PropertyChanged.Fody weaving, so removing
-    /// INotifyPropertyChanged would silently stop UI updates.
+    /// Change notifications are those of the feature states, under the same property names.
     /// </summary>
-    public event PropertyChangedEventHandler PropertyChanged;
+    public event PropertyChangedEventHandler PropertyChanged
+    {
+        add => _threatProtectionFeatureStates.PropertyChanged += value;
+        remove => _threatProtectionFeatureStates.PropertyChanged -= value;
+    }
+
+    public ThreatProtectionFeatureState AntiMalwareState => Map(_threatProtectionFeatureStates.AntiMalwareState);
+    public ThreatProtectionFeatureState AdvancedBrowsingProtectionState => Map(_threatProtectionFeatureStates.AdvancedBrowsingProtectionState);
+    public ThreatProtectionFeatureState AdAndTrackerBlockerState => Map(_threatProtectionFeatureStates.AdAndTrackerBlockerState);
+    public ThreatProtectionFeatureState VulnerabilityScannerState => Map(_threatProtectionFeatureStates.VulnerabilityScannerState);
+    public ThreatProtectionFeatureState MalwareScannerState => Map(_threatProtectionFeatureStates.MalwareScannerState);
+    public ThreatProtectionFeatureState CloudBasedThreatScannerState => Map(_threatProtectionFeatureStates.CloudBasedThreatScannerState);
+    public ThreatProtectionFeatureState MaliciousWebsiteBlockerState => Map(_threatProtectionFeatureStates.MaliciousWebsiteBlockerState);
+    public ThreatProtectionFeatureState ScamAndFraudAlertState => Map(_threatProtectionFeatureStates.ScamAndFraudAlertState);
+    public ThreatProtectionFeatureState SearchResultsSafetyIndicatorState => Map(_threatProtectionFeatureStates.SearchResultsSafetyIndicatorState);
+    public ThreatProtectionFeatureState CryptoWalletAddressCheckerState => Map(_threatProtectionFeatureStates.CryptoWalletAddressCheckerState);
+    public ThreatProtectionFeatureState SessionHijackState => Map(_threatProtectionFeatureStates.SessionHijackState);
+    public ThreatProtectionFeatureState EmailProtectionState => Map(_threatProtectionFeatureStates.EmailProtectionState);
+    public ThreatProtectionFeatureState AdBlockerState => Map(_threatProtectionFeatureStates.AdBlockerState);
+    public ThreatProtectionFeatureState TrackerBlockerState => Map(_threatProtectionFeatureStates.TrackerBlockerState);
+    public ThreatProtectionFeatureState CookieBannerHiderState => Map(_threatProtectionFeatureStates.CookieBannerHiderState);
+    public ThreatProtectionFeatureState UrlCleanerState => Map(_threatProtectionFeatureStates.UrlCleanerState);
 
     public TimeSpan AntiMalwarePauseDuration { get; set; }
     public TimeSpan AdvancedBrowsingProtectionPauseDuration { get; set; }
@@ -55,4 +75,11 @@ public class ThreatProtectionStateMachine(IStrategyResolver strategyResolver,
             return result;
         });
     }
+
+    private static ThreatProtectionFeatureState Map(TpFeatureRunState state) => state switch
+    {
+        TpFeatureRunState.Running or TpFeatureRunState.Started or TpFeatureRunState.On or TpFeatureRunState.Enabled => ThreatProtectionFeatureState.Started,
+        TpFeatureRunState.Stopped or TpFeatureRunState.Off or TpFeatureRunState.Disabled => ThreatProtectionFeatureState.Disabled,
+        _ => ThreatProtectionFeatureState.Pending,
+    };
 }

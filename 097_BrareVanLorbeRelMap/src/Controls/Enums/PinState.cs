@@ -7,5 +7,6 @@ internal enum PinState
 {
     Disconnected,
     Connecting,
-    Connected
+    Connected,
+    Disabled
 }

@@ -1,0 +1,6 @@
+using BrareVan.Communication.InProcess;
+
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Messages;
+
+/// <summary>Asks the unified threat list to reload from the service.</summary>
+public sealed record RefreshUnifiedThreats : IBaseEvent;

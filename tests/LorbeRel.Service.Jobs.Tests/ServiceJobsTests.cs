@@ -1,0 +1,116 @@
+using System.Reflection;
+using Autofac;
+using System.ServiceProcess;
+using BrareVan.Communication.Pipes;
+using BrareVan.Communication.Pipes.Client;
+using BrareVan.Communication.Pipes.Discovery;
+using BrareVan.Communication.Pipes.Encryption;
+using BrareVan.Communication.Pipes.PubSub;
+using BrareVan.Communication.Pipes.Server;
+using BrareVan.Drivers.NDivert.Wrapper;
+using BrareVan.Liberation.Configuration;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions.Events;
+using BrareVan.LorbeRel.ThreatProtection.Runner;
+using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
+using LorbeRel.Service.Configuration;
+using LorbeRel.ServiceProxy.NetworkAdapter;
+using LorbeRel.ServiceProxy.Settings;
+using Microsoft.Extensions.DependencyInjection;
+using ThreatProtection.Contracts;
+
+namespace LorbeRel.Service.Jobs.Tests;
+
+using ServiceState = BrareVan.LorbeRel.ThreatProtection.Abstractions.Events.ServiceState;
+
+/// <summary>
+/// The service started once as its program starts it (machine folders and the service table under a
+/// temporary root); a client on the service's pipe calls it as the desktop app does.
+/// </summary>
+public class ServiceJobsTests
+{
+    private static readonly Type Program = typeof(MelranexContainer).Assembly.GetType("LorbeRel.Service.Program")!;
+    private static readonly PropertyInfo WorkerRunning = Type.GetType(
+        "BrareVan.LorbeRel.FendaTo.FendaToWorker.StandInWorker, BrareVan.LorbeRel.FendaTo")!.GetProperty("IsRunning")!;
+    private readonly CancellationTokenSource _stop = new();
+    private string _root = null!;
+    private MelranexContainer _service = null!;
+    private ServiceProvider _client = null!;
+
+    private static object? Call(string method, params object[] args) =>
+        Program.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, args);
+
+    [OneTimeSetUp]
+    public async Task StartService()
+    {
+        _root = Directory.CreateTempSubdirectory("lorberel-jobs-").FullName;
+        Environment.SetEnvironmentVariable(ApplicationPaths.RootEnvironmentVariable, _root);
+        Environment.SetEnvironmentVariable("LORBEREL_SERVICES", Path.Combine(_root, "services.tsv"));
+        Directory.CreateDirectory(ApplicationPaths.ProgramData);
+        File.WriteAllText(ApplicationPaths.RemoteConfigFilePath, """{ "LorbeRel": { "FendatoWorkerEnabled": true } }""");
+        // The driver file shipped beside the service (a versioned file stands for it).
+        File.Copy(typeof(ContainerBuilder).Assembly.Location, Path.Combine(AppContext.BaseDirectory, "NDivert.sys"), true);
+        SandboxAssembliesCache.Initialize(typeof(MelranexContainer).Assembly, Path.Combine(_root, "LorbeRel.Service.exe"));
+        var tp = ThreatProtectionConfig.GetThreatProtectionAppPath();
+        Directory.CreateDirectory(Path.GetDirectoryName(tp)!);
+        File.WriteAllText(tp, "#!/bin/sh\nexec sleep 300\n");
+        File.SetUnixFileMode(tp, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+
+        _service = await (Task<MelranexContainer>)Call("Start", _stop.Token)!;
+        _client = new ServiceCollection().AddLogging().AddPipeDefaultTrust()
+            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName($"brarevan\\test\\{Guid.NewGuid():N}") },
+                new PipeClientSettings { PipeNamesObserved = [new PipePublicName(PipeServerNames.WindowsServiceServerBaseName)] })
+            .AddSingleton(_service.Resolve<IKeyStorage>())
+            .BuildServiceProvider();
+        await _client.GetRequiredService<PipeHost>().Start(_stop.Token);
+    }
+
+    [OneTimeTearDown]
+    public async Task StopService()
+    {
+        Assert.That(WorkerRunning.GetValue(null), Is.True, "the analytics worker ran with the service");
+        _stop.Cancel();
+        await (Task)Call("Shutdown", _service)!;
+        Assert.That(WorkerRunning.GetValue(null), Is.False, "the analytics worker stopped with the service");
+        await _client.DisposeAsync();
+        Directory.Delete(_root, true);
+    }
+
+    [Test]
+    public async Task Kill_switch_with_allowed_apps_is_put_in_the_driver_then_lifted()
+    {
+        var settings = _client.GetRequiredService<IPipeDiscovery>().GetCaller<ISettingsGrpc>();
+        // The driver wrapper interface is internal to 077: the stand-in is resolved under its type.
+        var driver = (StandInNDivertDriver)_service.Resolve<ILifetimeScope>().Resolve(typeof(StandInNDivertDriver).GetInterface("INDivertWrapper")!);
+
+        await settings.InvokeFirst(c => c.SetInternetKillSwitch(new() { IsEnabled = true, WhitelistedApps = ["/opt/app/browser"] }), _stop.Token);
+        Assert.That(() => driver.Layers.GetValueOrDefault("KillSwitch") is StandInNDivertDriver.BlockRule rule
+            && rule.WhitelistedApps.Contains("/opt/app/browser"), Is.True.After(10000, 100));
+
+        await settings.InvokeFirst(c => c.SetInternetKillSwitch(new() { IsEnabled = false }), _stop.Token);
+        Assert.That(() => driver.Layers.ContainsKey("KillSwitch"), Is.False.After(10000, 100));
+    }
+
+    [Test]
+    public async Task Threat_protection_service_is_started_at_the_version_then_stopped()
+    {
+        var query = _client.GetRequiredService<IQuery>();
+        var options = new QueryOptions(TimeSpan.FromSeconds(60));
+
+        var started = await query.Query<TpServiceStart, ServiceState>(new("1.2.3"), e => e.LastException, options);
+        var stopped = await query.Query<TpServiceStop, ServiceState>(default, e => e.LastException, options);
+
+        Assert.That(started!.Status, Is.EqualTo(ServiceControllerStatus.Running));
+        Assert.That(stopped!.Status, Is.EqualTo(ServiceControllerStatus.Stopped));
+    }
+
+    [Test]
+    public async Task Main_network_adapter_of_this_machine_is_answered()
+    {
+        var adapters = _client.GetRequiredService<IPipeDiscovery>().GetCaller<INetworkAdapterTypeInformationGrpc>();
+
+        var main = await adapters.InvokeFirstOrDefault(c => c.GetMainNetworkAdapterInformation(), NetworkAdapterTypeInformation.Empty, _stop.Token);
+        Console.WriteLine("REPO " + _service.Resolve<LorbeRel.Service.Contracts.Interfaces.NetworkAdapter.IMainNetworkAdapterInformationRepository>().GetAndUpdateMainNetworkAdapterInformation()?.Description);
+
+        Assert.That(main.IsEmpty(), Is.False);
+    }
+}
