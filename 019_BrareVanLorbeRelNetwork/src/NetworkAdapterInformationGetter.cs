@@ -38,7 +38,8 @@ internal class NetworkAdapterInformationGetter : INetworkAdapterInformationGette
             net,
             networkInterface.NetworkInterfaceType,
             networkInterface.OperationalStatus,
-            new Guid(networkInterface.Id));
+            // The id is the adapter GUID on Windows only; elsewhere it is the interface name.
+            OperatingSystem.IsWindows() ? new Guid(networkInterface.Id) : Guid.Empty);
     }
 
     private static IPAddress Network(IPAddress ipAddress, IPAddress mask)

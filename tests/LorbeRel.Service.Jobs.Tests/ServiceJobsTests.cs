@@ -109,7 +109,6 @@ public class ServiceJobsTests
         var adapters = _client.GetRequiredService<IPipeDiscovery>().GetCaller<INetworkAdapterTypeInformationGrpc>();
 
         var main = await adapters.InvokeFirstOrDefault(c => c.GetMainNetworkAdapterInformation(), NetworkAdapterTypeInformation.Empty, _stop.Token);
-        Console.WriteLine("REPO " + _service.Resolve<LorbeRel.Service.Contracts.Interfaces.NetworkAdapter.IMainNetworkAdapterInformationRepository>().GetAndUpdateMainNetworkAdapterInformation()?.Description);
 
         Assert.That(main.IsEmpty(), Is.False);
     }

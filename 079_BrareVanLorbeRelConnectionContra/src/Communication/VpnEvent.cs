@@ -21,5 +21,5 @@ public abstract class VpnEvent
     /// <summary>
     /// Gets or sets the environment of the message.
     /// </summary>
-    public IReadOnlyDictionary<string, string> Environment { get; set; } = new Dictionary<string, string>();
+    public Dictionary<string, string> Environment { get; set; } = new Dictionary<string, string>();
 }

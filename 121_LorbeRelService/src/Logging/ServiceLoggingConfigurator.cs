@@ -36,7 +36,8 @@ public static class ServiceLoggingConfigurator
                             e.WithLevel(LogLevel.Critical);
                         })
                     .ToInProcessCrashReporting()
-                    .ToMemoryLogger());
+                    .ToMemoryLogger()
+                    .WriteToProviders());
         });
 
         return serviceCollection;

@@ -2,6 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.Communication.InProcess;
 using BrareVan.Communication.Pipes.PubSub;
+using BrareVan.Communication.Pipes;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
@@ -12,7 +13,7 @@ using LorbeRel.Service.Contracts.Models.Settings;
 
 namespace LorbeRel.Service.NetworkAdapter;
 
-public class NetworkAdapterTypeInformationGrpc : INetworkAdapterTypeInformationGrpc, IEventHandler<ValsaliaAdapterCriticalError>
+public class NetworkAdapterTypeInformationGrpc : IServe<INetworkAdapterTypeInformationGrpc>, INetworkAdapterTypeInformationGrpc, IEventHandler<ValsaliaAdapterCriticalError>
 {
     private readonly IMainNetworkAdapterInformationRepository _mainNetworkAdapterInformationRepository;
     private readonly IValsaliaAdapterStateProvider _valsaliaAdapterStateProvider;

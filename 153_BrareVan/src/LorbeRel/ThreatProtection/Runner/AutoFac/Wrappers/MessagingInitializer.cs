@@ -35,9 +35,9 @@ internal class MessagingInitializer : IMessagingInitializer
         _typeResolver = typeResolver;
         _logger = logger;
 
-        // GetMethod by name alone throws if Add or Subscribe ever gains an overload.
-        _addQueryMethod = typeof(IQueryTarget).GetMethod(nameof(IQueryTarget.Add))!;
-        _subscribeMethod = typeof(IEventTarget).GetMethod(nameof(IEventTarget.Subscribe))!;
+        // Add and Subscribe each have a token-taking overload; take the one whose handler is Func<T, Task>.
+        _addQueryMethod = typeof(IQueryTarget).GetMethods().Single(m => m.Name == nameof(IQueryTarget.Add) && m.GetParameters()[0].ParameterType.GetGenericTypeDefinition() == typeof(Func<,>));
+        _subscribeMethod = typeof(IEventTarget).GetMethods().Single(m => m.Name == nameof(IEventTarget.Subscribe) && m.GetParameters()[0].ParameterType.GetGenericTypeDefinition() == typeof(Func<,>));
 
         _queryHandlerWrapperType = typeof(QueryHandlerWrapper<,>);
         _eventHandlerWrapperType = typeof(EventHandlerWrapper<>);
@@ -66,7 +66,7 @@ internal class MessagingInitializer : IMessagingInitializer
             Delegate handlerDelegate = Delegate.CreateDelegate(handlerType, wrapperInstance, EventHandlerMethodName);
 
             // Errors raised inside Subscribe reach here wrapped in a TargetInvocationException.
-            _subscribeMethod.MakeGenericMethod(eventType.MessageType)!.Invoke(_events, [handlerDelegate, string.Empty]);
+            _subscribeMethod.MakeGenericMethod(eventType.MessageType)!.Invoke(_events, [handlerDelegate]);
             _logger.LogDebug("Subscribed to handle {EventName}", eventType.MessageType.Name);
 
             // Held for the same reason as the query wrappers below.
@@ -90,7 +90,7 @@ internal class MessagingInitializer : IMessagingInitializer
             Delegate handlerDelegate = Delegate.CreateDelegate(handlerType, wrapperInstance, QueryHandlerMethodName);
 
             // invoke method Add<TQuery, TResult> with the create delegate
-            _addQueryMethod.MakeGenericMethod(queryType.MessageType, queryType.ReturnType)!.Invoke(_queries, [handlerDelegate, string.Empty]);
+            _addQueryMethod.MakeGenericMethod(queryType.MessageType, queryType.ReturnType)!.Invoke(_queries, [handlerDelegate]);
             _logger.LogDebug("Subscribed to handle {QueryName}", queryType.MessageType.Name);
 
             // add to the list to ensure that we don't garbage collect the wrapper instances
