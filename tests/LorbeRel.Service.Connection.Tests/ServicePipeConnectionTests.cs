@@ -7,6 +7,7 @@ using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.Communication.Pipes.Server;
 using BrareVan.LorbeRel.Connection.Contracts.Communication;
 using BrareVan.LorbeRel.Infrastructure.States;
+using BrareVan.LorbeRel.Security.Contracts.Connection;
 using LorbeRel.Service.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using ThreatProtection.Contracts;
@@ -34,10 +35,13 @@ public class ServicePipeConnectionTests
         var states = new ConcurrentQueue<string>();
         registry.Subscribe("connection.flow.state", _ => { states.Enqueue(registry.Get("connection.flow.state")); return Task.CompletedTask; });
         await using var client = new ServiceCollection().AddLogging().AddPipeDefaultTrust()
-            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName($"brarevan\\test\\{Guid.NewGuid():N}") },
+            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(PipeServerNames.BridaLiaServerBaseName) },
                 new PipeClientSettings { PipeNamesObserved = [new PipePublicName(PipeServerNames.WindowsServiceServerBaseName)] })
             .AddSingleton(service.Resolve<IKeyStorage>())
             .BuildServiceProvider();
+        // The app answers the service's credentials query (148's VpnServiceCredentialsQueryHandler).
+        client.GetRequiredService<IQuery>().TryRegister<GetVpnServiceCredentials, VpnServiceCredentials>(
+            _ => Task.FromResult(new VpnServiceCredentials("user", "password")));
         await client.GetRequiredService<PipeHost>().Start(stop.Token);
         var events = client.GetRequiredService<IEventSource>();
 

@@ -11,15 +11,13 @@ namespace LorbeRel.Application.Configuration;
 
 public static class ServicePipesServiceCollectionExtensions
 {
-    public const string AppServerBaseName = "brarevan\\v1\\LorbeRelApp\\Server";
-
     /// <summary>
-    /// The app's pipes to the VPN and Threat Protection services (events, queries, commands; the
+    /// The app's pipes (served under the name both services observe) to the VPN and Threat Protection services (events, queries, commands; the
     /// PipeHost is started with the app) and the services that ask the VPN service through them.
     /// </summary>
     public static IServiceCollection AddServicePipes(this IServiceCollection services) =>
         services.AddPipeDefaultTrust()
-            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(AppServerBaseName) },
+            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(PipeServerNames.BridaLiaServerBaseName) },
                 new PipeClientSettings
                 {
                     PipeNamesObserved =
