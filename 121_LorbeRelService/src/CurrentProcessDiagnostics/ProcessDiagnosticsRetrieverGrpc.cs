@@ -1,10 +1,11 @@
+using BrareVan.Communication.Pipes;
 using System.Threading.Tasks;
 using LorbeRel.Core.Interfaces;
 using LorbeRel.ServiceProxy.CurrentProcessDiagnostics;
 
 namespace LorbeRel.Service.CurrentProcessDiagnostics;
 
-public class ProcessDiagnosticsRetrieverGrpc: IProcessDiagnosticsRetrieverGrpc
+public class ProcessDiagnosticsRetrieverGrpc: IServe<IProcessDiagnosticsRetrieverGrpc>, IProcessDiagnosticsRetrieverGrpc
 {
     private readonly IProcessInformationService _processInfo;
 

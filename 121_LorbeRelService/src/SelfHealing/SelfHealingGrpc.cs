@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 
 namespace LorbeRel.Service.SelfHealing;
 
-public sealed class SelfHealingGrpc: ISelfHealingGrpc
+public sealed class SelfHealingGrpc: IServe<ISelfHealingGrpc>, ISelfHealingGrpc
 {
     public async Task<bool> ClearFeatureConfigsForUser(string userAppDataFolder)
     {

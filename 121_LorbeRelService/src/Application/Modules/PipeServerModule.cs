@@ -2,6 +2,8 @@ using Autofac;
 using BrareVan.LorbeRel.ThreatProtection.Runner.AutoFac;
 using LorbeRel.Infrastructure.Extensions;
 using LorbeRel.Service.Actions;
+using LorbeRel.Service.CurrentProcessDiagnostics;
+using LorbeRel.Service.SelfHealing;
 using LorbeRel.Service.Events;
 using LorbeRel.Service.Session;
 using LorbeRel.Service.ServiceInfo;
@@ -35,7 +37,9 @@ internal class PipeServerModule : Module
             .Add<ServiceChannelStatusManagerGrpc>()
             .Add<WinServiceSettingsGrpc>()
             .Add<WinServiceEventsGrpc>()
-            .Add<WinServiceSessionGrpc>();
+            .Add<WinServiceSessionGrpc>()
+            .Add<ProcessDiagnosticsRetrieverGrpc>()
+            .Add<SelfHealingGrpc>();
 
         // Auto-activated singletons are built when the container is built, so these handlers exist
         // before any client calls in; without AutoActivate they would never be created, since
