@@ -84,7 +84,9 @@ public class ThreatProtectionServiceApp : IService
 
     private static readonly TimeSpan _fatalReportTimeout = TimeSpan.FromSeconds(5);
 
+    private readonly object _stopLock = new();
     private Service? _service;
+    private bool _stopRequested;
     private ILogger? _logger;
     private Func<ICrashReporting>? _crashReporting;
 
@@ -105,7 +107,17 @@ public class ThreatProtectionServiceApp : IService
 
     public Task<int> RunAsync(string[] arguments) => MainAsync(arguments);
 
-    public void Stop() => _service?.SignalStop();
+    /// <summary>
+    /// A stop that comes before the service is built is kept and signalled to it once it is.
+    /// </summary>
+    public void Stop()
+    {
+        lock (_stopLock)
+        {
+            _stopRequested = true;
+            _service?.SignalStop();
+        }
+    }
 
     /// <summary>
     /// Blocks the calling thread until the whole service run completes.
@@ -270,9 +282,15 @@ public class ThreatProtectionServiceApp : IService
             // Migrations run before Service and the IPC objects are resolved, so those see
             // migrated settings. A failed migration is reported but startup continues.
             RunSettingsMigrations(provider);
-            // _service is set before Run, so Stop can signal it from here on. A Stop that comes
-            // earlier does nothing.
-            _service = provider.GetRequiredService<Service>();
+            // _service is set before Run, so Stop can signal it from here on. A Stop that came
+            // earlier is signalled now.
+            var service = provider.GetRequiredService<Service>();
+            lock (_stopLock)
+            {
+                _service = service;
+                if (_stopRequested)
+                    _service.SignalStop();
+            }
 
             // Start Ipc services
             provider.GetRequiredService<VulnerabilityDetectionIpc>();

@@ -15,6 +15,7 @@ using BrareVan.FendaTo.BridaLia.ServiceCollection;
 using BrareVan.LorbeRel.AbTesting.Extensions;
 using BrareVan.LorbeRel.BrazeNotifications.Configuration;
 using BrareVan.LorbeRel.Vpn.Notifications.Configuration;
+using BrareVan.LorbeRel.Connection.TimeToConnect.Reporting;
 using BrareVan.LorbeRel.DarkWebMonitor.Configuration;
 using BrareVan.LorbeRel.DarkWebMonitor.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
@@ -77,7 +78,9 @@ public static class AppComposition
             .AddFamily()
             .AddProductsModule()
             .AddMeshnetApp()
-            .AddMapView();
+            .AddMapView()
+            // The VPN module's connect path marks time-to-connect checkpoints to the service (080).
+            .AddTimeToConnectReporting();
         // AddAuthentication has a namesake in MS DI's authorization packages: called by its full name.
         BrareVan.LorbeRel.Security.Authentication.Extensions.ServiceCollectionExtensions.AddAuthentication(services)
             .AddLoginScreens()

@@ -38,4 +38,8 @@ public class ConverterTests
         var error = FfiConverterTypeConnectErr.INSTANCE.Read(new BigEndianStream(new MemoryStream(memory.ToArray())));
         Assert.That(error, Is.TypeOf<ConnectErr.InvalidServerUri>().With.Message.EqualTo("bad uri"));
     }
+
+    [Test]
+    public void EveryRecordEnumAndUnionRoundTrips() =>
+        Assert.That(BrareVan.LibTelio.Tests.FfiRoundTrip.All(typeof(BigEndianStream)), Is.GreaterThan(0));
 }

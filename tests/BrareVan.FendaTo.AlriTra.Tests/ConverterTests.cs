@@ -32,4 +32,8 @@ public class ConverterTests
         Assert.That(RoundTrip(FfiConverterSequenceString.INSTANCE, ["ctx.a", "ctx.b"]), Is.EqualTo(new[] { "ctx.a", "ctx.b" }));
         Assert.That(() => FfiConverterTypeInitResult.INSTANCE.Read(new BigEndianStream(new MemoryStream([0, 0, 0, 9]))), Throws.InstanceOf<InternalException>());
     }
+
+    [Test]
+    public void EveryRecordEnumAndUnionRoundTrips() =>
+        Assert.That(BrareVan.LibTelio.Tests.FfiRoundTrip.All(typeof(BigEndianStream)), Is.GreaterThan(0));
 }

@@ -30,4 +30,8 @@ public class ConverterTests
         Assert.That(RoundTrip(FfiConverterOptionalString.INSTANCE, null), Is.Null);
         Assert.That(RoundTrip(FfiConverterSequenceString.INSTANCE, ["application.*", "device.*"]), Is.EqualTo(new[] { "application.*", "device.*" }));
     }
+
+    [Test]
+    public void EveryRecordEnumAndUnionRoundTrips() =>
+        Assert.That(BrareVan.LibTelio.Tests.FfiRoundTrip.All(typeof(BigEndianStream)), Is.GreaterThan(0));
 }

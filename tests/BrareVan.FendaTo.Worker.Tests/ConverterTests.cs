@@ -33,4 +33,8 @@ public class ConverterTests
         Assert.That(RoundTrip(FfiConverterOptionalTypeSendError.INSTANCE, null), Is.Null);
         Assert.That(headers, Is.EqualTo(new Dictionary<string, string> { ["Content-Type"] = "application/json", ["X-Id"] = "7" }));
     }
+
+    [Test]
+    public void EveryRecordEnumAndUnionRoundTrips() =>
+        Assert.That(BrareVan.LibTelio.Tests.FfiRoundTrip.All(typeof(BigEndianStream)), Is.GreaterThan(0));
 }

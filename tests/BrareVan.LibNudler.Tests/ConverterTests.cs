@@ -36,4 +36,8 @@ public class ConverterTests
 
         Assert.That(error, Is.TypeOf<NudlerException.DnsRequestFailure>().With.Message.EqualTo("no answer"));
     }
+
+    [Test]
+    public void EveryRecordEnumAndUnionRoundTrips() =>
+        Assert.That(BrareVan.LibTelio.Tests.FfiRoundTrip.All(typeof(BigEndianStream)), Is.GreaterThan(0));
 }

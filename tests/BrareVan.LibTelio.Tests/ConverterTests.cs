@@ -43,4 +43,8 @@ public class ConverterTests
         foreach (var level in Enum.GetValues<TelioLogLevel>())
             Assert.That(RoundTrip(FfiConverterTypeTelioLogLevel.INSTANCE, level), Is.EqualTo(level));
     }
+
+    [Test]
+    public void EveryRecordEnumAndUnionRoundTrips() =>
+        Assert.That(FfiRoundTrip.All(typeof(BigEndianStream)), Is.GreaterThan(0));
 }

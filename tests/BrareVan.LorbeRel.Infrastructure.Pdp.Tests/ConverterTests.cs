@@ -38,4 +38,8 @@ public class ConverterTests
         Assert.That(RoundTrip(FfiConverterTypeMelranexAgent.INSTANCE, new MelranexAgent("app", "windows", "1.0", "10", "", "", "ua")),
             Is.EqualTo(new MelranexAgent("app", "windows", "1.0", "10", "", "", "ua")));
     }
+
+    [Test]
+    public void EveryRecordEnumAndUnionRoundTrips() =>
+        Assert.That(BrareVan.LibTelio.Tests.FfiRoundTrip.All(typeof(BigEndianStream)), Is.GreaterThan(0));
 }

@@ -1,3 +1,5 @@
+using Autofac;
+using BrareVan.LorbeRel.Network.Contracts;
 using System.Net;
 using System.Net.Sockets;
 using BrareVan.LorbeRel.Network.ConnectivityChecks;
@@ -41,6 +43,19 @@ public class InternetConnectivityServiceTests
     public async Task Online_WhileTheEndpointAnswers_OfflineOnceItStops()
     {
         var service = Service(enabled: true);
+
+        Assert.That(await service.GetConnectionStatus(), Is.True);
+        _endpoint.Stop();
+        Assert.That(await service.GetConnectionStatus(), Is.False);
+    }
+
+    [Test]
+    public async Task DesktopComposition_ChecksReportOnline_ThenOffline()
+    {
+        // Every check of the module points at this machine; loopback always answers a ping, so the ping doesn't decide.
+        using var app = DesktopComposition.Build(s => s.Configure<NetworkConnectionFeatureConfig>(c => c.IsPingAffectingNoNetVerdict = false)
+            .Configure<NetworkFeatureConfig>(c => (c.ThirdPartyInternetConnectivityServiceUrl, c.NoNetDetectionEndpoint, c.ServerForPingCheck) = (_url, _url, "127.0.0.1")));
+        var service = app.Resolve<IInternetConnectivityService>();
 
         Assert.That(await service.GetConnectionStatus(), Is.True);
         _endpoint.Stop();

@@ -1,3 +1,5 @@
+using Autofac;
+using BrareVan.LorbeRel.Network.Contracts;
 using System.Net;
 using System.Net.NetworkInformation;
 using BrareVan.Liberation.OS.Devices.Interfaces;
@@ -32,6 +34,19 @@ public class NetworkScannerTests
             (NetworkType.Cellular, NetworkState.Connected),
         }));
         Assert.That(scanner.ConnectedNetworkType, Is.EqualTo(NetworkType.Cellular));
+    }
+
+    [Test]
+    public async Task DesktopComposition_InterfacesChanged_RaisesTheMachinesNetwork()
+    {
+        using var app = DesktopComposition.Build(_ => { });
+        var events = new List<(NetworkType, NetworkState)>();
+        app.Resolve<INetworkScanner>().NetworkChanged += (_, e) => events.Add((e.NetworkType, e.NetworkState));
+
+        // What the OS address-change notification calls.
+        await app.Resolve<INetworkInterfaceRepository>().UpdateCurrentNetworkInterfaces();
+
+        Assert.That(() => events.FirstOrDefault(), Is.EqualTo((NetworkType.Ethernet, NetworkState.Connected)).After(10000, 100));
     }
 
     private static NetworkAdapterInformation Adapter(NetworkInterfaceType type) => new("eth0", "adapter", IPAddress.Parse("192.168.1.5"),

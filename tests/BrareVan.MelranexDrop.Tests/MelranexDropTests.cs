@@ -104,4 +104,8 @@ public class MelranexDropTests
         stream.Position = 0;
         return converter.Read(new BigEndianStream(stream));
     }
+
+    [Test]
+    public void EveryRecordEnumAndUnionRoundTrips() =>
+        Assert.That(BrareVan.LibTelio.Tests.FfiRoundTrip.All(typeof(uniffi.dalrofen.BigEndianStream)), Is.GreaterThan(0));
 }

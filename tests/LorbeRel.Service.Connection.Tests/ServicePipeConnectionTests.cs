@@ -25,34 +25,71 @@ public class ServicePipeConnectionTests
     private static object? Call(string method, params object[] args) =>
         Program.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, args);
 
+    private readonly CancellationTokenSource _stop = new();
+    private readonly ConcurrentQueue<string> _states = new();
+    private MelranexContainer _service = null!;
+    private ServiceProvider _client = null!;
+
+    [OneTimeSetUp]
+    public async Task StartService()
+    {
+        _service = await (Task<MelranexContainer>)Call("Start", _stop.Token)!;
+        var registry = _service.Resolve<IStateRegistry>();
+        // An empty value is the registry clearing the states of a process that ended, not a flow state.
+        registry.Subscribe("connection.flow.state", _ =>
+        {
+            if (registry.Get("connection.flow.state") is { Length: > 0 } state) _states.Enqueue(state);
+            return Task.CompletedTask;
+        });
+        _client = new ServiceCollection().AddLogging().AddPipeDefaultTrust()
+            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(PipeServerNames.BridaLiaServerBaseName) },
+                new PipeClientSettings { PipeNamesObserved = [new PipePublicName(PipeServerNames.WindowsServiceServerBaseName)] })
+            .AddSingleton(_service.Resolve<IKeyStorage>())
+            .BuildServiceProvider();
+        await _client.GetRequiredService<PipeHost>().Start(_stop.Token);
+    }
+
+    [OneTimeTearDown]
+    public async Task StopService()
+    {
+        _stop.Cancel();
+        await (Task)Call("Shutdown", _service)!;
+        await _client.DisposeAsync();
+    }
+
     [Test]
     public async Task Client_asks_the_service_to_connect_then_disconnect()
     {
-        using var stop = new CancellationTokenSource();
-        var start = (Task<MelranexContainer>)Call("Start", stop.Token)!;
-        var service = await start;
-        var registry = service.Resolve<IStateRegistry>();
-        var states = new ConcurrentQueue<string>();
-        registry.Subscribe("connection.flow.state", _ => { states.Enqueue(registry.Get("connection.flow.state")); return Task.CompletedTask; });
-        await using var client = new ServiceCollection().AddLogging().AddPipeDefaultTrust()
-            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(PipeServerNames.BridaLiaServerBaseName) },
-                new PipeClientSettings { PipeNamesObserved = [new PipePublicName(PipeServerNames.WindowsServiceServerBaseName)] })
-            .AddSingleton(service.Resolve<IKeyStorage>())
-            .BuildServiceProvider();
         // The app answers the service's credentials query (148's VpnServiceCredentialsQueryHandler).
-        client.GetRequiredService<IQuery>().TryRegister<GetVpnServiceCredentials, VpnServiceCredentials>(
+        _client.GetRequiredService<IQuery>().TryRegister<GetVpnServiceCredentials, VpnServiceCredentials>(
             _ => Task.FromResult(new VpnServiceCredentials("user", "password")));
-        await client.GetRequiredService<PipeHost>().Start(stop.Token);
-        var events = client.GetRequiredService<IEventSource>();
 
-        await events.Publish(new ConnectToVpnCommand(), e => e.LastException, stop.Token);
-        await WaitFor(() => states.Contains("Connected"));
-        await events.Publish(new DisconnectFromVpnCommand(), e => e.LastException, stop.Token);
-        await WaitFor(() => states.LastOrDefault() == "Disconnected");
-        stop.Cancel();
-        await (Task)Call("Shutdown", service)!;
+        var states = await ConnectThenDisconnect();
 
-        Assert.That(states.First(), Is.EqualTo("Connecting"));
+        Assert.That(states, Is.EqualTo(new[] { "Connecting", "Connected", "Disconnecting", "Disconnected" }));
+    }
+
+    [Test]
+    public async Task Without_credentials_from_the_app_the_flow_falls_through_to_the_stub_provider()
+    {
+        // CalroRio gets no credentials, OpenVPN finds no config file here, "Stubby" is set to fail: "Stubby 2" connects.
+        _client.GetRequiredService<IQuery>().Unregister<GetVpnServiceCredentials, VpnServiceCredentials>();
+
+        var states = await ConnectThenDisconnect();
+
+        Assert.That(states.Count(s => s == "Retrying"), Is.EqualTo(3));
+        Assert.That(states.SkipWhile(s => s != "Connected"), Is.EqualTo(new[] { "Connected", "Disconnecting", "Disconnected" }));
+    }
+
+    private async Task<string[]> ConnectThenDisconnect()
+    {
+        _states.Clear();
+        var events = _client.GetRequiredService<IEventSource>();
+        await events.Publish(new ConnectToVpnCommand(), e => e.LastException, _stop.Token);
+        await WaitFor(() => _states.Contains("Connected"));
+        await events.Publish(new DisconnectFromVpnCommand(), e => e.LastException, _stop.Token);
+        await WaitFor(() => _states.LastOrDefault() == "Disconnected");
+        return _states.ToArray();
     }
 
     private static async Task WaitFor(Func<bool> condition)

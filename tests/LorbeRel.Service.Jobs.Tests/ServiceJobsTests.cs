@@ -50,10 +50,10 @@ public class ServiceJobsTests
         // The driver file shipped beside the service (a versioned file stands for it).
         File.Copy(typeof(ContainerBuilder).Assembly.Location, Path.Combine(AppContext.BaseDirectory, "NDivert.sys"), true);
         SandboxAssembliesCache.Initialize(typeof(MelranexContainer).Assembly, Path.Combine(_root, "LorbeRel.Service.exe"));
+        // The Threat Protection service program (124, built beside) installed where the runner looks for it.
         var tp = ThreatProtectionConfig.GetThreatProtectionAppPath();
         Directory.CreateDirectory(Path.GetDirectoryName(tp)!);
-        File.WriteAllText(tp, "#!/bin/sh\nexec sleep 300\n");
-        File.SetUnixFileMode(tp, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+        File.CreateSymbolicLink(tp, typeof(ServiceJobsTests).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(a => a.Key == "ThreatProtectionService").Value!);
 
         _service = await (Task<MelranexContainer>)Call("Start", _stop.Token)!;
         _client = new ServiceCollection().AddLogging().AddPipeDefaultTrust()
@@ -97,11 +97,17 @@ public class ServiceJobsTests
         var options = new QueryOptions(TimeSpan.FromSeconds(60));
 
         var started = await query.Query<TpServiceStart, ServiceState>(new("1.2.3"), e => e.LastException, options);
+        Assert.That(ThreatProtectionLog, Does.Contain("Threat Protection service started").After(20000, 100));
         var stopped = await query.Query<TpServiceStop, ServiceState>(default, e => e.LastException, options);
 
         Assert.That(started!.Status, Is.EqualTo(ServiceControllerStatus.Running));
         Assert.That(stopped!.Status, Is.EqualTo(ServiceControllerStatus.Stopped));
+        Assert.That(ThreatProtectionLog(), Does.Contain("Threat Protection Service Stop exiting"));
     }
+
+    // The program's own log under the machine folders of this root, as the program sees them.
+    private string ThreatProtectionLog() => string.Concat(Directory.EnumerateFiles(
+        Path.Combine(_root, "CommonApplicationData", "LorbeRel", "logs"), "threat-protection-*.log").Select(File.ReadAllText));
 
     [Test]
     public async Task Main_network_adapter_of_this_machine_is_answered()

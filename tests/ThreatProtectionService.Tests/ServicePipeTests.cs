@@ -103,6 +103,15 @@ public class ServicePipeTests
         Assert.That(_service.GetRequiredService<IStateRegistry>().Get("tp.lifetime"), Is.EqualTo("Stopped"));
     }
 
+    [Test, Order(5)]
+    public async Task Stop_BeforeTheRun_IsKeptAndEndsIt()
+    {
+        var app = new ThreatProtectionServiceApp();
+        app.Stop();
+
+        Assert.That(await app.RunAsync([]).WaitAsync(TimeSpan.FromSeconds(30)), Is.EqualTo(0));
+    }
+
     private Task Command<T>(T command) => _client.GetRequiredService<ICommandSource>().Command(command, e => e.LastException);
 
     private Task<TResult?> Query<T, TResult>(T request) => _client.GetRequiredService<IQuery>().Query<T, TResult>(request, e => e.LastException);

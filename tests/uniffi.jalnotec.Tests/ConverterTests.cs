@@ -40,4 +40,8 @@ public class ConverterTests
         Assert.That((session.cipherSuite, session.echStatus), Is.EqualTo(((SupportedCiphers?)SupportedCiphers.TlsChacha20Poly1305Sha256, EchStatus.Accepted)));
         Assert.That(((JalnoTecException.EchRetryRequired)error).retryConfigs.data, Is.EqualTo(new byte[] { 1, 2 }));
     }
+
+    [Test]
+    public void EveryRecordEnumAndUnionRoundTrips() =>
+        Assert.That(BrareVan.LibTelio.Tests.FfiRoundTrip.All(typeof(BigEndianStream)), Is.GreaterThan(0));
 }

@@ -1,4 +1,6 @@
 using Autofac;
+using BrareVan.Liberation.OS.Devices;
+using BrareVan.Liberation.OS.Devices.Interfaces;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Interfaces;
 using BrareVan.LorbeRel.Network.AppCapabilities;
 using BrareVan.LorbeRel.Network.Contracts;
@@ -75,6 +77,13 @@ public class NetworkAppModule : Module
         builder.RegisterType<WiFiScanner>()
             .As<IWiFiScanner>()
             .SingleInstance();
+
+        // The OS side of the adapters (004) that the scanners and the adapter service read; the app
+        // registers it nowhere else.
+        builder.RegisterType<NetworkInterfaceProvider>().As<INetworkInterfaceProvider>().SingleInstance();
+        builder.RegisterType<NetworkInterfaceRepository>().As<INetworkInterfaceRepository>().SingleInstance();
+        builder.RegisterType<MainAdapterInformationProvider>().As<IMainAdapterInformationProvider>().SingleInstance();
+        builder.RegisterType<VpnAdapterInformationProvider>().As<IVpnAdapterInformationProvider>().SingleInstance();
 
         builder.RegisterType<WiFiCapabilityFacade>()
             .As<IWiFiCapabilityFacade>()

@@ -108,7 +108,9 @@ public static class ServiceCollectionExtensions
             .AddSingleton<INetworkAdaptersClient, NetworkAdaptersClient>();
 
     private static IServiceCollection AddAnalytics(this IServiceCollection services)
-        => services.AddAsSelfAndImplementedInterfaces<MeshnetAnalyticsContextInitializer>(ServiceLifetime.Singleton);
+        => services.AddAsSelfAndImplementedInterfaces<MeshnetAnalyticsContextInitializer>(ServiceLifetime.Singleton)
+            .AddSingleton<global::LorbeRel.Infrastructure.Analytics.IAnalyticsHeartbeatRunner, global::LorbeRel.Infrastructure.Analytics.AnalyticsHeartbeatRunner>()
+            .AddSingleton<global::LorbeRel.Service.Contracts.Models.Settings.Analytics.IAnalyticsSettingsProvider, global::LorbeRel.Service.Contracts.Models.Settings.Analytics.AnalyticsSettingsProvider>();
 
     /// <summary>
     /// The settings group and the settings item are tied together by the key "meshnet"; both
@@ -214,7 +216,8 @@ public static class ServiceCollectionExtensions
             .AddSingleton<IDeepLinkOriginValidator, DeepLinkOriginValidator>();
 
     private static IServiceCollection AddResiliency(this IServiceCollection services)
-        => services.AddAsSelfAndImplementedInterfaces<MeshnetAutoConnectSynchronizer>(ServiceLifetime.Singleton);
+        => services.AddAsSelfAndImplementedInterfaces<MeshnetAutoConnectSynchronizer>(ServiceLifetime.Singleton)
+            .AddAsSelfAndImplementedInterfaces<global::LorbeRel.Application.Services.AutoConnect.AutoConnectPreferencesHandler>(ServiceLifetime.Singleton);
 
     /// <summary>
     /// Each deep link handler is bound to the action names listed with it; a name listed under two

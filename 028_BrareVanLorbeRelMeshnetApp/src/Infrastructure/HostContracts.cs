@@ -1,5 +1,5 @@
 // Services of the desktop application that the meshnet module asks for, in the namespaces its
-// files import. The desktop start provides them; nothing in the module implements them.
+// files import; HostServices.cs implements the first three.
 using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.LorbeRel.Security.Contracts.Models.Authentication;

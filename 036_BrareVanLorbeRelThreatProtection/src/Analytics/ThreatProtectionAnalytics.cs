@@ -58,21 +58,21 @@ internal class ThreatProtectionAnalytics : IThreatProtectionAnalytics
     }
 
     /// <summary>
-    /// Overloads without a popup type always report a pop-up notification.
+    /// Overloads without a popup type always report an in-app pop-up notification.
     /// </summary>
     public void NotificationShowed(string itemName)
     {
-        _uiEvents.NotificationShowed(PopupType.PopUpNotification, itemName, string.Empty);
+        _uiEvents.NotificationShowed(PopupType.InApp, itemName, string.Empty);
     }
 
     public void NotificationOpened(string itemName)
     {
-        _uiEvents.NotificationOpened(PopupType.PopUpNotification, itemName, string.Empty);
+        _uiEvents.NotificationOpened(PopupType.InApp, itemName, string.Empty);
     }
 
     public void NotificationClosed(string itemName)
     {
         // Closing is reported as the notification being hidden.
-        _uiEvents.NotificationHidden(PopupType.PopUpNotification, itemName, string.Empty);
+        _uiEvents.NotificationHidden(PopupType.InApp, itemName, string.Empty);
     }
 }

@@ -37,7 +37,9 @@ internal class InfrastructureModule : Module
         // lifetime. Types marked autoActivate are built as soon as the container is built, even if
         // nothing asks for them, so their constructors run at application start. Their
         // dependencies are therefore built early too, and a failure in any of their constructors
-        // stops the container from building.
+        // stops the container from building. IconPathHelper, VulnerabilityDetectionAppHistoryManager,
+        // ThreatProtectionSettingsProvider and WebProtectionHandler were listed too: they stand
+        // nowhere and nothing resolves them.
         builder.Singletons()
                .Add<FileSigningValidatorAdapter, IFileSigningValidatorAdapter>()
                .Add<FileSigningManager, IFileSigningManager>()
@@ -76,9 +78,6 @@ internal class InfrastructureModule : Module
                .Add<VulnerabilityDetectionManager>(autoActivate: true)
                .Add<FileProtectionService>(autoActivate: true)
                .Add<FirefoxManager>(null, autoActivate: true, registerAsSelf: false, asImplementedInterfaces: true)
-               .Add<IconPathHelper>(autoActivate: true)
-               .Add<VulnerabilityDetectionAppHistoryManager>(autoActivate: true)
-               .Add<ThreatProtectionSettingsProvider>(autoActivate: true)
                .Add<ThreatProtectionHandler>(null, autoActivate: true, registerAsSelf: false, asImplementedInterfaces: true)
                .Add<ThreatProtectionStatisticsHandler>(autoActivate: true)
                .Add<FileProtectionStatisticsHandler>(null, autoActivate: true, registerAsSelf: false, asImplementedInterfaces: true)
@@ -94,8 +93,7 @@ internal class InfrastructureModule : Module
                .Add<WebLinkLauncher, IWebLinkLauncher>()
                .Add<WindowManager, IWindowManager>()
                .Add<MalwareTreatmentUserChoice>(autoActivate: true)
-               .Add<WebProtectionManageThreatHandler>(autoActivate: true)
-               .Add<WebProtectionHandler>(autoActivate: true);
+               .Add<WebProtectionManageThreatHandler>(autoActivate: true);
 
         // Cross-module message handlers from this assembly are found by scanning it, and their
         // delivery is posted to the shell's synchronization context, so handlers run on the UI

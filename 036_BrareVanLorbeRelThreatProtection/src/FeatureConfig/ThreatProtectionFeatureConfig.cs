@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using FeatureConfig.Abstractions;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions;
 using LorbeRel.Core.Common;
+using Consts = BrareVan.LorbeRel.ThreatProtection.UI.Common.Consts;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.FeatureConfig;
 

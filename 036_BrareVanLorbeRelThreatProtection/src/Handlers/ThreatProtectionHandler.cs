@@ -20,6 +20,7 @@ using BrareVan.LorbeRel.ThreatProtection.UI.Services;
 using BrareVan.UI.Localization.Extensions;
 using LorbeRel.Core.Common;
 using LorbeRel.Core.Interfaces.ToastNotifications;
+using LorbeRel.Core.Models.InAppNotifications;
 using ThreatProtection.Contracts.FileProtection;
 using ThreatProtection.Contracts.WebProtection;
 
@@ -75,11 +76,9 @@ internal class ThreatProtectionHandler :
         _eventTarget.Subscribe<FileHistoryUpdated>(HandleFileHistoryUpdated);
         _eventTarget.Subscribe<UpdateWebProtectionHistory>(HandleWebProtectionHistoryUpdated);
         
-        // The returned task is not awaited, so the constructor finishes before registration
-        // completes and a failure here goes unobserved.
+        // The returned flag is not checked, so a failed registration goes unobserved.
         _query
-            .TryRegister<FileScanInfo, DeleteFileConfirmationResponse>(DeleteOrKeepMalware)
-            .ConfigureAwait(false);
+            .TryRegister<FileScanInfo, DeleteFileConfirmationResponse>(DeleteOrKeepMalware);
 
         _commandTarget.Add<ThreatProtectionTurnOnDeepScan>(TurnOnDeepScan);
         _commandTarget.Add<ThreatProtectionShowQuarantinedMalwareUserChoicePopup>(DeleteOrRestoreQuarantinedMalware);
@@ -89,7 +88,7 @@ internal class ThreatProtectionHandler :
     {
         switch (arg.FileActivityType)
         {
-            case FileActivityEventType.HighFileActivityMalwareDetected:
+            case FileActivityEventType.MaliciousFileDetection:
                 // MalwareRemoved is published and awaited before the toast, so its handlers run
                 // before the user sees the alert.
                 await _eventFacade.Publish(new MalwareRemoved(), ct);
@@ -106,12 +105,12 @@ internal class ThreatProtectionHandler :
                     "double_extension_detection",
                     ViewModels.Files.ThreatProtectionFeatures.FileProtection);
                 break;
-            case FileActivityEventType.DetectedPotentiallyUnwantedOrInfectedFiles:
+            case FileActivityEventType.DeepScanNeededDetected:
                 // Fire-and-forget: no toast is shown for this activity type, and any failure in
                 // the deep scan request never reaches this method.
                 _eventFacade.PublishAndForget(new ThreatProtectionDeepScanRequired());
                 break;
-            case FileActivityEventType.QuarantinedMalware:
+            case FileActivityEventType.MaliciousFileQuarantine:
                 await _eventFacade.Publish(new MalwareRemoved(), ct);
                 await ShowQuarantineToastNotification(arg);
                 break;
@@ -246,26 +245,26 @@ internal class ThreatProtectionHandler :
         await _notificationManager.ShowNotificationAsync(new()
         {
             AppLogoOverrideImage = GetBadgeIconAlertUri(),
-            Actions = new List<Notifications.Contracts.ToastNotifications.NotificationAction>()
+            Actions = new List<global::BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.NotificationAction>()
             {
                 new(ThreatProtectionTranslationKeys.ShowDetails.GetEnumValue(),
-                Notifications.Contracts.ToastNotifications.NotificationActionArgs.CreateNavigationAction(
+                global::BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.NotificationActionArgs.CreateNavigationAction(
                     "ThreatProtection", tabNavigationKey))
             },
-            NotificationAnalyticsData = new Notifications.Contracts.ToastNotifications.NotificationAnalyticsData(title)
+            NotificationAnalyticsData = new global::BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.NotificationAnalyticsData(title)
             {
-                ShowAnalytics = new Notifications.Contracts.ToastNotifications.NotificationAnalyticsEvent(
-                    Notifications.Contracts.ToastNotifications.ItemType.LaunchMenuNotification,
+                ShowAnalytics = new global::BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.NotificationAnalyticsEvent(
+                    global::BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.ItemType.NotificationShown,
                     notificationItemName),
-                InteractionAnalytics = new Notifications.Contracts.ToastNotifications.NotificationAnalyticsEvent(
-                    Notifications.Contracts.ToastNotifications.ItemType.Navigation,
+                InteractionAnalytics = new global::BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.NotificationAnalyticsEvent(
+                    global::BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.ItemType.NotificationOpened,
                     notificationItemName)
             },
             Title = title,
             Content = content,
             MessageId = Guid.NewGuid().ToString(),
             KeepOnScreen = true,
-        }).ConfigureAwait(false);
+        }, 0).ConfigureAwait(false);
     }
 
     private async Task ShowQuarantineToastNotification(FileScanInfo file)
@@ -277,25 +276,25 @@ internal class ThreatProtectionHandler :
         await _notificationManager.ShowNotificationAsync(new()
         {
             AppLogoOverrideImage = GetBadgeIconAlertUri(),
-            Actions = new List<Notifications.Contracts.ToastNotifications.NotificationAction>()
+            Actions = new List<global::BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.NotificationAction>()
             {
-                new(notificationButtonContent, Notifications.Contracts.ToastNotifications.NotificationActionArgs
+                new(notificationButtonContent, global::BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.NotificationActionArgs
                     .CreateNavigationAction("ThreatProtection", GetNavigationKeyWithFileInfo(file)))
             },
-            NotificationAnalyticsData = new Notifications.Contracts.ToastNotifications.NotificationAnalyticsData(title)
+            NotificationAnalyticsData = new global::BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.NotificationAnalyticsData(title)
             {
                 ShowAnalytics = new(
-                    Notifications.Contracts.ToastNotifications.ItemType.LaunchMenuNotification,
+                    global::BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.ItemType.NotificationShown,
                     "vulnerability_detection"),
                 InteractionAnalytics = new(
-                    Notifications.Contracts.ToastNotifications.ItemType.Navigation,
+                    global::BrareVan.LorbeRel.Notifications.Contracts.ToastNotifications.ItemType.NotificationOpened,
                     "vulnerability_detection")
             },
             Title = title,
             Content = content,
             MessageId = Guid.NewGuid().ToString(),
             KeepOnScreen = true,
-        }).ConfigureAwait(false);
+        }, 0).ConfigureAwait(false);
     }
 
     private Uri GetBadgeIconAlertUri()

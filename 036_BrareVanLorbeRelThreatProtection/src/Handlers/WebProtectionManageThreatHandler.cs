@@ -144,7 +144,7 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Handlers
             YesButton = DialogButton.Empty,
             NoButton = DialogButton.Close,
             IsLarge = true,
-            DialogType = DialogType.General,
+            DialogType = DialogType.Modal,
             IsDraggingDisabled = true,
             UseDefaultScrolling = true,
             DataContext = viewModel

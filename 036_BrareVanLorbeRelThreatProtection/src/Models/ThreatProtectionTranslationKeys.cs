@@ -1617,4 +1617,11 @@ public enum ThreatProtectionTranslationKeys
     /// unchanged, while adding one anywhere else shifts all the members that follow.
     /// </summary>
     ProtectProPageHeadingGoPremiumButtonAltText,
+    AVTimeHour,
+    AVTimeHours,
+    AVTimeMinute,
+    AVTimeMinutes,
+    AVTimeSecond,
+    AVTimeSeconds,
+    PauseFor2HoursFull,
 }

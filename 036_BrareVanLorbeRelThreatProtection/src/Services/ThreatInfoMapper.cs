@@ -7,6 +7,8 @@ using ThreatProtection.Contracts.FileProtection;
 using ThreatProtection.Contracts.VulnerabilityDetection;
 using ThreatProtection.Contracts.WebProtection;
 using Referrer = ThreatProtection.Contracts.Ipc.Models.WebMonitor.Referrer;
+using ScanStatus = ThreatProtection.Contracts.FileProtection.ScanStatus;
+using BlockableCategory = ThreatProtection.Contracts.BlockableCategory;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Services;
 
@@ -37,7 +39,7 @@ internal static class ThreatInfoMapper
         [
             .. f.ScanResults
             .Where(scanResult =>
-                scanResult.Status is ScanStatus.Malicious or ScanStatus.DoubleExtensionDetected &&
+                scanResult.Status is ScanStatus.Infected or ScanStatus.DoubleExtensionDetected &&
                 !string.Equals(scanResult.Path, f.FilePath, StringComparison.OrdinalIgnoreCase))
             .Select(scanResult => new ThreatInfo
             {
@@ -60,7 +62,7 @@ internal static class ThreatInfoMapper
     /// back to MaliciousFile.
     /// </summary>
     private static UnifiedThreatCategory MapFileCategory(FileActivityDetails file) =>
-        file.ScanResults.Any(r => r.Status == ScanStatus.Malicious)
+        file.ScanResults.Any(r => r.Status == ScanStatus.Infected)
             ? UnifiedThreatCategory.MaliciousFile
             : file.ScanResults.Any(r => r.Status == ScanStatus.DoubleExtensionDetected)
                 ? UnifiedThreatCategory.DoubleExtensionFile
@@ -161,18 +163,15 @@ internal static class ThreatInfoMapper
 
     /// <summary>
     /// Any action not listed throws, so a newly added FileAction fails mapping until a case is
-    /// added here. Quarantined maps to Detected and Moved maps to Quarantined.
+    /// added here. Blocked maps to Detected (the file stays in place) and Restored to Allowed.
     /// </summary>
     private static ThreatStatus MapFileStatus(FileActivityDetails file) => file.Action switch
     {
         FileAction.NoAction => ThreatStatus.Detected,
-        FileAction.Quarantined => ThreatStatus.Detected,
-        FileAction.Ignored => ThreatStatus.Allowed,
-        FileAction.Moved => ThreatStatus.Quarantined,
-        FileAction.Deleted => ThreatStatus.Deleted,
-        FileAction.DeleteFailed => ThreatStatus.DeletionFailed,
-        FileAction.CantProcess => ThreatStatus.Corrupted,
-        FileAction.FileNotFound => ThreatStatus.FileNotFound,
+        FileAction.Blocked => ThreatStatus.Detected,
+        FileAction.Restored => ThreatStatus.Allowed,
+        FileAction.Quarantined => ThreatStatus.Quarantined,
+        FileAction.Deleted or FileAction.Removed or FileAction.Cleaned => ThreatStatus.Deleted,
         _ => throw new ArgumentOutOfRangeException(nameof(file.Action), file.Action, $"FileAction '{file.Action}' cannot be mapped to a ThreatStatus."),
     };
 
@@ -212,16 +211,16 @@ internal static class ThreatInfoMapper
 
         switch (blockable)
         {
-            case BlockableCategory.MALWARE:
+            case BlockableCategory.Malware:
                 result = UnifiedThreatCategory.Malware;
                 return true;
-            case BlockableCategory.PHISHING_AND_FRAUD:
+            case BlockableCategory.ScamDetection:
                 result = UnifiedThreatCategory.ScamDetection;
                 return true;
-            case BlockableCategory.ADVERTISEMENT:
+            case BlockableCategory.Ads:
                 result = UnifiedThreatCategory.AdBlock;
                 return true;
-            case BlockableCategory.TRACKER:
+            case BlockableCategory.Tracker:
                 result = UnifiedThreatCategory.Tracker;
                 return true;
             default:

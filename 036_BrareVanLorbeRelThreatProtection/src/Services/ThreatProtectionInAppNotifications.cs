@@ -107,7 +107,7 @@ internal class ThreatProtectionInAppNotifications :
     public Task HandleQuarantinedMalware(FileScanInfo arg, CancellationToken ct)
     {
         // Every other file activity type is ignored.
-        if (arg.FileActivityType == FileActivityEventType.FileQurantined)
+        if (arg.FileActivityType == FileActivityEventType.MaliciousFileQuarantine)
         {
             return PublishMalwareQuarantinedNotification(arg);
         }
@@ -210,8 +210,8 @@ internal class ThreatProtectionInAppNotifications :
             Created = DateTime.UtcNow,
             Id = Guid.NewGuid(),
             MessageId = Guid.NewGuid().ToString(),
-            State = InAppNotificationState.Sent,
-            Type = InAppNotificationType.Security,
+            State = InAppNotificationState.New,
+            Type = InAppNotificationType.Action,
             AppNotification = new AppNotification
             {
                 Title = title,

@@ -8,6 +8,7 @@ using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Errors;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Messages;
+using BrareVan.LorbeRel.ThreatProtection.UI.Messages;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Infrastructure.Clients;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Infrastructure.Interfaces;

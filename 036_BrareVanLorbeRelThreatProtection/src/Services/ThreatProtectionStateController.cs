@@ -31,8 +31,10 @@ using BrareVan.LorbeRel.ThreatProtection.UI.Services.UserData;
 using BrareVan.LorbeRel.ThreatProtection.UI.Messages;
 
 using global::ThreatProtection.Contracts;
+using MonitorDiagnostics = global::ThreatProtection.Contracts.Ipc.Models.MonitorDiagnostics;
 using static global::ThreatProtection.Contracts.SettingsCommands;
 using ThreatProtectionSettings = BrareVan.LorbeRel.ThreatProtection.UI.Services.Settings.ThreatProtectionSettings;
+using PipeServerNames = BrareVan.LorbeRel.ThreatProtection.UI.Common.PipeServerNames;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Services;
 
@@ -317,7 +319,7 @@ internal sealed class ThreatProtectionStateController : IThreatProtectionInitiat
             // Synchronization is paused before the stop is issued, and the pause is published even
             // when the service is not running. A null timeout is passed.
             await _eventFacade.PublishAsync(
-                new PauseThreatProtectionSynchronizationRequested(timeout: null));
+                new PauseThreatProtectionSynchronizationRequested(pauseFor: null));
 
             if (state.HasValue && state.Value == ServiceControllerStatus.Running)
             {

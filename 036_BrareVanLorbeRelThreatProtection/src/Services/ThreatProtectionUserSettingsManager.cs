@@ -98,10 +98,8 @@ public class ThreatProtectionUserSettingsManager : IThreatProtectionUserSettings
 
     private void FollowAutoDeleteFromStore()
     {
-        // Only fires when AutoDeleteMaliciousFilesEnabled itself changes, not on any other service
-        // setting.
+        // Fires on any service setting change; OnAutoDeleteChangedInStore drops values it already holds.
         _autoDeleteSubscription = _serviceSettings.OnChange(
-            s => s.AutoDeleteMaliciousFilesEnabled,
             s => OnAutoDeleteChangedInStore(s.AutoDeleteMaliciousFilesEnabled));
 
         lock (_autoDeleteGate)

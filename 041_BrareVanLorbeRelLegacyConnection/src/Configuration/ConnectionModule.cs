@@ -27,13 +27,13 @@ namespace BrareVan.LorbeRel.LegacyConnection.Configuration
             // These are transients, so every resolution builds a new initializer; its constructor
             // dependencies below are singletons, so the registered managers are shared.
             builder.Transients()
-                .Add<LiberationAnalyticsListener>()
-                .Add<OpenVpnProcessTerminator>()
-                .Add<VpnConnectionManagerDeinitializer>()
-                .Add<VpnConnectionManagerInitializer>();
+                .Add<LiberationAnalyticsListener>(autoActivate: true)
+                .Add<OpenVpnProcessTerminator>(asImplementedInterfaces: true)
+                .Add<VpnConnectionManagerDeinitializer>(asImplementedInterfaces: true)
+                .Add<VpnConnectionManagerInitializer>(asImplementedInterfaces: true);
 
             builder.Singletons()
-                .Add<ConnectionContextManager>()
+                .Add<ConnectionContextManager>(autoActivate: true)
                 .Add<BackupRetryServersManager>()
                 .Add<ValsaLiaConfig, IVpnConfig>()
                 .Add<ValsaLiaConfigProvider>()
@@ -41,7 +41,7 @@ namespace BrareVan.LorbeRel.LegacyConnection.Configuration
                 .Add<OpenVpnConfigFlagProvider, IOpenVpnConfigFlagProvider>()
                 .Add<VpnConfigProvider, IVpnConfigProvider>()
                 .Add<VpnConnectionManager, IVpnConnectionManager>()
-                .Add<VpnConnectionManagerProxy>()
+                .Add<VpnConnectionManagerProxy>(asImplementedInterfaces: true)
                 .Add<VpnCredentialsProvider>()
                 .Add<CalroRioManager, IVpnManager>(registration => registration.AsSelf())
                 .Add<ModernCalroRioVpnManager, IVpnManager>(registration => registration.AsSelf())

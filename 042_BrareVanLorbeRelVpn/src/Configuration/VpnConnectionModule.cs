@@ -13,7 +13,7 @@ namespace BrareVan.LorbeRel.Vpn.Configuration
         {
             builder.Singletons()
                 .Add<VpnConnectionControllerV2>()
-                .Add<VpnConnectionRequestRoutingService>();
+                .Add<VpnConnectionRequestRoutingService>(asImplementedInterfaces: true);
         }
     }
 }

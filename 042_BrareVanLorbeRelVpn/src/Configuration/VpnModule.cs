@@ -1,5 +1,7 @@
 using Autofac;
+using Microsoft.Extensions.Configuration;
 using BrareVan.LorbeRel.Vpn.Analytics;
+using BrareVan.LorbeRel.Vpn.DnsWhitelisting;
 using BrareVan.LorbeRel.Vpn.Helpers;
 using BrareVan.LorbeRel.Vpn.Handlers;
 using BrareVan.LorbeRel.Vpn.Services;
@@ -7,6 +9,7 @@ using BrareVan.LorbeRel.Vpn.Services.CalroRio;
 using BrareVan.LorbeRel.Vpn.Services.Retry;
 using BrareVan.LorbeRel.Vpn.States;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
+using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Shared.Extensions.Autofac;
 
 namespace BrareVan.LorbeRel.Vpn.Configuration;
@@ -34,8 +37,8 @@ public class VpnModule : Module
     {
         builder
             .Singletons()
-            .Add<DedicatedServersContextSetter>()
-            .Add<CalroRioTransportAbTestGroupSetter>();
+            .Add<DedicatedServersContextSetter>(asImplementedInterfaces: true)
+            .Add<CalroRioTransportAbTestGroupSetter>(asImplementedInterfaces: true);
     }
 
     /// <summary>
@@ -47,27 +50,27 @@ public class VpnModule : Module
     {
         builder
             .Singletons()
-            .Add<VpnConnectionAnalyticsHandler>()
-            .Add<VpnEventQueueProcessor>()
-            .Add<VpnStateCheckTask>()
-            .Add<VpnConnectionTimeoutHandler>()
-            .Add<NoNetRetryHandler>()
-            .Add<ServiceStatusFeatureNotifier>()
-            .Add<UserChangeStatesNotifier>()
-            .Add<VpnConnectionStateNotifier>()
-            .Add<NoNetAnalyticsSendFacade>()
-            .Add<VpnConnectionStatePipeBridge>()
-            .Add<EnsConnectionErrorReconnectHandler>()
-            .Add<ConnectionLimitTracker>()
+            .Add<VpnConnectionAnalyticsHandler>(asImplementedInterfaces: true)
+            .Add<VpnEventQueueProcessor>(asImplementedInterfaces: true)
+            .Add<VpnStateCheckTask>(asImplementedInterfaces: true)
+            .Add<VpnConnectionTimeoutHandler>(asImplementedInterfaces: true)
+            .Add<NoNetRetryHandler>(asImplementedInterfaces: true)
+            .Add<ServiceStatusFeatureNotifier>(asImplementedInterfaces: true)
+            .Add<UserChangeStatesNotifier>(asImplementedInterfaces: true)
+            .Add<VpnConnectionStateNotifier>(asImplementedInterfaces: true)
+            .Add<NoNetAnalyticsSendFacade>(asImplementedInterfaces: true)
+            .Add<VpnConnectionStatePipeBridge>(asImplementedInterfaces: true)
+            .Add<EnsConnectionErrorReconnectHandler>(asImplementedInterfaces: true)
+            .Add<ConnectionLimitTracker>(asImplementedInterfaces: true)
             .Add<StartVpnQuickConnectHandler>(
                 generateNotStartable: false,
                 enableAutoActivation: true);
 
         builder
             .Transients()
-            .Add<VpnConnectionSynchronizer>()
-            .Add<ConnectionRetryEndedHandler>()
-            .Add<ServerProviderAppProxy>();
+            .Add<VpnConnectionSynchronizer>(asImplementedInterfaces: true)
+            .Add<ConnectionRetryEndedHandler>(asImplementedInterfaces: true)
+            .Add<ServerProviderAppProxy>(asImplementedInterfaces: true);
     }
 
     /// <summary>
@@ -117,7 +120,8 @@ public class VpnModule : Module
             .Add<ConnectionRetryStartupService, IConnectionRetryStartupService>()
             .Add<StayConnectedToVpnManager, IStayConnectedToVpnManager>(generateNotStartable: false)
             .Add<VpnConnection, IVpnConnection>()
-            .Add<LastPickedServersRepository>()
+            .Add<LastPickedServersRepository>(asImplementedInterfaces: true)
+            .Add<AutoConnector>(asImplementedInterfaces: true)
             .Add<VpnConnectionController>(asImplementedInterfaces: true, asSelf: true)
             .Add<VpnConnectionPauseService, IVpnConnectionPauseService>()
             .Add<VpnConnectionRetryService, IVpnConnectionRetryService>()
@@ -126,20 +130,29 @@ public class VpnModule : Module
             .Add<VpnConnectionStateService, IVpnConnectionStateService>()
             .Add<VpnServiceRemote, IVpnServiceRemote>()
             .Add<PipeAvailabilityChecker, IPipeAvailabilityChecker>(generateNotStartable: false)
-            .Add<VpnConnectionAfterRestartService>()
-            .Add<LastVpnStateResumer>()
-            .Add<UserConnectionIntentSetting>()
-            .Add<UserConnectionIntentSettingUpdater>()
+            .Add<VpnConnectionAfterRestartService>(asImplementedInterfaces: true)
+            .Add<LastVpnStateResumer>(asImplementedInterfaces: true)
+            .Add<UserConnectionIntentSetting>(asImplementedInterfaces: true)
+            .Add<UserConnectionIntentSettingUpdater>(asImplementedInterfaces: true)
             .Add<VpnConnectionDropFailsafe, IVpnConnectionDropFailsafe>(generateNotStartable: false)
             .Add<VpnConnectionRestoreService, IVpnConnectionRestoreService>(generateNotStartable: false)
-            .Add<VpnConnectionDropFailsafeStarter>()
-            .Add<ServerStatusValidator>()
+            .Add<VpnConnectionDropFailsafeStarter>(asImplementedInterfaces: true)
+            .Add<ServerStatusValidator>(asImplementedInterfaces: true)
             .Add<ConnectionNotificationsHelper, IConnectionNotificationsHelper>()
-            .Add<UiConnectParametersHelper>()
-            .Add<VpnServerQueryHelper>();
+            .Add<UiConnectParametersHelper>(asImplementedInterfaces: true)
+            .Add<VpnServerQueryHelper>(asImplementedInterfaces: true)
+            .Add<CyberSecManager>(asImplementedInterfaces: true)
+            .Add<VpnDnsHosts>(asImplementedInterfaces: true)
+            .Add<WhitelistedDnsHosts>(asImplementedInterfaces: true);
+        RegisterDnsHosts<ICyberSecDnsHosts>(builder, "Dns:CyberSec");
+        RegisterDnsHosts<ICustomDnsHosts>(builder, "CustomDns:Hosts");
+        RegisterDnsHosts<IMeshnetDnsHosts>(builder, "Dns:Meshnet");
 
         // Keeps the A/B test-group strategies registered with the services, in the same container
         // build.
         RegisterWhisperServerRotationTestGroups(builder);
     }
+
+    private static void RegisterDnsHosts<T>(ContainerBuilder builder, string section) where T : notnull =>
+        builder.Register(c => new ConfiguredDnsHosts(c.Resolve<IConfiguration>(), section)).As<T>().SingleInstance();
 }

@@ -8,6 +8,7 @@ using BrareVan.LorbeRel.Shell.Dashboard.Configuration;
 using BrareVan.LorbeRel.Shell.Dashboard.Test;
 using BrareVan.LorbeRel.Shell.Dashboard.Views;
 using BrareVan.LorbeRel.Shell.Dashboard.ViewModels;
+using LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels;
 
 namespace BrareVan.LorbeRel.Shell.Dashboard.Extensions;
 
@@ -24,6 +25,7 @@ public static class ServiceCollectionExtensions
             .BindOptions<ZoneConfiguration>("Zones:Dashboard")
             .AddSingleton<DashboardContainerViewModel>()
             .AddSingleton<IDashboardBubbleState, DashboardContainerViewModel>(provider => provider.GetRequiredService<DashboardContainerViewModel>())
+            .AddSingleton<ICardLayoutStateController>(provider => provider.GetRequiredService<DashboardContainerViewModel>())
             .AddToMainZone<DashboardContainerView>("dashboard", registration =>
                 registration
                     .WithViewModel<DashboardContainerViewModel>()

@@ -10,6 +10,7 @@ using BrareVan.LorbeRel.Shell.Abstractions.Main.IconState;
 using BrareVan.LorbeRel.Shell.Dashboard.Localization;
 using BrareVan.UI.Aurora.Controls.Controls.Icons;
 using BrareVan.UI.Localization.Extensions;
+using LorbeRel.Application.ViewModels.Connection.Dashboard.ViewModels;
 
 namespace BrareVan.LorbeRel.Shell.Dashboard.ViewModels;
 
@@ -18,7 +19,8 @@ public partial class DashboardContainerViewModel : Conductor<DashboardItemViewMo
     ITooltip,
     BrareVan.LorbeRel.Shell.Abstractions.Main.IAvailabilityState,
     ITabClickAware,
-    IDashboardBubbleState
+    IDashboardBubbleState,
+    ICardLayoutStateController
 {
     private const string AnalyticsHomeScreen = "home_screen";
 
@@ -98,6 +100,17 @@ public partial class DashboardContainerViewModel : Conductor<DashboardItemViewMo
     {
         LogDeactivating();
         return base.OnDeactivateAsync(close, cancellationToken);
+    }
+
+    /// <summary>
+    /// Expanded while a tile (the map) takes the whole dashboard; the view lays the tiles out by it.
+    /// </summary>
+    public CardLayoutState CardLayoutState { get; private set; }
+
+    public void SetState(CardLayoutState state)
+    {
+        CardLayoutState = state;
+        NotifyOfPropertyChange(nameof(CardLayoutState));
     }
 
     public Task OnTabClicked(CancellationToken ct)

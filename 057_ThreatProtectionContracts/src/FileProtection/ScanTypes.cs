@@ -7,7 +7,7 @@ public enum ScanOutcome { InProgress, Completed, FileNotProcessed }
 
 public enum ThreatType { Unknown, Malware, PossiblyMalicious }
 
-public enum ScanStatus { Clean, Pending, NotProcessed, Error, Infected, Skipped, TimedOut }
+public enum ScanStatus { Clean, Pending, NotProcessed, Error, Infected, Skipped, TimedOut, DoubleExtensionDetected }
 
 public enum FileActivityEventType
 {
@@ -17,7 +17,8 @@ public enum FileActivityEventType
     MaliciousFileResolutionFailed,
     ScanEndDetected,
     DeepScanNeededDetected,
-    IndeterminateFileDetected
+    IndeterminateFileDetected,
+    DoubleExtensionsFileDetected
 }
 
 public enum MalwareUserChoice { DeleteFile, Delete, Restore, UserKeptMalware, MoreInfo }

@@ -35,6 +35,7 @@ public class MeshnetMap
     [JsonPropertyName("derp_servers")]
     public MeshnetDerpServer[] DerpServers { get; set; } = Array.Empty<MeshnetDerpServer>();
 
-    [JsonIgnore]
+    // Crosses the service pipe with the map (the service decrypts it in Setup).
+    [JsonPropertyName("json_response")]
     public XorString JsonResponse { get; set; }
 }

@@ -122,7 +122,7 @@ public class TelioBase : ITelioBase, IBeforeStartup
         }
     }
 
-    private async Task<TelioWrap> LoadTelio()
+    private async Task<ITelio> LoadTelio()
     {
         _logger.LogInformation("Setting up telio");
 
@@ -134,12 +134,11 @@ public class TelioBase : ITelioBase, IBeforeStartup
                 LogAction = (logLevel, message) => TelioCallbacks.LogEventHandler(logLevel, message),
                 LogLevel = TelioLogLevel.Info
             };
-            var wrap = new TelioWrap(telioLogging)
-            {
-                OnEventAction = TelioCallbacks.TelioNodeEventHandler,
-                OnRelayAction = TelioCallbacks.TelioRelayEventHandler,
-                OnErrorAction = TelioCallbacks.TelioErrorEventHandler
-            };
+            // Off Windows the native library isn't there: its stand-in runs the tunnel's state machine.
+            ITelio wrap = OperatingSystem.IsWindows() ? new TelioWrap(telioLogging) : new StandInTelio { OnLogAction = telioLogging.LogAction };
+            wrap.OnEventAction = TelioCallbacks.TelioNodeEventHandler;
+            wrap.OnRelayAction = TelioCallbacks.TelioRelayEventHandler;
+            wrap.OnErrorAction = TelioCallbacks.TelioErrorEventHandler;
 
             // Creation errors are only reported; the wrapper is returned and cached even when the
             // library reported a failure.

@@ -39,7 +39,8 @@ public class MeshnetConnector : IMeshnetConnector
     private const int MeshnetStartupDelayTime = 5000;
     private static readonly TimeSpan _adapterSetupTimeout = TimeSpan.FromSeconds(5f);
     private readonly ILogger _logger;
-    private MeshnetState _meshnetState;
+    // Starts Disabled, the state EnableMeshnet turns on from (the enum's default member is Off).
+    private MeshnetState _meshnetState = MeshnetState.Disabled;
     #pragma warning disable S1659
     public event EventHandler<MeshnetPeerStatusArgs>? PeerStateChanged;
     #pragma warning restore S1659

@@ -123,7 +123,7 @@ namespace BrareVan.LorbeRel.Connection.Telio.Meshnet
         {
             try
             {
-                // Both On and PartiallyUp allow setup; any other state returns Failure without
+                // A turned-on mesh allows setup; any other state returns Failure without
                 // raising ErrorOccurred.
                 if (!await IsMeshnetStateOn())
                 {
@@ -194,7 +194,8 @@ namespace BrareVan.LorbeRel.Connection.Telio.Meshnet
         private async Task<bool> IsMeshnetStateOn()
         {
             var meshnetState = await GetMeshnetState();
-            if (meshnetState is MeshnetState.PartiallyUp or MeshnetState.On)
+            // The connector reports a turned-on mesh as Setup (enabled, awaiting its map) or Enabled.
+            if (meshnetState is MeshnetState.PartiallyUp or MeshnetState.On or MeshnetState.Setup or MeshnetState.Enabled)
             {
                 return true;
             }

@@ -209,7 +209,8 @@ internal class ConnectionFlow(
     /// </summary>
     private static readonly IReadOnlyDictionary<FlowState, IReadOnlyCollection<FlowState>> _allowedTransitions = new Dictionary<FlowState, IReadOnlyCollection<FlowState>>
     {
-        [FlowState.Init] = [FlowState.Connecting, FlowState.Failed],
+        // The first provider may fail before it reports Connecting (CalroRio fetches its credentials first).
+        [FlowState.Init] = [FlowState.Connecting, FlowState.Retrying, FlowState.Failed],
         [FlowState.Connecting] = [FlowState.Connected, FlowState.Retrying, FlowState.Disconnecting, FlowState.Disconnected, FlowState.Failed],
         [FlowState.Connected] = [FlowState.Connecting, FlowState.Retrying, FlowState.Disconnecting, FlowState.Disconnected, FlowState.Failed],
         [FlowState.Disconnecting] = [FlowState.Disconnected, FlowState.Failed],

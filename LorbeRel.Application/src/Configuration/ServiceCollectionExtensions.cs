@@ -38,6 +38,12 @@ using BrareVan.UI.Localization;
 using BrareVan.LorbeRel.Security.Contracts.DataConsent;
 using LorbeRel.Core.Contracts.Interfaces.Application;
 using BrareVan.UI.Localization.Interfaces;
+using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
+using LorbeRel.Application.UIServices.Shell;
+using LorbeRel.Application.ViewModels.Connection.Dashboard.Services.State;
+using LorbeRel.Application.ViewModels.Servers.ServerList.Interfaces;
+using LorbeRel.Core.Interfaces.Localization;
+using LorbeRel.Core.Interfaces.Payments;
 
 namespace LorbeRel.Application.Configuration;
 
@@ -54,6 +60,8 @@ public static class ServiceCollectionExtensions
             .AddSingleton<IAppWindowManager>(sp => sp.GetRequiredService<AppWindowManager>())
             .AddSingleton<IWindowManager>(sp => sp.GetRequiredService<AppWindowManager>())
             .AddSingleton<ILocalizedUrlProvider, LocalizedUrlProvider>()
+            .AddSingleton<IOrderPageResolver, LocalizedUrlProvider>()
+            .AddSingleton<ILocationNameTranslator, LocationNameTranslator>()
             .AddSingleton<IEnvironmentFacade, EnvironmentFacade>()
             .AddSingleton<IAutomationDataContextProvider, AutomationDataContextProvider>()
             .AddSingleton<IAnalyticsConsentApplier, AnalyticsConsentApplier>()
@@ -75,7 +83,15 @@ public static class ServiceCollectionExtensions
             .AddSingleton<TrayIconViewModel>()
             .AddSingleton<OldTitleBarViewModel>()
             .AddSingleton<IMessageBoxesHandler, MessageBoxesHandler>()
+            // The toasts of the shell's notification areas, shown on the UI thread.
+            .AddSingleton<BrareVan.UI.Aurora.Controls.Notifications.INotificationManager>(_ =>
+                new BrareVan.UI.Aurora.Controls.Notifications.NotificationManager(new BrareVan.UI.Aurora.Controls.Notifications.NotificationsDispatcher()))
             .AddSingleton<IServerUnavailableHandler, ServerUnavailableHandler>()
+            .AddSingleton<IStayConnectedToVpnPromptService, StayConnectedToVpnPromptService>()
+            .AddSingleton<IUiConnectionParametersBuilder, UiConnectionParametersBuilder>()
+            .AddSingleton<IUiConnectionParametersBuilder<IVpnTarget>, UiConnectionParametersBuilder>()
+            .AddSingleton<IRecommendedServer, RecommendedServer>()
+            .AddSingleton<IConnectionStateService, ConnectionStateService>()
             .AddServicePipes()
             .AddHttpClient()
             .AddSingleton<ITranslationProvider, TranslationProvider>()
@@ -83,6 +99,7 @@ public static class ServiceCollectionExtensions
             .Configure<LorbeRelFeatureConfig>(configuration.GetSection("LorbeRel"))
             .Configure<SharedFeatureConfig>(configuration.GetSection("SharedConfig"))
             .Configure<LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig>(configuration.GetSection("Connection"))
+            .Configure<CustomDnsConfig>(configuration.GetSection("CustomDns"))
             .Configure<RemoteConfigDto>(configuration)
             .Configure<DedicatedServerSettings>(configuration.GetSection(DedicatedServerSettings.SectionName));
 }

@@ -4,6 +4,7 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces;
 using BrareVan.LorbeRel.ThreatProtection.UI.Analytics;
 using BrareVan.LorbeRel.ThreatProtection.UI.Views.Main.Protect;
 using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Main.Protect;
+using ThreatProtection.Contracts.FileProtection;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.FileProtection.SystemScan;
 
@@ -40,18 +41,18 @@ internal sealed class SystemScanStopConfirmation : ISystemScanStopConfirmation
         // The trigger picks which screen, modal and value the analytics events report; an unknown
         // trigger throws here, before any dialog shows.
         var (formReference, modal, value) = GetAnalyticsContext(trigger);
-        _analytics.TabOrScreenShowed(formReference: formReference, modal: modal, value: value);
+        _analytics.TabOrScreenShowed(formReference, modal, value);
 
         var result = await _dialogProvider
             .Show<StopSystemScanModalView, StopSystemScanModalViewModel, ConfirmationDialogResult>();
 
         if (result != ConfirmationDialogResult.Accept)
         {
-            _analytics.ButtonClicked(modal: modal, type: "cancel", value: value);
+            _analytics.ButtonClicked(modal, "cancel", value);
             return false;
         }
 
-        _analytics.ButtonClicked(modal: modal, type: "protect_stop_scan", value: value);
+        _analytics.ButtonClicked(modal, "protect_stop_scan", value);
         // The message wording assumes the trigger names a setting the user is about to change.
         _logger.LogInformation(
             "Stopping the system scan before the {Trigger} change",

@@ -128,5 +128,5 @@ internal sealed class SystemScanStoppedUnexpectedlyNotifier : IDisposable
             Content = toast.SubHeading,
             MessageId = Guid.NewGuid().ToString(),
             DefaultActionArguments = string.Empty,
-        });
+        }, 0);
 }

@@ -45,7 +45,7 @@ internal sealed class SystemScanWarningNotifier
                 },
             });
 
-        _analytics.TabOrScreenShowed(formReference: warning.FormReference, modal: warning.AnalyticsName);
+        _analytics.TabOrScreenShowed(warning.FormReference, warning.AnalyticsName);
     }
 
     public Task Close(SystemScanWarning warning)
@@ -55,7 +55,7 @@ internal sealed class SystemScanWarningNotifier
 
     public Task ActedOn(SystemScanWarning warning, string actionName)
     {
-        _analytics.ButtonClicked(modal: warning.AnalyticsName, type: actionName);
+        _analytics.ButtonClicked(warning.AnalyticsName, actionName);
         // Records the action, then closes the toast.
         return _notificationManager.CloseNotification(warning.ToastId);
     }

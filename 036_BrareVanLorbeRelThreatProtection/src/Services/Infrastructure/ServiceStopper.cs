@@ -2,6 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using BrareVan.Communication.InProcess;
 using BrareVan.Communication.Pipes.PubSub;
+using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Security.Contracts.Mqtt;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Messages;
 using LorbeRel.Shared;

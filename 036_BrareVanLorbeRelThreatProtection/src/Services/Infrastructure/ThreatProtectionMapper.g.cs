@@ -31,7 +31,7 @@ internal static partial class ThreatProtectionMapper
         {
             Url = source.Url,
             Id = source.Id,
-            ThreatCategory = source.ThreatCategory,
+            ThreatCategory = (global::BrareVan.LorbeRel.ThreatProtection.UI.Models.BlockableCategory)source.ThreatCategory,
             IsAllowlisted = source.IsAllowlisted,
             TimeStamp = source.TimeStamp,
             ReferrerId = source.ReferrerId,

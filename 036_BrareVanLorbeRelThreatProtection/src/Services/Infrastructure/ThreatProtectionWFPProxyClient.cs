@@ -10,6 +10,7 @@ using BrareVan.LorbeRel.ThreatProtection.UI.Services.Infrastructure.Interfaces;
 using LorbeRel.Core;
 using Polly;
 using Polly.Retry;
+using PipeServerNames = BrareVan.LorbeRel.ThreatProtection.UI.Common.PipeServerNames;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Infrastructure;
 

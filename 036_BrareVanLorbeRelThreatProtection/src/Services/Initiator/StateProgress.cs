@@ -1,10 +1,11 @@
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Initiator;
 
 /// <summary>
-/// Whether the user already accepted a state change a demander asked for.
+/// Whether the user already accepted or declined a state change a demander asked for.
 /// </summary>
 public enum StateProgress
 {
     None,
     Accepted,
+    Declined,
 }

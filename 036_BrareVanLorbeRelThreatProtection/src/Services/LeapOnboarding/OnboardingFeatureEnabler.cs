@@ -47,7 +47,7 @@ public class OnboardingFeatureEnabler
 
             if (antimalware)
             {
-                _tpUserSettingsManager.SetAntiMalwareEnabled(enabled: true);
+                _tpUserSettingsManager.SetAntiMalwareEnabled(true);
             }
 
             // When Firefox must be closed the browser features stay off, but the main switch below
@@ -56,20 +56,20 @@ public class OnboardingFeatureEnabler
             {
                 if (browsingProtection)
                 {
-                    await _tpUserSettingsManager.SetAdvancedBrowsingProtectionEnabled(enabled: true)
+                    await _tpUserSettingsManager.SetAdvancedBrowsingProtectionEnabled(true)
                         .ConfigureAwait(false);
                 }
 
                 if (adAndTrackerBlocker)
                 {
-                    await _tpUserSettingsManager.SetAdAndTrackerBlockerEnabled(enabled: true).ConfigureAwait(false);
+                    await _tpUserSettingsManager.SetAdAndTrackerBlockerEnabled(true).ConfigureAwait(false);
                 }
             }
 
             // With all three flags false nothing is changed and no message is published.
             if (antimalware || browsingProtection || adAndTrackerBlocker)
             {
-                await _tpUserSettingsManager.SetThreatProtectionFeatureEnabled(enabled: true).ConfigureAwait(false);
+                await _tpUserSettingsManager.SetThreatProtectionFeatureEnabled(true).ConfigureAwait(false);
             }
 
             if (isCloseFirefoxRequired)

@@ -42,7 +42,7 @@ internal sealed class OnboardingNotificationHandler : IEventHandler<ThreatProtec
     public Task Handle(ThreatProtectionSavingFailed notification, CancellationToken cancellationToken)
     {
         _inAppNotificationService.AddNotification(CreateTpNotification());
-        _analytics.NotificationShowed(PopupType.Value1, "threat_protection_failed_notification");
+        _analytics.NotificationShowed(PopupType.InApp, "threat_protection_failed_notification");
 
         return Task.CompletedTask;
     }
@@ -82,9 +82,9 @@ internal sealed class OnboardingNotificationHandler : IEventHandler<ThreatProtec
             Created = DateTime.UtcNow,
             Id = Guid.NewGuid(),
             MessageId = Guid.NewGuid().ToString(),
-            State = InAppNotificationState.Danger,
-            Type = InAppNotificationType.Opinion,
-            Origin = NotificationOrigin.Manual,
+            State = InAppNotificationState.New,
+            Type = InAppNotificationType.Action,
+            Origin = NotificationOrigin.App,
             AppNotification = appNotification,
         };
     }

@@ -56,7 +56,7 @@ internal sealed class ThreatProtectionMqttSubscriber
 
         // Fire-and-forget keeps the property-change handler synchronous; failures are reported
         // inside Resubscribe and anything left over is logged rather than thrown.
-        _ = Resubscribe().SafeIgnore(_logger);
+        Resubscribe().SafeIgnore(_logger);
     }
 
     private async Task Resubscribe()

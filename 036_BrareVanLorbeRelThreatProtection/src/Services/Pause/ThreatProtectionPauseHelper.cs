@@ -11,9 +11,9 @@ internal class ThreatProtectionPauseHelper : IThreatProtectionPauseHelper
     public ThreatProtectionPauseButtonEntry[] GeneratePauseOptions()
     {
         return [
-            new(ThreatProtectionTranslationKeys.PauseFor5Mins, 5),
-            new(ThreatProtectionTranslationKeys.PauseFor30Mins, 30),
-            new(ThreatProtectionTranslationKeys.PauseFor2Hours, 120),
+            new(ThreatProtectionTranslationKeys.PauseFor5MinutesFull, 5),
+            new(ThreatProtectionTranslationKeys.PauseFor30MinutesFull, 30),
+            new(ThreatProtectionTranslationKeys.PauseFor2HoursFull, 120),
             new(ThreatProtectionTranslationKeys.ThreatProtectionFeatureTurnOffButtonText, 0),
         ];
     }

@@ -7,6 +7,7 @@ public class ThreatProtectionSettings
 {
     public bool ThreatProtectionFeatureEnabled { get; set; }
     public string LastRunThreatProtectionVersion { get; set; } = string.Empty;
+    public bool AllowBackgroundProcesses { get; set; }
     public WebProtectionSettings WebProtection { get; set; } = new();
     public AntiMalwareSettings AntiMalware { get; set; } = new();
 }

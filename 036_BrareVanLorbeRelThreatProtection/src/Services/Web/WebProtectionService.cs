@@ -25,12 +25,12 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Web
         private readonly IEventFacade _eventFacade;
 
         /// <summary>
-        /// Ads, Tracker and Stalkerware make up the ad and tracker blocker; every grouped call for
-        /// that feature passes all three together.
+        /// AdBlock and Tracker make up the ad and tracker blocker; every grouped call for
+        /// that feature passes both together.
         /// </summary>
         private readonly ManglerCategory[] _adAndTrackerBlockerCategories;
         /// <summary>
-        /// Malicious, Phishing and Scam make up advanced browsing protection; every grouped call
+        /// Malware, ScamDetection and PreemptiveScan make up advanced browsing protection; every grouped call
         /// for that feature passes all three together.
         /// </summary>
         private readonly ManglerCategory[] _advancedBrowsingProtectionCategories;
@@ -42,16 +42,15 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Web
 
             _adAndTrackerBlockerCategories = new[]
             {
-                ManglerCategory.Ads,
-                ManglerCategory.Tracker,
-                ManglerCategory.Stalkerware
+                ManglerCategory.AdBlock,
+                ManglerCategory.Tracker
             };
 
             _advancedBrowsingProtectionCategories = new[]
             {
-                ManglerCategory.Malicious,
-                ManglerCategory.Phishing,
-                ManglerCategory.Scam
+                ManglerCategory.Malware,
+                ManglerCategory.ScamDetection,
+                ManglerCategory.PreemptiveScan
             };
         }
 
@@ -129,7 +128,7 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Web
 
         public Task<Referrer[]> GetAdBlockerReferrers()
         {
-            return GetReferrers(ManglerCategory.Ads);
+            return GetReferrers(ManglerCategory.AdBlock);
         }
 
         public Task<Referrer[]> GetTrackerBlockerReferrers()
@@ -139,15 +138,15 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Web
 
         public Task<Referrer[]> GetMaliciousWebsiteBlockerReferrers()
         {
-            return GetReferrers(ManglerCategory.Malicious);
+            return GetReferrers(ManglerCategory.Malware);
         }
 
         /// <summary>
-        /// This feature reads only Phishing, not Scam.
+        /// This feature reads only ScamDetection.
         /// </summary>
         public Task<Referrer[]> GetScamAndFraudAlertReferrers()
         {
-            return GetReferrers(ManglerCategory.Phishing);
+            return GetReferrers(ManglerCategory.ScamDetection);
         }
 
         /// <summary>
@@ -204,22 +203,22 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Web
 
         public Task<bool> SetAdBlockerBlockedState(int referrerId, int urlId, bool isBlocked)
         {
-            return _api.SetReferrerUrlFilter(referrerId, urlId, ManglerCategory.Ads, isBlocked);
+            return _api.SetReferrerUrlFilter(referrerId, urlId, [ManglerCategory.AdBlock], isBlocked);
         }
 
         public Task<bool> SetTrackerBlockedState(int referrerId, int urlId, bool isBlocked)
         {
-            return _api.SetReferrerUrlFilter(referrerId, urlId, ManglerCategory.Tracker, isBlocked);
+            return _api.SetReferrerUrlFilter(referrerId, urlId, [ManglerCategory.Tracker], isBlocked);
         }
 
         public Task<bool> SetMaliciousWebsiteBlockerBlockedState(int referrerId, int urlId, bool isBlocked)
         {
-            return _api.SetReferrerUrlFilter(referrerId, urlId, ManglerCategory.Malicious, isBlocked);
+            return _api.SetReferrerUrlFilter(referrerId, urlId, [ManglerCategory.Malware], isBlocked);
         }
 
         public Task<bool> SetScamAndFraudAlertBlockedState(int referrerId, int urlId, bool isBlocked)
         {
-            return _api.SetReferrerUrlFilter(referrerId, urlId, ManglerCategory.Phishing, isBlocked);
+            return _api.SetReferrerUrlFilter(referrerId, urlId, [ManglerCategory.ScamDetection], isBlocked);
         }
 
         public Task<bool> SetAdvancedBrowsingProtectionAllTrackersState(Referrer referrer, bool isBlocked)
@@ -243,12 +242,12 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Web
 
         public Task<bool> AllowMaliciousWebsiteBlockerReferrer(int referrerId)
         {
-            return _api.SetReferrerFilter(referrerId, ManglerCategory.Malicious, false);
+            return _api.SetReferrerFilter(referrerId, [ManglerCategory.Malware], false);
         }
 
         public Task<bool> AllowScamAndFraudAlertReferrer(int referrerId)
         {
-            return _api.SetReferrerFilter(referrerId, ManglerCategory.Phishing, false);
+            return _api.SetReferrerFilter(referrerId, [ManglerCategory.ScamDetection], false);
         }
 
         public Task<bool> AllowAdAndTrackerBlockerReferrer(int referrerId)
@@ -258,12 +257,12 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Web
 
         public Task<bool> AllowAdBlockerReferrer(int referrerId)
         {
-            return _api.SetReferrerFilter(referrerId, ManglerCategory.Ads, false);
+            return _api.SetReferrerFilter(referrerId, [ManglerCategory.AdBlock], false);
         }
 
         public Task<bool> AllowTrackerBlockerReferrer(int referrerId)
         {
-            return _api.SetReferrerFilter(referrerId, ManglerCategory.Tracker, false);
+            return _api.SetReferrerFilter(referrerId, [ManglerCategory.Tracker], false);
         }
 
 
@@ -274,12 +273,12 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Web
 
         public Task<bool> BlockMaliciousWebsiteBlockerReferrer(int referrerId)
         {
-            return _api.SetReferrerFilter(referrerId, ManglerCategory.Malicious, true);
+            return _api.SetReferrerFilter(referrerId, [ManglerCategory.Malware], true);
         }
 
         public Task<bool> BlockScamAndFraudAlertReferrer(int referrerId)
         {
-            return _api.SetReferrerFilter(referrerId, ManglerCategory.Phishing, true);
+            return _api.SetReferrerFilter(referrerId, [ManglerCategory.ScamDetection], true);
         }
 
         public Task<bool> BlockAdAndTrackerBlockerReferrer(int referrerId)
@@ -289,12 +288,12 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Web
 
         public Task<bool> BlockAdBlockerReferrer(int referrerId)
         {
-            return _api.SetReferrerFilter(referrerId, ManglerCategory.Ads, true);
+            return _api.SetReferrerFilter(referrerId, [ManglerCategory.AdBlock], true);
         }
 
         public Task<bool> BlockTrackerBlockerReferrer(int referrerId)
         {
-            return _api.SetReferrerFilter(referrerId, ManglerCategory.Tracker, true);
+            return _api.SetReferrerFilter(referrerId, [ManglerCategory.Tracker], true);
         }
 
         public Task<bool> ClearHistory()
@@ -308,17 +307,17 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Web
         }
 
         /// <summary>
-        /// This clears Phishing together with Malicious, while the matching remove-from-history
-        /// call below clears only Malicious.
+        /// This clears ScamDetection together with Malware, while the matching remove-from-history
+        /// call below clears only Malware.
         /// </summary>
         public Task<bool> ClearMaliciousWebsiteBlockerStats()
         {
-            return _api.ClearStats(ManglerCategory.Malicious, ManglerCategory.Phishing);
+            return _api.ClearStats([ManglerCategory.Malware, ManglerCategory.ScamDetection]);
         }
 
         public Task<bool> ClearScamAndFraudAlertStats()
         {
-            return _api.ClearStats(ManglerCategory.Phishing);
+            return _api.ClearStats([ManglerCategory.ScamDetection]);
         }
 
         public Task<bool> ClearAdAndTrackerBlockerStats()
@@ -328,12 +327,12 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Web
 
         public Task<bool> ClearAdBlockerStats()
         {
-            return _api.ClearStats(ManglerCategory.Ads);
+            return _api.ClearStats([ManglerCategory.AdBlock]);
         }
 
         public Task<bool> ClearTrackerBlockerStats()
         {
-            return _api.ClearStats(ManglerCategory.Tracker);
+            return _api.ClearStats([ManglerCategory.Tracker]);
         }
 
         public Task<bool> SetFeatureConfig(string config)
@@ -353,12 +352,12 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Web
 
         public Task<bool> RemoveMaliciousWebsiteBlockerReferrerFromHistory(int referrerId)
         {
-            return _api.ClearReferrerStats(referrerId, ManglerCategory.Malicious);
+            return _api.ClearReferrerStats(referrerId, [ManglerCategory.Malware]);
         }
 
         public Task<bool> RemoveScamAndFraudAlertReferrerFromHistory(int referrerId)
         {
-            return _api.ClearReferrerStats(referrerId, ManglerCategory.Phishing);
+            return _api.ClearReferrerStats(referrerId, [ManglerCategory.ScamDetection]);
         }
 
         public Task<bool> RemoveAdAndTrackerBlockerReferrerFromHistory(int referrerId)
@@ -368,12 +367,12 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Web
 
         public Task<bool> RemoveAdBlockerReferrerFromHistory(int referrerId)
         {
-            return _api.ClearReferrerStats(referrerId, ManglerCategory.Ads);
+            return _api.ClearReferrerStats(referrerId, [ManglerCategory.AdBlock]);
         }
 
         public Task<bool> RemoveTrackerBlockerReferrerFromHistory(int referrerId)
         {
-            return _api.ClearReferrerStats(referrerId, ManglerCategory.Tracker);
+            return _api.ClearReferrerStats(referrerId, [ManglerCategory.Tracker]);
         }
 
         /// <summary>

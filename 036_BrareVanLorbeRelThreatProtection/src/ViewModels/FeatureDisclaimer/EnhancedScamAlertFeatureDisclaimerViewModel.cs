@@ -65,8 +65,8 @@ public sealed class EnhancedScamAlertFeatureDisclaimerViewModel : IFeatureDiscla
     public Enum TitleText => ThreatProtectionTranslationKeys.ThreatProtectionFeatureDisclaimerEnhancedScamAlertTitle;
 
     public Enum DescriptionText => IsScamAlertOn
-        ? ThreatProtectionTranslationKeys.ThreatProtectionFeatureDisclaimerEnhancedScamAlertDescriptionOn
-        : ThreatProtectionTranslationKeys.ThreatProtectionFeatureDisclaimerEnhancedScamAlertDescriptionOff;
+        ? ThreatProtectionTranslationKeys.ThreatProtectionFeatureDisclaimerEnhancedScamAlertScamAlertOnDescription
+        : ThreatProtectionTranslationKeys.ThreatProtectionFeatureDisclaimerEnhancedScamAlertScamAlertOffDescription;
 
     public Enum AlertDescriptionText => ThreatProtectionTranslationKeys.ThreatProtectionFeatureDisclaimerEnhancedScamAlertAlertDescription;
 
@@ -78,8 +78,8 @@ public sealed class EnhancedScamAlertFeatureDisclaimerViewModel : IFeatureDiscla
     public FeatureDisclaimerButton PrimaryButton => _primaryButton ??= new FeatureDisclaimerButton
     {
         Text = IsScamAlertOn ?
-            ThreatProtectionTranslationKeys.ThreatProtectionFeatureDisclaimerGotIt :
-            ThreatProtectionTranslationKeys.ThreatProtectionFeatureDisclaimerTurnOnButton,
+            ThreatProtectionTranslationKeys.ThreatProtectionFeatureDisclaimerEnhancedScamAlertGotItButtonText :
+            ThreatProtectionTranslationKeys.ThreatProtectionFeatureDisclaimerEnhancedScamAlertTurnOnButtonText,
         IsVisible = true,
     };
 

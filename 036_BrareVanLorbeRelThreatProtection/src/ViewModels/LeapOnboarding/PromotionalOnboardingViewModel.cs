@@ -17,6 +17,7 @@ using BrareVan.LorbeRel.ThreatProtection.UI.Models.Initiator;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Initiator;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.LeapOnboarding;
 using BrareVan.LorbeRel.ThreatProtection.UI.Views.LeapOnboarding;
+using BrareVan.LorbeRel.ThreatProtection.UI.Views.Dialog;
 using BrareVan.UI.Commands;
 using BrareVan.UI.Localization;
 using Microsoft.Extensions.Options;

@@ -59,8 +59,8 @@ public class ContainerViewModel : Conductor<IThreatProtectionContainer>.Collecti
     /// </summary>
     public IconState.Icon Icon { get; } = new()
     {
-        Active = Controls.Icons.IconTypes.NavbarThreatProtectionOn,
-        Inactive = Controls.Icons.IconTypes.NavbarThreatProtectionOff,
+        Active = BrareVan.UI.Aurora.Controls.Controls.Icons.IconTypes.NavigationThreatProtectionFilledMd,
+        Inactive = BrareVan.UI.Aurora.Controls.Controls.Icons.IconTypes.NavigationThreatProtectionMd,
         BubbleState = IconState.BubbleState.None
     };
 

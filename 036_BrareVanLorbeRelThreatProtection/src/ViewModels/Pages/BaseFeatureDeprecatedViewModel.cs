@@ -1,6 +1,7 @@
 using BrareVan.Communication.InProcess;
 using IEventFacade = LorbeRel.Core.Interfaces.IEventFacade;
 using Caliburn.Micro;
+using BrareVan.UI.Localization.Extensions;
 using BrareVan.UI.Localization.Interfaces;
 using LorbeRel.Core.Extensions;
 using LorbeRel.Core.Interfaces;
@@ -170,7 +171,7 @@ public abstract class BaseFeatureDeprecatedViewModel : Screen,
         ShowError = false;
 
         IsUpdatingInProgress = true;
-        CurrentUpdateActionText = TranslationKeys.UpdateStateChecking.GetValue();
+        CurrentUpdateActionText = TranslationKeys.UpdateStateChecking.GetEnumValue();
         await _appUpdateChecker.UpdateApplicationWithChannel1();
     }
 
@@ -181,13 +182,13 @@ public abstract class BaseFeatureDeprecatedViewModel : Screen,
 
     public Task Handle(UpdateFound message, CancellationToken cancellationToken)
     {
-        CurrentUpdateActionText = TranslationKeys.UpdateFoundUpdate.GetValue();
+        CurrentUpdateActionText = TranslationKeys.UpdateFoundUpdate.GetEnumValue();
         return Task.CompletedTask;
     }
 
     public Task Handle(UpdateFoundV2 message, CancellationToken cancellationToken)
     {
-        CurrentUpdateActionText = TranslationKeys.UpdateFoundUpdate.GetValue();
+        CurrentUpdateActionText = TranslationKeys.UpdateFoundUpdate.GetEnumValue();
         return Task.CompletedTask;
     }
 
@@ -221,7 +222,7 @@ public abstract class BaseFeatureDeprecatedViewModel : Screen,
 
     public Task Handle(UpdateDownloadedV2 message, CancellationToken cancellationToken)
     {
-        CurrentUpdateActionText = TranslationKeys.UpdateUpdateDownloadedPreparingToInstall.GetValue();
+        CurrentUpdateActionText = TranslationKeys.UpdateUpdateDownloadedPreparingToInstall.GetEnumValue();
         return Task.CompletedTask;
     }
 

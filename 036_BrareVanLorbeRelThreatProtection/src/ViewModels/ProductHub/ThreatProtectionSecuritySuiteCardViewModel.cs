@@ -253,7 +253,7 @@ public class ThreatProtectionSecuritySuiteCardViewModel : Screen,
     {
         // Only malware in Quarantined status counts. Other categories and statuses are ignored.
         return _threatInfoList.Any(threat =>
-            threat.Category == ThreatCategory.Malware && threat.Status == ThreatStatus.Quarantined);
+            threat.Category == UnifiedThreatCategory.Malware && threat.Status == ThreatStatus.Quarantined);
     }
 
     private bool IsAllFeaturesStopped()

@@ -12,6 +12,7 @@ using BrareVan.LorbeRel.ThreatProtection.Abstractions.TPLite;
 using BrareVan.LorbeRel.ThreatProtection.UI.Analytics;
 using BrareVan.LorbeRel.ThreatProtection.UI.TPLite;
 using BrareVan.UI.BarChart.Controls.Contracts;
+using LorbeRel.Service.Contracts.TPLiteDnsRequestTracer;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Statistics;
 
@@ -105,7 +106,7 @@ public class LiteStatisticsBarChartViewModel : Screen
     protected override async Task OnActivateAsync(CancellationToken cancellationToken)
     {
         await base.OnActivateAsync(cancellationToken);
-        _periodicRefresh.Start(RefreshData, isEnabled: false);
+        _periodicRefresh.Start(RefreshData, startImmediately: false);
     }
 
     protected override async Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)

@@ -186,7 +186,7 @@ public class ThreatProtectionStatisticsViewModel
         // No immediate first run, since the forced refresh above has just loaded the data.
         _periodicRefresh.Start(
             _ => RefreshState(force: false),
-            immediateStart: false);
+            startImmediately: false);
     }
 
     protected override async Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
@@ -411,14 +411,15 @@ public class ThreatProtectionStatisticsViewModel
     {
         try
         {
-            // Each web summary day expands into four series entries sharing the same date.
+            // Each web summary day expands into four series entries sharing the same date: ads,
+            // trackers, malicious and scam websites are series 1 to 4, malware (below) series 5.
             return (await _webProtectionService.GetDailySummary(dateFrom, dateTo))
                 .SelectMany(sm => new[]
                 {
-                    new DailySummary(SeriesIdentifier.AdsBloced, sm.Date, sm.AdsBlocked),
-                    new DailySummary(SeriesIdentifier.TrackersBlocked, sm.Date, sm.TrackersBlocked),
-                    new DailySummary(SeriesIdentifier.MaliciousWebsitesBlocked, sm.Date, sm.MaliciousWebsitesBlocked),
-                    new DailySummary(SeriesIdentifier.ScamWebsitesBlocked, sm.Date, sm.ScamWebsitesBlocked),
+                    new DailySummary(SeriesIdentifier.Series1, sm.Date, sm.AdsBlocked),
+                    new DailySummary(SeriesIdentifier.Series2, sm.Date, sm.TrackersBlocked),
+                    new DailySummary(SeriesIdentifier.Series3, sm.Date, sm.MaliciousWebsitesBlocked),
+                    new DailySummary(SeriesIdentifier.Series4, sm.Date, sm.ScamWebsitesBlocked),
                 })
                 .ToArray();
         }
@@ -436,7 +437,7 @@ public class ThreatProtectionStatisticsViewModel
             // Only the second tuple element carries the per-day entries used here.
             return (await _fileProtectionApi.GetDailySummary(dateFrom, dateTo))
                 .Item2
-                .Select(sm => new DailySummary(SeriesIdentifier.MalwareDetected, sm.Date, sm.MalwareDetected))
+                .Select(sm => new DailySummary(SeriesIdentifier.Series5, sm.Date, sm.MalwareDetected))
                 .ToArray();
         }
         catch (Exception e)

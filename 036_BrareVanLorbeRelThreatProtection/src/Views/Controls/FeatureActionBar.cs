@@ -21,10 +21,10 @@ public class FeatureActionBar : UserControl
 );
 
     /// <summary>
-    /// Defaults to the Bug icon when no icon type is bound.
+    /// Defaults to the virus (bug) icon when no icon type is bound.
     /// </summary>
     public static readonly DependencyProperty IconTypeProperty =
-        DependencyProperty.Register("IconType", typeof(IconTypes), typeof (FeatureActionBar), new PropertyMetadata      (IconTypes.Bug)
+        DependencyProperty.Register("IconType", typeof(IconTypes), typeof (FeatureActionBar), new PropertyMetadata      (IconTypes.SystemVirus24)
 );
 
     /// <summary>

@@ -1,8 +1,8 @@
-using System.Windows.Controls;
+using BrareVan.UI.Aurora.Controls.Controls.Layout;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Views.Dialog;
 
-public partial class FirefoxDemanderDialogView : UserControl
+public partial class FirefoxDemanderDialogView : Modal
 {
     public FirefoxDemanderDialogView()
     {

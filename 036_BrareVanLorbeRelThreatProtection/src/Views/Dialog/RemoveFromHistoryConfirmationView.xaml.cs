@@ -1,8 +1,8 @@
-using System.Windows.Controls;
+using BrareVan.UI.Aurora.Controls.Controls.Layout;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Views.Dialog;
 
-public partial class RemoveFromHistoryConfirmationView : UserControl
+public partial class RemoveFromHistoryConfirmationView : Modal
 {
     public RemoveFromHistoryConfirmationView()
     {

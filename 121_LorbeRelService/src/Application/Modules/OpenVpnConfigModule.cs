@@ -56,6 +56,8 @@ internal class OpenVpnConfigModule : Module
             .Add<ManagementStreamErrorsParser, IManagementStreamErrorsParser>()
             .Add<ManagementInterfaceDriver, IManagementInterfaceDriver>()
             .Add<OpenVpnDriver, IOpenVpnDriver>();
+        // The legacy OpenVPN manager (041's ConnectionModule) takes the options without a password-protected management.
+        builder.Register(c => c.Resolve<IOpenVpnOptionsProvider>().GetOptions(false)).SingleInstance();
 
         builder.AddDriverInstaller();
 

@@ -1,14 +1,17 @@
 using System;
 using System.Globalization;
+using LorbeRel.Core.Interfaces.Payments;
 
 namespace LorbeRel.Application.UIServices.Localization;
 
 /// <summary>
 /// Puts the UI language into the address's path ("https://site/x" becomes "https://site/de/x");
-/// English addresses stay as they are.
+/// English addresses stay as they are. The order page the sign-up opens is localized the same way.
 /// </summary>
-public class LocalizedUrlProvider : ILocalizedUrlProvider
+public class LocalizedUrlProvider : ILocalizedUrlProvider, IOrderPageResolver
 {
+    public Task<Uri> GetUpdatedOrderPageUrl(Uri orderPageUrl) => Task.FromResult(new Uri(Localize(orderPageUrl.ToString())));
+
     public string Localize(string url)
     {
         var language = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;

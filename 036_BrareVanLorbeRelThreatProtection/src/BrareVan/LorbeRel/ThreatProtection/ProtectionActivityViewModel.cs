@@ -30,6 +30,8 @@ using BrareVan.LorbeRel.ThreatProtection.UI.Services.Web;
 using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Main.Features.AntiMalware.Popups;
 using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Main.Protect.Pro.Modals;
 using BrareVan.LorbeRel.ThreatProtection.UI.Views.Main.Protect.Pro;
+using BrareVan.LorbeRel.ThreatProtection.UI.Views.Dialog;
+using BrareVan.Infrastructure.Logging.Extensions;
 using BrareVan.UI.Commands;
 using ThreatProtection.Contracts.FileProtection;
 using static ThreatProtection.Contracts.FileProtection.FileProtectionCommands;
@@ -299,7 +301,7 @@ public sealed class ProtectionActivityViewModel
                             Id = Guid.Parse(item.OriginalId),
                             FilePath = item.Name,
                             ScanDate = item.DetectedAt,
-                            FileActivityType = FileActivityEventType.Restored
+                            FileActivityType = FileActivityEventType.MaliciousFileQuarantine
                         }),
                     ct);
                 break;

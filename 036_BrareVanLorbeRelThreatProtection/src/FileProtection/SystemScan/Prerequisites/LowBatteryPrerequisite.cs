@@ -18,12 +18,12 @@ internal sealed class LowBatteryPrerequisite : ISystemScanPrerequisite
     }
 
     /// <summary>
-    /// Only a critical level blocks; any other level, low included, lets the scan start.
+    /// Only the Stopping level blocks; any other level, low included, lets the scan start.
     /// </summary>
     public async Task<bool> Check(CancellationToken ct)
     {
         var batteryLevel = _stateRegistry.GetSystemScanBatteryLevel();
-        if (batteryLevel != SystemScanBatteryLevel.Critical)
+        if (batteryLevel != SystemScanBatteryLevel.Stopping)
         {
             return true;
         }

@@ -17,12 +17,12 @@ internal sealed partial class ScannerSettingsPrerequisite
             return true;
         }
 
-        await (malware, vulnerability) switch
+        await ((malware, vulnerability) switch
         {
             (false, false) => Warn(SystemScanWarning.ScannersOff, SystemScanWarningToastViewModel.ScannersOff, _navigator.NavigateToAntiMalwareTab),
             (false, _) => Warn(SystemScanWarning.MalwareScannerOff, SystemScanWarningToastViewModel.MalwareScannerOff, _navigator.NavigateToMalwareScanner),
             _ => Warn(SystemScanWarning.VulnerabilityScannerOff, SystemScanWarningToastViewModel.VulnerabilityScannerOff, _navigator.NavigateToVulnerabilityScanner),
-        };
+        });
         return false;
     }
 }

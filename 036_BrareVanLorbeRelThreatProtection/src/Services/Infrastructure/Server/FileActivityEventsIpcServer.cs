@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.Pipes;
+using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.FileProtection;
 using LorbeRel.Shared;
 using ThreatProtection.Contracts.Ipc;

@@ -1,4 +1,5 @@
 using Microsoft.Extensions.Logging;
+using BrareVan.LorbeRel.Common.Extensions;
 using Microsoft.Extensions.Options;
 using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.FendaTo.BridaLia.Interfaces;

@@ -18,6 +18,7 @@ public static class VpnNotificationsModule
     /// </summary>
     public static IServiceCollection AddVpnNotifications(this IServiceCollection services) => services
         .AddSingleton<IDedicatedServersNotificationService, DedicatedServersNotificationService>()
+        .AddSingleton<IConnectionRetryNotificationService, ConnectionRetryNotification.ConnectionRetryNotificationService>()
         .AddSingleton<ISessionLimitNotificationService, SessionLimitNotificationService>()
         .AddTransient<SessionLimitReachedNotificationViewModel>()
         .AddSingleton<Func<SessionLimitReachedNotificationViewModel>>(sp => sp.GetRequiredService<SessionLimitReachedNotificationViewModel>)

@@ -19,4 +19,5 @@ public enum NotificationsTranslationKeys
     SessionLimitLearnMore,
     TrustedWifiHeading,
     TrustedWifiText,
+    ConnectionRetryText,
 }

@@ -1,0 +1,61 @@
+using Autofac;
+using Autofac.Extensions.DependencyInjection;
+using BrareVan.Communication.InProcess;
+using BrareVan.FendaTo.Core.Enums;
+using BrareVan.FendaTo.Core.Interfaces;
+using BrareVan.LorbeRel.Http.Resiliency.Url;
+using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
+using BrareVan.LorbeRel.Infrastructure.Serialization;
+using BrareVan.LorbeRel.Network.Configuration;
+using LorbeRel.Core.Contracts.Interfaces.Application;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+
+namespace BrareVan.LorbeRel.Network.Tests;
+
+/// <summary>
+/// The network module composed as the desktop start (AppComposition) composes it: its service
+/// registrations populated, then NetworkAppModule. The app's own IApplicationEvents (WPF) and the
+/// analytics (063) stand beside it as plain objects; the serializer and blocked-domain list the HTTP
+/// processor needs are registered by no part of the app yet, so they are added here.
+/// </summary>
+internal static class DesktopComposition
+{
+    public static IContainer Build(Action<IServiceCollection> settings)
+    {
+        var services = new ServiceCollection()
+            .AddSingleton<IConfiguration>(new ConfigurationManager())
+            .AddLogging()
+            .AddEventBus(bus => bus.AddDefaultQueue())
+            .AddHttpProcessor(_ => { })
+            .AddSerialization()
+            .AddSingleton<IBlockedDomainProvider, NoBlockedDomains>()
+            .AddSingleton<IApplicationEvents, AppEvents>()
+            .AddSingleton<IDeveloperAnalytics, NoAnalytics>();
+        settings(services);
+        var builder = new ContainerBuilder();
+        builder.Populate(services);
+        builder.RegisterModule<NetworkAppModule>();
+        return builder.Build();
+    }
+
+    private sealed class AppEvents : IApplicationEvents
+    {
+        public event EventHandler? ShutdownStarted;
+    }
+
+    private sealed class NoBlockedDomains : IBlockedDomainProvider
+    {
+        public IEnumerable<string> GetDomains() => [];
+    }
+
+    private sealed class NoAnalytics : IDeveloperAnalytics
+    {
+        public BridaLiaAnalyticsResult SendDeveloperAnalyticsEvent(string message, LogLevel level, int? value, string debugJson) => default;
+        public BridaLiaAnalyticsResult SendDeveloperAnalyticsEvent(Dictionary<string, object> data, string debugJson) => default;
+        public BridaLiaAnalyticsResult SendDebuggerExceptionHandlingEvent(string message, string type, int? code, string note, string debugJson) => default;
+        public BridaLiaAnalyticsResult SendDebuggerExceptionHandlingEvent(Dictionary<string, object> data, string debugJson) => default;
+        public BridaLiaAnalyticsResult SendExceptionHandlingEvent(string errorName, int errorCode, string debugJson) => default;
+    }
+}

@@ -1,0 +1,23 @@
+using BrareVan.UI.Localization;
+using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.UIServices.Localization;
+
+namespace LorbeRel.Application.Tests;
+
+public class LocationNamesTests
+{
+    [Test]
+    public void ALocationIsNamedFromTheStringTable_OrByTheServerListWhereTheTableHasNoEntry()
+    {
+        TranslationManagerProvider.GetSingletonManager().AddReader(new Table());
+        var translator = new LocationNameTranslator();
+
+        Assert.That(translator.Country("DE", "Germany"), Is.EqualTo("Deutschland"));
+        Assert.That(translator.City("ber", "Berlin"), Is.EqualTo("Berlin"));
+    }
+
+    private sealed class Table : ITranslationReader
+    {
+        public string? Translate(string key) => key == "Country_DE" ? "Deutschland" : null;
+    }
+}

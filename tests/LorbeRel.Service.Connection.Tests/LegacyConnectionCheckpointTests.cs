@@ -1,0 +1,92 @@
+using System.Collections.Concurrent;
+using System.Reflection;
+using BrareVan.Communication.Pipes;
+using BrareVan.Communication.Pipes.Client;
+using BrareVan.Communication.Pipes.Discovery;
+using BrareVan.Communication.Pipes.Encryption;
+using BrareVan.Communication.Pipes.PubSub;
+using BrareVan.Communication.Pipes.Server;
+using BrareVan.Liberation.Configuration;
+using BrareVan.LorbeRel.Connection.TimeToConnect.Contracts.Enums;
+using BrareVan.LorbeRel.Connection.TimeToConnect.Contracts.Notifications;
+using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
+using BrareVan.LorbeRel.LegacyConnection.Contracts.Interfaces;
+using BrareVan.LorbeRel.LegacyConnection.Contracts.Requests;
+using LorbeRel.Service.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using ThreatProtection.Contracts;
+
+namespace LorbeRel.Service.Connection.Tests;
+
+/// <summary>
+/// The service started as its program starts it, with time-to-connect tracking on in its remote config; a client
+/// serving the app's pipe makes the legacy connect call of 042's VpnServiceRemote, and the legacy flow (041) runs
+/// through the CalroRio manager and its tunnel stand-in. Ordered first, so that the machine folders (read once per process)
+/// are under its temporary root.
+/// </summary>
+[Order(1)]
+public class LegacyConnectionCheckpointTests
+{
+    private static readonly Type Program = typeof(MelranexContainer).Assembly.GetType("LorbeRel.Service.Program")!;
+
+    private static object? Call(string method, params object[] args) =>
+        Program.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, args);
+
+    private readonly CancellationTokenSource _stop = new();
+    private readonly ConcurrentQueue<TimeToConnectCheckpointReached> _marks = new();
+    private MelranexContainer _service = null!;
+    private ServiceProvider _client = null!;
+
+    [OneTimeSetUp]
+    public async Task StartService()
+    {
+        Environment.SetEnvironmentVariable(ApplicationPaths.RootEnvironmentVariable, Directory.CreateTempSubdirectory("lorberel-ttc-").FullName);
+        Directory.CreateDirectory(ApplicationPaths.ProgramData);
+        File.WriteAllText(ApplicationPaths.RemoteConfigFilePath, """{ "Connection": { "IsNewTimeToConnectTrackingEnabled": true } }""");
+        _service = await (Task<MelranexContainer>)Call("Start", _stop.Token)!;
+        _client = new ServiceCollection().AddLogging().AddPipeDefaultTrust()
+            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(PipeServerNames.BridaLiaServerBaseName) },
+                new PipeClientSettings { PipeNamesObserved = [new PipePublicName(PipeServerNames.WindowsServiceServerBaseName)] })
+            .AddSingleton(_service.Resolve<IKeyStorage>())
+            .BuildServiceProvider();
+        _client.GetRequiredService<IEventTarget>().Subscribe<TimeToConnectCheckpointReached>((mark, _) =>
+        {
+            _marks.Enqueue(mark);
+            return Task.CompletedTask;
+        });
+        await _client.GetRequiredService<PipeHost>().Start(_stop.Token);
+    }
+
+    [OneTimeTearDown]
+    public async Task StopService()
+    {
+        _stop.Cancel();
+        await (Task)Call("Shutdown", _service)!;
+        await _client.DisposeAsync();
+    }
+
+    [Test]
+    public async Task Legacy_connect_sends_its_checkpoints_to_the_app()
+    {
+        var manager = _client.GetRequiredService<IPipeDiscovery>().GetCaller<IVpnConnectionManagerGrpcV2>();
+        var request = new ConnectionRequest
+        {
+            ConnectionId = Guid.NewGuid(), VpnProtocol = VpnProtocol.CalroRioTcp, ServerIp = "127.0.0.1",
+            ServerPort = 443, ServerDomain = "localhost", UserName = "user", Password = "password"
+        };
+
+        Assert.That(await manager.InvokeFirstOrDefault(m => m.Connect(request), false, _stop.Token), Is.True);
+        for (var i = 0; i < 100 && !Marked(request.ConnectionId).Contains(TimeToConnectCheckpoint.VpnStatusChangedProcessingCompleted); i++) await Task.Delay(100);
+        await manager.InvokeFirst(m => m.Disconnect(), _stop.Token);
+
+        Assert.That(Marked(request.ConnectionId), Is.SupersetOf(new[]
+        {
+            TimeToConnectCheckpoint.VpnConnectionRequestReceived, TimeToConnectCheckpoint.VpnConfigCreated,
+            TimeToConnectCheckpoint.EnterVpnConnectionManager, TimeToConnectCheckpoint.AdapterStatusConnecting,
+            TimeToConnectCheckpoint.AdapterStatusConnected, TimeToConnectCheckpoint.VpnStatusChangedProcessingCompleted
+        }));
+    }
+
+    private TimeToConnectCheckpoint[] Marked(Guid connectionId) =>
+        _marks.Where(m => m.ConnectionId == connectionId).Select(m => m.Checkpoint).ToArray();
+}

@@ -1,0 +1,124 @@
+using System.Collections.Concurrent;
+using System.Reflection;
+using System.Text;
+using BrareVan.Liberation.OS.Crypto;
+using LorbeRel.Core.Meshnet;
+using LorbeRel.Core.Models.Vpn;
+using LorbeRel.Infrastructure.Api;
+using BrareVan.Communication.Pipes;
+using BrareVan.Communication.Pipes.Client;
+using BrareVan.Communication.Pipes.Discovery;
+using BrareVan.Communication.Pipes.Encryption;
+using BrareVan.Communication.Pipes.Server;
+using BrareVan.Liberation.Configuration;
+using BrareVan.LorbeRel.LegacyConnection.Contracts.Interfaces;
+using BrareVan.LorbeRel.LegacyConnection.Contracts.Requests;
+using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
+using BrareVan.LorbeRel.Meshnet.Contracts.Models;
+using BrareVan.LorbeRel.NetworkConfiguration.Commands;
+using BrareVan.LorbeRel.NetworkConfiguration.Routes;
+using LorbeRel.Service.Configuration;
+using LorbeRel.ServiceProxy.Meshnet;
+using Microsoft.Extensions.DependencyInjection;
+using ThreatProtection.Contracts;
+
+namespace LorbeRel.Service.Jobs.Tests;
+
+/// <summary>
+/// The VPN service started as its program starts it: its route manager (018, over the command runner's
+/// stand-in) and its meshnet tunnel pipe (101 over 108 over the telio stand-in) as a client calls it.
+/// </summary>
+public class NetworkJobsTests
+{
+    private static readonly Type Program = typeof(MelranexContainer).Assembly.GetType("LorbeRel.Service.Program")!;
+    private readonly CancellationTokenSource _stop = new();
+    private string _root = null!;
+    private MelranexContainer _service = null!;
+    private ServiceProvider _client = null!;
+    private readonly MeshnetCallbacks _callbacks = new();
+
+    private static object? Call(string method, params object[] args) =>
+        Program.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, args);
+
+    [OneTimeSetUp]
+    public async Task StartService()
+    {
+        _root = Directory.CreateTempSubdirectory("lorberel-network-").FullName;
+        Environment.SetEnvironmentVariable(ApplicationPaths.RootEnvironmentVariable, _root);
+        _service = await (Task<MelranexContainer>)Call("Start", _stop.Token)!;
+        // The client serves the meshnet callbacks on the app's pipe name, as the desktop app (028) does.
+        _client = new ServiceCollection().AddLogging().AddPipeDefaultTrust().AddSingleton<IServeAny>(_callbacks)
+            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(PipeServerNames.BridaLiaServerBaseName) },
+                new PipeClientSettings { PipeNamesObserved = [new PipePublicName(PipeServerNames.WindowsServiceServerBaseName)] })
+            .AddSingleton(_service.Resolve<IKeyStorage>())
+            .BuildServiceProvider();
+        await _client.GetRequiredService<PipeHost>().Start(_stop.Token);
+    }
+
+    [OneTimeTearDown]
+    public async Task StopService()
+    {
+        _stop.Cancel();
+        await (Task)Call("Shutdown", _service)!;
+        await _client.DisposeAsync();
+        foreach (var f in Directory.GetFiles(_root, "service-2*.log", SearchOption.AllDirectories)) File.Copy(f, "/tmp/nj-" + Path.GetFileName(f), true);
+        Directory.Delete(_root, true);
+    }
+
+    [Test]
+    public async Task Route_is_added_then_removed_through_the_command_runner()
+    {
+        var routes = _service.Resolve<IRouteManager>();
+        var runner = (StandInCommandRunner)_service.Resolve<ICommandRunner>();
+
+        Assert.That((await routes.SetRoute("10.8.0.0", "10.8.0.1", "255.255.0.0", "9")).IsSuccess, Is.True);
+        Assert.That(runner.Routes, Does.Contain("10.8.0.0 255.255.0.0 10.8.0.1 if 9"));
+        await routes.RemoveCustomAppliedRoutes("9");
+        Assert.That(runner.Routes, Does.Not.Contain("10.8.0.0 255.255.0.0 10.8.0.1 if 9"));
+    }
+
+    [Test]
+    public async Task Meshnet_is_enabled_then_disabled_over_the_tunnel_pipe()
+    {
+        var meshnet = _client.GetRequiredService<IPipeDiscovery>().GetCaller<IMeshnetManagerTunnelGrpc>();
+        Task<T> Ask<T>(Func<IMeshnetManagerTunnelGrpc, Task<T>> call) => meshnet.InvokeFirstOrDefault(call, default!, _stop.Token);
+
+        Assert.That(await Ask(c => c.EnableMeshnet(1, "100.64.0.7", false, "user")), Is.EqualTo(MeshnetReturnStatus.Success));
+        Assert.That(await Ask(c => c.GetMeshnetState()), Is.EqualTo(MeshnetState.Setup));
+        // The map as the app passes it on: the API's JSON, encrypted with the session key both sides share.
+        var json = """{"peers":[{"public_key":"cGVlcg==","identifier":"p1","hostname":"peer.test","ip_addresses":["100.64.0.8"]}]}""";
+        var data = XorEncryptor.Encrypt(Encoding.UTF8.GetBytes(json), _service.Resolve<IRandomEncryptionSession>().GeneratedKey);
+        var map = new MeshnetMap { Addresses = ["100.64.0.7"], Dns = new() { Hosts = new() { ["peer.test"] = "100.64.0.8" } }, JsonResponse = XorString.BuildNew(data) };
+        Assert.That(await Ask(c => c.Setup(map, [])), Is.EqualTo(MeshnetReturnStatus.Success));
+        Assert.That(await Ask(c => c.GetMeshnetState()), Is.EqualTo(MeshnetState.Enabled));
+        Assert.That(() => _callbacks.Peers, Does.Contain(new MeshnetPeerStatusChanged(VpnState.Connected, "peer.test")).After(10000, 100));
+        Assert.That(await Ask(c => c.DisableMeshnet()), Is.EqualTo(MeshnetReturnStatus.Success));
+        Assert.That(await Ask(c => c.GetMeshnetState()), Is.EqualTo(MeshnetState.Disabled));
+    }
+
+    [Test]
+    public async Task Tunnel_connects_to_the_exit_node_then_disconnects_over_the_connection_pipe()
+    {
+        var vpn = _client.GetRequiredService<IPipeDiscovery>().GetCaller<IVpnConnectionManagerGrpcV2>();
+        var keys = new Dictionary<string, string> { ["private_key"] = Convert.ToBase64String(new byte[32]), ["public_key"] = "c2VydmVyIHB1YmxpYyBrZXkgb2YgMzIgYnl0ZXMhIQ==" };
+        var request = new ConnectionRequest { ServerIp = "127.0.0.1", ServerName = "test", VpnProtocol = BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.ValsaLia, ConnectionId = Guid.NewGuid(),
+            VpnCredentials = [new(VpnProtocol.ValsaLia, keys)] };
+        Task<VpnState?> State() => vpn.InvokeFirstOrDefault(async c => (VpnState?)(await c.GetCurrentConnection()).State, null, _stop.Token);
+
+        Assert.That(await vpn.InvokeFirstOrDefault(c => c.Connect(request), false, _stop.Token), Is.True);
+        Assert.That(State, Is.EqualTo(VpnState.Connected).After(20000, 200));
+        Assert.That(await vpn.InvokeFirstOrDefault(c => c.Disconnect(), false, _stop.Token), Is.True);
+        Assert.That(State, Is.EqualTo(VpnState.Disconnected).After(20000, 200));
+    }
+
+    /// <summary>The app's side of the meshnet callbacks: keeps the peer states the service pushes.</summary>
+    private sealed class MeshnetCallbacks : IServe<IMeshnetEventsCallbackGrpc>, IMeshnetEventsCallbackGrpc
+    {
+        public ConcurrentQueue<MeshnetPeerStatusChanged> Peers { get; } = new();
+        public Task PeerStatusChangedGrpc(MeshnetPeerStatusChanged peerStatus) => Task.Run(() => Peers.Enqueue(peerStatus));
+        public Task OnClientConnectedGrpc(string ipClient) => Task.CompletedTask;
+        public Task OnClientDisconnectedGrpc(string ipClient) => Task.CompletedTask;
+        public Task MeshnetStatusChangedGrpc(MeshnetState state) => Task.CompletedTask;
+        public Task MeshnetSensReconnectGrpc(MeshnetSensReconnectEvent sensEvent) => Task.CompletedTask;
+    }
+}
