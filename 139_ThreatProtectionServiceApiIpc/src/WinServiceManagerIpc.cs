@@ -40,7 +40,7 @@ public class WinServiceManagerIpc : IWinServiceManagerIpc, IServe<IWinServiceMan
                     {
                         // The name must match the installed Windows service name, or the lookup
                         // throws and is only logged.
-                        var serviceController = new ServiceController("dravirel-threatprotection-service");
+                        var serviceController = global::ServiceControl.ServiceControllers.Open("dravirel-threatprotection-service");
 
                         // Stop is skipped when the service is already stopping or stopped, because
                         // calling Stop then would throw.

@@ -19,6 +19,9 @@ using BrareVan.LorbeRel.Connection.TimeToConnect.Reporting;
 using BrareVan.LorbeRel.DarkWebMonitor.Configuration;
 using BrareVan.LorbeRel.DarkWebMonitor.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
+using BrareVan.LorbeRel.Infrastructure.Serialization;
+using BrareVan.LorbeRel.Http.Resiliency.Url;
+using LorbeRel.Infrastructure.DomainBlock;
 using BrareVan.LorbeRel.Monitor.Configuration;
 using BrareVan.LorbeRel.Family.Configuration;
 using BrareVan.LorbeRel.Map;
@@ -70,6 +73,9 @@ public static class AppComposition
             .AddPeriodicTasks(Path.Combine(
                 Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "LorbeRel"))
             .AddHttpProcessor(_ => { })
+            // The HTTP processor's serializer (014) and the API domains its rotation skips.
+            .AddSerialization()
+            .AddSingleton<IBlockedDomainProvider, BlockedDomainRemoteProvider>()
             .AddSingleton(TimeProvider.System)
             // Analytics: the BridaLia bindings (063), the app's facade over them and the A/B groups (072).
             .AddFendato(configuration)

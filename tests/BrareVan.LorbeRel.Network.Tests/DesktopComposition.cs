@@ -17,8 +17,8 @@ namespace BrareVan.LorbeRel.Network.Tests;
 /// <summary>
 /// The network module composed as the desktop start (AppComposition) composes it: its service
 /// registrations populated, then NetworkAppModule. The app's own IApplicationEvents (WPF) and the
-/// analytics (063) stand beside it as plain objects; the serializer and blocked-domain list the HTTP
-/// processor needs are registered by no part of the app yet, so they are added here.
+/// analytics (063) stand beside it as plain objects, as does the blocked-domain list that
+/// AppComposition reads from the remote configuration.
 /// </summary>
 internal static class DesktopComposition
 {

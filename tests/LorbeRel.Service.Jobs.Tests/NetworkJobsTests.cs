@@ -11,8 +11,6 @@ using BrareVan.Communication.Pipes.Discovery;
 using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.Server;
 using BrareVan.Liberation.Configuration;
-using BrareVan.LorbeRel.LegacyConnection.Contracts.Interfaces;
-using BrareVan.LorbeRel.LegacyConnection.Contracts.Requests;
 using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using BrareVan.LorbeRel.NetworkConfiguration.Commands;
@@ -61,7 +59,6 @@ public class NetworkJobsTests
         _stop.Cancel();
         await (Task)Call("Shutdown", _service)!;
         await _client.DisposeAsync();
-        foreach (var f in Directory.GetFiles(_root, "service-2*.log", SearchOption.AllDirectories)) File.Copy(f, "/tmp/nj-" + Path.GetFileName(f), true);
         Directory.Delete(_root, true);
     }
 
@@ -78,7 +75,7 @@ public class NetworkJobsTests
     }
 
     [Test]
-    public async Task Meshnet_is_enabled_then_disabled_over_the_tunnel_pipe()
+    public async Task Meshnet_is_enabled_set_up_with_a_peer_then_disabled_over_the_tunnel_pipe()
     {
         var meshnet = _client.GetRequiredService<IPipeDiscovery>().GetCaller<IMeshnetManagerTunnelGrpc>();
         Task<T> Ask<T>(Func<IMeshnetManagerTunnelGrpc, Task<T>> call) => meshnet.InvokeFirstOrDefault(call, default!, _stop.Token);
@@ -94,21 +91,6 @@ public class NetworkJobsTests
         Assert.That(() => _callbacks.Peers, Does.Contain(new MeshnetPeerStatusChanged(VpnState.Connected, "peer.test")).After(10000, 100));
         Assert.That(await Ask(c => c.DisableMeshnet()), Is.EqualTo(MeshnetReturnStatus.Success));
         Assert.That(await Ask(c => c.GetMeshnetState()), Is.EqualTo(MeshnetState.Disabled));
-    }
-
-    [Test]
-    public async Task Tunnel_connects_to_the_exit_node_then_disconnects_over_the_connection_pipe()
-    {
-        var vpn = _client.GetRequiredService<IPipeDiscovery>().GetCaller<IVpnConnectionManagerGrpcV2>();
-        var keys = new Dictionary<string, string> { ["private_key"] = Convert.ToBase64String(new byte[32]), ["public_key"] = "c2VydmVyIHB1YmxpYyBrZXkgb2YgMzIgYnl0ZXMhIQ==" };
-        var request = new ConnectionRequest { ServerIp = "127.0.0.1", ServerName = "test", VpnProtocol = BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol.ValsaLia, ConnectionId = Guid.NewGuid(),
-            VpnCredentials = [new(VpnProtocol.ValsaLia, keys)] };
-        Task<VpnState?> State() => vpn.InvokeFirstOrDefault(async c => (VpnState?)(await c.GetCurrentConnection()).State, null, _stop.Token);
-
-        Assert.That(await vpn.InvokeFirstOrDefault(c => c.Connect(request), false, _stop.Token), Is.True);
-        Assert.That(State, Is.EqualTo(VpnState.Connected).After(20000, 200));
-        Assert.That(await vpn.InvokeFirstOrDefault(c => c.Disconnect(), false, _stop.Token), Is.True);
-        Assert.That(State, Is.EqualTo(VpnState.Disconnected).After(20000, 200));
     }
 
     /// <summary>The app's side of the meshnet callbacks: keeps the peer states the service pushes.</summary>

@@ -1,19 +1,10 @@
 using LorbeRel.Core.Interfaces.Messaging;
 using IBaseEvent = BrareVan.Communication.InProcess.IBaseEvent;
-using TimeSpan = System.TimeSpan;
 
 namespace BrareVan.LorbeRel.ThreatProtection.UI.Messages;
 
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using BrareVan.LorbeRel.ThreatProtection.UI.Models;
-
-/// <summary>
-/// A null PauseFor means no duration was given.
-/// </summary>
-public sealed class PauseThreatProtectionSynchronizationRequested(TimeSpan? pauseFor = null) : IEvent
-{
-    public TimeSpan? PauseFor { get; } = pauseFor;
-}
 
 public struct ShowAdPopup(Referrer referrer) : IBaseEvent
 {

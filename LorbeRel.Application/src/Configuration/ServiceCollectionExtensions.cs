@@ -70,6 +70,7 @@ public static class ServiceCollectionExtensions
             .AddSingleton<ISharedFeatureConfig, SharedFeatureConfigFacade>()
             .AddSingleton<IConnectionFeatureConfig, ConnectionFeatureConfigFacade>()
             .AddSingleton<IRemoteConfigSettingsManager, RemoteConfigSettingsManager>()
+            .AddSingleton<IBlockedDomainSettings, RemoteConfigSettingsManager>()
             .AddSingleton<IAppDeprecationService, AppDeprecationService>()
             .AddSingleton<IAffiliatesRepository, AffiliatesRepository>()
             .AddSingleton<IBrowser, Browser>()

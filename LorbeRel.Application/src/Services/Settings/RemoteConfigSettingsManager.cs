@@ -1,3 +1,4 @@
+using LorbeRel.Core.Common;
 using LorbeRel.Core.Interfaces.Settings;
 using Microsoft.Extensions.Configuration;
 
@@ -7,7 +8,7 @@ namespace LorbeRel.Application.Services.Settings;
 /// The remote configuration values the account, login and protection screens read, each under its
 /// own name at the configuration root (where the remote configuration lands, as for RemoteConfigDto).
 /// </summary>
-public class RemoteConfigSettingsManager : IRemoteConfigSettingsManager
+public class RemoteConfigSettingsManager : IRemoteConfigSettingsManager, IBlockedDomainSettings
 {
     private readonly IConfiguration _configuration;
 
@@ -45,6 +46,10 @@ public class RemoteConfigSettingsManager : IRemoteConfigSettingsManager
     /// <summary> Unset, the card is checked once a day. </summary>
     public Task<TimeSpan> GetExpiredCreditCardCheckInterval() =>
         Task.FromResult(_configuration.GetValue("ExpiredCreditCardCheckInterval", TimeSpan.FromDays(1)));
+
+    /// <summary> The API domains that domain rotation skips, as the VPN service reads them. </summary>
+    public Task<string[]> GetBlockedDomains() =>
+        Task.FromResult(_configuration["BlockedEndpoints"].GetStringArray() ?? Consts.DefaultBlockedDomains);
 
     private Task<string> Value(string key) => Task.FromResult(_configuration[key] ?? string.Empty);
 }
