@@ -10,6 +10,9 @@ using Caliburn.Micro;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using BrareVan.Communication.InProcess;
+using BrareVan.Liberation.OS.WindowsRegistry;
+using BrareVan.Liberation.Configuration;
+using BrareVan.LorbeRel.Infrastructure.States.RegisterIoc;
 using BrareVan.FendaTo.BridaLia.Extensions.Autofac;
 using BrareVan.FendaTo.BridaLia.ServiceCollection;
 using BrareVan.LorbeRel.AbTesting.Extensions;
@@ -77,6 +80,19 @@ public static class AppComposition
             .AddSerialization()
             .AddSingleton<IBlockedDomainProvider, BlockedDomainRemoteProvider>()
             .AddSingleton(TimeProvider.System)
+            // The registry (004): in memory off Windows, as 004's ProcessCache picks it.
+            .AddSingleton<IRegistryManager>(_ => OperatingSystem.IsWindows() ? new WindowsRegistryManager() : new InMemoryRegistryManager())
+            // The state registry (024) and the plain services of LorbeRel.Core/Infrastructure, 004, 076 that the modules take.
+            .AddStateRegistry()
+            .AddSingleton<ISandboxAssembliesCacheProvider, SandboxAssembliesCacheProvider>()
+            .AddSingleton<LorbeRel.Core.Interfaces.DateTimeProvider.IDateTimeProvider, LorbeRel.Core.Common.RealDateTimeProvider>()
+            .AddSingleton<LorbeRel.Core.Contracts.Interfaces.Startup.IStartupArgsParser, LorbeRel.Core.Startup.StartupArgsParser>()
+            .AddSingleton<LorbeRel.Core.Contracts.Interfaces.Startup.IStartupArgumentsAccessor, LorbeRel.Core.Startup.StartupArgumentsAccessor>()
+            .AddSingleton<LorbeRel.Infrastructure.Api.IRandomEncryptionSession, LorbeRel.Infrastructure.Api.RandomEncryptionSession>()
+            .AddSingleton<LorbeRel.Infrastructure.IP.IIpProvider, LorbeRel.Infrastructure.IP.ApiExternalIpProvider>()
+            .AddSingleton<LorbeRel.Infrastructure.EventSourcing.Validation.IEventValidator, LorbeRel.Infrastructure.EventSourcing.Validation.EventValidator>()
+            .AddSingleton<BrareVan.Liberation.OS.IOsInfoRetriever, BrareVan.Liberation.OS.OsInfoRetriever>()
+            .AddSingleton<BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation.INavigationService, BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation.NavigationService>()
             // Analytics: the BridaLia bindings (063), the app's facade over them and the A/B groups (072).
             .AddFendato(configuration)
             .AddSingleton<IBridaLiaAnalytics, BridaLiaAnalytics>()

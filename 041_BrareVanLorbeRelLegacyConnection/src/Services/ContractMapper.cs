@@ -120,12 +120,14 @@ internal static partial class ContractMapper
     public static Network.Vpn.VpnState Map(VpnState value)
     {
         // Pausing, Paused, Resuming and Disconnecting all report as Connected, so callers never
-        // see those four states; any other value throws ArgumentOutOfRangeException.
+        // see those four states; Initializing, the first step of a connect, reports as Connecting; any
+        // other value throws ArgumentOutOfRangeException.
         return value switch
         {
             VpnState.Disconnected => Network.Vpn.VpnState.Disconnected,
             VpnState.RetryLimitReached => Network.Vpn.VpnState.RetryLimitReached,
             VpnState.Connecting => Network.Vpn.VpnState.Connecting,
+            VpnState.Initializing => Network.Vpn.VpnState.Connecting,
             VpnState.Connected => Network.Vpn.VpnState.Connected,
             VpnState.Pausing => Network.Vpn.VpnState.Connected,
             VpnState.Paused => Network.Vpn.VpnState.Connected,

@@ -118,6 +118,13 @@ namespace BrareVan.LorbeRel.Connection.Telio.Management
             var iniConfig = IniConfigParser.Parse(connection.VpnConfig ?? string.Empty);
             var retryCount = 0;
 
+            // The library reports the tunnel's states (StateChanged) once it runs the adapter with the config's key and
+            // is connected to the config's peer.
+            await _telioBase.EnsureCreateAdapter(iniConfig.PrivateKey(), connection.ExitNodeConnection
+                ? AdapterCreationReason.ConnectionToExitNode : AdapterCreationReason.ConnectionToVpn, ct).ValidateResultOrThrow();
+            await _telioBase.ConnectToExitNode(iniConfig.PublicKey(), iniConfig.AllowedIPs(), iniConfig.Endpoint(),
+                connection.UsePostQuantumEncryption, ct).ValidateResultOrThrow();
+
             #pragma warning disable CA2012
             // The policy task is discarded, not awaited, so this method returns before the adapter
             // is configured. A failure after the retry never reaches the caller.
