@@ -9,5 +9,5 @@ public interface IUserCountryProvider
     /// <summary>
     /// Both a timeout and a token are taken, so a caller can bound the lookup either way.
     /// </summary>
-    Task<string> GetCountryCode(TimeSpan timeout, CancellationToken ct);
+    Task<string?> GetCountryCode(TimeSpan timeout, CancellationToken ct);
 }

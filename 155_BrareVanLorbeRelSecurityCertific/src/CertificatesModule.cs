@@ -4,6 +4,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.Infrastructure.Settings.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Http.Pipeline.Certificate;
+using BrareVan.LorbeRel.Infrastructure.Pdp.Extensions;
 using BrareVan.LorbeRel.JalnoTec.Extensions;
 using BrareVan.LorbeRel.Security.Certificates.Contracts;
 using BrareVan.LorbeRel.Security.Certificates.Contracts.Configs;
@@ -39,6 +40,7 @@ public static class CertificatesModule
     {
         return services
             .AddSingleton<ICertificatesRepository, EmbeddedCertificatesRepository>()
+            .AddPublicKeyPinProvider()
             .AddCertificateValidator<HttpCertificateValidator>()
             .AddPeerCertificateValidator<JalnoTecHttpCertificateValidator>()
             .AddInvalidCertificateNotifier<InvalidCertificateNotifier>()

@@ -93,6 +93,9 @@ public static class AppComposition
             .AddSingleton<LorbeRel.Infrastructure.EventSourcing.Validation.IEventValidator, LorbeRel.Infrastructure.EventSourcing.Validation.EventValidator>()
             .AddSingleton<BrareVan.Liberation.OS.IOsInfoRetriever, BrareVan.Liberation.OS.OsInfoRetriever>()
             .AddSingleton<BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation.INavigationService, BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation.NavigationService>()
+            .AddSingleton<BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Themes.IThemeManager, LorbeRel.Application.UIServices.Theming.ThemeManager>()
+            .AddSingleton<LorbeRel.Core.Interfaces.IProcessInformationService, LorbeRel.Infrastructure.Windows.Processes.ProcessInformationService>()
+            .AddSingleton<LorbeRel.Core.Interfaces.Errors.IMandatoryAdditionalInfoProvider, LorbeRel.Application.Services.CrashReporting.AppCrashReporter>()
             // Analytics: the BridaLia bindings (063), the app's facade over them and the A/B groups (072).
             .AddFendato(configuration)
             .AddSingleton<IBridaLiaAnalytics, BridaLiaAnalytics>()

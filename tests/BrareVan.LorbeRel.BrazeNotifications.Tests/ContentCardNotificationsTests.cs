@@ -16,7 +16,8 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 using BrareVan.LorbeRel.Notifications.Contracts;
 using BrareVan.UI.Aurora.Controls.Notifications;
 using BrareVan.UI.Commands;
-using LorbeRel.Core.Interfaces.Application;
+using BrareVan.LorbeRel.Security.Contracts.TrustPass;
+using BrareVan.LorbeRel.Shell.Abstractions;
 using LorbeRel.Core.Interfaces.ToastNotifications;
 using LorbeRel.Core.Models.Braze;
 using LorbeRel.Core.Models.InAppNotifications;
@@ -52,8 +53,8 @@ public class ContentCardNotificationsTests
                 {
                     cards = new object[]
                     {
-                        new { id = "c1", tp = "short_news", tt = "Hi " + body["user_id"], ds = "News", ca = now, ea = now + 3600, p = true },
-                        new { id = "c2", tp = "captioned_image", tt = "Offer", ds = "Half price", ca = now - 60, ea = now + 3600, v = true },
+                        new { id = "c1", tp = "short_news", tt = "Hi " + body["user_id"], ds = "News", ca = now, ea = now + 3600, p = true, u = "https://www.account.example/renew" },
+                        new { id = "c2", tp = "captioned_image", tt = "Offer", ds = "Half price", ca = now - 60, ea = now + 3600, v = true, u = "https://shop.example.test/offer" },
                     },
                     last_full_sync_at = now,
                     last_card_updated_at = now,
@@ -66,6 +67,7 @@ public class ContentCardNotificationsTests
     [OneTimeTearDown]
     public Task StopServer() => _server.DisposeAsync().AsTask();
 
+    // A card linking to the account site's domain opens with a TrustPass; one linking elsewhere doesn't.
     [Test]
     public async Task Content_cards_synced_for_the_user_become_in_app_notifications()
     {
@@ -77,10 +79,10 @@ public class ContentCardNotificationsTests
         for (var i = 0; i < 100 && events.Cards is null; i++) await Task.Delay(100);
 
         Assert.That(_paths, Does.Contain("content_cards/sync"));
-        Assert.That(events.Cards!.Select(c => (c.MessageId, c.AppNotification!.Title, c.Priority, c.State, c.BrazeCardType, c.Type)), Is.EquivalentTo(new[]
+        Assert.That(events.Cards!.Select(c => (c.MessageId, c.AppNotification!.Title, c.Priority, c.State, c.BrazeCardType, c.Type, c.Trusted)), Is.EquivalentTo(new[]
         {
-            ("Braze_c1", "Hi user-7", InAppNotificationPriority.High, InAppNotificationState.Active, BrazeCardType.ShortNews, InAppNotificationType.BrazeContentCard),
-            ("Braze_c2", "Offer", InAppNotificationPriority.Medium, InAppNotificationState.Inactive, BrazeCardType.CaptionedImage, InAppNotificationType.BrazeContentCard),
+            ("Braze_c1", "Hi user-7", InAppNotificationPriority.High, InAppNotificationState.Active, BrazeCardType.ShortNews, InAppNotificationType.BrazeContentCard, true),
+            ("Braze_c2", "Offer", InAppNotificationPriority.Medium, InAppNotificationState.Inactive, BrazeCardType.CaptionedImage, InAppNotificationType.BrazeContentCard, false),
         }));
     }
 
@@ -101,11 +103,11 @@ public class ContentCardNotificationsTests
     private static AutofacServiceProvider Services(Events events)
     {
         var services = new ServiceCollection().AddLogging().AddHttpClient()
-            .AddSingleton<IConfiguration>(new ConfigurationBuilder().Build())
+            .AddSingleton<IConfiguration>(new ConfigurationBuilder().AddInMemoryCollection([new("MySubscriptionUrl", "https://my.account.example/subscription")]).Build())
             .AddBrazeSetup().AddBrazeNotifications()
             .AddSingleton<IEnvironmentInformationProvider, HostEnvironment>()
             .AddSingleton<IEventFacade>(events);
-        foreach (var host in new[] { typeof(INotificationManager), typeof(IForceLoginUrlOpener), typeof(ICommandFactory), typeof(IActionCenterNotificationManager), typeof(IUrlValidator), typeof(IDialogService) })
+        foreach (var host in new[] { typeof(INotificationManager), typeof(IUrlWithTrustPassLauncher), typeof(IBrowser), typeof(ICommandFactory), typeof(IActionCenterNotificationManager), typeof(IDialogService) })
         {
             services.AddSingleton(host, Unused.For(host));
         }

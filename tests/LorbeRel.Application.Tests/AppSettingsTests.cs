@@ -38,7 +38,7 @@ public class AppSettingsTests
         Assert.Multiple(() =>
         {
             foreach (var service in new[] { typeof(IAppSettingsManager), typeof(IConnectionSettingsManager), typeof(IConnectionConfigFacade),
-                         typeof(IProtocolSetter), typeof(IWifiSecConfigStore), typeof(IUserOnboardingStateProvider), typeof(IAutoConnectResolver),
+                         typeof(IProtocolSetter), typeof(IWifiSecConfigStore), typeof(IMeshnetUserConfigStore), typeof(IUserOnboardingStateProvider), typeof(IAutoConnectResolver),
                          typeof(IAutoConnectPersistedSettings), typeof(IPromotionOnboardingAvailabilityProvider),
                          typeof(IPreferredLocationPersistedSettings), typeof(IAutoProtocolChangeConfigStore) })
             {

@@ -45,7 +45,7 @@ using BrareVan.LorbeRel.LegacyConnection.Common;
 
 namespace BrareVan.LorbeRel.Vpn.Services;
 
-internal class VpnConnectionController : IVpnConnectionController, IOnServiceStatusChange
+internal class VpnConnectionController : IVpnConnectionController, Contracts.Interfaces.IVpnConnectionController, IOnServiceStatusChange
 {
     private readonly IEventSource _events;
     private readonly IQuerySource _queries;

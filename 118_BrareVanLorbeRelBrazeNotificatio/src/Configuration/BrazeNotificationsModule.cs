@@ -7,6 +7,8 @@ using BrareVan.LorbeRel.BrazeNotifications.Handlers;
 using BrareVan.LorbeRel.BrazeNotifications.ImageCache;
 using BrareVan.LorbeRel.BrazeNotifications.Mappers;
 using BrareVan.LorbeRel.BrazeNotifications.SdkImplementations;
+using BrareVan.LorbeRel.BrazeNotifications.Services;
+using LorbeRel.Core.Interfaces.Application;
 using LorbeRel.Shared;
 
 namespace BrareVan.LorbeRel.BrazeNotifications.Configuration;
@@ -28,6 +30,8 @@ public static class BrazeNotificationsModule
             .AddSingleton<IModalMessageHandler, ModalNotificationHandler>()
             .AddSingleton<INotificationImageCachePaths, NotificationImageCachePaths>()
             .AddSingleton<INotificationImageDownloader, NotificationImageDownloader>()
+            .AddSingleton<IUrlValidator, UrlValidator>()
+            .AddSingleton<IForceLoginUrlOpener, ForceLoginUrlOpener>()
             .AddAsSelfAndImplementedInterfaces<NotificationImageCacheCleaner>(ServiceLifetime.Singleton);
     }
 

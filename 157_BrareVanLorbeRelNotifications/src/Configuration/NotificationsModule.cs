@@ -23,6 +23,10 @@ using LorbeRel.Core.Contracts.Interfaces.Startup;
 using BrareVan.LorbeRel.Shell.Abstractions.Main.Configuration;
 using BrareVan.LorbeRel.Shell.Abstractions.Main.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions.TitleBar.Extensions;
+using BrareVan.Infrastructure.Settings.Extensions;
+using BrareVan.Infrastructure.Settings.Sqlite.Ipc.Extensions;
+using BrareVan.Liberation.Configuration;
+using BrareVan.LorbeRel.Notifications.Infrastructure.Settings;
 
 namespace BrareVan.LorbeRel.Notifications.Configuration;
 
@@ -37,6 +41,9 @@ public static class NotificationsModule
     /// </summary>
     public static IServiceCollection AddNotifications(this IServiceCollection services)
     {
+        // The VPN service's own settings (split tunneling, app kill switch), read from its database.
+        services.AddUserSettings(ServiceSettingsConfigFacade.ServiceSettingsKey).UseSqliteWithIpc(ApplicationPaths.ServiceConfig.FilePath);
+
         // Every service here is a singleton, so each view model and client keeps one shared state
         // for the whole app lifetime.
         return services
@@ -78,6 +85,7 @@ public static class NotificationsModule
             .AddSingleton<INotificationSubscriptionTopicProvider, InternetKillSwitchTagProvider>()
             .AddSingleton<INotificationSubscriptionTopicProvider, KillSwitchTagProvider>()
             .AddSingleton<INotificationSubscriptionTopicProvider, SplitTunnelingTagProvider>()
+            .AddAsSelfAndImplementedInterfaces<ServiceSettingsConfigFacade>(ServiceLifetime.Singleton)
             .AddSingleton<INotificationSubscriptionTopicProvider, MonitorTagProvider>();
     }
 }

@@ -74,6 +74,7 @@ public static class ServiceCollectionExtensions
             .AddSingleton<IAppDeprecationService, AppDeprecationService>()
             .AddSingleton<IAffiliatesRepository, AffiliatesRepository>()
             .AddSingleton<IBrowser, Browser>()
+            .AddSingleton<IUserCountryProvider, Services.Service.UserCountryProvider>()
             .AddSingleton<ILifeCycleManager, LifeCycleManager>()
             .AddSingleton<IApplicationEvents, ApplicationEvents>()
             .AddSingleton<ISystemEventBus, SystemEventBus>()

@@ -1,9 +1,13 @@
 using BrareVan.Communication.Pipes;
 using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Server;
+using BrareVan.Communication.InProcess;
+using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel.Application.Services.Service;
+using LorbeRel.Core.Interfaces.KillSwitch;
 using LorbeRel.Core.Interfaces.Resiliency;
 using LorbeRel.Core.Interfaces.Session;
+using LorbeRel.Core.Interfaces.Settings;
 using Microsoft.Extensions.DependencyInjection;
 using ThreatProtection.Contracts;
 
@@ -27,5 +31,11 @@ public static class ServicePipesServiceCollectionExtensions
                     ]
                 })
             .AddSingleton<IServiceHealthChecker, ServiceHealthChecker>()
-            .AddSingleton<ISessionManagerClient, SessionManagerClient>();
+            .AddSingleton<ISessionManagerClient, SessionManagerClient>()
+            .AddSingleton<ServiceSettingsManager>()
+            .AddSingleton<IServiceSettingsManager>(sp => sp.GetRequiredService<ServiceSettingsManager>())
+            .AddSingleton<IKillSwitchSettingsManager>(sp => sp.GetRequiredService<ServiceSettingsManager>())
+            .AddSingleton<KillSwitchSuspendService>()
+            .AddSingleton<IKillSwitchSuspendService>(sp => sp.GetRequiredService<KillSwitchSuspendService>())
+            .AddSingleton<IEventHandler<VpnConnectionStateChanged>>(sp => sp.GetRequiredService<KillSwitchSuspendService>());
 }

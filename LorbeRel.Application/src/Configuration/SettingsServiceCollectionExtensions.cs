@@ -32,6 +32,7 @@ public static class SettingsServiceCollectionExtensions
             .AddSingleton<IPreferredLocationPersistedSettings>(sp => sp.GetRequiredService<ConnectionConfigFacade>())
             .AddSingleton<IAutoProtocolChangeConfigStore>(sp => sp.GetRequiredService<ConnectionConfigFacade>())
             .AddSingleton<IWifiSecConfigStore, WifiSecConfigStore>()
+            .AddSingleton<IMeshnetUserConfigStore, MeshnetUserConfigStore>()
             .AddSingleton<UserOnboardingStateProvider>()
             .AddSingleton<IUserOnboardingStateProvider>(sp => sp.GetRequiredService<UserOnboardingStateProvider>())
             .AddSingleton<IEventHandler<LeapOnboardingCompleted>>(sp => sp.GetRequiredService<UserOnboardingStateProvider>())

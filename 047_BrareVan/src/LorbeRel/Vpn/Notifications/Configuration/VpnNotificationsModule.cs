@@ -5,6 +5,7 @@ using BrareVan.LorbeRel.Vpn.Notifications.DedicatedServersNotifications;
 using BrareVan.LorbeRel.Vpn.Notifications.SessionLimitNotification;
 using BrareVan.LorbeRel.Vpn.Notifications.SessionLimitNotification.ViewModels;
 using BrareVan.LorbeRel.Vpn.Notifications.TrustedWifiNotification;
+using LorbeRel.Core.Interfaces.AutoConnect;
 using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Shared;
@@ -24,6 +25,7 @@ public static class VpnNotificationsModule
         .AddSingleton<Func<SessionLimitReachedNotificationViewModel>>(sp => sp.GetRequiredService<SessionLimitReachedNotificationViewModel>)
         .AddAsSelfAndImplementedInterfaces<SessionLimitReachedNotificationHandler>(ServiceLifetime.Singleton)
         .AddAsSelfAndImplementedInterfaces<SessionLimitHelpGuideLauncher>(ServiceLifetime.Singleton)
+        .AddSingleton<IAutoConnectSettingManager, AutoConnectSettingManager>()
         .AddSingleton<ITrustedWifiNotificationService, TrustedWifiNotificationService>()
         .AddAsSelfAndImplementedInterfaces<TrustedWifiNotificationHandler>(ServiceLifetime.Singleton);
 }
