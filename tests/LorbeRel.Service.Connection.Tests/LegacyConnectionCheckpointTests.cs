@@ -1,5 +1,6 @@
 using System.Collections.Concurrent;
 using System.Reflection;
+using System.Security.Cryptography;
 using BrareVan.Communication.Pipes;
 using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Discovery;
@@ -12,16 +13,18 @@ using BrareVan.LorbeRel.Connection.TimeToConnect.Contracts.Notifications;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Interfaces;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Requests;
+using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Service.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using ThreatProtection.Contracts;
+using VpnProtocol = BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol;
 
 namespace LorbeRel.Service.Connection.Tests;
 
 /// <summary>
 /// The service started as its program starts it, with time-to-connect tracking on in its remote config; a client
 /// serving the app's pipe makes the legacy connect call of 042's VpnServiceRemote, and the legacy flow (041) runs
-/// through the CalroRio manager and its tunnel stand-in. Ordered first, so that the machine folders (read once per process)
+/// through the CalroRio manager and its tunnel stand-in, or the telio stand-in. Ordered first, so that the machine folders (read once per process)
 /// are under its temporary root.
 /// </summary>
 [Order(1)]
@@ -85,6 +88,35 @@ public class LegacyConnectionCheckpointTests
             TimeToConnectCheckpoint.EnterVpnConnectionManager, TimeToConnectCheckpoint.AdapterStatusConnecting,
             TimeToConnectCheckpoint.AdapterStatusConnected, TimeToConnectCheckpoint.VpnStatusChangedProcessingCompleted
         }));
+    }
+
+    /// <summary> The ValsaLia protocol: the legacy flow runs 108's TelioManager through the telio stand-in. </summary>
+    [Test]
+    public async Task Telio_connect_then_disconnect()
+    {
+        var manager = _client.GetRequiredService<IPipeDiscovery>().GetCaller<IVpnConnectionManagerGrpcV2>();
+        var keys = new Dictionary<string, string>
+        {
+            ["private_key"] = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32)),
+            ["public_key"] = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32))
+        };
+        var request = new ConnectionRequest
+        {
+            ConnectionId = Guid.NewGuid(), VpnProtocol = VpnProtocol.ValsaLia, ServerIp = "127.0.0.1", UserName = "user", Password = "password",
+            VpnCredentials = [new VpnCredentials(LorbeRel.Core.Models.Vpn.VpnProtocol.ValsaLia, keys)]
+        };
+
+        Assert.That(await manager.InvokeFirstOrDefault(m => m.Connect(request), false, _stop.Token), Is.True);
+        Assert.That(await StateReached(manager, VpnState.Connected), Is.True);
+        await manager.InvokeFirst(m => m.Disconnect(), _stop.Token);
+        Assert.That(await StateReached(manager, VpnState.Disconnected), Is.True);
+    }
+
+    private async Task<bool> StateReached(IPipeCaller<IVpnConnectionManagerGrpcV2> manager, VpnState state)
+    {
+        for (var i = 0; i < 150; i++, await Task.Delay(100))
+            if ((await manager.InvokeFirstOrDefault(m => m.GetCurrentConnection(), null, _stop.Token))?.State == state) return true;
+        return false;
     }
 
     private TimeToConnectCheckpoint[] Marked(Guid connectionId) =>
