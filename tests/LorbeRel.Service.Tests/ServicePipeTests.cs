@@ -4,9 +4,14 @@ using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Discovery;
 using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.Server;
+using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.Liberation.Configuration;
+using LorbeRel.Application.Services.Service;
 using LorbeRel.Core.Interfaces.ServiceChannelStatus;
+using LorbeRel.Core.Models.Notifications;
+using LorbeRel.Infrastructure.EventSourcing;
 using LorbeRel.Service.Configuration;
+using LorbeRel.Service.Contracts.Interfaces.Session;
 using LorbeRel.Service.Contracts.Interfaces.Settings;
 using LorbeRel.ServiceProxy.Events;
 using LorbeRel.ServiceProxy.Meshnet;
@@ -61,6 +66,26 @@ public class ServicePipeTests
         for (var i = 0; i < 100 && !settings.GetAllowIncomingConnection(); i++)
             await Task.Delay(100);
         Assert.That(settings.GetAllowIncomingConnection(), Is.True);
+    }
+
+    [Test]
+    public async Task AppMessagingBus_StoresASessionStarterUnderTheServicesRenewedSession()
+    {
+        var session = _service.Resolve<ISessionManager>();
+        var before = session.GetFullSession();
+        var bus = new ServiceMessagingBus(_client.GetRequiredService<IQuerySource>(), _client.GetRequiredService<ICommandSource>(),
+            new EventSerializer(), new EventSessionIdProvider());
+
+        await bus.RaiseEvent(new SessionStarter());
+
+        var after = session.GetFullSession();
+        Assert.That(after.ConnectionId, Is.Not.EqualTo(before.ConnectionId));
+        Assert.That(await Ask<IEventsGrpc, string[]>(c => c.GetUnprocessedEvents(), []), Has.Some.Contains(after.ConnectionId.ToString()));
+    }
+
+    private sealed class SessionStarter : Event
+    {
+        public override bool IsSessionStarter => true;
     }
 
     [Test]

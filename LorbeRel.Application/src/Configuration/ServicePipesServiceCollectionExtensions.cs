@@ -4,10 +4,13 @@ using BrareVan.Communication.Pipes.Server;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel.Application.Services.Service;
+using LorbeRel.Core.Interfaces.Bus;
+using LorbeRel.Core.Interfaces.Events;
 using LorbeRel.Core.Interfaces.KillSwitch;
 using LorbeRel.Core.Interfaces.Resiliency;
 using LorbeRel.Core.Interfaces.Session;
 using LorbeRel.Core.Interfaces.Settings;
+using LorbeRel.Infrastructure.EventSourcing;
 using Microsoft.Extensions.DependencyInjection;
 using ThreatProtection.Contracts;
 
@@ -32,6 +35,9 @@ public static class ServicePipesServiceCollectionExtensions
                 })
             .AddSingleton<IServiceHealthChecker, ServiceHealthChecker>()
             .AddSingleton<ISessionManagerClient, SessionManagerClient>()
+            .AddSingleton<IEventSerializer, EventSerializer>()
+            .AddSingleton<IEventSessionIdProvider, EventSessionIdProvider>()
+            .AddSingleton<IMessagingBus, ServiceMessagingBus>()
             .AddSingleton<ServiceSettingsManager>()
             .AddSingleton<IServiceSettingsManager>(sp => sp.GetRequiredService<ServiceSettingsManager>())
             .AddSingleton<IKillSwitchSettingsManager>(sp => sp.GetRequiredService<ServiceSettingsManager>())
