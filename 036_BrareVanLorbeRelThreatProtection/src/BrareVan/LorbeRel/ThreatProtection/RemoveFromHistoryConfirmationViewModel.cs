@@ -1,8 +1,5 @@
-using System.Threading;
-using System.Threading.Tasks;
-using Caliburn.Micro;
 using CommunityToolkit.Mvvm.Input;
-using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Interfaces;
+using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels;
 using BrareVan.UI.Commands;
 
 namespace BrareVan.LorbeRel.ThreatProtection;
@@ -10,23 +7,12 @@ namespace BrareVan.LorbeRel.ThreatProtection;
 /// <summary>
 /// Asks before a threat is removed from the protection history; closing without a choice cancels.
 /// </summary>
-public sealed class RemoveFromHistoryConfirmationViewModel : Screen, IDialog<ConfirmationDialogResult>
+public sealed class RemoveFromHistoryConfirmationViewModel : ConfirmationDialogViewModel
 {
-    public ConfirmationDialogResult Result { get; private set; } = ConfirmationDialogResult.Cancel;
-
     public IAsyncRelayCommand RemoveCommand { get; }
 
-    public IAsyncRelayCommand CancelCommand { get; }
-
-    public RemoveFromHistoryConfirmationViewModel(ICommandFactory commandFactory)
+    public RemoveFromHistoryConfirmationViewModel(ICommandFactory commandFactory) : base(commandFactory)
     {
-        RemoveCommand = commandFactory.Create(nameof(RemoveCommand), ct => Close(ConfirmationDialogResult.Accept));
-        CancelCommand = commandFactory.Create(nameof(CancelCommand), ct => Close(ConfirmationDialogResult.Cancel));
-    }
-
-    private Task Close(ConfirmationDialogResult result)
-    {
-        Result = result;
-        return TryCloseAsync(result == ConfirmationDialogResult.Accept);
+        RemoveCommand = commandFactory.Create(nameof(RemoveCommand), ct => Accept());
     }
 }

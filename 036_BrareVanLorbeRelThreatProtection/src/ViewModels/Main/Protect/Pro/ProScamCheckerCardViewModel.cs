@@ -14,7 +14,7 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Main.Protect.Pro;
 /// <summary>
 /// Card that opens the scam checker link taken from remote config in the browser.
 /// </summary>
-public sealed class ProScamCheckerCardViewModel : Screen
+public class ProScamCheckerCardViewModel : Screen
 {
     private readonly IOptionsMonitor<RemoteConfig> _remoteSettings;
     private readonly IBrowser _browser;
@@ -35,6 +35,9 @@ public sealed class ProScamCheckerCardViewModel : Screen
 
     public IAsyncRelayCommand ButtonClickCommand { get; }
 
+    /// <summary> The screen the card stands on, as the analytics name it. </summary>
+    protected virtual string ScreenName => "protect_screen";
+
     public ProScamCheckerCardViewModel(
         ICommandFactory commandFactory,
         IOptionsMonitor<RemoteConfig> remoteSettings,
@@ -52,7 +55,7 @@ public sealed class ProScamCheckerCardViewModel : Screen
     {
         // The analytics source depends on the deprecated flag so clicks from both variants can be
         // told apart.
-        var from = IsDeprecated ? "protect_screen_deprecated" : "protect_screen";
+        var from = IsDeprecated ? $"{ScreenName}_deprecated" : ScreenName;
         _analytics.ButtonClicked(from, "scam_checker");
 
         // The URL is read at click time, so remote config changes apply without rebuilding the
