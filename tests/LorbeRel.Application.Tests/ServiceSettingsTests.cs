@@ -5,6 +5,7 @@ using BrareVan.Infrastructure.Settings.Extensions;
 using BrareVan.Infrastructure.Settings.Sqlite.Extensions;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel.Application.Services.Service;
+using LorbeRel.Application.UIServices.Shell.Startup.Handlers;
 using LorbeRel.Core.Models.UiStates;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Service.Contracts.Interfaces.Settings;
@@ -39,6 +40,11 @@ public class ServiceSettingsTests
             .GetInternetKillSwitchEnabled(), Is.False);
         await manager.TemporarilyDisableKillSwitch();
         Assert.That(pipes.Service.Calls, Is.EqualTo(new[] { nameof(ISettingsGrpc.PauseInternetKillSwitch) }));
+
+        // At startup the enabled kill switch gets its leak block back: false is the service's "reapply".
+        await new KillSwitchReEnableHandler(manager).Execute(default);
+        Assert.That(pipes.Service.Calls.Last(), Is.EqualTo(nameof(ISettingsGrpc.ToggleInternetUsingLeakBlock)));
+        Assert.That(pipes.Service.Arguments.Last(), Is.EqualTo(new object[] { false }));
     }
 
     [Test]
@@ -73,10 +79,12 @@ public class ServiceSettingsTests
     public class Recorder : DispatchProxy
     {
         public List<string> Calls { get; } = [];
+        public List<object?[]?> Arguments { get; } = [];
 
         protected override object? Invoke(MethodInfo? targetMethod, object?[]? args)
         {
             Calls.Add(targetMethod!.Name);
+            Arguments.Add(args);
             return targetMethod.ReturnType == typeof(Task<bool>) ? Task.FromResult(true) : Task.CompletedTask;
         }
     }

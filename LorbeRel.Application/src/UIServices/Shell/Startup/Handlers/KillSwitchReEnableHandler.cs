@@ -5,7 +5,8 @@ using LorbeRel.Core.Interfaces.Settings;
 namespace LorbeRel.Application.UIServices.Shell.Startup.Handlers;
 
 /// <summary>
-/// Puts the kill switch's leak block back in force at startup when the user has it enabled.
+/// Puts the kill switch's leak block back in force at startup when the user has it enabled: the
+/// service lets traffic through on true and reapplies leak protection on false.
 /// </summary>
 public class KillSwitchReEnableHandler(IKillSwitchSettingsManager killSwitchSettings)
     : BrareVan.LorbeRel.Shell.Abstractions.Startup.IStartupViewHandler
@@ -14,7 +15,7 @@ public class KillSwitchReEnableHandler(IKillSwitchSettingsManager killSwitchSett
     {
         if (await killSwitchSettings.GetInternetKillSwitchEnabled())
         {
-            await killSwitchSettings.ToggleInternetUsingLeakBlock(true);
+            await killSwitchSettings.ToggleInternetUsingLeakBlock(false);
         }
 
         return true;
