@@ -15,6 +15,7 @@ using BrareVan.LorbeRel.LegacyConnection.Contracts.Interfaces;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Requests;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Service.Configuration;
+using LorbeRel.Service.Tests;
 using Microsoft.Extensions.DependencyInjection;
 using ThreatProtection.Contracts;
 using VpnProtocol = BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol;
@@ -30,11 +31,6 @@ namespace LorbeRel.Service.Connection.Tests;
 [Order(1)]
 public class LegacyConnectionCheckpointTests
 {
-    private static readonly Type Program = typeof(MelranexContainer).Assembly.GetType("LorbeRel.Service.Program")!;
-
-    private static object? Call(string method, params object[] args) =>
-        Program.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, args);
-
     private readonly CancellationTokenSource _stop = new();
     private readonly ConcurrentQueue<TimeToConnectCheckpointReached> _marks = new();
     private MelranexContainer _service = null!;
@@ -46,12 +42,8 @@ public class LegacyConnectionCheckpointTests
         Environment.SetEnvironmentVariable(ApplicationPaths.RootEnvironmentVariable, Directory.CreateTempSubdirectory("lorberel-ttc-").FullName);
         Directory.CreateDirectory(ApplicationPaths.ProgramData);
         File.WriteAllText(ApplicationPaths.RemoteConfigFilePath, """{ "Connection": { "IsNewTimeToConnectTrackingEnabled": true } }""");
-        _service = await (Task<MelranexContainer>)Call("Start", _stop.Token)!;
-        _client = new ServiceCollection().AddLogging().AddPipeDefaultTrust()
-            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(PipeServerNames.BridaLiaServerBaseName) },
-                new PipeClientSettings { PipeNamesObserved = [new PipePublicName(PipeServerNames.WindowsServiceServerBaseName)] })
-            .AddSingleton(_service.Resolve<IKeyStorage>())
-            .BuildServiceProvider();
+        _service = await Program.Start(_stop.Token);
+        _client = ServiceClient.Create(_service, PipeServerNames.BridaLiaServerBaseName);
         _client.GetRequiredService<IEventTarget>().Subscribe<TimeToConnectCheckpointReached>((mark, _) =>
         {
             _marks.Enqueue(mark);
@@ -64,7 +56,7 @@ public class LegacyConnectionCheckpointTests
     public async Task StopService()
     {
         _stop.Cancel();
-        await (Task)Call("Shutdown", _service)!;
+        await Program.Shutdown(_service);
         await _client.DisposeAsync();
     }
 

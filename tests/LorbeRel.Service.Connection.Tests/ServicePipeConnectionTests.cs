@@ -9,6 +9,7 @@ using BrareVan.LorbeRel.Connection.Contracts.Communication;
 using BrareVan.LorbeRel.Infrastructure.States;
 using BrareVan.LorbeRel.Security.Contracts.Connection;
 using LorbeRel.Service.Configuration;
+using LorbeRel.Service.Tests;
 using Microsoft.Extensions.DependencyInjection;
 using ThreatProtection.Contracts;
 
@@ -20,11 +21,6 @@ namespace LorbeRel.Service.Connection.Tests;
 /// </summary>
 public class ServicePipeConnectionTests
 {
-    private static readonly Type Program = typeof(MelranexContainer).Assembly.GetType("LorbeRel.Service.Program")!;
-
-    private static object? Call(string method, params object[] args) =>
-        Program.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, args);
-
     private readonly CancellationTokenSource _stop = new();
     private readonly ConcurrentQueue<string> _states = new();
     private MelranexContainer _service = null!;
@@ -33,7 +29,7 @@ public class ServicePipeConnectionTests
     [OneTimeSetUp]
     public async Task StartService()
     {
-        _service = await (Task<MelranexContainer>)Call("Start", _stop.Token)!;
+        _service = await Program.Start(_stop.Token);
         var registry = _service.Resolve<IStateRegistry>();
         // An empty value is the registry clearing the states of a process that ended, not a flow state.
         registry.Subscribe("connection.flow.state", _ =>
@@ -41,11 +37,7 @@ public class ServicePipeConnectionTests
             if (registry.Get("connection.flow.state") is { Length: > 0 } state) _states.Enqueue(state);
             return Task.CompletedTask;
         });
-        _client = new ServiceCollection().AddLogging().AddPipeDefaultTrust()
-            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(PipeServerNames.BridaLiaServerBaseName) },
-                new PipeClientSettings { PipeNamesObserved = [new PipePublicName(PipeServerNames.WindowsServiceServerBaseName)] })
-            .AddSingleton(_service.Resolve<IKeyStorage>())
-            .BuildServiceProvider();
+        _client = ServiceClient.Create(_service, PipeServerNames.BridaLiaServerBaseName);
         await _client.GetRequiredService<PipeHost>().Start(_stop.Token);
     }
 
@@ -53,7 +45,7 @@ public class ServicePipeConnectionTests
     public async Task StopService()
     {
         _stop.Cancel();
-        await (Task)Call("Shutdown", _service)!;
+        await Program.Shutdown(_service);
         await _client.DisposeAsync();
     }
 

@@ -16,6 +16,7 @@ using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using BrareVan.LorbeRel.NetworkConfiguration.Commands;
 using BrareVan.LorbeRel.NetworkConfiguration.Routes;
 using LorbeRel.Service.Configuration;
+using LorbeRel.Service.Tests;
 using LorbeRel.ServiceProxy.Meshnet;
 using Microsoft.Extensions.DependencyInjection;
 using ThreatProtection.Contracts;
@@ -28,28 +29,20 @@ namespace LorbeRel.Service.Jobs.Tests;
 /// </summary>
 public class NetworkJobsTests
 {
-    private static readonly Type Program = typeof(MelranexContainer).Assembly.GetType("LorbeRel.Service.Program")!;
     private readonly CancellationTokenSource _stop = new();
     private string _root = null!;
     private MelranexContainer _service = null!;
     private ServiceProvider _client = null!;
     private readonly MeshnetCallbacks _callbacks = new();
 
-    private static object? Call(string method, params object[] args) =>
-        Program.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, args);
-
     [OneTimeSetUp]
     public async Task StartService()
     {
         _root = Directory.CreateTempSubdirectory("lorberel-network-").FullName;
         Environment.SetEnvironmentVariable(ApplicationPaths.RootEnvironmentVariable, _root);
-        _service = await (Task<MelranexContainer>)Call("Start", _stop.Token)!;
+        _service = await Program.Start(_stop.Token);
         // The client serves the meshnet callbacks on the app's pipe name, as the desktop app (028) does.
-        _client = new ServiceCollection().AddLogging().AddPipeDefaultTrust().AddSingleton<IServeAny>(_callbacks)
-            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(PipeServerNames.BridaLiaServerBaseName) },
-                new PipeClientSettings { PipeNamesObserved = [new PipePublicName(PipeServerNames.WindowsServiceServerBaseName)] })
-            .AddSingleton(_service.Resolve<IKeyStorage>())
-            .BuildServiceProvider();
+        _client = ServiceClient.Create(_service, PipeServerNames.BridaLiaServerBaseName, s => s.AddSingleton<IServeAny>(_callbacks));
         await _client.GetRequiredService<PipeHost>().Start(_stop.Token);
     }
 
@@ -57,7 +50,7 @@ public class NetworkJobsTests
     public async Task StopService()
     {
         _stop.Cancel();
-        await (Task)Call("Shutdown", _service)!;
+        await Program.Shutdown(_service);
         await _client.DisposeAsync();
         Directory.Delete(_root, true);
     }

@@ -13,6 +13,7 @@ using BrareVan.LorbeRel.ThreatProtection.Abstractions.Events;
 using BrareVan.LorbeRel.ThreatProtection.Runner;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
 using LorbeRel.Service.Configuration;
+using LorbeRel.Service.Tests;
 using LorbeRel.ServiceProxy.NetworkAdapter;
 using LorbeRel.ServiceProxy.Settings;
 using Microsoft.Extensions.DependencyInjection;
@@ -28,16 +29,12 @@ using ServiceState = BrareVan.LorbeRel.ThreatProtection.Abstractions.Events.Serv
 /// </summary>
 public class ServiceJobsTests
 {
-    private static readonly Type Program = typeof(MelranexContainer).Assembly.GetType("LorbeRel.Service.Program")!;
     private static readonly PropertyInfo WorkerRunning = Type.GetType(
         "BrareVan.LorbeRel.FendaTo.FendaToWorker.StandInWorker, BrareVan.LorbeRel.FendaTo")!.GetProperty("IsRunning")!;
     private readonly CancellationTokenSource _stop = new();
     private string _root = null!;
     private MelranexContainer _service = null!;
     private ServiceProvider _client = null!;
-
-    private static object? Call(string method, params object[] args) =>
-        Program.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, args);
 
     [OneTimeSetUp]
     public async Task StartService()
@@ -55,12 +52,8 @@ public class ServiceJobsTests
         Directory.CreateDirectory(Path.GetDirectoryName(tp)!);
         File.CreateSymbolicLink(tp, typeof(ServiceJobsTests).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(a => a.Key == "ThreatProtectionService").Value!);
 
-        _service = await (Task<MelranexContainer>)Call("Start", _stop.Token)!;
-        _client = new ServiceCollection().AddLogging().AddPipeDefaultTrust()
-            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName($"brarevan\\test\\{Guid.NewGuid():N}") },
-                new PipeClientSettings { PipeNamesObserved = [new PipePublicName(PipeServerNames.WindowsServiceServerBaseName)] })
-            .AddSingleton(_service.Resolve<IKeyStorage>())
-            .BuildServiceProvider();
+        _service = await Program.Start(_stop.Token);
+        _client = ServiceClient.Create(_service, $"brarevan\\test\\{Guid.NewGuid():N}");
         await _client.GetRequiredService<PipeHost>().Start(_stop.Token);
     }
 
@@ -69,7 +62,7 @@ public class ServiceJobsTests
     {
         Assert.That(WorkerRunning.GetValue(null), Is.True, "the analytics worker ran with the service");
         _stop.Cancel();
-        await (Task)Call("Shutdown", _service)!;
+        await Program.Shutdown(_service);
         Assert.That(WorkerRunning.GetValue(null), Is.False, "the analytics worker stopped with the service");
         await _client.DisposeAsync();
         Directory.Delete(_root, true);

@@ -37,13 +37,7 @@ public class ServicePipeTests
     {
         Environment.SetEnvironmentVariable(ApplicationPaths.RootEnvironmentVariable, Root);
         _service = await Program.Start(_stop.Token).WaitAsync(TimeSpan.FromSeconds(90));
-        _client = new ServiceCollection()
-            .AddLogging()
-            .AddPipeDefaultTrust()
-            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName($"brarevan\\test\\{Guid.NewGuid():N}") },
-                new PipeClientSettings { PipeNamesObserved = [new PipePublicName(PipeServerNames.WindowsServiceServerBaseName)] })
-            .AddSingleton(_service.Resolve<IKeyStorage>())
-            .BuildServiceProvider();
+        _client = ServiceClient.Create(_service, $"brarevan\\test\\{Guid.NewGuid():N}");
         await _client.GetRequiredService<PipeHost>().Start(CancellationToken.None);
     }
 
