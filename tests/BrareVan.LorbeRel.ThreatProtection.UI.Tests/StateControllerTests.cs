@@ -120,15 +120,4 @@ public class StateControllerTests
     {
         public Task SendException(Exception exception, bool reuseIdentifier = false, bool useCortex = false) => Task.CompletedTask;
     }
-
-    /// <summary>The desktop app's feature config (LorbeRel.Application): this build is current.</summary>
-    private sealed class CurrentApp : IFeatureConfigFacade
-    {
-        public Task<bool> IsNewAuthFlowEnabled(CancellationToken ct = default) => Task.FromResult(true);
-        public Task<bool> IsDefaultRegisterFlowEnabled(CancellationToken ct = default) => Task.FromResult(true);
-        public Task<bool> IsAppDeprecated(CancellationToken ct = default) => Task.FromResult(false);
-        public Task<bool> IsMFAEnabled(CancellationToken ct = default) => Task.FromResult(false);
-        public Task<bool> IsExpiredCreditCardMessageEnabled(CancellationToken ct = default) => Task.FromResult(false);
-        public Task<bool> UseMsToolkitNotificationToasts(CancellationToken ct = default) => Task.FromResult(false);
-    }
 }

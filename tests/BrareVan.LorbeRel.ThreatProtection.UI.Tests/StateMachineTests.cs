@@ -24,6 +24,28 @@ public class StateMachineTests
     }
 
     [Test]
+    public async Task WithoutSubscription_NoFeatureTurnsOn_AndAStopStopsTheServicesFeatures()
+    {
+        var machine = Ui.GetRequiredService<IThreatProtectionStateMachine>();
+        var states = Ui.GetRequiredService<ThreatProtectionFeatureStates>();
+        await machine.ExecuteStateChange(new MalwareScannerAction(), ExecuteAction.Start, ThreatProtectionFeatureTrigger.UserAction);
+        await Until(() => states.MalwareScannerState == TpFeatureRunState.Running ? states : null);
+        var subscribed = User;
+        User = User with { Subscriptions = [] };
+        try
+        {
+            Assert.That(await machine.ExecuteStateChange(new MalwareScannerAction(), ExecuteAction.Stop, ThreatProtectionFeatureTrigger.LicenseExpired), Is.True);
+            await Until(() => states.MalwareScannerState == TpFeatureRunState.Stopped ? states : null);
+            Assert.That(await machine.ExecuteStateChange(new MalwareScannerAction(), ExecuteAction.Start, ThreatProtectionFeatureTrigger.UserAction), Is.False);
+            Assert.That(states.MalwareScannerState, Is.EqualTo(TpFeatureRunState.Stopped));
+        }
+        finally
+        {
+            User = subscribed;
+        }
+    }
+
+    [Test]
     public async Task PauseOfAStoppedFeature_CountsAsDone_WithoutCallingTheService()
     {
         var machine = Ui.GetRequiredService<IThreatProtectionStateMachine>();

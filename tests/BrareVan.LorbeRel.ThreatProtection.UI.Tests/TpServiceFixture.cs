@@ -6,9 +6,14 @@ using BrareVan.Communication.Pipes.Server;
 using BrareVan.Liberation.Configuration;
 using BrareVan.LorbeRel.Infrastructure.States;
 using BrareVan.LorbeRel.Infrastructure.States.RegisterIoc;
+using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.Security.Contracts.Models;
+using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts;
 using BrareVan.LorbeRel.Security.Contracts.Tokens;
+using BrareVan.LorbeRel.Security.Contracts.UserSession.Context;
+using BrareVan.LorbeRel.ThreatProtection.Abstractions;
 using BrareVan.LorbeRel.ThreatProtection.UI.FileProtection;
+using BrareVan.LorbeRel.ThreatProtection.UI.Services;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Infrastructure.Server;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Pipes;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine;
@@ -16,10 +21,12 @@ using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine.Strategy;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateMachine.Strategy.AntiMalware;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.StateRegistry;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Token;
+using BrareVan.LorbeRel.ThreatProtection.UI.Services.UserData;
 using BrareVan.LorbeRel.ThreatProtection.UI.Services.Web;
 using BrareVan.Communication.InProcess;
 using BrareVan.FendaTo.AlriTra;
 using BrareVan.FendaTo.Core.Interfaces;
+using LorbeRel.Core.Interfaces.FeatureConfig;
 using ThreatProtection.Contracts;
 using ThreatProtectionService;
 
@@ -29,6 +36,8 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Tests;
 /// The TP service as its program composes it, run in this process until Running, and the UI side
 /// (036's pipe layer, APIs and token server) talking to it over the real pipe. The UI hosts its
 /// pipe under the name the service observes for the app side; both share the service's key storage.
+/// The user's security context is answered on the UI's pipe, as the app's security module does; it holds
+/// a Threat Protection subscription unless a test sets another.
 /// </summary>
 [SetUpFixture]
 public class TpServiceFixture
@@ -38,6 +47,8 @@ public class TpServiceFixture
     private static Task<int> _run = null!;
     public static IServiceProvider Service { get; private set; } = null!;
     public static ServiceProvider Ui { get; private set; } = null!;
+    public static SecurityContext User { get; set; } =
+        new(new(1, "user", "user@localhost", true), [new(DateTime.UtcNow, DateTime.UtcNow.AddDays(30), ServiceType.ThreatProtection)]);
 
     [OneTimeSetUp]
     public async Task StartService()
@@ -73,9 +84,14 @@ public class TpServiceFixture
             .AddSingleton<IFileProtectionManager, FileProtectionManager>()
             .AddSingleton<IThreatProtectionStateMachine, ThreatProtectionStateMachine>()
             .AddSingleton<IStrategyResolver, StrategyResolver>()
+            .AddSingleton<IFeatureConfigFacade, CurrentApp>()
+            .AddSingleton<IUserContextProvider, UserContextProvider>()
+            .AddSingleton<IThreatProtectionAvailabilityCheck, ThreatProtectionAvailabilityCheck>()
             .AddTransient<MalwareScannerStrategy>()
             .AddTransient<NotFoundStrategy>()
+            .AddTransient<NoSubscriptionStrategy>()
             .BuildServiceProvider();
+        Ui.GetRequiredService<IQuery>().TryRegister<GetSecurityContext, SecurityContext>(_ => Task.FromResult<SecurityContext?>(User));
         await Ui.GetRequiredService<PipeHost>().Start(CancellationToken.None);
         var uiStates = Ui.GetRequiredService<IStateRegistry>();
         await Until(() => uiStates.Get("tp.lifetime") == "Running" ? uiStates : null);
@@ -114,5 +130,16 @@ public class TpServiceFixture
         public Task<Token?> GetValidToken(CancellationToken ct) => Task.FromResult<Token?>(new("ui-token", "renew", DateTimeOffset.UtcNow.AddHours(1)));
 
         public Task<Token?> GetNewToken(CancellationToken ct) => GetValidToken(ct);
+    }
+
+    /// <summary>The desktop app's feature config (LorbeRel.Application): this build is current.</summary>
+    internal sealed class CurrentApp : IFeatureConfigFacade
+    {
+        public Task<bool> IsNewAuthFlowEnabled(CancellationToken ct = default) => Task.FromResult(true);
+        public Task<bool> IsDefaultRegisterFlowEnabled(CancellationToken ct = default) => Task.FromResult(true);
+        public Task<bool> IsAppDeprecated(CancellationToken ct = default) => Task.FromResult(false);
+        public Task<bool> IsMFAEnabled(CancellationToken ct = default) => Task.FromResult(false);
+        public Task<bool> IsExpiredCreditCardMessageEnabled(CancellationToken ct = default) => Task.FromResult(false);
+        public Task<bool> UseMsToolkitNotificationToasts(CancellationToken ct = default) => Task.FromResult(false);
     }
 }

@@ -7,7 +7,9 @@ using BrareVan.Communication.Pipes.Server;
 using BrareVan.Liberation.Configuration;
 using BrareVan.LorbeRel.Infrastructure.States;
 using ThreatProtection.Contracts;
+using ThreatProtection.Contracts.FeaturesControl;
 using ThreatProtection.Contracts.FileProtection;
+using ThreatProtection.Contracts.WebMonitor;
 using ThreatProtection.Contracts.WebProtection;
 using ThreatProtectionService.Core.Interfaces;
 
@@ -94,6 +96,27 @@ public class ServicePipeTests
     }
 
     [Test, Order(4)]
+    public async Task WebCategory_SwitchedOnAndBack_ChangesItInTheEngine()
+    {
+        await Command(new WebProtectionCommands.SetCategoryEnabled(ManglerCategory.Malware, true));
+        var on = await Query<WebProtectionCommands.GetWebProtectionCategories, WebCategory[]>(default);
+        await Command(new WebProtectionCommands.SetCategoryEnabled(ManglerCategory.Malware, false));
+        var off = await Query<WebProtectionCommands.GetWebProtectionCategories, WebCategory[]>(default);
+
+        Assert.That(on!.Single(c => c.Category == "malware").Enabled, Is.True);
+        Assert.That(off!.Single(c => c.Category == "malware").Enabled, Is.False);
+    }
+
+    [Test, Order(5)]
+    public async Task StopFeatures_StopsTheRunningFeatures()
+    {
+        await Command(new StopFeatures());
+
+        Assert.That(await Query<WebProtectionCommands.GetWebProtectionState, bool>(default), Is.False);
+        Assert.That(await Query<FileProtectionCommands.GetCurrentState, bool>(default), Is.False);
+    }
+
+    [Test, Order(6)]
     public async Task Stop_EndsTheRunWithFeaturesStopped()
     {
         _app.Stop();
@@ -103,7 +126,7 @@ public class ServicePipeTests
         Assert.That(_service.GetRequiredService<IStateRegistry>().Get("tp.lifetime"), Is.EqualTo("Stopped"));
     }
 
-    [Test, Order(5)]
+    [Test, Order(7)]
     public async Task Stop_BeforeTheRun_IsKeptAndEndsIt()
     {
         var app = new ThreatProtectionServiceApp();

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using Microsoft.Extensions.Logging;
@@ -9,12 +10,14 @@ namespace LorbeRel.Application.Lifetime;
 
 /// <summary>
 /// Starts the app: modules' and services' before-startup hooks, then the default startup flow (which
-/// opens the shell's first screen), then the after-startup hooks.
+/// opens the shell's first screen), then the after-startup hooks. Stops it: the services' before-shutdown
+/// hooks, then the modules' shutdown hooks.
 /// </summary>
 public class AppStater(
     StartupModuleNotifier moduleNotifier,
     IEnumerable<IBeforeStartup> beforeStartup,
     IEnumerable<IAfterStartup> afterStartup,
+    IEnumerable<IBeforeShutdown> beforeShutdown,
     IStartupViewProcessor startupViewProcessor,
     ILogger<AppStater> logger)
 {
@@ -28,5 +31,9 @@ public class AppStater(
         await Task.WhenAll(afterStartup.Select(step => step.OnAfterStartup()));
     }
 
-    public Task Stop() => moduleNotifier.OnShutDown();
+    public async Task Stop()
+    {
+        await Task.WhenAll(beforeShutdown.Select(step => step.OnBeforeShutdown(CancellationToken.None))).ConfigureAwait(false);
+        await moduleNotifier.OnShutDown();
+    }
 }

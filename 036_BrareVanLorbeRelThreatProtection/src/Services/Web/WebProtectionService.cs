@@ -25,13 +25,13 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Web
         private readonly IEventFacade _eventFacade;
 
         /// <summary>
-        /// AdBlock and Tracker make up the ad and tracker blocker; every grouped call for
-        /// that feature passes both together.
+        /// AdBlock and Tracker make up the ad and tracker blocker (the contracts hold no Stalkerware
+        /// category); every grouped call for that feature passes both together.
         /// </summary>
         private readonly ManglerCategory[] _adAndTrackerBlockerCategories;
         /// <summary>
-        /// Malware, ScamDetection and PreemptiveScan make up advanced browsing protection; every grouped call
-        /// for that feature passes all three together.
+        /// Malware and ScamDetection (phishing and scam) make up advanced browsing protection; every
+        /// grouped call for that feature passes both together.
         /// </summary>
         private readonly ManglerCategory[] _advancedBrowsingProtectionCategories;
 
@@ -49,8 +49,7 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Services.Web
             _advancedBrowsingProtectionCategories = new[]
             {
                 ManglerCategory.Malware,
-                ManglerCategory.ScamDetection,
-                ManglerCategory.PreemptiveScan
+                ManglerCategory.ScamDetection
             };
         }
 

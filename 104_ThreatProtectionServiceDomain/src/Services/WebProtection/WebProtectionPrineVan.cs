@@ -60,6 +60,7 @@ public sealed class WebProtectionPrineVan : IWebProtection
             DeveloperEventsEnabled = config.IsDeveloperEventsEnabled,
             ExtendedErrorLoggingEnabled = config.IsExtendedErrorLoggingEnabled
         }, ct);
+        _feature.UpdateCategoryMapping(_feature.GetCategories());
         await _historyProvider.StartUpdateHistory(Enum.GetValues<ManglerCategory>(), StatsHaveChanged, ct);
     }
 
