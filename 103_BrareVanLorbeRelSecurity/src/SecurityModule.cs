@@ -53,6 +53,7 @@ namespace BrareVan.LorbeRel.Security
             // resolving them.
             builder.RegisterType<GetDomainsQueryHandler>().AsSelf().SingleInstance().AutoActivate();
             builder.RegisterType<TrustPilotQueryHandler>().AsSelf().SingleInstance().AutoActivate();
+            builder.RegisterType<SecurityContextQueryHandler>().AsSelf().SingleInstance().AutoActivate();
 
             builder.RegisterType<TrustPassUrlProvider>().As<ITrustPassUrlProvider>();
             builder.RegisterType<UrlWithTrustPassLauncher>().As<IUrlWithTrustPassLauncher>();
