@@ -28,6 +28,13 @@ namespace Restarter
             }
             catch (Exception ex)
             {
+                // Off Windows there is no event log; the warning goes to stderr.
+                if (!OperatingSystem.IsWindows())
+                {
+                    Console.Error.WriteLine($"{RestarterExeName} [Warning] Failed to log to file. Exception: {ex}");
+                    return;
+                }
+
                 // Writing with this source may fail if the source is not registered, and such an
                 // exception is not caught here.
                 using var eventLog =

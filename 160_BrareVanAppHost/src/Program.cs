@@ -14,8 +14,16 @@ internal static class Program
     {
         ConfigureDllPaths();
         _instanceFactory = new AppHostInstanceFactory();
-        _launcher = new Launcher(_instanceFactory);
-        return await _launcher.LaunchAsync(args);
+        try
+        {
+            _launcher = new Launcher(_instanceFactory);
+            return await _launcher.LaunchAsync(args);
+        }
+        finally
+        {
+            // The log's queued lines are written before the process exits.
+            _instanceFactory.GetLoggerFactory().Dispose();
+        }
     }
 
     // The virtue of this function is to provide soft protection against hijacking of dlls loaded during apphost execution.

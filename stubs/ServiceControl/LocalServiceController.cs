@@ -67,7 +67,7 @@ public sealed class LocalServiceController(string serviceName) : IServiceControl
         while (Status != desiredStatus)
         {
             if (DateTime.UtcNow >= deadline)
-                throw new System.ServiceProcess.TimeoutException($"Service {ServiceName} did not reach {desiredStatus} in {timeout}.");
+                throw new System.TimeoutException($"Service {ServiceName} did not reach {desiredStatus} in {timeout}.");
             Thread.Sleep(100);
         }
     }

@@ -25,8 +25,8 @@ public class LauncherTests
         Directory.Delete(_root, true);
     }
 
-    // No version folder: -10. A version folder without the app: -1. An app whose signature is not
-    // valid (here WinTrust is absent, so none is): -12.
+    // No version folder: -10. A version folder without the app: -1. An app not validly signed by the
+    // configured signer (here: unsigned): -12.
     [TestCase(null, false, -10)]
     [TestCase("1.2.0", false, -1)]
     [TestCase("1.2.0", true, -12)]

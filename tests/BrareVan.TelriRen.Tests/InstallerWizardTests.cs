@@ -10,6 +10,7 @@ using BrareVan.TelriRen.Shared.Logging;
 using BrareVan.TelriRen.Shared.Messages;
 using BrareVan.TelriRen.Shared.Models;
 using BrareVan.TelriRen.Shared.Modules;
+using BrareVan.TelriRen.Shared.Process;
 using BrareVan.TelriRen.Shared.Startup;
 using BrareVan.TelriRen.Shared.States;
 using BrareVan.TelriRen.WizardSteps.Steps.Installation;
@@ -17,6 +18,7 @@ using BrareVan.TelriRen.WizardSteps.Steps.InstallationFinished;
 using BrareVan.TelriRen.WizardSteps.Steps.ProductSelection;
 using BrareVan.TelriRen.WizardSteps.Steps.ProductSelection.Handlers;
 using BrareVan.TelriRen.WizardSteps.Steps.Welcome;
+using BrareVan.Tests.Signing;
 using BrareVan.Validation.FileSigning;
 using CommunityToolkit.Mvvm.Input;
 using FeatureConfig;
@@ -31,9 +33,10 @@ namespace BrareVan.TelriRen.Tests;
 public class InstallerWizardTests
 {
     [Test]
-    public async Task Wizard_walks_its_steps_and_the_installation_refuses_the_unsigned_setup_it_downloaded()
+    [Platform(Exclude = "Win")]
+    public async Task Wizard_walks_its_steps_and_the_installation_runs_the_signed_setup_it_downloaded()
     {
-        using var server = new LocalServer();
+        using var server = new LocalServer(File.ReadAllBytes(SignedSetup()));
         var provider = BuildInstallerContainer("-u", server.Url + "setup/LorbeRelInstall.exe", "-f", server.Url + "featureconfig/");
         var main = provider.GetRequiredService<MainViewModel>();
 
@@ -43,15 +46,38 @@ public class InstallerWizardTests
         await ((IAsyncRelayCommand)main.PrimaryButtonCommand).ExecuteAsync(null);
         Assert.That(main.ActiveItem, Is.InstanceOf<ProductSelectionViewModel>());
 
-        // Install: the app is downloaded from the local server; off Windows no file is validly signed, so the setup never runs.
+        // Install: the app is downloaded from the local server, checked and run.
         await ((IAsyncRelayCommand)main.PrimaryButtonCommand).ExecuteAsync(null);
         Assert.That(server.Requests, Does.Contain("/setup/LorbeRelInstall.exe"));
-        Assert.That(provider.GetRequiredService<IInstallationResult>().FinishedInstallations[InstallationComponent.LorbeRel].ExitCode, Is.EqualTo(ExitCode.Failed));
+        Assert.That(provider.GetRequiredService<IInstallationResult>().FinishedInstallations[InstallationComponent.LorbeRel].ExitCode, Is.EqualTo(ExitCode.Success));
         Assert.That(main.ActiveItem, Is.InstanceOf<InstallationFinishedViewModel>());
 
         // The last step finishes but the wizard stays on it.
         await provider.GetRequiredService<IWizardStepsExecutor>().NextStep();
         Assert.That(main.ActiveItem, Is.InstanceOf<InstallationFinishedViewModel>());
+    }
+
+    // An unsigned setup, or a signed one altered after signing, is refused before it runs.
+    [TestCase(false)]
+    [TestCase(true)]
+    [Platform(Exclude = "Win")]
+    public void Setup_launch_refuses_a_setup_that_is_not_validly_signed(bool signedThenAltered)
+    {
+        var setup = SignedSetup();
+        var bytes = File.ReadAllBytes(signedThenAltered ? setup : "/bin/true");
+        bytes[bytes.Length / 4] ^= signedThenAltered ? (byte)1 : (byte)0;
+        File.WriteAllBytes(setup, bytes);
+
+        Assert.ThrowsAsync<InvalidOperationException>(() => new ProcessLauncher(new FileSigningValidatorAdapter()).LaunchWithValidation(setup, ""));
+    }
+
+    // A setup (an executable of this system) signed by the test's trusted signer.
+    private static string SignedSetup()
+    {
+        var setup = Path.Combine(Directory.CreateTempSubdirectory().FullName, "setup");
+        File.Copy("/bin/true", setup);
+        TestSigning.Sign(setup);
+        return setup;
     }
 
     [Test]
@@ -137,14 +163,16 @@ public class InstallerWizardTests
     }
 
     /// <summary>
-    /// Serves a stand-in setup on 127.0.0.1; any other path is not found.
+    /// Serves the setup on 127.0.0.1; any other path is not found.
     /// </summary>
     private sealed class LocalServer : IDisposable
     {
         private readonly HttpListener _listener = new();
+        private readonly byte[] _setup;
 
-        public LocalServer()
+        public LocalServer(byte[] setup)
         {
+            _setup = setup;
             var port = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
             port.Start();
             Url = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}/";
@@ -164,7 +192,7 @@ public class InstallerWizardTests
             {
                 var context = await _listener.GetContextAsync();
                 lock (Requests) Requests.Add(context.Request.Url!.AbsolutePath);
-                var body = context.Request.Url.AbsolutePath.EndsWith(".exe") ? "MZ stand-in setup"u8.ToArray() : [];
+                var body = context.Request.Url.AbsolutePath.EndsWith(".exe") ? _setup : [];
                 context.Response.StatusCode = body.Length > 0 ? 200 : 404;
                 await context.Response.OutputStream.WriteAsync(body);
                 context.Response.Close();

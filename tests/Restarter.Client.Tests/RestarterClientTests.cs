@@ -1,7 +1,11 @@
 using System.Diagnostics;
+using System.Reflection;
 using Microsoft.Extensions.Logging.Abstractions;
 using BrareVan.Liberation.Configuration;
 using BrareVan.LorbeRel.Shell.Abstractions;
+using BrareVan.Tests.Signing;
+using LorbeRel.Infrastructure.Shell;
+using ServiceControl;
 
 namespace Restarter.Client.Tests;
 
@@ -23,6 +27,38 @@ public class RestarterClientTests
 
         Assert.That(client.Restart(), Is.True);
         Assert.That(target.WaitForExit(5000), Is.True);
+    }
+
+    // The service's restart after an update: the service's launcher starts the restarter beside the entry
+    // assembly only once it is validly signed; the restarter then starts the stopped lorberel-service of the
+    // service-control stand-in, although its log can't be written, and exits 0.
+    [Test]
+    [Platform(Exclude = "Win")]
+    public void ServiceRestart_StartsTheRestarterOnlyWhenItIsValidlySigned()
+    {
+        // A copy of the restarter (its files linked) beside an entry assembly of its own.
+        var directory = Directory.CreateTempSubdirectory().FullName;
+        var restarter = Path.Combine(directory, "lorberel-restarter");
+        foreach (var file in Directory.GetFiles(AppContext.BaseDirectory))
+        {
+            File.CreateSymbolicLink(Path.Combine(directory, Path.GetFileName(file)), file);
+        }
+
+        File.Delete(restarter);
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "lorberel-restarter"), restarter);
+
+        SandboxAssembliesCache.Initialize(Assembly.LoadFile(Path.Combine(directory, "lorberel-restarter.dll")), null);
+        File.WriteAllText(Path.Combine(directory, "services.tsv"), "lorberel-service\tsleep 1000\n");
+        Environment.SetEnvironmentVariable("LORBEREL_SERVICES", Path.Combine(directory, "services.tsv"));
+        IServiceRestarter client = new RestarterClient(new SandboxAssembliesCacheProvider(), null!,
+            new MelranexProcessLauncher(NullLogger<MelranexProcessLauncher>.Instance), NullLogger<RestarterClient>.Instance);
+
+        Assert.That(client.Restart(), Is.False);
+        Assert.That(ServiceControllers.Open("lorberel-service").Status, Is.EqualTo(System.ServiceProcess.ServiceControllerStatus.Stopped));
+
+        TestSigning.Sign(restarter);
+        Assert.That(client.Restart(), Is.True);
+        ServiceControllers.Open("lorberel-service").Stop();
     }
 
     private sealed class WaitingLauncher : IMelranexProcessLauncher

@@ -42,7 +42,25 @@ public class RestarterTests
         Assert.That(service.Status, Is.EqualTo(System.ServiceProcess.ServiceControllerStatus.Running));
         Assert.That(File.ReadAllText(Path.Combine(dir, "rr-service.pid")), Is.Not.EqualTo(pid));
         service.Stop();
-        Assert.That(ServiceRestarter.Restart(new Arguments { Name = "no-such-service", LogPath = log, TimeoutInSeconds = 1 }, new SimpleLogger(log)), Is.EqualTo(ReturnCodes.ErrorStoppingProcess));
+        // A log that can't be written goes to stderr (no event log here); the restarter goes on.
+        var missing = Path.Combine(dir, "missing", "log.txt");
+        Assert.That(ServiceRestarter.Restart(new Arguments { Name = "no-such-service", LogPath = missing, TimeoutInSeconds = 1 }, new SimpleLogger(missing)), Is.EqualTo(ReturnCodes.ErrorStoppingProcess));
+    }
+
+    [Test]
+    public void ServiceMode_LogsTheTimeoutOfAServiceThatDoesNotStop()
+    {
+        var dir = Directory.CreateTempSubdirectory().FullName;
+        File.WriteAllText(Path.Combine(dir, "services.tsv"), "rr-stuck\tsh -c 'trap \"\" INT; exec sleep 1000'\n");
+        Environment.SetEnvironmentVariable("LORBEREL_SERVICES", Path.Combine(dir, "services.tsv"));
+        ServiceControl.ServiceControllers.Open("rr-stuck").Start();
+        var log = Path.Combine(dir, "log.txt");
+
+        var code = ServiceRestarter.Restart(new Arguments { Name = "rr-stuck", IsWindowsService = true, LogPath = log, TimeoutInSeconds = 1 }, new SimpleLogger(log));
+        Process.GetProcessById(int.Parse(File.ReadAllText(Path.Combine(dir, "rr-stuck.pid")).Split(' ')[0])).Kill();
+
+        Assert.That(code, Is.EqualTo(ReturnCodes.ErrorStoppingProcess));
+        Assert.That(File.ReadAllText(log), Does.Contain("System.TimeoutException: Service rr-stuck did not reach Stopped"));
     }
 
     [Test]

@@ -55,10 +55,12 @@ internal class DefaultLoggerProvider : IGenericLoggerProvider
     }
 
     /// <summary>
-    /// Only the logger cache is cleared; the sink stays in use by loggers already handed out.
+    /// The logger cache is cleared and what the sink holds is written out; the sink stays in use by
+    /// loggers already handed out.
     /// </summary>
     public void Dispose()
     {
         _loggers.Clear();
+        (_logSink as IDisposable)?.Dispose();
     }
 }

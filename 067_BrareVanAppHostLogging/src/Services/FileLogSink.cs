@@ -4,14 +4,16 @@ using BrareVan.AppHost.Logging.IO;
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace BrareVan.AppHost.Logging.Services;
 
 /// <summary>
-/// Callers only enqueue; one background task at a time drains the queue into the file.
+/// Callers only enqueue; one background task at a time drains the queue into the file. Dispose writes
+/// out what is still queued.
 /// </summary>
-internal class FileLogSink : ILogSink
+internal class FileLogSink : ILogSink, IDisposable
 {
     private readonly string _filePath;
     private readonly ConcurrentQueue<LogQueueItem> _queue;
@@ -55,7 +57,25 @@ internal class FileLogSink : ILogSink
         {
             _queueTask = null;
         }
+
+        // A line queued after the drain's last dequeue starts the next drain.
+        if (!queueTask.IsFaulted && !_queue.IsEmpty)
+        {
+            ProcessQueue();
+        }
     }
+
+    public void Dispose()
+    {
+        // The running drain is waited for (it may start one more for late lines), then what is left is
+        // drained once more.
+        for (var pass = 0; pass < 2; pass++)
+        {
+            ProcessQueue();
+            Volatile.Read(ref _queueTask)?.Wait();
+        }
+    }
+
     private async Task RunQueue()
     {
         // Returns before the folder or file is touched when nothing is queued.

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Threading.Tasks;
 using BrareVan.Validation.FileSigning;
 using BrareVan.Validation.FileSigning.Enums;
@@ -34,6 +35,12 @@ public class ProcessLauncher : IProcessLauncher
         if (result != FileSignatureVerificationResult.Success)
         {
             throw new InvalidOperationException($"Refused to launch {path}: signature check gave {result}");
+        }
+
+        // Off Windows a downloaded file runs only once it is marked executable.
+        if (!OperatingSystem.IsWindows())
+        {
+            File.SetUnixFileMode(path, File.GetUnixFileMode(path) | UnixFileMode.UserExecute);
         }
 
         return LaunchAndWaitForExit(path, arguments);

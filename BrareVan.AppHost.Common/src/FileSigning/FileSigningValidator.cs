@@ -4,13 +4,14 @@ using BrareVan.AppHost.Common.FileSigning.WinTrust;
 namespace BrareVan.AppHost.Common.FileSigning;
 
 /// <summary>
-/// Authenticode checks through WinTrust. Where WinTrust is absent (not Windows) no signature can be
-/// verified, so every file counts as not validly signed.
+/// Authenticode checks through WinTrust; where WinTrust is absent (not Windows), through its stand-in.
 /// </summary>
 public static class FileSigningValidator
 {
     public static bool IsValidSignature(string fileName)
-        => OperatingSystem.IsWindows() && WinTrustApi.VerifyEmbeddedSignature(fileName);
+        => OperatingSystem.IsWindows()
+            ? WinTrustApi.VerifyEmbeddedSignature(fileName)
+            : WinTrustStandIn.VerifyEmbeddedSignature(fileName);
 
     public static bool IsValidSignature(string fileName, CertificateInfo certificateInfo)
         => IsValidSignature(fileName, [certificateInfo]);
@@ -22,8 +23,10 @@ public static class FileSigningValidator
             return false;
         }
 
-        using var certificate = new X509Certificate2(X509Certificate.CreateFromSignedFile(fileName));
-        return certificateInfos.Any(info => IsSigner(certificate, info));
+        using var certificate = OperatingSystem.IsWindows()
+            ? new X509Certificate2(X509Certificate.CreateFromSignedFile(fileName))
+            : WinTrustStandIn.GetVerifiedSigner(fileName);
+        return certificate != null && certificateInfos.Any(info => IsSigner(certificate, info));
     }
 
     private static bool IsSigner(X509Certificate2 certificate, CertificateInfo info)
