@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Security.Principal;
 using System.Linq;
+using BrareVan.Communication.InProcess;
 using BrareVan.Communication.Pipes;
 using BrareVan.LorbeRel.Startup.Ordering;
 using BrareVan.Communication.Pipes.Client;
@@ -90,6 +91,8 @@ internal static class Program
     {
         var container = Compose();
         var logger = container.Resolve<ILoggerFactory>().CreateLogger("LorbeRel.Service");
+        // The in-process event bus runs the service's event handlers until the container is disposed.
+        container.Resolve<IEventBusInitializer>().Start(CancellationToken.None);
 
         ServiceTrace.Log.ExecuteStep(ServiceExecuteStep.Startup);
         ServiceTrace.Log.AfterInitStart();

@@ -23,7 +23,6 @@ public enum VpnState
     RetryLimitReached,
     // The names the VPN service's leak guards and adapter rebind check.
     Exit,
-    Disabled,
     WaitingForNetwork,
     ConnectingToTargetServer,
     ChangingServer,

@@ -5,7 +5,7 @@ namespace LorbeRel.Service.Extensions;
 public static class VpnStateExtensions
 {
     /// <summary>
-    /// Every state but a disabled, disconnected or exited VPN counts as enabled, so a connection in progress is on.
+    /// Every state but a disconnected or exited VPN counts as enabled, so a connection in progress is on.
     /// </summary>
-    public static bool IsEnabled(this VpnState state) => state is not (VpnState.Disabled or VpnState.Disconnected or VpnState.Exit);
+    public static bool IsEnabled(this VpnState state) => state is not (VpnState.Disconnected or VpnState.Exit);
 }

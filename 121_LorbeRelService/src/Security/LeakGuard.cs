@@ -126,12 +126,12 @@ public class LeakGuard : ILeakGuard, IAfterInit, IBeforeShutdown, IOrderedStep,
 
         bool vpnIsConnecting = status.State is VpnState.Connecting or VpnState.Connected;
 
-        var vpnIsDisabled = status is { State: VpnState.Disabled, IsReconnecting: false };
+        var vpnIsDisabled = status is { State: VpnState.Disconnected, IsReconnecting: false };
         // A disabled status that is reconnecting with a handover connection counts as a server
         // change. This makes the block whitelist the handover server before the new tunnel comes
         // up.
         var didVpnServerChange = vpnIsConnecting && !status.Connection.VpnServerAddress.Equals(_currentVpnServer)
-            || status.State == VpnState.Disabled && status is { IsReconnecting: true, HandoverConnection: not null };
+            || status.State == VpnState.Disconnected && status is { IsReconnecting: true, HandoverConnection: not null };
 
         bool didProviderversionChange = false;
         bool isLorbeRelImplementation = false;
@@ -195,9 +195,9 @@ public class LeakGuard : ILeakGuard, IAfterInit, IBeforeShutdown, IOrderedStep,
         // Reconnecting with a handover gives the handover server. Disabled without a reconnect
         // gives null, which leaves no VPN server in the whitelist. Any other state gives the
         // current connection's server.
-        return status is { State: VpnState.Disabled, IsReconnecting: true, HandoverConnection: not null }
+        return status is { State: VpnState.Disconnected, IsReconnecting: true, HandoverConnection: not null }
             ? status.HandoverConnection.VpnServerAddress
-            : status is { State: VpnState.Disabled, IsReconnecting: false }
+            : status is { State: VpnState.Disconnected, IsReconnecting: false }
                 ? null
                 : status.Connection.VpnServerAddress;
     }
@@ -250,7 +250,7 @@ public class LeakGuard : ILeakGuard, IAfterInit, IBeforeShutdown, IOrderedStep,
         // The block is reapplied only when meshnet becomes enabled while the VPN is not disabled.
         // The firewall rule below is updated on every meshnet event.
         if (meshnetState == MeshnetState.Enabled &&
-            vpnState != VpnState.Disabled) {
+            vpnState != VpnState.Disconnected) {
             await ReapplyLeakProtection(LeakBlockApplyReason.ReapplyOnMeshnetChange);
         }
 

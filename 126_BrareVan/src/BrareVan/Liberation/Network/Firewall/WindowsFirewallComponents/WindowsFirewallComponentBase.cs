@@ -192,6 +192,10 @@ internal abstract class WindowsFirewallComponentBase: IDisposable
     private static T CreateInstanceOf<T>(string typeName)
     {
         // Each call creates a new COM object, so callers see the current rule set.
+        // Off Windows there is no Windows Firewall: its stand-in keeps the rules.
+        if (!OperatingSystem.IsWindows())
+            return (T)StandInWindowsFirewall.Create(typeName);
+
         var type = Type.GetTypeFromProgID(typeName);
 
         if (type == null)
