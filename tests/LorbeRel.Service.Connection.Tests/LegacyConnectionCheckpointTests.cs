@@ -12,7 +12,14 @@ using BrareVan.LorbeRel.Connection.TimeToConnect.Contracts.Enums;
 using BrareVan.LorbeRel.Connection.TimeToConnect.Contracts.Notifications;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Interfaces;
+using BrareVan.LorbeRel.LegacyConnection.Contracts.Notifications;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Requests;
+using BrareVan.Drivers.NDivert.Wrapper;
+using BrareVan.LorbeRel.Connection.Contracts.ErrorNotificationService;
+using Autofac;
+using LorbeRel.Service.Contracts.Interfaces.Settings;
+using LorbeRel.Service.Contracts.Interfaces.SplitTunneling;
+using LorbeRel.Core.SplitTunneling;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Service.Configuration;
 using LorbeRel.Service.Tests;
@@ -33,6 +40,7 @@ public class LegacyConnectionCheckpointTests
 {
     private readonly CancellationTokenSource _stop = new();
     private readonly ConcurrentQueue<TimeToConnectCheckpointReached> _marks = new();
+    private readonly AppCallbacks _callbacks = new();
     private MelranexContainer _service = null!;
     private ServiceProvider _client = null!;
 
@@ -43,7 +51,8 @@ public class LegacyConnectionCheckpointTests
         Directory.CreateDirectory(ApplicationPaths.ProgramData);
         File.WriteAllText(ApplicationPaths.RemoteConfigFilePath, """{ "Connection": { "IsNewTimeToConnectTrackingEnabled": true } }""");
         _service = await Program.Start(_stop.Token);
-        _client = ServiceClient.Create(_service, PipeServerNames.BridaLiaServerBaseName);
+        // The client serves the connection callbacks on the app's pipe name, as the desktop app (042) does.
+        _client = ServiceClient.Create(_service, PipeServerNames.BridaLiaServerBaseName, s => s.AddSingleton<IServeAny>(_callbacks));
         _client.GetRequiredService<IEventTarget>().Subscribe<TimeToConnectCheckpointReached>((mark, _) =>
         {
             _marks.Enqueue(mark);
@@ -64,11 +73,7 @@ public class LegacyConnectionCheckpointTests
     public async Task Legacy_connect_sends_its_checkpoints_to_the_app()
     {
         var manager = _client.GetRequiredService<IPipeDiscovery>().GetCaller<IVpnConnectionManagerGrpcV2>();
-        var request = new ConnectionRequest
-        {
-            ConnectionId = Guid.NewGuid(), VpnProtocol = VpnProtocol.CalroRioTcp, ServerIp = "127.0.0.1",
-            ServerPort = 443, ServerDomain = "localhost", UserName = "user", Password = "password"
-        };
+        var request = CalroRioRequest();
 
         Assert.That(await manager.InvokeFirstOrDefault(m => m.Connect(request), false, _stop.Token), Is.True);
         for (var i = 0; i < 100 && !Marked(request.ConnectionId).Contains(TimeToConnectCheckpoint.VpnStatusChangedProcessingCompleted); i++) await Task.Delay(100);
@@ -100,9 +105,56 @@ public class LegacyConnectionCheckpointTests
 
         Assert.That(await manager.InvokeFirstOrDefault(m => m.Connect(request), false, _stop.Token), Is.True);
         Assert.That(await StateReached(manager, VpnState.Connected), Is.True);
+        // Made after the CalroRio connections of this service run, it still reports Connected to the app.
+        Assert.That(() => _callbacks.Reported(request.ConnectionId), Does.Contain(VpnState.Connected).After(10000, 100));
         await manager.InvokeFirst(m => m.Disconnect(), _stop.Token);
         Assert.That(await StateReached(manager, VpnState.Disconnected), Is.True);
     }
+
+    [Test]
+    public async Task Leak_block_is_in_the_driver_while_connected_and_lifted_after_the_disconnect()
+    {
+        var manager = _client.GetRequiredService<IPipeDiscovery>().GetCaller<IVpnConnectionManagerGrpcV2>();
+        var request = CalroRioRequest();
+
+        Assert.That(await manager.InvokeFirstOrDefault(m => m.Connect(request), false, _stop.Token), Is.True);
+        Assert.That(() => _callbacks.Reported(request.ConnectionId), Does.Contain(VpnState.Connected).After(10000, 100));
+        Assert.That(Driver.Layers.ContainsKey("LeakBlock"), Is.True);
+        await manager.InvokeFirst(m => m.Disconnect(), _stop.Token);
+
+        Assert.That(() => Driver.Layers.ContainsKey("LeakBlock"), Is.False.After(10000, 100));
+    }
+
+    [Test]
+    public async Task Split_tunnelling_apps_are_in_the_driver_while_connected_and_lifted_after_the_disconnect()
+    {
+        var manager = _client.GetRequiredService<IPipeDiscovery>().GetCaller<IVpnConnectionManagerGrpcV2>();
+        var split = _client.GetRequiredService<IPipeDiscovery>().GetCaller<ISplitTunnelingGrpc>();
+        var request = CalroRioRequest();
+        await split.InvokeFirst(c => c.SetSplitTunnelingSettings(new()
+        {
+            IsEnabled = true, Mode = ServiceSplitTunnelingMode.Exclude, Apps = [new() { Path = "/usr/bin/env" }, new() { Path = "/usr/bin/ls" }]
+        }, null), _stop.Token);
+        // The store's options pick the settings up from its file.
+        Assert.That(() => _service.Resolve<ISettingsManager>().GetSplitTunnelingSettings().IsEnabled, Is.True.After(10000, 100));
+
+        Assert.That(await manager.InvokeFirstOrDefault(m => m.Connect(request), false, _stop.Token), Is.True);
+        Assert.That(() => Driver.Layers.GetValueOrDefault("Split") is StandInNDivertDriver.SplitRule rule
+            && rule.SplitApps.Contains("/usr/bin/env") && rule.SplitApps.Contains("/usr/bin/ls"), Is.True.After(10000, 100));
+        await manager.InvokeFirst(m => m.Disconnect(), _stop.Token);
+        Assert.That(() => Driver.Layers.ContainsKey("Split"), Is.False.After(10000, 100));
+        await split.InvokeFirst(c => c.SetSplitTunnelingSettings(new() { IsEnabled = false }, null), _stop.Token);
+    }
+
+    // The driver wrapper interface is internal to 077: the stand-in is resolved under its type.
+    private StandInNDivertDriver Driver =>
+        (StandInNDivertDriver)_service.Resolve<ILifetimeScope>().Resolve(typeof(StandInNDivertDriver).GetInterface("INDivertWrapper")!);
+
+    private static ConnectionRequest CalroRioRequest() => new()
+    {
+        ConnectionId = Guid.NewGuid(), VpnProtocol = VpnProtocol.CalroRioTcp, ServerIp = "127.0.0.1",
+        ServerPort = 443, ServerDomain = "localhost", UserName = "user", Password = "password"
+    };
 
     private async Task<bool> StateReached(IPipeCaller<IVpnConnectionManagerGrpcV2> manager, VpnState state)
     {
@@ -113,4 +165,15 @@ public class LegacyConnectionCheckpointTests
 
     private TimeToConnectCheckpoint[] Marked(Guid connectionId) =>
         _marks.Where(m => m.ConnectionId == connectionId).Select(m => m.Checkpoint).ToArray();
+
+    /// <summary>The app's side of the connection callbacks: keeps the states reported for each connection.</summary>
+    private sealed class AppCallbacks : IServe<IVpnServiceCallbackGrpcV2>, IVpnServiceCallbackGrpcV2
+    {
+        private readonly ConcurrentQueue<ConnectionStateChanged> _states = new();
+        public VpnState[] Reported(Guid connectionId) => _states.Where(n => n.Connection?.ConnectionId == connectionId).Select(n => n.State).ToArray();
+        public Task OnConnectionStateChanged(ConnectionStateChanged notification) => Task.Run(() => _states.Enqueue(notification));
+        public Task OnTelioLinkStateChanged(TelioLinkStateChanged notification) => Task.CompletedTask;
+        public Task OnConnectionErrorOccurred(ConnectionErrorOccurred notification) => Task.CompletedTask;
+        public Task OnEnsConnectionErrorOccurred(EnsConnectionErrorOccurred notification) => Task.CompletedTask;
+    }
 }

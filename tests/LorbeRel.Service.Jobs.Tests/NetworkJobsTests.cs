@@ -11,6 +11,8 @@ using BrareVan.Communication.Pipes.Discovery;
 using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.Server;
 using BrareVan.Liberation.Configuration;
+using BrareVan.Liberation.Network.Firewall.WindowsFirewallComponents;
+using BrareVan.Liberation.Network.Native;
 using BrareVan.LorbeRel.Meshnet.Contracts.Messages;
 using BrareVan.LorbeRel.Meshnet.Contracts.Models;
 using BrareVan.LorbeRel.NetworkConfiguration.Commands;
@@ -18,6 +20,7 @@ using BrareVan.LorbeRel.NetworkConfiguration.Routes;
 using LorbeRel.Service.Configuration;
 using LorbeRel.Service.Tests;
 using LorbeRel.ServiceProxy.Meshnet;
+using LorbeRel.ServiceProxy.Settings;
 using Microsoft.Extensions.DependencyInjection;
 using ThreatProtection.Contracts;
 
@@ -40,6 +43,8 @@ public class NetworkJobsTests
     {
         _root = Directory.CreateTempSubdirectory("lorberel-network-").FullName;
         Environment.SetEnvironmentVariable(ApplicationPaths.RootEnvironmentVariable, _root);
+        Directory.CreateDirectory(ApplicationPaths.ProgramData);
+        File.WriteAllText(ApplicationPaths.RemoteConfigFilePath, """{ "KillSwitch": { "IsPersistentKillSwitchAvailable": true } }""");
         _service = await Program.Start(_stop.Token);
         // The client serves the meshnet callbacks on the app's pipe name, as the desktop app (028) does.
         _client = ServiceClient.Create(_service, PipeServerNames.BridaLiaServerBaseName, s => s.AddSingleton<IServeAny>(_callbacks));
@@ -82,18 +87,36 @@ public class NetworkJobsTests
         Assert.That(await Ask(c => c.Setup(map, [])), Is.EqualTo(MeshnetReturnStatus.Success));
         Assert.That(await Ask(c => c.GetMeshnetState()), Is.EqualTo(MeshnetState.Enabled));
         Assert.That(() => _callbacks.Peers, Does.Contain(new MeshnetPeerStatusChanged(VpnState.Connected, "peer.test")).After(10000, 100));
+        // The service's own UDP rule in the Windows Firewall while meshnet is on (the leak guard's meshnet handler).
+        Assert.That(() => StandInWindowsFirewall.Rules.Select(r => r.Name), Does.Contain("LorbeRel Meshnet Service").After(10000, 100));
         Assert.That(await Ask(c => c.DisableMeshnet()), Is.EqualTo(MeshnetReturnStatus.Success));
         Assert.That(await Ask(c => c.GetMeshnetState()), Is.EqualTo(MeshnetState.Disabled));
+        Assert.That(() => _callbacks.States, Is.SupersetOf(new[] { MeshnetState.Setup, MeshnetState.Enabled, MeshnetState.Disabled }).After(10000, 100));
+        Assert.That(() => StandInWindowsFirewall.Rules.Select(r => r.Name), Does.Not.Contain("LorbeRel Meshnet Service").After(10000, 100));
+    }
+
+    [Test]
+    public async Task Persistent_kill_switch_filters_are_held_by_the_filtering_engine_then_dropped()
+    {
+        var settings = _client.GetRequiredService<IPipeDiscovery>().GetCaller<ISettingsGrpc>();
+        bool Allows(string app) => StandInWfpEngine.Filters.Any(f => f.Conditions.Any(c => c.Bytes is { } id && Encoding.Unicode.GetString(id) == app + "\0"));
+
+        await settings.InvokeFirst(c => c.SetInternetKillSwitch(new() { IsEnabled = true, WhitelistedApps = ["/usr/bin/env", "/usr/bin/ls"] }), _stop.Token);
+        Assert.That(() => Allows("/usr/bin/env") && Allows("/usr/bin/ls"), Is.True.After(10000, 100));
+
+        await settings.InvokeFirst(c => c.SetInternetKillSwitch(new() { IsEnabled = false }), _stop.Token);
+        Assert.That(() => Allows("/usr/bin/env") || Allows("/usr/bin/ls"), Is.False.After(10000, 100));
     }
 
     /// <summary>The app's side of the meshnet callbacks: keeps the peer states the service pushes.</summary>
     private sealed class MeshnetCallbacks : IServe<IMeshnetEventsCallbackGrpc>, IMeshnetEventsCallbackGrpc
     {
         public ConcurrentQueue<MeshnetPeerStatusChanged> Peers { get; } = new();
+        public ConcurrentQueue<MeshnetState> States { get; } = new();
         public Task PeerStatusChangedGrpc(MeshnetPeerStatusChanged peerStatus) => Task.Run(() => Peers.Enqueue(peerStatus));
         public Task OnClientConnectedGrpc(string ipClient) => Task.CompletedTask;
         public Task OnClientDisconnectedGrpc(string ipClient) => Task.CompletedTask;
-        public Task MeshnetStatusChangedGrpc(MeshnetState state) => Task.CompletedTask;
+        public Task MeshnetStatusChangedGrpc(MeshnetState state) => Task.Run(() => States.Enqueue(state));
         public Task MeshnetSensReconnectGrpc(MeshnetSensReconnectEvent sensEvent) => Task.CompletedTask;
     }
 }

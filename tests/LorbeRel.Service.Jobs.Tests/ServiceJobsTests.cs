@@ -10,7 +10,6 @@ using BrareVan.Communication.Pipes.Server;
 using BrareVan.Drivers.NDivert.Wrapper;
 using BrareVan.Liberation.Configuration;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Events;
-using BrareVan.LorbeRel.ThreatProtection.Runner;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
 using LorbeRel.Service.Configuration;
 using LorbeRel.Service.Tests;
@@ -44,13 +43,9 @@ public class ServiceJobsTests
         Environment.SetEnvironmentVariable("LORBEREL_SERVICES", Path.Combine(_root, "services.tsv"));
         Directory.CreateDirectory(ApplicationPaths.ProgramData);
         File.WriteAllText(ApplicationPaths.RemoteConfigFilePath, """{ "LorbeRel": { "FendatoWorkerEnabled": true } }""");
-        // The driver file shipped beside the service (a versioned file stands for it).
-        File.Copy(typeof(ContainerBuilder).Assembly.Location, Path.Combine(AppContext.BaseDirectory, "NDivert.sys"), true);
-        SandboxAssembliesCache.Initialize(typeof(MelranexContainer).Assembly, Path.Combine(_root, "LorbeRel.Service.exe"));
-        // The Threat Protection service program (124, built beside) installed where the runner looks for it.
-        var tp = ThreatProtectionConfig.GetThreatProtectionAppPath();
-        Directory.CreateDirectory(Path.GetDirectoryName(tp)!);
-        File.CreateSymbolicLink(tp, typeof(ServiceJobsTests).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(a => a.Key == "ThreatProtectionService").Value!);
+        // The service's executable in its build output, where the programs it starts were placed by the build.
+        SandboxAssembliesCache.Initialize(typeof(MelranexContainer).Assembly,
+            typeof(ServiceJobsTests).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(a => a.Key == "LorbeRel.Service").Value);
 
         _service = await Program.Start(_stop.Token);
         _client = ServiceClient.Create(_service, $"brarevan\\test\\{Guid.NewGuid():N}");
