@@ -69,19 +69,19 @@ internal static class StandInWindowsFirewall
         public string Description { get; set; } = null!;
         public string ApplicationName { get; set; } = null!;
         public string serviceName { get; set; } = null!;
-        public int Protocol { get; set; } = 256;
+        public int Protocol { get; set; }
         public string LocalPorts { get; set; } = null!;
         public string RemotePorts { get; set; } = null!;
-        public string LocalAddresses { get; set; } = "*";
-        public string RemoteAddresses { get; set; } = "*";
+        public string LocalAddresses { get; set; } = null!;
+        public string RemoteAddresses { get; set; } = null!;
         public string IcmpTypesAndCodes { get; set; } = null!;
-        public NET_FW_RULE_DIRECTION Direction { get; set; } = NET_FW_RULE_DIRECTION.NET_FW_RULE_DIR_IN;
+        public NET_FW_RULE_DIRECTION Direction { get; set; }
         public object Interfaces { get; set; } = null!;
-        public string InterfaceTypes { get; set; } = "All";
+        public string InterfaceTypes { get; set; } = null!;
         public bool Enabled { get; set; }
         public string Grouping { get; set; } = null!;
-        public int Profiles { get; set; } = int.MaxValue;
+        public int Profiles { get; set; }
         public bool EdgeTraversal { get; set; }
-        public NET_FW_ACTION Action { get; set; } = NET_FW_ACTION.NET_FW_ACTION_ALLOW;
+        public NET_FW_ACTION Action { get; set; }
     }
 }
