@@ -82,6 +82,7 @@ public class DiagnosticsToolJobsTests
             }
         });
         Environment.SetEnvironmentVariable("LORBEREL_HELPDESK_URL", $"http://127.0.0.1:{port}");
+        Environment.SetEnvironmentVariable("LORBEREL_PING_TARGET", "127.0.0.1");
 
         using var container = BuildContainer();
         var manager = container.Resolve<IDiagnosticsManager>();
@@ -94,8 +95,7 @@ public class DiagnosticsToolJobsTests
         using var zip = new ZipArchive(new MemoryStream(uploads.Single()));
         string Entry(string name) => new StreamReader(zip.Entries.Single(e => e.Name == name).Open()).ReadToEnd();
         var report = Entry("DiagnosticsLog.md");
-        Assert.That(report, Does.Contain("sc query lorberel-service: completed (stand-in)"));
-        Assert.That(report, Does.Contain("tracert -d -w 100 provider.example: completed (stand-in)"));
+        Assert.That(report, Does.Contain("Checking the route to the internet").And.Contain("tracert.exe -d -w 100 127.0.0.1"));
         Assert.That(Entry("app-2026-12-14.log"), Is.EqualTo("app started"));
         // The archived copy of the setup log is masked; the original stays as it was.
         Assert.That(Entry(Path.GetFileName(setupLog)), Is.EqualTo(@"Dest: C:\Users\****\AppData\Local"));
@@ -128,14 +128,17 @@ public class DiagnosticsToolJobsTests
     {
         using var container = BuildContainer();
         var commands = container.Resolve<StandInProcessStarter>().Commands;
+        Directory.CreateDirectory(Path.Combine(AppData, "settings"));
 
         await container.Resolve<BridaLiaReset>().Reset();
         Assert.That(commands, Is.SupersetOf(new[] { "sc stop \"lorberel-service\"", "taskkill /IM \"LorbeRel.exe\" /F", "sc start \"lorberel-service\"" }));
+        Assert.That(Directory.Exists(AppData), Is.False);
         Assert.That(container.Resolve<IRegistryManager>().GetLocalMachineRegistryValue(@"SYSTEM\CurrentControlSet\Services\Dnscache", "Start"), Is.EqualTo(2));
 
         commands.Clear();
         container.Resolve<INetworkFlush>().PerformFullFlush();
         await MeshnetDiagnostics.EnableAuditPolicy();
-        Assert.That(commands, Has.Some.StartsWith("netsh").And.Some.StartsWith("ipconfig").And.Some.StartsWith("auditpol"));
+        await MeshnetDiagnostics.DisableAuditPolicy();
+        Assert.That(() => commands.ToArray(), Has.Some.StartsWith("ipconfig").And.Some.StartsWith("auditpol").And.Some.StartsWith("netsh wfp").And.Some.StartsWith("wevtutil").After(5000, 50));
     }
 }

@@ -14,6 +14,11 @@ public static class ReparsePointAwareDeleter
 {
     public static long DeleteDirectoryRecursively(string path)
     {
+        if (!OperatingSystem.IsWindows())
+        {
+            return StandInDeleter.DeleteDirectoryRecursively(path);
+        }
+
         return DeleteDirectoryRecursively(
             parentDirHandle: NtDllHandleGuard.Null,
             directoryName: NtDllPathFormatter.FormatFullyQualifiedPath(path));

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using BrareVan.Liberation.Configuration;
 using BrareVan.LorbeRel.Common.Registry;
 
 namespace BrareVan.LorbeRel.Diagnostics.Common;
@@ -29,30 +30,14 @@ public static class Paths
         System.Environment.GetFolderPath(System.Environment.SpecialFolder.Windows),
         SetupInformationFolderName,
         SetupApiFileName);
-    public static readonly string AppLogsFolder = Path.Combine(
-        System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData),
-        "LorbeRel",
-        LogsFolderName);
-    public static readonly string LocalAppDataFolder = Path.Combine(
-        System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData),
-        "LorbeRel");
+    public static readonly string AppLogsFolder = Path.Combine(ApplicationPaths.LocalAppData, LogsFolderName);
+    public static readonly string LocalAppDataFolder = ApplicationPaths.LocalAppData;
     public static readonly string DiagnosticsReportsFolder = Path.Combine(GetRootDirectory(), DiagnosticsFolderName, DiagnosticsReportsDirectory);
     public static readonly string DumpsFolder = Path.Combine(GetRootDirectory(), DiagnosticsFolderName, DumpsFolderDirectory);
-    public static readonly string ServiceLogsFolder = Path.Combine(
-        System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData),
-        "LorbeRel",
-        LogsFolderName);
-    public static readonly string ServiceUserSettingsFolder = Path.Combine(
-        System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData),
-        "LorbeRel",
-        SettingsFolderName);
-    public static readonly string RecordsFolder = Path.Combine(
-        System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData),
-        "LorbeRel",
-        RecordsFolderName);
-    public static readonly string CommonAppDataFolder = Path.Combine(
-        System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData),
-        "LorbeRel");
+    public static readonly string ServiceLogsFolder = Path.Combine(ApplicationPaths.CommonAppData, LogsFolderName);
+    public static readonly string ServiceUserSettingsFolder = Path.Combine(ApplicationPaths.CommonAppData, SettingsFolderName);
+    public static readonly string RecordsFolder = Path.Combine(ApplicationPaths.CommonAppData, RecordsFolderName);
+    public static readonly string CommonAppDataFolder = ApplicationPaths.CommonAppData;
     public static readonly string UserTempFolder = Path.Combine(
         System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData),
         TempFolderName);
@@ -67,10 +52,7 @@ public static class Paths
         GetRootDirectory(),
         "DraviRel ThreatProtection");
     public static readonly string TalbeZoFolder = Path.Combine(GetRootDirectory(), Constants.TalbeZoName);
-    public static readonly string VisualCppRuntimeFolder = Path.Combine(
-        System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData),
-        "LorbeRel",
-        "VCRuntime");
+    public static readonly string VisualCppRuntimeFolder = Path.Combine(ApplicationPaths.CommonAppData, "VCRuntime");
     public static readonly string WindowsTempFolder = Path.Combine(
         System.Environment.GetFolderPath(System.Environment.SpecialFolder.Windows),
         "SystemTemp");

@@ -102,14 +102,14 @@ namespace BrareVan.LorbeRel.Diagnostics.DiagnosticOutputs
         /// </summary>
         private static void GetWfpState()
         {
-            _ = Process.Start(new ProcessStartInfo
+            _ = Task.Run(() => new ProcessStarter().Start(new ProcessStartInfo
             {
                 FileName = "netsh",
                 Arguments = "wfp show state",
                 WorkingDirectory = Paths.DiagnosticsReportsFolder,
                 UseShellExecute = false,
                 CreateNoWindow = true,
-            });
+            }));
         }
 
         private static void GetSecurityEvents()
@@ -117,14 +117,14 @@ namespace BrareVan.LorbeRel.Diagnostics.DiagnosticOutputs
             // wevtutil export does not overwrite an existing file by default, so the old export is
             // removed first; File.Delete does not throw when the file is absent.
             File.Delete(Path.Combine(Paths.DiagnosticsReportsFolder, EventFileName));
-            _ = Process.Start(new ProcessStartInfo
+            _ = Task.Run(() => new ProcessStarter().Start(new ProcessStartInfo
             {
                 FileName = "wevtutil",
                 Arguments = $"epl Security {EventFileName}",
                 WorkingDirectory = Paths.DiagnosticsReportsFolder,
                 UseShellExecute = false,
                 CreateNoWindow = true,
-            });
+            }));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using BrareVan.Liberation.OS.Processing;
 
 namespace BrareVan.LorbeRel.Diagnostics.Internal;
 
@@ -11,12 +12,12 @@ public static class ExplorerService
     {
         // Explorer gets the path as its raw argument. A path containing spaces is passed without
         // added quotes.
-        Process.Start(new ProcessStartInfo
+        _ = Task.Run(() => new ProcessStarter().Start(new ProcessStartInfo
         {
             FileName = ExplorerExecutable,
             UseShellExecute = true,
             Arguments = directory,
             Verb = OpenVerb
-        });
+        }));
     }
 }

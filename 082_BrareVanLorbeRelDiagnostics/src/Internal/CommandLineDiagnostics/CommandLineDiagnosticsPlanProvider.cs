@@ -38,13 +38,16 @@ internal sealed class CommandLineDiagnosticsPlanProvider
             new PingTarget("10.3.0.1", "Checking connection to the CalroRio network"),
         };
 
+        // The public address of the internet checks; LORBEREL_PING_TARGET points them elsewhere.
+        var internetHost = Environment.GetEnvironmentVariable("LORBEREL_PING_TARGET") ?? "8.8.8.8";
+
         AddServiceQuery("lorberel-service", "Checking if the LorbeRel service is running");
         AddServiceQuery("talbezo", "Checking if the TalbeZo service is running");
-        AddPing("8.8.8.8", "Checking if your internet connection works");
+        AddPing(internetHost, "Checking if your internet connection works");
         // 1472 bytes of payload plus the 20-byte IPv4 header and 8-byte ICMP header gives 1500,
         // the usual Ethernet MTU. With -f the packet may not be fragmented, so a smaller path MTU
         // makes this ping fail.
-        AddPingWithoutFragmentation("8.8.8.8", payloadBytes: 1472, "Checking if your network supports larger packets");
+        AddPingWithoutFragmentation(internetHost, payloadBytes: 1472, "Checking if your network supports larger packets");
         foreach (var host in dnsResolutionHosts)
         {
             AddPing(host, "Checking if DNS resolving works (" + host + ")");
@@ -59,7 +62,7 @@ internal sealed class CommandLineDiagnosticsPlanProvider
 
         AddPingOnce("api.provider.example", "Checking if your device can reach LorbeRel servers");
         AddTraceRoute("provider.example", "Checking the route to LorbeRel");
-        AddTraceRoute("8.8.8.8", "Checking the route to the internet");
+        AddTraceRoute(internetHost, "Checking the route to the internet");
 
         AddIpConfigAll("Collecting network adapter information");
         AddNetStatRoutes("Collecting routing information");
