@@ -1,3 +1,4 @@
+// Stands in for ImpromptuInterface (not served): ActLike and IActLikeProxy over DispatchProxy, the members 015 and 164 call.
 using System;
 using System.Dynamic;
 using System.Reflection;
