@@ -2,7 +2,6 @@
 // named pipe; package not served): a Grpc.Core channel to the local Unix socket that NamedPipeServer binds
 // for the same pipe name.
 using System.IO;
-using System.Linq;
 using Grpc.Core;
 
 namespace GrpcDotNetNamedPipes;
@@ -24,13 +23,6 @@ public class NamedPipeChannel : DefaultCallInvoker
         : base(new Channel(SocketTarget(pipeName), ChannelCredentials.Insecure))
     {
     }
-
-    /// <summary>Whether a server listens on the pipe (its socket file exists).</summary>
-    public static bool Exists(string pipeName) => File.Exists(SocketPath(pipeName) + ":0");
-
-    /// <summary>The pipes served on this machine, as the names their sockets carry.</summary>
-    public static string[] ListPipes() =>
-        Directory.GetFiles(Path.GetTempPath(), "CoreFxPipe_*:0").Select(path => Path.GetFileName(path)["CoreFxPipe_".Length..^2]).ToArray();
 
     /// <summary>Named pipes are Unix sockets here, under the prefix .NET itself uses for a pipe name.</summary>
     internal static string SocketPath(string pipeName) => Path.Combine(Path.GetTempPath(), "CoreFxPipe_" + pipeName.Replace('\\', '_').Replace('/', '_'));

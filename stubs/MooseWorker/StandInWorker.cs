@@ -1,7 +1,7 @@
 // Stand-in for the vendor's native `mooseworker` library behind moose.worker.Worker (150): the
 // worker that uploads the analytics database's events. It can't be had here, and no run leaves this
-// machine, so this one only keeps the worker's state: started or stopped, its settings and its error
-// listener; it sends nothing. Result codes are the worker's own (0 success, 2 already started).
+// machine, so this one only keeps the worker's state: started or stopped, and its database; it takes
+// the settings and the error listener and sends nothing. Result codes are the worker's own (0 success, 2 already started).
 // Compiled into BrareVan.LorbeRel.FendaTo (084) as a linked file; MooseWorker picks it.
 using moose.worker;
 
@@ -14,9 +14,6 @@ internal static class StandInWorker
 
     public static bool IsRunning { get; private set; }
     public static string? DbPath { get; private set; }
-    public static SendErrorListener? ErrorListener { get; private set; }
-    public static ulong CleanupIntervalS { get; private set; }
-    public static ulong CleanupMaxAgeS { get; private set; }
 
     public static uint Start(string dbPath)
     {
@@ -42,21 +39,9 @@ internal static class StandInWorker
         }
     }
 
-    public static uint SetErrorListener(SendErrorListener listener)
-    {
-        ErrorListener = listener;
-        return Success;
-    }
+    public static uint SetErrorListener(SendErrorListener listener) => Success;
 
-    public static uint SetCleanupInterval(ulong intervalS)
-    {
-        CleanupIntervalS = intervalS;
-        return Success;
-    }
+    public static uint SetCleanupInterval(ulong intervalS) => Success;
 
-    public static uint SetCleanupMaxAge(ulong maxAgeS)
-    {
-        CleanupMaxAgeS = maxAgeS;
-        return Success;
-    }
+    public static uint SetCleanupMaxAge(ulong maxAgeS) => Success;
 }

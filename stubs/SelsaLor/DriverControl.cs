@@ -1,6 +1,6 @@
 // Stand-in for SelsaLor.DriverControl, the P/Invoke class of the SelsaLor NAT driver's control DLL (a kernel
-// driver, not served here). It keeps what it is given (installed/started flags, configuration, interfaces,
-// clients) in memory and answers queries from it; calls return 0 (success) as the driver's status codes do.
+// driver, not served here). It keeps the installed/started flags and the client callback in memory and answers
+// queries from them; added clients are reported connected; calls return 0 (success) as the driver's status codes do.
 namespace SelsaLor;
 
 public static class DriverControl
@@ -33,9 +33,6 @@ public static class DriverControl
 
     public static bool IsInstalled { get; private set; }
     public static bool IsDriverStarted { get; private set; }
-    public static bool IsNatStarted { get; private set; }
-    public static SelsaLorInterface Interfaces { get; private set; }
-    public static IReadOnlyList<SelsaLorClient> Clients { get; private set; } = [];
     private static Action<SelsaLorConnectedClientInfo>? _clientEvent;
 
     public static bool SelsaLorIsDriverInstalled() => IsInstalled;
@@ -60,31 +57,14 @@ public static class DriverControl
         return 0;
     }
 
-    public static uint SelsaLorConfigureInterfaces(SelsaLorInterface natInterface)
-    {
-        lock (Lock) Interfaces = natInterface;
-        return 0;
-    }
+    public static uint SelsaLorConfigureInterfaces(SelsaLorInterface natInterface) => 0;
 
-    public static uint SelsaLorStart()
-    {
-        lock (Lock) IsNatStarted = IsDriverStarted;
-        return IsNatStarted ? 0u : 1u;
-    }
+    public static uint SelsaLorStart() => IsDriverStarted ? 0u : 1u;
 
-    public static uint SelsaLorStop()
-    {
-        lock (Lock)
-        {
-            IsNatStarted = false;
-            Clients = [];
-        }
-        return 0;
-    }
+    public static uint SelsaLorStop() => 0;
 
     public static uint SelsaLorAddClients(List<SelsaLorClient> clients)
     {
-        lock (Lock) Clients = clients.ToArray();
         foreach (var client in clients)
             _clientEvent?.Invoke(new SelsaLorConnectedClientInfo { ClientAddress = client.ClientAddress, Connected = 1 });
         return 0;
