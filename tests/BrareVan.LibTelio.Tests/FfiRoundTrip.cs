@@ -7,7 +7,7 @@ namespace BrareVan.LibTelio.Tests;
 /// Round-trips a sample of every record, every enum member and every variant of every tagged union
 /// a uniffi binding declares, through its own RustBuffer converters and BigEndianStream: the bytes
 /// written, read back and written again must match, and the read must take all of them.
-/// Shared (as a linked file) by the binding test projects.
+/// Each binding is named by its stream type.
 /// </summary>
 internal static class FfiRoundTrip
 {
