@@ -42,13 +42,15 @@ namespace DeviceId.Windows
 
         public static WindowsDeviceIdBuilder AddSystemDriveSerialNumber(this WindowsDeviceIdBuilder builder) =>
             builder.AddComponent("SystemDriveSerialNumber", new DeviceIdComponent(() =>
-                Wmi($"SELECT VolumeSerialNumber FROM Win32_LogicalDisk WHERE DeviceID = '{Path.GetPathRoot(Environment.SystemDirectory)?.TrimEnd('\\')}'", "VolumeSerialNumber")));
+                Wmi("SELECT DeviceID, VolumeSerialNumber FROM Win32_LogicalDisk", "VolumeSerialNumber",
+                    disk => string.Equals(disk["DeviceID"] as string, Path.GetPathRoot(Environment.SystemDirectory)?.TrimEnd('\\'), StringComparison.OrdinalIgnoreCase))));
 
-        private static string? Wmi(string query, string property)
+        private static string? Wmi(string query, string property, Func<ManagementBaseObject, bool>? match = null)
         {
             using var searcher = new ManagementObjectSearcher(query);
             foreach (var item in searcher.Get())
-                return item[property]?.ToString();
+                if (match?.Invoke(item) ?? true)
+                    return item[property]?.ToString();
             return null;
         }
     }

@@ -4,7 +4,7 @@ using System.Resources;
 namespace BrareVan.TelriRen.Shared.Properties;
 
 /// <summary>
-/// The installer's texts in Translations.resx (English) and its culture siblings.
+/// The installer's texts in Translations.resx (each entry's text is its key) and its culture siblings.
 /// </summary>
 public static class Translations
 {

@@ -102,6 +102,7 @@ public static class ServiceCollectionExtensions
             .Configure<SharedFeatureConfig>(configuration.GetSection("SharedConfig"))
             .Configure<LorbeRel.Service.Contracts.Models.Settings.ConnectionFeatureConfig>(configuration.GetSection("Connection"))
             .Configure<CustomDnsConfig>(configuration.GetSection("CustomDns"))
+            .Configure<BrareVan.LorbeRel.Network.Contracts.Settings.NetworkFeatureConfig>(configuration.GetSection("Network"))
             .Configure<RemoteConfigDto>(configuration)
             .Configure<DedicatedServerSettings>(configuration.GetSection(DedicatedServerSettings.SectionName));
 }

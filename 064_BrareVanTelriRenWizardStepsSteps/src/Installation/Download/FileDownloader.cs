@@ -87,10 +87,9 @@ namespace BrareVan.TelriRen.WizardSteps.Steps.Installation.Download
 
         private string GetRandomFileName(string source, string target)
         {
+            // Path.GetExtension includes the dot: "a.exe" gives a name like "x.y.exe".
             var ext = Path.GetExtension(source);
-            // Path.GetExtension already includes the dot, so "a.exe" produces a name like
-            // "x.y..exe" with a doubled dot.
-            return Path.Combine(target, Path.GetRandomFileName() + "." + ext);
+            return Path.Combine(target, Path.GetRandomFileName() + ext);
         }
 
         private static void ReportProgress(IProgress<int> progress, int totalBytesRead, float totalLength)
