@@ -23,12 +23,13 @@ namespace BrareVan.LorbeRel.DiagnosticsTool.Application.Tests;
 public class DiagnosticsToolJobsTests
 {
     private static readonly string Home = Path.Combine(Path.GetTempPath(), "diagtool-" + Guid.NewGuid().ToString("N"));
-    private static readonly string AppData = Path.Combine(Home, "LorbeRel");
+    private static readonly string AppData = Path.Combine(Home, "LocalApplicationData", "LorbeRel");
 
     [OneTimeSetUp]
     public void PointFoldersAtTemp()
     {
-        // LocalApplicationData (app logs, user temp) here; the install root is the test's folder.
+        // The app's folders and the user temp here; the install root is the test's folder.
+        Environment.SetEnvironmentVariable("LORBEREL_PATHS_ROOT", Home);
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Home);
         Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "1.0.0"));
     }
