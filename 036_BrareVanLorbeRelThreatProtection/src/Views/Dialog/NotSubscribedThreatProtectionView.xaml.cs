@@ -6,5 +6,6 @@ public partial class NotSubscribedThreatProtectionView : UserControl
 {
     public NotSubscribedThreatProtectionView()
     {
+        InitializeComponent();
     }
 }

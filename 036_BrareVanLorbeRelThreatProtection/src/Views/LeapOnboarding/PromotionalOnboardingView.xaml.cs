@@ -6,5 +6,6 @@ public partial class PromotionalOnboardingView : UserControl
 {
     public PromotionalOnboardingView()
     {
+        InitializeComponent();
     }
 }

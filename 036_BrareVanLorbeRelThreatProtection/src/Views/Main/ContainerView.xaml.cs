@@ -6,5 +6,6 @@ public partial class ContainerView : UserControl
 {
     public ContainerView()
     {
+        InitializeComponent();
     }
 }

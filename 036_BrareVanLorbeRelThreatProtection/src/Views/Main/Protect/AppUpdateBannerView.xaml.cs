@@ -6,5 +6,6 @@ public partial class AppUpdateBannerView : UserControl
 {
     public AppUpdateBannerView()
     {
+        InitializeComponent();
     }
 }

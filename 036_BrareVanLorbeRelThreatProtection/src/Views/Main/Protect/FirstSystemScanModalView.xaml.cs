@@ -6,5 +6,6 @@ public partial class FirstSystemScanModalView : Modal
 {
     public FirstSystemScanModalView()
     {
+        InitializeComponent();
     }
 }

@@ -6,5 +6,6 @@ public partial class ProtectContainerView : UserControl
 {
     public ProtectContainerView()
     {
+        InitializeComponent();
     }
 }

@@ -6,5 +6,6 @@ public partial class ProtectZoneView : UserControl
 {
     public ProtectZoneView()
     {
+        InitializeComponent();
     }
 }

@@ -6,5 +6,6 @@ public partial class StopSystemScanModalView : Modal
 {
     public StopSystemScanModalView()
     {
+        InitializeComponent();
     }
 }

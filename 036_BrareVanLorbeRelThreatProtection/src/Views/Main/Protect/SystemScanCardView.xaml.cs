@@ -6,5 +6,6 @@ public partial class SystemScanCardView : UserControl
 {
     public SystemScanCardView()
     {
+        InitializeComponent();
     }
 }

@@ -6,5 +6,6 @@ public partial class ProHeroBannerView : UserControl
 {
     public ProHeroBannerView()
     {
+        InitializeComponent();
     }
 }

@@ -6,5 +6,6 @@ public partial class ProProtectionActivityView : UserControl
 {
     public ProProtectionActivityView()
     {
+        InitializeComponent();
     }
 }

@@ -6,5 +6,6 @@ public partial class ProProtectionStatusCardView : UserControl
 {
     public ProProtectionStatusCardView()
     {
+        InitializeComponent();
     }
 }

@@ -6,5 +6,6 @@ public partial class ProScamCheckerCardView : UserControl
 {
     public ProScamCheckerCardView()
     {
+        InitializeComponent();
     }
 }

@@ -6,5 +6,6 @@ public partial class ProSecurityIssuesBannerView : UserControl
 {
     public ProSecurityIssuesBannerView()
     {
+        InitializeComponent();
     }
 }

@@ -6,5 +6,6 @@ public partial class ProSettingsBarView : UserControl
 {
     public ProSettingsBarView()
     {
+        InitializeComponent();
     }
 }
