@@ -39,4 +39,11 @@ public sealed class ProViewModel(
         });
         return base.OnInitializeAsync(cancellationToken);
     }
+
+    protected override async Task OnActivateAsync(CancellationToken cancellationToken)
+    {
+        await base.OnActivateAsync(cancellationToken);
+        // The system scan card shows only where config, country and subscription allow.
+        await SystemScanCard.UpdateAvailability();
+    }
 }
