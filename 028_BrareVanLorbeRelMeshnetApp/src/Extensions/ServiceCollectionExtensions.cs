@@ -32,6 +32,8 @@ using BrareVan.Liberation.OS.ContextMenu;
 using BrareVan.UI.Aurora.Controls.Controls.Icons;
 using BrareVan.LorbeRel.Meshnet.App.Services;
 using BrareVan.LorbeRel.Meshnet.Contracts.Interfaces;
+using BrareVan.LorbeRel.Meshnet.Contracts.Settings;
+using BrareVan.Infrastructure.Settings.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions.DeepLinks.Extensions;
 using BrareVan.LorbeRel.Shell.Abstractions.DeepLinks.Registration;
 using BrareVan.LorbeRel.Shell.Abstractions.Main.Configuration;
@@ -128,7 +130,8 @@ public static class ServiceCollectionExtensions
                     .WithUserJourneyEvent("MeshnetSettingsSelected")
                     .WithMenuTitle(TranslationKeys.SettingsMenuItemTitleMeshnet);
             })
-            .AddSettingsItem<MeshnetSettingsView, MeshnetSettingsViewModel>("meshnet");
+            .AddSettingsItem<MeshnetSettingsView, MeshnetSettingsViewModel>("meshnet")
+            .BindOptions<MeshnetFeatureConfig>("Meshnet");
 
     /// <summary>
     /// Three processors are registered under the same INotificationProcessor interface; a consumer

@@ -52,7 +52,8 @@ internal class MeshnetManager : IMeshnetManager
             _currentUser.User.Id,
             _meshnetDeviceRepository.CurrentMeshnetUser.IpAddress,
             needToDelayStartup,
-            WindowsIdentity.GetCurrent().Name).ConfigureAwait(false);
+            // DOMAIN\user, as the logon events name the user; off Windows from the environment.
+            OperatingSystem.IsWindows() ? WindowsIdentity.GetCurrent().Name : $"{Environment.UserDomainName}\\{Environment.UserName}").ConfigureAwait(false);
         return result;
     }
 

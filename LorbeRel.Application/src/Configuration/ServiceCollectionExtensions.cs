@@ -96,7 +96,7 @@ public static class ServiceCollectionExtensions
             .AddSingleton<IConnectionStateService, ConnectionStateService>()
             .AddServicePipes()
             .AddHttpClient()
-            .AddSingleton<ITranslationProvider, TranslationProvider>()
+            .AddTranslations()
             .AddAppSettings(Path.Combine(ApplicationPaths.LocalAppData, "settings", "app.db"))
             .Configure<LorbeRelFeatureConfig>(configuration.GetSection("LorbeRel"))
             .Configure<SharedFeatureConfig>(configuration.GetSection("SharedConfig"))

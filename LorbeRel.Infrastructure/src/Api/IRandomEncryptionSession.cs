@@ -1,6 +1,6 @@
 namespace LorbeRel.Infrastructure.Api;
 
-/// <summary>A key made once per process, with which the service and the app XOR the meshnet map they pass.</summary>
+/// <summary>The key with which the app XORs the meshnet map it passes to the service and the service reads it.</summary>
 public interface IRandomEncryptionSession
 {
     string GeneratedKey { get; }

@@ -24,6 +24,9 @@ internal interface CallStatusErrorHandler<E> where E : Exception
 }
 
 internal static class VinisMethods {
+    // The native library when it can be loaded, otherwise the in-memory stand-in (stubs/Vinis).
+    private static readonly bool _native = NativeLibrary.TryLoad("vinis", typeof(VinisMethods).Assembly, null, out _);
+
     /// <summary>
     /// The delegate is lowered into a native handle, so the native cache calls back into managed
     /// code for lookups, updates and flushes.
@@ -38,6 +41,7 @@ internal static class VinisMethods {
     }
 
     public static PdpCache NewMemoryCache() {
+        if (!_native) return MemoryVinis.NewMemoryCache();
         return FfiConverterTypePdpCache.INSTANCE.Lift(
     _UniffiHelpers.RustCall( /* Corresponds to the `IntPtr` Rust type. */(
     ref UniffiRustCallStatus status) => _UniFFILib.uniffi_vinis_fn_func_new_memory_cache(
@@ -139,6 +143,7 @@ internal static class VinisMethods {
     /// of the current time.
     /// </summary>
     public static Pins FindPinsWithTime(PdpCache cache, PdpClient client, PinQuery query, ulong unixTs, bool forceUpdate) {
+        if (!_native) return MemoryVinis.FindPinsWithTime(cache, client, query, unixTs, forceUpdate);
         return FfiConverterTypePins.INSTANCE.Lift(
         _UniffiHelpers.RustCallWithError(FfiConverterTypeVinisFailure.INSTANCE, /* Corresponds to the `RustBuffer` Rust type. */(
         ref UniffiRustCallStatus status) => _UniFFILib.uniffi_vinis_fn_func_find_pins_with_time(
@@ -155,6 +160,7 @@ internal static class VinisMethods {
     /// value.
     /// </summary>
     public static void FlushCache(PdpCache cache) {
+        if (!_native) { MemoryVinis.FlushCache(cache); return; }
         _UniffiHelpers.RustCallWithError(FfiConverterTypeVinisFailure.INSTANCE, (ref UniffiRustCallStatus _status) =>
     _UniFFILib.uniffi_vinis_fn_func_flush_cache(
         FfiConverterTypePdpCache.INSTANCE.Lower(cache), ref _status)

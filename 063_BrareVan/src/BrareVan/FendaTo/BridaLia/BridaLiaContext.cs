@@ -221,7 +221,7 @@ public class BridaLiaContext : IBridaLiaContext
     /// </summary>
     public void CurrentStateTokenRenewDate(int date)
     {
-        Bridalia.BridaliaSetContextApplicationBridaliaConfigCurrentStateTokenRenewDateValue(date);
+        Internal.BridaliaTracker.BridaliaSetContextApplicationBridaliaConfigCurrentStateTokenRenewDateValue(date);
     }
 
     public void CurrentStateTokenRenewDateMeta(string? value)

@@ -5,12 +5,13 @@ using moose.bridalia;
 namespace BrareVan.FendaTo.BridaLia.Internal;
 
 /// <summary>
-/// The tracker calls of init, UI and developer events and the test-group context: the native moosebridalia when it
+/// The tracker calls of init, UI and developer events and the test-group and token-renew-date context: the native moosebridalia when it
 /// can be loaded, otherwise the file-recording stand-in.
 /// </summary>
 internal static class BridaliaTracker
 {
     private const string TestGroupPath = "application.bridalia.config.currentstate.testgroup.value";
+    private const string TokenRenewDatePath = "application.bridalia.config.currentstate.tokenrenewdate.value";
     private static readonly bool _native = NativeLibrary.TryLoad("moosebridalia", typeof(BridaliaTracker).Assembly, null, out _);
 
     public static uint MooseBridaliaInit(string eventPath, bool prod, InitCallback init, ErrorListener error) =>
@@ -25,6 +26,9 @@ internal static class BridaliaTracker
 
     public static uint BridaliaUnsetContextApplicationBridaliaConfigCurrentStateTestGroupValue() =>
         _native ? Bridalia.BridaliaUnsetContextApplicationBridaliaConfigCurrentStateTestGroupValue() : FileBridaliaTracker.SetContext(TestGroupPath, null);
+
+    public static uint BridaliaSetContextApplicationBridaliaConfigCurrentStateTokenRenewDateValue(int value) =>
+        _native ? Bridalia.BridaliaSetContextApplicationBridaliaConfigCurrentStateTokenRenewDateValue(value) : FileBridaliaTracker.SetContext(TokenRenewDatePath, value.ToString());
 
     public static uint BridaliaSendUserInterfaceNotificationsClose(NotificationParams notificationParams, string debugJson) =>
         _native ? Bridalia.BridaliaSendUserInterfaceNotificationsClose(notificationParams, debugJson) : FileBridaliaTracker.Record("userinterface.notifications.close", notificationParams, debugJson);
