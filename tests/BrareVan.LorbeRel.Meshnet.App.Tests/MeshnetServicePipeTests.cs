@@ -26,6 +26,8 @@ public class MeshnetServicePipeTests
             "GetMeshnetState" => Task.FromResult(Telio.MeshnetState.Connected),
             "GetPrivateKey" => Task.FromResult<string?>("private-key"),
             "GetBridaLiaProcess" => "bridalia.exe",
+            "get_User" => new Security.Contracts.Models.Authentication.User(1, new("user", new(), null), "user", []),
+            "get_CurrentMeshnetUser" => new MeshnetUser("me.melranex", "100.64.0.1", ""),
             "Publish" => Record(args![0]!),
             _ when method.ReturnType == typeof(void) => null,
             _ => throw new NotSupportedException(method.Name)
@@ -51,7 +53,7 @@ public class MeshnetServicePipeTests
         .AddSingleton(keys).AddSingleton(serve).BuildServiceProvider();
 
     [Test]
-    public async Task App_enables_meshnet_through_the_service_tunnel_and_follows_its_state_callback()
+    public async Task App_enables_meshnet_for_its_user_through_the_service_tunnel_and_follows_its_state_callback()
     {
         var prefix = $"brarevan\\test\\{Guid.NewGuid():N}\\";
         var keys = new SecureKeyStorage(new SameUserProcessTrust());
@@ -66,7 +68,9 @@ public class MeshnetServicePipeTests
         var tunnel = (MeshnetManagerTunnel)service.GetRequiredService<IServeAny>();
         var client = (MeshnetServiceClient)app.GetRequiredService<IServeAny>();
 
-        Assert.That(await client.Enable(1, "100.64.0.1", false, "user"), Is.EqualTo(MeshnetReturnStatus.Success));
+        // The app's meshnet manager names the signed-in user and this device's address (off Windows the user from the environment).
+        var meshnet = ActivatorUtilities.CreateInstance<MeshnetManager>(new Compose(app), (Contracts.Interfaces.IMeshnetServiceClient)client);
+        Assert.That(await meshnet.Enable(false), Is.EqualTo(MeshnetReturnStatus.Success));
         Assert.That(await client.GetState(), Is.EqualTo(MeshnetState.On));
         Assert.That(manager.MeshnetDeviceIP, Is.EqualTo("100.64.0.1"));
 

@@ -1,3 +1,4 @@
+using System.Net;
 using System.Net.Security;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
@@ -6,6 +7,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Communication.Pipes.PubSub;
+using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Pdp;
 using BrareVan.LorbeRel.Security.Certificates.Contracts;
 using BrareVan.LorbeRel.Security.Certificates.Core;
@@ -55,6 +57,31 @@ public class CertificateValidationTests
         Assert.That(validator.AreSslCertificatesValid(Request(foreign, otherRoot, SslPolicyErrors.None)), Is.False);
         Assert.That(repository.Certificates[otherRoot.Thumbprint].IsTrusted, Is.False);
         Assert.That(validator.AreSslCertificatesValid(Request(expired, root, SslPolicyErrors.RemoteCertificateChainErrors)), Is.False);
+    }
+
+    [Test]
+    public async Task AppHttpClient_ReachesALocalServer_ThroughTheCertificateHandler()
+    {
+        using var listener = new HttpListener();
+        var port = Random.Shared.Next(20000, 60000);
+        listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+        listener.Start();
+        var served = listener.GetContextAsync().ContinueWith(context => { context.Result.Response.StatusCode = 204; context.Result.Response.Close(); });
+        // As the app composes it: the pin provider of 100 (the native library's stand-in here) behind the handler.
+        await using var app = new ServiceCollection()
+            .AddLogging()
+            .AddSingleton<IConfiguration>(new ConfigurationBuilder().Build())
+            .AddEventBus(_ => { })
+            .AddSingleton<IEventTarget, NoEvents>()
+            .AddSingleton<IDeveloperAnalytics, NoAnalytics>()
+            .AddCertificates()
+            .AddHttpProcessor(_ => { })
+            .BuildServiceProvider();
+
+        using var response = await app.GetRequiredService<IHttpClientFactory>().CreateClient("http_processor").GetAsync($"http://127.0.0.1:{port}/");
+
+        await served;
+        Assert.That(response.StatusCode, Is.EqualTo(HttpStatusCode.NoContent));
     }
 
     private static ValidationRequest Request(X509Certificate2 leaf, X509Certificate2 root, SslPolicyErrors errors)

@@ -1,5 +1,8 @@
 using BrareVan.UI.Localization;
+using BrareVan.UI.Localization.Extensions;
 using BrareVan.UI.Localization.Interfaces;
+using LorbeRel.Application.Configuration;
+using Microsoft.Extensions.DependencyInjection;
 using LorbeRel.Application.UIServices.Localization;
 
 namespace LorbeRel.Application.Tests;
@@ -14,6 +17,15 @@ public class LocationNamesTests
 
         Assert.That(translator.Country("DE", "Germany"), Is.EqualTo("Deutschland"));
         Assert.That(translator.City("ber", "Berlin"), Is.EqualTo("Berlin"));
+    }
+
+    [Test]
+    public void TextIsTranslatedFromTheAppStringTable_AsTheAppComposesTranslations()
+    {
+        new ServiceCollection().AddTranslations();
+
+        // The connection-retry toast's key (047), without the !key! of an untranslated one.
+        Assert.That("ConnectionRetryText".GetValue(), Is.EqualTo("ConnectionRetryText"));
     }
 
     private sealed class Table : ITranslationReader

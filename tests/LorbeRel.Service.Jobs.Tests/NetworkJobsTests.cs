@@ -75,9 +75,9 @@ public class NetworkJobsTests
 
         Assert.That(await Ask(c => c.EnableMeshnet(1, "100.64.0.7", false, "user")), Is.EqualTo(MeshnetReturnStatus.Success));
         Assert.That(await Ask(c => c.GetMeshnetState()), Is.EqualTo(MeshnetState.Setup));
-        // The map as the app passes it on: the API's JSON, encrypted with the session key both sides share.
+        // The map as the app passes it on: the API's JSON, encrypted with the map key of the app's own session.
         var json = """{"peers":[{"public_key":"cGVlcg==","identifier":"p1","hostname":"peer.test","ip_addresses":["100.64.0.8"]}]}""";
-        var data = XorEncryptor.Encrypt(Encoding.UTF8.GetBytes(json), _service.Resolve<IRandomEncryptionSession>().GeneratedKey);
+        var data = XorEncryptor.Encrypt(Encoding.UTF8.GetBytes(json), new RandomEncryptionSession().GeneratedKey);
         var map = new MeshnetMap { Addresses = ["100.64.0.7"], Dns = new() { Hosts = new() { ["peer.test"] = "100.64.0.8" } }, JsonResponse = XorString.BuildNew(data) };
         Assert.That(await Ask(c => c.Setup(map, [])), Is.EqualTo(MeshnetReturnStatus.Success));
         Assert.That(await Ask(c => c.GetMeshnetState()), Is.EqualTo(MeshnetState.Enabled));
