@@ -51,9 +51,12 @@ public class RestarterTests
     public void ServiceMode_LogsTheTimeoutOfAServiceThatDoesNotStop()
     {
         var dir = Directory.CreateTempSubdirectory().FullName;
-        File.WriteAllText(Path.Combine(dir, "services.tsv"), "rr-stuck\tsh -c 'trap \"\" INT; exec sleep 1000'\n");
+        var ready = Path.Combine(dir, "ready");
+        File.WriteAllText(Path.Combine(dir, "services.tsv"), $"rr-stuck\tsh -c 'trap \"\" INT; touch {ready}; exec sleep 1000'\n");
         Environment.SetEnvironmentVariable("LORBEREL_SERVICES", Path.Combine(dir, "services.tsv"));
         ServiceControl.ServiceControllers.Open("rr-stuck").Start();
+        // The service ignores SIGINT only once its trap is set.
+        Assert.That(() => File.Exists(ready), Is.True.After(5000, 20));
         var log = Path.Combine(dir, "log.txt");
 
         var code = ServiceRestarter.Restart(new Arguments { Name = "rr-stuck", IsWindowsService = true, LogPath = log, TimeoutInSeconds = 1 }, new SimpleLogger(log));
