@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using System.Windows;
 using Autofac;
@@ -7,6 +8,7 @@ using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Communication.Pipes;
 using LorbeRel.Application.Lifetime;
+using LorbeRel.Core.Contracts.Interfaces.Startup;
 
 namespace LorbeRel.Application.Start;
 
@@ -41,7 +43,16 @@ public sealed class App : System.Windows.Application
 
         _container.Resolve<IEventBusInitializer>().Start(_stopping.Token);
         await _container.Resolve<PipeHost>().Start(_stopping.Token);
-        await _container.Resolve<AppStater>().Start();
+        var starting = _container.Resolve<AppStater>().Start();
+        // The start's arguments (Main's args, as the accessor reads them) go to the features that act
+        // on them while the startup flow runs: a deep link waits for the shell, the login step for it.
+        var arguments = _container.Resolve<IStartupArgumentsAccessor>();
+        foreach (var handler in _container.Resolve<IEnumerable<IOnInvokeWithArgs>>())
+        {
+            await handler.OnInvoke(arguments);
+        }
+
+        await starting;
     }
 
     private void Stop()

@@ -24,8 +24,14 @@ public static class ViewLocator
         }
 
         var viewType = LocateTypeForModelType(model.GetType());
-        return viewType is null
-            ? new TextBlock { Text = $"Cannot find view for {model.GetType()}." }
-            : (UIElement)Activator.CreateInstance(viewType)!;
+        if (viewType is null)
+        {
+            return new TextBlock { Text = $"Cannot find view for {model.GetType()}." };
+        }
+
+        var view = (UIElement)Activator.CreateInstance(viewType)!;
+        // A view whose code-behind has no constructor loads its XAML here, as 076's locator does.
+        (view as System.Windows.Markup.IComponentConnector)?.InitializeComponent();
+        return view;
     }
 }

@@ -107,6 +107,7 @@ public static class ServiceCollectionExtensions
             .AddToDashboard<ProductsView, ProductsViewModel>("products")
 
             // Main zone.
+            .AddAsSelfAndImplementedInterfaces<ProductHubViewModel>()
             .AddToMainZone<ProductHubView>("productHub", registration => registration
                 .WithViewModel<ProductHubViewModel>()
                 .WithAutomationId("ProductHubV2TabButton")

@@ -50,7 +50,8 @@ public static class ServiceCollectionExtensions
         .AddTransientNavigationTarget<LoadingViewModel>("Loading")
         .AddTransientNavigationTarget<ClosingViewModel>("Closing")
         .AddTransientNavigationTarget<UpdatingViewModel>("Updating")
-        .AddNavigationTarget(OnboardingScreenHandler.Target, target => target.ForViewModel<LeapOnboardingZone>().ResolveNewInstance());
+        .AddNavigationTarget(OnboardingScreenHandler.Target, target => target.ForViewModel<LeapOnboardingZone>().ResolveNewInstance())
+        .AddTransient<LeapOnboardingFlow>();
 
     /// <summary>
     /// Each handler is registered under a string key. Renaming a key affects anything that looks

@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
+using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using BrareVan.LorbeRel.Shell.Navigation.State;
 using BrareVan.LorbeRel.Shell.Navigation.Window.Activation.Strategies;
@@ -11,13 +12,15 @@ namespace BrareVan.LorbeRel.Shell.Views;
 
 /// <summary>
 /// Every navigation starts at the root segment, the shell: its window is bound to the shell view
-/// model on first use, then shown and brought to the front.
+/// model on first use, then shown and brought to the front. Once it is shown the app is ready, and
+/// the deep links waiting for that go on.
 /// </summary>
-internal sealed class ShellWindowActivationStrategy(Func<ShellView> shellView, IShellViewModel viewModel, IDispatcher dispatcher)
+internal sealed class ShellWindowActivationStrategy(Func<ShellView> shellView, IShellViewModel viewModel, IDispatcher dispatcher,
+    IAppReadyWaiter appReadyWaiter)
     : IWindowActivationStrategy
 {
     public Task Activate(NavigationState state, CancellationToken ct) =>
-        dispatcher.InvokeAsync(() =>
+        dispatcher.InvokeAsync(async () =>
         {
             // The window is created (once, a singleton) on the UI thread.
             var view = shellView();
@@ -33,6 +36,6 @@ internal sealed class ShellWindowActivationStrategy(Func<ShellView> shellView, I
             }
 
             view.Activate();
-            return Task.CompletedTask;
+            await appReadyWaiter.Release();
         }, ct);
 }

@@ -15,8 +15,6 @@ public enum AuthorizationResponse
     RequestFailedWithTooManyRequests,
     NoRenewToken,
     AlreadyLoggedOut,
-    Authorized,
-    LoginRequired,
     AuthorizationProcessFailed,
     NoChange,
     NoToken,

@@ -15,7 +15,7 @@ namespace BrareVan.LorbeRel.Security.Tokens.Initialization
         }
 
         /// <summary>
-        /// A token that is still valid returns Authorized without any network call. Only an invalid
+        /// A token that is still valid returns Success without any network call. Only an invalid
         /// token goes on to renewal.
         /// </summary>
         public async Task<AuthorizationResult> TryAuthorize(CancellationToken ct)
@@ -23,7 +23,7 @@ namespace BrareVan.LorbeRel.Security.Tokens.Initialization
             var token = await _tokenService.GetCurrent(ct).ConfigureAwait(false);
             if (token.IsValid)
             {
-                return new AuthorizationResult(AuthorizationResponse.Authorized);
+                return new AuthorizationResult(AuthorizationResponse.Success);
             }
 
             return await TryRenew(token, ct).ConfigureAwait(false);
@@ -43,7 +43,7 @@ namespace BrareVan.LorbeRel.Security.Tokens.Initialization
             // Without a usable renew token no request is sent and the user must sign in again.
             if (!token.IsRenewValid)
             {
-                return new AuthorizationResult(AuthorizationResponse.LoginRequired);
+                return new AuthorizationResult(AuthorizationResponse.NoRenewToken);
             }
 
             // Every exception, cancellation included, becomes AuthorizationProcessFailed, so

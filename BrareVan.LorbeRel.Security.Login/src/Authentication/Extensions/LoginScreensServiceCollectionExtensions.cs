@@ -21,6 +21,7 @@ public static class LoginScreensServiceCollectionExtensions
             .AddTransient<LoginTroubleshootingModalViewModel>()
             .AddAsSelfAndImplementedInterfaces<LoginStateHandler>(ServiceLifetime.Singleton)
             .AddAsSelfAndImplementedInterfaces<LoginViewModel>(ServiceLifetime.Singleton)
-            .AddTransientNavigationTarget<LoginViewModel>("Login");
+            // The singleton above is the screen shown, so it is also the one its event handlers reach.
+            .AddNavigationTarget("Login", target => target.ForViewModel<LoginViewModel>().ResolveNewInstance().Unload());
     }
 }

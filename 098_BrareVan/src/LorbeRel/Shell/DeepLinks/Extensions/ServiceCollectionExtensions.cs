@@ -3,6 +3,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.LorbeRel.Shell.Abstractions.DeepLinks.Extensions;
 using BrareVan.LorbeRel.Shell.DeepLinks.Handlers;
+using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Messages.DeepLink;
 
 namespace BrareVan.LorbeRel.Shell.DeepLinks.Extensions;
@@ -16,6 +17,7 @@ public static class ServiceCollectionExtensions
         => services
             .AddSingleton<IAppReadyWaiter, AppReadyWaiter>()
             .AddTransient<IEventHandler<DeepLinkCalled>, DeepLinkProcessingInitiator>()
+            .AddTransient<IOnInvokeWithArgs, DeepLinkArgumentsHandler>()
             .AddTransient<DeepLinkProcessor>()
             .AddDefaultHandlers();
 
