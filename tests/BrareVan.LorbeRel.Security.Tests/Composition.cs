@@ -28,7 +28,7 @@ namespace BrareVan.LorbeRel.Security.Tests;
 /// </summary>
 internal static class Composition
 {
-    public static ILifetimeScope Build(IRegistryManager? registry = null)
+    public static ILifetimeScope Build(IRegistryManager? registry = null, Action<IServiceCollection>? configure = null)
     {
         var services = new ServiceCollection()
             .AddLogging()
@@ -51,6 +51,7 @@ internal static class Composition
             .AddSingleton<INotificationCenterClient, Host>()
             .AddSingleton<IDateTimeProvider, Host>()
             .AddSingleton(registry ?? new InMemoryRegistryManager());
+        configure?.Invoke(services);
         var builder = new ContainerBuilder();
         builder.Populate(services);
         builder.RegisterModule<SecurityModule>();

@@ -24,13 +24,13 @@ public class SecurityTests
     public ValueTask StopServer() => _server.DisposeAsync();
 
     /// <summary>The "browser": opens the login page and hands back the callback deep link it ends on.</summary>
-    private static async Task<Uri> Browser(string url)
+    internal static async Task<Uri> Browser(string url)
     {
         using var http = new HttpClient(new HttpClientHandler { ServerCertificateCustomValidationCallback = (_, c, _, _) => c!.Thumbprint == SignInServer.Certificate.Thumbprint });
         return new Uri(await http.GetStringAsync(url));
     }
 
-    private static async Task SignIn(ILifetimeScope app)
+    internal static async Task SignIn(ILifetimeScope app)
     {
         var login = await app.Resolve<ILoginProcessor>().ResolveLogin();
         var callback = await Browser(login.Url);
