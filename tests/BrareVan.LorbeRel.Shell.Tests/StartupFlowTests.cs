@@ -21,7 +21,7 @@ public class StartupFlowTests
 
     private static readonly string[] HandlerIds =
     [
-        "loading_screen", "deprecation_check", "ks_reenable", "authorization", "current_user",
+        "loading_screen", "deprecation_check", "ks_reenable", "authorization", "current_user", "data_consent_screen",
         "onboarding_visibility", "onboarding_screen", "main_navigation", "internet_check",
         "login_screen", "login_screen_nonet", "login_screen_nowait"
     ];
@@ -34,7 +34,7 @@ public class StartupFlowTests
         Assert.That(_executed, Is.EqualTo(new[]
         {
             "loading_screen", "deprecation_check", "ks_reenable", "authorization", "current_user",
-            "onboarding_visibility", "onboarding_screen"
+            "data_consent_screen", "onboarding_visibility", "onboarding_screen"
         }));
     }
 

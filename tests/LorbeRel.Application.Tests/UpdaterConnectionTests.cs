@@ -1,18 +1,24 @@
+using System.Net;
+using System.Net.Sockets;
 using System.Text.Json;
 using BrareVan.Communication.Ipc.Annotations.Utilities;
 using BrareVan.Communication.Ipc.Core;
 using BrareVan.Communication.UpdateService.Data.Json;
 using BrareVan.Communication.UpdateService.Utils;
+using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
+using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
+using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
 using LorbeRel.Application.Services.Updates;
+using LorbeRel.Application.Services.Updates.Handlers.Notifications;
+using LorbeRel.Core.Interfaces.Application;
 using UpdaterWindowsService;
 
 namespace LorbeRel.Application.Tests;
 
-/// <summary> The app as a product of the updater (114) as its program starts it, with the app installed on channel "default" and no feed. </summary>
+/// <summary> The app as a product of the updater (114) as its program starts it, with the app installed on channel "default". </summary>
 public class UpdaterConnectionTests
 {
-    [Test]
-    public async Task TheAppRegistersWithTheRunningUpdater_AndHearsThatNoUpdateWasFound()
+    private static async Task<(UpdateService Updater, Task Running)> StartUpdater(string feedUrl)
     {
         var dir = Directory.CreateTempSubdirectory().FullName;
         Environment.SetEnvironmentVariable("MELRANEX_UPDATER_REGISTRY", Path.Combine(dir, "registry.json"));
@@ -20,7 +26,7 @@ public class UpdaterConnectionTests
         {
             [@"SOFTWARE\DraviRel\InstalledProducts\LorbeRel"] = new()
             {
-                ["Name"] = "LorbeRel", ["InstallPath"] = dir, ["Version"] = "1.0.0", ["FeedUrl"] = "http://127.0.0.1:9/feed.json",
+                ["Name"] = "LorbeRel", ["InstallPath"] = dir, ["Version"] = "1.0.0", ["FeedUrl"] = feedUrl,
                 ["Channel"] = "default", ["PollInterval"] = "3600", ["DownloadSavePath"] = dir
             }
         }));
@@ -31,6 +37,14 @@ public class UpdaterConnectionTests
         {
             await Task.Delay(50);
         }
+
+        return (updater, running);
+    }
+
+    [Test]
+    public async Task TheAppRegistersWithTheRunningUpdater_AndHearsThatNoUpdateWasFound()
+    {
+        var (updater, running) = await StartUpdater("http://127.0.0.1:9/feed.json");
 
         using var connection = new UpdaterConnection();
         var answered = new TaskCompletionSource();
@@ -44,5 +58,57 @@ public class UpdaterConnectionTests
         updater.Terminate();
         await running;
         Assert.That((registered.IsSuccess, checkedUpdates.IsSuccess), Is.EqualTo((true, true)));
+    }
+
+    [Test]
+    public async Task AFoundUpdateIsTakenForDownload_AndTheSessionStaysForTheNextNotice()
+    {
+        // The feed offers 2.0.0; its setup does not match the feed's hash, so the download fails.
+        using var feed = new HttpListener();
+        var port = FreePort();
+        feed.Prefixes.Add($"http://127.0.0.1:{port}/");
+        feed.Start();
+        _ = Task.Run(async () =>
+        {
+            while (feed.IsListening)
+            {
+                var context = await feed.GetContextAsync();
+                var body = context.Request.Url!.AbsolutePath.EndsWith(".json")
+                    ? JsonSerializer.SerializeToUtf8Bytes(new[] { new { version = "2.0.0", channel = "default", type = "Normal", url = $"http://127.0.0.1:{port}/setup.exe", sha256 = new string('0', 64) } })
+                    : "not the setup"u8.ToArray();
+                await context.Response.OutputStream.WriteAsync(body);
+                context.Response.Close();
+            }
+        });
+        var (updater, running) = await StartUpdater($"http://127.0.0.1:{port}/feed.json");
+
+        using var connection = new UpdaterConnection();
+        var shell = new ShellUpdateService(connection.Client, connection.Server, new Shell(), new Shell(), new Shell());
+        var failedToDownload = new TaskCompletionSource();
+        connection.Server.OnUpdatesFailedToDownload = () => { failedToDownload.TrySetResult(); return RpcResult.Success().AsTask(); };
+        await connection.Registration;
+        await shell.ForceUpdateCheck();
+
+        await failedToDownload.Task.WaitAsync(TimeSpan.FromSeconds(20));
+        updater.Terminate();
+        await running;
+    }
+
+    private static int FreePort()
+    {
+        using var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        return ((IPEndPoint)listener.LocalEndpoint).Port;
+    }
+
+    private sealed class Shell : INavigator, IDispatcher, ILifeCycleManager
+    {
+        public Task Navigate(NavigationUri uri, object? args, NavigationOptions options, CancellationToken ct) => Task.CompletedTask;
+        public bool CheckAccess() => true;
+        public void Invoke(Action callback) => callback();
+        public void BeginInvoke(Action callback) => callback();
+        public Task InvokeAsync(Func<Task> callback, CancellationToken ct) => callback();
+        public Task<T> InvokeAsync<T>(Func<Task<T>> callback, CancellationToken ct) => callback();
+        public void ShutdownApp() { }
     }
 }
