@@ -30,7 +30,7 @@ public class AuditModule : Module
             .Add<EventLogSource>()
             .Add<AuditConfiguration>()
             .Add<SystemPowerEventsObserver>()
-            // ConnectionEventsObserver joins once 136/003 (VPN connection contracts) build: .Add<ConnectionEventsObserver>()
+            .Add<ConnectionEventsObserver>()
             .Add<ActiveOsTimeCalculatingService>()
             .Add<ConnectionTimeCalculatingService>()
             .Add<RealDateTimeProvider>()

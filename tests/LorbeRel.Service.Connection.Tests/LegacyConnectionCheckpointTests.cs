@@ -8,6 +8,8 @@ using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.Communication.Pipes.Server;
 using BrareVan.Liberation.Configuration;
+using BrareVan.LorbeRel.Audit.Models;
+using BrareVan.LorbeRel.Audit.Repository;
 using BrareVan.LorbeRel.Connection.TimeToConnect.Contracts.Enums;
 using BrareVan.LorbeRel.Connection.TimeToConnect.Contracts.Notifications;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
@@ -18,6 +20,7 @@ using LorbeRel.Service.Configuration;
 using LorbeRel.Service.Tests;
 using Microsoft.Extensions.DependencyInjection;
 using ThreatProtection.Contracts;
+using EventSource = BrareVan.LorbeRel.Audit.Models.EventSource;
 using VpnProtocol = BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtocol;
 
 namespace LorbeRel.Service.Connection.Tests;
@@ -41,7 +44,7 @@ public class LegacyConnectionCheckpointTests
     {
         Environment.SetEnvironmentVariable(ApplicationPaths.RootEnvironmentVariable, Directory.CreateTempSubdirectory("lorberel-ttc-").FullName);
         Directory.CreateDirectory(ApplicationPaths.ProgramData);
-        File.WriteAllText(ApplicationPaths.RemoteConfigFilePath, """{ "Connection": { "IsNewTimeToConnectTrackingEnabled": true } }""");
+        File.WriteAllText(ApplicationPaths.RemoteConfigFilePath, """{ "Connection": { "IsNewTimeToConnectTrackingEnabled": true }, "LorbeRelService": { "IsAuditEnabled": true } }""");
         _service = await Program.Start(_stop.Token);
         _client = ServiceClient.Create(_service, PipeServerNames.BridaLiaServerBaseName);
         _client.GetRequiredService<IEventTarget>().Subscribe<TimeToConnectCheckpointReached>((mark, _) =>
@@ -102,6 +105,30 @@ public class LegacyConnectionCheckpointTests
         Assert.That(await StateReached(manager, VpnState.Connected), Is.True);
         await manager.InvokeFirst(m => m.Disconnect(), _stop.Token);
         Assert.That(await StateReached(manager, VpnState.Disconnected), Is.True);
+    }
+
+    /// <summary> 170's observer writes the connect and the disconnect of the legacy flow into the audit store. </summary>
+    [Test]
+    public async Task Legacy_connect_then_disconnect_are_audited()
+    {
+        var audit = _service.Resolve<IAuditEventsRepository>();
+        var before = audit.GetAll().Length;
+        var manager = _client.GetRequiredService<IPipeDiscovery>().GetCaller<IVpnConnectionManagerGrpcV2>();
+        var request = new ConnectionRequest
+        {
+            ConnectionId = Guid.NewGuid(), VpnProtocol = VpnProtocol.CalroRioTcp, ServerIp = "127.0.0.1",
+            ServerPort = 443, ServerDomain = "localhost", UserName = "user", Password = "password"
+        };
+
+        Assert.That(await manager.InvokeFirstOrDefault(m => m.Connect(request), false, _stop.Token), Is.True);
+        Assert.That(await StateReached(manager, VpnState.Connected), Is.True);
+        await manager.InvokeFirst(m => m.Disconnect(), _stop.Token);
+        Assert.That(await StateReached(manager, VpnState.Disconnected), Is.True);
+        var expected = new[] { (ActivityState.Active, AuditTarget.Vpn, EventSource.Adapter), (ActivityState.Inactive, AuditTarget.Vpn, EventSource.Adapter) };
+        (ActivityState, AuditTarget, EventSource)[] Audited() => audit.GetAll().Skip(before).Select(e => (e.State, e.AuditTarget, e.Source)).ToArray();
+        for (var i = 0; i < 50 && !Audited().TakeLast(2).SequenceEqual(expected); i++) await Task.Delay(100);
+
+        Assert.That(Audited().TakeLast(2), Is.EqualTo(expected));
     }
 
     private async Task<bool> StateReached(IPipeCaller<IVpnConnectionManagerGrpcV2> manager, VpnState state)

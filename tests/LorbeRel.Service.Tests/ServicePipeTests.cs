@@ -7,7 +7,9 @@ using BrareVan.Communication.Pipes.Server;
 using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.Liberation.Configuration;
 using LorbeRel.Application.Services.Service;
+using LorbeRel.Core.Interfaces.Meshnet;
 using LorbeRel.Core.Interfaces.ServiceChannelStatus;
+using LorbeRel.Core.Models.Meshnet;
 using LorbeRel.Core.Models.Notifications;
 using LorbeRel.Infrastructure.EventSourcing;
 using LorbeRel.Service.Configuration;
@@ -107,6 +109,20 @@ public class ServicePipeTests
         var state = await Ask<IMeshnetManagerTunnelGrpc, string?>(async c => (await c.GetMeshnetState()).ToString(), null);
 
         Assert.That(state, Is.Not.Null);
+    }
+
+    [Test]
+    public async Task MeshnetDebugStats_AreAnsweredOverThePipe()
+    {
+        // The routing service is looked up in the service-control stand-in's table.
+        var table = Path.Combine(Root, "services.tsv");
+        File.WriteAllText(table, "RemoteAccess\t/bin/true\n");
+        Environment.SetEnvironmentVariable("LORBEREL_SERVICES", table);
+
+        var stats = await Ask<IMeshnetGetDebugStatsGrpc, MeshnetDebugStats?>(c => c.ServiceValues()!, null);
+        Environment.SetEnvironmentVariable("LORBEREL_SERVICES", null);
+
+        Assert.That((stats?.ServiceState, stats?.IsMeshnetFcEnabled), Is.EqualTo(("Stopped", true)));
     }
 
     private Task Call<T>(Func<T, Task> call) where T : class =>

@@ -1,4 +1,4 @@
-using System.ServiceProcess;
+using ServiceControl;
 using System.Threading.Tasks;
 using Microsoft.Win32;
 using BrareVan.Communication.Pipes;
@@ -7,7 +7,7 @@ using LorbeRel.Core.Models.Meshnet;
 
 namespace LorbeRel.Service.Meshnet;
 
-public class MeshnetGetDebugStatsGrpc : IMeshnetGetDebugStatsGrpc
+public class MeshnetGetDebugStatsGrpc : IServe<IMeshnetGetDebugStatsGrpc>, IMeshnetGetDebugStatsGrpc
 {
     private const string WindowsRoutingService = "RemoteAccess";
 
@@ -55,6 +55,12 @@ public class MeshnetGetDebugStatsGrpc : IMeshnetGetDebugStatsGrpc
 
     private static string GetWinDivertDriverRegistryPath()
     {
+        // Off Windows there is no registry, so no driver is registered.
+        if (!OperatingSystem.IsWindows())
+        {
+            return string.Empty;
+        }
+
         // GetValue returns null when the key itself is absent, so the ?? keeps the result
         // non-null.
         return (string?)Registry.GetValue(WinDivertDriverPathKey, WinDivertDriverPathValue, string.Empty) ??
@@ -65,7 +71,7 @@ public class MeshnetGetDebugStatsGrpc : IMeshnetGetDebugStatsGrpc
     {
         // Status queries the service controller. For a service name that does not exist it throws
         // InvalidOperationException, which is not caught here.
-        var sc = new ServiceController { ServiceName = serviceName };
+        using var sc = ServiceControllers.Open(serviceName);
         return sc.Status.ToString();
     }
 }

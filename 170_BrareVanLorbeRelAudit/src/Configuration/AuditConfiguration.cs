@@ -1,4 +1,5 @@
 using Microsoft.Extensions.Options;
+using BrareVan.Liberation.Configuration;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Service.Contracts.Models.Settings;
 using LorbeRel.Service.Contracts.Models.Settings;
@@ -58,9 +59,7 @@ public class AuditConfiguration: IAuditConfiguration
     {
         // The path is machine-wide, under CommonApplicationData, so it is the same for every user
         // on the machine, for example C:\ProgramData\LorbeRel\records.
-        return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-            "LorbeRel",
-            RecordsFolderName);
+        return Path.Combine(ApplicationPaths.ProgramData, RecordsFolderName);
     }
 
     public string GetDatabaseName()

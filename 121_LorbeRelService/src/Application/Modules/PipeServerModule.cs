@@ -9,6 +9,7 @@ using LorbeRel.Service.Session;
 using LorbeRel.Service.ServiceInfo;
 using LorbeRel.Service.ServiceChannelStatus;
 using LorbeRel.Service.Lifetime;
+using LorbeRel.Service.Meshnet;
 using LorbeRel.Service.NetworkAdapter;
 using LorbeRel.Service.Restart;
 using LorbeRel.Service.SettingsService;
@@ -39,7 +40,8 @@ internal class PipeServerModule : Module
             .Add<WinServiceEventsGrpc>()
             .Add<WinServiceSessionGrpc>()
             .Add<ProcessDiagnosticsRetrieverGrpc>()
-            .Add<SelfHealingGrpc>();
+            .Add<SelfHealingGrpc>()
+            .Add<MeshnetGetDebugStatsGrpc>();
 
         // Auto-activated singletons are built when the container is built, so these handlers exist
         // before any client calls in; without AutoActivate they would never be created, since
