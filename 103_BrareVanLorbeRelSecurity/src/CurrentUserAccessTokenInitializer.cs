@@ -2,7 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using BrareVan.LorbeRel.Infrastructure.Http.Authorization.Initialization;
+using BrareVan.LorbeRel.Security.Tokens.Initialization;
 using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.FeatureConfig;
 
@@ -11,7 +11,7 @@ namespace BrareVan.LorbeRel.Security;
 /// <summary>
 /// Responsible for attempting initialize http calls auth for current user.
 /// </summary>
-public class CurrentUserAccessTokenInitializer : IAfterInit
+internal class CurrentUserAccessTokenInitializer : IAfterInit
 {
     private readonly IFeatureConfigFacade _featureConfig;
     private readonly IAccessTokenInitializer _accessTokenInitializer;
@@ -47,10 +47,10 @@ public class CurrentUserAccessTokenInitializer : IAfterInit
 
         // Both checks pass CancellationToken.None, so startup cannot cancel them; the awaits do
         // not resume on the captured context.
-        if (!await _accessTokenInitializer.TryAuthorizing(CancellationToken.None).ConfigureAwait(false))
+        if (!(await _accessTokenInitializer.TryAuthorize(CancellationToken.None).ConfigureAwait(false)).Success)
         {
             // A failed attempt is expected and not fatal, so it is logged only at debug level and
-            // startup continues; any exception thrown by TryAuthorizing propagates.
+            // startup continues; any exception thrown by TryAuthorize propagates.
             _logger.LogDebug("Could not authorize current user");
         }
         else

@@ -34,6 +34,10 @@ namespace BrareVan.LorbeRel.Security
             builder.RegisterType<UserDedicatedIpProvider>().As<IUserDedicatedIpProvider>();
             builder.RegisterType<UserDedicatedServerFacade>().As<global::LorbeRel.Core.Interfaces.DedicatedServer.IUserDedicatedServerFacade>();
             builder.RegisterType<UserDedicatedIPDataSynchronizer>().AsImplementedInterfaces().SingleInstance();
+            // Polls the user's dedicated IP data after a buy or select-location click or a claim deep link.
+            builder.RegisterType<UserDedicatedIPDataSyncronizer>().AsImplementedInterfaces().SingleInstance();
+            builder.RegisterType<UserDedicatedIPDataRetriever>().As<IUserDedicatedIPDataRetriever>();
+            builder.RegisterType<UserDedicatedIpDataManager>().As<IUserDedicatedIpDataManager>();
             
             builder.RegisterType<UserDedicatedServersDataSynchronizer>().AsImplementedInterfaces().SingleInstance();
             
@@ -63,6 +67,7 @@ namespace BrareVan.LorbeRel.Security
             builder.RegisterType<CurrentUser>().As<ICurrentUser>().AsSelf().AsImplementedInterfaces().SingleInstance();
 
             builder.RegisterType<SecurityContextChangeNotifier>().AsImplementedInterfaces();
+            builder.RegisterType<CurrentUserAccessTokenInitializer>().AsImplementedInterfaces().SingleInstance();
           
             // The system clock is registered as a single shared instance of TimeProvider.
             builder.RegisterInstance(TimeProvider.System).SingleInstance();

@@ -1,5 +1,6 @@
 using Autofac;
 using Autofac.Extensions.DependencyInjection;
+using BrareVan.Communication.InProcess;
 using BrareVan.Communication.Pipes;
 using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.FendaTo.BridaLia;
@@ -10,6 +11,7 @@ using BrareVan.LorbeRel.Http.Resiliency.Url;
 using BrareVan.LorbeRel.Infrastructure.Http.Certificates;
 using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Serialization;
+using BrareVan.LorbeRel.PeriodicTasks.Extensions;
 using BrareVan.LorbeRel.Security.Authentication.Extensions;
 using BrareVan.LorbeRel.Security.UserData.DataConsent;
 using LorbeRel.Core.Interfaces.Affiliates;
@@ -37,6 +39,8 @@ internal static class Composition
             .AddSingleton<IConfiguration>(new ConfigurationBuilder().Build())
             .AddSerialization()
             .AddSingleton<IBlockedDomainProvider, NoBlockedDomains>()
+            .AddEventBus(bus => bus.AddDefaultQueue())
+            .AddPeriodicTasks(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")))
             .AddHttpProcessor(_ => { });
         Authentication.Extensions.ServiceCollectionExtensions.AddAuthentication(services)
             .AddCertificateValidator<TestCertificate>()

@@ -1,4 +1,5 @@
 using Autofac;
+using BrareVan.Communication.InProcess;
 using BrareVan.Liberation.OS.WindowsRegistry;
 using BrareVan.LorbeRel.Security.Contracts.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.DataConsent;
@@ -6,6 +7,8 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Tokens;
 using BrareVan.LorbeRel.Security.Tokens;
 using BrareVan.LorbeRel.Security.Tokens.Renewal;
+using BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts;
+using LorbeRel.Core.Messages.DeepLink;
 
 namespace BrareVan.LorbeRel.Security.Tests;
 
@@ -99,6 +102,24 @@ public class SecurityTests
         _server.Services = [new { id = 1, expires_at = DateTime.UtcNow.AddDays(30), service = new { id = 1, name = "VPN", identifier = "vpn" } }];
         currentUser.SetUser((await app.Resolve<IUserDataRetriever>().GetCurrentUser()).User!);
         Assert.That(currentUser.IsVpnSubscriptionActive(), Is.True);
+    }
+
+    [Test]
+    public async Task DedicatedIpClaim_SyncsTheUsersDedicatedIpServersFromTheApi()
+    {
+        await using var app = Composition.Build();
+        await SignIn(app);
+        var currentUser = app.Resolve<ICurrentUser>();
+        currentUser.SetUser((await app.Resolve<IUserDataRetriever>().GetCurrentUser()).User!);
+        _server.Services = [new { id = 2, expires_at = DateTime.UtcNow.AddDays(30), service = new { id = 11, name = "Dedicated IP", identifier = "dedicated_ip" }, details = new { servers = new[] { new { id = 42 } } } }];
+
+        using var stop = new CancellationTokenSource();
+        app.Resolve<IEventBusInitializer>().Start(stop.Token);
+        await app.Resolve<IEventFacade>().PublishAsync(new ClaimOnlinePurchaseDeepLinkCalled());
+        for (var i = 0; i < 50 && currentUser.User.DedicatedIPServers.Length == 0; i++) await Task.Delay(100);
+
+        Assert.That(currentUser.User.DedicatedIPServers.Select(s => s.Id), Is.EqualTo(new[] { 42 }));
+        Assert.That(currentUser.User.Subscriptions.Select(s => s.ServiceType), Is.EqualTo(new[] { ServiceType.DedicatedIP }));
     }
 
     [Test]

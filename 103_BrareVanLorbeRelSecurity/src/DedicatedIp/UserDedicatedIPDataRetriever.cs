@@ -6,7 +6,9 @@ using BrareVan.LorbeRel.Security.UserData.Api;
 using BrareVan.LorbeRel.Security.UserData.Helpers;
 using System.Linq;
 using System.Security.Authentication;
+using System.Threading;
 using System.Threading.Tasks;
+using LorbeRel.Infrastructure.Extensions;
 
 namespace BrareVan.LorbeRel.Security.DedicatedIp;
 
@@ -28,7 +30,7 @@ internal class UserDedicatedIPDataRetriever : IUserDedicatedIPDataRetriever
     /// </summary>
     public async Task<DedicatedIPDataResult> GetCurrentUserDedicatedIPUpdateData()
     {
-        var userServicesResponse = await _userServicesProvider.GetUserServices().ConfigureAwait(false);
+        var userServicesResponse = await _userServicesProvider.GetUserServices(CancellationToken.None).ConfigureAwait(false);
 
         if (!userServicesResponse.IsSuccess)
         {
@@ -44,7 +46,7 @@ internal class UserDedicatedIPDataRetriever : IUserDedicatedIPDataRetriever
         {
             DedicatedIPServers = UserServiceHelper.GetDedicatedIPServers(userServicesResponse.UserServices),
             DedicatedIPSubscriptions = UserServiceHelper.GetSubscriptions(userServicesResponse.UserServices)
-                .Where(s => s.ServiceType == Contracts.Models.Users.Contracts.ServiceType.DedicatedIP)
+                .Where(s => s.ServiceType == Security.Contracts.Models.Users.Contracts.ServiceType.DedicatedIP)
                 .ToArray()
         };
     }

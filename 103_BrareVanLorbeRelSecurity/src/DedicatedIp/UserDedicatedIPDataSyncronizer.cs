@@ -18,7 +18,6 @@ namespace BrareVan.LorbeRel.Security.DedicatedIp;
 
 public class UserDedicatedIPDataSyncronizer :
     IUserDedicatedIPDataSyncronizer,
-    IOnUserStatusChange,
     IEventHandler<ClaimOnlinePurchaseDeepLinkCalled>,
     IEventHandler<DedicatedIpSelectLocationButtonClicked>,
     IEventHandler<DedicatedIpBuyButtonClicked>
@@ -53,15 +52,6 @@ public class UserDedicatedIPDataSyncronizer :
     /// A claim deep link syncs once right away instead of starting the periodic task.
     /// </summary>
     public Task Handle(ClaimOnlinePurchaseDeepLinkCalled notification, CancellationToken ct) => SyncronizeDedicatedIPData(ct);
-    /// <summary>
-    /// Any user status change, including one made here, asks the UI to refresh.
-    /// </summary>
-    public Task OnUserStatusChanged(BrareVan.LorbeRel.Security.Contracts.Models.Authentication.User notification, CancellationToken ct)
-    {
-        _eventFacade.PublishAndForget<DedicatedIpUiUpdateRequested>(new DedicatedIpUiUpdateRequested(), ct);
-        return Task.CompletedTask;
-    }
-
     public async Task SyncronizeDedicatedIPData(CancellationToken ct)
     {
         var dedicatedIPUpdateData = await _userDedicatedIPDataRetriever.GetCurrentUserDedicatedIPUpdateData();

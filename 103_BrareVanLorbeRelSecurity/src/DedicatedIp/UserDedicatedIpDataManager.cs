@@ -31,21 +31,22 @@ public class UserDedicatedIpDataManager : IUserDedicatedIpDataManager
         {
             // Replaces rather than merges, so stale dedicated IP subscriptions cannot survive next
             // to fresh ones.
-            subscriptions.RemoveAll(s => s.ServiceType == Contracts.Models.Users.Contracts.ServiceType.DedicatedIP);
+            subscriptions.RemoveAll(s => s.ServiceType == Security.Contracts.Models.Users.Contracts.ServiceType.DedicatedIP);
 
             subscriptions.AddRange(dedicatedIPDataUpdate.DedicatedIPSubscriptions);
         }
 
-        var userUpdateRequest = new Contracts.Models.Authentication.User(
+        var userUpdateRequest = new Security.Contracts.Models.Authentication.User(
             currentUserInfo.Id,
             currentUserInfo.VpnCredentials,
             currentUserInfo.Name,
             subscriptions.ToArray(),
             currentUserInfo.Email,
-            currentUserInfo.Payments,
-            currentUserInfo.Orders,
+            currentUserInfo.Purchases,
             currentUserInfo.RegistrationDate,
-            dedicatedIPDataUpdate.DedicatedIPServers ?? currentUserInfo.DedicatedIPServers
+            dedicatedIPDataUpdate.DedicatedIPServers ?? currentUserInfo.DedicatedIPServers,
+            currentUserInfo.DedicatedServers,
+            currentUserInfo.Uuid
         );
 
         // Skipping unchanged data avoids firing user-change side effects for a no-op refresh.

@@ -8,11 +8,12 @@ using BrareVan.LorbeRel.Shell.Abstractions.Startup;
 namespace LorbeRel.Application.Lifetime;
 
 /// <summary>
-/// Starts the app: modules' and services' before-startup hooks, then the default startup flow (which
+/// Starts the app: the after-init hooks, modules' and services' before-startup hooks, then the default startup flow (which
 /// opens the shell's first screen), then the after-startup hooks.
 /// </summary>
 public class AppStater(
     StartupModuleNotifier moduleNotifier,
+    IEnumerable<IAfterInit> afterInit,
     IEnumerable<IBeforeStartup> beforeStartup,
     IEnumerable<IAfterStartup> afterStartup,
     IStartupViewProcessor startupViewProcessor,
@@ -21,6 +22,7 @@ public class AppStater(
     public async Task Start()
     {
         logger.LogInformation("Starting the application");
+        await Task.WhenAll(afterInit.Select(step => step.OnAfterInit()));
         await moduleNotifier.OnBeforeStartup();
         await Task.WhenAll(beforeStartup.Select(step => step.OnBeforeStartup()));
         await startupViewProcessor.Execute(StartupFlow.Default);
