@@ -4,7 +4,9 @@ using BrareVan.LorbeRel.ThreatProtection.UI.Common;
 using LorbeRel.Shared.Extensions.Autofac;
 using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.FeatureDisclaimer;
 using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Main;
+using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Main.Features.AdAndTrackerBlocker;
 using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Main.Features.AntiMalware.Popups;
+using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Main.Features.Overview.Popups;
 using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Main.Protect;
 using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Main.Protect.Lite;
 using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Main.Protect.Pro;
@@ -37,6 +39,7 @@ internal class ViewModelModule : Autofac.Module
             .Add<TrackerModalViewModel>()
             .Add<ScamAndFraudAlertModalViewModel>()
             .Add<MaliciousWebsitesModalViewModel>()
+            .Add<OverviewLearnMoreViewModel>()
 
             .Add<LiteStatisticsBarChartViewModel>()
             .Add<CookieBannerHiderFeatureDisclaimerViewModel>()
@@ -58,6 +61,7 @@ internal class ViewModelModule : Autofac.Module
             .Add<AntiMalwareSectionViewModel>()
             .Add<AdvancedBrowsingProtectionSectionViewModel>()
             .Add<AdAndTrackerBlockerSectionViewModel>()
+            .Add<AdAndTrackerBlockerOffScreenCardViewModel>()
             .Add<MalwareScannerSettingsViewModel>()
 
             // Lite redesign

@@ -14,6 +14,7 @@ using BrareVan.LorbeRel.ThreatProtection.UI.Views.Main.Protect;
 using BrareVan.LorbeRel.ThreatProtection.UI.Views.Main.Protect.Pro;
 using BrareVan.LorbeRel.ThreatProtection.UI.Views.ProductHub;
 using BrareVan.LorbeRel.ThreatProtection.UI.Views.ReferrerDetails;
+using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Dashboard;
 using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Dialog;
 using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.LeapOnboarding;
 using BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Main.Protect;
@@ -42,6 +43,7 @@ internal static class ServiceCollectionExtensions
     {
         // Views registered without a view model type are added on their own.
         return services.AddView<NotSubscribedThreatProtectionView, NotSubscribedThreatProtectionViewModel>()
+            .AddView<ThreatProtectionFreeView, ThreatProtectionFreeViewModel>()
             .AddView<AdTrackerBlockerReferrerDetailsView>()
             .AddView<AdvancedBrowserProtectionReferrerDetailsView>()
             .AddView<DeleteMalwareConfirmationView>()

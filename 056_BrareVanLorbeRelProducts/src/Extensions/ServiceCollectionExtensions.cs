@@ -79,6 +79,7 @@ public static class ServiceCollectionExtensions
             .AddSingleton<Feature, CoveronViewModel>()
             .AddSingleton<Feature, DarkWebMonitorViewModel>()
             .AddSingleton<Feature, DedicatedIpViewModel>()
+            .AddSingleton<Feature, DnsFilteringViewModel>()
             .AddOptions<ProductSettings>().BindConfiguration(string.Empty).Services
 
             // Product Hub module.

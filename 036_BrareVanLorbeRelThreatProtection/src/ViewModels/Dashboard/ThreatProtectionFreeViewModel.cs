@@ -6,7 +6,8 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Options;
 using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.Infrastructure.Settings.Options.Localized;
-using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Navigation;
+using BrareVan.LorbeRel.Common.Extensions;
+using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Models.CyberSec;
@@ -23,7 +24,7 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Dashboard;
 /// </summary>
 public class ThreatProtectionFreeViewModel : Screen
 {
-    private readonly INavigationService _navigationService;
+    private readonly INavigator _navigationService;
     private readonly IQuery _querySource;
     private readonly IBrowser _browser;
     private readonly IOptionsMonitor<RemoteConfig> _remoteConfig;
@@ -49,7 +50,7 @@ public class ThreatProtectionFreeViewModel : Screen
     }
 
     public ThreatProtectionFreeViewModel(
-        INavigationService navigationService,
+        INavigator navigationService,
         ICommandFactory commandFactory,
         IQuery querySource,
         IBrowser browser,

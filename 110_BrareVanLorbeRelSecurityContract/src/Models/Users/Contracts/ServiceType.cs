@@ -58,6 +58,11 @@ namespace BrareVan.LorbeRel.Security.Contracts.Models.Users.Contracts
         /// Group security service
         /// </summary>
         [EnumMember(Value = "group_security")]
-        GroupSecurity
+        GroupSecurity,
+
+        /// <summary>
+        /// Threat protection lite service (DNS filtering).
+        /// </summary>
+        ThreatProtectionLite
     }
 }
