@@ -46,6 +46,8 @@ public class SecurityUiModule : Module
             .AsImplementedInterfaces().AsSelf();
         builder.RegisterType<PrivacyPreferencesViewModel>()
             .AsImplementedInterfaces().AsSelf();
+        builder.RegisterType<PrivacyAndTermsContainerViewModel>()
+            .AsImplementedInterfaces().AsSelf();
         // Resolved by the key "data_consent_screen" as an IStartupViewHandler; the key must match
         // what the startup code asks for.
         builder.RegisterType<ConsentScreenHandler>().Keyed<IStartupViewHandler>("data_consent_screen");

@@ -25,3 +25,21 @@ static class AnalyticsConsts
     public static readonly string Confirm = "confirm";
 
 }
+
+/// <summary>
+/// Item names of the privacy and terms screens, as the container reports them.
+/// </summary>
+static class uiitems
+{
+    public const string privacy_and_terms = "privacy_and_terms";
+    public const string privacy_preferences = "privacy_preferences";
+    public const string back = "back";
+}
+
+/// <summary>
+/// Views the privacy and terms screens are shown from.
+/// </summary>
+static class view_uiitems
+{
+    public const string settings = "settings";
+}

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using CommunityToolkit.Mvvm.Input;
 using BrareVan.FendaTo.BridaLia.Interfaces;
+using BrareVan.LorbeRel.Security.UI.Common;
 using BrareVan.UI.Commands;
 using LorbeRel.Resources;
 using Enums = BrareVan.FendaTo.Core.Enums;
@@ -62,14 +63,14 @@ public sealed class PrivacyAndTermsContainerViewModel : Conductor<Screen>.Collec
         await base.OnActivateAsync(cancellationToken);
         // Reported only after activation has finished, so a failed activation sends no shown
         // event.
-        _uiEvents.ItemShown(view_uiitems.settings, uiitems.privacy_and_terms);
+        _uiEvents.ItemShown(view_uiitems.settings, uiitems.privacy_and_terms, Enums.UIItemType.None, string.Empty);
     }
 
     private async Task OpenPrivacyPreferences(CancellationToken cancellationToken)
     {
         // The click is reported before switching screens, so it is recorded even if activation
         // fails.
-        _uiEvents.ItemClicked(uiitems.privacy_and_terms, uiitems.privacy_preferences, Enums.UIItemType.Request);
+        _uiEvents.ItemClicked(uiitems.privacy_and_terms, uiitems.privacy_preferences, Enums.UIItemType.Request, string.Empty);
         await ActivateItemAsync(_privacyPreferences, cancellationToken);
         // Cleared only after the preferences screen is active.
         IsRootScreenActive = false;
@@ -77,7 +78,7 @@ public sealed class PrivacyAndTermsContainerViewModel : Conductor<Screen>.Collec
 
     private async Task GoBack(CancellationToken cancellationToken)
     {
-        _uiEvents.ItemClicked(uiitems.privacy_preferences, uiitems.back, Enums.UIItemType.Request);
+        _uiEvents.ItemClicked(uiitems.privacy_preferences, uiitems.back, Enums.UIItemType.Request, string.Empty);
         await ShowRoot(cancellationToken);
     }
 
