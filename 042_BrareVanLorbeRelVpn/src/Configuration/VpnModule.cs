@@ -62,6 +62,7 @@ public class VpnModule : Module
             .Add<VpnConnectionStatePipeBridge>(asImplementedInterfaces: true)
             .Add<EnsConnectionErrorReconnectHandler>(asImplementedInterfaces: true)
             .Add<ConnectionLimitTracker>(asImplementedInterfaces: true)
+            .Add<VpnConnectionChangingCallbackHandler>(asImplementedInterfaces: true)
             .Add<StartVpnQuickConnectHandler>(
                 generateNotStartable: false,
                 enableAutoActivation: true);
