@@ -43,11 +43,11 @@ internal sealed record FamilyAlertLink(string Url, string Text)
     /// </summary>
     private static FamilyAlertTranslationKeys TextKey(InAppNotificationEventType type) => type switch
     {
-        InAppNotificationEventType.MemberJoined or
-        InAppNotificationEventType.MemberMonitoringChanged
+        InAppNotificationEventType.FamilyAlertMemberJoined or
+        InAppNotificationEventType.FamilyAlertMonitoringChanged
             => FamilyAlertTranslationKeys.FamilyAlertViewMemberButtonText,
 
-        InAppNotificationEventType.MemberLeft
+        InAppNotificationEventType.FamilyAlertMemberLeft
             => FamilyAlertTranslationKeys.FamilyAlertManageGroupButtonText,
 
         _ => FamilyAlertTranslationKeys.FamilyAlertViewDetailsButtonText

@@ -148,7 +148,7 @@ internal sealed class FamilyAlertNotificationProcessor(
         // The default action and the button share one compressed argument set, so clicking either
         // does the same.
         var defaultActionArguments = ObjectCompressor.CompressObject(
-            new NotificationActionArgs(Consts.LorbeRelNotificationCenter, arguments, analyticsData: null));
+            new NotificationActionArgs(Consts.LorbeRelNotificationCenter, arguments, notificationAnalyticsData: null));
 
         return new Notification
         {
@@ -157,7 +157,7 @@ internal sealed class FamilyAlertNotificationProcessor(
             DefaultActionArguments = defaultActionArguments,
             Actions = link is null
                           ? []
-                          : [NotificationAction.Create(link.Text, defaultActionArguments, isForeground: true)],
+                          : [NotificationAction.Create(link.Text, defaultActionArguments, showButton: true)],
             MessageId = messageId,
             Group = Consts.LorbeRelNotificationCenter,
             KeepOnScreen = true

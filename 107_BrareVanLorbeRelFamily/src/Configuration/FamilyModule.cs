@@ -1,6 +1,7 @@
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Family.Analytics;
 using BrareVan.LorbeRel.Family.Api;
+using BrareVan.LorbeRel.Family.Alerts;
 using BrareVan.LorbeRel.Family.Availability;
 using BrareVan.LorbeRel.Family.Devices;
 using BrareVan.LorbeRel.Family.Events;
@@ -76,6 +77,7 @@ public static class FamilyModule
             .AddSingleton<IEventHandler<FamilyAvailabilityChanged>>(x => x.GetRequiredService<FamilyNotificationTagProvider>())
             .AddSingleton<IEventHandler<FamilyAvailabilityChanged>>(x => x.GetRequiredService<FamilyAnalyticsConsent>())
             .AddSingleton<INotificationSubscriptionTopicProvider>(x => x.GetRequiredService<FamilyNotificationTagProvider>())
-            .AddSingleton<INotificationProcessor, FamilyGroupUpdateNotificationProcessor>();
+            .AddSingleton<INotificationProcessor, FamilyGroupUpdateNotificationProcessor>()
+            .AddSingleton<INotificationProcessor, FamilyAlertNotificationProcessor>();
     }
 }

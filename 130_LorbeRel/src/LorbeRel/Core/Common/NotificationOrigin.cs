@@ -9,5 +9,7 @@ public enum NotificationOrigin
 
     NotificationCenter,
 
-    Braze
+    Braze,
+
+    Foreground
 }

@@ -14,4 +14,5 @@ public enum InAppNotificationState
     Present,
     Active,
     Inactive,
+    Delivered,
 }

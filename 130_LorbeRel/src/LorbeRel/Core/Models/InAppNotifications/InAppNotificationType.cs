@@ -19,4 +19,5 @@ public enum InAppNotificationType
     Ucp,
     Cosmetic,
     BrazeContentCard,
+    Notification,
 }
