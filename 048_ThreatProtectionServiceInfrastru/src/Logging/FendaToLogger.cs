@@ -58,15 +58,13 @@ namespace ThreatProtectionService.Infrastructure.Logging
                     _  => _logger.LogLevelCritical(1, renderedMessage),
                 };
                 
-                if (analyticsResult is 
-                        ThreatProtectionAppAnalyticsResult.Ok or 
-                        ThreatProtectionAppAnalyticsResult.Sent)
+                if (analyticsResult is ThreatProtectionAppAnalyticsResult.Success)
                 {
                     _currentExceptionCount = 0;
                 }
                 else
                 {
-                    // Any result other than Ok or Sent counts as a failure, the same as a thrown
+                    // Any result other than Success counts as a failure, the same as a thrown
                     // exception.
                     _currentExceptionCount++;
                 } 

@@ -1,6 +1,8 @@
 using Microsoft.Extensions.Logging;
 using BrareVan.FendaTo.BridaLia;
 using BrareVan.FendaTo.BridaLia.Interfaces;
+using BrareVan.FendaTo.Core.Interfaces;
+using Enums = BrareVan.FendaTo.Core.Enums;
 using System;
 
 namespace ThreatProtectionService.Logging;
@@ -64,9 +66,10 @@ internal sealed class DeveloperEventsLogger : ILogger
         {
             var result = _developerAnalytics.SendDeveloperAnalyticsEvent(message, logLevel);
 
-            // Both SENT and IGNORED count as delivered and reset the failure streak.
-            if (result != Enums.BridaLiaAnalyticsResult.SENT
-                && result != Enums.BridaLiaAnalyticsResult.IGNORED)
+            // Both sent and ignored (disabled via feature config) count as delivered and reset the
+            // failure streak.
+            if (result != Enums.BridaLiaAnalyticsResult.Success
+                && result != Enums.BridaLiaAnalyticsResult.DisabledViaFeatureConfig)
             {
                 countOperation = CountOperation.Increment;
             }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using Microsoft.Extensions.Logging;
-using BrareVan.FendaTo.BridaLia.Interfaces;
+using BrareVan.FendaTo.Core.Interfaces;
 
 namespace ThreatProtectionService.Logging;
 
@@ -12,11 +12,11 @@ namespace ThreatProtectionService.Logging;
 internal sealed class DeveloperEventsLoggerProvider : ILoggerProvider
 {
     private readonly ConcurrentDictionary<string, DeveloperEventsLogger> _loggers;
-    private readonly IBridaLiaDeveloperEvents _developerEvents;
+    private readonly IDeveloperAnalytics _developerEvents;
     private readonly DeveloperEventsConfiguration _config;
 
     public DeveloperEventsLoggerProvider(
-        IBridaLiaDeveloperEvents developerEvents,
+        IDeveloperAnalytics developerEvents,
         DeveloperEventsConfiguration config)
     {
         // Case-insensitive keys, so "App.Service" and "app.service" map to the same logger.

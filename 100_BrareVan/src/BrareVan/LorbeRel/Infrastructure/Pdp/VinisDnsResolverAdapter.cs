@@ -29,7 +29,7 @@ internal sealed class VinisDnsResolverAdapter : IDnsResolver
             return null;
         }
 
-        var addresses = _dnsQueryExecutor.Resolve(hostname);
+        var addresses = _dnsQueryExecutor.ResolveAsync(hostname, System.Threading.CancellationToken.None).GetAwaiter().GetResult();
 
         // Prefer IPv4 addresses
         return addresses.FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork)
