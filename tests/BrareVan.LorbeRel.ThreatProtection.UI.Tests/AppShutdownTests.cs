@@ -24,7 +24,7 @@ public class AppShutdownTests
             .BuildServiceProvider().GetRequiredService<IOptionsMonitor<ThreatProtectionSettings>>();
         // With background processes allowed the hook only stops the features; the service control it also takes is not used then.
         var hub = new ThreatProtectionEventHub(null!, Ui.GetRequiredService<ICommandSource>(), settings, states, NullLogger<ThreatProtectionEventHub>.Instance);
-        var app = new AppStater(new StartupModuleNotifier([], NullLogger<StartupModuleNotifier>.Instance), [], [], [hub], null!, NullLogger<AppStater>.Instance);
+        var app = new AppStater(new StartupModuleNotifier([], NullLogger<StartupModuleNotifier>.Instance), [], [], [], [hub], null!, NullLogger<AppStater>.Instance);
 
         await app.Stop();
 
