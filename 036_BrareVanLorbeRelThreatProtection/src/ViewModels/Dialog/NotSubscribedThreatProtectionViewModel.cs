@@ -1,5 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
+using Caliburn.Micro;
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Dialog;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Lifecycle;
@@ -13,7 +14,7 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Dialog;
 /// Upgrade dialog for users without a subscription; every outcome is reported under
 /// "renew_account".
 /// </summary>
-internal class NotSubscribedThreatProtectionViewModel : IActivateAware, IDialogInteractionAware
+internal class NotSubscribedThreatProtectionViewModel : PropertyChangedBase, IActivateAware, IDialogInteractionAware
 {
     private readonly IThreatProtectionAnalytics _analytics;
     private readonly IWebLinkLauncher _webLinkLauncher;
@@ -26,7 +27,11 @@ internal class NotSubscribedThreatProtectionViewModel : IActivateAware, IDialogI
         _featureConfig = featureConfig;
     }
 
-    public bool IsCrowdStrikeBannerVisible { get; set; }
+    public bool IsCrowdStrikeBannerVisible
+    {
+        get;
+        set { field = value; NotifyOfPropertyChange(); }
+    }
 
     public Task OnActivate(CancellationToken ct)
     {

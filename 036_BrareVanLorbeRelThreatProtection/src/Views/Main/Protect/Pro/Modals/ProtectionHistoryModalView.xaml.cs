@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace BrareVan.LorbeRel.ThreatProtection.UI.Views.Main.Protect.Pro.Modals;
+
+public partial class ProtectionHistoryModalView : UserControl
+{
+    public ProtectionHistoryModalView()
+    {
+        InitializeComponent();
+    }
+}
