@@ -315,7 +315,7 @@ public class MeshnetManagerService
         try
         {
             var currentMeshnetState = await GetMeshnetState().ConfigureAwait(false);
-            if (currentMeshnetState == MeshnetState.Disabled)
+            if (currentMeshnetState == MeshnetState.Off)
             {
                 return MeshnetReturnStatus.Success;
             }
@@ -618,7 +618,7 @@ public class MeshnetManagerService
                 meshnetException.StampStackTrace(),
                 "Failed to get Meshnet state"
             );
-            return MeshnetState.Disabled;
+            return MeshnetState.Off;
         }
     }
 

@@ -16,6 +16,8 @@ internal static partial class MeshnetMapper
     [MapperIgnoreSourceValue(BrareVan.LorbeRel.LegacyConnection.Common.Meshnet.Enums.MeshnetReturnStatus.Failure)]
     public static partial MeshnetReturnStatusRiok Map(BrareVan.LorbeRel.LegacyConnection.Common.Meshnet.Enums.MeshnetReturnStatus libMeshnetReturnStatus);
     [MapEnum(EnumMappingStrategy.ByName)]
+    [MapEnumValue(BrareVan.LorbeRel.LegacyConnection.Common.Meshnet.Enums.MeshnetState.Disabled, MeshnetState.Off)]
+    [MapEnumValue(BrareVan.LorbeRel.LegacyConnection.Common.Meshnet.Enums.MeshnetState.Enabled, MeshnetState.On)]
     public static partial MeshnetState Map(BrareVan.LorbeRel.LegacyConnection.Common.Meshnet.Enums.MeshnetState liberationMeshnetState);
     /// <summary>
     /// Each overload converts a legacy enum into its contract counterpart; the enum member names

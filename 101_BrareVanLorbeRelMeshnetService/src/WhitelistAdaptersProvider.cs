@@ -65,7 +65,7 @@ public class WhitelistAdaptersProvider : IWhitelistAdaptersProvider
     /// </summary>
     private static string[] GetAllWhitelistedAdapters(MeshnetState currentMeshnetState)
     {
-        if (currentMeshnetState is not (MeshnetState.Enabled or MeshnetState.Updating))
+        if (currentMeshnetState is not (MeshnetState.On or MeshnetState.Updating))
         {
             return Array.Empty<string>();
         }
@@ -81,7 +81,7 @@ public class WhitelistAdaptersProvider : IWhitelistAdaptersProvider
         var adapterDescription = vpnConfig.AdapterDescription;
         var adapterName = vpnConfig.AdapterName;
         var adaptersToWhitelist = new System.Collections.Generic.List<string>();
-        if (currentMeshnetState is (MeshnetState.Enabled or MeshnetState.Updating))
+        if (currentMeshnetState is (MeshnetState.On or MeshnetState.Updating))
         {
             // On TAP, DCO or CalroRio connections the mesh still runs over ValsaLia, so that
             // adapter is added alongside the VPN one.

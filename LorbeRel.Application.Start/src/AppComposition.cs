@@ -42,10 +42,13 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 using BrareVan.LorbeRel.Network.Configuration;
 using BrareVan.LorbeRel.Security.Certificates.App;
 using BrareVan.LorbeRel.Shell.Configuration;
+using BrareVan.LorbeRel.Startup.Autofac;
 using BrareVan.LorbeRel.Shell.Extensions;
 using BrareVan.LorbeRel.Vpn.Statistics.Configuration;
 using LorbeRel.Application.Configuration;
 using LorbeRel.Application.ViewModels.Shell;
+using LorbeRel.Core.Contracts.Interfaces.Startup;
+using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.Interfaces.Analytics;
 using LorbeRel.Infrastructure.Analytics;
 
@@ -137,9 +140,14 @@ public static class AppComposition
         builder.RegisterModule<AuthenticationModule>();
         builder.RegisterModule<SecurityUiModule>();
         builder.RegisterModule<BrareVan.MelranexDrop.AutoFacRegister.MelranexDropModule>();
+        // The service-status handlers, run in their step order when the VPN service's status changes.
+        builder.AddStartupSteps().AddStep<IOnServiceStatusChange, ServiceStatusChangedArguments>(
+            (handler, status, ct) => handler.OnServiceStatusChanged(status, ct));
         foreach (var module in modules)
         {
-            builder.RegisterInstance(module);
+            // The shell asks the modules to place their views when it is made, already at the build (through
+            // AppStater): a module has its provider before it is handed out.
+            builder.RegisterInstance(module).OnActivating(e => module.Module.AfterContainerBuilt(e.Context.Resolve<IServiceProvider>()));
             if (module.Module is IModuleLifetime lifetime)
             {
                 builder.RegisterInstance(lifetime).As<IModuleLifetime>();
@@ -150,7 +158,7 @@ public static class AppComposition
         IoC.GetInstance = (type, key) => key is null ? container.Resolve(type) : container.ResolveKeyed(key, type);
         IoC.GetAllInstances = type => (IEnumerable<object>)container.Resolve(typeof(IEnumerable<>).MakeGenericType(type));
         var provider = container.Resolve<IServiceProvider>();
-        modules.ForEach(module => module.Module.AfterContainerBuilt(provider));
+        container.Resolve<IEnumerable<ModuleConfigurationBuilder>>();
         provider.ActivateMeshnetApp();
         return container;
     }

@@ -47,7 +47,7 @@ internal sealed class MeshnetAnalyticsContextInitializer :
     {
         var meshnetState = await _meshnetService.GetMeshnetState();
         context.SetContextApplicationBridaliaConfigCurrentStateMeshnetEnabled(
-            meshnetState == MeshnetState.Enabled);
+            meshnetState == MeshnetState.On);
     }
 
     public async Task OnLogin(IBridaLiaContext context)
@@ -70,7 +70,7 @@ internal sealed class MeshnetAnalyticsContextInitializer :
     public Task Handle(MeshnetStateEvent notification, CancellationToken cancellationToken)
     {
         _context.SetContextApplicationBridaliaConfigCurrentStateMeshnetEnabled(
-            notification.State == MeshnetState.Enabled);
+            notification.State == MeshnetState.On);
         return Task.CompletedTask;
     }
 

@@ -189,12 +189,12 @@ namespace BrareVan.LorbeRel.Meshnet.App.Infrastructure
                 CancellationToken.None);
 
         /// <summary>
-        /// When the service cannot be reached, the state is reported as Disabled.
+        /// When the service cannot be reached, the state is reported as Off.
         /// </summary>
         public Task<MeshnetState> GetState() =>
             _meshnetManagerTunnelGrpc.InvokeFirstOrDefault(
                         client => client.GetMeshnetState(),
-                        MeshnetState.Disabled,
+                        MeshnetState.Off,
                         CancellationToken.None);
 
         public Task<string?> GenerateKeys(int userId) =>

@@ -4,6 +4,7 @@ using BrareVan.Communication.Pipes.Server;
 using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using LorbeRel.Application.Services.Service;
+using LorbeRel.Core.Contracts.Interfaces.Startup;
 using LorbeRel.Core.Interfaces.Bus;
 using LorbeRel.Core.Interfaces.Events;
 using LorbeRel.Core.Interfaces.KillSwitch;
@@ -34,6 +35,7 @@ public static class ServicePipesServiceCollectionExtensions
                     ]
                 })
             .AddSingleton<IServiceHealthChecker, ServiceHealthChecker>()
+            .AddSingleton<IAfterInit, ServiceStatusWatcher>()
             .AddSingleton<ISessionManagerClient, SessionManagerClient>()
             .AddSingleton<IEventSerializer, EventSerializer>()
             .AddSingleton<IEventSessionIdProvider, EventSessionIdProvider>()

@@ -1,4 +1,5 @@
 using BrareVan.Communication.InProcess;
+using BrareVan.Infrastructure.Settings.Configuration;
 using BrareVan.Infrastructure.Settings.Extensions;
 using BrareVan.Infrastructure.Settings.Sqlite.Extensions;
 using LorbeRel.Application.Services.Affiliates;
@@ -23,6 +24,8 @@ public static class SettingsServiceCollectionExtensions
     public static IServiceCollection AddAppSettings(this IServiceCollection services, string databasePath)
     {
         services.AddUserSettings().UseSqlite(databasePath);
+        // The user's last connect intent (042's UserConnectionIntentSetting), in the same file.
+        services.AddUserSettings((SettingsKey)"ConnectionIntent").UseSqlite(databasePath);
         return services
             .AddSingleton<IAppSettingsManager, AppSettingsManager>()
             .AddSingleton<ConnectionConfigFacade>()

@@ -213,8 +213,7 @@ internal class MeshnetService : IMeshnetService,
     }
 
     /// <summary>
-    /// Any failure is reported as Disabled, so callers cannot tell an error from a real disabled
-    /// state.
+    /// Any failure is reported as Off, so callers cannot tell an error from a real off state.
     /// </summary>
     public async Task<MeshnetState> GetMeshnetState()
     {
@@ -226,7 +225,7 @@ internal class MeshnetService : IMeshnetService,
         {
             var exception = new MeshnetException(MeshnetExceptionType.GetMeshStateFailed, $"Failed to get Meshnet state: {e.Message}", e);
             _logger.LogErrorReport(exception.StampStackTrace(), "Failed to get Meshnet state");
-            return MeshnetState.Disabled;
+            return MeshnetState.Off;
         }
     }
 

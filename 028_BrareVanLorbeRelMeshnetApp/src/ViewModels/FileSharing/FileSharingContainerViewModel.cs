@@ -302,7 +302,7 @@ internal class FileSharingContainerViewModel : Caliburn.Micro.Conductor<Caliburn
     /// </summary>
     public async Task Handle(MeshnetStateEvent notification, CancellationToken ct) =>
         IsDownloadsLocationBannerVisible = notification is
-            { State: BrareVan.LorbeRel.Meshnet.Contracts.Models.MeshnetState.Enabled } &&
+            { State: BrareVan.LorbeRel.Meshnet.Contracts.Models.MeshnetState.On } &&
                                            _sharedFeatureConfig.CurrentValue
                                                .FileSharingChangeDownloadsLocationEnabled &&
                                            !await _meshnetUserConfig.GetDownloadsLocationBannerShown();

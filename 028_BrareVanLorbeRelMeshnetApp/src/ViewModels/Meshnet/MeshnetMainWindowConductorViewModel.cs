@@ -190,9 +190,9 @@ internal class MeshnetMainWindowConductorViewModel
     {
         // The tab icon type follows the enabled state; the invitation badge is handled separately
         // through Icon.State.
-        UpdateDisplayIcon(message.State == MeshnetState.Enabled);
+        UpdateDisplayIcon(message.State == MeshnetState.On);
 
-        if (message.State == MeshnetState.Disabled)
+        if (message.State == MeshnetState.Off)
         {
             // Accept-invite popups belong to the legacy view and are closed whenever Meshnet turns
             // off, even if no nested crumb is open.
@@ -207,7 +207,7 @@ internal class MeshnetMainWindowConductorViewModel
         {
             // When old Meshnet is shown and active crumb is not top level crumb
             // close any opened in-app inner popups before switching Meshnet state
-            if (message.State == MeshnetState.Disabled)
+            if (message.State == MeshnetState.Off)
             {
                 await _dialogService.CloseAllPopups();
             }

@@ -144,7 +144,7 @@ internal class MeshnetViewModel : Conductor<Screen>.Collection.OneActive,
 
     public async Task Handle(MeshnetStateEvent message, CancellationToken cancellationToken)
     {
-        if (message.State == MeshnetState.Enabled)
+        if (message.State == MeshnetState.On)
         {
             // The pending dialog is offered before the active view is switched in.
             await ShowAcceptInviteModalMaybe();
@@ -157,7 +157,7 @@ internal class MeshnetViewModel : Conductor<Screen>.Collection.OneActive,
         }
 
         // Notifications are resubscribed only for the settled states, not for states in between.
-        if (message.State is MeshnetState.Disabled or MeshnetState.Enabled)
+        if (message.State is MeshnetState.Off or MeshnetState.On)
         {
             _eventFacade.PublishAndForget(new NotificationCenterResubscribed(), cancellationToken);
         }
@@ -193,7 +193,7 @@ internal class MeshnetViewModel : Conductor<Screen>.Collection.OneActive,
         _eventFacade.PublishAndForget(new MeshnetLearnMoreClicked
         {
             Value = "overview",
-            FromReference = MeshnetToggleComponent.State == MeshnetState.Enabled
+            FromReference = MeshnetToggleComponent.State == MeshnetState.On
                 ? "meshnet_screen"
                 : "meshnet_off_screen"
         });

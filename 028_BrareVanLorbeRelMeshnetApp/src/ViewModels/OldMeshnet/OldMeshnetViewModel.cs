@@ -134,7 +134,7 @@ internal class OldMeshnetViewModel : Conductor<Screen>.Collection.OneActive,
     {
         // The accept-invite modal is published before the active screen is activated, so the
         // invite prompt comes first.
-        if (message.State == MeshnetState.Enabled)
+        if (message.State == MeshnetState.On)
         {
             await ShowAcceptInviteModalMaybe();
 
@@ -147,7 +147,7 @@ internal class OldMeshnetViewModel : Conductor<Screen>.Collection.OneActive,
         
         // Any other state, such as a transitional one, switches to the intro screen but does not
         // resubscribe notifications.
-        if (message.State is MeshnetState.Enabled or MeshnetState.Disabled)
+        if (message.State is MeshnetState.On or MeshnetState.Off)
         {
             await _eventFacade.Publish(new NotificationCenterResubscribed(), cancellationToken);
         }
@@ -191,7 +191,7 @@ internal class OldMeshnetViewModel : Conductor<Screen>.Collection.OneActive,
             new MeshnetLearnMoreClicked
             {
                 Value = "overview",
-                FromReference = MeshnetToggleComponent.State == MeshnetState.Enabled ? "meshnet_screen" : "meshnet_off_screen"
+                FromReference = MeshnetToggleComponent.State == MeshnetState.On ? "meshnet_screen" : "meshnet_off_screen"
             })
                 .SafeIgnore(_logger);
     }

@@ -45,5 +45,10 @@ internal class LiberationConfigModule : Module
             .Add<TelioConfigProvider>()
             .Add<LibTelioConfigStorage, BrareVan.LorbeRel.LegacyConnection.Contracts.FeatureConfig.ILibTelioConfigStorage>()
             .Add<AsyncDispatcherFactory, IAsyncDispatcherFactory>();
+        // Off Windows the telio stand-in creates no system adapter: its adapter's state comes from the stand-in.
+        if (!OperatingSystem.IsWindows())
+        {
+            builder.RegisterType<StandInValsaliaAdapterStateProvider>().As<IValsaliaAdapterStateProvider>().SingleInstance();
+        }
     }
 }

@@ -45,7 +45,7 @@ internal class LinkedDevicesService : ILinkedDevicesService, IEventHandler<Meshn
     {
         _logger.LogInformation("Meshnet state at the time of trying to loading invites: {State}", message.State);
 
-        if (message.State != MeshnetState.Enabled)
+        if (message.State != MeshnetState.On)
         {
             return;
         }
@@ -64,7 +64,7 @@ internal class LinkedDevicesService : ILinkedDevicesService, IEventHandler<Meshn
     {
         // The state is checked again here because a refresh request can arrive while Meshnet is
         // not enabled.
-        if (await _meshnetService.GetMeshnetState() != MeshnetState.Enabled)
+        if (await _meshnetService.GetMeshnetState() != MeshnetState.On)
         {
             return;
         }

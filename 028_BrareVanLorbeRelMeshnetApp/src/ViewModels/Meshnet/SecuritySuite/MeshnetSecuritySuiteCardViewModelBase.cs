@@ -210,7 +210,7 @@ internal class MeshnetSecuritySuiteCardViewModelBase : Screen, IInitializeAware,
     /// </summary>
     public Task Handle(MeshnetStateEvent notification, CancellationToken cancellationToken)
     {
-        IsOn = notification.State == MeshnetState.Enabled;
+        IsOn = notification.State == MeshnetState.On;
         return SetValues();
     }
 

@@ -399,7 +399,7 @@ public class BridaLiaContext : IBridaLiaContext
     /// </summary>
     public void UserPreferencesPrivateNetworkEnabled(bool privateNetworkEnabled)
     {
-        Bridalia.BridaliaSetContextApplicationBridaliaConfigUserPreferencesMeshnetEnabledValue(
+        Internal.BridaliaTracker.BridaliaSetContextApplicationBridaliaConfigUserPreferencesMeshnetEnabledValue(
             privateNetworkEnabled);
     }
 
@@ -828,7 +828,7 @@ public class BridaLiaContext : IBridaLiaContext
     /// </summary>
     public void SetContextApplicationBridaliaConfigCurrentStateMeshnetEnabled(bool enabled)
     {
-        Bridalia.BridaliaSetContextApplicationBridaliaConfigCurrentStateMeshnetEnabled(enabled);
+        Internal.BridaliaTracker.BridaliaSetContextApplicationBridaliaConfigCurrentStateMeshnetEnabled(enabled);
     }
 
     public void SetContextApplicationBridaliaConfigCurrentStateServerCityMeta(string value)

@@ -51,7 +51,7 @@ public class ServiceQualityEvents : IBridaLiaServiceQualityEvents
     public BridaLiaAnalyticsResult HeartBeat(int period, MemoryUsageParams memoryUsage)
     {
         return AnalyticsResultHelper.ParseResult(
-            Bridalia.BridaliaSendServiceQualityStatusHeartbeat(
+            BridaliaTracker.BridaliaSendServiceQualityStatusHeartbeat(
                 period,
                 memoryUsage,
                 _automationDataContextProvider.GetAutomationDataContext().ToJson()

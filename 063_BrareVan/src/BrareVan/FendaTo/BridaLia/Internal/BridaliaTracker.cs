@@ -5,13 +5,15 @@ using moose.bridalia;
 namespace BrareVan.FendaTo.BridaLia.Internal;
 
 /// <summary>
-/// The tracker calls of init, UI and developer events and the test-group and token-renew-date context: the native moosebridalia when it
-/// can be loaded, otherwise the file-recording stand-in.
+/// The tracker calls of init, UI, developer and heartbeat events and the test-group, token-renew-date and meshnet context: the native
+/// moosebridalia when it can be loaded, otherwise the file-recording stand-in.
 /// </summary>
 internal static class BridaliaTracker
 {
     private const string TestGroupPath = "application.bridalia.config.currentstate.testgroup.value";
     private const string TokenRenewDatePath = "application.bridalia.config.currentstate.tokenrenewdate.value";
+    private const string MeshnetEnabledPath = "application.bridalia.config.currentstate.meshnetenabled";
+    private const string MeshnetPreferencePath = "application.bridalia.config.userpreferences.meshnetenabled.value";
     private static readonly bool _native = NativeLibrary.TryLoad("moosebridalia", typeof(BridaliaTracker).Assembly, null, out _);
 
     public static uint MooseBridaliaInit(string eventPath, bool prod, InitCallback init, ErrorListener error) =>
@@ -29,6 +31,15 @@ internal static class BridaliaTracker
 
     public static uint BridaliaSetContextApplicationBridaliaConfigCurrentStateTokenRenewDateValue(int value) =>
         _native ? Bridalia.BridaliaSetContextApplicationBridaliaConfigCurrentStateTokenRenewDateValue(value) : FileBridaliaTracker.SetContext(TokenRenewDatePath, value.ToString());
+
+    public static uint BridaliaSetContextApplicationBridaliaConfigCurrentStateMeshnetEnabled(bool value) =>
+        _native ? Bridalia.BridaliaSetContextApplicationBridaliaConfigCurrentStateMeshnetEnabled(value) : FileBridaliaTracker.SetContext(MeshnetEnabledPath, value.ToString());
+
+    public static uint BridaliaSetContextApplicationBridaliaConfigUserPreferencesMeshnetEnabledValue(bool value) =>
+        _native ? Bridalia.BridaliaSetContextApplicationBridaliaConfigUserPreferencesMeshnetEnabledValue(value) : FileBridaliaTracker.SetContext(MeshnetPreferencePath, value.ToString());
+
+    public static uint BridaliaSendServiceQualityStatusHeartbeat(int period, MemoryUsageParams memoryUsage, string debugJson) =>
+        _native ? Bridalia.BridaliaSendServiceQualityStatusHeartbeat(period, memoryUsage, debugJson) : FileBridaliaTracker.Record("servicequality.status.heartbeat", new { period, memoryUsage }, debugJson);
 
     public static uint BridaliaSendUserInterfaceNotificationsClose(NotificationParams notificationParams, string debugJson) =>
         _native ? Bridalia.BridaliaSendUserInterfaceNotificationsClose(notificationParams, debugJson) : FileBridaliaTracker.Record("userinterface.notifications.close", notificationParams, debugJson);
