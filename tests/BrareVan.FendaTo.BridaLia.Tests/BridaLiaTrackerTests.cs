@@ -39,6 +39,26 @@ public class BridaLiaTrackerTests
     }
 
     [Test]
+    public async Task TheMeshnetStateGoesIntoTheTrackerContextThatTheHeartbeatCarries()
+    {
+        using var provider = new Microsoft.Extensions.DependencyInjection.ServiceCollection()
+            .AddSingleton<IAutomationDataContextProvider, NoAutomationData>()
+            .AddFendato(new ConfigurationBuilder().Build()).BuildServiceProvider();
+        var init = provider.GetRequiredService<IBridaLiaLoggingInit>();
+        var database = Path.Combine(Path.GetTempPath(), $"bridalia-{Guid.NewGuid():N}.db");
+        await init.Init(database, false, CancellationToken.None);
+
+        provider.GetRequiredService<IBridaLiaContext>().SetContextApplicationBridaliaConfigCurrentStateMeshnetEnabled(true);
+        var heartbeat = provider.GetRequiredService<IBridaLiaServiceQualityEvents>().HeartBeat(1, new moose.bridalia.MemoryUsageParams(0, 0, 0, 0));
+        init.DeInit();
+
+        Assert.That(heartbeat, Is.EqualTo(BridaLiaAnalyticsResult.Success));
+        var recorded = JsonDocument.Parse(File.ReadAllLines(database + ".events.jsonl").Single()).RootElement;
+        Assert.That(recorded.GetProperty("name").GetString(), Is.EqualTo("servicequality.status.heartbeat"));
+        Assert.That(recorded.GetProperty("context").GetProperty("application.bridalia.config.currentstate.meshnetenabled").GetString(), Is.EqualTo("True"));
+    }
+
+    [Test]
     public async Task DeveloperEventsAreSentOnlyWhenConfigurationEnablesThem()
     {
         var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?>

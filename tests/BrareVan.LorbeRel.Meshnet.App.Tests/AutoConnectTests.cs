@@ -19,7 +19,7 @@ public class AutoConnectTests
         var host = DispatchProxy.Create<IEventFacade, Host>();
         var handler = new AutoConnectPreferencesHandler(new AutoConnectNetwork(), DispatchProxy.Create<IVpnConnectionStateService, Host>(),
             DispatchProxy.Create<ICurrentUser, Host>(), host);
-        var ready = new ServiceStatusChangedArguments(ServiceStatus.AllChannelsReady);
+        var ready = new ServiceStatusChangedArguments(ServiceStatus.Started);
 
         await handler.OnServiceStatusChanged(ready, default);
         await handler.Handle(new AutoConnectSuspendedStateChanged(true), default);

@@ -23,7 +23,7 @@ public class MeshnetServicePipeTests
         protected override object? Invoke(MethodInfo? method, object?[]? args) => method!.Name switch
         {
             "Enable" => Task.FromResult(Telio.MeshnetReturnStatus.Success),
-            "GetMeshnetState" => Task.FromResult(Telio.MeshnetState.Connected),
+            "GetMeshnetState" => Task.FromResult(Telio.MeshnetState.Enabled),
             "GetPrivateKey" => Task.FromResult<string?>("private-key"),
             "GetBridaLiaProcess" => "bridalia.exe",
             "get_User" => new Security.Contracts.Models.Authentication.User(1, new("user", new(), null), "user", []),
@@ -74,7 +74,7 @@ public class MeshnetServicePipeTests
         Assert.That(await client.GetState(), Is.EqualTo(MeshnetState.On));
         Assert.That(manager.MeshnetDeviceIP, Is.EqualTo("100.64.0.1"));
 
-        await tunnel.Handle(new LegacyConnection.Contracts.Events.MeshnetStateEvent(Telio.MeshnetState.On), CancellationToken.None);
+        await tunnel.Handle(new LegacyConnection.Contracts.Events.MeshnetStateEvent(Telio.MeshnetState.Enabled), CancellationToken.None);
         lock (Host.Published) Assert.That(Host.Published.Single(), Has.Property("State").EqualTo(MeshnetState.On));
     }
 }

@@ -20,6 +20,8 @@ using BrareVan.LorbeRel.NetworkConfiguration.Routes;
 using LorbeRel.Service.Configuration;
 using LorbeRel.Service.Tests;
 using LorbeRel.ServiceProxy.Meshnet;
+using LorbeRel.ServiceProxy.NetworkAdapter;
+using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 using LorbeRel.ServiceProxy.Settings;
 using Microsoft.Extensions.DependencyInjection;
 using ThreatProtection.Contracts;
@@ -85,13 +87,16 @@ public class NetworkJobsTests
         var data = XorEncryptor.Encrypt(Encoding.UTF8.GetBytes(json), new RandomEncryptionSession().GeneratedKey);
         var map = new MeshnetMap { Addresses = ["100.64.0.7"], Dns = new() { Hosts = new() { ["peer.test"] = "100.64.0.8" } }, JsonResponse = XorString.BuildNew(data) };
         Assert.That(await Ask(c => c.Setup(map, [])), Is.EqualTo(MeshnetReturnStatus.Success));
-        Assert.That(await Ask(c => c.GetMeshnetState()), Is.EqualTo(MeshnetState.Enabled));
+        Assert.That(await Ask(c => c.GetMeshnetState()), Is.EqualTo(MeshnetState.On));
+        // The adapter as the app asks for it to start file sharing: it holds the device's address now.
+        var adapters = _client.GetRequiredService<IPipeDiscovery>().GetCaller<INetworkAdapterTypeInformationGrpc>();
+        Assert.That(await adapters.InvokeFirstOrDefault(c => c.GetValsaliaAdapterState(), default, _stop.Token), Is.EqualTo(ValsaliaAdapterState.Ready));
         Assert.That(() => _callbacks.Peers, Does.Contain(new MeshnetPeerStatusChanged(VpnState.Connected, "peer.test")).After(10000, 100));
         // The service's own UDP rule in the Windows Firewall while meshnet is on (the leak guard's meshnet handler).
         Assert.That(() => StandInWindowsFirewall.Rules.Select(r => r.Name), Does.Contain("LorbeRel Meshnet Service").After(10000, 100));
         Assert.That(await Ask(c => c.DisableMeshnet()), Is.EqualTo(MeshnetReturnStatus.Success));
-        Assert.That(await Ask(c => c.GetMeshnetState()), Is.EqualTo(MeshnetState.Disabled));
-        Assert.That(() => _callbacks.States, Is.SupersetOf(new[] { MeshnetState.Setup, MeshnetState.Enabled, MeshnetState.Disabled }).After(10000, 100));
+        Assert.That(await Ask(c => c.GetMeshnetState()), Is.EqualTo(MeshnetState.Off));
+        Assert.That(() => _callbacks.States, Is.SupersetOf(new[] { MeshnetState.Setup, MeshnetState.On, MeshnetState.Off }).After(10000, 100));
         Assert.That(() => StandInWindowsFirewall.Rules.Select(r => r.Name), Does.Not.Contain("LorbeRel Meshnet Service").After(10000, 100));
     }
 

@@ -35,7 +35,7 @@ namespace LorbeRel.Application.Services.AutoConnect
             user.IsLoggedIn() && isServiceReady ? AutoConnect(ct) : Task.CompletedTask;
 
         public Task OnServiceStatusChanged(ServiceStatusChangedArguments status, CancellationToken ct) =>
-            status.Status == ServiceStatus.AllChannelsReady && currentUser.IsLoggedIn() ? AutoConnect(ct) : Task.CompletedTask;
+            status.Status == ServiceStatus.Started && currentUser.IsLoggedIn() ? AutoConnect(ct) : Task.CompletedTask;
 
         public Task Handle(AutoConnectSuspendedStateChanged message, CancellationToken token)
         {
