@@ -42,8 +42,8 @@ using BrareVan.LorbeRel.Infrastructure.UI.Abstractions;
 using BrareVan.LorbeRel.Network.Configuration;
 using BrareVan.LorbeRel.Security.Certificates.App;
 using BrareVan.LorbeRel.Shell.Configuration;
-using BrareVan.LorbeRel.Startup.Autofac;
 using BrareVan.LorbeRel.Shell.Extensions;
+using BrareVan.LorbeRel.Startup.Autofac;
 using BrareVan.LorbeRel.Vpn.Statistics.Configuration;
 using LorbeRel.Application.Configuration;
 using LorbeRel.Application.ViewModels.Shell;
@@ -158,6 +158,7 @@ public static class AppComposition
         IoC.GetInstance = (type, key) => key is null ? container.Resolve(type) : container.ResolveKeyed(key, type);
         IoC.GetAllInstances = type => (IEnumerable<object>)container.Resolve(typeof(IEnumerable<>).MakeGenericType(type));
         var provider = container.Resolve<IServiceProvider>();
+        // Every module has its provider, whether or not the shell has been made.
         container.Resolve<IEnumerable<ModuleConfigurationBuilder>>();
         provider.ActivateMeshnetApp();
         return container;
