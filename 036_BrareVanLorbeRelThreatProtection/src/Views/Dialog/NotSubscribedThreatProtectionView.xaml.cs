@@ -6,6 +6,5 @@ public partial class NotSubscribedThreatProtectionView : UserControl
 {
     public NotSubscribedThreatProtectionView()
     {
-        InitializeComponent();
     }
 }

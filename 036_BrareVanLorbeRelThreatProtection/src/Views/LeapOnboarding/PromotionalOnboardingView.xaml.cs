@@ -6,6 +6,5 @@ public partial class PromotionalOnboardingView : UserControl
 {
     public PromotionalOnboardingView()
     {
-        InitializeComponent();
     }
 }

@@ -6,6 +6,5 @@ public partial class ContainerView : UserControl
 {
     public ContainerView()
     {
-        InitializeComponent();
     }
 }

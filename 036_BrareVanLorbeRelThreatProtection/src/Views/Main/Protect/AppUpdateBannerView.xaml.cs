@@ -6,6 +6,5 @@ public partial class AppUpdateBannerView : UserControl
 {
     public AppUpdateBannerView()
     {
-        InitializeComponent();
     }
 }

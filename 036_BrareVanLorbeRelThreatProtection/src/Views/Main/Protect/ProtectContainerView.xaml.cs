@@ -6,6 +6,5 @@ public partial class ProtectContainerView : UserControl
 {
     public ProtectContainerView()
     {
-        InitializeComponent();
     }
 }

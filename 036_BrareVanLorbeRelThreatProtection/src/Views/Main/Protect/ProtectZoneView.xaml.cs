@@ -6,6 +6,5 @@ public partial class ProtectZoneView : UserControl
 {
     public ProtectZoneView()
     {
-        InitializeComponent();
     }
 }

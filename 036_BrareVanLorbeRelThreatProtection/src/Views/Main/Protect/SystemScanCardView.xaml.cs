@@ -6,6 +6,5 @@ public partial class SystemScanCardView : UserControl
 {
     public SystemScanCardView()
     {
-        InitializeComponent();
     }
 }

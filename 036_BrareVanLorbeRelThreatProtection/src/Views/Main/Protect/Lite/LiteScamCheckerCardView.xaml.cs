@@ -7,8 +7,4 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.Views.Main.Protect.Lite;
 /// </summary>
 public partial class LiteScamCheckerCardView : UserControl
 {
-    public LiteScamCheckerCardView()
-    {
-        InitializeComponent();
-    }
 }

@@ -6,6 +6,5 @@ public partial class ProHeroBannerView : UserControl
 {
     public ProHeroBannerView()
     {
-        InitializeComponent();
     }
 }

@@ -6,6 +6,5 @@ public partial class ProProtectionActivityView : UserControl
 {
     public ProProtectionActivityView()
     {
-        InitializeComponent();
     }
 }

@@ -6,6 +6,5 @@ public partial class ProProtectionStatusCardView : UserControl
 {
     public ProProtectionStatusCardView()
     {
-        InitializeComponent();
     }
 }

@@ -6,6 +6,5 @@ public partial class ProScamCheckerCardView : UserControl
 {
     public ProScamCheckerCardView()
     {
-        InitializeComponent();
     }
 }

@@ -6,6 +6,5 @@ public partial class ProSecurityIssuesBannerView : UserControl
 {
     public ProSecurityIssuesBannerView()
     {
-        InitializeComponent();
     }
 }

@@ -6,6 +6,5 @@ public partial class ProSettingsBarView : UserControl
 {
     public ProSettingsBarView()
     {
-        InitializeComponent();
     }
 }
