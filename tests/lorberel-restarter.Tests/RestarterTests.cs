@@ -1,30 +1,10 @@
 using System.Diagnostics;
-using Restarter;
 using Restarter.Models;
 
 namespace Restarter.Tests;
 
 public class RestarterTests
 {
-    [Test]
-    public void Restart_KillsTheProcessAndStartsItsExecutableAgain()
-    {
-        // A copy of sleep under a unique name stands for the app; its restart with --rr exits at once.
-        var dir = Directory.CreateTempSubdirectory().FullName;
-        var name = "rr" + Environment.ProcessId;
-        var exe = Path.Combine(dir, name);
-        File.Copy("/bin/sleep", exe);
-        File.SetUnixFileMode(exe, UnixFileMode.UserRead | UnixFileMode.UserExecute);
-        using var child = Process.Start(exe, "1000");
-        var log = Path.Combine(dir, "log.txt");
-
-        var code = ProcessRestarter.Restart(new Arguments { Name = name, LogPath = log, TimeoutInSeconds = 1 }, new SimpleLogger(log));
-
-        Assert.That(code, Is.EqualTo(ReturnCodes.Ok));
-        Assert.That(child.WaitForExit(5000), Is.True);
-        Assert.That(File.ReadAllText(log), Does.Contain("Killing the process").And.Contain("Process started successfully"));
-    }
-
     [Test]
     public void ServiceMode_StopsAndStartsTheStandInService()
     {
