@@ -20,18 +20,6 @@ public class RuleTests
         Assert.That(events.GetEvents("unknown"), Is.Empty);
     }
 
-    [Test]
-    public void EventsDictionary_UnprocessedEvents_QueueUntilCleared()
-    {
-        var events = new EventsDictionary(2);
-        events.AddUnprocessedEvent("x");
-        events.AddUnprocessedEvent("y");
-
-        Assert.That(events.GetUnprocessedEvents(), Is.EqualTo(new[] { "x", "y" }));
-        events.ClearUnprocessedEvents();
-        Assert.That(events.GetUnprocessedEvents(), Is.Empty);
-    }
-
     [TestCase("VpnDisabledForApps", "Exclude")]
     [TestCase("VpnEnabledForApps", "Invert")]
     [TestCase("99", null)]

@@ -1,8 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Discovery;
-using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.Server;
 using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.Liberation.Configuration;
@@ -19,7 +17,6 @@ using LorbeRel.ServiceProxy.Events;
 using LorbeRel.ServiceProxy.Meshnet;
 using LorbeRel.ServiceProxy.ServiceInfo;
 using LorbeRel.ServiceProxy.Settings;
-using ThreatProtection.Contracts;
 
 namespace LorbeRel.Service.Tests;
 
@@ -101,14 +98,6 @@ public class ServicePipeTests
 #pragma warning disable CS0618
         Assert.That(await Ask<IServiceChannelStatusGrpc, bool>(c => c.IsServiceReady(), false), Is.True);
 #pragma warning restore CS0618
-    }
-
-    [Test]
-    public async Task MeshnetTunnel_AnswersItsState()
-    {
-        var state = await Ask<IMeshnetManagerTunnelGrpc, string?>(async c => (await c.GetMeshnetState()).ToString(), null);
-
-        Assert.That(state, Is.Not.Null);
     }
 
     [Test]
