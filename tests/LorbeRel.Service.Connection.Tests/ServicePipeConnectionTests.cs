@@ -1,10 +1,7 @@
 using System.Collections.Concurrent;
-using System.Reflection;
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.PubSub;
-using BrareVan.Communication.Pipes.Server;
 using BrareVan.LorbeRel.Connection.Contracts.Communication;
 using BrareVan.LorbeRel.Infrastructure.States;
 using BrareVan.LorbeRel.Security.Contracts.Connection;

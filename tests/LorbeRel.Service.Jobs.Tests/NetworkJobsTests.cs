@@ -1,14 +1,11 @@
 using System.Collections.Concurrent;
-using System.Reflection;
 using System.Text;
 using BrareVan.Liberation.OS.Crypto;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Infrastructure.Api;
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Discovery;
-using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.Server;
 using BrareVan.Liberation.Configuration;
 using BrareVan.Liberation.Network.Firewall.WindowsFirewallComponents;

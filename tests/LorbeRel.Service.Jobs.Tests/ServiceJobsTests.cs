@@ -2,11 +2,8 @@ using System.Reflection;
 using Autofac;
 using System.ServiceProcess;
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Discovery;
-using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.PubSub;
-using BrareVan.Communication.Pipes.Server;
 using BrareVan.Drivers.NDivert.Wrapper;
 using BrareVan.Liberation.Configuration;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Events;
@@ -16,7 +13,6 @@ using LorbeRel.Service.Tests;
 using LorbeRel.ServiceProxy.NetworkAdapter;
 using LorbeRel.ServiceProxy.Settings;
 using Microsoft.Extensions.DependencyInjection;
-using ThreatProtection.Contracts;
 
 namespace LorbeRel.Service.Jobs.Tests;
 
