@@ -14,12 +14,7 @@ using Microsoft.Extensions.Logging;
 
 namespace BrareVan.LorbeRel.Network.Tests;
 
-/// <summary>
-/// The network module composed as the desktop start (AppComposition) composes it: its service
-/// registrations populated, then NetworkAppModule. The app's own IApplicationEvents (WPF) and the
-/// analytics (063) stand beside it as plain objects, as does the blocked-domain list that
-/// AppComposition reads from the remote configuration.
-/// </summary>
+/// <summary>The network module composed as the desktop start (AppComposition) composes it.</summary>
 internal static class DesktopComposition
 {
     public static IContainer Build(Action<IServiceCollection> settings)
@@ -40,7 +35,7 @@ internal static class DesktopComposition
         return builder.Build();
     }
 
-    private sealed class AppEvents : IApplicationEvents
+    internal sealed class AppEvents : IApplicationEvents
     {
         public event EventHandler? ShutdownStarted;
     }

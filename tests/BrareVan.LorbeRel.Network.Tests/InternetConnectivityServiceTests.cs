@@ -40,16 +40,6 @@ public class InternetConnectivityServiceTests
     public void StopEndpoint() => _endpoint.Close();
 
     [Test]
-    public async Task Online_WhileTheEndpointAnswers_OfflineOnceItStops()
-    {
-        var service = Service(enabled: true);
-
-        Assert.That(await service.GetConnectionStatus(), Is.True);
-        _endpoint.Stop();
-        Assert.That(await service.GetConnectionStatus(), Is.False);
-    }
-
-    [Test]
     public async Task DesktopComposition_ChecksReportOnline_ThenOffline()
     {
         // Every check of the module points at this machine; loopback always answers a ping, so the ping doesn't decide.
@@ -65,22 +55,16 @@ public class InternetConnectivityServiceTests
     [Test]
     public async Task DisabledThirdPartyCheck_GivesNoVerdict_AndTheQaValueOverridesTheChecks()
     {
-        var service = Service(enabled: false);
+        var provider = new ServiceCollection().AddLogging().AddHttpClient()
+            .Configure<NetworkFeatureConfig>(c => c.ThirdPartyNonetCheckEnabled = false)
+            .Configure<NetworkConnectionFeatureConfig>(c => c.IsNoNetDeveloperAnalyticsEnabled = false)
+            .BuildServiceProvider();
+        // The own-API check and analytics are not reached by GetConnectionStatus with analytics off.
+        var service = new InternetConnectivityService([ActivatorUtilities.CreateInstance<ThirdPartyUrlCheck>(provider)], null!,
+            provider.GetRequiredService<ILogger<InternetConnectivityService>>(), null!, provider.GetRequiredService<IOptionsMonitor<NetworkConnectionFeatureConfig>>());
         Assert.That(await service.GetConnectionStatus(), Is.False);
 
         service.SetCurrentQaStatus(true);
         Assert.That(await service.GetConnectionStatus(), Is.True);
-    }
-
-    private InternetConnectivityService Service(bool enabled)
-    {
-        var provider = new ServiceCollection().AddLogging().AddHttpClient()
-            .Configure<NetworkFeatureConfig>(c => (c.ThirdPartyInternetConnectivityServiceUrl, c.ThirdPartyNonetCheckEnabled) = (_url, enabled))
-            .Configure<NetworkConnectionFeatureConfig>(c => c.IsNoNetDeveloperAnalyticsEnabled = false)
-            .BuildServiceProvider();
-        var check = ActivatorUtilities.CreateInstance<ThirdPartyUrlCheck>(provider);
-        // The own-API check and analytics are not reached by GetConnectionStatus with analytics off.
-        return new InternetConnectivityService([check], null!, provider.GetRequiredService<ILogger<InternetConnectivityService>>(),
-            null!, provider.GetRequiredService<IOptionsMonitor<NetworkConnectionFeatureConfig>>());
     }
 }

@@ -17,7 +17,7 @@ public class NetworkScannerTests
     public async Task InterfaceChange_RaisesDisconnectedThenConnected_WithTheNewType()
     {
         var adapters = new Adapters();
-        var scanner = new NetworkScanner(new AppEvents(), adapters, adapters, NullLogger<NetworkScanner>.Instance, null!);
+        var scanner = new NetworkScanner(new DesktopComposition.AppEvents(), adapters, adapters, NullLogger<NetworkScanner>.Instance, null!);
         var events = new List<(NetworkType, NetworkState)>();
         scanner.NetworkChanged += (_, e) => events.Add((e.NetworkType, e.NetworkState));
 
@@ -55,11 +55,6 @@ public class NetworkScannerTests
     private static async Task WaitFor(Func<bool> condition)
     {
         for (var i = 0; i < 100 && !condition(); i++) await Task.Delay(20);
-    }
-
-    private sealed class AppEvents : IApplicationEvents
-    {
-        public event EventHandler? ShutdownStarted;
     }
 
     /// <summary>The OS side: the adapter list changes and the main adapter the service reports.</summary>
