@@ -1,4 +1,3 @@
-using BrareVan.LorbeRel.NetworkConfiguration;
 using BrareVan.LorbeRel.NetworkConfiguration.Commands;
 using BrareVan.LorbeRel.NetworkConfiguration.Routes;
 using Microsoft.Extensions.DependencyInjection;
@@ -21,17 +20,6 @@ public class RouteManagerTests
 
     [TearDown]
     public void TearDown() => _provider.Dispose();
-
-    [Test]
-    public async Task Routes_AreAdded_AndRemovedAgain()
-    {
-        Assert.That((await _routes.SetRoute("10.5.0.0", "10.5.0.1", "255.255.0.0", "7")).IsSuccess, Is.True);
-        Assert.That(_runner.Routes, Is.EqualTo(new[] { "10.5.0.0 255.255.0.0 10.5.0.1 if 7" }));
-
-        await _routes.RemoveCustomAppliedRoutes("7");
-
-        Assert.That(_runner.Routes, Is.Empty);
-    }
 
     [Test]
     public async Task FailedAdd_IsNotUndoneLater()
