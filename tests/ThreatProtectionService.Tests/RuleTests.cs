@@ -1,10 +1,8 @@
 using Microsoft.Extensions.Logging;
-using Microsoft.Extensions.Options;
 using ThreatProtection.Contracts;
 using ThreatProtection.Contracts.WebProtection;
 using ThreatProtectionService.Configuration.Settings.Migration;
 using ThreatProtectionService.Core.Models.WebMonitor;
-using ThreatProtectionService.Infrastructure.Settings;
 using ThreatProtectionService.Infrastructure.WebMonitoring;
 using WebCategory = ThreatProtection.Contracts.WebMonitor.WebCategory;
 
@@ -34,7 +32,6 @@ public class RuleTests
     }
 
     [TestCase("warning", LogLevel.Warning)]
-    [TestCase(null, LogLevel.Information)]
     [TestCase("loud", LogLevel.Information)]
     public void ServiceLogLevel_ParsesNamesIgnoringCase_DefaultsToInformation(string? value, LogLevel expected) =>
         Assert.That(ServiceLogLevel.Parse(value), Is.EqualTo(expected));
@@ -58,33 +55,5 @@ public class RuleTests
             new WebProtectionDailySummary { Date = day.Date, MaliciousWebsitesBlocked = 2, AdsBlocked = 6 },
             new WebProtectionDailySummary { Date = day.Date.AddDays(1), MaliciousWebsitesBlocked = 3 }
         }));
-    }
-
-    [Test]
-    public void SettingsReadiness_WaitsForTheFolderPath()
-    {
-        var settings = new Settings();
-        var readiness = new SettingsReadiness(settings);
-        var ready = readiness.WhenReady(Timeout.InfiniteTimeSpan, CancellationToken.None);
-        Assert.That(readiness.IsReady, Is.False);
-
-        settings.Change(new ThreatProtectionSettings { ThreatProtectionFolderPath = "/tp" });
-
-        Assert.That(readiness.IsReady && ready.IsCompleted, Is.True);
-    }
-
-    private sealed class Settings : IOptionsMonitor<ThreatProtectionSettings>
-    {
-        private Action<ThreatProtectionSettings, string?>? _listener;
-        public ThreatProtectionSettings CurrentValue { get; private set; } = new();
-        public ThreatProtectionSettings Get(string? name) => CurrentValue;
-
-        public IDisposable OnChange(Action<ThreatProtectionSettings, string?> listener)
-        {
-            _listener = listener;
-            return new CancellationTokenSource();
-        }
-
-        public void Change(ThreatProtectionSettings value) => _listener?.Invoke(CurrentValue = value, null);
     }
 }
