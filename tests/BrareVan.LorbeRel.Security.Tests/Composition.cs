@@ -12,7 +12,6 @@ using BrareVan.LorbeRel.Infrastructure.Http.Certificates;
 using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Serialization;
 using BrareVan.LorbeRel.PeriodicTasks.Extensions;
-using BrareVan.LorbeRel.Security.Authentication.Extensions;
 using BrareVan.LorbeRel.Security.UserData.DataConsent;
 using LorbeRel.Core.Interfaces.Affiliates;
 using LorbeRel.Core.Interfaces.DateTimeProvider;

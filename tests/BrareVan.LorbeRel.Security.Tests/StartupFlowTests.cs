@@ -9,7 +9,6 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.UserSession;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
-using BrareVan.LorbeRel.Shell.Abstractions.Messages;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
 using BrareVan.LorbeRel.Shell.Abstractions.Startup;
