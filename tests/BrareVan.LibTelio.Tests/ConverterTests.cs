@@ -13,6 +13,7 @@ public class ConverterTests
         "uniffi.nudler.BigEndianStream, BrareVan.LibNudler",
         "uniffi.vinis.BigEndianStream, BrareVan.LorbeRel.Infrastructure.Pdp",
         "uniffi.jalnotec.BigEndianStream, uniffi.jalnotec",
+        "uniffi.dalrofen.BigEndianStream, BrareVan.MelranexDrop",
     ];
 
     [Test]
