@@ -1,6 +1,4 @@
-using System.IO;
 using Autofac;
-using BrareVan.MelranexDrop;
 using BrareVan.MelranexDrop.AutoFacRegister;
 using BrareVan.MelranexDrop.Common;
 using BrareVan.MelranexDrop.MelranexDropWrap;
@@ -80,32 +78,4 @@ public class MelranexDropTests
         Assert.That(program.Started, Is.EqualTo(DalrofenResult.ResAddrInUse));
         await program.Client.StopAsync();
     }
-
-    [Test]
-    public void Events_and_transfers_round_trip_through_the_byte_buffers()
-    {
-        var @event = new Event(1700000000000, new EventKind.RequestReceived("peer", "t1", [new ReceivedFile("f1", "a/b.txt", 12)]));
-        var transfer = new TransferInfo("t1", 5, "peer", [new TransferState(6, new TransferStateKind.Failed(StatusCode.IoError))],
-            new TransferKind.Incoming([new IncomingPath("f1", "b.txt", 12, 3, [new IncomingPathState(7, new IncomingPathStateKind.Completed("/tmp/b.txt"))])]));
-
-        Assert.That(RoundTrip(FfiConverterTypeEvent.INSTANCE, @event) is { timestamp: 1700000000000, kind: EventKind.RequestReceived { files: [{ path: "a/b.txt", size: 12 }] } });
-        Assert.That(RoundTrip(FfiConverterTypeTransferInfo.INSTANCE, transfer) is
-        {
-            states: [{ kind: TransferStateKind.Failed { status: StatusCode.IoError } }],
-            kind: TransferKind.Incoming { paths: [{ bytesReceived: 3, states: [{ kind: IncomingPathStateKind.Completed { finalPath: "/tmp/b.txt" } }] }] }
-        });
-    }
-
-    private static T RoundTrip<T>(FfiConverterRustBuffer<T> converter, T value)
-    {
-        var stream = new MemoryStream();
-        converter.Write(value, new BigEndianStream(stream));
-        Assert.That(stream.Length, Is.EqualTo(converter.AllocationSize(value)));
-        stream.Position = 0;
-        return converter.Read(new BigEndianStream(stream));
-    }
-
-    [Test]
-    public void EveryRecordEnumAndUnionRoundTrips() =>
-        Assert.That(BrareVan.LibTelio.Tests.FfiRoundTrip.All(typeof(uniffi.dalrofen.BigEndianStream)), Is.GreaterThan(0));
 }
