@@ -72,20 +72,11 @@ public class ThreatProtectionWindowsServiceTests
     }
 
     [Test]
-    public async Task Start_InstallsTheServiceAtTheVersion_StartsIt_StopStopsIt()
+    public async Task Start_InstallsTheServiceAtTheVersion_AndAfterAStopRepointsItToTheNewVersion()
     {
-        var started = await Ask(new TpServiceStart("1.2.3"));
-
-        Assert.That(started!.Status, Is.EqualTo(ServiceControllerStatus.Running));
-        Assert.That(await Args("--version 1.2.3\n"), Is.True);
+        Assert.That((await Ask(new TpServiceStart("1.0")))!.Status, Is.EqualTo(ServiceControllerStatus.Running));
+        Assert.That(await Args("--version 1.0\n"), Is.True);
         Assert.That((await Ask<TpServiceStop>(default))!.Status, Is.EqualTo(ServiceControllerStatus.Stopped));
-    }
-
-    [Test]
-    public async Task Start_OfAnInstalledStoppedService_RepointsItToTheNewVersion()
-    {
-        await Ask(new TpServiceStart("1.0"));
-        await Ask<TpServiceStop>(default);
 
         var restarted = await Ask(new TpServiceStart("2.0"));
 
