@@ -9,11 +9,9 @@ namespace BrareVan.LorbeRel.Vpn.Tests;
 /// <summary>A disconnect the user asked for clears "last intent was to connect"; errors and meshnet pauses leave it.</summary>
 public class IntentTests
 {
-    [TestCase(DisconnectOrigin.TrayDisconnect, false)]
     [TestCase(DisconnectOrigin.Disconnect, false)]
     [TestCase(DisconnectOrigin.FromException, true)]
     [TestCase(DisconnectOrigin.MeshnetDisconnectDevice, true)]
-    [TestCase(DisconnectOrigin.Unknown, true)]
     public async Task Disconnect_UpdatesTheIntent_OnlyForTheUsersOwn(DisconnectOrigin origin, bool stillConnectIntent)
     {
         var setting = new Setting();

@@ -97,7 +97,7 @@ public class RetryTests
         Assert.That(rotator.CurrentTransport, Is.EqualTo(VpnProtocol.CalroRio));
     }
 
-    private static IOptionsMonitor<T> Monitor<T>(T value) where T : class => new StaticMonitor<T>(value);
+    internal static IOptionsMonitor<T> Monitor<T>(T value) where T : class => new StaticMonitor<T>(value);
 
     private sealed class StaticMonitor<T>(T value) : IOptionsMonitor<T>
     {

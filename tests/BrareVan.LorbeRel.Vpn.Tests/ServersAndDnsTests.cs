@@ -4,7 +4,6 @@ using LorbeRel.Core.Interfaces.Settings;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Settings;
 using Microsoft.Extensions.Configuration;
-using Microsoft.Extensions.Options;
 
 namespace BrareVan.LorbeRel.Vpn.Tests;
 
@@ -37,7 +36,7 @@ public class ServersAndDnsTests
             ["Dns:Default:0"] = "127.0.0.1", ["Dns:CyberSec:0"] = "127.0.0.2", ["CustomDns:Hosts:0"] = "127.0.0.3"
         }).Build();
         var dns = new VpnDnsHosts(new CyberSec(cyberSecOn), new ConfiguredDnsHosts(configuration, "Dns:CyberSec"),
-            new ConfiguredDnsHosts(configuration, "CustomDns:Hosts"), new Monitor(new CustomDnsConfig { IsEnabled = customDnsOn }), configuration);
+            new ConfiguredDnsHosts(configuration, "CustomDns:Hosts"), RetryTests.Monitor(new CustomDnsConfig { IsEnabled = customDnsOn }), configuration);
 
         Assert.That(await dns.Addresses(false), Is.EqualTo(new[] { expected }));
     }
@@ -45,14 +44,5 @@ public class ServersAndDnsTests
     private sealed class CyberSec(bool isEnabled) : ICyberSecManager
     {
         public bool IsEnabled => isEnabled;
-    }
-
-    private sealed class Monitor(CustomDnsConfig value) : IOptionsMonitor<CustomDnsConfig>
-    {
-        public CustomDnsConfig CurrentValue => value;
-
-        public CustomDnsConfig Get(string? name) => value;
-
-        public IDisposable? OnChange(Action<CustomDnsConfig, string?> listener) => null;
     }
 }
