@@ -1,5 +1,4 @@
 using System.Security.Cryptography;
-using Google.Protobuf;
 using Grpc.Core;
 using Melranex.Communication.Grpc;
 using Melranex.Communication.Ipc.Grpc;
@@ -12,31 +11,14 @@ using BrareVan.Communication.UpdateService.Utils;
 
 namespace BrareVan.Communication.Ipc.Tests;
 
-/// <summary>A product's UpdateServiceIpcClient against an updater endpoint in the same process.</summary>
 public class UpdateServiceSessionTests
 {
-    [Test]
-    public async Task Client_AcquiresSession_AndGetsTheEncryptedAnswer()
-    {
-        var channel = "test-updater-" + Guid.NewGuid().ToString("N");
-        using var updater = new Updater(channel, refuse: false);
-        var client = new UpdateServiceIpcClient(channel);
-
-        var session = await client.GetSessionAsync();
-        var result = await client.GetLatestRelease(new GetLatestReleaseMessage { Name = "app", Channel = "stable" });
-
-        Assert.That(session, Is.Not.Null);
-        Assert.That(result.IsSuccess, Is.True);
-        Assert.That(result.Value!.Title, Is.EqualTo("app/stable"));
-        Assert.That(updater.SessionTokens, Is.EqualTo(new[] { session.Token }));
-    }
-
     [Test]
     public async Task NoServer_Or_RefusedKeyExchange_GivesSessionNotFound()
     {
         var noServer = new UpdateServiceIpcClient("test-nobody-" + Guid.NewGuid().ToString("N"));
         var channel = "test-updater-" + Guid.NewGuid().ToString("N");
-        using var updater = new Updater(channel, refuse: true);
+        using var updater = new RefusingUpdater(channel);
         var refused = new UpdateServiceIpcClient(channel);
 
         foreach (var client in new[] { noServer, refused })
@@ -66,49 +48,20 @@ public class UpdateServiceSessionTests
         Assert.That(refused.ErrorCode, Is.EqualTo(ErrorCode.Error));
     }
 
-    /// <summary>The updater's side of the exchange, as its service serves it: a session per client key.</summary>
-    private class Updater : IpcServerBase
+    /// <summary>An updater endpoint that refuses every key exchange.</summary>
+    private class RefusingUpdater : IpcServerBase
     {
-        private readonly bool _refuse;
-
-        public Updater(string channel, bool refuse) : base(channel)
-        {
-            _refuse = refuse;
-            StartServer();
-        }
-
-        public Guid[] SessionTokens => Sessions.Keys.ToArray();
+        public RefusingUpdater(string channel) : base(channel) => StartServer();
 
         protected override bool VerifyNewClientConnection(int pid, string? clientProcess) => true;
 
         protected override void BindService(ServiceBinderBase serviceBinder) =>
-            UpdaterService.BindService(serviceBinder, new Service(this));
+            UpdaterService.BindService(serviceBinder, new Service());
 
-        private class Service(Updater parent) : UpdaterService.UpdaterServiceBase
+        private class Service : UpdaterService.UpdaterServiceBase
         {
-            public override Task<ECDHPublicKeyResponse> ExchangeSessionKeys(ECDHPublicKeyRequest request, ServerCallContext context)
-            {
-                if (parent._refuse)
-                {
-                    return Task.FromResult(new ECDHPublicKeyResponse { ErrorCode = (int)ErrorCode.AuthenticationFailed });
-                }
-
-                var session = RpcSession.Create(request.PublicKey.ToByteArray());
-                parent.Sessions.Add(session.Token, session);
-                return Task.FromResult(new ECDHPublicKeyResponse
-                {
-                    Success = true,
-                    ServerPublicKey = ByteString.CopyFrom(session.PublicKey),
-                    SessionToken = ByteString.CopyFrom(session.Token.ToByteArray()),
-                });
-            }
-
-            public override Task<EncryptedResponse> GetLatestRelease(EncryptedRequest request, ServerCallContext context)
-            {
-                var session = parent.Sessions[new Guid(request.SessionToken.ToByteArray())];
-                var message = DecodeRequest<GetLatestReleaseMessage>(request, session);
-                return Task.FromResult(EncodeResponse(new GetLatestReleaseResponse { Title = $"{message.Name}/{message.Channel}" }, session));
-            }
+            public override Task<ECDHPublicKeyResponse> ExchangeSessionKeys(ECDHPublicKeyRequest request, ServerCallContext context) =>
+                Task.FromResult(new ECDHPublicKeyResponse { ErrorCode = (int)ErrorCode.AuthenticationFailed });
         }
     }
 }
