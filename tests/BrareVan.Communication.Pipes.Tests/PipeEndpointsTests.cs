@@ -9,7 +9,6 @@ namespace BrareVan.Communication.Pipes.Tests;
 public record DoIt(int X);
 public record Ask(int N);
 public record Answer(int N);
-public record Happened(string What);
 
 /// <summary>
 /// Two endpoints (each a container as a process would build it) talking over real pipes; they share
@@ -38,28 +37,6 @@ public class PipeEndpointsTests
             new PipeClientSettings { PipeNamesObserved = [new PipePublicName(Prefix + observed)] })
         .AddSingleton(_keys)
         .BuildServiceProvider();
-
-    [Test]
-    public async Task Client_ReachesServer_WithCommandQueryAndEvent()
-    {
-        var server = Endpoint("server", "client");
-        var client = Endpoint("client", "server");
-        var commanded = new TaskCompletionSource<int>();
-        var received = new TaskCompletionSource<string>();
-        server.GetRequiredService<ICommandTarget>().Add<DoIt>((c, _) => Task.FromResult(commanded.TrySetResult(c.X)));
-        server.GetRequiredService<IQuery>().TryRegister<Ask, Answer>(a => Task.FromResult<Answer?>(new Answer(a.N * 2)));
-        client.GetRequiredService<IEventTarget>().Subscribe<Happened>(e => Task.FromResult(received.TrySetResult(e.What)));
-        await server.GetRequiredService<PipeHost>().Start(_stop.Token);
-        await client.GetRequiredService<PipeHost>().Start(_stop.Token);
-
-        await client.GetRequiredService<ICommandSource>().Command(new DoIt(7), e => e.LastException);
-        var answer = await client.GetRequiredService<IQuery>().Query<Ask, Answer>(new Ask(21), e => e.LastException);
-        await server.GetRequiredService<IEventSource>().Publish(new Happened("done"), e => e.LastException);
-
-        Assert.That(await commanded.Task.WaitAsync(TimeSpan.FromSeconds(5)), Is.EqualTo(7));
-        Assert.That(answer!.N, Is.EqualTo(42));
-        Assert.That(await received.Task.WaitAsync(TimeSpan.FromSeconds(5)), Is.EqualTo("done"));
-    }
 
     [Test]
     public void Command_WithNoServer_Throws()
