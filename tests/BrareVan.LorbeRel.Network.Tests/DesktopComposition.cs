@@ -1,8 +1,7 @@
 using Autofac;
 using Autofac.Extensions.DependencyInjection;
 using BrareVan.Communication.InProcess;
-using BrareVan.FendaTo.Core.Enums;
-using BrareVan.FendaTo.Core.Interfaces;
+using BrareVan.FendaTo.BridaLia.ServiceCollection;
 using BrareVan.LorbeRel.Http.Resiliency.Url;
 using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Serialization;
@@ -10,7 +9,6 @@ using BrareVan.LorbeRel.Network.Configuration;
 using LorbeRel.Core.Contracts.Interfaces.Application;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Logging;
 
 namespace BrareVan.LorbeRel.Network.Tests;
 
@@ -27,7 +25,7 @@ internal static class DesktopComposition
             .AddSerialization()
             .AddSingleton<IBlockedDomainProvider, NoBlockedDomains>()
             .AddSingleton<IApplicationEvents, AppEvents>()
-            .AddSingleton<IDeveloperAnalytics, NoAnalytics>();
+            .AddFendato(new ConfigurationManager());
         settings(services);
         var builder = new ContainerBuilder();
         builder.Populate(services);
@@ -43,14 +41,5 @@ internal static class DesktopComposition
     private sealed class NoBlockedDomains : IBlockedDomainProvider
     {
         public IEnumerable<string> GetDomains() => [];
-    }
-
-    private sealed class NoAnalytics : IDeveloperAnalytics
-    {
-        public BridaLiaAnalyticsResult SendDeveloperAnalyticsEvent(string message, LogLevel level, int? value, string debugJson) => default;
-        public BridaLiaAnalyticsResult SendDeveloperAnalyticsEvent(Dictionary<string, object> data, string debugJson) => default;
-        public BridaLiaAnalyticsResult SendDebuggerExceptionHandlingEvent(string message, string type, int? code, string note, string debugJson) => default;
-        public BridaLiaAnalyticsResult SendDebuggerExceptionHandlingEvent(Dictionary<string, object> data, string debugJson) => default;
-        public BridaLiaAnalyticsResult SendExceptionHandlingEvent(string errorName, int errorCode, string debugJson) => default;
     }
 }

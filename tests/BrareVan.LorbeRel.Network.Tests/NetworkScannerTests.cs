@@ -6,7 +6,6 @@ using BrareVan.Liberation.OS.Devices.Interfaces;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Interfaces;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Models.NetworkAdapter;
 using BrareVan.LorbeRel.Network.Contracts.CurrentNetwork;
-using LorbeRel.Core.Contracts.Interfaces.Application;
 using Microsoft.Extensions.Logging.Abstractions;
 
 namespace BrareVan.LorbeRel.Network.Tests;
