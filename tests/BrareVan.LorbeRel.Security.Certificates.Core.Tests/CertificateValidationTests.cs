@@ -4,15 +4,12 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Logging;
 using BrareVan.Communication.InProcess;
 using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Pdp;
 using BrareVan.LorbeRel.Security.Certificates.Contracts;
-using BrareVan.LorbeRel.Security.Certificates.Core;
-using BrareVan.FendaTo.Core.Enums;
-using BrareVan.FendaTo.Core.Interfaces;
+using BrareVan.FendaTo.BridaLia.ServiceCollection;
 using BrareVan.LorbeRel.Security.Certificates.Core.Repositories;
 
 namespace BrareVan.LorbeRel.Security.Certificates.Core.Tests;
@@ -32,7 +29,7 @@ public class CertificateValidationTests
             .AddEventBus(_ => { })
             .AddSingleton<IEventTarget, NoEvents>()
             .AddSingleton<IPublicKeyPinProvider>(_pins)
-            .AddSingleton<IDeveloperAnalytics, NoAnalytics>()
+            .AddFendato(new ConfigurationBuilder().Build())
             .AddCertificates();
         _provider = services.BuildServiceProvider();
     }
@@ -73,7 +70,7 @@ public class CertificateValidationTests
             .AddSingleton<IConfiguration>(new ConfigurationBuilder().Build())
             .AddEventBus(_ => { })
             .AddSingleton<IEventTarget, NoEvents>()
-            .AddSingleton<IDeveloperAnalytics, NoAnalytics>()
+            .AddFendato(new ConfigurationBuilder().Build())
             .AddCertificates()
             .AddHttpProcessor(_ => { })
             .BuildServiceProvider();
@@ -121,15 +118,6 @@ public class CertificateValidationTests
         public void FlushCache()
         {
         }
-    }
-
-    private sealed class NoAnalytics : IDeveloperAnalytics
-    {
-        public BridaLiaAnalyticsResult SendDeveloperAnalyticsEvent(string message, LogLevel level, int? value = null, string debugJson = null) => default;
-        public BridaLiaAnalyticsResult SendDeveloperAnalyticsEvent(Dictionary<string, object> data, string debugJson = null) => default;
-        public BridaLiaAnalyticsResult SendDebuggerExceptionHandlingEvent(string message, string type, int? code = null, string developerNote = null, string debugJson = null) => default;
-        public BridaLiaAnalyticsResult SendDebuggerExceptionHandlingEvent(Dictionary<string, object> data, string debugJson = null) => default;
-        public BridaLiaAnalyticsResult SendExceptionHandlingEvent(string errorName, int errorCode = -1, string debugJson = null) => default;
     }
 
     private sealed class NoEvents : IEventTarget
