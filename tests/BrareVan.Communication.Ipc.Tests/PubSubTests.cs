@@ -5,7 +5,6 @@ using BrareVan.Communication.Ipc.Discovery.PubSub;
 
 namespace BrareVan.Communication.Ipc.Tests;
 
-/// <summary>Two hosts, as two processes would have them (IpcDiscoveryModule), reaching each other through discovery.</summary>
 public class PubSubTests
 {
     [Test]
