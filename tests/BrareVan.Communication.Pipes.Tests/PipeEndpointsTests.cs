@@ -10,10 +10,7 @@ public record DoIt(int X);
 public record Ask(int N);
 public record Answer(int N);
 
-/// <summary>
-/// Two endpoints (each a container as a process would build it) talking over real pipes; they share
-/// one key storage because they share this process.
-/// </summary>
+// The endpoints share one key storage because they share this process.
 public class PipeEndpointsTests
 {
     private static readonly string Prefix = $"brarevan\\test\\{Guid.NewGuid():N}\\";
