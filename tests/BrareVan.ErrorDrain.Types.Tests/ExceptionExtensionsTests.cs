@@ -1,4 +1,3 @@
-using BrareVan.ErrorDrain.Types;
 
 namespace BrareVan.ErrorDrain.Types.Tests;
 
