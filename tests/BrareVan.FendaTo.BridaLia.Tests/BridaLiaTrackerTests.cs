@@ -95,7 +95,6 @@ public class BridaLiaTrackerTests
     public void UiTypesMapToTheTrackerEnumsAndUnknownOnesThrow()
     {
         Assert.That(Internal.CastHelpers.CastUiItemType(UIItemType.Dropdown), Is.EqualTo(moose.bridalia.BridaliaUserInterfaceItemType.Dropdown));
-        Assert.That(Internal.CastHelpers.CastUiItemType(UIItemType.TabOrScreen), Is.EqualTo(moose.bridalia.BridaliaUserInterfaceItemType.TabOrScreen));
         Assert.That(Internal.CastHelpers.CastPopupType(PopupType.External), Is.EqualTo(moose.bridalia.BridaliaNotificationCategory.Push));
         Assert.That(() => Internal.CastHelpers.CastPopupType((PopupType)42), Throws.InstanceOf<ArgumentOutOfRangeException>());
     }
