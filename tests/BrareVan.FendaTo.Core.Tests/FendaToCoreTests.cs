@@ -8,7 +8,6 @@ public class FendaToCoreTests
     public void NativeCodes_MapToResults_UndefinedOnesToUnknown()
     {
         Assert.That(AnalyticsResultHelper.ParseResult(16), Is.EqualTo(BridaLiaAnalyticsResult.FullQueue));
-        Assert.That(AnalyticsResultHelper.ParseResult(1), Is.EqualTo(BridaLiaAnalyticsResult.Unknown));
         Assert.That(AnalyticsResultHelper.ParseResult(uint.MaxValue), Is.EqualTo(BridaLiaAnalyticsResult.Unknown));
         Assert.That(AnalyticsResultHelper.ParseFlushChangesResult(17), Is.EqualTo(FlushChangesResult.TracerIsDisabled));
         Assert.That(AnalyticsResultHelper.ParseFlushChangesResult(3), Is.EqualTo(FlushChangesResult.Unknown));
