@@ -10,9 +10,6 @@ using BrareVan.Infrastructure.Settings.Sqlite.Ipc.Write;
 
 namespace BrareVan.Infrastructure.Settings.Sqlite.Ipc.Tests;
 
-/// <summary>
-/// The app (read-only database access) writes its settings through the service over pipe commands.
-/// </summary>
 public class IpcSettingsTests
 {
     [Test]
