@@ -1,6 +1,5 @@
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using BrareVan.Infrastructure.Settings;
 using BrareVan.Infrastructure.Settings.Configuration;
 using BrareVan.Infrastructure.Settings.Extensions;
 using BrareVan.Infrastructure.Settings.Sqlite.Extensions;
