@@ -1,5 +1,4 @@
 using System.Net;
-using BrareVan.Liberation.Network.Firewall.WFP;
 using BrareVan.Liberation.Network.FirewallV2.Interfaces;
 using BrareVan.Liberation.Network.FirewallV2.Models;
 using BrareVan.Liberation.Network.Native;
