@@ -1,6 +1,5 @@
 using System.Net.NetworkInformation;
 using System.Runtime.InteropServices;
-using BrareVan.Liberation.OS;
 using BrareVan.Liberation.OS.Devices;
 using BrareVan.Liberation.OS.WindowsRegistry;
 using Microsoft.Extensions.Logging.Abstractions;
