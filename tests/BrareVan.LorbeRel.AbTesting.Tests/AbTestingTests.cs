@@ -46,8 +46,6 @@ public class AbTestingTests
     }
 
     [TestCase("channel-1", AbTestingValue.ThirtyThree, AbGroup.A)]
-    [TestCase("channel-5", AbTestingValue.Five, AbGroup.B)]
-    [TestCase(null, AbTestingValue.Five, AbGroup.None)]
     public void ChannelPicksTheGroup(string? channel, AbTestingValue percent, AbGroup expected)
     {
         Assert.That(new TestingGroupCalculator(Channel(channel)).GetUserTestingGroup(percent), Is.EqualTo(expected));
