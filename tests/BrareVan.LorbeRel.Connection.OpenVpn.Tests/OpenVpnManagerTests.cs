@@ -30,9 +30,6 @@ public class OpenVpnManagerTests
         Assert.That(harness.Received, Does.Contain("username 'Auth' user").And.Contain("password 'Auth' \"pass\"").And.Contain("signal SIGTERM"));
     }
 
-    /// <summary>
-    /// Stands in for the openvpn process: a management endpoint on loopback.
-    /// </summary>
     private sealed class FakeOpenVpnProcess : IOpenVpnProcessHarness
     {
         public List<string> Received { get; } = [];
