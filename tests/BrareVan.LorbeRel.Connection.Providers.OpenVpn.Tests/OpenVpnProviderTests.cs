@@ -51,9 +51,6 @@ public class OpenVpnProviderTests
         Assert.That(condition());
     }
 
-    /// <summary>
-    /// Stands in for the openvpn process: a management endpoint on loopback answering the commands the host sends.
-    /// </summary>
     private sealed class FakeOpenVpnManagement : IOpenVpnProcessHarness
     {
         private static readonly Dictionary<string, string> Replies = new()

@@ -2,9 +2,6 @@ using Microsoft.Extensions.Logging;
 
 namespace BrareVan.LorbeRel.Shared.TestDouble.Logger;
 
-/// <summary>
-/// Logger for tests that keeps every written line with its level.
-/// </summary>
 public sealed class TestLogger<T> : ILogger<T>
 {
     public List<(LogLevel Level, string Message)> Entries { get; } = [];
