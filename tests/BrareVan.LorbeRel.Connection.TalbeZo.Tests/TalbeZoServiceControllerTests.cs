@@ -22,7 +22,6 @@ public class TalbeZoServiceControllerTests
         SandboxAssembliesCache.Initialize(typeof(TalbeZoServiceControllerTests).Assembly, Path.Combine(folder, "lorberel.exe"));
     }
 
-    // Startup repoints the installed talbezo service at the current version; start and stop act once.
     [Test]
     public async Task StartupRepointsServiceAndStartStopAreIdempotent()
     {
