@@ -14,10 +14,6 @@ using Microsoft.Extensions.Logging;
 
 namespace BrareVan.LorbeRel.Connection.TimeToConnect.Tests;
 
-/// <summary>
-/// A reporter (080) on one endpoint publishes over a real pipe to the aggregator (017) on the other, composed
-/// as the VPN service composes them; the native analytics backend is a recording fake.
-/// </summary>
 public class TimeToConnectTests
 {
     private static readonly string Prefix = $"brarevan\\test\\{Guid.NewGuid():N}\\";
