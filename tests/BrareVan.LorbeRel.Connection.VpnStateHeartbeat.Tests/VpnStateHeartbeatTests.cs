@@ -19,10 +19,6 @@ using Dto = BrareVan.LorbeRel.Connection.VpnStateHeartbeat.Contracts.Data.VpnSta
 
 namespace BrareVan.LorbeRel.Connection.VpnStateHeartbeat.Tests;
 
-/// <summary>
-/// The service side composed as the VPN service does (heartbeat module, periodic tasks, pipes), with the
-/// database in a temp folder and a fake connection manager; the app side asks over a real pipe.
-/// </summary>
 public class VpnStateHeartbeatTests
 {
     private static readonly string Prefix = $"brarevan\\test\\{Guid.NewGuid():N}\\";
