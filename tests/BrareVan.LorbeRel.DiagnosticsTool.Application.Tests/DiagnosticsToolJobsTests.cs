@@ -10,7 +10,6 @@ using BrareVan.Liberation.OS.WindowsRegistry;
 using BrareVan.LorbeRel.Diagnostics.DiagnosticOutputs;
 using BrareVan.LorbeRel.Diagnostics.DiagnosticsFiles;
 using BrareVan.LorbeRel.Diagnostics.Internal;
-using BrareVan.LorbeRel.Diagnostics.Internal.Abstract;
 using BrareVan.LorbeRel.DiagnosticsTool.Application.Ioc;
 using BrareVan.LorbeRel.DiagnosticsTool.Application.Services;
 using BrareVan.LorbeRel.DiagnosticsTool.Application.ViewModels.Enums;
