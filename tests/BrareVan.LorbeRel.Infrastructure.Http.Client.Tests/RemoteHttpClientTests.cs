@@ -9,10 +9,7 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace BrareVan.LorbeRel.Infrastructure.Http.Client.Tests;
 
-/// <summary>
-/// The app's client and a service endpoint (standing in for the service's relay to its processor)
-/// over real pipes in this process.
-/// </summary>
+// The service endpoint stands in for the service's relay to its processor.
 public class RemoteHttpClientTests
 {
     private static readonly string Prefix = $"brarevan\\http\\{Guid.NewGuid():N}\\";
