@@ -1,5 +1,4 @@
 using System.Runtime.Serialization;
-using BrareVan.LorbeRel.Infrastructure.Serialization;
 using BrareVan.LorbeRel.Infrastructure.Serialization.Exceptions;
 
 namespace BrareVan.LorbeRel.Infrastructure.Serialization.Tests;
