@@ -7,10 +7,7 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace BrareVan.LorbeRel.Infrastructure.States.Tests;
 
-/// <summary>
-/// Two endpoints (each a container as a process would build it) over real pipes; they share one key
-/// storage because they share this process.
-/// </summary>
+// The endpoints share one key storage because they share this process.
 public class StateRegistryTests
 {
     private static readonly string Prefix = $"brarevan\\states\\{Guid.NewGuid():N}\\";
