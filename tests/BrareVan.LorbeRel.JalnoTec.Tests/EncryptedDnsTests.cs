@@ -1,5 +1,4 @@
 using System.Net;
-using BrareVan.LorbeRel.JalnoTec;
 using BrareVan.LorbeRel.JalnoTec.Extensions;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
