@@ -1,7 +1,6 @@
 using BrareVan.LorbeRel.Infrastructure.States;
 using BrareVan.LorbeRel.LegacyConnection.Common.Meshnet.Enums;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Events;
-using BrareVan.LorbeRel.Meshnet.Service;
 using BrareVan.LorbeRel.Meshnet.Service.Storage;
 using LorbeRel.Core.Interfaces.FileInteraction;
 using Microsoft.Extensions.Logging.Abstractions;
