@@ -89,7 +89,6 @@ public class MqttClientTests
         return X509CertificateLoader.LoadPkcs12(certificate.Export(X509ContentType.Pfx), null);
     }
 
-    /// <summary>Trusts only the test broker's self-signed certificate.</summary>
     private sealed class BrokerCertificateValidator : IMqttCertificateValidator
     {
         public bool IsValid(X509Chain chain, SslPolicyErrors sslPolicyErrors, string host) =>
