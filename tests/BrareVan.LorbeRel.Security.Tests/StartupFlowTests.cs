@@ -23,11 +23,7 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace BrareVan.LorbeRel.Security.Tests;
 
-/// <summary>
-/// The desktop app's Default flow (its appsettings.json) run by the shell's startup processor with the
-/// sign-in steps of AddAuthentication and the deep links of the shell; the screens' own steps answer
-/// as a user who has been onboarded would.
-/// </summary>
+/// <summary>The desktop app's Default flow with the sign-in steps of AddAuthentication and the shell's deep links.</summary>
 public class StartupFlowTests
 {
     private SignInServer _server = null!;
