@@ -22,11 +22,7 @@ using ServiceInstaller.StandIn;
 
 namespace BrareVan.LorbeRel.ThreatProtection.Runner.Tests;
 
-/// <summary>
-/// The runner module as the VPN service registers it, asked by a client on the service pipe, against the
-/// service control manager stand-in: the service program is a script here that records its command line
-/// and runs until stopped.
-/// </summary>
+// The TP service program is a script here that records its command line and runs until stopped.
 public class ThreatProtectionWindowsServiceTests
 {
     private string _root = null!;
