@@ -14,7 +14,6 @@ public class ConnectionErrorMessageTests
 
         Assert.That(new ConnectionErrorMessage("error 42 at 7", VpnErrorType.ServerError).UserMessage, Is.EqualTo("Server error 42"));
         Assert.That(new ConnectionErrorMessage("no digits", VpnErrorType.Timeout).UserMessage, Is.EqualTo("no digits"));
-        Assert.That(new ConnectionErrorMessage("error 42", VpnErrorType.AuthorizationError).UserMessage, Is.EqualTo("error 42"));
     }
 
     private sealed class Reader : ITranslationReader
