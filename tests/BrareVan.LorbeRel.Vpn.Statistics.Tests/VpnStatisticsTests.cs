@@ -4,7 +4,6 @@ using BrareVan.LorbeRel.Connection.VpnStateHeartbeat.Contracts.Data;
 
 namespace BrareVan.LorbeRel.Vpn.Statistics.Tests;
 
-/// <summary>The producer asks the service for the stored heartbeats and sums connected time per day.</summary>
 public class VpnStatisticsTests
 {
     private static readonly DateTime Wednesday = new(2026, 12, 16, 12, 0, 0);
