@@ -6,7 +6,6 @@ using LorbeRel.Core.Models.UiStates;
 
 namespace BrareVan.LorbeRel.Vpn.Tests;
 
-/// <summary>A disconnect the user asked for clears "last intent was to connect"; errors and meshnet pauses leave it.</summary>
 public class IntentTests
 {
     [TestCase(DisconnectOrigin.Disconnect, false)]

@@ -18,7 +18,6 @@ using Microsoft.Extensions.Options;
 
 namespace BrareVan.LorbeRel.Vpn.Tests;
 
-/// <summary>A failed connection is retried as the app composes it: picker, strategy, retry service, controller.</summary>
 public class RetryTests
 {
     private static readonly ConnectionFeatureConfig Config = new() { RetryStrategyWithProtocolRotation = 1, IsCalroRioUdpEnabled = true };

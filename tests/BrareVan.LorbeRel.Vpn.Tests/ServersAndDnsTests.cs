@@ -7,7 +7,6 @@ using Microsoft.Extensions.Configuration;
 
 namespace BrareVan.LorbeRel.Vpn.Tests;
 
-/// <summary>The servers the app knows (picker and cache) and the DNS servers a connection sets.</summary>
 public class ServersAndDnsTests
 {
     private static ServerDescription Server(int id) => new() { ServerConnectRelatedInfo = { Id = id } };
