@@ -1,4 +1,3 @@
-using BrareVan.LorbeRel.WinTun;
 
 namespace BrareVan.LorbeRel.WinTun.Tests;
 
