@@ -158,9 +158,6 @@ public class InstallerWizardTests
         }
     }
 
-    /// <summary>
-    /// Serves the setup on 127.0.0.1; any other path is not found.
-    /// </summary>
     private sealed class LocalServer : IDisposable
     {
         private readonly HttpListener _listener = new();
