@@ -1,5 +1,4 @@
 using BrareVan.Infrastructure.Logging.Extensions.Tracing;
-using BrareVan.UI.Commands;
 using BrareVan.UI.Commands.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
