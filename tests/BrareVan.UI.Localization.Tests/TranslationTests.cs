@@ -1,5 +1,4 @@
 using System.Globalization;
-using BrareVan.UI.Localization;
 using BrareVan.UI.Localization.Contracts;
 using BrareVan.UI.Localization.Extensions;
 using LorbeRel.Resources;
