@@ -1,4 +1,3 @@
-using Liberation.Vpn.Telio;
 using Liberation.Vpn.Telio.EventArgs;
 using Liberation.Vpn.Telio.Handlers;
 using Liberation.Vpn.Telio.Management.Entities;
