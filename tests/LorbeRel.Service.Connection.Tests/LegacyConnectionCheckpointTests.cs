@@ -27,12 +27,7 @@ using VpnProtocol = BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtoc
 
 namespace LorbeRel.Service.Connection.Tests;
 
-/// <summary>
-/// The service started as its program starts it, with time-to-connect tracking on in its remote config; a client
-/// serving the app's pipe makes the legacy connect call of 042's VpnServiceRemote, and the legacy flow (041) runs
-/// through the CalroRio manager and its tunnel stand-in, or the telio stand-in. Ordered first, so that the machine folders (read once per process)
-/// are under its temporary root.
-/// </summary>
+// Ordered first, so that the machine folders (read once per process) are under its temporary root.
 [Order(1)]
 public class LegacyConnectionCheckpointTests
 {
@@ -109,7 +104,6 @@ public class LegacyConnectionCheckpointTests
         Assert.That(await StateReached(manager, VpnState.Disconnected), Is.True);
     }
 
-    /// <summary> 170's observer writes the connect and the disconnect of the legacy flow into the audit store. </summary>
     [Test]
     public async Task Legacy_connect_then_disconnect_are_audited()
     {
@@ -184,7 +178,6 @@ public class LegacyConnectionCheckpointTests
     private TimeToConnectCheckpoint[] Marked(Guid connectionId) =>
         _marks.Where(m => m.ConnectionId == connectionId).Select(m => m.Checkpoint).ToArray();
 
-    /// <summary>The app's side of the connection callbacks: keeps the states reported for each connection.</summary>
     private sealed class AppCallbacks : IServe<IVpnServiceCallbackGrpcV2>, IVpnServiceCallbackGrpcV2
     {
         private readonly ConcurrentQueue<ConnectionStateChanged> _states = new();

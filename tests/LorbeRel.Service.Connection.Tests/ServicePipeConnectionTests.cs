@@ -12,10 +12,6 @@ using ThreatProtection.Contracts;
 
 namespace LorbeRel.Service.Connection.Tests;
 
-/// <summary>
-/// The service started as its program starts it; a client on the service's pipe sends the commands
-/// the desktop app sends (042's VpnConnectionControllerV2) and the service's new flow runs them.
-/// </summary>
 public class ServicePipeConnectionTests
 {
     private readonly CancellationTokenSource _stop = new();
