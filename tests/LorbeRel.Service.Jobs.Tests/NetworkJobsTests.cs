@@ -25,10 +25,6 @@ using ThreatProtection.Contracts;
 
 namespace LorbeRel.Service.Jobs.Tests;
 
-/// <summary>
-/// The VPN service started as its program starts it: its route manager (018, over the command runner's
-/// stand-in) and its meshnet tunnel pipe (101 over 108 over the telio stand-in) as a client calls it.
-/// </summary>
 public class NetworkJobsTests
 {
     private readonly CancellationTokenSource _stop = new();
@@ -110,7 +106,6 @@ public class NetworkJobsTests
         Assert.That(() => Allows("/usr/bin/env") || Allows("/usr/bin/ls"), Is.False.After(10000, 100));
     }
 
-    /// <summary>The app's side of the meshnet callbacks: keeps the peer states the service pushes.</summary>
     private sealed class MeshnetCallbacks : IServe<IMeshnetEventsCallbackGrpc>, IMeshnetEventsCallbackGrpc
     {
         public ConcurrentQueue<MeshnetPeerStatusChanged> Peers { get; } = new();

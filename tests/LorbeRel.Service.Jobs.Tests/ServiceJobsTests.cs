@@ -18,10 +18,6 @@ namespace LorbeRel.Service.Jobs.Tests;
 
 using ServiceState = BrareVan.LorbeRel.ThreatProtection.Abstractions.Events.ServiceState;
 
-/// <summary>
-/// The service started once as its program starts it (machine folders and the service table under a
-/// temporary root); a client on the service's pipe calls it as the desktop app does.
-/// </summary>
 public class ServiceJobsTests
 {
     private static readonly PropertyInfo WorkerRunning = Type.GetType(
