@@ -20,10 +20,6 @@ using LorbeRel.ServiceProxy.Settings;
 
 namespace LorbeRel.Service.Tests;
 
-/// <summary>
-/// The service started as the program starts it; an app-side endpoint calls its pipe servers (sharing the
-/// service's key storage, since both live in this process).
-/// </summary>
 public class ServicePipeTests
 {
     private static readonly string Root = Path.Combine(Path.GetTempPath(), $"lr-service-tests-{Guid.NewGuid():N}");
