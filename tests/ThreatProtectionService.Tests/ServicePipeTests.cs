@@ -15,10 +15,7 @@ using ThreatProtectionService.Core.Interfaces;
 
 namespace ThreatProtectionService.Tests;
 
-/// <summary>
-/// The service as the program composes it, run in this process until Running; an app-side endpoint talks to
-/// it over its pipe (sharing the service's key storage, since both live in this process).
-/// </summary>
+// The app-side endpoint shares the service's key storage, since both live in this process.
 public class ServicePipeTests
 {
     private static readonly string Root = Path.Combine(Path.GetTempPath(), $"tp-tests-{Guid.NewGuid():N}");
