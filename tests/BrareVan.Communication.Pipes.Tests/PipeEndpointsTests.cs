@@ -1,8 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.PubSub;
-using BrareVan.Communication.Pipes.Server;
 
 namespace BrareVan.Communication.Pipes.Tests;
 
@@ -27,12 +25,7 @@ public class PipeEndpointsTests
     [TearDown]
     public void TearDown() => _stop.Cancel();
 
-    private ServiceProvider Endpoint(string name, string observed) => new ServiceCollection()
-        .AddLogging()
-        .AddPipeDefaultTrust()
-        .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(Prefix + name) },
-            new PipeClientSettings { PipeNamesObserved = [new PipePublicName(Prefix + observed)] })
-        .AddSingleton(_keys)
+    private ServiceProvider Endpoint(string name, string observed) => PipeEndpoint.Create(_keys, Prefix + name, Prefix + observed)
         .BuildServiceProvider();
 
     [Test]
