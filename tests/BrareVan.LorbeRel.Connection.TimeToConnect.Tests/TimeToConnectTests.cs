@@ -1,8 +1,6 @@
 using System.Collections.Concurrent;
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Encryption;
-using BrareVan.Communication.Pipes.Server;
 using BrareVan.FendaTo.Core.Enums;
 using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Connection.TimeToConnect.Contracts.Enums;
@@ -22,12 +20,7 @@ public class TimeToConnectTests
     private RecordingAnalytics _analytics = null!;
     private ITimeToConnectReporter _reporter = null!;
 
-    private IServiceCollection Endpoint(string name, string observed) => new ServiceCollection()
-        .AddLogging()
-        .AddPipeDefaultTrust()
-        .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(Prefix + name) },
-            new PipeClientSettings { PipeNamesObserved = [new PipePublicName(Prefix + observed)] })
-        .AddSingleton(_keys);
+    private IServiceCollection Endpoint(string name, string observed) => PipeEndpoint.Create(_keys, Prefix + name, Prefix + observed);
 
     [SetUp]
     public async Task SetUp()
