@@ -1,7 +1,5 @@
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Encryption;
-using BrareVan.Communication.Pipes.Server;
 using BrareVan.LorbeRel.Infrastructure.States.RegisterIoc;
 using Microsoft.Extensions.DependencyInjection;
 
@@ -19,12 +17,7 @@ public class StateRegistryTests
 
     private async Task<IStateRegistry> Endpoint(string name, string observed)
     {
-        var provider = new ServiceCollection()
-            .AddLogging()
-            .AddPipeDefaultTrust()
-            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(Prefix + name) },
-                new PipeClientSettings { PipeNamesObserved = [new PipePublicName(Prefix + observed)] })
-            .AddSingleton(_keys)
+        var provider = PipeEndpoint.Create(_keys, Prefix + name, Prefix + observed)
             .AddStateRegistry()
             .BuildServiceProvider();
         var registry = provider.GetRequiredService<IStateRegistry>();
