@@ -1,8 +1,6 @@
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.PubSub;
-using BrareVan.Communication.Pipes.Server;
 using BrareVan.LorbeRel.Connection.VpnStateHeartbeat.Configuration;
 using VpnStateHeartbeatDto = BrareVan.LorbeRel.Connection.VpnStateHeartbeat.Contracts.Data.VpnStateHeartbeatDto;
 using BrareVan.LorbeRel.Connection.VpnStateHeartbeat.Contracts.Exceptions;
@@ -32,12 +30,7 @@ public class VpnStateHeartbeatTests
     [TearDown]
     public void TearDown() => _stop.Cancel();
 
-    private IServiceCollection Endpoint(string name, string observed) => new ServiceCollection()
-        .AddLogging()
-        .AddPipeDefaultTrust()
-        .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(Prefix + name) },
-            new PipeClientSettings { PipeNamesObserved = [new PipePublicName(Prefix + observed)] })
-        .AddSingleton(_keys);
+    private IServiceCollection Endpoint(string name, string observed) => PipeEndpoint.Create(_keys, Prefix + name, Prefix + observed);
 
     private async Task<(ServiceProvider Service, ServiceProvider App)> Start(bool enabled)
     {
