@@ -4,11 +4,9 @@ using Autofac;
 using Autofac.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection;
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Discovery;
 using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.PubSub;
-using BrareVan.Communication.Pipes.Server;
 using BrareVan.Liberation.Configuration;
 using BrareVan.Liberation.PacketDivert;
 using BrareVan.Liberation.PacketDivert.Extensions.Autofac;
@@ -45,7 +43,7 @@ public class ThreatProtectionWindowsServiceTests
         var keys = new SecureKeyStorage(new SameUserProcessTrust());
         var name = $"brarevan\\test\\{Guid.NewGuid():N}\\";
         var builder = new ContainerBuilder();
-        builder.Populate(Endpoint(keys, name + "service", name + "app"));
+        builder.Populate(PipeEndpoint.Create(keys, name + "service", name + "app"));
         builder.RegisterModule<AutoFacThreatProtectionModule>();
         builder.AddPacketDivert();
         builder.RegisterType<LocalServiceInstaller>().As<IServiceInstaller>();
@@ -53,7 +51,7 @@ public class ThreatProtectionWindowsServiceTests
         builder.RegisterType<LorbeRelDirectoryDetector>().As<ILorbeRelDirectoryDetector>();
         builder.RegisterInstance(new NoCrashReports()).As<ICrashReporting>();
         _service = builder.Build();
-        _client = Endpoint(keys, name + "app", name + "service").BuildServiceProvider();
+        _client = PipeEndpoint.Create(keys, name + "app", name + "service").BuildServiceProvider();
         await _service.Resolve<PipeHost>().Start(_stop.Token);
         await _client.GetRequiredService<PipeHost>().Start(_stop.Token);
     }
@@ -92,13 +90,6 @@ public class ThreatProtectionWindowsServiceTests
         await wfp.InvokeFirst(c => c.DisableThreatProtectionLayers(), CancellationToken.None);
         Assert.That(divert.IsThreatProtectionFirewallWhitelistRuleEnabled, Is.False.After(5000, 50));
     }
-
-    private static IServiceCollection Endpoint(IKeyStorage keys, string name, string observed) => new ServiceCollection()
-        .AddLogging()
-        .AddPipeDefaultTrust()
-        .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(name) },
-            new PipeClientSettings { PipeNamesObserved = [new PipePublicName(observed)] })
-        .AddSingleton(keys);
 
     private Task<ServiceState?> Ask<T>(T query) where T : notnull =>
         _client.GetRequiredService<IQuery>().Query<T, ServiceState>(query, e => e.LastException, new QueryOptions(TimeSpan.FromSeconds(60)));
