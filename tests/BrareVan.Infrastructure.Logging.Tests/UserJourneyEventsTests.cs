@@ -1,8 +1,6 @@
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.PubSub;
-using BrareVan.Communication.Pipes.Server;
 using BrareVan.Infrastructure.Logging.Audit.Events;
 using BrareVan.Infrastructure.Logging.Extensions;
 using Microsoft.Extensions.DependencyInjection;
@@ -19,18 +17,9 @@ public class UserJourneyEventsTests
     {
         var keys = new SecureKeyStorage(new SameUserProcessTrust());
         using var stop = new CancellationTokenSource();
-        ServiceProvider Endpoint(string name, string observed, Action<IServiceCollection> more)
-        {
-            var services = new ServiceCollection()
-                .AddPipeDefaultTrust()
-                .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(Prefix + name) },
-                    new PipeClientSettings { PipeNamesObserved = [new PipePublicName(Prefix + observed)] })
-                .AddSingleton<IKeyStorage>(keys);
-            more(services);
-            return services.BuildServiceProvider();
-        }
-        var logService = Endpoint("logsvc", "app", s => s.AddLogging());
-        var app = Endpoint("app", "logsvc", s => s.AddLogging(b => b.AddLorbeRel(c => c.IncludeUserJourneyEvents())));
+        var logService = PipeEndpoint.Create(keys, Prefix + "logsvc", Prefix + "app").BuildServiceProvider();
+        var app = PipeEndpoint.Create(keys, Prefix + "app", Prefix + "logsvc")
+            .AddLogging(b => b.AddLorbeRel(c => c.IncludeUserJourneyEvents())).BuildServiceProvider();
         var received = new TaskCompletionSource<string>();
         logService.GetRequiredService<IEventTarget>().Subscribe<UserJourneyInteractionGenerated>(e => Task.FromResult(received.TrySetResult(e.EventName)));
         await logService.GetRequiredService<PipeHost>().Start(stop.Token);
