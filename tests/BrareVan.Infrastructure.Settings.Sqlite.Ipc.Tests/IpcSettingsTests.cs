@@ -1,8 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Encryption;
-using BrareVan.Communication.Pipes.Server;
 using BrareVan.Infrastructure.Settings.Configuration;
 using BrareVan.Infrastructure.Settings.Extensions;
 using BrareVan.Infrastructure.Settings.Sqlite.Ipc.Extensions;
@@ -20,12 +18,7 @@ public class IpcSettingsTests
         using var stop = new CancellationTokenSource();
         var dir = Directory.CreateTempSubdirectory("ipc-settings-").FullName;
         var db = Path.Combine(dir, "tp.db");
-        IServiceCollection Endpoint(string name, string observed) => new ServiceCollection()
-            .AddLogging()
-            .AddPipeDefaultTrust()
-            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(prefix + name) },
-                new PipeClientSettings { PipeNamesObserved = [new PipePublicName(prefix + observed)] })
-            .AddSingleton<IKeyStorage>(keys);
+        IServiceCollection Endpoint(string name, string observed) => PipeEndpoint.Create(keys, prefix + name, prefix + observed);
 
         await using var service = Endpoint("service", "app").AddSqliteFileWriter(c => c.AddWhitelistedPath(dir)).BuildServiceProvider();
         var appServices = Endpoint("app", "service");
