@@ -1,8 +1,6 @@
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.PubSub;
-using BrareVan.Communication.Pipes.Server;
 using BrareVan.LorbeRel.Infrastructure.Http.Client.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Result;
 using Microsoft.Extensions.DependencyInjection;
@@ -19,12 +17,7 @@ public class RemoteHttpClientTests
     [OneTimeTearDown]
     public void TearDown() => _stop.Cancel();
 
-    private ServiceProvider Endpoint(string name, string observed) => new ServiceCollection()
-        .AddLogging()
-        .AddPipeDefaultTrust()
-        .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(Prefix + name) },
-            new PipeClientSettings { PipeNamesObserved = [new PipePublicName(Prefix + observed)] })
-        .AddSingleton(_keys)
+    private ServiceProvider Endpoint(string name, string observed) => PipeEndpoint.Create(_keys, Prefix + name, Prefix + observed)
         .AddHttpProcessor()
         .BuildServiceProvider();
 
