@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Logging;
-using ThreatProtection.Contracts;
 using ThreatProtection.Contracts.WebProtection;
 using ThreatProtectionService.Configuration.Settings.Migration;
 using ThreatProtectionService.Core.Models.WebMonitor;

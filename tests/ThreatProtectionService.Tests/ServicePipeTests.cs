@@ -1,9 +1,7 @@
 using Microsoft.Extensions.DependencyInjection;
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.PubSub;
-using BrareVan.Communication.Pipes.Server;
 using BrareVan.Liberation.Configuration;
 using BrareVan.LorbeRel.Infrastructure.States;
 using ThreatProtection.Contracts;
@@ -36,13 +34,8 @@ public class ServicePipeTests
         var states = await Until(() => _app.Services?.GetService<IStateRegistry>());
         await Until(() => states.Get("tp.lifetime") == "Running" ? states : null);
         _service = _app.Services!;
-        _client = new ServiceCollection()
-            .AddLogging()
-            .AddPipeDefaultTrust()
-            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName($"brarevan\\test\\{Guid.NewGuid():N}") },
-                new PipeClientSettings { PipeNamesObserved = [new PipePublicName(PipeServerNames.ThreatProtectionServiceServerBaseName)] })
-            .AddSingleton(_service.GetRequiredService<IKeyStorage>())
-            .BuildServiceProvider();
+        _client = PipeEndpoint.Create(_service.GetRequiredService<IKeyStorage>(), $"brarevan\\test\\{Guid.NewGuid():N}",
+            PipeServerNames.ThreatProtectionServiceServerBaseName).BuildServiceProvider();
         await _client.GetRequiredService<PipeHost>().Start(CancellationToken.None);
     }
 
