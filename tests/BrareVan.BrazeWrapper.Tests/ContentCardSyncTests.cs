@@ -68,7 +68,6 @@ public class ContentCardSyncTests
         public TimeSpan SessionTimeout => TimeSpan.FromMinutes(30);
     }
 
-    // Joined as the desktop app joins its modules: MS DI registrations populated into Autofac.
     private static AutofacServiceProvider Build(StandInServer server, Host host)
     {
         var builder = new ContainerBuilder();
