@@ -4,10 +4,8 @@ using System.Reflection;
 namespace BrareVan.LibTelio.Tests;
 
 /// <summary>
-/// Round-trips a sample of every record, every enum member and every variant of every tagged union
-/// a uniffi binding declares, through its own RustBuffer converters and BigEndianStream: the bytes
-/// written, read back and written again must match, and the read must take all of them.
-/// Each binding is named by its stream type.
+/// Every record, enum member and union variant of a binding (named by its stream type), written, read back
+/// and written again through its own converters: the bytes match and the read takes all of them.
 /// </summary>
 internal static class FfiRoundTrip
 {
