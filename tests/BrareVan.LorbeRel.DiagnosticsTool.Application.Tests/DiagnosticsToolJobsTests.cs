@@ -36,7 +36,7 @@ public class DiagnosticsToolJobsTests
     [OneTimeTearDown]
     public void Clean() => Directory.Delete(Home, recursive: true);
 
-    // The registrations of the tool's App.Main (AppContainerBuilder): MS DI with WFP filtering, then the module.
+    // As the tool's App.Main (AppContainerBuilder) registers them.
     private static IContainer BuildContainer()
     {
         var services = new ServiceCollection().AddLogging();
