@@ -23,10 +23,7 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace BrareVan.LorbeRel.Security.Tests;
 
-/// <summary>
-/// The desktop app's security composition (AddAuthentication, SecurityModule, DataConsentModule over the
-/// HTTP processor), with the host's own services replaced by the small fakes below.
-/// </summary>
+/// <summary>The desktop app's security composition; the host's own services are the small fakes below.</summary>
 internal static class Composition
 {
     public static ILifetimeScope Build(IRegistryManager? registry = null, Action<IServiceCollection>? configure = null)
