@@ -80,7 +80,6 @@ public class LegacyConnectionCheckpointTests
         }));
     }
 
-    /// <summary> The ValsaLia protocol: the legacy flow runs 108's TelioManager through the telio stand-in. </summary>
     [Test]
     public async Task Telio_connect_then_disconnect()
     {
