@@ -8,10 +8,7 @@ using ThreatProtection.Contracts;
 
 namespace LorbeRel.Service.Tests;
 
-/// <summary>
-/// An app-side endpoint of the running service's pipes, serving <paramref name="appPipe"/> as the desktop app does
-/// (it shares the service's key storage, since both live in this process). The caller starts its PipeHost.
-/// </summary>
+// It shares the service's key storage, since both live in this process. The caller starts its PipeHost.
 internal static class ServiceClient
 {
     public static ServiceProvider Create(MelranexContainer service, string appPipe, Action<IServiceCollection>? configure = null)
