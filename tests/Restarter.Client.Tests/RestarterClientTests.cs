@@ -11,8 +11,7 @@ namespace Restarter.Client.Tests;
 
 public class RestarterClientTests
 {
-    // The client runs the real lorberel-restarter on a running process: it is stopped and its
-    // executable started again (with --rr); the restarter's exit code 0 gives true.
+    // The client runs the real lorberel-restarter; its exit code 0 gives true.
     [Test]
     [Platform(Exclude = "Win")]
     public void AppRestart_RestartsTheRunningProcess()
@@ -29,9 +28,8 @@ public class RestarterClientTests
         Assert.That(target.WaitForExit(5000), Is.True);
     }
 
-    // The service's restart after an update: the service's launcher starts the restarter beside the entry
-    // assembly only once it is validly signed; the restarter then starts the stopped lorberel-service of the
-    // service-control stand-in, although its log can't be written, and exits 0.
+    // The service's launcher starts the restarter only once it is validly signed; the restarter then starts
+    // the stopped lorberel-service, although its log can't be written.
     [Test]
     [Platform(Exclude = "Win")]
     public void ServiceRestart_StartsTheRestarterOnlyWhenItIsValidlySigned()
