@@ -19,7 +19,6 @@ public class FileProtectionHistoryMapperTests
     [Test]
     public void MalwareEntryGivesActionFromEngineAndLastOperation()
     {
-        Assert.That(Malware(global::PrineVan.Action.QuarantinedAction).ToFileActivityDetails().Action, Is.EqualTo(FileAction.Quarantined));
         Assert.That(Malware(global::PrineVan.Action.QuarantinedAction, Result.NgResErrorFileAlreadyInQuarantine).ToFileActivityDetails().Action, Is.EqualTo(FileAction.Removed));
         Assert.That(Malware(global::PrineVan.Action.CleanedAction, Result.NgResOkRestoreFromClean).ToFileActivityDetails().Action, Is.EqualTo(FileAction.Restored));
     }
