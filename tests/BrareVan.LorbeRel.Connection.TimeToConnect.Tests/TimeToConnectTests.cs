@@ -1,8 +1,6 @@
 using System.Collections.Concurrent;
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Encryption;
-using BrareVan.Communication.Pipes.Server;
 using BrareVan.FendaTo.Core.Enums;
 using BrareVan.FendaTo.Core.Interfaces;
 using BrareVan.LorbeRel.Connection.TimeToConnect.Contracts.Enums;
@@ -14,10 +12,6 @@ using Microsoft.Extensions.Logging;
 
 namespace BrareVan.LorbeRel.Connection.TimeToConnect.Tests;
 
-/// <summary>
-/// A reporter (080) on one endpoint publishes over a real pipe to the aggregator (017) on the other, composed
-/// as the VPN service composes them; the native analytics backend is a recording fake.
-/// </summary>
 public class TimeToConnectTests
 {
     private static readonly string Prefix = $"brarevan\\test\\{Guid.NewGuid():N}\\";
@@ -26,12 +20,7 @@ public class TimeToConnectTests
     private RecordingAnalytics _analytics = null!;
     private ITimeToConnectReporter _reporter = null!;
 
-    private IServiceCollection Endpoint(string name, string observed) => new ServiceCollection()
-        .AddLogging()
-        .AddPipeDefaultTrust()
-        .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(Prefix + name) },
-            new PipeClientSettings { PipeNamesObserved = [new PipePublicName(Prefix + observed)] })
-        .AddSingleton(_keys);
+    private IServiceCollection Endpoint(string name, string observed) => PipeEndpoint.Create(_keys, Prefix + name, Prefix + observed);
 
     [SetUp]
     public async Task SetUp()

@@ -10,7 +10,6 @@ using BrareVan.Liberation.OS.WindowsRegistry;
 using BrareVan.LorbeRel.Diagnostics.DiagnosticOutputs;
 using BrareVan.LorbeRel.Diagnostics.DiagnosticsFiles;
 using BrareVan.LorbeRel.Diagnostics.Internal;
-using BrareVan.LorbeRel.Diagnostics.Internal.Abstract;
 using BrareVan.LorbeRel.DiagnosticsTool.Application.Ioc;
 using BrareVan.LorbeRel.DiagnosticsTool.Application.Services;
 using BrareVan.LorbeRel.DiagnosticsTool.Application.ViewModels.Enums;
@@ -37,7 +36,7 @@ public class DiagnosticsToolJobsTests
     [OneTimeTearDown]
     public void Clean() => Directory.Delete(Home, recursive: true);
 
-    // The registrations of the tool's App.Main (AppContainerBuilder): MS DI with WFP filtering, then the module.
+    // As the tool's App.Main (AppContainerBuilder) registers them.
     private static IContainer BuildContainer()
     {
         var services = new ServiceCollection().AddLogging();

@@ -1,18 +1,13 @@
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.PubSub;
-using BrareVan.Communication.Pipes.Server;
 using BrareVan.LorbeRel.Infrastructure.Http.Client.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Http.Models.Result;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace BrareVan.LorbeRel.Infrastructure.Http.Client.Tests;
 
-/// <summary>
-/// The app's client and a service endpoint (standing in for the service's relay to its processor)
-/// over real pipes in this process.
-/// </summary>
+// The service endpoint stands in for the service's relay to its processor.
 public class RemoteHttpClientTests
 {
     private static readonly string Prefix = $"brarevan\\http\\{Guid.NewGuid():N}\\";
@@ -22,12 +17,7 @@ public class RemoteHttpClientTests
     [OneTimeTearDown]
     public void TearDown() => _stop.Cancel();
 
-    private ServiceProvider Endpoint(string name, string observed) => new ServiceCollection()
-        .AddLogging()
-        .AddPipeDefaultTrust()
-        .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(Prefix + name) },
-            new PipeClientSettings { PipeNamesObserved = [new PipePublicName(Prefix + observed)] })
-        .AddSingleton(_keys)
+    private ServiceProvider Endpoint(string name, string observed) => PipeEndpoint.Create(_keys, Prefix + name, Prefix + observed)
         .AddHttpProcessor()
         .BuildServiceProvider();
 

@@ -1,16 +1,11 @@
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Encryption;
-using BrareVan.Communication.Pipes.Server;
 using BrareVan.LorbeRel.Infrastructure.States.RegisterIoc;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace BrareVan.LorbeRel.Infrastructure.States.Tests;
 
-/// <summary>
-/// Two endpoints (each a container as a process would build it) over real pipes; they share one key
-/// storage because they share this process.
-/// </summary>
+// The endpoints share one key storage because they share this process.
 public class StateRegistryTests
 {
     private static readonly string Prefix = $"brarevan\\states\\{Guid.NewGuid():N}\\";
@@ -22,12 +17,7 @@ public class StateRegistryTests
 
     private async Task<IStateRegistry> Endpoint(string name, string observed)
     {
-        var provider = new ServiceCollection()
-            .AddLogging()
-            .AddPipeDefaultTrust()
-            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(Prefix + name) },
-                new PipeClientSettings { PipeNamesObserved = [new PipePublicName(Prefix + observed)] })
-            .AddSingleton(_keys)
+        var provider = PipeEndpoint.Create(_keys, Prefix + name, Prefix + observed)
             .AddStateRegistry()
             .BuildServiceProvider();
         var registry = provider.GetRequiredService<IStateRegistry>();

@@ -12,7 +12,6 @@ using BrareVan.LorbeRel.Infrastructure.Http.Certificates;
 using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Serialization;
 using BrareVan.LorbeRel.PeriodicTasks.Extensions;
-using BrareVan.LorbeRel.Security.Authentication.Extensions;
 using BrareVan.LorbeRel.Security.UserData.DataConsent;
 using LorbeRel.Core.Interfaces.Affiliates;
 using LorbeRel.Core.Interfaces.DateTimeProvider;
@@ -24,10 +23,7 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace BrareVan.LorbeRel.Security.Tests;
 
-/// <summary>
-/// The desktop app's security composition (AddAuthentication, SecurityModule, DataConsentModule over the
-/// HTTP processor), with the host's own services replaced by the small fakes below.
-/// </summary>
+/// <summary>The desktop app's security composition; the host's own services are the small fakes below.</summary>
 internal static class Composition
 {
     public static ILifetimeScope Build(IRegistryManager? registry = null, Action<IServiceCollection>? configure = null)

@@ -9,7 +9,6 @@ using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.UserSession;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
-using BrareVan.LorbeRel.Shell.Abstractions.Messages;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
 using BrareVan.LorbeRel.Shell.Abstractions.Startup;
@@ -24,11 +23,7 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace BrareVan.LorbeRel.Security.Tests;
 
-/// <summary>
-/// The desktop app's Default flow (its appsettings.json) run by the shell's startup processor with the
-/// sign-in steps of AddAuthentication and the deep links of the shell; the screens' own steps answer
-/// as a user who has been onboarded would.
-/// </summary>
+/// <summary>The desktop app's Default flow with the sign-in steps of AddAuthentication and the shell's deep links.</summary>
 public class StartupFlowTests
 {
     private SignInServer _server = null!;

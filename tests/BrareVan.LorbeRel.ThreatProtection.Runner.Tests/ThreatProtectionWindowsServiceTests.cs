@@ -4,11 +4,9 @@ using Autofac;
 using Autofac.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection;
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Discovery;
 using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.PubSub;
-using BrareVan.Communication.Pipes.Server;
 using BrareVan.Liberation.Configuration;
 using BrareVan.Liberation.PacketDivert;
 using BrareVan.Liberation.PacketDivert.Extensions.Autofac;
@@ -22,11 +20,7 @@ using ServiceInstaller.StandIn;
 
 namespace BrareVan.LorbeRel.ThreatProtection.Runner.Tests;
 
-/// <summary>
-/// The runner module as the VPN service registers it, asked by a client on the service pipe, against the
-/// service control manager stand-in: the service program is a script here that records its command line
-/// and runs until stopped.
-/// </summary>
+// The TP service program is a script here that records its command line and runs until stopped.
 public class ThreatProtectionWindowsServiceTests
 {
     private string _root = null!;
@@ -49,7 +43,7 @@ public class ThreatProtectionWindowsServiceTests
         var keys = new SecureKeyStorage(new SameUserProcessTrust());
         var name = $"brarevan\\test\\{Guid.NewGuid():N}\\";
         var builder = new ContainerBuilder();
-        builder.Populate(Endpoint(keys, name + "service", name + "app"));
+        builder.Populate(PipeEndpoint.Create(keys, name + "service", name + "app"));
         builder.RegisterModule<AutoFacThreatProtectionModule>();
         builder.AddPacketDivert();
         builder.RegisterType<LocalServiceInstaller>().As<IServiceInstaller>();
@@ -57,7 +51,7 @@ public class ThreatProtectionWindowsServiceTests
         builder.RegisterType<LorbeRelDirectoryDetector>().As<ILorbeRelDirectoryDetector>();
         builder.RegisterInstance(new NoCrashReports()).As<ICrashReporting>();
         _service = builder.Build();
-        _client = Endpoint(keys, name + "app", name + "service").BuildServiceProvider();
+        _client = PipeEndpoint.Create(keys, name + "app", name + "service").BuildServiceProvider();
         await _service.Resolve<PipeHost>().Start(_stop.Token);
         await _client.GetRequiredService<PipeHost>().Start(_stop.Token);
     }
@@ -72,20 +66,11 @@ public class ThreatProtectionWindowsServiceTests
     }
 
     [Test]
-    public async Task Start_InstallsTheServiceAtTheVersion_StartsIt_StopStopsIt()
+    public async Task Start_InstallsTheServiceAtTheVersion_AndAfterAStopRepointsItToTheNewVersion()
     {
-        var started = await Ask(new TpServiceStart("1.2.3"));
-
-        Assert.That(started!.Status, Is.EqualTo(ServiceControllerStatus.Running));
-        Assert.That(await Args("--version 1.2.3\n"), Is.True);
+        Assert.That((await Ask(new TpServiceStart("1.0")))!.Status, Is.EqualTo(ServiceControllerStatus.Running));
+        Assert.That(await Args("--version 1.0\n"), Is.True);
         Assert.That((await Ask<TpServiceStop>(default))!.Status, Is.EqualTo(ServiceControllerStatus.Stopped));
-    }
-
-    [Test]
-    public async Task Start_OfAnInstalledStoppedService_RepointsItToTheNewVersion()
-    {
-        await Ask(new TpServiceStart("1.0"));
-        await Ask<TpServiceStop>(default);
 
         var restarted = await Ask(new TpServiceStart("2.0"));
 
@@ -105,13 +90,6 @@ public class ThreatProtectionWindowsServiceTests
         await wfp.InvokeFirst(c => c.DisableThreatProtectionLayers(), CancellationToken.None);
         Assert.That(divert.IsThreatProtectionFirewallWhitelistRuleEnabled, Is.False.After(5000, 50));
     }
-
-    private static IServiceCollection Endpoint(IKeyStorage keys, string name, string observed) => new ServiceCollection()
-        .AddLogging()
-        .AddPipeDefaultTrust()
-        .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(name) },
-            new PipeClientSettings { PipeNamesObserved = [new PipePublicName(observed)] })
-        .AddSingleton(keys);
 
     private Task<ServiceState?> Ask<T>(T query) where T : notnull =>
         _client.GetRequiredService<IQuery>().Query<T, ServiceState>(query, e => e.LastException, new QueryOptions(TimeSpan.FromSeconds(60)));

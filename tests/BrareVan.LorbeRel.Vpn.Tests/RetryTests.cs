@@ -18,7 +18,6 @@ using Microsoft.Extensions.Options;
 
 namespace BrareVan.LorbeRel.Vpn.Tests;
 
-/// <summary>A failed connection is retried as the app composes it: picker, strategy, retry service, controller.</summary>
 public class RetryTests
 {
     private static readonly ConnectionFeatureConfig Config = new() { RetryStrategyWithProtocolRotation = 1, IsCalroRioUdpEnabled = true };
@@ -97,7 +96,7 @@ public class RetryTests
         Assert.That(rotator.CurrentTransport, Is.EqualTo(VpnProtocol.CalroRio));
     }
 
-    private static IOptionsMonitor<T> Monitor<T>(T value) where T : class => new StaticMonitor<T>(value);
+    internal static IOptionsMonitor<T> Monitor<T>(T value) where T : class => new StaticMonitor<T>(value);
 
     private sealed class StaticMonitor<T>(T value) : IOptionsMonitor<T>
     {

@@ -1,18 +1,13 @@
 using System.Collections.Concurrent;
-using System.Reflection;
 using System.Security.Cryptography;
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Discovery;
-using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.PubSub;
-using BrareVan.Communication.Pipes.Server;
 using BrareVan.Liberation.Configuration;
 using BrareVan.LorbeRel.Audit.Models;
 using BrareVan.LorbeRel.Audit.Repository;
 using BrareVan.LorbeRel.Connection.TimeToConnect.Contracts.Enums;
 using BrareVan.LorbeRel.Connection.TimeToConnect.Contracts.Notifications;
-using BrareVan.LorbeRel.LegacyConnection.Contracts.Enums;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Interfaces;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Notifications;
 using BrareVan.LorbeRel.LegacyConnection.Contracts.Requests;
@@ -32,12 +27,7 @@ using VpnProtocol = BrareVan.LorbeRel.LegacyConnection.Contracts.Enums.VpnProtoc
 
 namespace LorbeRel.Service.Connection.Tests;
 
-/// <summary>
-/// The service started as its program starts it, with time-to-connect tracking on in its remote config; a client
-/// serving the app's pipe makes the legacy connect call of 042's VpnServiceRemote, and the legacy flow (041) runs
-/// through the CalroRio manager and its tunnel stand-in, or the telio stand-in. Ordered first, so that the machine folders (read once per process)
-/// are under its temporary root.
-/// </summary>
+// Ordered first, so that the machine folders (read once per process) are under its temporary root.
 [Order(1)]
 public class LegacyConnectionCheckpointTests
 {
@@ -90,7 +80,6 @@ public class LegacyConnectionCheckpointTests
         }));
     }
 
-    /// <summary> The ValsaLia protocol: the legacy flow runs 108's TelioManager through the telio stand-in. </summary>
     [Test]
     public async Task Telio_connect_then_disconnect()
     {
@@ -114,7 +103,6 @@ public class LegacyConnectionCheckpointTests
         Assert.That(await StateReached(manager, VpnState.Disconnected), Is.True);
     }
 
-    /// <summary> 170's observer writes the connect and the disconnect of the legacy flow into the audit store. </summary>
     [Test]
     public async Task Legacy_connect_then_disconnect_are_audited()
     {
@@ -189,7 +177,6 @@ public class LegacyConnectionCheckpointTests
     private TimeToConnectCheckpoint[] Marked(Guid connectionId) =>
         _marks.Where(m => m.ConnectionId == connectionId).Select(m => m.Checkpoint).ToArray();
 
-    /// <summary>The app's side of the connection callbacks: keeps the states reported for each connection.</summary>
     private sealed class AppCallbacks : IServe<IVpnServiceCallbackGrpcV2>, IVpnServiceCallbackGrpcV2
     {
         private readonly ConcurrentQueue<ConnectionStateChanged> _states = new();

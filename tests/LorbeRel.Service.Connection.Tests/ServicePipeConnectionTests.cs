@@ -1,10 +1,7 @@
 using System.Collections.Concurrent;
-using System.Reflection;
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.PubSub;
-using BrareVan.Communication.Pipes.Server;
 using BrareVan.LorbeRel.Connection.Contracts.Communication;
 using BrareVan.LorbeRel.Infrastructure.States;
 using BrareVan.LorbeRel.Security.Contracts.Connection;
@@ -15,10 +12,6 @@ using ThreatProtection.Contracts;
 
 namespace LorbeRel.Service.Connection.Tests;
 
-/// <summary>
-/// The service started as its program starts it; a client on the service's pipe sends the commands
-/// the desktop app sends (042's VpnConnectionControllerV2) and the service's new flow runs them.
-/// </summary>
 public class ServicePipeConnectionTests
 {
     private readonly CancellationTokenSource _stop = new();

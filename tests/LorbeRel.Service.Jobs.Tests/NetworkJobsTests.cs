@@ -1,14 +1,11 @@
 using System.Collections.Concurrent;
-using System.Reflection;
 using System.Text;
 using BrareVan.Liberation.OS.Crypto;
 using LorbeRel.Core.Meshnet;
 using LorbeRel.Core.Models.Vpn;
 using LorbeRel.Infrastructure.Api;
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Discovery;
-using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.Server;
 using BrareVan.Liberation.Configuration;
 using BrareVan.Liberation.Network.Firewall.WindowsFirewallComponents;
@@ -28,10 +25,6 @@ using ThreatProtection.Contracts;
 
 namespace LorbeRel.Service.Jobs.Tests;
 
-/// <summary>
-/// The VPN service started as its program starts it: its route manager (018, over the command runner's
-/// stand-in) and its meshnet tunnel pipe (101 over 108 over the telio stand-in) as a client calls it.
-/// </summary>
 public class NetworkJobsTests
 {
     private readonly CancellationTokenSource _stop = new();
@@ -113,7 +106,6 @@ public class NetworkJobsTests
         Assert.That(() => Allows("/usr/bin/env") || Allows("/usr/bin/ls"), Is.False.After(10000, 100));
     }
 
-    /// <summary>The app's side of the meshnet callbacks: keeps the peer states the service pushes.</summary>
     private sealed class MeshnetCallbacks : IServe<IMeshnetEventsCallbackGrpc>, IMeshnetEventsCallbackGrpc
     {
         public ConcurrentQueue<MeshnetPeerStatusChanged> Peers { get; } = new();

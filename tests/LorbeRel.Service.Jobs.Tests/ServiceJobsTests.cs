@@ -2,11 +2,8 @@ using System.Reflection;
 using Autofac;
 using System.ServiceProcess;
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Discovery;
-using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.PubSub;
-using BrareVan.Communication.Pipes.Server;
 using BrareVan.Drivers.NDivert.Wrapper;
 using BrareVan.Liberation.Configuration;
 using BrareVan.LorbeRel.ThreatProtection.Abstractions.Events;
@@ -16,16 +13,11 @@ using LorbeRel.Service.Tests;
 using LorbeRel.ServiceProxy.NetworkAdapter;
 using LorbeRel.ServiceProxy.Settings;
 using Microsoft.Extensions.DependencyInjection;
-using ThreatProtection.Contracts;
 
 namespace LorbeRel.Service.Jobs.Tests;
 
 using ServiceState = BrareVan.LorbeRel.ThreatProtection.Abstractions.Events.ServiceState;
 
-/// <summary>
-/// The service started once as its program starts it (machine folders and the service table under a
-/// temporary root); a client on the service's pipe calls it as the desktop app does.
-/// </summary>
 public class ServiceJobsTests
 {
     private static readonly PropertyInfo WorkerRunning = Type.GetType(

@@ -1,8 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Discovery;
-using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.Server;
 using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.Liberation.Configuration;
@@ -19,14 +17,9 @@ using LorbeRel.ServiceProxy.Events;
 using LorbeRel.ServiceProxy.Meshnet;
 using LorbeRel.ServiceProxy.ServiceInfo;
 using LorbeRel.ServiceProxy.Settings;
-using ThreatProtection.Contracts;
 
 namespace LorbeRel.Service.Tests;
 
-/// <summary>
-/// The service started as the program starts it; an app-side endpoint calls its pipe servers (sharing the
-/// service's key storage, since both live in this process).
-/// </summary>
 public class ServicePipeTests
 {
     private static readonly string Root = Path.Combine(Path.GetTempPath(), $"lr-service-tests-{Guid.NewGuid():N}");
@@ -101,14 +94,6 @@ public class ServicePipeTests
 #pragma warning disable CS0618
         Assert.That(await Ask<IServiceChannelStatusGrpc, bool>(c => c.IsServiceReady(), false), Is.True);
 #pragma warning restore CS0618
-    }
-
-    [Test]
-    public async Task MeshnetTunnel_AnswersItsState()
-    {
-        var state = await Ask<IMeshnetManagerTunnelGrpc, string?>(async c => (await c.GetMeshnetState()).ToString(), null);
-
-        Assert.That(state, Is.Not.Null);
     }
 
     [Test]
