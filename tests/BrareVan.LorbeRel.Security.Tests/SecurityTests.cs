@@ -3,6 +3,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.Liberation.OS.WindowsRegistry;
 using BrareVan.LorbeRel.Security.Contracts.Authentication;
 using BrareVan.LorbeRel.Security.Contracts.DataConsent;
+using BrareVan.LorbeRel.Security.Contracts.Models;
 using BrareVan.LorbeRel.Security.Contracts.Models.Users;
 using BrareVan.LorbeRel.Security.Contracts.Tokens;
 using BrareVan.LorbeRel.Security.Tokens;
@@ -134,5 +135,17 @@ public class SecurityTests
 
         await using var restarted = Composition.Build(registry);
         Assert.That(restarted.Resolve<IDataConsentService>().Consent, Is.EqualTo(DataConsent.EssentialOnly));
+    }
+
+    /// <summary> The only test that fails when saving the token's renew date throws (sign-in swallows it). </summary>
+    [Test]
+    public async Task Token_IsSavedAndReadBack()
+    {
+        await using var app = Composition.Build();
+        var token = new Token("access", "renewal", DateTimeOffset.UtcNow.AddHours(1));
+
+        await app.Resolve<ITokenStorage>().SetToken(token);
+
+        Assert.That(await app.Resolve<ITokenStorage>().GetToken(), Is.EqualTo(token));
     }
 }
