@@ -18,6 +18,7 @@ public class ServicePipeConnectionTests
     private readonly ConcurrentQueue<string> _states = new();
     private MelranexContainer _service = null!;
     private ServiceProvider _client = null!;
+    private VpnServiceCredentials? _credentials;
 
     [OneTimeSetUp]
     public async Task StartService()
@@ -31,6 +32,10 @@ public class ServicePipeConnectionTests
             return Task.CompletedTask;
         });
         _client = ServiceClient.Create(_service, PipeServerNames.BridaLiaServerBaseName);
+        // As the app does (148's VpnServiceCredentialsQueryHandler), the credentials handler is registered before the pipe
+        // host starts; without a signed-in user it throws, as the app's does.
+        _client.GetRequiredService<IQuery>().TryRegister<GetVpnServiceCredentials, VpnServiceCredentials>(
+            _ => Task.FromResult<VpnServiceCredentials?>(_credentials ?? throw new InvalidOperationException("No user signed in.")));
         await _client.GetRequiredService<PipeHost>().Start(_stop.Token);
     }
 
@@ -45,9 +50,7 @@ public class ServicePipeConnectionTests
     [Test]
     public async Task Client_asks_the_service_to_connect_then_disconnect()
     {
-        // The app answers the service's credentials query (148's VpnServiceCredentialsQueryHandler).
-        _client.GetRequiredService<IQuery>().TryRegister<GetVpnServiceCredentials, VpnServiceCredentials>(
-            _ => Task.FromResult(new VpnServiceCredentials("user", "password")));
+        _credentials = new VpnServiceCredentials("user", "password");
 
         var states = await ConnectThenDisconnect();
 
@@ -57,8 +60,8 @@ public class ServicePipeConnectionTests
     [Test]
     public async Task Without_credentials_from_the_app_the_flow_falls_through_to_the_stub_provider()
     {
-        // CalroRio gets no credentials, OpenVPN finds no config file here, "Stubby" is set to fail: "Stubby 2" connects.
-        _client.GetRequiredService<IQuery>().Unregister<GetVpnServiceCredentials, VpnServiceCredentials>();
+        // CalroRio gets the app's error for want of a user, OpenVPN finds no config file here, "Stubby" is set to fail: "Stubby 2" connects.
+        _credentials = null;
 
         var states = await ConnectThenDisconnect();
 
