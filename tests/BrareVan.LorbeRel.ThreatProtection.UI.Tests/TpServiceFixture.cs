@@ -92,8 +92,8 @@ public class TpServiceFixture
             .AddTransient<NoSubscriptionStrategy>()
             .BuildServiceProvider();
         Ui.GetRequiredService<IQuery>().TryRegister<GetSecurityContext, SecurityContext>(_ => Task.FromResult<SecurityContext?>(User));
-        await Ui.GetRequiredService<PipeHost>().Start(CancellationToken.None);
         var uiStates = Ui.GetRequiredService<IStateRegistry>();
+        await Ui.GetRequiredService<PipeHost>().Start(CancellationToken.None);
         await Until(() => uiStates.Get("tp.lifetime") == "Running" ? uiStates : null);
         Ui.GetRequiredService<ThreatProtectionStateRegistryListener>();
     }
