@@ -313,6 +313,11 @@ public class ThreatProtectionServiceApp : IService
 
             return FatalError;
         }
+        finally
+        {
+            // Writes out what the file sinks still hold before the process exits.
+            await Serilog.Log.CloseAndFlushAsync();
+        }
 
         // This is 0 unless something set Environment.ExitCode during the run.
         return Environment.ExitCode;
