@@ -67,17 +67,19 @@ public class LegacyConnectionCheckpointTests
     {
         var manager = _client.GetRequiredService<IPipeDiscovery>().GetCaller<IVpnConnectionManagerGrpcV2>();
         var request = CalroRioRequest();
-
-        Assert.That(await manager.InvokeFirstOrDefault(m => m.Connect(request), false, _stop.Token), Is.True);
-        for (var i = 0; i < 100 && !Marked(request.ConnectionId).Contains(TimeToConnectCheckpoint.VpnStatusChangedProcessingCompleted); i++) await Task.Delay(100);
-        await manager.InvokeFirst(m => m.Disconnect(), _stop.Token);
-
-        Assert.That(Marked(request.ConnectionId), Is.SupersetOf(new[]
+        var expected = new[]
         {
             TimeToConnectCheckpoint.VpnConnectionRequestReceived, TimeToConnectCheckpoint.VpnConfigCreated,
             TimeToConnectCheckpoint.EnterVpnConnectionManager, TimeToConnectCheckpoint.AdapterStatusConnecting,
             TimeToConnectCheckpoint.AdapterStatusConnected, TimeToConnectCheckpoint.VpnStatusChangedProcessingCompleted
-        }));
+        };
+
+        Assert.That(await manager.InvokeFirstOrDefault(m => m.Connect(request), false, _stop.Token), Is.True);
+        // Each checkpoint is published on its own, so they may arrive in any order: wait for all of them.
+        for (var i = 0; i < 100 && expected.Except(Marked(request.ConnectionId)).Any(); i++) await Task.Delay(100);
+        await manager.InvokeFirst(m => m.Disconnect(), _stop.Token);
+
+        Assert.That(Marked(request.ConnectionId), Is.SupersetOf(expected));
     }
 
     [Test]
