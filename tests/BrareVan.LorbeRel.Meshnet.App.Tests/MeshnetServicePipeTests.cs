@@ -1,10 +1,8 @@
 using System.Reflection;
 using BrareVan.Communication.InProcess;
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Discovery;
 using BrareVan.Communication.Pipes.Encryption;
-using BrareVan.Communication.Pipes.Server;
 using BrareVan.LorbeRel.Meshnet.App.Infrastructure;
 using BrareVan.LorbeRel.Meshnet.Service;
 using Microsoft.Extensions.DependencyInjection;
@@ -46,11 +44,8 @@ public class MeshnetServicePipeTests
         public object? GetService(Type type) => own.GetService(type) ?? (type.IsInterface ? DispatchProxy.Create(type, typeof(Host)) : null);
     }
 
-    private static ServiceProvider Endpoint(string prefix, string name, string observed, IKeyStorage keys, Func<IServiceProvider, IServeAny> serve) => new ServiceCollection()
-        .AddLogging().AddPipeDefaultTrust()
-        .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(prefix + name) },
-            new PipeClientSettings { PipeNamesObserved = [new PipePublicName(prefix + observed)] })
-        .AddSingleton(keys).AddSingleton(serve).BuildServiceProvider();
+    private static ServiceProvider Endpoint(string prefix, string name, string observed, IKeyStorage keys, Func<IServiceProvider, IServeAny> serve) =>
+        PipeEndpoint.Create(keys, prefix + name, prefix + observed).AddSingleton(serve).BuildServiceProvider();
 
     [Test]
     public async Task App_enables_meshnet_for_its_user_through_the_service_tunnel_and_follows_its_state_callback()

@@ -130,6 +130,8 @@ public class StartupFlowTests
             {
                 await Task.Delay(50);
             }
+
+            Assert.That(condition(), Is.True);
         }
 
         public Task Navigate(NavigationUri uri, object? args, NavigationOptions options, CancellationToken ct)

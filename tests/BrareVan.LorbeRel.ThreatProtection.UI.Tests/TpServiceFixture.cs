@@ -1,8 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Encryption;
-using BrareVan.Communication.Pipes.Server;
 using BrareVan.Liberation.Configuration;
 using BrareVan.LorbeRel.Infrastructure.States;
 using BrareVan.LorbeRel.Infrastructure.States.RegisterIoc;
@@ -62,13 +60,9 @@ public class TpServiceFixture
         var states = await Until(() => _app.Services?.GetService<IStateRegistry>());
         await Until(() => states.Get("tp.lifetime") == "Running" ? states : null);
         Service = _app.Services!;
-        Ui = new ServiceCollection()
-            .AddLogging()
+        Ui = PipeEndpoint.Create(Service.GetRequiredService<IKeyStorage>(), PipeServerNames.WindowsServiceServerBaseName,
+                PipeServerNames.ThreatProtectionServiceServerBaseName)
             .AddStateRegistry()
-            .AddPipeDefaultTrust()
-            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(PipeServerNames.WindowsServiceServerBaseName) },
-                new PipeClientSettings { PipeNamesObserved = [new PipePublicName(PipeServerNames.ThreatProtectionServiceServerBaseName)] })
-            .AddSingleton(Service.GetRequiredService<IKeyStorage>())
             .AddSingleton<ITpReadiness, TpReadiness>()
             .AddSingleton<IGuardedPipe, GuardedPipe>()
             .AddSingleton<IFileProtectionApi, FileProtectionApi>()

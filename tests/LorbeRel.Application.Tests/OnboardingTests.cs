@@ -3,7 +3,6 @@ using BrareVan.Communication.InProcess;
 using BrareVan.LorbeRel.Infrastructure.UI.Abstractions.LeapOnboarding;
 using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
 using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
-using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
 using LorbeRel.Application.Configuration;
 using LorbeRel.Application.UIServices.LeapOnboarding;
 using Microsoft.Extensions.Configuration;
@@ -67,16 +66,5 @@ public class OnboardingTests
         public Task<bool> EvaluateIsAvailable() => Task.FromResult(IsAvailable);
         public Task<bool> BeforeExit(CancellationToken ct) => Task.FromResult(CanLeave);
         public Task AfterAllStepsCompleted(CancellationToken ct) { Completed = true; return Task.CompletedTask; }
-    }
-
-    private sealed class Shell : INavigator, IDispatcher
-    {
-        public readonly List<string> Navigations = [];
-        public Task Navigate(NavigationUri uri, object? args, NavigationOptions options, CancellationToken ct) { Navigations.Add(uri.ToString()); return Task.CompletedTask; }
-        public bool CheckAccess() => true;
-        public void Invoke(Action callback) => callback();
-        public void BeginInvoke(Action callback) => callback();
-        public Task InvokeAsync(Func<Task> callback, CancellationToken ct) => callback();
-        public Task<T> InvokeAsync<T>(Func<Task<T>> callback, CancellationToken ct) => callback();
     }
 }

@@ -5,12 +5,8 @@ using BrareVan.Communication.Ipc.Annotations.Utilities;
 using BrareVan.Communication.Ipc.Core;
 using BrareVan.Communication.UpdateService.Data.Json;
 using BrareVan.Communication.UpdateService.Utils;
-using BrareVan.LorbeRel.Shell.Abstractions.Dispatchers;
-using BrareVan.LorbeRel.Shell.Abstractions.Navigation;
-using BrareVan.LorbeRel.Shell.Abstractions.Navigation.Uri;
 using LorbeRel.Application.Services.Updates;
 using LorbeRel.Application.Services.Updates.Handlers.Notifications;
-using LorbeRel.Core.Interfaces.Application;
 using UpdaterWindowsService;
 
 namespace LorbeRel.Application.Tests;
@@ -99,16 +95,5 @@ public class UpdaterConnectionTests
         using var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         return ((IPEndPoint)listener.LocalEndpoint).Port;
-    }
-
-    private sealed class Shell : INavigator, IDispatcher, ILifeCycleManager
-    {
-        public Task Navigate(NavigationUri uri, object? args, NavigationOptions options, CancellationToken ct) => Task.CompletedTask;
-        public bool CheckAccess() => true;
-        public void Invoke(Action callback) => callback();
-        public void BeginInvoke(Action callback) => callback();
-        public Task InvokeAsync(Func<Task> callback, CancellationToken ct) => callback();
-        public Task<T> InvokeAsync<T>(Func<Task<T>> callback, CancellationToken ct) => callback();
-        public void ShutdownApp() { }
     }
 }

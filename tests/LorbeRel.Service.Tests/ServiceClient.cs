@@ -1,7 +1,4 @@
-using BrareVan.Communication.Pipes;
-using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Encryption;
-using BrareVan.Communication.Pipes.Server;
 using LorbeRel.Service.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using ThreatProtection.Contracts;
@@ -13,10 +10,7 @@ internal static class ServiceClient
 {
     public static ServiceProvider Create(MelranexContainer service, string appPipe, Action<IServiceCollection>? configure = null)
     {
-        var services = new ServiceCollection().AddLogging().AddPipeDefaultTrust()
-            .AddPipes(new PipeServerSettings { ServerNamePublic = new PipePublicName(appPipe) },
-                new PipeClientSettings { PipeNamesObserved = [new PipePublicName(PipeServerNames.WindowsServiceServerBaseName)] })
-            .AddSingleton(service.Resolve<IKeyStorage>());
+        var services = PipeEndpoint.Create(service.Resolve<IKeyStorage>(), appPipe, PipeServerNames.WindowsServiceServerBaseName);
         configure?.Invoke(services);
         return services.BuildServiceProvider();
     }
