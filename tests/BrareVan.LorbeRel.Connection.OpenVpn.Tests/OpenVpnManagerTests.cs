@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Net;
 using System.Net.Sockets;
 using BrareVan.LorbeRel.Connection.OpenVpn.Management;
@@ -27,12 +28,13 @@ public class OpenVpnManagerTests
 
         Assert.That(states, Is.EqualTo(new[] { VpnState.Connecting, VpnState.Auth, VpnState.AssignIp, VpnState.Connected, VpnState.Disconnecting, VpnState.Disconnected }));
         Assert.That(errors, Is.EqualTo(new[] { VpnErrorType.NoTapAdaptersError }));
-        Assert.That(harness.Received, Does.Contain("username 'Auth' user").And.Contain("password 'Auth' \"pass\"").And.Contain("signal SIGTERM"));
+        // The fake process reads the manager's commands on its own: the last one, the stop signal, may still be on its way.
+        Assert.That(() => harness.Received, Does.Contain("username 'Auth' user").And.Contain("password 'Auth' \"pass\"").And.Contain("signal SIGTERM").After(5000, 50));
     }
 
     private sealed class FakeOpenVpnProcess : IOpenVpnProcessHarness
     {
-        public List<string> Received { get; } = [];
+        public ConcurrentQueue<string> Received { get; } = new();
         public StreamWriter? Writer { get; private set; }
 
         public Task Start(OpenVpnOptions options, string configPath, int managementPort)
@@ -48,7 +50,7 @@ public class OpenVpnManagerTests
                 await Writer.WriteLineAsync(">HOLD:Waiting for hold release:0");
                 while (await reader.ReadLineAsync() is { } line)
                 {
-                    Received.Add(line);
+                    Received.Enqueue(line);
                     if (line == "hold release") await Writer.WriteLineAsync(">PASSWORD:Need 'Auth' username/password");
                     if (line.StartsWith("password")) await Writer.WriteLineAsync(">STATE:1,AUTH,,,\n>STATE:2,ASSIGN_IP,,10.8.0.2,\n>STATE:3,CONNECTED,SUCCESS,10.8.0.2,203.0.113.1");
                 }
