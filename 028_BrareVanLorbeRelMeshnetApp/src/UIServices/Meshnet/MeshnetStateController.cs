@@ -195,8 +195,14 @@ internal class MeshnetStateController : IMeshnetStateController,
         {
             // Runs on every exit path, including the early returns and exceptions. A requested
             // reconnect therefore happens whether or not Meshnet actually turned on.
-            await ConnectToVpnIfNeeded();
-            _semaphore.Release();
+            try
+            {
+                await ConnectToVpnIfNeeded();
+            }
+            finally
+            {
+                _semaphore.Release();
+            }
         }
     }
 
