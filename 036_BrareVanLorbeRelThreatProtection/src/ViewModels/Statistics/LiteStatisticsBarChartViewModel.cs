@@ -195,7 +195,7 @@ public class LiteStatisticsBarChartViewModel : Screen
 
     private static DayOfWeek GetStartDayOfWeek()
     {
-        var currentCulture = CultureInfo.InstalledUICulture;
+        var currentCulture = CultureInfo.CurrentCulture;
         // Clearing the cached data and building a culture with user overrides lets each refresh
         // pick up a changed first-day-of-week setting.
         currentCulture.ClearCachedData();
