@@ -25,8 +25,8 @@ internal class OpenVpnXmlConfig
     private readonly int _txBufferSize;
 
     /// <summary>
-    /// The default empty host name always fails validation, so a non-empty DNS name is effectively
-    /// required; a buffer size of zero or less is left out of the output.
+    /// The default empty host name passes validation and leaves the host name section out of the
+    /// output; a buffer size of zero or less is left out of the output.
     /// </summary>
     public OpenVpnXmlConfig(
         string address,
@@ -116,10 +116,10 @@ internal class OpenVpnXmlConfig
 
     private static bool IsValidHostName(string hostName)
     {
-        return !string.IsNullOrEmpty(hostName) &&
-               hostName.Length <= MaxHostNameLength &&
+        return string.IsNullOrEmpty(hostName) ||
+               (hostName.Length <= MaxHostNameLength &&
                Ascii.IsValid(hostName) &&
-               Uri.CheckHostName(hostName) == UriHostNameType.Dns;
+               Uri.CheckHostName(hostName) == UriHostNameType.Dns);
     }
 
     private void AddSettings(StringBuilder builder)
