@@ -208,13 +208,13 @@ internal class ConnectionContextManager : IDisposable
 
         // The step start is chosen in priority order: the latest recorded step end (or the
         // attempt's creation time), then the end of the named start step, otherwise the timestamp
-        // carried by the message. The message's start timestamp is used as given, while the end is
-        // converted to UTC.
+        // carried by the message. The message's start timestamp and the end are both converted to
+        // UTC.
         var stepStart = message switch
         {
             { UsePreviousStepOrInitTime: true } => GetLatestConnectionStepEnd(context), // previous step end in most cases == current step start
             { StartStep: not null } => GetRelativeConnectionStepEnd(context, message.StartStep.Value),
-            _ => message.StartTimestamp
+            _ => message.StartTimestamp.ToUniversalTime()
         };
 
         var stepEnd = message.EndTimestamp.ToUniversalTime();
