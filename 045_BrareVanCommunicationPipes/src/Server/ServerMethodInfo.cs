@@ -57,14 +57,13 @@ internal sealed class ServerMethodInfo
             return System.Text.Json.JsonSerializer.Deserialize(argumentValue, methodArgType);
         }
 
-        // A null value for a non-by-ref type yields a default-constructed instance; this throws
-        // for types without a parameterless constructor, such as string.
-        if (!methodArgType.IsByRef)
+        // A null value for a value type yields its default instance.
+        if (methodArgType.IsValueType)
         {
             return Activator.CreateInstance(methodArgType);
         }
 
-        // By-ref parameter types get null because they cannot be instantiated.
+        // Reference and by-ref parameter types get null.
         return null;
     }
 }
