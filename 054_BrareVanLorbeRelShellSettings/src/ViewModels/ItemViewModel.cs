@@ -130,7 +130,7 @@ internal class ItemViewModel : Screen, IDisposable
 
         // Assumes an inner navigation target exists whenever this command can run; a null target
         // is cast and handed to the navigator as is.
-        return _navigator.NavigateToSettingsTab((NavigationUri)_navigationToInnerItem!, ref ct);
+        return _navigator.NavigateToSettingsTab((NavigationUri)_navigationToInnerItem!, ct);
     }
 
     protected override Task OnInitializeAsync(CancellationToken cancellationToken)
