@@ -70,6 +70,13 @@ public static class PnpUtility
         if (IsDeviceStatusLine(driverInformation.Status, pnpUtilOutputLine))
         {
             driverInformation.Status = ParseDeviceState(driverInformation.Status, pnpUtilOutputLine);
+            if (driverInformation.Status == DriverStatus.Installed)
+            {
+                // The matched device is neither started nor disabled; its state must not carry over
+                // to the next device in the output.
+                driverInformation = new DriverInformation();
+            }
+
             return driverInformation;
         }
 
