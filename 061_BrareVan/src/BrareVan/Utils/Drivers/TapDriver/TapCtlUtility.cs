@@ -108,8 +108,15 @@ public class TapCtlUtility : ITapCtlUtility
         // standard output is redirected but never read.
         var errorOutput = process.StandardError.ReadToEnd();
 
-        // A timeout here makes reading ExitCode throw.
-        process.WaitForExit(ProcessWaitingPeriodInMilliseconds);
+        // A timeout here is reported as a general error, since ExitCode cannot be read yet.
+        if (!process.WaitForExit(ProcessWaitingPeriodInMilliseconds))
+        {
+            return new TapCtlRunResult()
+            {
+                ErrorOutput = errorOutput,
+                ExitCode = 1, // 1 means general or unspecified error according to documentation
+            };
+        }
 
         return new TapCtlRunResult()
         {
