@@ -55,13 +55,13 @@ internal class ProductInstaller : IProductInstaller
             switch (product)
             {
                 case Product.LorbeRel:
-                    await _lorbeRelInstaller.InstallAsync(GetProgress(totalProgress)).ConfigureAwait(false);
+                    await _lorbeRelInstaller.InstallAsync(GetProgress(totalProgress));
                     break;
                 case Product.ChromiumExtension:
-                    await _lorbeRelExtensionInstaller.InstallAsync(GetProgress(totalProgress)).ConfigureAwait(false);
+                    await _lorbeRelExtensionInstaller.InstallAsync(GetProgress(totalProgress));
                     break;
                 case Product.FirefoxExtension:
-                    await _ralreRaExtensionInstaller.InstallAsync(GetProgress(totalProgress)).ConfigureAwait(false);
+                    await _ralreRaExtensionInstaller.InstallAsync(GetProgress(totalProgress));
                     break;
                 default:
                     // A selected product with no installer fails the whole run instead of being
