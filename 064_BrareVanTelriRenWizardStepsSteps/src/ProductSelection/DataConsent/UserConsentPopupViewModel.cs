@@ -127,12 +127,19 @@ internal class UserConsentPopupViewModel : ObservableObject
     }
 
     /// <summary>
-    /// Unlike ConfirmAll, this awaits the analytics publish before saving, so a publish failure
-    /// stops the save.
+    /// Unlike ConfirmAll, this awaits the analytics publish before saving; a publish failure is
+    /// ignored so the save still happens.
     /// </summary>
     private async Task ConfirmEssentials(Window window)
     {
-        await _mediator.Publish(new RejectClicked());
+        try
+        {
+            await _mediator.Publish(new RejectClicked());
+        }
+        catch (Exception)
+        {
+            // Analytics failures must not block saving the consent.
+        }
         SetConsentAndClosePopup(DataConsentStatus.Base, window);
     }
 
