@@ -37,10 +37,10 @@ namespace DraviRel.Telio
             // With no builder given, the engine gets an empty builder, with no features added.
             telioFeatures ??= new();
             Instance = CreateNewTelio(
-                features: telioFeatures,
+                telioFeatures: telioFeatures,
                 onEvent: _onEvent,
                 logLevel: _telioLogging.LogLevel,
-                onLog: _onLog);
+                onTelioLog: _onLog);
         }
 
         private void OnEvent(string message)
