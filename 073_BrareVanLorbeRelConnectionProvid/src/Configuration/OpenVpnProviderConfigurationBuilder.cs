@@ -59,7 +59,7 @@ internal class OpenVpnProviderConfigurationBuilder : BaseConnectionProviderConfi
             PluginPath = string.Empty,
             OpenVpnServiceName = OpenVpnServiceName,
             ManagementPassword = Guid.NewGuid().ToString("N"),
-            VpnConfig = CustomConfigPath ?? ConfigFilePath,
+            VpnConfig = string.IsNullOrEmpty(CustomConfigPath) ? ConfigFilePath : CustomConfigPath,
             DnsHosts = DnsHosts
         };
     }
