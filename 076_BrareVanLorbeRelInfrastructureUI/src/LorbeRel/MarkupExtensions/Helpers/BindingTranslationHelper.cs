@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Markup;
@@ -17,6 +19,11 @@ internal static class BindingTranslationHelper
     private static readonly MethodInfo _bindingCloneMethodInfo =
         typeof(BindingBase).GetMethod("Clone", BindingFlags.Instance | BindingFlags.NonPublic);
 
+    /// <summary>
+    /// Keeps each notifier alive for as long as its target object lives.
+    /// </summary>
+    private static readonly ConditionalWeakTable<DependencyObject, List<PropertyChangeNotifier>> _notifiers = new();
+
     internal static object Create(TranslateExtension extension, IServiceProvider serviceProvider, IProvideValueTarget target)
     {
         // A clone keeps the shared extension binding untouched when a converter is assigned below.
@@ -29,6 +36,7 @@ internal static class BindingTranslationHelper
         if (targetObject.ReadLocalValue(targetProperty).Equals(DependencyProperty.UnsetValue))
         {
             var notifier = new PropertyChangeNotifier(targetObject, targetProperty.Name);
+            _notifiers.GetOrCreateValue(targetObject).Add(notifier);
             notifier.ValueChanged += (_, _) =>
             {
                 if (targetObject.ReadLocalValue(targetProperty).Equals(DependencyProperty.UnsetValue))
