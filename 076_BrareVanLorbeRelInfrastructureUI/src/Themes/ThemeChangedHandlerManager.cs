@@ -21,6 +21,7 @@ public class ThemeChangedHandlerManager : IUiEventHandler<ThemeChangedMessage>
     /// Not synchronized; adds and removes are expected on the UI thread.
     /// </summary>
     private static readonly Dictionary<Type, List<Func<Theme, Task>>> _subscriptions = [];
+    private static readonly List<(object View, Func<Theme, Task> Handler)> _owners = [];
 
     public ThemeChangedHandlerManager(ILoggerFactory loggerFactory)
     {
@@ -70,6 +71,7 @@ public class ThemeChangedHandlerManager : IUiEventHandler<ThemeChangedMessage>
     public static void AddHandlerTyped(object view, Func<Theme, Task> onThemeChanged)
     {
         var viewType = view.GetType();
+        _owners.Add((view, onThemeChanged));
 
         if (!_subscriptions.TryGetValue(viewType, out var handlers))
         {
@@ -85,8 +87,15 @@ public class ThemeChangedHandlerManager : IUiEventHandler<ThemeChangedMessage>
     {
         if (view is not null)
         {
-            // Unloading any instance drops the handlers of every other instance of the same type.
-            _subscriptions.Remove(view.GetType());
+            // Only the handlers registered by this instance are dropped.
+            if (_subscriptions.TryGetValue(view.GetType(), out var handlers))
+            {
+                foreach (var (_, handler) in _owners.FindAll(o => ReferenceEquals(o.View, view)))
+                {
+                    handlers.Remove(handler);
+                }
+            }
+            _owners.RemoveAll(o => ReferenceEquals(o.View, view));
         }
     }
 }
