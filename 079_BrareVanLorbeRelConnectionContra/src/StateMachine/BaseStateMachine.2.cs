@@ -118,6 +118,11 @@ public abstract class BaseStateMachine<TState>
           transition.To,
           c =>
           {
+              if (transition.From is null)
+              {
+                  return Array.Empty<Action<Transition<TState>>>();
+              }
+
               c.OnTransitionFrom.TryGetValue(transition.From, out var handlers);
               return handlers ?? Array.Empty<Action<Transition<TState>>>();
           });
@@ -131,7 +136,7 @@ public abstract class BaseStateMachine<TState>
     {
         // States missing from the registry are normal, not an error, so only a debug line is
         // written.
-        if (!RegisteredStateHandlers.TryGetValue(state, out var handlerConfiguration))
+        if (state is null || !RegisteredStateHandlers.TryGetValue(state, out var handlerConfiguration))
         {
             _logger.LogDebug("No registered state handlers for {state}", state);
             return;
