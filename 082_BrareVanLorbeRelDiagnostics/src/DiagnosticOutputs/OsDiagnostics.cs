@@ -148,9 +148,10 @@ namespace BrareVan.LorbeRel.Diagnostics.DiagnosticOutputs
 
         private string? GetNonUnicodeAppsLanguage()
         {
-            object? localeValue = _registryManager.GetCurrentUserRegistryValue("Control Panel\\International", "Locale");
-            // The Locale value is a hex LCID string, e.g. "00000409" parses to 1033.
-            if (localeValue != null && int.TryParse(localeValue.ToString(), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var lcid))
+            object? languageValue = _registryManager.GetLocalMachineRegistryValue("SYSTEM\\CurrentControlSet\\Control\\Nls\\Language", "Default");
+            // The Default value is the system locale's hex language id used for non-Unicode
+            // programs, e.g. "0409" parses to 1033.
+            if (languageValue != null && int.TryParse(languageValue.ToString(), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var lcid))
             {
                 return new CultureInfo(lcid).DisplayName;
             }
