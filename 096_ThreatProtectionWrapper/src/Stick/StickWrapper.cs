@@ -26,7 +26,7 @@ namespace ThreatProtection.Wrapper.Stick
         /// counts.
         /// </summary>
         [DllImport(StickLibraryFile, CallingConvention = CallingConvention.Cdecl)]
-        public static extern StickResult StickCreate(string databasePath, nuint databasePathSize);
+        public static extern StickResult StickCreate([MarshalAs(UnmanagedType.LPUTF8Str)] string databasePath, nuint databasePathSize);
 
         [DllImport(StickLibraryFile, CallingConvention = CallingConvention.Cdecl)]
         public static extern void StickDestroy();
