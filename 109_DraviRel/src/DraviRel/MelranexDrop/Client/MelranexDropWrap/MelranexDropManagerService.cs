@@ -216,7 +216,7 @@ namespace DraviRel.MelranexDrop.Client.MelranexDropWrap
             var drop = _drop;
             var transferTimestamp = time.ConvertToTimestamp();
             var transfersData = drop.GetTransfersSince(transferTimestamp);
-            return transfersData.FromJson<Transfer[]>();
+            return StringReconverter.ToUtf16(transfersData).FromJson<Transfer[]>();
         }
 
         public NorddropResult PurgeTransfers(Guid[] transferIDs)
