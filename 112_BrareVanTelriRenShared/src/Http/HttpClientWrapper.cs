@@ -29,7 +29,7 @@ namespace BrareVan.TelriRen.Shared.Http
         }
 
         /// <summary>
-        /// On any failure the next unused domain is tried, recursing until one works or the
+        /// On any failure other than cancellation by the caller the next unused domain is tried, recursing until one works or the
         /// container returns null, then the original exception is rethrown.
         /// </summary>
         public async Task<HttpResponseMessage> GetAsyncWithUrlRotation(
@@ -41,7 +41,7 @@ namespace BrareVan.TelriRen.Shared.Http
             {
                 return await GetAsync(uri, option, cancellationToken);
             }
-            catch (Exception e)
+            catch (Exception e) when (!cancellationToken.IsCancellationRequested)
             {
                 var alternativeDomain = _container.GetNewDomain();
                 if (alternativeDomain == null)
