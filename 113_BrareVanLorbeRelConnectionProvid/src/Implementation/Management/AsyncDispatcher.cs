@@ -84,7 +84,14 @@ public class AsyncDispatcher : IAsyncDispatcher
         // Join with an infinite timeout waits for the queue to finish draining.
         if (_workerThread?.Join(timeout) == false)
         {
-            _workerThread.Abort();
+            try
+            {
+                _workerThread.Abort();
+            }
+            catch (PlatformNotSupportedException)
+            {
+                OnLog($"[{Name}]. Worker thread did not finish within the timeout.");
+            }
         }
 
         _isRunning = false;
@@ -123,7 +130,7 @@ public class AsyncDispatcher : IAsyncDispatcher
 
         // The caller's task completes from the worker thread, not from the thread that called
         // InvokeAsync.
-        var tcs = new TaskCompletionSource<T>();
+        var tcs = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
 
         _taskQueue?.Add(async () =>
         {
