@@ -261,8 +261,8 @@ internal class HostViewModel : Screen,
         (Icon.Active, Icon.Inactive) = navigationStatus switch
         {
             MonitorNavigationStatus.Off => (IconActiveDefaultNone, IconInactiveDefaultNone),
-            MonitorNavigationStatus.On => (IconActiveNavigationMonitorCondition, IconInactiveNavigationMonitorCondition),
-            _ => (IconActiveNavigationMonitorSelected, IconInactiveNavigationMonitorSelected)
+            MonitorNavigationStatus.On => (IconActiveNavigationMonitorSelected, IconInactiveNavigationMonitorSelected),
+            _ => (IconActiveNavigationMonitorCondition, IconInactiveNavigationMonitorCondition)
         };
 
         TooltipText = navigationStatus switch
