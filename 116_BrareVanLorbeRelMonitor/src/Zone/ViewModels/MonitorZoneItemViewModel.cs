@@ -32,7 +32,7 @@ internal partial class MonitorZoneItemViewModel : Screen, IDisposable
     /// <summary>
     /// Reading the id resolves the data context if it has not been created yet.
     /// </summary>
-    private string Id => _viewWithDataContext.DataContext.GetType().Name;
+    private string Id => _viewWithDataContext.DataContext?.GetType().Name ?? string.Empty;
 
     public FrameworkElement View => _viewWithDataContext.View;
 
