@@ -154,7 +154,7 @@ internal sealed class RsvIntReader
 
     private static void ValidateSpaceForExtraLength(List<int> destination, int extraLength)
     {
-        if (destination.Count + extraLength > RsvLongReader.MaxLength)
+        if ((long)destination.Count + extraLength > RsvLongReader.MaxLength)
         {
             throw new InvalidOperationException("Destination is too big");
         }
