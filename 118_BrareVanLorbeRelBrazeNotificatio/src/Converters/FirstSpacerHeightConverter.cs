@@ -25,6 +25,11 @@ public sealed class FirstSpacerHeightConverter : IMultiValueConverter
         object iconTopOffset = values[1];
         object actionableTopOffset = values[2];
 
+        if (maskApplied == DependencyProperty.UnsetValue)
+        {
+            return DependencyProperty.UnsetValue;
+        }
+
         var containerHeight = System.Convert.ToDouble(maskApplied, culture);
 
         // Any set icon offset, even zero, returns the full container height.
