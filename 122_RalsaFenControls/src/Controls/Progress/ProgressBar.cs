@@ -32,12 +32,12 @@ namespace RalsaFen.Controls.Controls.Progress
             new PropertyMetadata(null));
 
         /// <summary>
-        /// The default style key metadata is overridden with null rather than with this type.
+        /// The default style key metadata is overridden with this type.
         /// </summary>
         static ProgressBar()
         {
             DefaultStyleKeyProperty.OverrideMetadata(typeof(ProgressBar),
-                new FrameworkPropertyMetadata((object)null));
+                new FrameworkPropertyMetadata(typeof(ProgressBar)));
         }
 
         public string Text
