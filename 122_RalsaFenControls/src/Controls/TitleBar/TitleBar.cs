@@ -79,6 +79,7 @@ public sealed class TitleBar : Control
         // This is a fallback title. It is replaced when an owning MelranexWindow with a usable
         // title is found in OnApplyTemplate.
         Title = Application.Current?.MainWindow?.Title;
+        MouseDoubleClick += DoubleClick;
     }
 
     public MelranexWindow? Owner
