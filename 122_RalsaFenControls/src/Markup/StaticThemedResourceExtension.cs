@@ -76,6 +76,11 @@ namespace RalsaFen.Controls.Markup
             // Unloading removes all theme handlers for the element. Loading re-adds them and
             // refreshes, catching up on switches made while unloaded.
             target.Unloaded += (_, _) => ThemeChangedManager.RemoveViewHandlers(target);
+            if (target.IsLoaded)
+            {
+                ThemeChangedManager.AddHandlerTyped(target, resourceData.OnThemeChanged);
+                resourceData.RefreshValue();
+            }
             target.Loaded += (_, _) =>
             {
                 ThemeChangedManager.AddHandlerTyped(target, resourceData.OnThemeChanged);
