@@ -3,7 +3,7 @@ namespace RalsaFen.Controls.Notifications;
 public interface INotificationsOverlayWindowHandler
 {
     /// <summary>
-    /// True once an overlay has been shown, even if later closed.
+    /// True while the last overlay shown is open; false again once it is closed.
     /// </summary>
     bool IsOverlayWindowShown();
 

@@ -29,6 +29,15 @@ public class NotificationsOverlayWindowHandler : INotificationsOverlayWindowHand
             Height = workingArea.Height
         };
 
+        NotificationsOverlayWindow window = _window;
+        window.Closed += (_, _) =>
+        {
+            if (ReferenceEquals(_window, window))
+            {
+                _window = null;
+            }
+        };
+
         _window.Show();
     }
 }
