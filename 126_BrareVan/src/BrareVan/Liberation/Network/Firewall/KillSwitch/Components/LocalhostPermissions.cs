@@ -23,7 +23,7 @@ internal class LocalhostPermissions
     /// <summary>
     /// Built anew on each read, so callers never share one array instance.
     /// </summary>
-    private static string[] LoopbackMaskV4 => ["127.0.0.0/24"];
+    private static string[] LoopbackMaskV4 => ["127.0.0.0/8"];
     private static string[] LoopbackMaskV6 => ["::1/128"];
 
     /// <summary>
