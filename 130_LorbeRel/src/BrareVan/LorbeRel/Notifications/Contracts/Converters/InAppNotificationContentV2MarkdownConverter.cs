@@ -24,9 +24,10 @@ internal class InAppNotificationContentV2MarkdownConverter : JsonConverter<Markd
 
         // The lookahead works on a copy of the reader, so the following deserialize still starts
         // at the object start.
-        var markdownItem = GetMarkdownItemType(reader) == MarkdownItemType.Hyperlink
+        var markdownItemType = GetMarkdownItemType(reader);
+        var markdownItem = markdownItemType == MarkdownItemType.Hyperlink
             ? JsonSerializer.Deserialize<LinkMarkdownItem>(ref reader)
-            : new MarkdownItem { Type = MarkdownItemType.Bold };
+            : new MarkdownItem { Type = markdownItemType };
 
         if (markdownItem == null)
         {
