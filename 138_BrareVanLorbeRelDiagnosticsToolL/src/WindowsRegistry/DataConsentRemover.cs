@@ -15,11 +15,11 @@ public class DataConsentRemover : IDataConsentRemover
 
     private const string DataConsentV2RegistryPath = @"SOFTWARE\DraviRel\InstalledProducts\LorbeRel\DataConsentV2";
 
-    private readonly IRegistryManager _registryManager;
+    private readonly global::BrareVan.Liberation.OS.WindowsRegistry.IRegistryManager _registryManager;
     private readonly ILogger<DataConsentRemover> _logger;
 
     public DataConsentRemover(
-        IRegistryManager registryManager,
+        global::BrareVan.Liberation.OS.WindowsRegistry.IRegistryManager registryManager,
         ILogger<DataConsentRemover> logger)
     {
         _registryManager = registryManager;
