@@ -46,7 +46,7 @@ public class Settings : IDisposable
             var fileVersionInfo = FileVersionInfo.GetVersionInfo(SandboxAssembliesCache.EntryAssemblyLocation());
             // ProductVersion is tried first and FileVersion is the fallback. When both are null,
             // an empty string goes to the Version constructor, which throws, so the query fails.
-            var productVersion = fileVersionInfo.ProductVersion ?? fileVersionInfo.FileVersion;
+            var productVersion = (fileVersionInfo.ProductVersion ?? fileVersionInfo.FileVersion)?.Split('-', '+')[0];
             return new Version(productVersion ?? string.Empty);
         });
     }
