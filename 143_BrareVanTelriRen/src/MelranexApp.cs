@@ -212,9 +212,10 @@ public class MelranexApp : SingletonMarshalByRefObject, IApplication
             System.Diagnostics.FileVersionInfo.GetVersionInfo(SandboxAssembliesCache.EntryAssemblyLocation());
 
         string version = info.ProductVersion ?? info.FileVersion;
+        version = version?.Split(new[] { '-', '+' })[0].Trim();
 
-        // An empty version gives null. A string that Version cannot parse, such as "1.2-beta",
-        // throws.
+        // An empty version gives null. A prerelease or build suffix, such as "-beta" in
+        // "1.2-beta", is dropped before parsing.
         return !string.IsNullOrEmpty(version) ? new Version(version) : null;
     }
 
