@@ -77,7 +77,11 @@ public class GlassButton : Button, IVersionedControl, ICornerRadius
         if (e.Key == Key.Space || e.Key == Key.Enter)
         {
             IsPressed = true;
-            OnClick();
+            if (!e.IsRepeat)
+            {
+                OnClick();
+            }
+
             e.Handled = true;
         }
     }
