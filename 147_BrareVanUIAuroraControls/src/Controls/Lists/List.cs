@@ -53,7 +53,7 @@ public class List : ListBox
 
     /// <summary>
     /// With a ContainerType set, only items whose exact runtime type matches are their own
-    /// containers; subclasses get wrapped. A null item would throw here.
+    /// containers; subclasses get wrapped. A null item is never its own container.
     /// </summary>
     protected override bool IsItemItsOwnContainerOverride(object item)
     {
@@ -62,7 +62,7 @@ public class List : ListBox
             return base.IsItemItsOwnContainerOverride(item);
         }
 
-        return item.GetType() == ContainerType;
+        return item?.GetType() == ContainerType;
     }
 
     protected override DependencyObject GetContainerForItemOverride()
