@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -56,10 +57,11 @@ public class NotificationArea : Control, INotificationArea
     /// </summary>
     private TimeSpan? _gracePeriod;
     /// <summary>
-    /// Shared across notifications: every Show overwrites it, so close, click and close-button
-    /// callbacks always come from the latest options.
+    /// Set on every Show; close, click and close-button callbacks come from the options stored
+    /// per notification instead.
     /// </summary>
     private NotificationOptions? _options;
+    private readonly ConditionalWeakTable<Notification, NotificationOptions> _notificationOptions = new();
 
     static NotificationArea()
     {
@@ -142,8 +144,9 @@ public class NotificationArea : Control, INotificationArea
         }
 
         var notification = CreateNotification(id, content, options);
-        // Replaces the options of earlier notifications too, since handlers read this field.
+        // Each notification keeps its own options for its callbacks.
         _options = options ?? new NotificationOptions();
+        _notificationOptions.Add(notification, _options);
 
         SubscribeNotificationEvents(notification);
 
@@ -260,10 +263,11 @@ public class NotificationArea : Control, INotificationArea
             return;
         }
 
-        if (_options != null)
+        _notificationOptions.TryGetValue(notification, out var options);
+        if (options != null)
         {
             // A new delegate is built here, so this removal matches no handler that was added.
-            notification.NotificationClosed -= OnCloseInvoke(_options);
+            notification.NotificationClosed -= OnCloseInvoke(options);
         }
 
         notification.MouseLeftButtonDown -= OnMouseLeftButtonDown;
@@ -283,9 +287,9 @@ public class NotificationArea : Control, INotificationArea
             _items?.Remove(notification);
         }
 
-        if (_options?.OnClose != null)
+        if (options?.OnClose != null)
         {
-            OnCloseInvoke(_options).Invoke(sender, routedEventArgs);
+            OnCloseInvoke(options).Invoke(sender, routedEventArgs);
         }
     }
 
@@ -353,18 +357,18 @@ public class NotificationArea : Control, INotificationArea
     {
         try
         {
-            if (_options?.OnClick == null)
-            {
-                return;
-            }
-
             if (sender is not Notification notification)
             {
                 return;
             }
 
+            if (!_notificationOptions.TryGetValue(notification, out var options) || options.OnClick == null)
+            {
+                return;
+            }
+
             // OnClick runs before the close, and the notification closes even if it was hovered.
-            _options.OnClick();
+            options.OnClick();
 
             notification.CanClose = true;
             await notification.Close(false);
@@ -376,12 +380,13 @@ public class NotificationArea : Control, INotificationArea
 
     private void OnNotificationCloseButtonClicked(object sender, RoutedEventArgs routedEventArgs)
     {
-        if (_options?.OnCloseClick == null)
+        if (sender is not Notification notification ||
+            !_notificationOptions.TryGetValue(notification, out var options) || options.OnCloseClick == null)
         {
             return;
         }
 
         // Only runs the callback; the notification itself is not closed here.
-        OnCloseButtonClickedInvoke(_options).Invoke(sender, routedEventArgs);
+        OnCloseButtonClickedInvoke(options).Invoke(sender, routedEventArgs);
     }
 }
