@@ -46,6 +46,6 @@ internal class TokenValidator : ITokenValidator
         // The exception carries the numeric error type so callers can tell transport failures
         // apart.
         throw new TokenValidationException(
-            $"Could not check the validity of the current token: {response.ErrorType}", (int)response.ErrorType);
+            $"Could not check the validity of the current token: {response?.ErrorType}", (int)(response?.ErrorType ?? default));
     }
 }
