@@ -73,14 +73,19 @@ public class InAppDynamicNotificationDetailsViewModel : Screen, IInAppNotificati
     
 
     /// <summary>
-    /// Content is mapped and the button subscription made once per instance; a new message gets a
-    /// new instance from the resolver.
+    /// Content is mapped once per instance and the button subscription made on each activation; a
+    /// new message gets a new instance from the resolver.
     /// </summary>
     protected override Task OnInitializeAsync(CancellationToken cancellationToken)
     {
         DynamicContent = DynamicTypesMapper.MapDynamicContent(NotificationData.AppNotification?.DynamicMainBodyContent, _eventFacade);
-        _eventFacade.Subscribe<InAppNotificationsDynamicButtonClicked>(Handle);
         return base.OnInitializeAsync(cancellationToken);
+    }
+
+    protected override Task OnActivateAsync(CancellationToken cancellationToken)
+    {
+        _eventFacade.Subscribe<InAppNotificationsDynamicButtonClicked>(Handle);
+        return base.OnActivateAsync(cancellationToken);
     }
 
     protected override async Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
