@@ -49,11 +49,12 @@ namespace BrareVan.Liberation.Diagnostics.Diagnostics.DiagnosticOutputs
                 // commands in parallel and loses their order. OrderBy on that index puts the
                 // outputs back in the order the commands were added, so for commands [a, b, c] the
                 // output is always a, b, c, whichever finishes first.
-                return Task.Run(() => _commands.Select<(string command, string args, string description), OrderedCommandTool>(CommandOrderSelector).AsParallel()
+                return Task.Run<IEnumerable<string>>(() => _commands.Select<(string command, string args, string description), OrderedCommandTool>(CommandOrderSelector).AsParallel()
                    .Select(CommandOutputSelector)
                    .AsSequential()
                    .OrderBy(s => s.Order)
-                   .Select(s => s.Output));
+                   .Select(s => s.Output)
+                   .ToList());
             }
             else
             {
