@@ -15,7 +15,7 @@ namespace BrareVan.Liberation.Diagnostics.Internal.Reset {
 
         public void Shutdown(string processName) {
             foreach (var process in FindOpenVpnProcesses(processName: processName)) {
-                _logger.LogInformation(messageTemplate: "Killing {processName}", args: new object[] { process.ProcessName });
+                _logger.LogInformation(message: "Killing {processName}", args: new object[] { process.ProcessName });
                 // taskkill /IM ends every process with that image name, so later matches of the
                 // same name may already be gone. /F forces termination. The System folder path
                 // keeps PATH from choosing which taskkill runs.
