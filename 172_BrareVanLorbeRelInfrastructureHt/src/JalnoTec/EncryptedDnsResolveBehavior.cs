@@ -85,7 +85,8 @@ internal partial class EncryptedDnsResolveBehavior : BaseHttpHandler
 
         // An empty result without an exception doesn't train the breaker, but it still fails
         // closed or falls back.
-        if (failure != null)
+        // When failing closed, the attempt behaviour counts a SocketException itself.
+        if (failure != null && (_config.CurrentValue.FallbackToClassic || failure is not SocketException))
         {
             _gate.RecordTransportFailure();
         }
