@@ -16,7 +16,7 @@ namespace BrareVan.LorbeRel.Infrastructure.Http.Models.Request.State
         /// Starting state for every command: no response, no data, and ErrorType.Undefined, so
         /// IsSuccess is false until a response arrives.
         /// </summary>
-        public static readonly HttpRequestState Empty = new(
+        public static HttpRequestState Empty => new(
             exception: null,
             errorType: ErrorType.Undefined,
             rawResponse: null,
@@ -101,13 +101,12 @@ namespace BrareVan.LorbeRel.Infrastructure.Http.Models.Request.State
         }
 
         /// <summary>
-        /// Resets the error type to NoError and drops any exception, even if a failure was recorded
-        /// earlier.
+        /// Keeps the current error type and exception; only the raw body is attached.
         /// </summary>
         public HttpRequestState WithRawResponse(string response) =>
             new(
-                exception: null,
-                errorType: ErrorType.NoError,
+                exception: Exception,
+                errorType: ErrorType,
                 rawResponse: RawResponse,
                 serializedData: SerializedData,
                 requestProperties: Properties,
