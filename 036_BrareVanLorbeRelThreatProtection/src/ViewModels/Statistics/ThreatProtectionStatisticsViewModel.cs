@@ -371,7 +371,7 @@ public class ThreatProtectionStatisticsViewModel
     {
         // Cached culture data is cleared so the user's current first-day-of-week override is read,
         // not a value cached earlier in the process.
-        var cultureInfo = System.Globalization.CultureInfo.InstalledUICulture;
+        var cultureInfo = System.Globalization.CultureInfo.CurrentCulture;
         cultureInfo.ClearCachedData();
         return new System.Globalization.CultureInfo(cultureInfo.Name, useUserOverride: true).DateTimeFormat.FirstDayOfWeek;
     }
