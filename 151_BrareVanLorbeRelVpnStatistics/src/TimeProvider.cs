@@ -16,7 +16,7 @@ internal class TimeProvider: ITimeProvider
     /// </summary>
     public DayOfWeek GetStartDayOfWeek()
     {
-        var dateTimeFormatInfo = CultureInfo.InstalledUICulture;
+        var dateTimeFormatInfo = CultureInfo.CurrentCulture;
         dateTimeFormatInfo.ClearCachedData();
         return new CultureInfo(dateTimeFormatInfo.Name).DateTimeFormat.FirstDayOfWeek;
     }
