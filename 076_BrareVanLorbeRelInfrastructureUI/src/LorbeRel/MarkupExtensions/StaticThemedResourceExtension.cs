@@ -56,8 +56,7 @@ public class StaticThemedResourceExtension(object lightResource, object darkReso
         {
             view.Unloaded += (_, _) =>
             {
-                // Removes every handler registered for this view's type, not just this
-                // extension's.
+                // Removes every handler this view registered, not just this extension's.
                 ThemeChangedHandlerManager.RemoveViewHandlers(view);
             };
 
