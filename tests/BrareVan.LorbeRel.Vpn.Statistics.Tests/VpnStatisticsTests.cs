@@ -31,6 +31,10 @@ public class VpnStatisticsTests
         Assert.That(use.ThisWeek.VpnOn[DayOfWeek.Wednesday], Is.EqualTo(TimeSpan.FromHours(12)));
     }
 
+    [Test, SetCulture("de-DE")]
+    public void StartDayOfWeek_FollowsTheUserCulture() =>
+        Assert.That(new TimeProvider().GetStartDayOfWeek(), Is.EqualTo(DayOfWeek.Monday));
+
     private sealed class History(VpnStateHeartbeatDto[] beats) : IQuery
     {
         public Task<TResult?> Query<TRequest, TResult>(TRequest data, Func<PipeError, Exception> toException, QueryOptions options = default, CancellationToken ct = default)
