@@ -87,6 +87,11 @@ public class StaticThemedResourceExtension : MarkupExtension
         void OnThemeChanged(object? sender, EventArgs e) => resourceData.OnThemeChanged();
 
         target.Unloaded += (_, _) => ThemeProvider.ThemeChanged -= OnThemeChanged;
+        if (target.IsLoaded)
+        {
+            ThemeProvider.ThemeChanged += OnThemeChanged;
+        }
+
         target.Loaded += (_, _) =>
         {
             ThemeProvider.ThemeChanged -= OnThemeChanged;
