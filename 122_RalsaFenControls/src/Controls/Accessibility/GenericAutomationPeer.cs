@@ -19,7 +19,6 @@ public class GenericAutomationPeer : UIElementAutomationPeer
     protected override List<AutomationPeer> GetChildrenCore()
     {
         var items = base.GetChildrenCore();
-        items?.AddRange(GetChildPeers(Owner));
         items ??= new List<AutomationPeer>(0);
         return items;
     }
