@@ -23,7 +23,6 @@ internal class ControlBarAutomationPeer : FrameworkElementAutomationPeer
     protected override List<AutomationPeer> GetChildrenCore()
     {
         var items = base.GetChildrenCore();
-        items?.AddRange(GenericAutomationPeer.GetChildPeers(Owner));
         items ??= new List<AutomationPeer>();
         return items;
     }
