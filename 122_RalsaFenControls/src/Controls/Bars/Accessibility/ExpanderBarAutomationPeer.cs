@@ -24,7 +24,6 @@ internal class ExpanderBarAutomationPeer : FrameworkElementAutomationPeer, IInvo
     protected override List<AutomationPeer> GetChildrenCore()
     {
         var items = base.GetChildrenCore();
-        items?.AddRange(GenericAutomationPeer.GetChildPeers(this.Owner));
         items ??= new List<AutomationPeer>();
         return items;
     }
