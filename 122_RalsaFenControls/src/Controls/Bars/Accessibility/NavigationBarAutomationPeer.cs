@@ -23,9 +23,7 @@ internal class NavigationBarAutomationPeer : FrameworkElementAutomationPeer, IIn
     protected override List<AutomationPeer> GetChildrenCore()
     {
         var items = base.GetChildrenCore();
-        // Adds peers from the visual tree to the logical children; when base returns null the
-        // visual-tree peers are not added either, and an empty list is returned.
-        items?.AddRange(GenericAutomationPeer.GetChildPeers(this.Owner));
+        // The base list already holds the peers of the visual tree; null becomes an empty list.
         items ??= new List<AutomationPeer>();
         return items;
     }
