@@ -72,9 +72,6 @@ public class NotificationAutomationPeer : FrameworkElementAutomationPeer
     {
         var childPeers = base.GetChildrenCore();
 
-        // Adds peers from GenericAutomationPeer to the default children.
-        childPeers?.AddRange(GenericAutomationPeer.GetChildPeers(Owner));
-
         // Never returns null, because an empty list replaces a null base result.
         childPeers ??= new(0);
 
