@@ -199,16 +199,18 @@ public class NativeWindowControlButton : Button
     }
 
     /// <summary>
-    /// Enter or Space clicks on every key-down, including auto-repeat, so a held key clicks
-    /// repeatedly. While IsLoading, keys do nothing. base is not called, so Button's own key
-    /// handling never runs for any key.
+    /// Enter or Space clicks on key-down; auto-repeat of a held key is ignored. While IsLoading,
+    /// keys do nothing. base is not called, so Button's own key handling never runs for any key.
     /// </summary>
     protected override void OnKeyDown(KeyEventArgs e)
     {
         if ((e.Key == Key.Enter || e.Key == Key.Space) && !IsLoading)
         {
             IsPressed = true;
-            OnClick();
+            if (!e.IsRepeat)
+            {
+                OnClick();
+            }
         }
     }
 
