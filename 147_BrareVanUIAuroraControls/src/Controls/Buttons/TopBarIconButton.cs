@@ -272,15 +272,18 @@ public class TopBarIconButton : Button, ICornerRadius
     }
 
     /// <summary>
-    /// Enter or Space clicks on every key-down, including auto-repeat, so with IsToggleable a held
-    /// key toggles repeatedly. Keys are ignored while IsLoading, and base is never called.
+    /// Enter or Space clicks on key-down; auto-repeat of a held key is ignored. Keys are ignored
+    /// while IsLoading, and base is never called.
     /// </summary>
     protected override void OnKeyDown(KeyEventArgs e)
     {
         if ((e.Key == Key.Enter || e.Key == Key.Space) && !IsLoading)
         {
             IsPressed = true;
-            OnClick();
+            if (!e.IsRepeat)
+            {
+                OnClick();
+            }
         }
     }
 
