@@ -34,7 +34,7 @@ public sealed partial class ProtectZoneItemViewModel : Screen, IDisposable
     /// <summary>
     /// Takes the data context's type name as a log id and reads the data context on each use.
     /// </summary>
-    private string Id => _viewWithDataContext.DataContext.GetType().Name;
+    private string Id => _viewWithDataContext.DataContext?.GetType().Name ?? string.Empty;
 
     public FrameworkElement View => _viewWithDataContext.View;
 
