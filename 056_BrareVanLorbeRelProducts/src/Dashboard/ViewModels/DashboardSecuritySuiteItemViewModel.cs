@@ -32,7 +32,7 @@ internal partial class DashboardSecuritySuiteItemViewModel : Screen, IDisposable
     /// <summary>
     /// The DataContext's type name is used only as an identifier in log messages.
     /// </summary>
-    private string Id => _viewWithDataContext.DataContext.GetType().Name;
+    private string Id => _viewWithDataContext.DataContext?.GetType().Name ?? string.Empty;
     public FrameworkElement View => _viewWithDataContext.View;
 
     public IAvailabilityState Availability
