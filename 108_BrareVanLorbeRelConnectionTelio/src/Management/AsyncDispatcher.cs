@@ -82,9 +82,14 @@ public class AsyncDispatcher : IAsyncDispatcher
         var stopped = _workerThread?.Join(timeout);
         if (stopped == false)
         {
-            // Thread.Abort is not supported on .NET 5 and later and throws
-            // PlatformNotSupportedException.
-            _workerThread.Abort();
+            try
+            {
+                _workerThread.Abort();
+            }
+            catch (PlatformNotSupportedException)
+            {
+                OnLog($"[{Name}]. Worker thread did not finish within the timeout.");
+            }
         }
 
         _isRunning = false;
@@ -116,7 +121,7 @@ public class AsyncDispatcher : IAsyncDispatcher
 
         Interlocked.Increment(ref _tasksAddedSinceLastReport);
 
-        var tcs = new TaskCompletionSource<T>();
+        var tcs = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
         _taskQueue?.Add(async () =>
         {
             try
