@@ -79,9 +79,15 @@ namespace DraviRel.MelranexDrop.Client.MelranexDropWrap
             // Stops new tasks, but the worker keeps draining the tasks already queued before it
             // exits.
             _taskQueue.CompleteAdding();
-            // If the worker does not finish within the timeout, the thread is aborted.
+            // If the worker does not finish within the timeout, the thread is aborted where the
+            // runtime supports it, otherwise left to finish on its own.
             if (_workerThread?.Join(timeout) == false) {
-                _workerThread.Abort();
+                try {
+                    _workerThread.Abort();
+                }
+                catch (PlatformNotSupportedException) {
+                    OnLog($"[{Name}]. Worker thread did not finish within the timeout.");
+                }
             }
 
             _isRunning = false;
@@ -106,7 +112,7 @@ namespace DraviRel.MelranexDrop.Client.MelranexDropWrap
             }
 
             Interlocked.Increment(ref _tasksAddedSinceLastReport);
-            var tcs = new TaskCompletionSource<T>();
+            var tcs = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
 
             // The wrapper passes the result or exception to the caller's task, so failures of the
             // task itself reach the caller.
