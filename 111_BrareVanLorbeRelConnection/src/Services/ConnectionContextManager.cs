@@ -140,10 +140,10 @@ internal class ConnectionContextManager
         var stepStart = arg.UsePreviousStepOrInitTime
             ? GetLatestConnectionStepEnd(context)
             : arg.StartStep is null
-                ? arg.StartTimestamp
+                ? arg.StartTimestamp.ToUniversalTime()
                 : GetRelativeConnectionStepEnd(context, arg.StartStep.Value);
-        // Only the end is converted to UTC, while stepStart is used as given. The logged duration
-        // depends on both having the same kind.
+        // The end is converted to UTC like the explicit start, so the logged duration compares
+        // times of the same kind.
         var stepEnd = arg.EndTimestamp.ToUniversalTime();
 
         // The ContainsKey check above and this TryAdd do not form one atomic step, so a concurrent
