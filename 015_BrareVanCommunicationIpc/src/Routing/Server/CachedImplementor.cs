@@ -52,9 +52,8 @@ public class CachedImplementor
             return JsonConvert.DeserializeObject(argumentValue, methodArgType);
         }
 
-        // Value types get a default instance; reference types without a parameterless constructor
-        // throw here.
-        return methodArgType.IsByRef ? null : Activator.CreateInstance(methodArgType);
+        // Value types get a default instance; reference and by-ref types get null.
+        return methodArgType.IsValueType ? Activator.CreateInstance(methodArgType) : null;
     }
 
     private ServerMethodInfoCachedReflectionInfo GetMethodByName(string methodName)
