@@ -148,7 +148,14 @@ internal class UserConsentPopupViewModel : ObservableObject
     /// </summary>
     private async Task ConfirmCustomized(Window window)
     {
-        await _mediator.Publish(new ConfirmClicked(_consentCustomizationViewModel.AnalyticsEnabled));
+        try
+        {
+            await _mediator.Publish(new ConfirmClicked(_consentCustomizationViewModel.AnalyticsEnabled));
+        }
+        catch (Exception)
+        {
+            // Analytics failures must not block saving the consent.
+        }
         DataConsentStatus status = _consentCustomizationViewModel.AnalyticsEnabled ? DataConsentStatus.Full : DataConsentStatus.Base;
         SetConsentAndClosePopup(status, window);
     }
