@@ -6,6 +6,8 @@ using BrareVan.TelriRen.Execution.Startup.Actions;
 using BrareVan.TelriRen.Execution.WizardSteps;
 using BrareVan.TelriRen.Handlers;
 using BrareVan.TelriRen.Helpers;
+using BrareVan.TelriRen.Shared.Http;
+using BrareVan.TelriRen.Shared.LibNudler;
 using BrareVan.TelriRen.Shared.Logging;
 using BrareVan.TelriRen.Shared.Messages;
 using BrareVan.TelriRen.Shared.Models;
@@ -92,6 +94,27 @@ public class InstallerWizardTests
 
         // A throwing sequential action stops the ones weighted after it, not the parallel ones.
         Assert.That(ran, Is.EqualTo(new[] { "first", "second", "parallel" }));
+    }
+
+    [Test]
+    public void Url_rotation_takes_no_other_domain_when_the_caller_cancels()
+    {
+        var domains = new CountedDomains();
+        var wrapper = new HttpClientWrapper(new HttpClient(), domains, NullLogger<HttpClientWrapper>.Instance);
+
+        Assert.CatchAsync<OperationCanceledException>(() => wrapper.GetAsyncWithUrlRotation(new ResourceUri("example.com"), cancellationToken: new CancellationToken(true)));
+        Assert.That(domains.Taken, Is.Zero);
+    }
+
+    private sealed class CountedDomains : IDomainContainer
+    {
+        public int Taken { get; private set; }
+
+        public string GetNewDomain()
+        {
+            Taken++;
+            return null!;
+        }
     }
 
     private sealed class RecordedAction(int weight, string name, List<string> ran, bool fails = false) : IStartupAction
