@@ -24,7 +24,7 @@ internal static class LocalhostPermissions
     {
         get
         {
-            return new[] { "127.0.0.0/24" };
+            return new[] { "127.0.0.0/8" };
         }
     }
 
