@@ -32,13 +32,13 @@ namespace ThreatProtection.Wrapper.Stick
         public static extern void StickDestroy();
 
         [DllImport(StickLibraryFile, CallingConvention = CallingConvention.Cdecl)]
-        public static extern StickResult StickSetApiToken(string token, nuint tokenSize);
+        public static extern StickResult StickSetApiToken([MarshalAs(UnmanagedType.LPUTF8Str)] string token, nuint tokenSize);
 
         [DllImport(StickLibraryFile, CallingConvention = CallingConvention.Cdecl)]
-        public static extern StickResult StickSetApiUrl(string url, nuint urlSize);
+        public static extern StickResult StickSetApiUrl([MarshalAs(UnmanagedType.LPUTF8Str)] string url, nuint urlSize);
 
         [DllImport(StickLibraryFile, CallingConvention = CallingConvention.Cdecl)]
-        public static extern StickResult StickSetPdpUrl(string url, nuint urlSize);
+        public static extern StickResult StickSetPdpUrl([MarshalAs(UnmanagedType.LPUTF8Str)] string url, nuint urlSize);
 
         /// <summary>
         /// Only a function pointer reaches native code; the caller must keep the delegate alive as
