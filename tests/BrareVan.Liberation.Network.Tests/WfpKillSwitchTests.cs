@@ -37,6 +37,19 @@ public class WfpKillSwitchTests
     }
 
     [Test]
+    public void KillSwitch_PermitsTheWholeLoopbackRange()
+    {
+        var rulesManager = CreateRulesManager();
+
+        rulesManager.Apply(Settings(Environment.ProcessPath!));
+
+        // 127.1.2.3 is a loopback address outside 127.0.0.0/24.
+        Assert.That(StandInWfpEngine.Filters.Any(f => f.Action == FWP_ACTION_TYPE.FWP_ACTION_PERMIT
+            && f.Conditions.Any(c => c.DataType == WfpConditionDataType.V4AddressMask && (0x7F010203 & c.Mask) == c.Address)), Is.True);
+        rulesManager.Disable();
+    }
+
+    [Test]
     public void FailedApply_IsRolledBack_LeavingTheRulesInForce()
     {
         var rulesManager = CreateRulesManager();
