@@ -215,9 +215,13 @@ public class DriverInstaller : IDriverInstaller
         // is not kept.
         process.BeginErrorReadLine();
 
-        // If pnputil is still running after 30 seconds, reading ExitCode below throws because the
-        // process has not exited.
-        process.WaitForExit(InstallProcessWaitingPeriodInMilliseconds);
+        // If pnputil is still running after 30 seconds, the install is reported as failed, since
+        // ExitCode cannot be read yet.
+        if (!process.WaitForExit(InstallProcessWaitingPeriodInMilliseconds))
+        {
+            return new DriverInstallationResult { ExitCode = PnpUtilExitCode.Failed };
+        }
+
         return new DriverInstallationResult
         {
             ExitCode = (PnpUtilExitCode)process.ExitCode,
