@@ -124,7 +124,7 @@ internal sealed class RsvIntReader
         // Same cap as RsvLongReader.MaxLength.
         const int maxLength = 50000;
 
-        if (destination.Count + extraLength > maxLength)
+        if ((long)destination.Count + extraLength > maxLength)
         {
             throw new InvalidOperationException($"Destination is too big");
         }
