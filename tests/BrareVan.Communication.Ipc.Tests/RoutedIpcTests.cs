@@ -23,6 +23,7 @@ public class RoutedIpcTests
         var client = new MelranexGrpcClientRouter(channel).Get<ICalculator>();
 
         Assert.That(await client.Add(2, 3), Is.EqualTo(5));
+        Assert.That(await client.Name(null), Is.EqualTo("none"));
         Assert.That(await ClientUtilities.PingChannel(channel), Is.True);
         var error = Assert.ThrowsAsync<MelranexClientGrpcException>(() => client.Add(-1, 0));
         Assert.That(error!.Code, Is.EqualTo(ErrorCode.InvalidArgument));
@@ -40,6 +41,8 @@ public class RoutedIpcTests
     public interface ICalculator
     {
         Task<int> Add(int a, int b);
+
+        Task<string> Name(string? name);
     }
 
     public class Calculator : IGrpcService<ICalculator>, IGrpcServiceBuilder, ICalculator
@@ -47,5 +50,7 @@ public class RoutedIpcTests
         public Task<int> Add(int a, int b) => a < 0
             ? throw new MelranexClientGrpcException("negative operand", ErrorCode.InvalidArgument)
             : Task.FromResult(a + b);
+
+        public Task<string> Name(string? name) => Task.FromResult(name ?? "none");
     }
 }
