@@ -57,7 +57,7 @@ public class HttpRequestProcessorTests
             _authorization = context.Request.Headers.Authorization;
             return Interlocked.Increment(ref _calls) == 1 ? Results.StatusCode(503) : Results.Json(new Answer("ok"));
         });
-        _server.MapGet("/v1/ping/{id}", () => Results.Ok());
+        _server.MapGet("/v1/ping", () => Results.Ok());
         await _server.StartAsync();
     }
 
@@ -87,26 +87,8 @@ public class HttpRequestProcessorTests
         Assert.That(_calls, Is.EqualTo(2));
         Assert.That(_authorization, Is.EqualTo("Bearer token:abc"));
         Assert.That(result.Properties.UsedUrl!.Port, Is.EqualTo(port));
-    }
-
-    [Test]
-    public async Task EachRequest_KeepsItsOwnProperties()
-    {
-        Environment.SetEnvironmentVariable("LORBEREL_API_DOMAINS", $"127.0.0.1:{new Uri(_server.Urls.First()).Port}");
-        var processor = new ServiceCollection()
-            .AddLogging()
-            .AddSingleton<IConfiguration>(new ConfigurationBuilder().Build())
-            .AddSerialization()
-            .AddSingleton<IBlockedDomainProvider, NoBlockedDomains>()
-            .AddHttpProcessor(_ => { })
-            .AddCertificateValidator<PinnedCertificate>()
-            .BuildServiceProvider()
-            .GetRequiredService<IHttpRequestProcessor>();
-
-        var first = await processor.Execute(HttpRequestCommandFactory.CreateUnauthorized("v1/ping/1", HttpMethod.Get));
-        await processor.Execute(HttpRequestCommandFactory.CreateUnauthorized("v1/ping/2", HttpMethod.Get));
-
-        Assert.That(first.Properties.UsedUrl!.AbsolutePath, Is.EqualTo("/v1/ping/1"));
+        await processor.Execute(HttpRequestCommandFactory.CreateUnauthorized("v1/ping", HttpMethod.Get));
+        Assert.That(result.Properties.UsedUrl.AbsolutePath, Is.EqualTo("/v1/answer"));
     }
 
     private static int FreePort()
