@@ -55,7 +55,7 @@ public class InMemoryRegistryManager : IRegistryManager
     }
 
     public object GetLocalMachineRegistryValue(string registryPath, string registryKey, object defaultValue = null) => Get(LocalMachine, registryPath, registryKey, defaultValue);
-    public void SetLocalMachineRegistryValue(string registryPath, string registryKey, object registryValue, RegistryValueKind registryValueKind = RegistryValueKind.Unknown) => Set(LocalMachine, registryPath, registryKey, Kind(registryValue, registryValueKind));
+    public void SetLocalMachineRegistryValue(string registryPath, string registryKey, object registryValue, RegistryValueKind registryValueKind = RegistryValueKind.Unknown) => Set(LocalMachine, registryPath, registryKey, AsStored(registryValue, registryValueKind));
     public object GetCurrentUserRegistryValue(string registryPath, string registryKey, object defaultValue = null) => Get(CurrentUser, registryPath, registryKey, defaultValue);
     public void SetCurrentUserRegistryValue(string registryPath, string registryKey, object registryValue) => Set(CurrentUser, registryPath, registryKey, registryValue);
     public object GetUsersRegistryValue(string registryPath, string registryKey, object defaultValue = null) => Get(Users, registryPath, registryKey, defaultValue);
@@ -73,9 +73,9 @@ public class InMemoryRegistryManager : IRegistryManager
     public string GetLastSubkeyName(RegistryKey registryRoot, string registryPath) =>
         _keys.ContainsKey(Path(Root(registryRoot), registryPath)) ? Path(Root(registryRoot), registryPath).Split('\\').Last() : null;
     public void SetRegistryValue(RegistryKey registryRoot, string registryPath, string registryKey, object registryValue, RegistryValueKind registryValueKind = RegistryValueKind.Unknown) =>
-        Set(Root(registryRoot), registryPath, registryKey, Kind(registryValue, registryValueKind));
+        Set(Root(registryRoot), registryPath, registryKey, AsStored(registryValue, registryValueKind));
     // The registry keeps a DWORD as an int (an enum written as DWORD reads back as its number).
-    private static object Kind(object value, RegistryValueKind kind) => kind == RegistryValueKind.DWord ? Convert.ToInt32(value) : value;
+    private static object AsStored(object value, RegistryValueKind kind) => kind == RegistryValueKind.DWord ? Convert.ToInt32(value) : value;
     public void SetRegistryValues(RegistryKey registryRoot, string registryPath, Dictionary<string, object> registryData)
     {
         foreach (var (name, value) in registryData)
