@@ -1,4 +1,4 @@
-// Stands in for ImpromptuInterface (not served): ActLike and IActLikeProxy over DispatchProxy, the members 015 and 164 call.
+// Stands in for ImpromptuInterface (the served 6.2.2 is for .NET Framework and fails on net10.0 at its first proxy): ActLike and IActLikeProxy over DispatchProxy, the members 015 and 164 call.
 using System;
 using System.Dynamic;
 using System.Reflection;
@@ -12,7 +12,7 @@ public interface IActLikeProxy
 }
 
 /// <summary>
-/// Replaces ImpromptuInterface's ActLike (package not served) with a <see cref="DispatchProxy"/>: every call of the
+/// Replaces ImpromptuInterface's ActLike with a <see cref="DispatchProxy"/>: every call of the
 /// interface goes to the <see cref="DynamicObject"/>'s TryInvokeMember.
 /// </summary>
 public static class Impromptu

@@ -1,4 +1,4 @@
-// Stands in for SkiaSharp.Skottie.Animation (package SkiaSharp.Skottie, not served). It reads a Lottie
+// Stands in for SkiaSharp.Skottie.Animation (package SkiaSharp.Skottie, whose only served version needs SkiaSharp 4). It reads a Lottie
 // composition's header (frame rate, in/out frames, size) and keeps the seek position; it has no
 // Lottie renderer, so Render draws nothing.
 using System.Text.Json;
