@@ -15,9 +15,8 @@ public class GenericAutomationPeer(UIElement owner) : UIElementAutomationPeer(ow
     protected override List<AutomationPeer> GetChildrenCore()
     {
         var childrenFromBase = base.GetChildrenCore();
-        // The base list may be null; it is replaced by the peers of visual descendants, or by an
-        // empty list, so callers always receive a list.
-        childrenFromBase ??= new List<AutomationPeer>(GetChildPeers(Owner));
+        // The base list already holds the peers of visual descendants; it may be null, and is
+        // then replaced by an empty list so callers always receive a list.
         childrenFromBase ??= new List<AutomationPeer>(capacity: 0);
 
         return childrenFromBase;
