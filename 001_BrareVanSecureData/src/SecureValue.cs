@@ -146,16 +146,19 @@ public class SecureValue : IDisposable
     private static byte[] SecureStringToBytes(SecureString value)
     {
         var valuePtr = IntPtr.Zero;
+        var chars = Array.Empty<char>();
         try
         {
             valuePtr = Marshal.SecureStringToGlobalAllocUnicode(value);
-            var valueStr = Marshal.PtrToStringUni(valuePtr);
-            // A null string maps to an empty array. UTF-8 is usually shorter: "ab" is 2 bytes here
+            chars = new char[value.Length];
+            Marshal.Copy(valuePtr, chars, 0, chars.Length);
+            // The characters sit in an array that is cleared afterwards. UTF-8 is usually shorter: "ab" is 2 bytes here
             // versus 4 in UTF-16.
-            return valueStr != null ? Encoding.UTF8.GetBytes(valueStr) : Array.Empty<byte>();
+            return Encoding.UTF8.GetBytes(chars);
         }
         finally
         {
+            Array.Clear(chars, 0, chars.Length);
             Marshal.ZeroFreeGlobalAllocUnicode(valuePtr);
         }
     }
