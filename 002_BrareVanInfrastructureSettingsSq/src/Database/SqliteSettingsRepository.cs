@@ -63,12 +63,12 @@ internal sealed class SqliteSettingsRepository : ISettingsRepository
     {
         var command = new SQLiteCommand(db)
         {
-            CommandText = $"{DeleteCommandText}{KeyParameterName}",
+            CommandText = $"{DeleteCommandText}{KeyParameterName} ESCAPE '\\' OR {KeyColumnName} LIKE {KeyParameterName} || ':%' ESCAPE '\\'",
         };
 
-        // Prefix match. The key "Ui" deletes "Ui", "Ui:Theme" and also "UiScale". LIKE is
-        // case-insensitive for ASCII, and "%" or "_" in the key act as wildcards.
-        command.Bind(KeyParameterName, $"{sectionKey}%");
+        // Section match. The key "Ui" deletes "Ui" and "Ui:Theme" but not "UiScale". LIKE is
+        // case-insensitive for ASCII, and "%" or "_" in the key are matched literally.
+        command.Bind(KeyParameterName, sectionKey.Replace("\\", "\\\\").Replace("%", "\\%").Replace("_", "\\_"));
 
         return command.ExecuteNonQuery();
     }
@@ -88,7 +88,7 @@ internal sealed class SqliteSettingsRepository : ISettingsRepository
     {
         using var connection = _connectionFactory.Create(_configuration);
         var command = new SQLiteCommand(connection) { CommandText = $"{SelectCommandText}{KeyParameterName}" };
-        // Uses the same prefix matching as DeleteSection, so the result can hold many rows.
+        // Uses prefix matching, so the result can hold many rows.
         command.Bind(KeyParameterName, $"{key}%");
         var settings = command.ExecuteQuery<Setting>();
 
