@@ -45,7 +45,7 @@ public sealed record SqliteWriterConfigurationBuilder(IServiceCollection Service
         var preRegisteredServices = Services.Where(descriptor =>
                 descriptor.IsKeyedService &&
                 string.Equals(descriptor.ServiceKey as string, Key.Value, StringComparison.OrdinalIgnoreCase) &&
-                descriptor.ImplementationType == typeof(IWriteableConfigurationProvider))
+                descriptor.ServiceType == typeof(IWriteableConfigurationProvider))
             .ToArray();
 
         if (preRegisteredServices.Length > 0)
@@ -61,7 +61,7 @@ public sealed record SqliteWriterConfigurationBuilder(IServiceCollection Service
             // The options are read when the singleton is first resolved, using the key it was
             // registered under. That makes the first resolution the point where the path is fixed
             // for this writer.
-            var config = provider.GetRequiredService<IOptionsSnapshot<SqliteWriterConfiguration>>().Get(key as string);
+            var config = provider.GetRequiredService<IOptionsMonitor<SqliteWriterConfiguration>>().Get(key as string);
             ArgumentNullException.ThrowIfNull(config);
             ArgumentException.ThrowIfNullOrWhiteSpace(config.Path);
             return new SqliteConfigurationWriter(new DatabaseConfig { Path = config.Path }.CreateRepository(new ConnectionFactory()));
