@@ -26,7 +26,7 @@ public static class UserSettingsConfigurationBuilderExtensions
 
         builder.Services.TryAddKeyedSingleton<ISettingsRepository>(builder.Key.Value, (provider, key) =>
         {
-            var snapshot = provider.GetRequiredService<IOptionsSnapshot<SqliteSettingsStorageConfiguration>>();
+            var snapshot = provider.GetRequiredService<IOptionsMonitor<SqliteSettingsStorageConfiguration>>();
             // The path is read from the options named after the key that was passed to UseStorage.
             var path = snapshot.Get(key?.ToString()).Path;
             if (path is null)
