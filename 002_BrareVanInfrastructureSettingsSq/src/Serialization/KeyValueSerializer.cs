@@ -63,7 +63,7 @@ internal static class KeyValueSerializer
         // later checks.
         if (_simpleTypes.Contains(type))
         {
-            pairs.Add(new SettingsRow(key, value.ToString()!));
+            pairs.Add(new SettingsRow(key, Convert.ToString(value, CultureInfo.InvariantCulture)!));
             return;
         }
 
