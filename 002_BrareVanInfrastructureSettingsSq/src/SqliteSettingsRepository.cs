@@ -30,8 +30,8 @@ internal sealed class SqliteSettingsRepository : ISettingsRepository
 
     private const string SelectAllCommandText = $"SELECT {KeyColumnName},{ValueColumnName} FROM {TableName}";
     /// <summary>
-    /// The pattern is appended per call; the key is bound as a parameter and concatenated with '%'
-    /// in SQL.
+    /// The pattern is appended per call; the key is bound as a parameter, with its wildcards
+    /// escaped, and matched exactly or followed by ':%' in SQL.
     /// </summary>
     private const string DeleteCommandText = $"DELETE FROM {TableName} WHERE {KeyColumnName} LIKE ";
 
@@ -59,8 +59,8 @@ internal sealed class SqliteSettingsRepository : ISettingsRepository
                 continue;
             }
 
-            // A null value removes the key and every key starting with it, e.g. "Ui" deletes "Ui",
-            // "Ui:Theme" and also "UiScale".
+            // A null value removes the key and every key under it, e.g. "Ui" deletes "Ui" and
+            // "Ui:Theme" but not "UiScale".
             if (setting.Value is null)
             {
                 result += DeleteSection(setting.Key, database);
@@ -92,10 +92,10 @@ internal sealed class SqliteSettingsRepository : ISettingsRepository
     {
         var command = new SQLiteCommand(db)
         {
-            CommandText = DeleteCommandText + $"{KeyParameterName} || '%'"
+            CommandText = DeleteCommandText + $"{KeyParameterName} ESCAPE '\\' OR {KeyColumnName} LIKE {KeyParameterName} || ':%' ESCAPE '\\'"
         };
 
-        command.Bind(KeyParameterName, sectionKey);
+        command.Bind(KeyParameterName, sectionKey.Replace("\\", "\\\\").Replace("%", "\\%").Replace("_", "\\_"));
 
         return command.ExecuteNonQuery();
     }
