@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.InteropServices;
 using Windows.Win32;
 using Windows.Win32.Foundation;
 using Windows.Win32.NetworkManagement.IpHelper;
@@ -26,14 +27,24 @@ internal static class RoutingTableParsingHelper
         }
 
         var defaultForwardingRows = new List<MIB_IPFORWARD_ROW2>();
-        for (var i = 0; i < pTable->NumEntries; i++)
+        try
         {
-            var row = pTable->Table[i];
-            if (row.InterfaceIndex != 0 && row.DestinationPrefix.Prefix.Ipv4.sin_addr.S_un.S_addr == 0 && interfacesIndexes.Any(x => x == row.InterfaceIndex))
+            for (var i = 0; i < pTable->NumEntries; i++)
             {
-                defaultForwardingRows.Add(row);
+                var row = pTable->Table[i];
+                if (row.InterfaceIndex != 0 && row.DestinationPrefix.Prefix.Ipv4.sin_addr.S_un.S_addr == 0 && interfacesIndexes.Any(x => x == row.InterfaceIndex))
+                {
+                    defaultForwardingRows.Add(row);
+                }
             }
+        }
+        finally
+        {
+            FreeMibTable(pTable);
         }
         return defaultForwardingRows.ToArray();
     }
+
+    [DllImport("IPHLPAPI.dll", ExactSpelling = true)]
+    private static extern unsafe void FreeMibTable(void* Memory);
 }
