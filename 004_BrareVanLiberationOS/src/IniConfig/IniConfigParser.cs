@@ -26,7 +26,7 @@ public static class IniConfigParser
     {
         var iniConfig = new IniConfig();
         var sections = iniConfig.Sections;
-        // Blank lines are dropped. Comment lines are not recognised and go through SplitEquals.
+        // Blank lines are dropped. Comment lines are not recognised; rows without '=' are skipped.
         var rows = configText.Split(new[] { "\n", "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
         // Keys that come before any section header go into a map that is never stored, so they are
         // discarded.
@@ -51,7 +51,7 @@ public static class IniConfigParser
                 keyValueMap = new Dictionary<string, string>();
                 sections[sectionName] = keyValueMap;
             }
-            else
+            else if (rowTrimmed.Contains('='))
             {
                 var (key, value) = SplitEquals(rowTrimmed);
                 keyValueMap[key] = value;
