@@ -12,6 +12,8 @@ internal struct FILE_STANDARD_LINK_INFORMATION
     /// <summary>
     /// DeletePending is true when the file is already marked for deletion.
     /// </summary>
+    [MarshalAs(UnmanagedType.U1)]
     internal bool DeletePending;
+    [MarshalAs(UnmanagedType.U1)]
     internal bool Directory;
 }
