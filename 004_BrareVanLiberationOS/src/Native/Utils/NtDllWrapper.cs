@@ -103,6 +103,7 @@ internal static class NtDllWrapper
             FileShareReadWriteDelete,
             flagsAndAttributes);
 
+        Marshal.FreeHGlobal(objAttributes.objectName);
         status.ThrowIfFailed();
         return new NtDllHandleGuard(hNativeFile);
     }
@@ -137,6 +138,7 @@ internal static class NtDllWrapper
                 FileShareReadWriteDelete,
                 flagsAndAttributes);
 
+        Marshal.FreeHGlobal(objAttributes.objectName);
         status.ThrowIfFailed();
         return new NtDllHandleGuard(hNativeDir);
     }
