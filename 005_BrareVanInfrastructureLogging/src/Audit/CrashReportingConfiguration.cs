@@ -88,15 +88,16 @@ public class CrashReportingConfiguration : ILoggerConfiguration
         LoggerConfiguration configuration,
         IServiceProvider serviceProvider)
     {
-        // Excluding "IncludeInErrorReport" keeps events with both markers out of this stream as
-        // well.
+        // Excluding events marked only "IncludeInErrorReport" keeps extra-context events out of
+        // this stream; events carrying both markers are sent here.
         var filter = CreateFilterFor("ErrorReport");
 
         configuration.WriteTo.Logger(loggerConfiguration =>
         {
             loggerConfiguration
                 .Filter
-                .ByExcluding(Matching.WithProperty("IncludeInErrorReport"))
+                .ByExcluding(logEvent => Matching.WithProperty("IncludeInErrorReport")(logEvent)
+                    && !Matching.WithProperty("ErrorReport")(logEvent))
                 .Filter
                 .ByExcluding(Matching.FromSource("MemoryLogger"))
                 .Filter
