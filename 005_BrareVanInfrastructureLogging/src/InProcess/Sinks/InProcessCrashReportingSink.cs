@@ -16,10 +16,11 @@ internal class InProcessCrashReportingSink : ILogEventSink
 
     public void Emit(LogEvent logEvent)
     {
-        // This only records the problem in SelfLog. Report is still called with a null exception.
+        // This only records the problem in SelfLog. Report is skipped when there is no exception.
         if (logEvent.Exception is null)
         {
             SelfLog.WriteLine("Exception object is null, cannot send a report");
+            return;
         }
 
         _crashReporter.Report(logEvent.Exception);
