@@ -93,7 +93,7 @@ internal partial class EventCourier
         var tcs = new TaskCompletionSource<Task>(TaskCreationOptions.RunContinuationsAsynchronously);
 
         // The handler starts inside the posted callback; the returned task completes once it has
-        // started, not once it has finished.
+        // finished.
         syncContext.Post(_ =>
         {
             try
@@ -106,7 +106,7 @@ internal partial class EventCourier
             }
         }, null);
 
-        return ValueTask.FromResult((Task)tcs.Task);
+        return ValueTask.FromResult(tcs.Task.Unwrap());
     }
 
     private static Task InvokeUnwrapped(WeakSubscriber subscriber, object handler, object n, in CancellationToken ct)
