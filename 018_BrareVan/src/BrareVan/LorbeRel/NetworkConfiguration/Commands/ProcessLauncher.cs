@@ -43,15 +43,17 @@ public static class ProcessLauncher
             }
         };
         proc.Start();
-        // Both streams are read only after the process exits. If output fills the pipe buffer, the
-        // child blocks on the write and WaitForExit never returns.
+        // Both streams are drained while the process runs, so a full pipe buffer cannot block
+        // the child before it exits.
+        Task<string> errorTask = proc.StandardError.ReadToEndAsync();
+        string rawOutput = proc.StandardOutput.ReadToEnd();
         proc.WaitForExit();
 
         // Each stream's output is trimmed and blank lines removed, so whitespace-only stderr
         // counts as no error.
-        string output = TrimmedSplit(proc.StandardOutput.ReadToEnd());
+        string output = TrimmedSplit(rawOutput);
 
-        string error = TrimmedSplit(proc.StandardError.ReadToEnd());
+        string error = TrimmedSplit(errorTask.GetAwaiter().GetResult());
 
         return new CommandRunnerResult(programName, arguments, proc.ExitCode, output, error);
     }
