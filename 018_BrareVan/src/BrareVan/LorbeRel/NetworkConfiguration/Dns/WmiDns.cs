@@ -116,9 +116,8 @@ public static class WmiDns
         }
         catch (Exception ex)
         {
-            // This result is discarded and the exception is rethrown to the caller.
-            Result<bool>.Error(ex.Message, ErrorCode.WmiCall);
-            throw;
+            // The exception is reported to the caller as an error result.
+            return Result<bool>.Error(ex.Message, ErrorCode.WmiCall);
         }
     }
 
@@ -159,7 +158,13 @@ public static class WmiDns
     {
         try
         {
-            await SetDnsViaRegistry(await GetNetworkLuid(adapter), dnsAddresses);
+            var networkLuid = await GetNetworkLuid(adapter);
+            if (networkLuid.Length == 0)
+            {
+                return Result<bool>.Error($"Network interface '{adapter}' is not found.", ErrorCode.RegistryFallback);
+            }
+
+            await SetDnsViaRegistry(networkLuid, dnsAddresses);
             return true.OkResult();
         }
         catch (Exception e)
