@@ -41,7 +41,7 @@ public static class WmiIp
 
                 var wmiResult = WmiIp.SetIpOnNetworkConfiguration(Conf.ManagementObj, ipAddress, subnetMask);
 
-                if (wmiResult != 0)
+                if (wmiResult != 0 && wmiResult != 1)
                 {
                     return Result<bool>.Error(
                         $"Error setting IP '{string.Join(".", ipAddress)}', subnetMask '{string.Join(".", subnetMask)}' in adapter '{adapterIndex}'. Error code: {wmiResult}",
