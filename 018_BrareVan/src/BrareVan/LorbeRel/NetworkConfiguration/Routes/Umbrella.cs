@@ -95,7 +95,7 @@ public class RouteManager : IRouteManager
         _ = _appliedRoutesList.RemoveWhere(x => x.DestIp.Equals(destIp) &&
                                                 x.GatewayIp.Equals(gatewayIp) &&
                                                 x.NetMask.Equals(mask) &&
-                                                x.InterfaceIdx.Equals(interfaceIdx));
+                                                string.Equals(x.InterfaceIdx, interfaceIdx));
     }
 
     public async Task RemoveCustomAppliedRoutes(string networkInterface)
