@@ -31,7 +31,7 @@ public static class UserSettingsConfigurationBuilderExtensions
         {
             // Options are named by the builder key, so each keyed store gets the path configured
             // for it.
-            var storeConfig = provider.GetRequiredService<IOptionsSnapshot<SqliteSettingsStorageConfiguration>>().Get(key.ToString());
+            var storeConfig = provider.GetRequiredService<IOptionsMonitor<SqliteSettingsStorageConfiguration>>().Get(key.ToString());
             // Fails when the repository is resolved, not at registration, if no path was set.
             ArgumentException.ThrowIfNullOrWhiteSpace(storeConfig.Path, "Database path cannot be null");
             IConnectionFactory connectionFactory = new ReadonlyConnectionFactory();
