@@ -34,7 +34,6 @@ public class PerProtocolMap
     public Port MapBackIp(IpPortPair nat, DateTime timeStamp, IpV4 gatewayAddress, bool isProtocolWithNoPort = false)
     {
         var origin = nat;
-        var destination = nat.SwapIps();
 
         var clientPair = nat.Local;
         // Changes only the local copy; ForwardMapping and PortMapped keep the original client
@@ -44,7 +43,7 @@ public class PerProtocolMap
         if (!isProtocolWithNoPort)
         {
             port = FindFirstUnusedPort(origin.Local.Port);
-            clientPair.Port = port;
+            nat.Local.Port = port;
         }
         else
         {
@@ -53,6 +52,7 @@ public class PerProtocolMap
             port = Port.NewLittleEndian(0);
         }
 
+        var destination = nat.SwapIps();
         var key = destination.ToNatPortKey();
         if (!NatMapping.TryGetValue(key, out var value))
         {
