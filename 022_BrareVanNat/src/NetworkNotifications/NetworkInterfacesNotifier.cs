@@ -93,6 +93,7 @@ public class NetworkInterfacesNotifier
                 }
                 else
                 {
+                    CancelIPChangeNotify(ref nv);
                     break;
                 }
             }
@@ -109,4 +110,8 @@ public class NetworkInterfacesNotifier
 
     [DllImport("Iphlpapi.dll", SetLastError = true)]
     private static extern uint NotifyAddrChange(ref IntPtr handle, ref NativeOverlapped overlapped);
+
+    [DllImport("Iphlpapi.dll", SetLastError = true)]
+    [return: MarshalAs(UnmanagedType.Bool)]
+    private static extern bool CancelIPChangeNotify(ref NativeOverlapped notifyOverlapped);
 }
