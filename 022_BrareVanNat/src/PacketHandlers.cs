@@ -88,6 +88,10 @@ public class PacketHandlers
         MelranexDivert.WinDivertParseResult parseResult, ProtocolKind protocolKind, PerProtocolMap protocolMap)
     {
         var ipHdr = parseResult.IPv4Header;
+        if (ipHdr == null)
+        {
+            return (TargetInterface.Forward, PacketState.Untouched);
+        }
 
         var ipPortPair = parseResult.GenerateNatTuple();
         
@@ -96,11 +100,6 @@ public class PacketHandlers
             return (TargetInterface.Forward, PacketState.Drop);
         }
         
-        if (ipHdr == null)
-        {
-            return (TargetInterface.Forward, PacketState.Untouched);
-        }
-
         if (Routing.Gateway.LocalIp == null)
         {
             return (TargetInterface.Forward, PacketState.Untouched);
