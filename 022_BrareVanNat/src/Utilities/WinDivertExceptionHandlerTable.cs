@@ -27,9 +27,14 @@ internal static class WinDivertExceptionHandlerTable
         Int32 dwMessageId, UInt32 dwLanguageId, out StringBuilder msgOut,
         Int32 nSize, IntPtr Arguments);
 
+    [DllImport("kernel32.dll")]
+    static extern Int32 FormatMessage(FORMAT_MESSAGE dwFlags, IntPtr lpSource,
+        Int32 dwMessageId, UInt32 dwLanguageId, StringBuilder msgOut,
+        Int32 nSize, IntPtr Arguments);
+
     public static void ValidateLastCall(this Dictionary<int, string> exceptionTable)
     {
-        var lastError = GetLastError();
+        var lastError = Marshal.GetLastWin32Error();
 
         // 997 means the I/O is still pending, which is not a failure, so nothing is thrown.
         if (lastError == OverlappedOperation)
@@ -51,7 +56,7 @@ internal static class WinDivertExceptionHandlerTable
 
     public static string GetLastErrorString()
     {
-        var code = GetLastError();
+        var code = Marshal.GetLastWin32Error();
 
         // An empty string is returned when no error is recorded.
         if (code == 0)
@@ -59,10 +64,9 @@ internal static class WinDivertExceptionHandlerTable
 
         var messageBuilder = new StringBuilder(256);
         FormatMessage(
-            FORMAT_MESSAGE.ALLOCATE_BUFFER |
             FORMAT_MESSAGE.IGNORE_INSERTS |
             FORMAT_MESSAGE.FROM_SYSTEM,
-            IntPtr.Zero, code, 0, out messageBuilder, messageBuilder.Capacity, IntPtr.Zero);
+            IntPtr.Zero, code, 0, messageBuilder, messageBuilder.Capacity, IntPtr.Zero);
         return messageBuilder.ToString().Trim();
     }
 }
