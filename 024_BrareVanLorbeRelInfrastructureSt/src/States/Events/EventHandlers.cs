@@ -57,7 +57,11 @@ internal sealed class EventHandlers
             {
                 // Copies the handler list first, so subscribing or unsubscribing during a run does
                 // not affect the current run.
-                var handlers = eventUntyped.Cast<Func<string, Task>>().ToArray();
+                Func<string, Task>[] handlers;
+                lock (eventUntyped.SyncRoot)
+                {
+                    handlers = eventUntyped.Cast<Func<string, Task>>().ToArray();
+                }
                 if (runInParallel)
                 {
                     await RunInParallel(handlers, key, logger);
