@@ -14,6 +14,7 @@ internal class FileSharingDeviceCollection : EnhancedObservableCollection<Meshne
     public FileSharingDeviceCollection(MeshnetDeviceModelList source)
     {
         Source = source;
+        this.MergeFrom(Source.Where(x => !x.IsEmpty).ToArray(), item => item.Device.Identifier);
         ((SynchronizedObservableCollection<MeshnetDeviceModel>)source).CollectionChanged += OnCollectionChanged;
     }
 
