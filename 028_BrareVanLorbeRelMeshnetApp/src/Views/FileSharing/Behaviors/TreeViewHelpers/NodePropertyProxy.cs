@@ -43,7 +43,6 @@ internal class NodePropertyProxy : INotifyPropertyChanged
         get => (bool?)_isCheckedPropertyDescriptor.GetValue(_isCheckedTarget);
         set
         {
-            if (_isChecked == value) return;
             // Compares both the cached value and the live property value, so a write still goes
             // through when the target has drifted from the cache.
             if (Equals(_isChecked, value) && Equals(IsChecked, value)) return;
@@ -96,7 +95,8 @@ internal class NodePropertyProxy : INotifyPropertyChanged
 
     private void HandleChildrenChanged(object? sender, EventArgs e)
     {
-        Children = (IEnumerable<object>?)_childrenPropertyDescriptor.GetValue(_childrenTarget);
+        _children = (IEnumerable<object>?)_childrenPropertyDescriptor.GetValue(_childrenTarget);
+        RaisePropertyChanged(nameof(Children));
     }
 
     private void RaisePropertyChanged([CallerMemberName] string? propertyName = null)
