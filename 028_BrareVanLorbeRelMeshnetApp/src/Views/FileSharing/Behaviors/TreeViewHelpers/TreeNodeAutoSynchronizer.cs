@@ -94,6 +94,8 @@ internal class TreeNodeAutoSynchronizer<T>(T root, TreeNodeRegistry<T> registry)
         if (!Registry.Exists(item)) return;
 
         var node = Registry.Get(item);
+        // An item that still sits under another parent stays tracked.
+        if (node.Parents.Any()) return;
         if (item is INotifyPropertyChanged propertyChanged)
         {
             propertyChanged.PropertyChanged -= OnPropertyChanged;
@@ -102,6 +104,7 @@ internal class TreeNodeAutoSynchronizer<T>(T root, TreeNodeRegistry<T> registry)
         var children = node.Children;
         if (children is not null)
         {
+            Detach(children, item);
             Unsubscribe(children);
         }
 
@@ -129,6 +132,14 @@ internal class TreeNodeAutoSynchronizer<T>(T root, TreeNodeRegistry<T> registry)
         }
     }
 
+    private void Detach(IEnumerable<T> items, T parent)
+    {
+        foreach (var item in items)
+        {
+            if (Registry.Exists(item)) Registry.Get(item).Parents.Remove(parent);
+        }
+    }
+
     private void OnCollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
     {
         var collection = (INotifyCollectionChanged)sender!;
@@ -138,13 +149,17 @@ internal class TreeNodeAutoSynchronizer<T>(T root, TreeNodeRegistry<T> registry)
         {
             case NotifyCollectionChangedAction.Add:
                 Subscribe(e.NewItems?.OfType<T>() ?? [], parent);
+                _tracking[collection].Items.UnionWith(e.NewItems?.OfType<T>() ?? []);
                 break;
             case NotifyCollectionChangedAction.Remove:
+                _tracking[collection].Items.ExceptWith(e.OldItems?.OfType<T>() ?? []);
+                Detach(e.OldItems?.OfType<T>() ?? [], parent);
                 Unsubscribe(e.OldItems?.OfType<T>() ?? []);
                 break;
             case NotifyCollectionChangedAction.Reset:
                 // Reset cannot list its removed items, so everything tracked for this collection
                 // is dropped and the current contents are subscribed again.
+                Detach(_tracking[collection].Items, parent);
                 Unsubscribe((IEnumerable<T>)sender!);
                 Subscribe((IEnumerable<T>)sender!, parent);
                 break;
@@ -197,6 +212,7 @@ internal class TreeNodeAutoSynchronizer<T>(T root, TreeNodeRegistry<T> registry)
         var oldParent = (oldChildren as INotifyCollectionChanged) is { } collection ? _tracking[collection].Parent : default;
         if (oldChildren is not null)
         {
+            Detach(oldChildren, sender);
             Unsubscribe(oldChildren);
         }
 
@@ -210,11 +226,10 @@ internal class TreeNodeAutoSynchronizer<T>(T root, TreeNodeRegistry<T> registry)
             Registry.Get(sender).Children = null;
         }
 
-        // Non-observable child lists were never tracked, so there is no parent to sync again.
-        if (oldParent is null) return;
+        // Non-observable child lists were never tracked, so the node itself is the parent to sync.
         Process(() =>
         {
-            SyncParents([oldParent]);
+            SyncParents([oldParent ?? sender]);
         });
     }
 
