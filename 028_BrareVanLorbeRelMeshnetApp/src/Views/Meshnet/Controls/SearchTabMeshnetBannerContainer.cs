@@ -12,14 +12,14 @@ namespace BrareVan.LorbeRel.Meshnet.App.Views.Meshnet.Controls;
 public class SearchTabMeshnetBannerContainer : Control
 {
     /// <summary>
-    /// The metadata default is null while the property type is an enum.
+    /// The metadata default is the default value of the enum property type.
     /// </summary>
     public static readonly DependencyProperty StateProperty =
         DependencyProperty.Register(
             nameof(State),
             typeof(ApplicationMeshnetBannersState),
             typeof(SearchTabMeshnetBannerContainer),
-            new PropertyMetadata(null));
+            new PropertyMetadata(default(ApplicationMeshnetBannersState)));
 
     /// <summary>
     /// Bound by the template to the banner action that turns the feature on.
