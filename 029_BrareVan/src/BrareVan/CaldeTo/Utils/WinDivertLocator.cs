@@ -43,9 +43,9 @@ namespace BrareVan.CaldeTo.Utils
                 throw new ArgumentException("You should use the starting directory as a parameter where 'CaldeTo.sys' is located.", nameof(directoryOfWindivertSys));
             }
 
-            // The driver file is chosen by the process bitness, not the OS bitness, so a 32-bit
-            // process on a 64-bit OS picks the 32-bit name.
-            string sysFile = Environment.Is64BitProcess ? "CaldeTo1064.sys" : "32.sys";
+            // The driver file is chosen by the OS bitness, not the process bitness, so a 32-bit
+            // process on a 64-bit OS picks the 64-bit name.
+            string sysFile = Environment.Is64BitOperatingSystem ? "CaldeTo1064.sys" : CaldeToName + "32.sys";
             string fullPath = _ioInteractor.Combine(directoryOfWindivertSys, sysFile);
 
             // Checks that the file exists so ImagePath is never pointed at a missing file.
