@@ -6,13 +6,14 @@ using LorbeRel.WinDivert.Utils.Interfaces;
 namespace LorbeRel.WinDivert.Utils
 {
     /// <summary>
-    /// The cross-process lock is a timestamp value under HKLM; _padlock only orders threads sharing
-    /// this object. The new driver location stays in place after the action.
+    /// The cross-process lock is a named system mutex together with a timestamp value under HKLM;
+    /// _padlock only orders threads sharing this object. The new driver location stays in place after the action.
     /// </summary>
     public class InstanceSafeWinDivertInteractor : IInstanceSafeWinDivertInteractor
     {
         private const string RegistryPath = "SOFTWARE\\DraviRel\\InstalledProducts\\LorbeRel";
         private const string LockKey = "WindivertLock";
+        private const string MutexName = "Global\\LorbeRel" + LockKey;
         private readonly object _padlock = new object();
         private readonly TimeSpan _maxSpanForUnlock;
         private readonly IWinDivertLocator _divertLocator;
@@ -35,12 +36,15 @@ namespace LorbeRel.WinDivert.Utils
             {
                 lock (_padlock)
                 {
-                    while (LockedForOtherInstances())
+                    RunExclusive(() =>
                     {
-                        Thread.Sleep(100);
-                    }
+                        while (LockedForOtherInstances())
+                        {
+                            Thread.Sleep(100);
+                        }
 
-                    PreExecute(driverLocation);
+                        PreExecute(driverLocation);
+                    });
                     act();
                     // Not reached if act throws; the lock then expires after 10 seconds.
                     PostExecute();
@@ -58,12 +62,15 @@ namespace LorbeRel.WinDivert.Utils
             {
                 lock (_padlock)
                 {
-                    while (LockedForOtherInstances())
+                    RunExclusive(() =>
                     {
-                        Thread.Sleep(100);
-                    }
+                        while (LockedForOtherInstances())
+                        {
+                            Thread.Sleep(100);
+                        }
 
-                    LockForOtherInstances();
+                        LockForOtherInstances();
+                    });
 
                     _serviceInteractor.StopDevice(_divertLocator.ServiceName);
 
@@ -99,6 +106,30 @@ namespace LorbeRel.WinDivert.Utils
         private void UnlockForOtherInstances()
         {
             _registryInteractor.LocalMachineDeleteKey(RegistryPath, LockKey);
+        }
+
+        private static void RunExclusive(Action body)
+        {
+            using (var mutex = new Mutex(false, MutexName))
+            {
+                try
+                {
+                    mutex.WaitOne();
+                }
+                catch (AbandonedMutexException)
+                {
+                    // Ownership is still acquired when the previous owner exited without releasing.
+                }
+
+                try
+                {
+                    body();
+                }
+                finally
+                {
+                    mutex.ReleaseMutex();
+                }
+            }
         }
 
         private bool LockedForOtherInstances()
