@@ -200,12 +200,18 @@ public class BarChartColumn : Control
     }
 
     /// <summary>
-    /// If the column is invalid, the previous Segments and IsValid values are left as they were.
+    /// If the column is invalid, Segments is cleared and IsValid is false unless there is simply nothing to draw.
     /// </summary>
     private static void OnDataPayloadUpdated(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
         if (d is not BarChartColumn barChartColumn || !IsValidBarChartColumn(barChartColumn))
         {
+            if (d is BarChartColumn invalidColumn)
+            {
+                invalidColumn.SetValue(SegmentsPropertyKey, Enumerable.Empty<BarChartSegment>());
+                invalidColumn.SetValue(IsValidPropertyKey, invalidColumn.DataPayload == null || invalidColumn.DataPayload.Series?.Count <= 0);
+            }
+
             return;
         }
 
