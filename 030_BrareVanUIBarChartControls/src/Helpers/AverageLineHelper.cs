@@ -18,6 +18,7 @@ namespace BrareVan.UI.BarChart.Controls.Helpers
             if (canvasHeight <= 0) return 0;
             if (maxValue < avgValue) throw new ArgumentOutOfRangeException(nameof(maxValue), maxValue, "maxValue must be greater than or equal to avgValue");
             if (avgValue < 0) throw new ArgumentOutOfRangeException(nameof(avgValue), avgValue, "avgValue must be greater than zero");
+            if (maxValue == 0) return canvasHeight;
 
             return canvasHeight * (1.0 - avgValue / maxValue);
         }
