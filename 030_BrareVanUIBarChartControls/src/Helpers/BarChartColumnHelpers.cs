@@ -100,7 +100,7 @@ namespace BrareVan.UI.BarChart.Controls.Helpers
 
         /// <summary>
         /// Fails when there are more series than allowed, or when the worst-case stack does not
-        /// fit. Example: 3 series, min 10, spacing 2 need 36, which must be above 0 and at most the
+        /// fit. Example: 3 series, min 10, spacing 2 need 42, which must be above 0 and at most the
         /// column height.
         /// </summary>
         private static bool IsValidSegmentsHeights(
@@ -120,8 +120,8 @@ namespace BrareVan.UI.BarChart.Controls.Helpers
             }
 
             // Rounding toward zero with the shared tolerance keeps floating-point noise such as
-            // 36.0000001 from failing a column that fits exactly.
-            var requiredTotalHeight = Math.Round(seriesCount * (minSegmentHeight + spaceBetweenSegments), HeightRoundingDecimals, MidpointRounding.ToZero);
+            // 42.0000001 from failing a column that fits exactly.
+            var requiredTotalHeight = Math.Round(seriesCount * (minSegmentHeight + 2 * spaceBetweenSegments), HeightRoundingDecimals, MidpointRounding.ToZero);
             var isValidTotalHeight = requiredTotalHeight.IsGreater(0, RoundingEpsilon) &&
                                      requiredTotalHeight.IsLessOrEqual(actualHeight, RoundingEpsilon);
 
