@@ -107,14 +107,14 @@ public static class ExceptionExtensions
     {
         // Inner exceptions are visited before the outer one, so frames come out innermost first,
         // with a marker after each nested part.
-        if (ex.InnerException is not null)
+        if (ex.InnerException is not null && ex is not AggregateException)
         {
             ex.InnerException.Walk(onException, onBoundary);
             onBoundary(StackBoundaryKind.InnerException);
         }
 
-        // Each aggregate child is walked in order and followed by its own marker; when
-        // InnerException is also set, the first child is walked twice.
+        // Each aggregate child is walked in order and followed by its own marker; its
+        // InnerException is the first child, so it is not walked separately.
         if (ex is AggregateException aggregate)
         {
             foreach (var inner in aggregate.InnerExceptions)
