@@ -33,18 +33,20 @@ internal class CachedQuerySource : IQuerySource
         // one cached answer.
         var eventName = eventData.GetType().FullName!;
 
-        var cachedResponse = _cache.GetValue<TResponse>(eventName);
+        var cachedResponse = _cache.GetValue<object>(eventName);
 
-        // A null or default response is never served from cache, so such queries always reach the
-        // service.
-        if (cachedResponse is not null)
+        // A null response is never cached, so such queries always reach the service.
+        if (cachedResponse is TResponse cachedValue)
         {
-            return cachedResponse;
+            return cachedValue;
         }
 
         var response = await _decorated.Query(eventData, ct).ConfigureAwait(false);
 
-        _cache.AddValue(eventName, response!, DateTimeOffset.UtcNow.Add(_expirationDuration));
+        if (response is not null)
+        {
+            _cache.AddValue(eventName, response, DateTimeOffset.UtcNow.Add(_expirationDuration));
+        }
 
         return response;
     }
