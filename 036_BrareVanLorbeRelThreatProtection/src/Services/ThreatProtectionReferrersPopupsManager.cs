@@ -76,9 +76,14 @@ internal class ThreatProtectionReferrersPopupsManager :
             return;
         }
 
-        // The Id is checked before this await and added after it, so two overlapping calls for the
-        // same referrer can both get past the check, and the later Add then throws.
+        // The Id is checked again after this await, since an overlapping call for the same
+        // referrer may have added its popup in the meantime.
         await _webProtectionService.FillWithAdvancedBrowsingProtectionDetectedUrls(referrer);
+        if (_openedPopups.TryGetValue(referrer.Id, out existingPopup))
+        {
+            existingPopup.Focus();
+            return;
+        }
 
         // When Phase 3 is on and the first detected tracker is Allowed or ScamDetection, the
         // requested kind is replaced. With no trackers the pattern does not match and the
