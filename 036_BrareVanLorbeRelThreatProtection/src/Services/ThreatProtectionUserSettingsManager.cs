@@ -308,9 +308,10 @@ public class ThreatProtectionUserSettingsManager : IThreatProtectionUserSettings
             // Nothing is left on: restore the previous master switch state.
             if (AllSettingsAreOff())
             {
-                // This return skips Save, so the store keeps its old master switch value and only
-                // listeners are told, letting a bound toggle snap back.
+                // PersistOwnedToggles already wrote the master switch, so the old value is written
+                // back to the store and listeners are told, letting a bound toggle snap back.
                 _cache.ThreatProtectionFeatureEnabled = previous;
+                await _settingsStore.SetThreatProtectionFeatureEnabled(previous).ConfigureAwait(false);
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(ThreatProtectionFeatureEnabled)));
                 return;
             }
