@@ -14,14 +14,10 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Main.Protect.Pro;
 public sealed class ProPausedToastViewModel : PropertyChangedBase, IDisposable
 {
     private readonly IProPauseTimer _timer;
-    private readonly TimeSpan _timeLeft;
 
     public ProPausedToastViewModel(IProPauseTimer timer)
     {
         _timer = timer;
-        // Captured once at construction; only ToString uses this snapshot, while Heading reads the
-        // live value.
-        _timeLeft = _timer.TimeLeft;
 
         _timer.PropertyChanged += HandleTimerPropertyChanged;
     }
@@ -56,7 +52,7 @@ public sealed class ProPausedToastViewModel : PropertyChangedBase, IDisposable
             ThreatProtectionTranslationKeys.ThreatProtectionProtectProPausedToastAltText.GetEnumValue(),
             string.Format(
                 ThreatProtectionTranslationKeys.ProtectStatusCardPausedToastHeading.GetEnumValue(),
-                _timeLeft.ConvertToTimeText()));
+                _timer.TimeLeft.ConvertToTimeText()));
 
     public void Dispose()
     {
