@@ -46,6 +46,7 @@ public abstract class ReferrersDetailsViewModel :
     private bool _isWhitelisted;
     private Referrer? _referrer;
     private bool _showDetailsToggle;
+    private int _filterVersion;
 
     /// <summary>
     /// Updates the details on screen for different threat protection features,
@@ -220,6 +221,9 @@ public abstract class ReferrersDetailsViewModel :
 
     protected async Task FilterByCategory()
     {
+        // A newer call supersedes this one; the loop below stops once the version moves on.
+        var version = Interlocked.Increment(ref _filterVersion);
+
         // Works on a snapshot, so later changes to AllItems do not affect the enumeration.
         var items = AllItems.ToList();
 
@@ -280,6 +284,11 @@ public abstract class ReferrersDetailsViewModel :
                 // Yields after each item so the UI can render between additions. A large group
                 // therefore takes at least one timer delay per item.
                 await Task.Delay(1);
+
+                if (version != Volatile.Read(ref _filterVersion))
+                {
+                    return;
+                }
             }
         }
     }
