@@ -225,9 +225,9 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Tray
             // The resolver picks the action from the current state, so the same command both
             // enables and disables.
             var actionToExecute = FeatureToggleActionResolver.Resolve(StateMachine.AntiMalwareState);
-            // This call is not awaited, unlike the other two toggles, so the command can complete
-            // before the change does.
-            StateMachine.ExecuteStateChange(
+            // This call is awaited, like the other two toggles, so the command completes after
+            // the change does.
+            await StateMachine.ExecuteStateChange(
                 new AntiMalwareAction(),
                 actionToExecute,
                 triggeredFromTray: true,
