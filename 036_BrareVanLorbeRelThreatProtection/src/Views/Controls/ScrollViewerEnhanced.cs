@@ -105,6 +105,6 @@ public class ScrollViewerEnhanced : ScrollViewer
     private void ExecuteScroll(FrameworkElement target)
     {
         var point = target.TranslatePoint(new Point(0, 0), this);
-        ScrollToVerticalOffset(point.Y);
+        ScrollToVerticalOffset(VerticalOffset + point.Y);
     }
 }
