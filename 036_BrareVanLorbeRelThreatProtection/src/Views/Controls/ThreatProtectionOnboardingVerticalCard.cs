@@ -29,15 +29,15 @@ public class ThreatProtectionOnboardingVerticalCard: UserControl
             typeof(ThreatProtectionOnboardingVerticalCard), new PropertyMetadata (null)
 );
 
-    public CornerRadius HeaderText
+    public string HeaderText
     {
-        get => (CornerRadius)GetValue(HeaderTextProperty);
+        get => (string)GetValue(HeaderTextProperty);
         set => SetValue(HeaderTextProperty, value);
     }
 
-    public CornerRadius BodyText
+    public string BodyText
     {
-        get => (CornerRadius)GetValue(BodyTextProperty);
+        get => (string)GetValue(BodyTextProperty);
         set => SetValue(BodyTextProperty, value);
     }
 
