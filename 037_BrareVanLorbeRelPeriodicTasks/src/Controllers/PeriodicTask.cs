@@ -132,13 +132,13 @@ internal class PeriodicTask : BasePeriodicTask
     {
         if (_wrappedAction is not null)
         {
-            // Target is null for static methods, so a static action would throw here.
-            return $"{_wrappedAction.Target!.GetType().Name}:{_wrappedAction.Method.Name}";
+            // Target is null for static methods, so the declaring type is used instead.
+            return $"{_wrappedAction.Target?.GetType().Name ?? _wrappedAction.Method.DeclaringType?.Name}:{_wrappedAction.Method.Name}";
         }
 
         if (_action is not null)
         {
-            return $"{_action.Target!.GetType().Name}:{_action.Method.Name}";
+            return $"{_action.Target?.GetType().Name ?? _action.Method.DeclaringType?.Name}:{_action.Method.Name}";
         }
 
         return "[Unknown Task]";
