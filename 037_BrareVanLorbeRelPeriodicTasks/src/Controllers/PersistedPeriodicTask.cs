@@ -120,7 +120,7 @@ internal class PersistedPeriodicTask : IPeriodicTask
         // log.
         if (_interval >= _minimumTaskIntervalForLogging)
         {
-            string owningClassName = del.Target!.GetType().Name;
+            string owningClassName = del.Target?.GetType().Name ?? del.Method.DeclaringType?.Name ?? string.Empty;
             string methodName = del.Method.Name;
             _logger.LogInformation(
                 "Executing persisted periodic task {OwningClassName}:{MethodName}",
