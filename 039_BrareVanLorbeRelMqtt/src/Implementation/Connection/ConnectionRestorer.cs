@@ -73,8 +73,15 @@ internal class ConnectionRestorer : IConnectionRestorer
         using var cts = new CancellationTokenSource(
             TimeSpan.FromSeconds(_options.CurrentValue.ConnectionWaitTimeoutSeconds));
 
-        // A cancelled wait throws out of this method, so no reconnect is scheduled.
-        await _connectionPolicy.EnforceDelay(cts.Token).ConfigureAwait(false);
+        // A cancelled wait is logged and the reconnect still goes ahead.
+        try
+        {
+            await _connectionPolicy.EnforceDelay(cts.Token).ConfigureAwait(false);
+        }
+        catch (OperationCanceledException) when (cts.IsCancellationRequested)
+        {
+            _logger.LogWarning("Wait on the delay provider timed out; continuing with reconnect");
+        }
 
         if (_connectionPolicy.IsReconnectionPaused)
         {
