@@ -113,9 +113,20 @@ namespace BrareVan.Liberation.CredentialManager.Credential
                 Type = CredentialType.Generic,
             };
 
-            var credCreateResult = Native.CredWrite(ref winCredential, 0);
-            // Read straight after CredWrite so that no other call replaces the error code.
-            int error = Marshal.GetLastWin32Error();
+            bool credCreateResult;
+            int error;
+            try
+            {
+                credCreateResult = Native.CredWrite(ref winCredential, 0);
+                // Read straight after CredWrite so that no other call replaces the error code.
+                error = Marshal.GetLastWin32Error();
+            }
+            finally
+            {
+                Marshal.ZeroFreeCoTaskMemUnicode(winCredential.CredentialBlob);
+                Marshal.FreeCoTaskMem(winCredential.UserName);
+                Marshal.FreeCoTaskMem(winCredential.TargetName);
+            }
 
             if (true == credCreateResult)
             {
