@@ -247,7 +247,9 @@ namespace BrareVan.LorbeRel.LegacyConnection.Services
                 return;
             }
 
-            var calroRioVpnManager = GetCalroRioVpnManager();
+            var calroRioVpnManager = _connectionFeatureConfig.CurrentValue.IsModernCalroRioProviderEnabled && _registeredModernVpnManagers.TryGetValue(_currentVpnConnectionType!, out var modernVpnManager)
+                ? modernVpnManager
+                : _registeredVpnManagers[_currentVpnConnectionType!];
             // The pinned instance no longer matches what would be picked now, because the flag
             // changed. Reset it and unpin it so Connect pins the new choice.
             if (_activeVpnManager != calroRioVpnManager)
