@@ -335,6 +335,7 @@ namespace BrareVan.LorbeRel.Vpn.Services
 
             try
             {
+                _retrySettings = null;
                 await DisconnectMqtt();
                 await _vpnServiceRemote.Disconnect();
             }
