@@ -25,6 +25,12 @@ internal static class StreamExtensions
             remaining -= bytesRead;
             if (bytesRead == 0)
             {
+                // A closed peer: a Windows pipe turns broken, a Unix socket read returns 0.
+                if (!stream.Inner.IsConnected || !OperatingSystem.IsWindows())
+                {
+                    throw new System.IO.EndOfStreamException();
+                }
+
                 await Task.Delay(WaitDelay, ct).ConfigureAwait(false);
             }
         }
