@@ -14,8 +14,8 @@ namespace BrareVan.Communication.Pipes.PInvoke
 
         protected override bool ReleaseHandle()
         {
-            // An already-closed handle counts as released successfully.
-            if (IsClosed)
+            // An invalid handle counts as released successfully.
+            if (IsInvalid)
             {
                 return true;
             }
