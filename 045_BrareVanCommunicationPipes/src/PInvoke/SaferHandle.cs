@@ -19,7 +19,7 @@ namespace BrareVan.Communication.Pipes.PInvoke
         [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
         protected override bool ReleaseHandle()
         {
-            if (IsClosed)
+            if (IsInvalid)
             {
                 return true;
             }
