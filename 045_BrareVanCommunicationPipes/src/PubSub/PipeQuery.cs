@@ -251,7 +251,15 @@ public sealed class PipeQuery : IQuery
         _errors.TryRemove(id, out _);
 
         var objectValue = await completionResult.Task.ConfigureAwait(false);
-        // The payload arrives as object, so a mismatched or null value becomes a PipeError instead
+        // A null payload is a valid result for a nullable TResult and is returned as default.
+        if (objectValue is null)
+        {
+            _logger.LogTrace("exiting '{TypeName}' with '{ID}'", type.TypeName, id);
+            PipeTrace.Log.QueryQueryStop(id, 0);
+            return default(TResult);
+        }
+
+        // The payload arrives as object, so a mismatched value becomes a PipeError instead
         // of an invalid cast.
         if (objectValue is not TResult typeValue)
         {
