@@ -27,6 +27,9 @@ internal static class PubSubTypeValidator
         typeof(CancellationToken)
     };
 
+    [ThreadStatic]
+    private static HashSet<Type>? _typesInProgress;
+
     public static void ThrowWhenTypeIsNotJsonSerializable(Type type)
     {
         ThrowWhenTypeIsNotSerializable(type, type);
@@ -60,11 +63,23 @@ internal static class PubSubTypeValidator
             ThrowServerError($"IPC cannot serialize '{typeToSerialize.GetReadableName()}'.", parentType);
         }
 
-        // For non-generic types, public properties are checked recursively. A self-referencing
-        // property type would recurse without end.
+        // For non-generic types, public properties are checked recursively. A type already being
+        // checked further up the walk is skipped, so self-referencing property types terminate.
         if (!typeToSerialize.IsGenericType)
         {
-            ThrowIfPropertiesOfObjectAreNotSerializable(typeToSerialize, parentType);
+            if (!(_typesInProgress ??= new HashSet<Type>()).Add(typeToSerialize))
+            {
+                return;
+            }
+
+            try
+            {
+                ThrowIfPropertiesOfObjectAreNotSerializable(typeToSerialize, parentType);
+            }
+            finally
+            {
+                _typesInProgress.Remove(typeToSerialize);
+            }
             return;
         }
 
