@@ -106,10 +106,19 @@ internal sealed class CachedImplementor
             return IpcResponse.Ok(JsonSerializer.Serialize(res));
         }
 
-        // A plain Task is not awaited here, so its failure does not reach the response.
+        // A plain Task is awaited here, so its failure reaches the response.
         if (resultType != null)
         {
             return await ExtractValueOfTaskOfT((Task)res).ConfigureAwait(false);
+        }
+
+        try
+        {
+            await ((Task)res).ConfigureAwait(false);
+        }
+        catch (Exception ex)
+        {
+            return IpcResponse.ServerError(ex);
         }
 
         return IpcResponse.Ok();
