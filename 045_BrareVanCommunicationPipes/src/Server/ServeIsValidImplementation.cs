@@ -11,6 +11,9 @@ namespace BrareVan.Communication.Pipes.Server;
 /// </summary>
 public static class ServeIsValidImplementation
 {
+    [ThreadStatic]
+    private static HashSet<Type>? _typesBeingChecked;
+
     public static void ThrowWhenNotCompatible(Type interfaceType, object instance)
     {
         ThrowWhenInterfaceNotCompatibleWithJson(interfaceType);
@@ -119,11 +122,24 @@ public static class ServeIsValidImplementation
             ThrowServerError("IPC cannot serialize '" + typeToSerialize.GetReadableName() + "'.", methodInfo);
         }
 
-        // Non-generic classes are checked property by property; recursive property types have no
-        // cycle guard.
+        // Non-generic classes are checked property by property; a type already being checked is
+        // not entered again.
         if (!typeToSerialize.IsGenericType)
         {
-            ThrowIfPropertiesOfObjectAreNotSerializable(typeToSerialize, methodInfo);
+            _typesBeingChecked ??= new HashSet<Type>();
+            if (!_typesBeingChecked.Add(typeToSerialize))
+            {
+                return;
+            }
+
+            try
+            {
+                ThrowIfPropertiesOfObjectAreNotSerializable(typeToSerialize, methodInfo);
+            }
+            finally
+            {
+                _typesBeingChecked.Remove(typeToSerialize);
+            }
         }
         else if (typeToSerialize.GetGenericTypeDefinition() == typeof(Task<>))
         {
