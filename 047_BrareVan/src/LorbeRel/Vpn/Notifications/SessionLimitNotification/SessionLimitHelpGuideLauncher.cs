@@ -64,8 +64,8 @@ internal class SessionLimitHelpGuideLauncher
 
     public Task Handle(VpnConnectionStateChanged notification, CancellationToken ct)
     {
-        // Unknown is treated as the disconnected state; TrySetResult makes repeat events harmless.
-        if (notification.State.State == VpnState.Unknown)
+        // Only the disconnected state completes the signal; TrySetResult makes repeat events harmless.
+        if (notification.State.State == VpnState.Disconnected)
         {
             _disconnected.TrySetResult();
         }
