@@ -30,14 +30,14 @@ namespace ThreatProtectionService.Infrastructure.Windows
 
         public void Install(string pathToDriver)
         {
-            // The command line is split on spaces, so a path containing spaces is not passed as
+            // The command line is split on spaces, so the path is quoted to pass it as
             // one argument.
-            InstallInf($"DefaultInstall {InternalFlag} {pathToDriver}");
+            InstallInf($"DefaultInstall {InternalFlag} \"{pathToDriver}\"");
         }
 
         public void Uninstall(string pathToDriver)
         {
-            InstallInf($"DefaultUninstall {InternalFlag} {pathToDriver}");
+            InstallInf($"DefaultUninstall {InternalFlag} \"{pathToDriver}\"");
         }
 
         private void InstallInf(string path)
