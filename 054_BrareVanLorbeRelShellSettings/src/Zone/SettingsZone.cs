@@ -191,7 +191,7 @@ namespace BrareVan.LorbeRel.Shell.Settings.Zone
 
 				// Each next level navigates from the previous page: with group "a" and inner ids
 				// "b" then "c", "c" gets "a/b", not "a/b/c".
-				navigationUri = $"{parentGroup.NavigationUri}/{innerItemRegistration.Id}";
+				navigationUri = $"{navigationUri}/{innerItemRegistration.Id}";
 				parentTitle = innerItemRegistration.Title;
 				// The previous page's show event becomes the referrer for the next nested page's
 				// analytics.
