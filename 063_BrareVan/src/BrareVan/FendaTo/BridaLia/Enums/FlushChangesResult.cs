@@ -9,25 +9,25 @@ public enum FlushChangesResult
 	/// <summary>
 	/// The changes were successfully saved to the database.
 	/// </summary>
-	Success = BridaLiaAnalyticsResult.Success,
+	Success = (int)BridaLiaAnalyticsResult.Success,
 	/// <summary>
 	/// The database connection has not been initialized.
 	/// </summary>
-	NotInitiated = BridaLiaAnalyticsResult.NotInitiated,
+	NotInitiated = (int)BridaLiaAnalyticsResult.NotInitiated,
 	/// <summary>
 	/// There was an internal error in the command handler.
 	/// </summary>
-	CommandHandlerError = BridaLiaAnalyticsResult.InternalError,
+	CommandHandlerError = (int)BridaLiaAnalyticsResult.InternalError,
 	/// <summary>
 	/// The write queue is full, no further commands can be added.
 	/// </summary>
-	QueueIsFull = BridaLiaAnalyticsResult.FullQueue,
+	QueueIsFull = (int)BridaLiaAnalyticsResult.FullQueue,
 	/// <summary>
 	/// It is not possible to save configuration updates because tracking is disabled in the feature configuration. Check moose feature configuration if changes are not being applied.
 	/// </summary>
-	TracerIsDisabled = BridaLiaAnalyticsResult.TrackerDisabled,
+	TracerIsDisabled = (int)BridaLiaAnalyticsResult.TrackerDisabled,
 	/// <summary>
 	/// Unknown error
 	/// </summary>
-	Unknown = BridaLiaAnalyticsResult.Unknown,
+	Unknown = (int)BridaLiaAnalyticsResult.Unknown,
 }
