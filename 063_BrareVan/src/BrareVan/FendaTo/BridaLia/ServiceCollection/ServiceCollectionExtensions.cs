@@ -23,8 +23,9 @@ public class FendatoOptions
     public bool ExceptionHandlingEventsEnabled { get; set; } = false;
 
     /// <summary>
-    /// Both lists default to the application and device tracker paths; configuration binding may
-    /// add to these defaults rather than replace them.
+    /// The context paths default to the application and device tracker paths and the debug events
+    /// to the namespace entry; configuration binding may add to these defaults rather than replace
+    /// them.
     /// </summary>
     public List<string> DeveloperContextPaths { get; set; } = new List<string>
     {
@@ -34,8 +35,7 @@ public class FendatoOptions
 
     public List<(string url, object evSource)> DebugEventsNameSpaces { get; set; } = new List<(string url, object evSource)>
     {
-        (ApplicationTrackerPath, FendatoDebugEventsNamespaceKey),
-        (DeviceTrackerPath, FendatoDebugEventsNamespaceKey),
+        (FendatoDebugEventsNamespaceKey, FendatoDebugEventsNamespace),
     };
 
     [ConfigurationKeyName("FendatoEventsToggle:DeveloperEventsResultTrackingEnabled")]
