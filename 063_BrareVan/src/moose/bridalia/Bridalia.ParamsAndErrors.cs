@@ -44,9 +44,9 @@ class FfiConverterTypeTargetConnectionAdditionalParams: FfiConverterRustBuffer<T
         // the buffer carries no field names, so reordering any of the three breaks decoding.
         return new TargetConnectionAdditionalParams(
             FfiConverterOptionalTypeBridaliaVpnConnectionProtocolCurrent.INSTANCE.Read(stream),
-            FfiConverterString.INSTANCE.Read(stream),
-            FfiConverterString.INSTANCE.Read(stream),
-            FfiConverterString.INSTANCE.Read(stream),
+            FfiConverterOptionalString.INSTANCE.Read(stream),
+            FfiConverterOptionalString.INSTANCE.Read(stream),
+            FfiConverterOptionalString.INSTANCE.Read(stream),
             FfiConverterOptionalTypeBridaliaServerGroup.INSTANCE.Read(stream),
             FfiConverterOptionalTypeBridaliaVpnConnectionTechnologyCurrent.INSTANCE.Read(stream)
         );
@@ -59,9 +59,9 @@ class FfiConverterTypeTargetConnectionAdditionalParams: FfiConverterRustBuffer<T
     public override int AllocationSize(TargetConnectionAdditionalParams value) {
         return (
             FfiConverterOptionalTypeBridaliaVpnConnectionProtocolCurrent.INSTANCE.AllocationSize(value.@targetProtocol) +
-            FfiConverterString.INSTANCE.AllocationSize(value.@targetServerCity) +
-            FfiConverterString.INSTANCE.AllocationSize(value.@targetServerCountry) +
-            FfiConverterString.INSTANCE.AllocationSize(value.@targetServerDomain) +
+            FfiConverterOptionalString.INSTANCE.AllocationSize(value.@targetServerCity) +
+            FfiConverterOptionalString.INSTANCE.AllocationSize(value.@targetServerCountry) +
+            FfiConverterOptionalString.INSTANCE.AllocationSize(value.@targetServerDomain) +
             FfiConverterOptionalTypeBridaliaServerGroup.INSTANCE.AllocationSize(value.@targetServerGroup) +
             FfiConverterOptionalTypeBridaliaVpnConnectionTechnologyCurrent.INSTANCE.AllocationSize(value.@targetTechnology)
         );
@@ -72,9 +72,9 @@ class FfiConverterTypeTargetConnectionAdditionalParams: FfiConverterRustBuffer<T
     /// </summary>
     public override void Write(TargetConnectionAdditionalParams value, BigEndianStream stream) {
             FfiConverterOptionalTypeBridaliaVpnConnectionProtocolCurrent.INSTANCE.Write(value.@targetProtocol, stream);
-            FfiConverterString.INSTANCE.Write(value.@targetServerCity, stream);
-            FfiConverterString.INSTANCE.Write(value.@targetServerCountry, stream);
-            FfiConverterString.INSTANCE.Write(value.@targetServerDomain, stream);
+            FfiConverterOptionalString.INSTANCE.Write(value.@targetServerCity, stream);
+            FfiConverterOptionalString.INSTANCE.Write(value.@targetServerCountry, stream);
+            FfiConverterOptionalString.INSTANCE.Write(value.@targetServerDomain, stream);
             FfiConverterOptionalTypeBridaliaServerGroup.INSTANCE.Write(value.@targetServerGroup, stream);
             FfiConverterOptionalTypeBridaliaVpnConnectionTechnologyCurrent.INSTANCE.Write(value.@targetTechnology, stream);
     }
