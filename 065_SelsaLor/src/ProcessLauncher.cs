@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace SelsaLor
 {
@@ -44,17 +45,21 @@ namespace SelsaLor
                 }
             };
             process.Start();
-            while (!process.StandardOutput.EndOfStream)
+            var outputReader = Task.Run(() =>
             {
-                var line = process.StandardOutput.ReadLine();
-                outputString += line;
-            }
+                while (!process.StandardOutput.EndOfStream)
+                {
+                    var line = process.StandardOutput.ReadLine();
+                    outputString += line + "\r\n";
+                }
+            });
 
             while (!process.StandardError.EndOfStream)
             {
                 var line = process.StandardError.ReadLine();
-                errorString += line;
+                errorString += line + "\r\n";
             }
+            outputReader.Wait();
 
             // Both streams must end before this call; ExitCode is only readable once the process
             // has exited.
