@@ -46,7 +46,8 @@ internal class DefaultLoggerProvider : IGenericLoggerProvider
 
     private ILogger<T> GetOrAddLoggerOfT<T>(string categoryName)
     {
-        return (ILogger<T>) _loggers.GetOrAdd(categoryName, _ => new DefaultLogger<T>(_logSink, GetCurrentMinLogLevel));
+        var logger = _loggers.GetOrAdd(categoryName, _ => new DefaultLogger<T>(_logSink, GetCurrentMinLogLevel));
+        return logger as ILogger<T> ?? new DefaultLogger<T>(_logSink, GetCurrentMinLogLevel);
     }
 
     private LogLevel GetCurrentMinLogLevel()
