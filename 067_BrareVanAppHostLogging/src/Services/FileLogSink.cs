@@ -98,7 +98,7 @@ internal class FileLogSink : ILogSink, IDisposable
     private void EnsureDirectoryExists()
     {
         var directory = Path.GetDirectoryName(_filePath);
-        if (directory == null || Path.Exists(directory))
+        if (string.IsNullOrEmpty(directory) || Path.Exists(directory))
         {
             return;
         }
