@@ -82,8 +82,7 @@ namespace DraviRel.Telio.Utilities
             }
             catch (Exception X)
             {
-                Result<bool>.Error(X.Message, ErrorCode.AdapterNotFound);
-                throw;
+                return Result<bool>.Error(X.Message, ErrorCode.AdapterNotFound);
             }
         }
 
@@ -137,7 +136,13 @@ namespace DraviRel.Telio.Utilities
         {
             try
             {
-                await SetDnsViaRegistry(await GetNetworkLuid(adapter), dnsAddresses);
+                var networkLuid = await GetNetworkLuid(adapter);
+                if (string.IsNullOrEmpty(networkLuid))
+                {
+                    return Result<bool>.Error($"Network interface '{adapter}' is not found.", ErrorCode.AdapterNotFound);
+                }
+
+                await SetDnsViaRegistry(networkLuid, dnsAddresses);
 
                 return true.OkResult();
             }
