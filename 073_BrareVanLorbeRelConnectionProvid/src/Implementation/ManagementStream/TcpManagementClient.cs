@@ -27,6 +27,7 @@ internal class TcpManagementClient : IManagementStream
     private StreamWriter? _streamWriter;
     private TcpClient? _tcpClient;
     private NetworkStream? _stream;
+    private string _pendingText = "";
 
     public async Task Connect(IPEndPoint managementEndpoint)
     {
@@ -64,9 +65,23 @@ internal class TcpManagementClient : IManagementStream
         }
 
         // One network read may carry several lines. For example "A\r\nB\r\n" on Windows splits
-        // into "A", "B" and "", and the trailing empty string is queued as well.
-        var data = (await Read(cancellationToken).ConfigureAwait(false)).Split([Environment.NewLine], StringSplitOptions.None);
-        foreach (var msg in data.Skip(1))
+        // into "A", "B" and "", and the trailing fragment is kept until the rest of its line arrives.
+        while (!_pendingText.Contains(Environment.NewLine))
+        {
+            var chunk = await Read(cancellationToken).ConfigureAwait(false);
+            if (chunk.Length == 0)
+            {
+                var rest = _pendingText;
+                _pendingText = "";
+                return rest;
+            }
+
+            _pendingText += chunk;
+        }
+
+        var data = _pendingText.Split([Environment.NewLine], StringSplitOptions.None);
+        _pendingText = data[data.Length - 1];
+        foreach (var msg in data.Skip(1).Take(data.Length - 2))
         {
             _messagesQueue.Enqueue(msg);
         }
@@ -85,6 +100,7 @@ internal class TcpManagementClient : IManagementStream
         // Clearing the queue keeps lines from an old connection from being returned after a
         // reconnect.
         _messagesQueue.Clear();
+        _pendingText = "";
     }
 
     private async Task<string> Read(CancellationToken cancellationToken)
