@@ -369,7 +369,7 @@ internal class OpenVpnHost : IVpnHost
             {
                 var ipV4 = IPAddress.Parse(metadata[3]);
                 // Without an IPv6 field, IPv6None is reported instead of null.
-                var ipV6 = metadata.Length > 8 ? IPAddress.Parse(metadata[8]) : IPAddress.IPv6None;
+                var ipV6 = metadata.Length > 8 && !string.IsNullOrWhiteSpace(metadata[8]) ? IPAddress.Parse(metadata[8]) : IPAddress.IPv6None;
                 AssignedIpReceived?.Invoke(this, new EventArgs<AssignedIpInformation>(new AssignedIpInformation(ipV4, ipV6)));
                 StateMessageReceived?.Invoke(this, new EventArgs<string>(stateMessagePart));
             }
