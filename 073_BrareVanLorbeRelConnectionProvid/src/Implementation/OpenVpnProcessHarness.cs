@@ -140,8 +140,8 @@ internal class OpenVpnProcessHarness : IOpenVpnProcessHarness
         try
         {
             await WaitForPasswordPrompt(openVpnProcess.StandardError, cts.Token).ConfigureAwait(false);
-            // Written without a newline.
-            await openVpnProcess.StandardInput.WriteAsync(pass).ConfigureAwait(false);
+            // Written with a line terminator.
+            await openVpnProcess.StandardInput.WriteLineAsync(pass).ConfigureAwait(false);
             _openVpnProcessOutputLog.LogInformation("Management password successfully set");
         }
         catch (OperationCanceledException)
