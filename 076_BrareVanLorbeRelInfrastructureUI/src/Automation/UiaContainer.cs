@@ -36,6 +36,10 @@ public class UiaContainer : Decorator
             _owner = owner;
             WeakEventManager<UiaContainer, RoutedEventArgs>.AddHandler(_owner, nameof(_owner.Loaded), LoadedHandler);
             WeakEventManager<UiaContainer, RoutedEventArgs>.AddHandler(_owner, nameof(_owner.Unloaded), UnLoadedHandler);
+            if (_owner.IsLoaded)
+            {
+                _owner.IsVisibleChanged += OwnerOnIsVisibleChanged;
+            }
         }
 
         private void UnLoadedHandler(object? sender, RoutedEventArgs e)
