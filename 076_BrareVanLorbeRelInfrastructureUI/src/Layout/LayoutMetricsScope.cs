@@ -89,11 +89,14 @@ public static class LayoutMetricsScope
             return;
         }
 
-        // Becoming hidden does nothing, so the override stays on the window after the element is
-        // hidden.
+        // Becoming hidden puts the saved window values back.
         if (fe.IsVisible)
         {
             ApplyAllOverrides(fe);
+        }
+        else
+        {
+            RestoreAllOverrides(fe);
         }
     }
 
@@ -123,6 +126,34 @@ public static class LayoutMetricsScope
             SavedContentRightGapProperty);
     }
 
+    private static void RestoreAllOverrides(FrameworkElement fe)
+    {
+        Window? window = Window.GetWindow(fe);
+        if (window is null)
+        {
+            return;
+        }
+
+        RestoreOverride(fe, window, LayoutMetrics.ContentLeftGapProperty, SavedContentLeftGapProperty);
+        RestoreOverride(fe, window, LayoutMetrics.ContentBlockWidthProperty, SavedContentBlockWidthProperty);
+        RestoreOverride(fe, window, LayoutMetrics.ContentRightGapProperty, SavedContentRightGapProperty);
+    }
+
+    private static void RestoreOverride(
+        FrameworkElement fe,
+        Window window,
+        DependencyProperty targetProp,
+        DependencyProperty savedProp)
+    {
+        if (fe.ReadLocalValue(savedProp) == DependencyProperty.UnsetValue)
+        {
+            return;
+        }
+
+        window.SetValue(targetProp, (double)fe.GetValue(savedProp));
+        fe.ClearValue(savedProp);
+    }
+
     private static void ApplyOverride(
         FrameworkElement fe,
         Window window,
@@ -130,16 +161,21 @@ public static class LayoutMetricsScope
         DependencyProperty targetProp,
         DependencyProperty savedProp)
     {
-        // Each metric is handled on its own; only the non-NaN ones touch the window.
+        // Each metric is handled on its own; only the non-NaN ones override the window, a NaN one
+        // puts back any saved value.
         double overrideValue = (double)fe.GetValue(overrideProp);
         if (double.IsNaN(overrideValue))
         {
+            RestoreOverride(fe, window, targetProp, savedProp);
             return;
         }
 
         double current = (double)window.GetValue(targetProp);
-        // Stores the window value before the overwrite; the stored value is only written here.
-        fe.SetValue(savedProp, current);
+        // Stores the window value before the first overwrite; it is cleared once restored.
+        if (fe.ReadLocalValue(savedProp) == DependencyProperty.UnsetValue)
+        {
+            fe.SetValue(savedProp, current);
+        }
         window.SetValue(targetProp, overrideValue);
     }
 }
