@@ -83,10 +83,8 @@ public class LeapOnboardingZoneViewDecorator(
 
         if (Step is not null)
         {
-            // Adds the handler delegate held in the field right now, not the event itself;
-            // handlers added to the decorator after this line are not reached by the step's
-            // raises.
-            Step.NavigateNextRequested += NavigateNextRequested;
+            // Relays each raise of the step to the handlers the decorator holds at that moment.
+            Step.NavigateNextRequested += (sender, args) => NavigateNextRequested?.Invoke(sender, args);
         }
     }
 }
