@@ -61,6 +61,8 @@ public class MainZoneViewDecorator
 
     public async Task OnZoneActivate(CancellationToken ct)
     {
+        PropertyChangedEventManager.RemoveHandler(_iconViewDecorator, OnIconViewDecoratorPropertyChanged, string.Empty);
+        PropertyChangedEventManager.AddHandler(_iconViewDecorator, OnIconViewDecoratorPropertyChanged, string.Empty);
         // The icon data context is initialized before activation; the awaits keep that order.
         await _iconViewDecorator.OnInitialize(ct);
         await _iconViewDecorator.OnActivate(ct).ConfigureAwait(false);
@@ -69,7 +71,7 @@ public class MainZoneViewDecorator
     public async Task OnZoneDeactivate(CancellationToken ct)
     {
         await _iconViewDecorator.OnDeactivate(ct);
-        // After deactivation the tab stops forwarding icon changes, even if the zone is activated
+        // After deactivation the tab stops forwarding icon changes until the zone is activated
         // again.
         PropertyChangedEventManager.RemoveHandler(_iconViewDecorator, OnIconViewDecoratorPropertyChanged, string.Empty);
     }
