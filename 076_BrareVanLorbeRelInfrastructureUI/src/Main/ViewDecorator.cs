@@ -69,7 +69,7 @@ internal class ViewDecorator : IViewDecorator
 
         // Instances are released after the view model's deactivate completes; Content still points
         // to the released view afterwards.
-        _dataContextLocator.DisposeInstance();
+        _dataContextLocator?.DisposeInstance();
         _viewLocator.DisposeInstance();
     }
 
@@ -77,7 +77,7 @@ internal class ViewDecorator : IViewDecorator
     {
         var content = _viewLocator.GetInstance();
 
-        var dataContext = _dataContextLocator.GetInstance();
+        var dataContext = _dataContextLocator?.GetInstance();
 
         // A null data context leaves the view's own DataContext in place.
         if (dataContext is not null)
