@@ -39,9 +39,8 @@ internal class Transaction
 
     public Transaction Log(string message, LogLevel logLevel)
     {
-        // The logger is dereferenced when the step runs, not when added, so a null logger only
-        // fails at Execute, inside the transaction, causing an abort.
-        _actions.Add(_ => _logger!.Log(logLevel, message));
+        // The logger is read when the step runs, not when added; a null logger skips the message.
+        _actions.Add(_ => _logger?.Log(logLevel, message));
 
         return this;
     }
@@ -57,11 +56,11 @@ internal class Transaction
             // "NDivertThreatProtectionLayersManager.Enable", not from the lambda.
             var identifier = $"{Path.GetFileNameWithoutExtension(callerFile) ?? "UnknownFile"}.{callerMethod ?? "UnknownMethod"}";
 
-            _logger!.LogInformation("Method {method} started", identifier);
+            _logger?.LogInformation("Method {method} started", identifier);
             action.Invoke(safeHandle);
             // The finished message is skipped when the action throws; the failure is logged by
             // Execute instead.
-            _logger!.LogInformation("Method {method} finished", identifier);
+            _logger?.LogInformation("Method {method} finished", identifier);
         });
 
         return this;
