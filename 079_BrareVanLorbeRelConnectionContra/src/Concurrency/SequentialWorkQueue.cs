@@ -56,7 +56,7 @@ public sealed class SequentialWorkQueue : IAsyncDisposable
     {
         ct.ThrowIfCancellationRequested();
 
-        var drained = new TaskCompletionSource();
+        var drained = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
         // The noop goes through the same FIFO channel, so it runs only after every item written
         // before it has finished.
         bool enqueued = _workItems.Writer.TryWrite(() =>
