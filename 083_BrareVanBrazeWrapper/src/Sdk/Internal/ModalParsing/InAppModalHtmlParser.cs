@@ -130,14 +130,19 @@ internal class InAppModalHtmlParser : IInAppModalHtmlParser
         }
 
         var propertiesById = ExtractProperties(document.GetElementById(pageId + "-script"), pageId);
-        _unsupportedContentReporter.ReportUnsupportedContent(pageElement, propertiesById);
+        var contentSection = pageElement.QuerySelector("div.bz-modal div.bz-sctn");
+
+        if (contentSection != null)
+        {
+            _unsupportedContentReporter.ReportUnsupportedContent(contentSection, propertiesById);
+        }
 
         return new Page
         {
             PageId = pageId,
             Metadata = ParseModalMetadata(modal, propertiesById),
             Elements = ExtractPageElements(
-                pageElement.QuerySelector("div.bz-modal div.bz-sctn"),
+                contentSection,
                 propertiesById,
                 document.GetElementById(pageId + "-styles"),
                 pageId),
