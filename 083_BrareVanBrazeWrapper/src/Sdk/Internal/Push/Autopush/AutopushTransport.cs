@@ -139,7 +139,7 @@ internal class AutopushTransport : IPushTransport
         while (!result.EndOfMessage);
 
         var bytes = ms.ToArray();
-        if (bytes.Length == 0)
+        if (bytes.Length == 0 || (bytes.Length == 2 && bytes[0] == (byte)'{' && bytes[1] == (byte)'}'))
         {
             // Autopush heartbeat — `{}` (was empty-string-mobile, pre-v0.2.0) — echo it and keep reading.
             await SendRawAsync(Encoding.UTF8.GetBytes("{}"), ct).ConfigureAwait(false);
