@@ -103,7 +103,8 @@ public static class Paths
             yield return RegistryReader.TryFetchLocalMachineRegistryValue(PrimaryRegistryKeyPath, Constants.PrimaryRegistryValueName) ?? string.Empty;
             yield return RegistryReader.TryFetchLocalMachineRegistryValue(SecondaryRegistryKeyPath, Constants.SecondaryRegistryValueName) ?? string.Empty;
             // Falls back to the base directory when the entry assembly has no location.
-            yield return Directory.GetParent(Assembly.GetEntryAssembly()?.Location ?? AppDomain.CurrentDomain.BaseDirectory)?.FullName ?? string.Empty;
+            var entryLocation = Assembly.GetEntryAssembly()?.Location;
+            yield return Directory.GetParent(string.IsNullOrEmpty(entryLocation) ? AppDomain.CurrentDomain.BaseDirectory : entryLocation)?.FullName ?? string.Empty;
         }
 
         // Candidates are lazy, so later registry reads are skipped once an earlier path exists.
