@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
@@ -44,20 +45,29 @@ namespace BrareVan.LorbeRel.DiagnosticsTool.Application.ViewModels
         }
 
         /// <summary>
-        /// async void because Caliburn.Micro invokes it as an action; if Reset throws, the
-        /// busy-false message is never sent and the action stays disabled.
+        /// async void because Caliburn.Micro invokes it as an action; the busy-false message is
+        /// sent even if Reset throws, so the action is enabled again.
         /// </summary>
         public async void AppReset()
         {
             await _eventAggregator.PublishOnUIThreadAsync(new AppBusyMessage(true));
-            // Runs on a worker thread so the UI thread stays responsive during the reset; the
-            // result is discarded.
-            await Task.Run(() =>
+            try
             {
-                return _appReset.Reset();
-            });
-
-            await _eventAggregator.PublishOnUIThreadAsync(new AppBusyMessage(false));
+                // Runs on a worker thread so the UI thread stays responsive during the reset; the
+                // result is discarded.
+                await Task.Run(() =>
+                {
+                    return _appReset.Reset();
+                });
+            }
+            catch (Exception)
+            {
+                // An exception must not escape the async void action.
+            }
+            finally
+            {
+                await _eventAggregator.PublishOnUIThreadAsync(new AppBusyMessage(false));
+            }
         }
 
         public async Task HandleAsync(AppBusyMessage message, CancellationToken cancellationToken)
