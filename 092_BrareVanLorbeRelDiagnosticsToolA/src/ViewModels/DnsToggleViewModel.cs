@@ -66,6 +66,10 @@ public class DnsToggleViewModel : Screen, IHandle<AppBusyMessage>
         {
             _logger.LogInformation($"DNS toggle was cancelled");
         }
+        catch (Exception ex)
+        {
+            _logger.LogError(ex, $"DNS caching could not be turned on");
+        }
         finally
         {
             await _eventAggregator.PublishOnUIThreadAsync(new AppBusyMessage(false));
