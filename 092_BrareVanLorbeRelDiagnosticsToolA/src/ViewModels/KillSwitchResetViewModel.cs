@@ -26,14 +26,24 @@ public class KillSwitchResetViewModel : Screen, IHandle<AppBusyMessage>
     }
 
     /// <summary>
-    /// The reset runs off the UI thread; an exception from it skips the second publish, leaving the
-    /// app marked busy.
+    /// The reset runs off the UI thread; an exception from it is caught and the busy state is still
+    /// cleared.
     /// </summary>
     public async void KillSwitchReset()
     {
         await _eventAggregator.PublishOnUIThreadAsync(new AppBusyMessage(true));
-        await Task.Run(ResetKillSwitch);
-        await _eventAggregator.PublishOnUIThreadAsync(new AppBusyMessage(false));
+        try
+        {
+            await Task.Run(ResetKillSwitch);
+        }
+        catch (Exception)
+        {
+            // The reset failed; the busy state is still cleared below.
+        }
+        finally
+        {
+            await _eventAggregator.PublishOnUIThreadAsync(new AppBusyMessage(false));
+        }
     }
 
     public async Task HandleAsync(AppBusyMessage message, CancellationToken cancellationToken)
