@@ -43,10 +43,16 @@ public class NetworkResetViewModel : Screen, IHandle<AppBusyMessage>
         }
 
         await _eventAggregator.PublishOnUIThreadAsync(new AppBusyMessage(true));
-        // The flush runs off the UI thread; an exception from it skips the second publish, leaving
-        // the app marked busy.
-        await Task.Run(PerformFlush);
-        await _eventAggregator.PublishOnUIThreadAsync(new AppBusyMessage(false));
+        // The flush runs off the UI thread; the second publish runs even if it throws, so the app
+        // is not left marked busy.
+        try
+        {
+            await Task.Run(PerformFlush);
+        }
+        finally
+        {
+            await _eventAggregator.PublishOnUIThreadAsync(new AppBusyMessage(false));
+        }
     }
 
     private void PerformFlush()
