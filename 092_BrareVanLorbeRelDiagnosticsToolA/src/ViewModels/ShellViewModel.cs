@@ -99,8 +99,11 @@ public class ShellViewModel : Screen, IHandle<DimScreenMessage>
 
     protected override Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
     {
-        // Deactivating the shell ends the whole process, including any work still running.
-        Environment.Exit(0);
+        // Closing the shell ends the whole process, including any work still running.
+        if (close)
+        {
+            Environment.Exit(0);
+        }
 
         return Task.CompletedTask;
     }
