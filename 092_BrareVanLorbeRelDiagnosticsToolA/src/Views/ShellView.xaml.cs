@@ -9,10 +9,11 @@ namespace BrareVan.LorbeRel.DiagnosticsTool.Application.Views
     public partial class ShellView : Window
     {
         /// <summary>
-        /// InitializeComponent is never called here, so this window loads no XAML content.
+        /// Initializes the window and loads its XAML content.
         /// </summary>
         public ShellView()
         {
+            InitializeComponent();
         }
     }
 }
