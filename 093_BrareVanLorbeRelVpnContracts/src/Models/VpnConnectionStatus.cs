@@ -24,7 +24,7 @@ public class VpnConnectionStatus : IEquatable<VpnConnectionStatus>
         ConnectionId = connectionId;
         ConnectionFlowId = connectionFlowId;
         // True only for a non-empty server name; this decides how Equals compares.
-        HasServerValue = !string.IsNullOrEmpty(serverDescription.ServerConnectRelatedInfo.Name);
+        HasServerValue = !string.IsNullOrEmpty(serverDescription?.ServerConnectRelatedInfo.Name);
         Description = serverDescription;
     }
 
