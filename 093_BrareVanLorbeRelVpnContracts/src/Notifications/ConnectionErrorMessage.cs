@@ -44,10 +44,10 @@ public struct ConnectionErrorMessage : IBaseEvent
             // Takes the first run of digits, so "error 42 at 7" yields 42 as the number fed to the
             // translated server message.
             var errorNumber = Regex.Match(userMessage, @"\d+").Value;
-            // With no digits the original text is kept.
-            if (!string.IsNullOrEmpty(errorNumber))
+            // With no digits, or a number too large for an int, the original text is kept.
+            if (int.TryParse(errorNumber, out var parsedNumber))
             {
-                message = TranslationKeys.VpnErrorServerMessage.GetEnumFormattedValue(int.Parse(errorNumber));
+                message = TranslationKeys.VpnErrorServerMessage.GetEnumFormattedValue(parsedNumber);
             }
         }
 
