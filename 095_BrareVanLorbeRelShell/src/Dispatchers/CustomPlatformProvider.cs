@@ -42,9 +42,13 @@ namespace BrareVan.LorbeRel.Shell.Dispatchers
 
         public override void OnUIThread(Action action)
         {
-            // This call does not wait for the action. From a background thread it returns before
+            // This call waits for the action. From a background thread it returns only after
             // the action has run.
-            _dispatcher.BeginInvoke(action);
+            _dispatcher.InvokeAsync(() =>
+            {
+                action();
+                return Task.CompletedTask;
+            }).GetAwaiter().GetResult();
         }
     }
 }
