@@ -184,9 +184,9 @@ namespace BrareVan.LorbeRel.Shell.Navigation.Dialog
                 _openedDialog = null;
             }
 
-            // Closing a modal can finish its Show call, which removes it from _showingModals while
-            // this loop is still enumerating the set.
-            foreach (var showingModal in _showingModals)
+            // Closing a modal can finish its Show call, which removes it from _showingModals, so
+            // this loop enumerates a copy of the set.
+            foreach (var showingModal in _showingModals.ToList())
             {
                 await showingModal.TryCloseAsync();
             }
@@ -195,8 +195,8 @@ namespace BrareVan.LorbeRel.Shell.Navigation.Dialog
         public async Task ClosePopups(params Type[] viewModelTypes)
         {
             // Matching uses the exact runtime type, so subclasses of a listed type are left open.
-            // The query is lazy and reads the set while screens are closing.
-            var modalsToClose = _showingModals.Where(showingModal => viewModelTypes.Contains(showingModal.GetType()));
+            // The matches are copied before any screen starts closing.
+            var modalsToClose = _showingModals.Where(showingModal => viewModelTypes.Contains(showingModal.GetType())).ToList();
             foreach (var modal in modalsToClose)
             {
                 await modal.TryCloseAsync();
