@@ -81,7 +81,7 @@ public static partial class WrapperMapper
             // Only the first detected category of a URL is used. A URL with no categories, or an
             // id absent from the dictionary, yields the default key, so such URLs share one group
             // under that default's string.
-            var category = categories.FirstOrDefault(x => x.Value == (referrerInfoUrl.Value.DetectedCategories?[0])).Key;
+            var category = categories.FirstOrDefault(x => x.Value == (referrerInfoUrl.Value.DetectedCategories?.Select(c => (int?)c).FirstOrDefault())).Key;
             // Grouping compares the category strings, so two keys producing the same string merge
             // into one entry.
             var foundIndex = referrerInformation.FindIndex(x => x.Category == category.ToManglerString());
