@@ -13,11 +13,10 @@ public enum ErrorConstants
     [Description("")]
     Internal_Error = 10000,
     /// <summary>
-    /// Shares 10002 with the next member, so converting that value back to a name cannot tell the
-    /// two apart.
+    /// Returned when the engine is used before API_init has been called.
     /// </summary>
     [Description("API_init was not called")]
-    Internal_No_Init = 10002,
+    Internal_No_Init = 10001,
     [Description("API_init was already called")]
     Internal_Init_Already_Called = 10002,
     [Description("Start called but already running")]
