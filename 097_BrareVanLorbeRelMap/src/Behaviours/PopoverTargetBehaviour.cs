@@ -23,6 +23,10 @@ internal class PopoverTargetBehaviour
     /// later.
     /// </summary>
     private static readonly ConditionalWeakTable<FrameworkElement, MouseButtonEventHandler> _outsideClickHandlers = [];
+    /// <summary>
+    /// The window each outside-click handler was added to, so it can be removed after the element leaves it.
+    /// </summary>
+    private static readonly ConditionalWeakTable<FrameworkElement, Window> _outsideClickWindows = [];
 
     public static readonly DependencyProperty TargetItemProperty =
         DependencyProperty.RegisterAttached(
@@ -180,6 +184,13 @@ internal class PopoverTargetBehaviour
         // the tree.
         UnsubscribeRendering(element);
         DetachOutsideClickHandler(element);
+
+        // An open popover attaches again when it is loaded back into a window.
+        if (GetIsOpen(element))
+        {
+            WeakEventManager<FrameworkElement, EventArgs>.RemoveHandler(element, nameof(FrameworkElement.Loaded), OnElementLoadedAttachOutsideClick);
+            WeakEventManager<FrameworkElement, EventArgs>.AddHandler(element, nameof(FrameworkElement.Loaded), OnElementLoadedAttachOutsideClick);
+        }
     }
 
     private static void EnsureRenderingSubscribed(FrameworkElement element)
@@ -222,6 +233,7 @@ internal class PopoverTargetBehaviour
 
         MouseButtonEventHandler handler = (_, e) => HandleWindowPreviewMouseDown(element, e);
         _outsideClickHandlers.Add(element, handler);
+        _outsideClickWindows.AddOrUpdate(element, window);
         // handledEventsToo lets clicks on controls that mark the event handled still close the
         // popover.
         window.AddHandler(UIElement.PreviewMouseDownEvent, handler, handledEventsToo: true);
@@ -234,8 +246,9 @@ internal class PopoverTargetBehaviour
             return;
         }
 
-        Window? window = Window.GetWindow(element);
-        // If the element has already left its window, only the table entry is dropped.
+        // The handler is removed from the window it was added to, even if the element has left it.
+        _ = _outsideClickWindows.TryGetValue(element, out Window? window);
+        _ = _outsideClickWindows.Remove(element);
         window?.RemoveHandler(UIElement.PreviewMouseDownEvent, handler);
 
         _ = _outsideClickHandlers.Remove(element);
