@@ -141,7 +141,7 @@ namespace BrareVan.LorbeRel.Map.Controls
 
         static MapControl()
         {
-            DefaultStyleKeyProperty.OverrideMetadata(typeof(MapControl), new FrameworkPropertyMetadata(null));
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(MapControl), new FrameworkPropertyMetadata(typeof(MapControl)));
         }
 
         private enum ZoomDirection
@@ -418,7 +418,12 @@ namespace BrareVan.LorbeRel.Map.Controls
         private void AssignInvocations()
         {
             // Hands the private zoom and pan methods to the shared MapControls object so callers
-            // outside the control can drive the map; throws if MapControls is set to null.
+            // outside the control can drive the map; nothing is assigned while MapControls is null.
+            if (MapControls == null)
+            {
+                return;
+            }
+
             MapControls!.AnimatedPanToPoint = AnimatedPanToPoint;
             MapControls.ZoomToCenter = ZoomToCenter;
             MapControls.AnimatedZoomAndPanToPoint = AnimatedZoomAndPanToPoint;
