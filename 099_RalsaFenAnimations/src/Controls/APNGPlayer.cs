@@ -81,9 +81,13 @@ namespace RalsaFen.Animations.Controls
 
 			_apngFile = png;
 			InitImages();
+			IsPlaying = true;
 
 			if (!_apngFile.IsAnimated)
+			{
+				Render(_images[0]);
 				return;
+			}
 
 			_timer = new DispatcherTimer
 			{
