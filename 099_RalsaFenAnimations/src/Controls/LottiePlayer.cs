@@ -979,7 +979,7 @@ public class LottiePlayer : SKElement, IDisposable
         // A negative count plays endlessly and short-circuits before the decrement; otherwise the
         // count drops by one at each segment end and the clip loops only while plays remain. With
         // a count of 3, the ends seen with 2 and 1 left loop, and the third end completes.
-        if (_repeat && (_playsLeft < 0 || --_playsLeft > 0))
+        if (_repeat && (_playsLeft < 0 || (_playsLeft > 0 && --_playsLeft > 0)))
         {
             _watch.Restart();
             _position = _segmentStart;
