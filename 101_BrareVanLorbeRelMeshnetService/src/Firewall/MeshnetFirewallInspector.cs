@@ -86,10 +86,9 @@ internal class MeshnetFirewallInspector : IMeshnetFirewallInspector
                 x.Name,
                 stopwatch.Elapsed.TotalMilliseconds);
 
-            // With Unknown, any successful lookup counts as a match, even one that returns no
-            // rules.
-            return ruleType == FirewallRuleType.Unknown ||
-                   result.Value.Any(y => y.Type == ruleType);
+            // With Unknown, any returned rule counts as a match, whatever its type.
+            return result.Value.Any(y => ruleType == FirewallRuleType.Unknown ||
+                                         y.Type == ruleType);
         });
     }
 
