@@ -46,6 +46,7 @@ public class RoutingManager : IRoutingManager, IEventHandler<OnNetworkStateChang
     /// this order.
     /// </summary>
     private readonly WaitHandle[] _waitHandles;
+    private readonly object _driverInterfacesLock = new();
 
     /// <summary>
     /// Last configuration sent to the driver; compared against new values so the driver is only
@@ -108,6 +109,7 @@ public class RoutingManager : IRoutingManager, IEventHandler<OnNetworkStateChang
         _networkObservationThread =
             new Thread(MonitorNetworkState) { Name = "NetworkInterfaceMonitoring" };
 
+        ((AutoResetEvent)_waitHandles[1]).Reset();
         // Set before the thread starts, otherwise its while loop would see false and exit at once.
         _isRunning = true;
         _networkObservationThread.Start();
@@ -169,12 +171,15 @@ public class RoutingManager : IRoutingManager, IEventHandler<OnNetworkStateChang
             _isVpnEnabled);
         // Only an on/off flip is handled here; address changes while the state is unchanged are
         // picked up by the monitor thread.
-        if (isVpnOn != _isVpnEnabled)
+        lock (_driverInterfacesLock)
         {
-            UpdateDriverInterfaces(
-                isVpnOn,
-                true,
-                notification.ConnectionProtocol);
+            if (isVpnOn != _isVpnEnabled)
+            {
+                UpdateDriverInterfaces(
+                    isVpnOn,
+                    true,
+                    notification.ConnectionProtocol);
+            }
         }
 
         return Task.CompletedTask;
@@ -252,6 +257,7 @@ public class RoutingManager : IRoutingManager, IEventHandler<OnNetworkStateChang
                 {
                     _logger.LogWarning(
                         "Expected ValsaLiaAddress address bytes, but got nothing. Logic gap should be fixed");
+                    return 0;
                 }
 
                 natInterface.Address.Raw = BitConverter.ToUInt32(addressBytes);
@@ -369,6 +375,7 @@ public class RoutingManager : IRoutingManager, IEventHandler<OnNetworkStateChang
                 {
                     _logger.LogWarning(
                         "Expected default interface Ipv4Address address bytes, but got nothing. Logic gap should be fixed");
+                    return 0;
                 }
 
                 natInterface.Address.Raw = BitConverter.ToUInt32(addressBytes);
@@ -467,13 +474,17 @@ public class RoutingManager : IRoutingManager, IEventHandler<OnNetworkStateChang
             var index = WaitHandle.WaitAny(_waitHandles);
             if (index != 0)
             {
+                CancelIPChangeNotify(ref overlapped);
                 break;
             }
 
             _logger.LogInformation("NAT intercepted network interfaces change");
 
-            uint status =
-                UpdateDriverInterfaces(false);
+            uint status;
+            lock (_driverInterfacesLock)
+            {
+                status = UpdateDriverInterfaces(false);
+            }
             _logger.LogInformation("NAT updated driver interfaces with status {Status}", status);
         }
     }
@@ -484,6 +495,10 @@ public class RoutingManager : IRoutingManager, IEventHandler<OnNetworkStateChang
     private static extern uint NotifyAddrChange(
         ref IntPtr handle,
         ref NativeOverlapped overlapped);
+
+    [DllImport("Iphlpapi.dll", SetLastError = true)]
+    [return: MarshalAs(UnmanagedType.Bool)]
+    private static extern bool CancelIPChangeNotify(ref NativeOverlapped notifyOverlapped);
 
     private void InstallDriverIfNeeded()
     {
