@@ -34,7 +34,9 @@ public class WhitelistAdaptersProvider : IWhitelistAdaptersProvider
     public async Task<string[]> GetWhitelistedAdapters(IVpnConfig? vpnConfig)
     {
         var meshnetState = await _meshnetManagerService.GetMeshnetState().ConfigureAwait(false);
-        var whitelistedAdapters = GetAllWhitelistedAdapters(vpnConfig, meshnetState);
+        var whitelistedAdapters = vpnConfig is null
+            ? GetAllWhitelistedAdapters(meshnetState)
+            : GetAllWhitelistedAdapters(vpnConfig, meshnetState);
         LogWhitelistedAdapters(whitelistedAdapters);
         return whitelistedAdapters;
     }
