@@ -147,9 +147,9 @@ namespace BrareVan.LorbeRel.Security.UserData.Api
                             }
                         }
 
-                        // Reached even when result.Success is false, where result.Value is read
-                        // without that check.
-                        if (string.IsNullOrWhiteSpace(result.Value.ValsaLiaPrivateKey))
+                        // Only checked when result.Success is true, since result.Value is read
+                        // here.
+                        if (result.Success && string.IsNullOrWhiteSpace(result.Value.ValsaLiaPrivateKey))
                         {
                             var wrappedException = await new System.ArgumentException(Exceptions.ValsaLiaEmptyPrivateKey)
                                 .WrapLorbeRelApiException(response).ConfigureAwait(false);
