@@ -622,10 +622,17 @@ public class TelioBase : ITelioBase, IBeforeStartup
         if (string.IsNullOrWhiteSpace(telioPrivateKey))
         {
             _logger.LogInformation("Private key is empty in library. Setting new one.");
-            // The result of setting the key is only logged; this method reports success whatever
-            // the library returned.
+            // The result of setting the key is logged, and an error from the library is returned
+            // as a failure.
             var result = await telio.SetPrivateKey(privateKey);
             _logger.LogInformation("Set private key returned error type {result}", result.ErrorType);
+            if (result.ErrorType != TelioError.None)
+            {
+                return Result<bool>.Error(
+                    $"Set private key encountered an error {result.Message}, with type {result.ErrorType}",
+                    ErrorCode.TelioError);
+            }
+
             return Result<bool>.Ok(true);
         }
         else if (!_serviceFeatureConfig.CurrentValue.TelioKeysUpdatingEnabled)
@@ -640,6 +647,13 @@ public class TelioBase : ITelioBase, IBeforeStartup
             _logger.LogInformation("Private key is different. Setting new one.");
             var result = await telio.SetPrivateKey(privateKey);
             _logger.LogInformation("Set private key returned error type {result}", result.ErrorType);
+            if (result.ErrorType != TelioError.None)
+            {
+                return Result<bool>.Error(
+                    $"Set private key encountered an error {result.Message}, with type {result.ErrorType}",
+                    ErrorCode.TelioError);
+            }
+
             return Result<bool>.Ok(true);
         }
 
