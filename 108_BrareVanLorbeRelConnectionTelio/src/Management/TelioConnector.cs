@@ -126,10 +126,10 @@ namespace BrareVan.LorbeRel.Connection.Telio.Management
                 connection.UsePostQuantumEncryption, ct).ValidateResultOrThrow();
 
             #pragma warning disable CA2012
-            // The policy task is discarded, not awaited, so this method returns before the adapter
-            // is configured. A failure after the retry never reaches the caller.
+            // The policy task is awaited, so this method returns after the adapter is configured.
+            // A failure after the retry reaches the caller.
             // CancellationToken.None means the setup cannot be cancelled through ct.
-            _ = _adapterSetupRetryPolicy.ExecuteAsync(_ =>
+            await _adapterSetupRetryPolicy.ExecuteAsync(_ =>
                 SetUpAdapter(iniConfig, connection.ExitNodeConnection, connection.ForceLocalAccessThroughExitNode, ++retryCount), CancellationToken.None);
         }
 
