@@ -215,6 +215,7 @@ public class MeshnetConnector : IMeshnetConnector
 
     public async Task MeshnetSetup(string meshnetConfiguration, string peerIpAddress, Dictionary<string, string> dnsHost, bool isConnectedToVpn)
     {
+        var setupSucceeded = false;
         try
         {
             _logger.LogInformation("Setting up meshnet. Adapters before setup happened {adapters}", ReportingCommands.GetNetworkInterfacesStatus());
@@ -224,7 +225,7 @@ public class MeshnetConnector : IMeshnetConnector
 
             _logger.LogInformation("Checking if adapter configured");
             // This runs before the hosts file and key check. An exception thrown here skips both,
-            // but the finally block below still moves Setup to Enabled.
+            // and the finally block below moves Setup to Error.
             await SetAdapterAndApplyRoutes(peerIpAddress, isConnectedToVpn);
 
             _logger.LogInformation("Configuring Meshnet Hosts file");
@@ -266,6 +267,8 @@ public class MeshnetConnector : IMeshnetConnector
                     _logger.LogInformation("Keys equal after clamping");
                 }
             }
+
+            setupSucceeded = true;
         }
         catch (Exception ex) when (ex is TelioDeInitializedException or ResultException)
         {
@@ -277,11 +280,11 @@ public class MeshnetConnector : IMeshnetConnector
         }
         finally
         {
-            // Only a setup started by EnableMeshnet moves to Enabled. This happens even when setup
-            // failed, because the state change sits in finally.
+            // Only a setup started by EnableMeshnet moves on from Setup: to Enabled when setup
+            // succeeded, otherwise to Error.
             if (_meshnetState == MeshnetState.Setup)
             {
-                _meshnetState = MeshnetState.Enabled;
+                _meshnetState = setupSucceeded ? MeshnetState.Enabled : MeshnetState.Error;
                 _logger.LogInformation("Raising Meshnet status event {state}", _meshnetState);
                 await _eventFacade.PublishAsync(new MeshnetStateEvent(_meshnetState));
                 _logger.LogInformation("Meshnet event status handling finished. {state}", _meshnetState);
@@ -362,9 +365,10 @@ public class MeshnetConnector : IMeshnetConnector
         {
             var attemptIndex = 0;
             // attemptIndex++ passes 0 on the first attempt and 1 on the retry. The policy returns
-            // the last result without throwing, so a failure after both attempts is not raised
+            // the last result without throwing, so a failure after both attempts is raised
             // here.
-            await _adapterSetupRetryPolicy.ExecuteAsync(() => SetUpAdapterForMeshnetOnly(peerIpAddress, attemptIndex++)).ConfigureAwait(false);
+            var adapterSetupResult = await _adapterSetupRetryPolicy.ExecuteAsync(() => SetUpAdapterForMeshnetOnly(peerIpAddress, attemptIndex++)).ConfigureAwait(false);
+            adapterSetupResult.ValidateResultOrThrow();
             if (isConnectedToVpn)
             {
                 await ApplyMeshnetAndVPNRoutes(peerIpAddress).ConfigureAwait(false);
