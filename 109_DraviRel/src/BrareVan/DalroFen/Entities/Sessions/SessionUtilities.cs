@@ -171,6 +171,11 @@ public static class SessionUtilities
                 return SessionNodeStatus.Canceled;
             }
 
+            if (children.All(c => c.State == SessionNodeStatus.Success))
+            {
+                return SessionNodeStatus.Success;
+            }
+
             if (children.All(
                     c => c.State == SessionNodeStatus.Rejected ||
                          c.State == SessionNodeStatus.Success))
