@@ -27,7 +27,7 @@ internal static class TransferExtensions
         };
 
     /// <summary>
-    /// Paths appear in full at Debug level or higher; below that only the info string is used,
+    /// Paths appear in full at Debug level or more verbose; at less verbose levels only the info string is used,
     /// which omits the relative path.
     /// </summary>
     internal static string ToLogString(this Transfer[] transfers, LogLevel level)
@@ -44,7 +44,7 @@ internal static class TransferExtensions
             foreach (var path in transfer.Paths)
             {
                 builder.Append(" - ");
-                builder.AppendLine(level >= LogLevel.Debug ? path.ToString() : path.ToInfoString());
+                builder.AppendLine(level <= LogLevel.Debug ? path.ToString() : path.ToInfoString());
             }
         }
 
