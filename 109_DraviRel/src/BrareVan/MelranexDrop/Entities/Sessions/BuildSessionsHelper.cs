@@ -79,7 +79,9 @@ public static class BuildSessionsHelper
                         BytesReceived = 0,
                         RelativePath = x.relativePath,
                         BytesSent = (long)x.bytesSent,
-                        BasePath = ((uniffi.dalrofen.OutgoingFileSource.BasePath)outgoing.paths[0].source).basePath,
+                        BasePath = x.source is uniffi.dalrofen.OutgoingFileSource.BasePath basePathSource
+                            ? basePathSource.basePath
+                            : string.Empty,
                         States = x.states.Select(state =>
                         {
                             var pathState = new PathStateEvent
