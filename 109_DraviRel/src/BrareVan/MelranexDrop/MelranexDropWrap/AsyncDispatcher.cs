@@ -118,10 +118,14 @@ namespace BrareVan.MelranexDrop.MelranexDropWrap
             // The returned task completes only when the worker runs the item, not when it is
             // queued.
             var tcs = new TaskCompletionSource<T>();
+            var cancellationToken = _cancellationTokenSource!.Token;
             _taskQueue?.Add(async () =>
             {
                 try
                 {
+                    // Items still queued when Stop cancels fail here instead of running beside
+                    // the item that did not finish.
+                    cancellationToken.ThrowIfCancellationRequested();
                     var result = await task();
                     tcs.SetResult(result);
                 }
@@ -141,10 +145,11 @@ namespace BrareVan.MelranexDrop.MelranexDropWrap
         {
             // After CompleteAdding, TryTake returns false once the queue is empty, which ends the
             // loop.
-            while (_isRunning || !_taskQueue!.IsCompleted)
+            var taskQueue = _taskQueue!;
+            while (_isRunning || !taskQueue.IsCompleted)
             {
                 // this method waits for task available in the queue
-                if (_taskQueue!.TryTake(out var result, Timeout.InfiniteTimeSpan) == false)
+                if (taskQueue.TryTake(out var result, Timeout.InfiniteTimeSpan) == false)
                 {
                     OnLog($"[{Name}] Dispatcher is stopped.");
                     return;
