@@ -227,7 +227,7 @@ namespace DraviRel.DalroFen.Client.Services
         }
 
         /// <summary>
-        /// Marks every InProgress node as Canceled with Downloaded reset to 0. Only leaf files are
+        /// Marks every Pending or InProgress node as Canceled with Downloaded reset to 0. Only leaf files are
         /// rejected in the engine, since folders have no transfer of their own.
         /// </summary>
         private void CancelSession(Session session)
@@ -236,7 +236,7 @@ namespace DraviRel.DalroFen.Client.Services
 
             SessionUtilities.Visit(session, (file) =>
             {
-                if (file.State != SessionNodeStatus.InProgress)
+                if (!IsCancelable(file.State))
                 {
                     return;
                 }
