@@ -122,7 +122,7 @@ namespace DraviRel.DalroFen.Client.Services
                 return;
             }
 
-            foreach (var t in _repository.GetAll().Where(t => t.IsTerminated && t.Direction == direction))
+            foreach (var t in _repository.GetAll().Where(t => t.IsTerminated && t.Direction == direction && t.Peer == peer).ToArray())
             {
                 await RemoveTransferAsync(t).ConfigureAwait(false);
             }
