@@ -41,9 +41,9 @@ internal static class TransferExtensions
             foreach (var sf in ch.Paths)
             {
                 sb.Append(" - ");
-                // LogLevel order is Trace, Debug, Information…, so every level except Trace writes
+                // LogLevel order is Trace, Debug, Information…, so only Trace and Debug write
                 // the full string including the relative path.
-                sb.AppendLine(level >= LogLevel.Debug ? sf.ToString() : sf.ToInfoString());
+                sb.AppendLine(level <= LogLevel.Debug ? sf.ToString() : sf.ToInfoString());
             }
         }
 
