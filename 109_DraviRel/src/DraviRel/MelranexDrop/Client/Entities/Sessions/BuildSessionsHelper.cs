@@ -53,7 +53,7 @@ namespace DraviRel.MelranexDrop.Client.Entities.Sessions
                     BytesReceived = 0,
                     RelativePath = x.relativePath,
                     BytesSent = (long)x.bytesSent,
-                    BasePath = ((OutgoingFileSource.BasePath)outgoing.paths[0].source).basePath,
+                    BasePath = x.source is OutgoingFileSource.BasePath basePathSource ? basePathSource.basePath : string.Empty,
                     States = x.states.Select(state => new PathStateEvent()
                     {
                         ByPeer = state.kind is not OutgoingPathStateKind.Rejected,
