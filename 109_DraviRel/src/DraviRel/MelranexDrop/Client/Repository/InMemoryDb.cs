@@ -211,10 +211,10 @@ namespace DraviRel.MelranexDrop.Client.Repository
                 });
 
 
-                // GetSession throws if the session id never existed, since UpdateSession's false
-                // result is not checked before this.
-                var session2 = GetSession(sessionId);
-                if (!session2.Root.HasLeafs())
+                // GetSession is only called when UpdateSession found the session, since it
+                // throws for an id that does not exist.
+                var session2 = retVal1 ? GetSession(sessionId) : null;
+                if (session2 != null && !session2.Root.HasLeafs())
                 {
                     DeleteSession(sessionId);
                 }
