@@ -49,6 +49,12 @@ internal class ConcurrentRoundRobinList<T>
 
         lock (_syncLock)
         {
+            if (_activeIndex >= _elements.Length && !_wrapOver)
+            {
+                item = default;
+                return false;
+            }
+
             item = ActiveItem;
             Interlocked.Increment(ref _activeIndex);
 
