@@ -150,12 +150,13 @@ internal class ConnectionFlow(
     {
         var activeProvider = _providers.ActiveItem;
 
-        // Events from a replaced provider are logged but still processed.
+        // Events from a replaced provider are logged and ignored.
         if (!ReferenceEquals(transition.Subject, activeProvider))
         {
             _logger.LogWarning(
                 "Received a transition event from an inactive ({inactive_provider}) connection provider. Current: {current_provider}.",
                 transition.Subject.Id, activeProvider?.Id);
+            return;
         }
 
         _logger.LogDebug("HandleProviderState({from}->{to})", transition.From, transition.To);
