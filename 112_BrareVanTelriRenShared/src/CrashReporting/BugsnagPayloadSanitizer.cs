@@ -58,6 +58,11 @@ namespace BrareVan.TelriRen.Shared.CrashReporting
 
         private void SanitizeBreadcrumbsMetadata(IDictionary<string, string> metadata)
         {
+            if (metadata == null)
+            {
+                return;
+            }
+
             // ToList materialises the matches before any value is overwritten.
             foreach (var key in metadata.Keys.Where(k => _sensitiveDataRegex.IsMatch(metadata[k])).ToList())
             {
