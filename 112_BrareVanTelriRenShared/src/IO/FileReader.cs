@@ -79,7 +79,7 @@ namespace BrareVan.TelriRen.Shared.IO
 
         private string ReadFile(string filePath)
         {
-            using FileStream fileStream = new(filePath, FileMode.Open);
+            using FileStream fileStream = new(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             using StreamReader streamReader = new(fileStream);
             string fileContents = string.Empty;
 
