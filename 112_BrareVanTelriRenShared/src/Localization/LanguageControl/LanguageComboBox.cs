@@ -44,6 +44,8 @@ namespace BrareVan.TelriRen.Shared.Localization.LanguageControl
 
         public override void OnApplyTemplate()
         {
+            base.OnApplyTemplate();
+
             _dropDownPopup = Template.FindName("PART_Popup", this)
                 as Popup;
 
