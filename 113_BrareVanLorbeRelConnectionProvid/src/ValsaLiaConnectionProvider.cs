@@ -74,6 +74,7 @@ internal class
         catch (OperationCanceledException)
         {
             _logger.LogInformation("Connection process cancelled. Cleaning up.");
+            await _vpnHost.Stop().ConfigureAwait(false);
             // A cancelled attempt ends in Disconnected, not Failed, and the cancellation is not
             // rethrown to the caller.
             await Disconnect().ConfigureAwait(false);
