@@ -34,10 +34,10 @@ namespace UpdaterWindowsService
             ReadValue(registryKey, valueName, defaultValue);
 
         public static uint ReadUInt32(this RegistryKey registryKey, string valueName) =>
-            ReadValue(registryKey, valueName, 0u);
+            unchecked((uint)ReadValue(registryKey, valueName, 0));
 
         public static uint ReadUInt32(this RegistryKey registryKey, string valueName, uint defaultValue) =>
-            ReadValue(registryKey, valueName, defaultValue);
+            unchecked((uint)ReadValue(registryKey, valueName, (int)defaultValue));
 
         public static long ReadInt64(this RegistryKey registryKey, string valueName) =>
             ReadValue(registryKey, valueName, 0L);
@@ -46,10 +46,10 @@ namespace UpdaterWindowsService
             ReadValue(registryKey, valueName, defaultValue);
 
         public static ulong ReadUInt64(this RegistryKey registryKey, string valueName) =>
-            ReadValue(registryKey, valueName, 0ul);
+            unchecked((ulong)ReadValue(registryKey, valueName, 0L));
 
         public static ulong ReadUInt64(this RegistryKey registryKey, string valueName, ulong defaultValue) =>
-            ReadValue(registryKey, valueName, defaultValue);
+            unchecked((ulong)ReadValue(registryKey, valueName, (long)defaultValue));
 
         /// <summary>
         /// No conversion is done: a stored value of another registry type (a DWORD read as long, a
