@@ -137,15 +137,17 @@ internal abstract class InstallerBase : IInstaller
                 return InstallerError.InstallerNotExecuted;
             }
 
+            var errorTask = exeProcess.StandardError.ReadToEndAsync();
+            string processOutput = exeProcess.StandardOutput.ReadToEnd();
             exeProcess.WaitForExit();
 
             Logger.Debug("{productName} installer exit code: {exitCode}", productName, exeProcess.ExitCode);
 
             Logger.Debug("Process output:");
-            Logger.Debug(exeProcess.StandardOutput.ReadToEnd());
+            Logger.Debug(processOutput);
 
             Logger.Debug("Process error:");
-            Logger.Debug(exeProcess.StandardError.ReadToEnd());
+            Logger.Debug(errorTask.Result);
 
             return exeProcess.ExitCode;
         }
