@@ -44,15 +44,18 @@ namespace UpdaterWindowsService.Web.Http
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             // Built from scheme, host and port, for example "https-example.com-443"; the lease is
-            // set once per endpoint. The dictionary is not synchronized.
+            // set once per endpoint. Access to the dictionary is locked.
             var key = $"{request.RequestUri.Scheme}-{request.RequestUri.Host}-{request.RequestUri.Port}";
-            if (!_knownServicePoints.ContainsKey(key))
+            lock (_knownServicePoints)
             {
-                // Done before the URI is rewritten, so the lease applies to the original host's
-                // service point.
-                var sp = ServicePointManager.FindServicePoint(request.RequestUri);
-                sp.ConnectionLeaseTimeout = _leaseTimeout;
-                _knownServicePoints.Add(key, sp);
+                if (!_knownServicePoints.ContainsKey(key))
+                {
+                    // Done before the URI is rewritten, so the lease applies to the original host's
+                    // service point.
+                    var sp = ServicePointManager.FindServicePoint(request.RequestUri);
+                    sp.ConnectionLeaseTimeout = _leaseTimeout;
+                    _knownServicePoints.Add(key, sp);
+                }
             }
 
             CustomResolveUri(request);
