@@ -56,8 +56,19 @@ public static class LinkTextBehavior
     {
         // Setting the command or automation id alone does nothing until Text is non-null; hosts
         // other than TextBlock are ignored.
-        if (d is not TextBlock host || GetText(host) is not { } source)
+        if (d is not TextBlock host)
         {
+            return;
+        }
+
+        if (GetText(host) is not { } source)
+        {
+            if (e.Property == TextProperty && e.OldValue is not null)
+            {
+                host.Inlines.Clear();
+                host.ClearValue(AutomationProperties.NameProperty);
+            }
+
             return;
         }
 
