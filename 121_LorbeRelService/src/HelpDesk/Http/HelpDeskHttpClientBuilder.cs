@@ -32,7 +32,7 @@ namespace LorbeRel.Service.HelpDesk.Http
 
         /// <summary>
         /// Each call builds a new handler chain around the shared inner handler. Disposing the
-        /// returned client disposes the whole chain, inner handler included.
+        /// returned client leaves the handler chain, and the shared inner handler, undisposed.
         /// </summary>
         public HttpClient Create()
         {
@@ -48,7 +48,7 @@ namespace LorbeRel.Service.HelpDesk.Http
 
 
             // Relative request URIs resolve against the help-desk base address.
-            return new HttpClient(additionalHeaderHandler)
+            return new HttpClient(additionalHeaderHandler, false)
             {
                 BaseAddress = new Uri(ConstResources.HelpDeskUrl)
             };
