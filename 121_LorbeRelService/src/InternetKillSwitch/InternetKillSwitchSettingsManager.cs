@@ -120,10 +120,10 @@ public class InternetKillSwitchSettingsManager : IInternetKillSwitchSettingsMana
 
     private async Task UpdateKillSwitchOnVpnStatusChange(VpnStatus vpnStatus)
     {
-        // This line reads vpnStatus before the null-conditional check below, so the check does not
-        // guard it.
+        // The status or its connection may be missing; Connection throws unless HasConnectionValue
+        // is set, so that flag is checked first.
         _log.LogInformation("Reapply killswitch event received. Current adapter: {connectionVpnType}, connection state: {state}.",
-                            vpnStatus.Connection.ConnectionVpnType, vpnStatus.State);
+                            vpnStatus?.HasConnectionValue == true ? vpnStatus.Connection.ConnectionVpnType : null, vpnStatus?.State);
 
         var config = _settingsManager.GetInternetKillSwitchSettings();
 
