@@ -66,9 +66,9 @@ internal class MeshnetFirewallInspector : IMeshnetFirewallInspector
             }
 
             _logger.LogInformation($"Executed '{x.Name}' action in {stopWatch.Elapsed.TotalMilliseconds}ms.");
-            // Unknown means any rule type, so an empty match result still counts as found.
-            return ruleType == FirewallRuleType.Unknown
-                   || rules.Value.Any(y => y.Type == ruleType);
+            // Unknown means any rule type, so any matched rule counts as found.
+            return rules.Value.Any(y => ruleType == FirewallRuleType.Unknown
+                                        || y.Type == ruleType);
         });
     }
 
