@@ -49,6 +49,7 @@ public class RoutingManager : IRoutingManager, IEventHandler<OnNetworkStateChang
     private bool _running;
     private Thread _networkObservationThread;
     private VpnProtocol _currentVpnProtocol;
+    private readonly object _updateLock = new();
 
     /// <summary>
     /// Slot 0 is signalled by the OS when an address changes, and slot 1 is signalled by Stop.
@@ -63,6 +64,9 @@ public class RoutingManager : IRoutingManager, IEventHandler<OnNetworkStateChang
 
     [DllImport("Iphlpapi.dll", SetLastError = true)]
     static extern uint NotifyAddrChange(ref IntPtr handle, [In] ref NativeOverlapped overlapped);
+
+    [DllImport("Iphlpapi.dll", SetLastError = true)]
+    static extern bool CancelIPChangeNotify([In] ref NativeOverlapped overlapped);
 
     /// <summary>
     /// Returns 0 both when nothing changed and when no interface could be resolved. A nonzero value
@@ -129,6 +133,7 @@ public class RoutingManager : IRoutingManager, IEventHandler<OnNetworkStateChang
                 if (tunnelInterfaceAddressBytes == null)
                 {
                     _logger.LogWarning("Expected ValsaLiaAddress address bytes, but got nothing. Logic gap should be fixed.");
+                    return 0;
                 }
                 newNatInterface.Address.Raw = BitConverter.ToUInt32(tunnelInterfaceAddressBytes!);
                 newNatInterface.InterfaceIndex = vpnInterfaceInfo.Value.Interface;
@@ -312,6 +317,7 @@ public class RoutingManager : IRoutingManager, IEventHandler<OnNetworkStateChang
                 if (defaultInterfaceIpAddressBytes == null)
                 {
                     _logger.LogWarning("Expected default interface Ipv4Address address bytes, but got nothing. Logic gap should be fixed.");
+                    return 0;
                 }
 
                 newNatInterface.Address.Raw = BitConverter.ToUInt32(defaultInterfaceIpAddressBytes!);
@@ -431,19 +437,25 @@ public class RoutingManager : IRoutingManager, IEventHandler<OnNetworkStateChang
                 // Index 1 is the stop event set by Stop.
                 if (idx != 0)
                 {
+                    CancelIPChangeNotify(ref overlapped);
                     break;
                 }
 
                 _logger.LogInformation("NAT intercepted network interfaces change");
                 // Passing false with no known state change makes the method reuse the recorded VPN
                 // state and protocol.
-                var respond = UpdateDriverInterfaces(false);
+                uint respond;
+                lock (_updateLock)
+                {
+                    respond = UpdateDriverInterfaces(false);
+                }
                 _logger.LogInformation("NAT updated driver interfaces with status {Status}", respond);
             }
             else
             {
-                // A registration failure throws on this thread and ends monitoring.
-                throw new Exception("[NAT] Failed to register for notification. " + ret);
+                // A registration failure is logged and ends monitoring.
+                _logger.LogError("[NAT] Failed to register for notification. {Result}", ret);
+                break;
             }
         }
     }
@@ -483,6 +495,7 @@ public class RoutingManager : IRoutingManager, IEventHandler<OnNetworkStateChang
         _logger.LogInformation("NAT starting Network Interface Monitoring Thread");
 
         _running = true;
+        ((AutoResetEvent)_waitHandles[1]).Reset();
 
         _networkObservationThread = new Thread(NetworkStateMonitoring) { Name = "NetworkInterfaceMonitoring" };
         _networkObservationThread.Start();
@@ -621,9 +634,12 @@ public class RoutingManager : IRoutingManager, IEventHandler<OnNetworkStateChang
 
         // The driver is only reconfigured when the on/off state flips. A protocol change while
         // staying connected does not reach it here.
-        if (isVpnOn != _isVpnEnabled)
+        lock (_updateLock)
         {
-            UpdateDriverInterfaces(isVpnOn, true, notification.ConnectionProtocol);
+            if (isVpnOn != _isVpnEnabled)
+            {
+                UpdateDriverInterfaces(isVpnOn, true, notification.ConnectionProtocol);
+            }
         }
 
         return Task.CompletedTask;
