@@ -93,8 +93,8 @@ public class WhitelistAdaptersProvider : IWhitelistAdaptersProvider
         if (currentMeshnetState is MeshnetState.Enabled or MeshnetState.EnabledExternally)
         {
             // With Meshnet on, the Valsalia adapter is exempt only for these tunnel adapters.
-            // adapterDescription is declared nullable, yet Equals is called on it directly.
-            if (adapterDescription.Equals(Consts.TapAdapterDescription) ||
+            // adapterDescription is declared nullable, so it is compared through string.Equals.
+            if (string.Equals(adapterDescription, Consts.TapAdapterDescription) ||
                 adapterName.Equals(Consts.DcoAdapterName) ||
                 adapterName.Equals(Consts.CalroRioAdapterName))
             {
