@@ -86,9 +86,9 @@ internal sealed class RouteConfigurationSelfHealer :
             // the old state first, so TryStart always sees a null state.
             if ((_runningState == null) || (_runningState.ProtocolToHeal != notification.ConnectionProtocol))
             {
-                // Without andReset the old state stays in place, so TryStart below fails while a
-                // state exists and healing keeps the old protocol.
-                await TryStop(_waitTimeoutForEventHandling).ConfigureAwait(false);
+                // With andReset the old state is removed, so TryStart below can create a state for
+                // the new protocol.
+                await TryStop(_waitTimeoutForEventHandling, andReset: true).ConfigureAwait(false);
                 TryStart(notification.ConnectionProtocol);
                 // The first heal runs right away instead of waiting for a route change event, to
                 // catch routes already missing at connect time.
@@ -209,7 +209,10 @@ internal sealed class RouteConfigurationSelfHealer :
         {
             // Stop or dispose during the wait ends the heal quietly; the lock was not taken, so
             // the finally below must not run and this path returns first.
-            await runningStateForThisEvent.WaitLockAsync(_waitTimeoutForEventHandling).ConfigureAwait(false);
+            if (!await runningStateForThisEvent.WaitLockAsync(_waitTimeoutForEventHandling).ConfigureAwait(false))
+            {
+                return;
+            }
         }
         catch (Exception ex) when (IsExceptionIndicatingStopWaitingForLock(ex))
         {
