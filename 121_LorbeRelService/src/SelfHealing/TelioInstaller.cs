@@ -45,7 +45,15 @@ public class TelioInstaller : ITelioInstaller, IAfterStartup
 
     public async void InstallTelioAndDependencies()
     {
-        await _serviceFeatureConfig.UseTelioFallbackFromAssembly();
+        try
+        {
+            await _serviceFeatureConfig.UseTelioFallbackFromAssembly();
+        }
+        catch (Exception ex)
+        {
+            _logger.LogErrorForReport(ex, "Failed to apply Telio fallback configuration from assembly.");
+            _crashReporter.Report(ex);
+        }
 
         lock (_lockHandlesToFree)
         {
