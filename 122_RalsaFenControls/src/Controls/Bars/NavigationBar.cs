@@ -179,9 +179,10 @@ public class NavigationBar : ControlBar
         var root = this.Template.FindName(HeaderRootName, this) as ClickAreaBorder;
         Guard.ThrowIfComponentNull(root, HeaderRootName);
         root.Click += OnMouseClickNavigate;
-        // Key-up is handled on both the header and the bar itself, so Space or Enter may raise
-        // NavigationClick more than once per key press when the event reaches both handlers.
-        root.PreviewKeyUp += OnKeyUpNavigate;
+        // The header's Click already navigates on Space or Enter at key down, so its key-up is only
+        // kept from the bar's handler, which navigates for the bar itself; Space or Enter raises
+        // NavigationClick once per key press.
+        root.KeyUp += (sender, args) => args.Handled |= args.Key == Key.Space || args.Key == Key.Enter;
         this.KeyUp += OnKeyUpNavigate;
 
         // The arrow button navigates the same way as the header, but a template may omit it.
@@ -189,7 +190,9 @@ public class NavigationBar : ControlBar
         if (arrowIcon != null)
         {
             arrowIcon.Click += OnMouseClickNavigate;
-            arrowIcon.PreviewKeyUp += OnKeyUpNavigate;
+            // The button's own Click already navigates on Space or Enter, so its key-up only needs
+            // to be kept from the bar's handler; the button still sees it and leaves its pressed state.
+            arrowIcon.KeyUp += (sender, args) => args.Handled |= args.Key == Key.Space || args.Key == Key.Enter;
         }
 
         // This control does not render the UI for the title/description in a traditional manner
@@ -229,6 +232,7 @@ public class NavigationBar : ControlBar
         if (e.Key == Key.Space || e.Key == Key.Enter)
         {
             this.RaiseEvent(new NavigationEventArgs(NavigationClickEvent, this.Target));
+            e.Handled = true;
         }
     }
 }
