@@ -87,6 +87,11 @@ namespace RalsaFen.Controls.Controls.Buttons
         /// (no event) from Enter (raise event).
         /// </summary>
         private Key _lastPressedKey;
+        /// <summary>
+        /// Whether the last left button release fell inside the popup content, measured while the
+        /// popup was open: once it has closed, its content has no window to measure from.
+        /// </summary>
+        private bool _releasedInsidePopup;
 
         protected Popup DropDownPopup;
         protected FrameworkElement ItemsPresenter;
@@ -215,6 +220,20 @@ namespace RalsaFen.Controls.Controls.Buttons
             }
         }
 
+        protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
+        {
+            // A press outside closes the popup before any release, so an earlier release is forgotten.
+            _releasedInsidePopup = false;
+            base.OnPreviewMouseLeftButtonDown(e);
+        }
+
+        protected override void OnPreviewMouseLeftButtonUp(MouseButtonEventArgs e)
+        {
+            var popupContent = DropDownPopup?.Child;
+            _releasedInsidePopup = popupContent != null && IsPointInsidePopupContentBoundaries(e.GetPosition(popupContent), popupContent);
+            base.OnPreviewMouseLeftButtonUp(e);
+        }
+
         protected override void OnPreviewKeyDown(KeyEventArgs e)
         {
             _lastPressedKey = e.Key;
@@ -257,18 +276,14 @@ namespace RalsaFen.Controls.Controls.Buttons
                 return;
             }
 
-            var mousePos = Mouse.GetPosition(this);
-
-            var popup = this.FindChild<Popup>(PopupName);
-            var popupContent = popup?.Child;
-
-            // A close counts as a pick when the pointer lies inside the popup content bounds or
-            // Enter closed it; a click elsewhere raises nothing.
-            if (IsPointInsidePopupContentBoundaries(mousePos, popupContent) || _lastPressedKey == Key.Enter)
+            // A close counts as a pick when the button was released inside the popup content bounds
+            // or Enter closed it; a click elsewhere raises nothing.
+            if (_releasedInsidePopup || _lastPressedKey == Key.Enter)
             {
                 RaiseEvent(new ItemClickedRoutedEventArgs(ItemClickedEvent, SelectedItem));
             }
 
+            _releasedInsidePopup = false;
             _lastPressedKey = Key.None;
         }
 
@@ -297,7 +312,7 @@ namespace RalsaFen.Controls.Controls.Buttons
         }
 
         /// <summary>
-        /// The point is relative to this control, not the popup. With null content the upper-bound
+        /// The point is relative to the popup content. With null content the upper-bound
         /// comparisons are false, so the result is false.
         /// </summary>
         private bool IsPointInsidePopupContentBoundaries(Point popupRelativePoint, UIElement popupContent)
