@@ -296,8 +296,8 @@ public class ToggleSwitch : System.Windows.Controls.CheckBox
 
     /// <summary>
     /// When IsChecked is bound without a way to write back, for example OneWay, a three-state click
-    /// changes nothing and the source decides the value; a TwoWay or OneWayToSource binding, or no
-    /// binding, toggles as usual.
+    /// changes nothing and the source decides the value; a TwoWay, Default or OneWayToSource binding,
+    /// or no binding, toggles as usual.
     /// </summary>
     protected override void OnToggle()
     {
@@ -306,7 +306,8 @@ public class ToggleSwitch : System.Windows.Controls.CheckBox
         if (bindingExpression == null
             || !IsThreeState
             || bindingExpression.ParentBinding.Mode == BindingMode.OneWayToSource
-            || bindingExpression.ParentBinding.Mode == BindingMode.TwoWay)
+            || bindingExpression.ParentBinding.Mode == BindingMode.TwoWay
+            || bindingExpression.ParentBinding.Mode == BindingMode.Default)
         {
             base.OnToggle();
         }
