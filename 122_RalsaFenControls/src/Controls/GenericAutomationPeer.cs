@@ -25,7 +25,6 @@ namespace RalsaFen.Controls.Controls
         protected override List<AutomationPeer> GetChildrenCore()
         {
             List<AutomationPeer> children = base.GetChildrenCore();
-            children?.AddRange(GetChildPeers(Owner));
 
             // Guarantees the override never returns null. When the base list is null, the caller
             // receives an empty list instead.
