@@ -102,11 +102,13 @@ namespace RalsaFen.Controls.Controls.Icons
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
             SynchronizeDrawing(FlagType);
+            UpdateImageSize();
+            AttachEvents();
             this.Loaded -= OnLoaded;
         }
 
         /// <summary>
-        /// Only detaches the instance handlers; the next OnApplyTemplate attaches them again, and
+        /// Only detaches the instance handlers; the next OnLoaded attaches them again, and
         /// the _eventsAttached flag keeps that from subscribing twice.
         /// </summary>
         private void OnUnloaded(object sender, RoutedEventArgs e)
