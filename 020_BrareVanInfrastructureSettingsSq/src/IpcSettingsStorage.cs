@@ -29,7 +29,7 @@ namespace BrareVan.Infrastructure.Settings.Sqlite.Ipc
         public IpcSettingsStorage(
             IRepositoryFactory repository,
             ICommandSource commandSource,
-            IOptionsSnapshot<SqliteSettingsStorageConfiguration> options,
+            IOptionsMonitor<SqliteSettingsStorageConfiguration> options,
             ILogger<IpcSettingsStorage> logger,
             [ServiceKey]string serviceKey) : base(repository, serviceKey)
         {
