@@ -37,8 +37,8 @@ public sealed record MigrationConfigurationBuilder
         Services.AddTransient(provider =>
             {
                 var configuration = provider.GetRequiredService<IConfiguration>();
-                var options = provider.GetRequiredService<IOptionsSnapshot<MigrationConfiguration>>();
-                var config = provider.GetRequiredService<IOptionsSnapshot<SqliteSettingsStorageConfiguration>>();
+                var options = provider.GetRequiredService<IOptionsMonitor<MigrationConfiguration>>();
+                var config = provider.GetRequiredService<IOptionsMonitor<SqliteSettingsStorageConfiguration>>();
                 // Falls back to a no-op logger when logging is not registered.
                 var logger = provider.GetService<ILogger<MigrationExecutor>>() ?? NullLogger<MigrationExecutor>.Instance;
 
