@@ -98,8 +98,9 @@ public static class WmiDns
                 {
                     var Conf = configuration.Item2;
                     var wmiResult = WmiDns.SetDnsOnNetworkConfiguration(Conf.ManagementObj, dnsServers);
-                    // A non-zero ReturnValue from SetDNSServerSearchOrder means failure.
-                    if (wmiResult != 0)
+                    // A ReturnValue from SetDNSServerSearchOrder other than 0 or 1 (success, reboot
+                    // required) means failure.
+                    if (wmiResult != 0 && wmiResult != 1)
                     {
                         return Result<bool>.Error(
                             $"Error setting '{adapterIndex}' on DNS values: '{string.Join(",", dnsServers)}'.",
