@@ -49,6 +49,20 @@ public class UserSettingsSqliteTests
     }
 
     [Test]
+    public async Task Writing_a_list_keeps_settings_whose_key_only_starts_with_its_name()
+    {
+        var services = new ServiceCollection();
+        services.AddUserSettings((SettingsKey)"service").UseSqlite(Path.Combine(_dir, "settings.db"));
+        using var provider = services.BuildServiceProvider();
+        var settings = provider.GetRequiredService<ISettings>().Create("service", new SettingsPrefix("App"));
+
+        await settings.Write("DnsBackup", "1.1.1.1");
+        await settings.Write("Dns", new[] { "8.8.8.8" });
+
+        Assert.That(await settings.Get<string>("DnsBackup"), Is.EqualTo("1.1.1.1"));
+    }
+
+    [Test]
     public async Task Migration_imports_the_old_json_section_once()
     {
         var db = Path.Combine(_dir, "settings.db");
