@@ -13,6 +13,7 @@ namespace BrareVan.CaldeTo.Utils
     {
         private const string RegistryPath = @"SOFTWARE\DraviRel\InstalledProducts\LorbeRel";
         private const string LockKey = "WindivertLock";
+        private const string MutexName = @"Global\LorbeRel" + LockKey;
         private readonly TimeSpan _maxSpanForUnlock = TimeSpan.FromSeconds(10);
         private readonly object _padlock;
         private readonly IWinDivertLocator _divertLocator;
@@ -37,14 +38,17 @@ namespace BrareVan.CaldeTo.Utils
             {
                 lock (_padlock)
                 {
-                    // Spins in 100 ms steps until another process's lock value is missing,
-                    // unparsable or older than ten seconds.
-                    while (LockedForOtherInstances())
+                    RunExclusive(() =>
                     {
-                        Thread.Sleep(100);
-                    }
+                        // Spins in 100 ms steps until another process's lock value is missing,
+                        // unparsable or older than ten seconds.
+                        while (LockedForOtherInstances())
+                        {
+                            Thread.Sleep(100);
+                        }
 
-                    PreExecute(driverLocation);
+                        PreExecute(driverLocation);
+                    });
                     // The action runs while the cross-process lock is held, so it must finish
                     // within ten seconds or other instances will treat the lock as stale and go
                     // ahead.
@@ -64,14 +68,17 @@ namespace BrareVan.CaldeTo.Utils
             {
                 lock (_padlock)
                 {
-                    while (LockedForOtherInstances())
+                    RunExclusive(() =>
                     {
-                        Thread.Sleep(100);
-                    }
+                        while (LockedForOtherInstances())
+                        {
+                            Thread.Sleep(100);
+                        }
 
-                    // The lock is taken only after the wait loop ends, so two processes polling at
-                    // the same moment can both pass the check.
-                    LockForOtherInstances();
+                        // The check and the lock write run under the named mutex, so two processes
+                        // cannot both pass the check.
+                        LockForOtherInstances();
+                    });
                     // The service is stopped before its image path is cleared, so the driver is
                     // not running when the path is blanked.
                     _serviceInteractor.StopDevice(_divertLocator.ServiceName);
@@ -108,6 +115,30 @@ namespace BrareVan.CaldeTo.Utils
         private void UnlockForOtherInstances()
         {
             _registryInteractor.LocalMachineDeleteKey(RegistryPath, LockKey);
+        }
+
+        private static void RunExclusive(Action body)
+        {
+            using (var mutex = new Mutex(false, MutexName))
+            {
+                try
+                {
+                    mutex.WaitOne();
+                }
+                catch (AbandonedMutexException)
+                {
+                    // Ownership is still acquired when the previous owner exited without releasing.
+                }
+
+                try
+                {
+                    body();
+                }
+                finally
+                {
+                    mutex.ReleaseMutex();
+                }
+            }
         }
 
         private bool LockedForOtherInstances()
