@@ -14,6 +14,7 @@ namespace LorbeRel.WinDivert.Utils
     {
         private const string RegistryPath = "SOFTWARE\\DraviRel\\InstalledProducts\\LorbeRel";
         private const string LockKey = "WindivertLock";
+        private const string MutexName = "Global\\LorbeRel" + LockKey;
         private readonly object _padlock = new object();
         private readonly TimeSpan _spanForUnlock;
         private readonly IWinDivertLocator _divertLocator;
@@ -37,14 +38,17 @@ namespace LorbeRel.WinDivert.Utils
             {
                 lock (_padlock)
                 {
-                    // Polls every 100 ms while another instance holds a lock younger than 10
-                    // seconds.
-                    while (LockedForOtherInstances())
+                    RunExclusive(() =>
                     {
-                        Thread.Sleep(100);
-                    }
+                        // Polls every 100 ms while another instance holds a lock younger than 10
+                        // seconds.
+                        while (LockedForOtherInstances())
+                        {
+                            Thread.Sleep(100);
+                        }
 
-                    PreExecute(driverLocation);
+                        PreExecute(driverLocation);
+                    });
                     act();
                     // Skipped if act throws. The lock value then blocks other instances until it
                     // is 10 seconds old.
@@ -77,6 +81,30 @@ namespace LorbeRel.WinDivert.Utils
         private void UnlockForOtherInstances()
         {
             _registryInteractor.LocalMachineDeleteKey(RegistryPath, LockKey);
+        }
+
+        private static void RunExclusive(Action body)
+        {
+            using (var mutex = new Mutex(false, MutexName))
+            {
+                try
+                {
+                    mutex.WaitOne();
+                }
+                catch (AbandonedMutexException)
+                {
+                    // Ownership is still acquired when the previous owner exited without releasing.
+                }
+
+                try
+                {
+                    body();
+                }
+                finally
+                {
+                    mutex.ReleaseMutex();
+                }
+            }
         }
 
         private bool LockedForOtherInstances()
