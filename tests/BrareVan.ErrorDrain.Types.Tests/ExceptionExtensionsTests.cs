@@ -26,4 +26,17 @@ public class ExceptionExtensionsTests
         Assert.That(read, Is.EqualTo(frames));
         Assert.That(read.AsString(), Is.EqualTo("at A.B.M() in f.cs:line 7" + Environment.NewLine + "at A.B.N(Int32)"));
     }
+
+    [Test]
+    public void Walk_VisitsEachAggregateChildOnce_BeforeTheAggregate()
+    {
+        var first = new Exception("a");
+        var second = new Exception("b");
+        var aggregate = new AggregateException(first, second);
+        var seen = new List<Exception>();
+
+        aggregate.Walk(seen.Add);
+
+        Assert.That(seen, Is.EqualTo(new Exception[] { first, second, aggregate }));
+    }
 }
