@@ -19,6 +19,7 @@ public class SegmentTests
 
     [TestCase(9, 100, 30d, "max count")]
     [TestCase(2, 10, 30d, "not in range")]
+    [TestCase(2, 26, 30d, "not in range")]
     [TestCase(2, 100, 130d, "exceeded max data value")]
     public void InvalidInput_GivesNoSegments_AndReportsWhy(int series, double height, double first, string reason)
     {
