@@ -185,4 +185,31 @@ public class FileSharingTests
         await me.Service.Stop();
         Directory.Delete(dir, true);
     }
+
+    // A file-tree node as the transfer tree's check boxes see it.
+    private sealed class Node : System.ComponentModel.INotifyPropertyChanged
+    {
+        private bool? _isChecked;
+        public bool? IsChecked { get => _isChecked; set { _isChecked = value; PropertyChanged?.Invoke(this, new(nameof(IsChecked))); } }
+        public System.Collections.ObjectModel.ObservableCollection<object>? Children { get; init; }
+        public event System.ComponentModel.PropertyChangedEventHandler? PropertyChanged;
+    }
+
+    [Test]
+    public void Files_added_to_the_tree_and_then_cleared_are_no_longer_reported_as_checked()
+    {
+        var root = new Node { Children = [] };
+        var descriptors = new Views.FileSharing.Behaviors.TreeViewHelpers.HierarchyPropertyDescriptors { new() { TargetType = typeof(Node) } };
+        var synchronizer = new Views.FileSharing.Behaviors.TreeViewHelpers.TreeNodeAutoSynchronizer<object>(root,
+            new(new Views.FileSharing.Behaviors.TreeViewHelpers.TreeNodeDescriptorRegistry(descriptors)));
+        object[] checkedItems = [];
+        synchronizer.CheckedItemsChanged = items => checkedItems = items;
+        synchronizer.Start();
+
+        root.Children.Add(new Node { IsChecked = true });
+        Assert.That(checkedItems, Has.Length.EqualTo(2));
+        root.Children.Clear();
+
+        Assert.That(checkedItems, Is.Empty);
+    }
 }
