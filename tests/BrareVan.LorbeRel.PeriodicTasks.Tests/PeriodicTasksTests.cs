@@ -47,6 +47,37 @@ public class PeriodicTasksTests
         Assert.That(File.ReadAllText(Path.Combine(dir, "periodic-task-times.json")), Does.Contain(id.ToString()));
     }
 
+    private static int _staticRuns;
+
+    private static Task StaticRun(CancellationToken ct)
+    {
+        Interlocked.Increment(ref _staticRuns);
+        return Task.CompletedTask;
+    }
+
+    [Test]
+    public async Task TaskRunsStaticMethodAction()
+    {
+        using var provider = Provider(Directory.CreateTempSubdirectory().FullName);
+        using var task = provider.GetRequiredService<IPeriodicTaskFactory>().Create(TimeSpan.FromHours(1));
+        var before = _staticRuns;
+        task.Start(StaticRun, startImmediately: true);
+
+        await Until(() => _staticRuns > before);
+    }
+
+    [Test]
+    public async Task PersistedTaskRunsStaticMethodAction()
+    {
+        using var provider = Provider(Directory.CreateTempSubdirectory().FullName);
+        var factory = provider.GetRequiredService<IPeriodicTaskFactory>();
+        using var task = factory.CreatePersistedPeriodicTask(Guid.NewGuid(), factory.Create(TimeSpan.FromMilliseconds(30)), TimeSpan.FromHours(1));
+        var before = _staticRuns;
+        task.Start(StaticRun, startImmediately: true);
+
+        await Until(() => _staticRuns > before);
+    }
+
     private static async Task Until(Func<bool> condition)
     {
         for (var i = 0; i < 200 && !condition(); i++) await Task.Delay(20);
