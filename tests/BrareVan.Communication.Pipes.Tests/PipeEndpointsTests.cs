@@ -49,4 +49,18 @@ public class PipeEndpointsTests
                 .Query<Ask, Answer>(new Ask(1), e => e.LastException, new QueryOptions(TimeSpan.FromMilliseconds(300))),
             Throws.TypeOf<PipeInvalidOperationException>().With.Message.StartsWith("Stopped waiting"));
     }
+
+    [Test]
+    public async Task Query_AnsweredWithNull_ReturnsNull()
+    {
+        var server = Endpoint("nulls", "nullasker");
+        var client = Endpoint("nullasker", "nulls");
+        server.GetRequiredService<IQuery>().TryRegister<Ask, Answer>(_ => Task.FromResult<Answer?>(null));
+        await server.GetRequiredService<PipeHost>().Start(_stop.Token);
+        await client.GetRequiredService<PipeHost>().Start(_stop.Token);
+
+        var answer = await client.GetRequiredService<IQuery>().Query<Ask, Answer>(new Ask(1), e => e.LastException);
+
+        Assert.That(answer, Is.Null);
+    }
 }
