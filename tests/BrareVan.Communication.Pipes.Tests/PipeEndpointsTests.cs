@@ -1,4 +1,5 @@
 using Microsoft.Extensions.DependencyInjection;
+using BrareVan.Communication.Pipes.Common;
 using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.PubSub;
 
@@ -62,5 +63,21 @@ public class PipeEndpointsTests
         var answer = await client.GetRequiredService<IQuery>().Query<Ask, Answer>(new Ask(1), e => e.LastException);
 
         Assert.That(answer, Is.Null);
+    }
+
+    [Test]
+    public async Task Read_PeerClosedMidMessage_ThrowsEndOfStream()
+    {
+        var name = $"eof{Guid.NewGuid():N}"[..12];
+        using var server = new PipeServerStream(new System.IO.Pipes.NamedPipeServerStream(name, System.IO.Pipes.PipeDirection.InOut, 1,
+            System.IO.Pipes.PipeTransmissionMode.Byte, System.IO.Pipes.PipeOptions.Asynchronous), name);
+        var client = new System.IO.Pipes.NamedPipeClientStream(".", name, System.IO.Pipes.PipeDirection.InOut, System.IO.Pipes.PipeOptions.Asynchronous);
+        var accepted = server.WaitForConnectionAsync(_stop.Token);
+        await client.ConnectAsync(_stop.Token);
+        await accepted;
+        await client.WriteAsync(new byte[] { 0, 0 });
+        client.Dispose();
+
+        Assert.That(() => server.Read(4, new CancellationTokenSource(TimeSpan.FromSeconds(5)).Token), Throws.TypeOf<EndOfStreamException>());
     }
 }
