@@ -2,12 +2,16 @@ using Microsoft.Extensions.DependencyInjection;
 using BrareVan.Communication.Pipes.Common;
 using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.PubSub;
+using BrareVan.Communication.Pipes.Server;
 
 namespace BrareVan.Communication.Pipes.Tests;
 
 public record DoIt(int X);
 public record Ask(int N);
 public record Answer(int N);
+public record Node(string Name, Node? Parent);
+public interface ITree { Task<Node> Root(); }
+public sealed class Tree : ITree { public Task<Node> Root() => Task.FromResult(new Node("root", null)); }
 
 // The endpoints share one key storage because they share this process.
 public class PipeEndpointsTests
@@ -79,5 +83,12 @@ public class PipeEndpointsTests
         client.Dispose();
 
         Assert.That(() => server.Read(4, new CancellationTokenSource(TimeSpan.FromSeconds(5)).Token), Throws.TypeOf<EndOfStreamException>());
+    }
+
+    [Test]
+    public void SelfReferencingType_PassesTheSerializationChecks()
+    {
+        Assert.That(() => ServeIsValidImplementation.ThrowWhenNotCompatible(typeof(ITree), new Tree()), Throws.Nothing);
+        Assert.That(() => PubSubTypeValidator.ThrowWhenTypeIsNotJsonSerializable(typeof(Node)), Throws.Nothing);
     }
 }
