@@ -154,9 +154,8 @@ internal class SessionLimitReachedNotificationHandler
 
     public Task Handle(VpnConnectionStateChanged notification, CancellationToken ct)
     {
-        // Closes only on Unknown (disconnected) or Connected; all other states leave the toast as
-        // it is.
-        if (notification.State.State is not VpnState.Unknown and not VpnState.Connected)
+        // Closes only on Disconnected or Connected; all other states leave the toast as it is.
+        if (notification.State.State is not VpnState.Disconnected and not VpnState.Connected)
         {
             return Task.CompletedTask;
         }
