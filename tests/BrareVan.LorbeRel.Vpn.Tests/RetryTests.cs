@@ -1,12 +1,22 @@
+using System.Reflection;
+using System.Security;
+using BrareVan.Communication.InProcess;
+using BrareVan.Communication.InProcess.Legacy;
+using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.AbTesting.Models;
 using BrareVan.LorbeRel.Vpn.Contracts.Enums;
 using BrareVan.LorbeRel.Vpn.Contracts.Interfaces;
+using BrareVan.LorbeRel.Vpn.Contracts.Models;
 using BrareVan.LorbeRel.Vpn.Contracts.Notifications;
 using BrareVan.LorbeRel.Vpn.Contracts.Requests;
 using BrareVan.LorbeRel.Vpn.Services;
 using BrareVan.LorbeRel.Vpn.Services.CalroRio;
 using BrareVan.LorbeRel.Vpn.Services.Retry;
+using LorbeRel.Core.Contracts.Models.Resiliency;
 using LorbeRel.Core.Interfaces.AutoConnect;
+using LorbeRel.Core.Interfaces.NotificationCenter;
+using LorbeRel.Core.Interfaces.Resiliency;
+using LorbeRel.Core.Interfaces.Session;
 using LorbeRel.Core.Models.Analytics;
 using LorbeRel.Core.Models.Servers;
 using LorbeRel.Core.Models.Settings;
@@ -96,6 +106,20 @@ public class RetryTests
         Assert.That(rotator.CurrentTransport, Is.EqualTo(VpnProtocol.CalroRio));
     }
 
+    [Test]
+    public async Task RejectedConnect_ThatTheUserDisconnects_IsNotResumedOnTheNextServiceStatus()
+    {
+        var remote = Stub.For<IVpnServiceRemote>();
+        var service = new VpnConnectionService(Stub.For<ISessionManagerClient>(), Stub.For<IEventFacade>(), Stub.For<ILegacyEventFacade>(),
+            Stub.For<IServiceHealthChecker>(), remote, Stub.For<INotificationCenterClient>(), NullLogger<VpnConnectionService>.Instance, Stub.For<IQuerySource>());
+
+        await service.Connect(new VpnConnectionSettings(Server("10.0.0.1"), [], [], VpnProtocol.CalroRio, [], "user", new SecureString()));
+        await service.Disconnect();
+        await service.OnServiceStatusChanged(new ServiceStatusChangedArguments(ServiceStatus.Active), default);
+
+        Assert.That(((Stub)(object)remote).Calls.Count(name => name == nameof(IVpnServiceRemote.Connect)), Is.EqualTo(1));
+    }
+
     internal static IOptionsMonitor<T> Monitor<T>(T value) where T : class => new StaticMonitor<T>(value);
 
     private sealed class StaticMonitor<T>(T value) : IOptionsMonitor<T>
@@ -129,5 +153,23 @@ public class RetryTests
         public Task Disconnect(DisconnectAnalyticsData disconnectAnalyticsData) => throw new NotSupportedException();
         public Task QuickConnectAsync(string calledFrom) => throw new NotSupportedException();
         public Task Reconnect(VpnReconnectRequested reconnectRequest) => throw new NotSupportedException();
+    }
+
+    // Records calls; readiness reads true, a remote connect is rejected (false), other members return defaults.
+    public class Stub : DispatchProxy
+    {
+        public List<string> Calls { get; } = [];
+
+        public static T For<T>() where T : class => Create<T, Stub>();
+
+        protected override object? Invoke(MethodInfo? targetMethod, object?[]? args)
+        {
+            Calls.Add(targetMethod!.Name);
+            var type = targetMethod.ReturnType;
+            if (type == typeof(Task)) return Task.CompletedTask;
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Task<>))
+                return typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(type.GetGenericArguments()[0]).Invoke(null, [null]);
+            return type == typeof(bool) ? true : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+        }
     }
 }
