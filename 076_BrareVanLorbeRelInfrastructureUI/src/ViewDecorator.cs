@@ -50,7 +50,7 @@ public class ViewDecorator<TProperties> : PropertyChangedBase, IInitializeAware,
             await deactivateAwareDataContext.OnDeactivate(ct);
         }
 
-        _dataContextLocator.DisposeInstance();
+        _dataContextLocator?.DisposeInstance();
         _viewLocator.DisposeInstance();
     }
 
@@ -115,7 +115,7 @@ public class ViewDecorator<TProperties> : PropertyChangedBase, IInitializeAware,
     private FrameworkElement InitializeContent()
     {
         var view = _viewLocator.GetInstance();
-        var dataContext = _dataContextLocator.GetInstance();
+        var dataContext = _dataContextLocator?.GetInstance();
         if (dataContext is not null)
         {
             view.DataContext = dataContext;
