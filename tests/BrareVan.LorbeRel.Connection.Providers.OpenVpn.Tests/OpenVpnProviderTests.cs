@@ -5,6 +5,7 @@ using BrareVan.LorbeRel.Connection.Contracts;
 using BrareVan.LorbeRel.Connection.Contracts.Providers;
 using BrareVan.LorbeRel.Connection.Providers.OpenVpn.Configuration;
 using BrareVan.LorbeRel.Connection.Providers.OpenVpn.Extensions;
+using BrareVan.LorbeRel.Connection.Providers.OpenVpn.Implementation.ManagementStream;
 using BrareVan.LorbeRel.Connection.Providers.OpenVpn.Interfaces;
 using BrareVan.LorbeRel.Connection.Providers.OpenVpn.Models;
 using BrareVan.LorbeRel.Shared.TestDouble.Logger;
@@ -39,6 +40,26 @@ public class OpenVpnProviderTests
         await harness.Send(">FATAL:All TAP-Windows adapters on this system are currently in use.");
         await WaitFor(() => provider.State == ProviderState.Failed);
         Assert.That(logger.Entries.Any(e => e.Message.Contains(nameof(OpenVpnErrorType.TapAdapterInUserError))));
+    }
+
+    [Test]
+    public async Task Management_line_split_across_reads_is_read_whole()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var client = new TcpManagementClient();
+        await client.Connect((IPEndPoint)listener.LocalEndpoint);
+        using var server = await listener.AcceptTcpClientAsync();
+        listener.Stop();
+        var stream = server.GetStream();
+
+        await stream.WriteAsync(Encoding.ASCII.GetBytes(">STATE:1,CONNEC"));
+        var first = client.ReadLine(CancellationToken.None);
+        await Task.Delay(100);
+        await stream.WriteAsync(Encoding.ASCII.GetBytes($"TED,SUCCESS{Environment.NewLine}>HOLD:0{Environment.NewLine}"));
+
+        Assert.That(new[] { await first, await client.ReadLine(CancellationToken.None) }, Is.EqualTo(new[] { ">STATE:1,CONNECTED,SUCCESS", ">HOLD:0" }));
+        client.Disconnect();
     }
 
     private static async Task WaitFor(Func<bool> condition)
