@@ -23,4 +23,13 @@ public class FileLoggingTests
         Assert.That(lines, Has.None.Contains("hidden"));
         Directory.Delete(Path.GetDirectoryName(path)!, true);
     }
+
+    [Test]
+    public void TypedLogger_ForACategoryAlreadyCreatedByName_IsReturned()
+    {
+        using var provider = new DefaultLoggerProvider(new FileLogSink(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "app.log")), LogLevel.Information);
+        provider.CreateLogger(typeof(FileLoggingTests).FullName!);
+
+        Assert.That(() => provider.CreateLogger<FileLoggingTests>(), Throws.Nothing);
+    }
 }
