@@ -16,6 +16,14 @@ public class ConnectionErrorMessageTests
         Assert.That(new ConnectionErrorMessage("no digits", VpnErrorType.Timeout).UserMessage, Is.EqualTo("no digits"));
     }
 
+    [Test]
+    public void ServerErrors_WithANumberTooLargeForAnInt_KeepTheirText()
+    {
+        TranslationManagerProvider.GetSingletonManager().AddReader(new Reader());
+
+        Assert.That(new ConnectionErrorMessage("error 99999999999", VpnErrorType.ServerError).UserMessage, Is.EqualTo("error 99999999999"));
+    }
+
     private sealed class Reader : ITranslationReader
     {
         public string? Translate(string key) => key == "VpnErrorServerMessage" ? "Server error {0}" : null;
