@@ -67,6 +67,26 @@ public class MelranexDropTests
     }
 
     [Test]
+    public async Task A_dispatcher_stopped_past_its_timeout_fails_queued_work_instead_of_running_it_beside_the_stuck_item()
+    {
+        var dispatcher = new AsyncDispatcher("test", true);
+        var release = new TaskCompletionSource();
+        var stuckStarted = new TaskCompletionSource();
+        var stuck = dispatcher.InvokeAsync(async () => { stuckStarted.SetResult(); await release.Task; return 1; });
+        var queuedRan = false;
+        var queued = dispatcher.InvokeAsync(() => queuedRan = true);
+        await stuckStarted.Task;
+
+        dispatcher.Stop(TimeSpan.FromMilliseconds(50));
+
+        Assert.That(await Task.WhenAny(queued, Task.Delay(5000)), Is.SameAs(queued));
+        Assert.That(queued.IsFaulted, Is.True);
+        Assert.That(queuedRan, Is.False);
+        release.SetResult();
+        Assert.That(await stuck, Is.EqualTo(1));
+    }
+
+    [Test]
     public async Task A_second_engine_on_a_taken_address_reports_it_in_use()
     {
         var peer = new Peer();
