@@ -113,6 +113,8 @@ namespace RalsaFen.Controls.Controls.Icons
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
             SynchronizeDrawing(FlagType);
+            UpdateImageSize();
+            AttachEvents();
             this.Loaded -= OnLoaded;
         }
 
