@@ -53,7 +53,7 @@ public static class PrineVanWebProtectionMapper
             // When a URL has no detected category, or its id is missing from the map, this yields
             // the default ManglerCategory, so such URLs share the default group.
             var category = categories.FirstOrDefault(x =>
-                x.Value == referrerStatsUrl.Value.DetectedCategories?[0]).Key;
+                x.Value == referrerStatsUrl.Value.DetectedCategories?.Select(c => (int?)c).FirstOrDefault()).Key;
             var detectedCategoryIndex =
                 referrerInfos.FindIndex(x => x.Category == category.ToManglerString());
 
