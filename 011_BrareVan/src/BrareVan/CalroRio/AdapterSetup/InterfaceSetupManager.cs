@@ -63,7 +63,7 @@ internal sealed class InterfaceSetupManager : IInterfaceSetupManager
         for (int attempt = 0; attempt < 50; attempt++)
         {
             bool assigned = NetworkInterface.GetAllNetworkInterfaces()
-                .Where(nic => nic.GetIPProperties().GetIPv4Properties()?.Index == interfaceIndex)
+                .Where(nic => nic.Supports(NetworkInterfaceComponent.IPv4) && nic.GetIPProperties().GetIPv4Properties()?.Index == interfaceIndex)
                 .Any(nic => nic.GetIPProperties().UnicastAddresses.Any(a => a.Address.ToString() == address));
             if (assigned)
             {
