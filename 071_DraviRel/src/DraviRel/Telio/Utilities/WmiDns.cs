@@ -66,8 +66,8 @@ namespace DraviRel.Telio.Utilities
                     {
                         var networkConfiguration = ncVariant.Item2;
                         var returnCode = SetDnsOnNetworkConfiguration(networkConfiguration.ManagementObj, dnsServers);
-                        // Only a ReturnValue of 0 counts as success.
-                        if (returnCode != 0)
+                        // A ReturnValue of 0 or 1 (success, reboot required) counts as success.
+                        if (returnCode != 0 && returnCode != 1)
                         {
                             return Result<bool>.Error($"Error setting '{adapterIndex}' on DNS values: '{string.Join(",", dnsServers)}'.", ErrorCode.AdapterNotFound);
                         }

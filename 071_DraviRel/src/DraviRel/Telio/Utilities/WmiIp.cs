@@ -40,8 +40,9 @@ namespace DraviRel.Telio.Utilities
                 {
                     var networkConfiguration = ncVariant.Item2;
                     var returnCode = SetIpOnNetworkConfiguration(networkConfiguration.ManagementObj, ipAddress, subnetMask);
-                    // Any nonzero ReturnValue is reported, with the code included in the message.
-                    if (returnCode != 0)
+                    // A ReturnValue other than 0 or 1 (success, reboot required) is reported, with the
+                    // code included in the message.
+                    if (returnCode != 0 && returnCode != 1)
                     {
                         var ips = string.Join(",", ipAddress ?? Array.Empty<string>());
                         var masks = string.Join(",", subnetMask ?? Array.Empty<string>());
