@@ -70,7 +70,8 @@ internal static class Paths
 
             // Falls back to the app domain base directory when there is no entry assembly
             // location.
-            yield return Directory.GetParent(Assembly.GetEntryAssembly()?.Location ?? AppDomain.CurrentDomain.BaseDirectory)?.FullName ?? string.Empty;
+            var entryLocation = Assembly.GetEntryAssembly()?.Location;
+            yield return Directory.GetParent(string.IsNullOrEmpty(entryLocation) ? AppDomain.CurrentDomain.BaseDirectory : entryLocation)?.FullName ?? string.Empty;
         }
     }
 
