@@ -633,13 +633,15 @@ namespace BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Managem
             var key = await telio.GetPrivateKey();
 
             // A library with no key always takes the new one, even when key updating is disabled;
-            // the SetPrivateKey error type is only logged and success is still returned.
+            // an error from SetPrivateKey is logged and returned as a failure.
             if (string.IsNullOrWhiteSpace(key))
             {
                 _logger.LogInformation("Private key is empty in library. Setting new one.");
                 var result = await telio.SetPrivateKey(privateKey);
                 _logger.LogInformation("Set private key returned error type {result}", result.ErrorType);
-                return Result<bool>.Ok(true);
+                return result.ErrorType == TelioError.NoError
+                    ? Result<bool>.Ok(true)
+                    : Result<bool>.Error($"Set private key encountered an error {result.Message}, with type {result.ErrorType}", ErrorCode.BinaryError);
             }
 
             if (!_serviceFeatureConfig.CurrentValue.TelioKeysUpdatingEnabled)
@@ -650,14 +652,16 @@ namespace BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Managem
 
             _logger.LogInformation("Checking if private keys matches");
 
-            // A differing key replaces the library's key; as above, a failing set is logged but
-            // still reported as success.
+            // A differing key replaces the library's key; as above, a failing set is logged and
+            // returned as a failure.
             if (privateKey != key)
             {
                 _logger.LogInformation("Private key is different. Setting new one.");
                 var result = await telio.SetPrivateKey(privateKey);
                 _logger.LogInformation("Set private key returned error type {result}", result.ErrorType);
-                return Result<bool>.Ok(true);
+                return result.ErrorType == TelioError.NoError
+                    ? Result<bool>.Ok(true)
+                    : Result<bool>.Error($"Set private key encountered an error {result.Message}, with type {result.ErrorType}", ErrorCode.BinaryError);
             }
 
             _logger.LogInformation("Telio keys the same.");
