@@ -245,6 +245,7 @@ public class MeshnetConnector : IMeshnetConnector
         Dictionary<string, string> dnsHost,
         bool isConnectedToVpn)
     {
+        var setupSucceeded = false;
         try
         {
             _logger.LogInformation("Setting up meshnet. Adapters before setup happened {adapters}",
@@ -294,11 +295,14 @@ public class MeshnetConnector : IMeshnetConnector
                         $"Provided meshnet key miss-match with adapter one");
                     // A mismatch is reported but not thrown; the finally block still marks meshnet
                     // Enabled.
+                    setupSucceeded = true;
                     return;
                 }
 
                 _logger.LogInformation("Keys equal after clamping");
             }
+
+            setupSucceeded = true;
         }
         catch(Exception ex) when(ex is TelioDeInitializedException or ResultException)
         {
@@ -310,18 +314,18 @@ public class MeshnetConnector : IMeshnetConnector
         }
         finally
         {
-            // Runs on success and failure alike, so a state left at Initializing becomes Enabled
-            // even if setup threw.
-            await HandleMeshnetStateChangeEvent();
+            // Runs on success and failure alike: a state left at Initializing becomes Enabled, or
+            // Error if setup threw.
+            await HandleMeshnetStateChangeEvent(setupSucceeded);
         }
     }
 
-    private async Task HandleMeshnetStateChangeEvent()
+    private async Task HandleMeshnetStateChangeEvent(bool setupSucceeded)
     {
-        // Only the Initializing to Enabled step publishes here; other states are left unchanged.
+        // Only the step from Initializing publishes here; other states are left unchanged.
         if(_meshnetState == MeshnetState.Initializing)
         {
-            _meshnetState = MeshnetState.Enabled;
+            _meshnetState = setupSucceeded ? MeshnetState.Enabled : MeshnetState.Error;
             _logger.LogInformation("Raising Meshnet status event {state}", _meshnetState);
             await _eventFacade
                 .PublishAsync(new MeshnetStateEvent(_meshnetState), CancellationToken.None)
@@ -426,9 +430,9 @@ public class MeshnetConnector : IMeshnetConnector
         {
             var attemptIndex = 0;
             // The closure increments attemptIndex on each policy call, giving 0, 1 and 2. If every
-            // attempt fails, the last result is returned and ignored, so no exception reaches
-            // MeshnetSetup.
-            await _adapterSetupRetryPolicy.ExecuteAsync(() => SetUpAdapterForMeshnetOnly(peerIpAddress, attemptIndex++)).ConfigureAwait(false);
+            // attempt fails, the last result is returned and raised here.
+            var adapterSetupResult = await _adapterSetupRetryPolicy.ExecuteAsync(() => SetUpAdapterForMeshnetOnly(peerIpAddress, attemptIndex++)).ConfigureAwait(false);
+            adapterSetupResult.ValidateResultOrThrow();
 
             if(isConnectedToVpn)
             {
