@@ -75,6 +75,7 @@ internal class OpenVpnConnectionProvider : BaseConnectionProvider<OpenVpnState>
         catch (OperationCanceledException)
         {
             _logger.LogInformation("Connection process cancelled. Cleaning up.");
+            await _vpnHost.Stop().ConfigureAwait(false);
             // Cancellation is swallowed here, so the caller sees a normal completion with the
             // state ending at Disconnected.
             await Disconnect().ConfigureAwait(false);
