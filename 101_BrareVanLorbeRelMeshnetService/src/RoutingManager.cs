@@ -465,9 +465,10 @@ public class RoutingManager : IRoutingManager, IEventHandler<OnNetworkStateChang
 
             if (errorCode != ErrorIoPending)
             {
-                // An exception here ends the monitor thread, and address changes are no longer
-                // followed.
-                throw new Exception($"[NAT] Failed to register for notification. {errorCode}");
+                // A registration failure is logged and ends monitoring; address changes are no
+                // longer followed.
+                _logger.LogError("[NAT] Failed to register for notification. {Result}", errorCode);
+                break;
             }
 
             // Index 0 means an address changed; any other index is the stop signal.
