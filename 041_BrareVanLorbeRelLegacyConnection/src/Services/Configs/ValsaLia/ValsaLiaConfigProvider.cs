@@ -30,6 +30,7 @@ internal class ValsaLiaConfigProvider
     private readonly VpnCredentialsProvider _vpnCredentialsProvider;
     private readonly IMeshnetManagerService _meshnetManagerService;
     private readonly ILogger<ValsaLiaConfigProvider> _logger;
+    private volatile bool _meshnetKeyProvided;
 
     public ValsaLiaConfigProvider(
         IDeviceKeyStorage deviceKeyStorage,
@@ -65,6 +66,7 @@ internal class ValsaLiaConfigProvider
             if (keys != null)
             {
                 _logger.LogInformation("Providing meshnet private key from storage");
+                _meshnetKeyProvided = true;
                 return (keys.Value.PrivateKey, MeshnetKeyType);
             }
 
@@ -73,6 +75,7 @@ internal class ValsaLiaConfigProvider
         }
 
         _logger.LogInformation("Providing private key from VPN credentials");
+        _meshnetKeyProvided = false;
         // Throws via the credentials provider when ValsaLia credentials or the private_key entry
         // are missing.
         return (_vpnCredentialsProvider.GetVpnCredentials(connection).Metadata["private_key"], VpnKeyType);
@@ -81,8 +84,9 @@ internal class ValsaLiaConfigProvider
     public string GetAdapterAddress(MeshnetState meshnetState)
     {
         var meshnetDeviceIp = _meshnetManagerService.MeshnetDeviceIP;
-        // The fixed address is used whenever meshnet is inactive, even if a device IP is known.
-        if (!IsMeshnetActive(meshnetState) || string.IsNullOrEmpty(meshnetDeviceIp))
+        // The fixed address is used whenever meshnet is inactive or the key is not the device's,
+        // even if a device IP is known.
+        if (!_meshnetKeyProvided || !IsMeshnetActive(meshnetState) || string.IsNullOrEmpty(meshnetDeviceIp))
         {
             return "10.5.0.2";
         }
