@@ -51,13 +51,24 @@ public static class LinkTextBehavior
         => (string?)element.GetValue(LinkAutomationIdProperty);
 
     /// <summary>
-    /// Rebuilds the TextBlock contents from scratch. Hosts other than TextBlock and a null text are
-    /// ignored, and the existing inlines are left as they are.
+    /// Rebuilds the TextBlock contents from scratch. Hosts other than TextBlock are ignored, and a
+    /// text set back to null clears the old contents.
     /// </summary>
     private static void OnInlineSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-        if (d is not TextBlock host || GetText(host) is not { } source)
+        if (d is not TextBlock host)
         {
+            return;
+        }
+
+        if (GetText(host) is not { } source)
+        {
+            if (e.Property == TextProperty && e.OldValue is not null)
+            {
+                host.Inlines.Clear();
+                host.ClearValue(AutomationProperties.NameProperty);
+            }
+
             return;
         }
 
