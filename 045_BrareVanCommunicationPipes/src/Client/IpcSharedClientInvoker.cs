@@ -29,6 +29,9 @@ internal static class IpcSharedClientInvoker
     private static async Task RunTask(Task<Result<IpcResponse, PipeError>> resultTask, PipePublicName name,
         TypeInformation type)
         => (await resultTask.ConfigureAwait(false))
+            .SelectValue(response => response
+                .AsResult<Unit>(_ => Unit.Default)
+                .SelectError(ex => new PipeError(Guid.Empty, name, type).Add(ex)))
             .GetValue(err => err.LastException);
 
     /// <summary>
