@@ -1,4 +1,5 @@
 using Microsoft.Extensions.DependencyInjection;
+using BrareVan.Communication.Pipes.Client;
 using BrareVan.Communication.Pipes.Common;
 using BrareVan.Communication.Pipes.Encryption;
 using BrareVan.Communication.Pipes.PubSub;
@@ -12,6 +13,8 @@ public record Answer(int N);
 public record Node(string Name, Node? Parent);
 public interface ITree { Task<Node> Root(); }
 public sealed class Tree : ITree { public Task<Node> Root() => Task.FromResult(new Node("root", null)); }
+public interface IWork { Task Fail(); }
+public sealed class Work : IWork, IServe<IWork> { public async Task Fail() { await Task.Yield(); throw new InvalidOperationException("broken"); } }
 
 // The endpoints share one key storage because they share this process.
 public class PipeEndpointsTests
@@ -67,6 +70,17 @@ public class PipeEndpointsTests
         var answer = await client.GetRequiredService<IQuery>().Query<Ask, Answer>(new Ask(1), e => e.LastException);
 
         Assert.That(answer, Is.Null);
+    }
+
+    [Test]
+    public async Task PlainTaskCall_ThatFailsOnTheServer_ThrowsAtTheCaller()
+    {
+        var server = PipeEndpoint.Create(_keys, Prefix + "worker", Prefix + "caller").AddSingleton<IServeAny, Work>().BuildServiceProvider();
+        var client = Endpoint("caller", "worker");
+        await server.GetRequiredService<PipeHost>().Start(_stop.Token);
+        var work = client.GetRequiredService<IClientStreamPool>().GetClient<IWork>(new PipePublicName(Prefix + "worker"), _stop.Token);
+
+        Assert.That(() => work.Fail(), Throws.Exception.With.Message.Contains("broken"));
     }
 
     [Test]
