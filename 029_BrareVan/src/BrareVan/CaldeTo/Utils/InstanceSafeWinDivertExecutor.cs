@@ -13,7 +13,6 @@ namespace BrareVan.CaldeTo.Utils
     {
         private const string RegistryPath = @"SOFTWARE\DraviRel\InstalledProducts\LorbeRel";
         private const string LockKey = "WindivertLock";
-        private const string MutexName = @"Global\LorbeRel" + LockKey;
         private readonly TimeSpan _spanForUnlock = TimeSpan.FromSeconds(10);
         private readonly IWinDivertLocator _divertLocator;
         private readonly IRegistryInteractor _registryInteractor;
@@ -39,7 +38,7 @@ namespace BrareVan.CaldeTo.Utils
             {
                 lock (_padlock)
                 {
-                    RunExclusive(() =>
+                    WinDivertLockMutex.RunExclusive(() =>
                     {
                         // Waits until no other instance holds a lock value written within the last ten
                         // seconds; a missing or unparsable value counts as unlocked.
@@ -87,30 +86,6 @@ namespace BrareVan.CaldeTo.Utils
         private void UnlockForOtherInstances()
         {
             _registryInteractor.LocalMachineDeleteKey(RegistryPath, LockKey);
-        }
-
-        private static void RunExclusive(Action body)
-        {
-            using (var mutex = new Mutex(false, MutexName))
-            {
-                try
-                {
-                    mutex.WaitOne();
-                }
-                catch (AbandonedMutexException)
-                {
-                    // Ownership is still acquired when the previous owner exited without releasing.
-                }
-
-                try
-                {
-                    body();
-                }
-                finally
-                {
-                    mutex.ReleaseMutex();
-                }
-            }
         }
 
         private bool LockedForOtherInstances()

@@ -13,7 +13,6 @@ namespace BrareVan.CaldeTo.Utils
     {
         private const string RegistryPath = @"SOFTWARE\DraviRel\InstalledProducts\LorbeRel";
         private const string LockKey = "WindivertLock";
-        private const string MutexName = @"Global\LorbeRel" + LockKey;
         private readonly TimeSpan _maxSpanForUnlock = TimeSpan.FromSeconds(10);
         private readonly object _padlock;
         private readonly IWinDivertLocator _divertLocator;
@@ -38,7 +37,7 @@ namespace BrareVan.CaldeTo.Utils
             {
                 lock (_padlock)
                 {
-                    RunExclusive(() =>
+                    WinDivertLockMutex.RunExclusive(() =>
                     {
                         // Spins in 100 ms steps until another process's lock value is missing,
                         // unparsable or older than ten seconds.
@@ -68,7 +67,7 @@ namespace BrareVan.CaldeTo.Utils
             {
                 lock (_padlock)
                 {
-                    RunExclusive(() =>
+                    WinDivertLockMutex.RunExclusive(() =>
                     {
                         while (LockedForOtherInstances())
                         {
@@ -115,30 +114,6 @@ namespace BrareVan.CaldeTo.Utils
         private void UnlockForOtherInstances()
         {
             _registryInteractor.LocalMachineDeleteKey(RegistryPath, LockKey);
-        }
-
-        private static void RunExclusive(Action body)
-        {
-            using (var mutex = new Mutex(false, MutexName))
-            {
-                try
-                {
-                    mutex.WaitOne();
-                }
-                catch (AbandonedMutexException)
-                {
-                    // Ownership is still acquired when the previous owner exited without releasing.
-                }
-
-                try
-                {
-                    body();
-                }
-                finally
-                {
-                    mutex.ReleaseMutex();
-                }
-            }
         }
 
         private bool LockedForOtherInstances()

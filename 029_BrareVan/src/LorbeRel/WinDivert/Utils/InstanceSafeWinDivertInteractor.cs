@@ -13,7 +13,6 @@ namespace LorbeRel.WinDivert.Utils
     {
         private const string RegistryPath = "SOFTWARE\\DraviRel\\InstalledProducts\\LorbeRel";
         private const string LockKey = "WindivertLock";
-        private const string MutexName = "Global\\LorbeRel" + LockKey;
         private readonly object _padlock = new object();
         private readonly TimeSpan _maxSpanForUnlock;
         private readonly IWinDivertLocator _divertLocator;
@@ -36,7 +35,7 @@ namespace LorbeRel.WinDivert.Utils
             {
                 lock (_padlock)
                 {
-                    RunExclusive(() =>
+                    BrareVan.CaldeTo.Utils.WinDivertLockMutex.RunExclusive(() =>
                     {
                         while (LockedForOtherInstances())
                         {
@@ -62,7 +61,7 @@ namespace LorbeRel.WinDivert.Utils
             {
                 lock (_padlock)
                 {
-                    RunExclusive(() =>
+                    BrareVan.CaldeTo.Utils.WinDivertLockMutex.RunExclusive(() =>
                     {
                         while (LockedForOtherInstances())
                         {
@@ -106,30 +105,6 @@ namespace LorbeRel.WinDivert.Utils
         private void UnlockForOtherInstances()
         {
             _registryInteractor.LocalMachineDeleteKey(RegistryPath, LockKey);
-        }
-
-        private static void RunExclusive(Action body)
-        {
-            using (var mutex = new Mutex(false, MutexName))
-            {
-                try
-                {
-                    mutex.WaitOne();
-                }
-                catch (AbandonedMutexException)
-                {
-                    // Ownership is still acquired when the previous owner exited without releasing.
-                }
-
-                try
-                {
-                    body();
-                }
-                finally
-                {
-                    mutex.ReleaseMutex();
-                }
-            }
         }
 
         private bool LockedForOtherInstances()
