@@ -20,14 +20,6 @@ internal static class WinDivertExceptionHandlerTable
     }
 
     [DllImport("kernel32.dll")]
-    static extern Int32 GetLastError();
-
-    [DllImport("kernel32.dll")]
-    static extern Int32 FormatMessage(FORMAT_MESSAGE dwFlags, IntPtr lpSource,
-        Int32 dwMessageId, UInt32 dwLanguageId, out StringBuilder msgOut,
-        Int32 nSize, IntPtr Arguments);
-
-    [DllImport("kernel32.dll")]
     static extern Int32 FormatMessage(FORMAT_MESSAGE dwFlags, IntPtr lpSource,
         Int32 dwMessageId, UInt32 dwLanguageId, StringBuilder msgOut,
         Int32 nSize, IntPtr Arguments);
