@@ -164,9 +164,16 @@ namespace BrareVan.LorbeRel.LegacyConnection.Services
                 return _activeVpnManager;
             }
 
-            // Takes the modern manager only when the flag is on and one is registered for this
-            // type; otherwise the legacy one. The legacy lookup throws if CalroRio was
-            // registered only as modern.
+            return SelectCalroRioVpnManager();
+        }
+
+        /// <summary>
+        /// Takes the modern manager only when the flag is on and one is registered for this
+        /// type; otherwise the legacy one. The legacy lookup throws if CalroRio was
+        /// registered only as modern.
+        /// </summary>
+        private IVpnManager SelectCalroRioVpnManager()
+        {
             return _connectionFeatureConfig.CurrentValue.IsModernCalroRioProviderEnabled && _registeredModernVpnManagers.TryGetValue(_currentVpnConnectionType!, out var modernVpnManager)
                 ? modernVpnManager
                 : _registeredVpnManagers[_currentVpnConnectionType!];
@@ -247,9 +254,7 @@ namespace BrareVan.LorbeRel.LegacyConnection.Services
                 return;
             }
 
-            var calroRioVpnManager = _connectionFeatureConfig.CurrentValue.IsModernCalroRioProviderEnabled && _registeredModernVpnManagers.TryGetValue(_currentVpnConnectionType!, out var modernVpnManager)
-                ? modernVpnManager
-                : _registeredVpnManagers[_currentVpnConnectionType!];
+            var calroRioVpnManager = SelectCalroRioVpnManager();
             // The pinned instance no longer matches what would be picked now, because the flag
             // changed. Reset it and unpin it so Connect pins the new choice.
             if (_activeVpnManager != calroRioVpnManager)
