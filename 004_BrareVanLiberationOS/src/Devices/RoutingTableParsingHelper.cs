@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.InteropServices;
 using Windows.Win32;
 using Windows.Win32.Foundation;
 using Windows.Win32.NetworkManagement.IpHelper;
@@ -40,11 +39,8 @@ internal static class RoutingTableParsingHelper
         }
         finally
         {
-            FreeMibTable(pTable);
+            PInvoke.FreeMibTable(pTable);
         }
         return defaultForwardingRows.ToArray();
     }
-
-    [DllImport("IPHLPAPI.dll", ExactSpelling = true)]
-    private static extern unsafe void FreeMibTable(void* Memory);
 }

@@ -21,6 +21,9 @@ namespace Windows.Win32
 
         [DllImport("IPHLPAPI.dll", ExactSpelling = true)]
         internal static extern WIN32_ERROR GetIpInterfaceEntry(ref MIB_IPINTERFACE_ROW Row);
+
+        [DllImport("IPHLPAPI.dll", ExactSpelling = true)]
+        internal static extern unsafe void FreeMibTable(void* Memory);
     }
 }
 
