@@ -438,7 +438,7 @@ namespace RalsaFen.Controls.Controls.Icons
         {
             if (d is Icon icon)
             {
-                icon.SynchronizeIconBrush(e.NewValue as Brush);
+                icon.SynchronizeIconBrush(icon.IsEnabled ? e.NewValue as Brush : null);
             }
         }
 
