@@ -111,7 +111,7 @@ public enum IconTypes
     [Size(32, 32)] SystemAutoConnect32,
     [Size(16, 16)] SystemAutoConnect16v2,
     [Size(24, 24)] SystemAutoConnect24v2,
-    SystemBell16,
+    [Size(16, 16)] SystemBell16,
     [Size(24, 24)] SystemBell24,
     [Size(16, 16)] SystemCalendar16,
     [Size(24, 24)] SystemCalendar24,
@@ -488,7 +488,7 @@ public enum IconTypes
     /// (Both, In, Out, Off) and whether the name ends in Offline. Each combination is its own
     /// member.
     /// </summary>
-    SystemMeshnetStatusShareBoth32,
+    [Size(32, 32)] SystemMeshnetStatusShareBoth32,
     [Size(32, 32)] SystemMeshnetStatusShareIn32,
     [Size(32, 32)] SystemMeshnetStatusShareOut32,
     [Size(32, 32)] SystemMeshnetStatusShareOff32,
@@ -581,9 +581,9 @@ public enum IconTypes
     [Size(24, 24)] TPAutoDeleteMaliciousFiles24,
     [Size(16, 16)] SystemBellOn16,
     [Size(24, 24)] SystemBellOn24,
-    [Size(24, 24)] SystemCompass16,
+    [Size(16, 16)] SystemCompass16,
     [Size(24, 24)] SystemCompass24,
-    [Size(24, 24)] SystemUserCheck16,
+    [Size(16, 16)] SystemUserCheck16,
     [Size(24, 24)] SystemUserCheck24,
     [Size(24, 24)] SystemPrivacyPreferences24,
     [Size(16, 16)] SystemGlobe16V2,
