@@ -63,8 +63,8 @@ namespace RalsaFen.Controls.Controls.Images
         /// </summary>
         private static readonly object SafeInputOutputLock = new();
         /// <summary>
-        /// Stays empty until a first load succeeds; ImageUrl changes before that are ignored and
-        /// the Loaded handler does the first load.
+        /// Stays empty until a first load succeeds; ImageUrl changes before the control is loaded
+        /// are ignored and the Loaded handler does the first load.
         /// </summary>
         private string _cachedImagePath = string.Empty;
 
@@ -81,7 +81,7 @@ namespace RalsaFen.Controls.Controls.Images
         private static void ImageUrlPropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // The first load comes from OnLoaded; this handles only later URL changes.
-            if (d is CachedImage modifiedimage && !string.IsNullOrWhiteSpace(modifiedimage._cachedImagePath))
+            if (d is CachedImage modifiedimage && (modifiedimage.IsLoaded || !string.IsNullOrWhiteSpace(modifiedimage._cachedImagePath)))
             {
                 DownloadAndSetImage(modifiedimage, modifiedimage.ImageUrl);
             }
@@ -474,6 +474,11 @@ namespace RalsaFen.Controls.Controls.Images
                     else if (!File.Exists(path: localFile))
                     {
                         HandleDownloadSuccess(tempFile: tempFile, localFile: localFile, cachedImageControl: cachedImageControl);
+                    }
+                    else
+                    {
+                        DeleteFile(path: tempFile);
+                        HandleCachedFileExists(localFile: localFile, cachedImageControl: cachedImageControl);
                     }
                 }
                 catch (System.Exception ex)
