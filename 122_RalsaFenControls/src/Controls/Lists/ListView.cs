@@ -222,12 +222,16 @@ public class ListView : System.Windows.Controls.ListView
     }
 
     /// <summary>
-    /// Rebuilds the internal source from scratch: disposable old entries are disposed first, the
-    /// view's content goes at index 0, then all items follow in order.
+    /// Rebuilds the internal source from scratch: disposable old entries that are no longer items
+    /// or the view's content are disposed first, the view's content goes at index 0, then all
+    /// items follow in order.
     /// </summary>
     private void HandleItemsChangedOnScrollableContentView(ScrollableContentView scrollableContentView)
     {
-        foreach (IDisposable disposable in this.ItemsSourceInternal.OfType<IDisposable>())
+        foreach (IDisposable disposable in this.ItemsSourceInternal
+                     .Except(this.Items.Cast<object>())
+                     .Where(item => !ReferenceEquals(item, scrollableContentView.Content))
+                     .OfType<IDisposable>())
         {
             disposable.Dispose();
         }
