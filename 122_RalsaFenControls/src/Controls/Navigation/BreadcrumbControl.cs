@@ -158,8 +158,8 @@ public sealed class BreadcrumbControl : ContentControl, IDisposable
 
     static BreadcrumbControl()
     {
-        // The metadata override makes the control use its own default style from the theme
-        // resources.
+        // A null default style key overrides the inherited one, so the look comes from explicitly
+        // applied styles.
         DefaultStyleKeyProperty.OverrideMetadata(typeof(BreadcrumbControl), new FrameworkPropertyMetadata(null));
     }
 
@@ -414,6 +414,7 @@ public sealed class BreadcrumbControl : ContentControl, IDisposable
         try
         {
             RegisterToTitleBarEvents(_titleBar);
+            UnregisterFromContentControlEvents(_contentControl);
             RegisterToContentControlEvents(_contentControl);
             // The host can be assigned before the template or load. This reattaches it, moving its
             // NavigationRequested subscription from any previous host to this one, and marks it
@@ -721,13 +722,13 @@ public sealed class BreadcrumbControl : ContentControl, IDisposable
         }
 
         ActiveListBreadcrumb = breadcrumb as IBreadcrumb<INotifyCollectionChanged>;
-        PopulateItems(breadcrumb);
         if (addToHistory)
         {
             // This runs before ActiveCrumb is replaced, so HandleHistory records the page being
             // left rather than the target.
             HandleHistory(breadcrumb);
         }
+        PopulateItems(breadcrumb);
         _host.ActiveCrumb = breadcrumb;
         _scrollViewer?.ScrollToHome();
         // A fresh selector instance is assigned so the content template is picked again for the
