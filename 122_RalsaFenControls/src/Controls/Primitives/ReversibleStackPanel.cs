@@ -10,7 +10,7 @@ public class ReversibleStackPanel : StackPanel
 {
     public static readonly DependencyProperty ReverseOrderProperty =
         DependencyProperty.Register(nameof(ReverseOrder), typeof(bool), typeof(ReversibleStackPanel),
-            new PropertyMetadata(false));
+            new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsArrange));
 
     public bool ReverseOrder
     {
