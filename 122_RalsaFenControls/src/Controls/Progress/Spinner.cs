@@ -173,7 +173,7 @@ namespace RalsaFen.Controls.Controls.Progress
             {
                 Gap = GetCircleCircumference(ActualHeight / 2) * GapModifier,
                 From = 0,
-                To = GetCircleCircumference(ActualHeight / 2) * DashLengthModifier - (ScaleThicknessWithSize ? ActualHeight + EyeballThicknessModifier : 0),
+                To = GetCircleCircumference(ActualHeight / 2) * DashLengthModifier - (ScaleThicknessWithSize ? ActualHeight / EyeballThicknessModifier : 0),
                 RepeatBehavior = RepeatBehavior.Forever,
                 AutoReverse = true
             };
