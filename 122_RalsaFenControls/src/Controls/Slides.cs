@@ -80,8 +80,8 @@ public class Slides : Control
     }
 
     /// <summary>
-    /// Shows the first slide at initialization. ListOfSlides must already be set and non-empty
-    /// here, because a null array or an index of 0 into an empty one throws.
+    /// Shows the first slide at initialization. If ListOfSlides is null or empty here, nothing
+    /// is shown until a later switch finds slides.
     /// </summary>
     protected override void OnInitialized(EventArgs e)
     {
@@ -163,6 +163,16 @@ public class Slides : Control
     /// </summary>
     private void SetCurrentSlide()
     {
+        if (ListOfSlides == null || ListOfSlides.Length == 0)
+        {
+            return;
+        }
+
+        if (_currentSlideIndex >= ListOfSlides.Length)
+        {
+            _currentSlideIndex = 0;
+        }
+
         CurrentSlide = ListOfSlides[_currentSlideIndex];
 
         if (ListOfSlides.Length > _currentSlideIndex + 1)
