@@ -28,7 +28,7 @@ public sealed class RichContentTemplate : UserControl
         TitleProperty = DependencyProperty.Register("Title", typeof(string), typeof(RichContentTemplate), new PropertyMetadata(null));
         CanvasContentProperty = DependencyProperty.Register("CanvasContent", typeof(IList), typeof(RichContentTemplate), new PropertyMetadata(null));
         TemplateContentProperty = DependencyProperty.Register("TemplateContent", typeof(object), typeof(RichContentTemplate), new PropertyMetadata(null));
-        CanvasContentSizeProperty = DependencyProperty.Register("Size", typeof(Size), typeof(RichContentTemplate), new PropertyMetadata(DefaultCanvasSize));
+        CanvasContentSizeProperty = DependencyProperty.Register("CanvasContentSize", typeof(Size), typeof(RichContentTemplate), new PropertyMetadata(DefaultCanvasSize));
         FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(RichContentTemplate), new FrameworkPropertyMetadata(typeof(RichContentTemplate)));
     }
 
