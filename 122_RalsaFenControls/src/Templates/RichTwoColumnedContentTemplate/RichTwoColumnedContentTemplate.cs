@@ -28,7 +28,7 @@ public sealed class RichTwoColumnedContentTemplate : UserControl
         TitleProperty = DependencyProperty.Register("Title", typeof(string), typeof(RichTwoColumnedContentTemplate), new PropertyMetadata(null));
         CanvasContentProperty = DependencyProperty.Register("CanvasContent", typeof(IList), typeof(RichTwoColumnedContentTemplate), new PropertyMetadata(null));
         TemplateContentProperty = DependencyProperty.Register("TemplateContent", typeof(object), typeof(RichTwoColumnedContentTemplate), new PropertyMetadata(null));
-        CanvasContentSizeProperty = DependencyProperty.Register("Size", typeof(Size), typeof(RichTwoColumnedContentTemplate), new PropertyMetadata(DefaultCanvasSize));
+        CanvasContentSizeProperty = DependencyProperty.Register("CanvasContentSize", typeof(Size), typeof(RichTwoColumnedContentTemplate), new PropertyMetadata(DefaultCanvasSize));
         FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(RichTwoColumnedContentTemplate), new FrameworkPropertyMetadata(typeof(RichTwoColumnedContentTemplate)));
     }
 
