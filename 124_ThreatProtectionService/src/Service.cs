@@ -183,10 +183,16 @@ public sealed partial class Service
         // Initialization is not cancelled on timeout; it keeps running in the background while
         // startup continues.
         await Task.WhenAny(initialization, Task.Delay(_initializeFeaturesTimeout), _completion.Task);
-        if (initialization.IsCompleted)
+        if (initialization.IsCompletedSuccessfully)
         {
             TPTrace.Log.ExecuteStep(ServiceExecuteStep.FeaturesInitialized);
             _logger.LogInformation("Threat Protection features initialized");
+            return;
+        }
+
+        if (initialization.IsCompleted)
+        {
+            _logger.LogError(initialization.Exception, "Threat Protection features failed to initialize");
             return;
         }
 
