@@ -71,17 +71,26 @@ namespace BrareVan.Liberation.Network.Firewall
 
         // useful for calculations
         public static BigInteger ConvertIPv6ToBigInteger(IPAddress ipAddr) {
-            // BigInteger reads the bytes as little-endian and signed, so this number is not in
-            // address order. A first byte of 0x80 or above gives a negative value.
-            return new BigInteger(ipAddr.GetAddressBytes());
+            // The bytes are read as an unsigned big endian number, so the value follows address
+            // order.
+            return new BigInteger(ipAddr.GetAddressBytes(), isUnsigned: true, isBigEndian: true);
         }
 
         // useful for debugging
         public static IPAddress ConvertBigIntegerToIPv6(BigInteger addr) {
             byte[] bytes = new byte[16];
-            // The array is zero-padded to 16 bytes because ToByteArray drops leading zero bytes
-            // and can add a sign byte. A negative value gives 17 bytes and CopyTo throws.
-            addr.ToByteArray().CopyTo(bytes, 0);
+            // The array is padded to 16 bytes because ToByteArray drops leading sign-extension
+            // bytes and can add a sign byte, which is dropped here. Bytes go back to address order.
+            if (addr.Sign < 0)
+            {
+                for (int i = 0; i < bytes.Length; i++)
+                {
+                    bytes[i] = 0xFF;
+                }
+            }
+            byte[] raw = addr.ToByteArray();
+            Array.Copy(raw, bytes, Math.Min(raw.Length, bytes.Length));
+            Array.Reverse(bytes);
             return new IPAddress(bytes);
         }
 
@@ -128,20 +137,23 @@ namespace BrareVan.Liberation.Network.Firewall
                 uIPStart = uIPHole + 1;
             }
 
-            // A last range is always added, even when holes reach the end.
-            IPv4RawAddressRange lastRange = new IPv4RawAddressRange
+            // A last range is added unless a hole reaches the end.
+            if (listUIPv4Holes.Count == 0 || listUIPv4Holes.Max < ConvertIPv4ToUint(end))
             {
-                Start = uIPStart,
-                End = ConvertIPv4ToUint(end)
-            };
-            resultRangeList.Add(lastRange);
+                IPv4RawAddressRange lastRange = new IPv4RawAddressRange
+                {
+                    Start = uIPStart,
+                    End = ConvertIPv4ToUint(end)
+                };
+                resultRangeList.Add(lastRange);
+            }
 
             return resultRangeList;
         }
 
         /// <summary>
-        /// Same walk as the IPv4 version, but ordering follows BigInteger values from little-endian
-        /// bytes, not address order.
+        /// Same walk as the IPv4 version, with ordering following BigInteger values in address
+        /// order.
         /// </summary>
         public static List<IPv6RawAddressRange> CreateIPv6AddressRangeWithHoles(IPAddress start, IEnumerable<IPAddress> holes, IPAddress end)
         {
@@ -220,12 +232,15 @@ namespace BrareVan.Liberation.Network.Firewall
                 portStart = (ushort)(uPortHole + 1);
             }
 
-            PortRange lastRange = new PortRange
+            if (listPortsHoles.Count == 0 || listPortsHoles.Max < end)
             {
-                Start = portStart,
-                End = end
-            };
-            resultRangeList.Add(lastRange);
+                PortRange lastRange = new PortRange
+                {
+                    Start = portStart,
+                    End = end
+                };
+                resultRangeList.Add(lastRange);
+            }
 
             return resultRangeList;
         }
