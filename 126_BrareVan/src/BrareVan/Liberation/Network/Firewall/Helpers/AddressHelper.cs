@@ -103,7 +103,11 @@ namespace BrareVan.Liberation.Network.Firewall.Helpers
 
             // ToByteArray writes little endian, which restores the byte order read in
             // ConvertIPv6ToBigInteger. A value that needs more than 16 bytes makes CopyTo throw,
-            // and a shorter array leaves the remaining bytes zero.
+            // and a shorter array leaves the remaining bytes as the sign fill, zero or 0xFF.
+            if (addr.Sign < 0)
+            {
+                bytes.Fill(0xFF);
+            }
             addr.ToByteArray().CopyTo(bytes);
             return new IPAddress(bytes);
         }
