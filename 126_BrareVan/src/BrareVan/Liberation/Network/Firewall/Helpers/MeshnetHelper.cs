@@ -142,11 +142,14 @@ namespace BrareVan.Liberation.Network.Firewall.Helpers
                 rangeStart = (ushort)(rangeHole + 1);
             }
 
-            ranges.Add(new PortRange
+            if (holePorts.Count == 0 || holePorts.Max < end)
             {
-                Start = rangeStart,
-                End = end
-            });
+                ranges.Add(new PortRange
+                {
+                    Start = rangeStart,
+                    End = end
+                });
+            }
 
             return ranges.ToArray();
         }
