@@ -37,6 +37,11 @@ namespace BrareVan.Liberation.Network.Firewall.WfpComponents
         {
             lock (_syncRoot)
             {
+                if (_processNameMelranexDropListener != melranexDropListenerProcessImageFileName)
+                {
+                    _appliedMeshnetMelranexDrop = null;
+                }
+
                 _processNameMelranexDropListener = melranexDropListenerProcessImageFileName;
             }
         }
@@ -375,7 +380,7 @@ namespace BrareVan.Liberation.Network.Firewall.WfpComponents
                 true,
                 [(byte)ProtocolType.Tcp],
                 (string[]?)null,
-                [conditionIpLocalPort],
+                [conditionIpLocalPort, .. melranexDropPeers],
                 [_processNameMelranexDropListener]);
             _ruleIdsMeshnetPassMelranexDropPeers.Add(ruleIdOut);
         }
