@@ -119,10 +119,10 @@ internal static class FilteringConditionMapping
     internal static WfpFilterCondition CreateLoopbackCondition()
     {
         var conditionKey = WfpConditionKeys.Flags;
-        const WfpConditionMatchType matchType = WfpConditionMatchType.Equal;
+        const WfpConditionMatchType matchType = WfpConditionMatchType.FlagsAllSet;
         const WfpConditionDataType dataType = WfpConditionDataType.UInt32;
-        // The condition compares the whole flags field with equality against the loopback bit
-        // alone.
+        // The condition matches when the loopback bit is set in the flags field, whatever other
+        // bits are set.
         ulong uintValue = (ulong)Windows.Win32.PInvoke.FWP_CONDITION_FLAG_IS_LOOPBACK;
         const uint blobSize = 0;
 
