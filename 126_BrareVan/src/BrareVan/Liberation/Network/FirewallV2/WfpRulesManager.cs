@@ -85,7 +85,7 @@ internal class WfpRulesManager : IWfpRulesManager, IDisposable
     }
 
     /// <summary>
-    /// Disable and Unregister do not reset _initialized, so the next Apply skips initialization.
+    /// Disable does not reset _initialized; Unregister does, so the next Apply registers again.
     /// </summary>
     public void Disable()
     {
@@ -95,6 +95,7 @@ internal class WfpRulesManager : IWfpRulesManager, IDisposable
     public void Unregister()
     {
         _killSwitch.Unregister();
+        _initialized = false;
     }
 
     /// <summary>
@@ -107,8 +108,8 @@ internal class WfpRulesManager : IWfpRulesManager, IDisposable
     }
 
     /// <summary>
-    /// Only the first Apply in this instance's life registers with the engine. The flag is not
-    /// thread-safe, so concurrent first calls can both register.
+    /// Only the first Apply after construction or Unregister registers with the engine. The flag
+    /// is not thread-safe, so concurrent first calls can both register.
     /// </summary>
     private void InitializeKillSwitch()
     {
