@@ -9,16 +9,16 @@ namespace BrareVan.Liberation.Network.Native
     internal enum WfpConditionDataType
     {
         /// <summary>
-        /// Listed in the order of the native data type values, so each value follows from its
-        /// place; reordering or inserting members changes the numbers passed to WFP.
+        /// Listed in the order of the native data type values; each value must equal the
+        /// native number passed to WFP.
         /// </summary>
         Empty = 0,
         UInt8,
         UInt16,
         UInt32,
         UInt64,
-        ByteBlob,
-        V4AddressMask,
-        V6AddressMask,
+        ByteBlob = 12,
+        V4AddressMask = 0x100,
+        V6AddressMask = 0x101,
     }
 }
