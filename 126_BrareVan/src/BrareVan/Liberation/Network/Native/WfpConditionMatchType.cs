@@ -8,10 +8,10 @@ namespace BrareVan.Liberation.Network.Native
     internal enum WfpConditionMatchType
     {
         /// <summary>
-        /// Values must stay equal to FWP_MATCH_TYPE: Equal is 0 and NotEqual is 1, so keep this
-        /// order.
+        /// Values must stay equal to FWP_MATCH_TYPE: Equal is 0 and NotEqual is 10, so keep these
+        /// explicit values.
         /// </summary>
         Equal = 0,
-        NotEqual,
+        NotEqual = 10,
     }
 }
