@@ -34,7 +34,7 @@ internal class WebSocketConnectionHandler : IWebSocketConnectionHandler
     {
         // Origin is compared exactly; any other value, including a missing header, leads to
         // closing.
-        var origin = socket.ConnectionInfo.Headers["Origin"];
+        socket.ConnectionInfo.Headers.TryGetValue("Origin", out var origin);
 
         _logger.LogInformation("Client origin header: {header}", origin);
         
