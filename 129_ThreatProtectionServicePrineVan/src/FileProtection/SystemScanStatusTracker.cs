@@ -111,7 +111,7 @@ public sealed class SystemScanStatusTracker : ISystemScanStatusTracker
             {
                 if (_status.State == SystemScanState.Cancelling)
                 {
-                    PublishStatus(_status with { State = SystemScanState.Idle });
+                    PublishStatus(_status with { State = SystemScanState.Running });
                 }
             }
 
