@@ -37,21 +37,9 @@ internal class InAppNotificationContentConverter : JsonConverter<BaseContent>
             return deserializedContent;
         }
 
-        // A plain BaseContent has consumed nothing, so the reader is advanced to an EndObject so
-        // the caller does not see the object's remaining tokens.
-        while (true)
-        {
-            if (reader.TokenType == JsonTokenType.EndObject)
-            {
-                return deserializedContent;
-            }
-
-            if (!reader.Read())
-            {
-                break;
-            }
-        }
-
+        // A plain BaseContent has consumed nothing, so the reader is moved to the object's own
+        // EndObject so the caller does not see the object's remaining tokens.
+        reader.Skip();
         return deserializedContent;
     }
 
