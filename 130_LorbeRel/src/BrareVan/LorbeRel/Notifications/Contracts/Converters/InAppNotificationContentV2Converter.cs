@@ -50,6 +50,7 @@ public class InAppNotificationContentV2Converter : JsonConverter<BaseContent>
                     return baseContent;
                 case JsonTokenType.PropertyName:
                     ReadAndAssignPropertyValue(ref reader, baseContent);
+                    reader.Skip();
                     break;
                 case JsonTokenType.StartObject:
                     break;
