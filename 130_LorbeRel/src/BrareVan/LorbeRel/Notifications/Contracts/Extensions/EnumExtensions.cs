@@ -18,7 +18,7 @@ internal static class EnumExtensions
         {
             if (type
                     .GetField(name)
-                    ?.GetCustomAttributes(typeof(EnumMemberAttribute), true) is not EnumMemberAttribute[] attributes)
+                    ?.GetCustomAttributes(typeof(EnumMemberAttribute), true) is not EnumMemberAttribute[] { Length: > 0 } attributes)
             {
                 continue;
             }
