@@ -60,11 +60,11 @@ public class Notification
     }
 
     /// <summary>
-    /// Actions is hashed by reference, so two equal notifications with distinct action lists can
-    /// hash differently.
+    /// Actions is hashed element by element in order, so two equal notifications with distinct
+    /// action lists hash alike.
     /// </summary>
     public override int GetHashCode() =>
-        (Title, Content, DefaultActionArguments, MessageId, Group, AppLogoOverrideImage, NotificationAnalyticsData, Actions).GetHashCode();
+        (Title, Content, DefaultActionArguments, MessageId, Group, AppLogoOverrideImage, NotificationAnalyticsData, Actions.Aggregate(0, (hash, action) => HashCode.Combine(hash, action))).GetHashCode();
 
     public override string ToString() => $"{Title} - {Content} - {MessageId} - {Group} - {DefaultActionArguments}\n"
                                          + $"Analytics:{NotificationAnalyticsData}";
