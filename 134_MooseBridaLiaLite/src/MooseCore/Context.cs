@@ -48,8 +48,8 @@ namespace MooseCore {
                   // Tracks the parent so the leaf can be replaced by the real value after the loop
                   // creates an empty dictionary for it.
                   prevDict = dict;
-                  // Add path if it does not exist, or if it's null
-                  if (!dict.ContainsKey(path) || dict[path] == null) {
+                  // Add path if it does not exist, or if it's not a dictionary
+                  if (!dict.ContainsKey(path) || !(dict[path] is Dictionary<string, object>)) {
                       dict[path] = new Dictionary<string, object>();
                   }
                   dict = (Dictionary<string, object>)dict[path];
