@@ -111,7 +111,7 @@ namespace MooseCore {
               IDictionary<string, object> finalContext = _context.GetContextTree(mergedContextPaths.ToArray(), _consentLevel);
 
               var timestamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-              var timestampSubsecNs = DateTimeOffset.Now.Ticks % 1000000000;
+              var timestampSubsecNs = (DateTimeOffset.UtcNow.Ticks % TimeSpan.TicksPerSecond) * 100;
               var localDateTime = System.DateTime.Now.ToString("o");
 
               var eventData = new Dictionary<string, object>
