@@ -21,7 +21,7 @@ internal class BoundElementsToTranslatedFormattedElementMultiConverter : IMultiV
     public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
     {
         // Checks if format can be found
-        if (values.Length <= (FormatIndex + 1)
+        if (values.Length <= FormatIndex
             || values[FormatIndex] is not string format)
         {
             return values;
