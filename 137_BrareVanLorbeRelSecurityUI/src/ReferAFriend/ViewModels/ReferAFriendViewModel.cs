@@ -83,6 +83,7 @@ namespace BrareVan.LorbeRel.Security.UI.ReferAFriend.ViewModels
 
                 _referralLink = value;
                 NotifyOfPropertyChange();
+                (CopyLinkCommand as RelayCommand)?.NotifyCanExecuteChanged();
             }
         }
 
