@@ -138,14 +138,13 @@ public class SocialMediaLinkProvider : ISocialMediaLinkProvider
 
         if (!subject.IsNullOrWhiteSpace())
         {
-            // Only spaces are escaped here; any other character in the subject or body goes into
-            // the link as it stands.
-            result.Append($"&subject={subject.Replace(" ", "%20")}");
+            // The subject and body are percent-encoded so reserved characters stay part of the text.
+            result.Append($"&subject={Uri.EscapeDataString(subject)}");
         }
 
         if (!contentToShare.IsNullOrWhiteSpace())
         {
-            result.Append($"&body={contentToShare.Replace(" ", "%20")}");
+            result.Append($"&body={Uri.EscapeDataString(contentToShare)}");
         }
 
         return result.ToString();
