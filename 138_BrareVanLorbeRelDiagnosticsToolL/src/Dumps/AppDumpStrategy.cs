@@ -36,10 +36,8 @@ public class AppDumpStrategy
     public async Task Execute(Canceller canceller)
     {
         EnableAppDumps();
-        // Both waits return the same new-file event. If the second watcher starts only after the
-        // first dump appeared, it waits for a further dump.
-        await StartAppAndWaitForCrash(canceller);
-        var appDumpFile = await GetAppDumpFile(canceller);
+        // The dump found while waiting for the crash is the one that gets compressed.
+        var appDumpFile = await StartAppAndWaitForCrash(canceller);
         await CompressDumpFile(appDumpFile, canceller);
     }
 
@@ -49,29 +47,37 @@ public class AppDumpStrategy
         _dumpManager.EnableDumps(_appExeName, _dumpsFolder);
     }
 
-    private async Task StartAppAndWaitForCrash(Canceller canceller)
+    private async Task<string> StartAppAndWaitForCrash(Canceller canceller)
     {
         _logger.LogInformation("Starting app");
 
-        // The continuation runs only if the start task completed. A faulted launch never cancels
-        // here, so the wait relies on the token.
+        var token = canceller.Token;
+        // The continuation always runs. A launch that did not complete cancels the wait.
         var appExit = _appStarter.StartAndWaitUntilExitAsync(_appExeLocation)
             .ContinueWith(async task =>
             {
+                if (!task.IsCompletedSuccessfully)
+                {
+                    _logger.LogInformation("Failed to start application. Dump not created");
+                    canceller.Cancel();
+                    return;
+                }
                 var result = await task;
                 HandleAppExitResult(result, canceller);
-            }, TaskContinuationOptions.OnlyOnRanToCompletion);
+            }, TaskContinuationOptions.None);
 
         _logger.LogInformation("Waiting for action that invokes app crash, then app dump will be created");
         // Returns when both the dump and the app exit are done, or on cancellation. Cancellation
         // then throws at the next line instead of going on to compress.
+        var dumpFile = _dumpManager.GetDumpFileAsync(_appExeName, _dumpsFolder, token);
         await Task.WhenAny(
             Task.WhenAll(
-                _dumpManager.GetDumpFileAsync(_appExeName, _dumpsFolder, canceller.Token),
+                dumpFile,
                 appExit),
-            canceller.Token.AsTask());
-        canceller.Token.ThrowIfCancellationRequested();
+            token.AsTask());
+        token.ThrowIfCancellationRequested();
         _logger.LogInformation("Successfully written dump file");
+        return (await dumpFile).Path;
     }
 
     private void HandleAppExitResult(AppStarterResult result, Canceller canceler)
@@ -97,12 +103,6 @@ public class AppDumpStrategy
                 canceler.Cancel();
                 break;
         }
-    }
-
-    private async Task<string> GetAppDumpFile(Canceller canceler)
-    {
-        var dumpFile = await _dumpManager.GetDumpFileAsync(_appExeName, _dumpsFolder, canceler.Token);
-        return dumpFile.Path;
     }
 
     private async Task CompressDumpFile(string dumpFile, Canceller canceler)
