@@ -35,9 +35,8 @@ public class ServiceDumpStrategy
     public async Task Execute(CancellationToken token)
     {
         EnableServiceDumps();
-        // As with the app strategy, a second watch follows, which waits for another new dump file.
-        await StartServiceAndWaitForCrash(token);
-        var serviceDumpFile = await GetServiceDumpFile(token);
+        // The dump file found by the crash watch is the one that gets compressed.
+        var serviceDumpFile = await StartServiceAndWaitForCrash(token);
         await CompressDumpFile(serviceDumpFile, token);
     }
 
@@ -47,7 +46,7 @@ public class ServiceDumpStrategy
         _dumpManager.EnableDumps(_serviceExeName, _dumpsFolder);
     }
 
-    private async Task StartServiceAndWaitForCrash(CancellationToken token)
+    private async Task<string> StartServiceAndWaitForCrash(CancellationToken token)
     {
         _logger.LogInformation("Starting service");
         
@@ -68,12 +67,7 @@ public class ServiceDumpStrategy
             token.AsTask());
         token.ThrowIfCancellationRequested();
         _logger.LogInformation("Done writing service dump file");
-    }
-
-    private async Task<string> GetServiceDumpFile(CancellationToken token)
-    {
-        var dumpFile = await _dumpManager.GetDumpFileAsync(_serviceExeName, _dumpsFolder, token);
-        return dumpFile.Path;
+        return (await getDumpFile).Path;
     }
 
     private async Task CompressDumpFile(string dumpFile, CancellationToken token)
