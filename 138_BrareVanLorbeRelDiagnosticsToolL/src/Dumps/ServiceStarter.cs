@@ -19,7 +19,7 @@ public class ServiceStarter
 
     /// <summary>
     /// The task completes when the service process exits or cannot be found after a start. A
-    /// service that is already running is never hooked.
+    /// service that is already running, or whose start is pending, is hooked without being started.
     /// </summary>
     public Task StartAndWaitUntilExitAsync(string serviceName)
     {
@@ -42,11 +42,6 @@ public class ServiceStarter
         Task.Run(() =>
         {
             using var sc = new ServiceController(_serviceName);
-            if (sc.Status == ServiceControllerStatus.Running)
-            {
-                _logger.LogInformation("Service is running");
-            }
-
             if (sc.Status == ServiceControllerStatus.StartPending)
             {
                 _logger.LogInformation("Service start is pending");
@@ -59,6 +54,13 @@ public class ServiceStarter
                     tcs.TrySetException(ex);
                     return;
                 }
+            }
+
+            if (sc.Status == ServiceControllerStatus.Running)
+            {
+                _logger.LogInformation("Service is running");
+                TryHookToServiceProcessExitOrSetResult(tcs);
+                return;
             }
 
             if (sc.Status == ServiceControllerStatus.StopPending)
