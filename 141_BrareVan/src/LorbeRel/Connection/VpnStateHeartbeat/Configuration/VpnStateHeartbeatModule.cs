@@ -9,10 +9,10 @@ public static class VpnStateHeartbeatModule
 {
     public static IServiceCollection AddVpnStateHeartbeat(this IServiceCollection services)
     {
-        // The provider is registered both as its interface and as its concrete type, which gives
-        // two separate instances, each registering the query.
+        // The provider is registered both as its interface and as its concrete type, which both
+        // resolve to the same instance.
         return services.AddSingleton<ISQLiteConnectionProvider, HeartbeatSQLiteConnectionProvider>()
-            .AddSingleton<IVpnStateHeartbeatHistoryProvider, VpnStateHeartbeatHistoryProvider>()
+            .AddSingleton<IVpnStateHeartbeatHistoryProvider>(x => x.GetRequiredService<VpnStateHeartbeatHistoryProvider>())
             .AddSingleton<IVpnStateHeartbeatRepository, VpnStateHeartbeatRepository>()
             .AddSingleton<VpnStateHeartbeatHistoryProvider>()
             .AddSingleton<VpnStateHeartbeatProducer>()
