@@ -40,7 +40,12 @@ public sealed class CheckBox : System.Windows.Controls.CheckBox
     {
         if (e.Key is Key.Enter or Key.Space)
         {
-            OnClick();
+            if (!e.IsRepeat)
+            {
+                OnClick();
+            }
+
+            e.Handled = true;
         }
     }
 }
