@@ -35,6 +35,7 @@ public class ModalFooter : Control
 
     public ModalFooter()
     {
+        DefaultStyleKey = typeof(ModalFooter);
     }
 
     /// <summary>
