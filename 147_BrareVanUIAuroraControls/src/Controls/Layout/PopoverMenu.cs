@@ -47,7 +47,7 @@ public sealed class PopoverMenu : Popover
         if (Items.Count > 0
          && ItemContainerGenerator.ContainerFromIndex(0) is FrameworkElement first)
         {
-            first.Focus();
+            first.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
         }
     }
 }
