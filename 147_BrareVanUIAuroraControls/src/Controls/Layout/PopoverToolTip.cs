@@ -12,7 +12,7 @@ namespace BrareVan.UI.Aurora.Controls.Controls.Layout;
 /// <summary>
 /// Represents a custom tooltip control with enhanced styling and behavior.
 /// </summary>
-[ContentProperty(nameof(LabelProperty))]
+[ContentProperty(nameof(Label))]
 public class PopoverToolTip : ToolTip
 {
     private const string BorderName = "Border";
@@ -189,7 +189,7 @@ public class PopoverToolTip : ToolTip
     private static object? CoerceWidth(DependencyObject dependencyObject, object? baseValue)
     {
         // Auto (NaN) widths and non-double values are returned unchanged.
-        if (dependencyObject is Popover popover && baseValue is double width && !double.IsNaN(width))
+        if (dependencyObject is PopoverToolTip popover && baseValue is double width && !double.IsNaN(width))
         {
             var border = popover.ContextMenuBorder;
             if (border is not null)
