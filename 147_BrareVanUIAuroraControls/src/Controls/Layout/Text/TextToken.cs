@@ -42,9 +42,6 @@ public class TextToken
     private const char EscapeChar = '\\';
     private const string RegexOrOperator = "|";
 
-    // A RegEx for uri from  https://stackoverflow.com/a/57253067
-    private const string LinkUriRegex = @"\(([^()]*(\([^()]*\))*[^()]*)\)";
-
     /// <summary>
     /// Only these two entities are decoded; any other "&amp;...;" text passes through unchanged.
     /// </summary>
@@ -84,7 +81,7 @@ public class TextToken
             {
                 plainText.Append(matchText[1]);
             }
-            else if (Regex.IsMatch(matchText, LinkRegex))
+            else if (Regex.IsMatch(matchText, $@"\A{LinkRegex}\z"))
             {
                 FlushPlainText(result, plainText);
                 result.Add(ParseLink(matchText));
@@ -124,7 +121,7 @@ public class TextToken
     private static LinkToken ParseLink(string input)
     {
         var title = DecodeHtmlEntities(UnescapeLinkTitle(Regex.Match(input, LinkTitleRegex).Groups[1].Value));
-        var link = Regex.Match(input, LinkUriRegex).Groups[1].Value;
+        var link = Regex.Match(input, LinkRegex).Groups[2].Value;
 
         // Links parsed from markdown never carry an analytics key.
         return new LinkToken { Text = title, Link = link, AnalyticsKey = string.Empty };
