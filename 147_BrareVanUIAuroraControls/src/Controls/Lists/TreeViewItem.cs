@@ -251,6 +251,7 @@ public class TreeViewItem : System.Windows.Controls.TreeViewItem, ICommandSource
             case Key.Enter:
             case Key.Space:
                 OnClick();
+                e.Handled = true;
                 break;
         }
     }
