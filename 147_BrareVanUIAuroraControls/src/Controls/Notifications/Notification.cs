@@ -159,7 +159,7 @@ public class Notification : ContentControl
                 Math.Min(
                     (s.Duration.HasTimeSpan ? s.Duration.TimeSpan + (s.BeginTime ?? TimeSpan.Zero) : TimeSpan.MaxValue).Ticks,
                     s.Children.Select(ch =>
-                        ch.Duration.TimeSpan +
+                        (ch.Duration.HasTimeSpan ? ch.Duration.TimeSpan : TimeSpan.Zero) +
                         (s.BeginTime ?? TimeSpan.Zero))
                         .Max()
                         .Ticks))
