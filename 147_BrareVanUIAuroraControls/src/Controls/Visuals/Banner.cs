@@ -260,6 +260,14 @@ public class Banner : Control, ICommandSource, ICornerRadius, IVersionedControl
             new FrameworkPropertyMetadata(typeof(Banner)));
     }
 
+    /// <summary>
+    /// Initializes a new instance of the <see cref="Banner"/> class.
+    /// </summary>
+    public Banner()
+    {
+        CoerceValue(SizeProperty);
+    }
+
     /// <inheritdoc/>
     protected override AutomationPeer OnCreateAutomationPeer() => new BrareVan.UI.Aurora.Controls.Accessibility.GenericAutomationPeer(this);
 
@@ -356,9 +364,9 @@ public class Banner : Control, ICommandSource, ICornerRadius, IVersionedControl
     /// Gets or sets the icon of the application.
     /// This is a dependency property.
     /// </summary>
-    public IconTypes AppIconType
+    public IconTypes? AppIconType
     {
-        get => (IconTypes)GetValue(AppIconTypeProperty);
+        get => (IconTypes?)GetValue(AppIconTypeProperty);
         set => SetValue(AppIconTypeProperty, value);
     }
 
