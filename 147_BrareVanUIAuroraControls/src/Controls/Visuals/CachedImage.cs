@@ -3,6 +3,8 @@ using System.ComponentModel;
 using System.IO;
 using System.Net;
 using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -113,10 +115,10 @@ public sealed class CachedImage : Image
     /// <param name="e">The <see cref="DependencyPropertyChangedEventArgs"/> that holds information about the property change.</param>
     private static void ImageUrlPropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-        // The URL change only triggers a reload after a first image has been resolved; before
-        // that, OnLoaded performs the initial load, so setting ImageUrl in XAML does not start a
-        // second download.
-        if (d is CachedImage cachedImage && !string.IsNullOrWhiteSpace(cachedImage._cachedImagePath))
+        // The URL change only triggers a reload once the control is loaded or a first image has
+        // been resolved; before that, OnLoaded performs the initial load, so setting ImageUrl in
+        // XAML does not start a second download.
+        if (d is CachedImage cachedImage && (cachedImage.IsLoaded || !string.IsNullOrWhiteSpace(cachedImage._cachedImagePath)))
         {
             DownloadAndSetImage(cachedImage, cachedImage.ImageUrl);
         }
@@ -168,7 +170,9 @@ public sealed class CachedImage : Image
         }
 
         var uri = new Uri(url);
-        var localFile = Path.Combine(cachedImageControl.CachePath, uri.Segments[^1]);
+        var localFile = Path.Combine(
+            cachedImageControl.CachePath,
+            Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(url))) + Path.GetExtension(uri.Segments[^1]));
         // Downloads go to a unique temporary name first, so a partial or failed download never
         // appears under the cache name that File.Exists checks.
         var tempFile = Path.Combine(cachedImageControl.CachePath, Guid.NewGuid().ToString());
@@ -235,10 +239,12 @@ public sealed class CachedImage : Image
                 }
 
                 // Another control requesting the same URL may have finished first; in that case
-                // this result is dropped and its temporary file stays in the cache directory.
+                // the cached file is shown and this temporary file is deleted.
                 if (File.Exists(localFile))
                 {
                     // localFile already exist
+                    DeleteFile(tempFile);
+                    HandleCachedFileExists(localFile, cachedImageControl);
                     return;
                 }
 
@@ -265,7 +271,7 @@ public sealed class CachedImage : Image
     private static void HandleCachedFileExists(string localFile, CachedImage cachedImageControl)
     {
         SafeSetSource(cachedImageControl, localFile);
-        // Setting this path is what lets later ImageUrl changes trigger a reload.
+        // Setting this path also lets ImageUrl changes trigger a reload while the control is not loaded.
         cachedImageControl._cachedImagePath = localFile;
     }
 
@@ -556,7 +562,7 @@ public sealed class CachedImage : Image
                 // is deleted and downloaded again.
                 if (DateTimeOffset.UtcNow - fileInfo.LastWriteTimeUtc > CacheDuration)
                 {
-                    File.Delete(filePath);
+                    DeleteFile(filePath);
                 }
             }
         }
