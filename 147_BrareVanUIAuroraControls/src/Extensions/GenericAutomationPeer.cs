@@ -14,9 +14,8 @@ public class GenericAutomationPeer : UIElementAutomationPeer
     protected override List<AutomationPeer> GetChildrenCore()
     {
         List<AutomationPeer>? children = base.GetChildrenCore();
-        // When the base returns null, the walked peers are dropped too and an empty list is
-        // returned. Peers the base already listed can appear again from the tree walk.
-        children?.AddRange(GetChildPeers(base.Owner));
+        // The base list already holds the peers of visual descendants; when it is null, an empty
+        // list is returned.
         return children ?? new List<AutomationPeer>(0);
     }
 
