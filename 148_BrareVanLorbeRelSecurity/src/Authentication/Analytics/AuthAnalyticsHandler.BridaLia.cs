@@ -32,6 +32,7 @@ public class AuthAnalyticsHandler : IEventHandler<SignUpAttempted>,
     IEventHandler<ExchangeTokenNullOrEmpty>,
     IEventHandler<ExchangeTokenResolutionFailure>,
     IEventHandler<AccountAuthenticationFailure>,
+    IEventHandler<DeepLinkUrlExpiredIssue>,
     IEventHandler<DeepLinkStatusEmptyOrNull>,
     IEventHandler<FailedToGetCurrentUserData>
 {
