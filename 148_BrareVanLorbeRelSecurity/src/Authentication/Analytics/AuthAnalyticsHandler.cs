@@ -60,18 +60,18 @@ public class AuthAnalyticsHandler : IInitializable
         _ = _mediator.Subscribe<LoginInitialized>(CreateOnLoginAttemptStartedMoose);
         // The attempt's counters are detached before the success record is built, so events
         // arriving later no longer change it.
-        _ = _mediator.Subscribe<UserLoggedIn>(notification =>
+        _ = _mediator.Subscribe<UserLoggedIn>(async notification =>
         { 
             FinishAuthenticationAttempt();
-            CreateOnLoginMoose(notification); 
+            await CreateOnLoginMoose(notification); 
         });
         // The stop record is sent first, because it must describe the funnel that is ending before
         // a new one starts.
-        _ = _mediator.Subscribe<LoginStopped>(notification =>
+        _ = _mediator.Subscribe<LoginStopped>(async notification =>
         {
-            CreateLoginStoppedMoose(notification);
-            // This line runs right after CreateLoginStoppedMoose starts, without awaiting it, so
-            // the new funnel can begin before the stop fields are built.
+            await CreateLoginStoppedMoose(notification);
+            // This line runs only after CreateLoginStoppedMoose completes, so the new funnel
+            // begins after the stop fields are built.
             _authenticationAttempt!.StartNewMooseFunnel();
         });
     }
