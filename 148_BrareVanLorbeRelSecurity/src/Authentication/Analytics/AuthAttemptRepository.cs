@@ -93,9 +93,9 @@ public sealed class AuthAttemptRepository : IAuthAttemptRepository
             return null;
         }
 
-        // Clears the slot only when login was the last set; if a sign-up was set after it, the
-        // login attempt is returned but stays stored.
-        TryRemoveLastLoginAttempt();
+        // Clears the login slot whichever attempt was set last; the marker falls back to a held
+        // sign-up attempt.
+        SetLoginAttempt(null!);
 
         return loginAttempt;
     }
@@ -116,8 +116,8 @@ public sealed class AuthAttemptRepository : IAuthAttemptRepository
             return null;
         }
 
-        // Clears only when sign-up was the last set, matching the login case.
-        TryRemoveLastSignUpAttempt();
+        // Clears the sign-up slot whichever attempt was set last, matching the login case.
+        SetSignUpAttempt(null!);
 
         return signUpAttempt;
     }
