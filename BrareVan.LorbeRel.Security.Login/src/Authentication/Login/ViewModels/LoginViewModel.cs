@@ -299,10 +299,7 @@ public partial class LoginViewModel : Screen,
         // The kill switch control is shown only in the Default state and only when the internet
         // kill switch is on; then auth stays blocked until the user pauses it.
         ShowKillSwitchDisabledForLoginControl = await ShouldShowKillSwitchControl();
-        if (ShowKillSwitchDisabledForLoginControl)
-        {
-            IsKillSwitchPausedForAuth = false;
-        }
+        IsKillSwitchPausedForAuth = !ShowKillSwitchDisabledForLoginControl;
     }
 
     private async Task<bool> ShouldShowKillSwitchControl()
