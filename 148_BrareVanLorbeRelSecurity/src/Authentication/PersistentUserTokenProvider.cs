@@ -64,8 +64,8 @@ namespace BrareVan.LorbeRel.Security.Authentication
         }
 
         /// <summary>
-        /// This path skips the semaphore, unlike OverrideTokenAsync. Only the local DateTime part
-        /// of the offset is kept, and it is then marked as UTC.
+        /// This path skips the semaphore, unlike OverrideTokenAsync. The offset is first converted
+        /// to UTC, and the result is then marked as UTC.
         /// </summary>
         public Task Save(string accessToken, string renewalToken, DateTimeOffset expirationDate)
         {
@@ -73,7 +73,7 @@ namespace BrareVan.LorbeRel.Security.Authentication
             {
                 RenewToken = renewalToken,
                 Token = accessToken,
-                ExpiresAt = expirationDate.DateTime
+                ExpiresAt = expirationDate.UtcDateTime
             };
 
             return OverrideToken(accessTokenInfo);
@@ -94,8 +94,8 @@ namespace BrareVan.LorbeRel.Security.Authentication
         }
 
         /// <summary>
-        /// Exceptions are logged and swallowed, so callers cannot tell whether the stored token was
-        /// actually deleted.
+        /// Exceptions are logged and returned as a faulted task, so callers can tell whether the
+        /// stored token was actually deleted.
         /// </summary>
         private Task RemoveTokenInfo()
         {
@@ -103,10 +103,10 @@ namespace BrareVan.LorbeRel.Security.Authentication
             {
                 _log.LogInformation($"Token removal started");
 
-                _credentialManager.Delete("LorbeRel/RenewToken");
                 _accessToken = null;
                 _renewToken = null;
                 _expiresAt = DateTime.MinValue;
+                _credentialManager.Delete("LorbeRel/RenewToken");
 
                 _log.LogInformation($"Token removed");
 
@@ -116,6 +116,7 @@ namespace BrareVan.LorbeRel.Security.Authentication
             catch (Exception exception)
             {
                 _log.LogErrorReport(exception, $"Failed to Remove token info");
+                return Task.FromException(exception);
             }
 
             return Task.CompletedTask;
