@@ -21,7 +21,7 @@ public class TpTypeResolver(IEnumerable<Assembly> assemblies)
     /// </summary>
     private readonly IEnumerable<Type> _existingMessageTypes = assemblies
         .SelectMany(a => a.GetTypes())
-        .Where(t => !t.IsAbstract && !t.IsInterface && t.FullName?.StartsWith(NamespacePrefix) == true)
+        .Where(t => !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters && t.FullName?.StartsWith(NamespacePrefix) == true)
         .ToArray();
 
     public IEnumerable<MessageTypePair> GetEventTypes()
