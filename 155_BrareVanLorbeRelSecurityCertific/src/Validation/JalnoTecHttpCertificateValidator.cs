@@ -60,11 +60,11 @@ public class JalnoTecHttpCertificateValidator : IPeerCertificateValidator
                 return false;
             }
 
-            chain.Build(peerCertificate);
+            bool chainBuilt = chain.Build(peerCertificate);
 
             ValidationRequest request = new(
                 chain,
-                sslPolicyErrors: SslPolicyErrors.None,
+                sslPolicyErrors: chainBuilt ? SslPolicyErrors.None : SslPolicyErrors.RemoteCertificateChainErrors,
                 validationData.HostName,
                 validationData.Domain);
 
