@@ -167,12 +167,14 @@ public class ThreatProtectionWfpControl : IThreatProtectionWfpControl, IBeforeSh
         fwRule.Enabled = true;
 
         var threatProtectionAppPath = ThreatProtectionConfig.GetThreatProtectionAppPath();
-        // With no usable path the rule has no application set and so allows inbound traffic for
-        // any program.
-        if (!string.IsNullOrWhiteSpace(threatProtectionAppPath))
+        // With no usable path the rule is not created, since without an application it would allow
+        // inbound traffic for any program.
+        if (string.IsNullOrWhiteSpace(threatProtectionAppPath))
         {
-            fwRule.ApplicationName = threatProtectionAppPath;
+            throw new InvalidOperationException("The threat protection application path is not configured.");
         }
+
+        fwRule.ApplicationName = threatProtectionAppPath;
     }
 
     private void RemoveWfpRuleForAvs()
