@@ -39,6 +39,7 @@ public class LiteDb<T> where T : LiteDbItem
     private readonly ILogger _logger;
 
     private readonly ThreadSafeLazyFactory<LiteDatabase> _database;
+    private LiteDatabase _opened;
     private readonly string _orderFieldName;
 
     public LiteDb(string filePath, string databaseName, ILogger logger)
@@ -60,7 +61,7 @@ public class LiteDb<T> where T : LiteDbItem
                 liteDb.GetCollection(_databaseName).EnsureIndex(_orderFieldName);
             }
 
-            return liteDb;
+            return _opened = liteDb;
         });
     }
 
@@ -146,7 +147,7 @@ public class LiteDb<T> where T : LiteDbItem
         });
     }
 
-    public void DisposeDatabase() => Database.Dispose();
+    public void DisposeDatabase() => _opened?.Dispose();
 
     private TResult GetFomCollection<TResult>(Func<ILiteCollection<T>, TResult> funcOnCol)
     {
