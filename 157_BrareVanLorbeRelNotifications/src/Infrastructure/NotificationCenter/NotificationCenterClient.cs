@@ -101,6 +101,7 @@ public class NotificationCenterClient :
             // Cleared so OptInAsync derives a fresh id for the new user instead of reusing the
             // previous one.
             _uniqueAppUserId = null;
+            _optInData = null;
             await OptInAsync().ConfigureAwait(false);
         }
         else
