@@ -86,12 +86,14 @@ public class InAppNotificationDetailsContainerViewModel : Conductor<IInAppNotifi
 
     /// <summary>
     /// Details is set before the active item changes so bindings already see the new view when it
-    /// activates; the old item is deactivated without closing.
+    /// activates; while the popup is open the old item is closed and removed from the conductor.
     /// </summary>
     public async Task SetNotificationDetailsVm(IInAppNotificationDetails? details)
     {
+        var previous = ActiveItem;
         Details = details;
-        await ChangeActiveItemAsync(details, false);
+        await ChangeActiveItemAsync(details, IsActive);
+        Items.Remove(previous);
         // Raised again after activation because action availability may change once the new item
         // is active.
         NotifyOfPropertyChange(nameof(FooterLayoutType));
