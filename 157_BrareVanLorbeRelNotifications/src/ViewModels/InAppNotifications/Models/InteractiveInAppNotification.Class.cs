@@ -65,7 +65,7 @@ public class InteractiveInAppNotification : InAppNotification
         string notificationBody,
         ILogger<InteractiveInAppNotification> logger,
         string actionText = "")
-        : base(notificationData, notificationTitle, notificationBody, notificationData.AppNotification.Icon)
+        : base(notificationData, notificationTitle, notificationBody, notificationData.AppNotification?.Icon)
     {
         _eventFacade = eventFacade;
         _logger = logger;
