@@ -17,7 +17,7 @@ public class OutsideClicksRaisingContainerControl : ContentControl
         nameof(IsOpen),
         typeof(bool),
         typeof(OutsideClicksRaisingContainerControl),
-        new PropertyMetadata(null));
+        new PropertyMetadata(false));
 
     /// <summary>
     /// Clicks on an element with this Name, or any of its descendants, do not count as outside.
@@ -86,9 +86,8 @@ public class OutsideClicksRaisingContainerControl : ContentControl
 
         _alreadyLoaded = false;
 
-        // The window is looked up again, so handlers are removed from the window that holds the
-        // control now.
-        ParentWindow = Window.GetWindow(this) ?? Application.Current?.MainWindow;
+        // The window stored at load is used, so handlers are removed from the window they were
+        // added to.
         if (ParentWindow is null)
         {
             return;
