@@ -135,6 +135,7 @@ public class TelioManager : IVpnManager
         catch (TelioDeInitializedException generalException)
         {
             HandleTelioDeinitializeException(connection, generalException);
+            DisconnectFromVPN();
         }
         catch (ResultException re)
         {
