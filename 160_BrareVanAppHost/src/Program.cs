@@ -34,8 +34,8 @@ internal static class Program
     {
         WinApi.SetDefaultDllDirectories(DefaultDllDirectories.LOAD_LIBRARY_SEARCH_SYSTEM32 | DefaultDllDirectories.LOAD_LIBRARY_SEARCH_USER_DIRS);
         
-        // Passing null restores the standard DLL search order, dropping any directory added
-        // earlier.
-        WinApi.ResetDllLoadPath(null);
+        // Passing an empty string removes the current working directory from the DLL search order,
+        // dropping any directory added earlier.
+        WinApi.ResetDllLoadPath(string.Empty);
     }
 }
