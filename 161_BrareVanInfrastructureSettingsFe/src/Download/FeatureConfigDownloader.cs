@@ -98,7 +98,7 @@ public sealed class FeatureConfigDownloader : IDisposable
                 // The interval is read on every pass, so option changes apply to the next wait.
                 await Task.Delay(_config.CurrentValue.RefreshInterval, ct).ConfigureAwait(false);
             }
-            catch (OperationCanceledException)
+            catch (OperationCanceledException) when (ct.IsCancellationRequested)
             {
                 // Ignore cancellation to prevent crashing background task on app exit
             }
