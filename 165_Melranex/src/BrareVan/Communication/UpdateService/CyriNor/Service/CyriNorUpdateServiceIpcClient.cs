@@ -110,9 +110,9 @@ namespace BrareVan.Communication.UpdateService.CyriNor.Service
 
             try
             {
-                // This calls the blocking stub inside an async method, so the calling thread waits
-                // for the reply.
-                var response = _client.InstallExtension(request, cancellationToken: cancellationToken);
+                // This awaits the asynchronous stub, so the calling thread does not wait for the
+                // reply.
+                var response = await _client.InstallExtensionAsync(request, cancellationToken: cancellationToken).ConfigureAwait(false);
                 return MakeRpcResultFromEmptyResponse(response);
             }
             catch (RpcException error) when (error.StatusCode == StatusCode.Cancelled)
