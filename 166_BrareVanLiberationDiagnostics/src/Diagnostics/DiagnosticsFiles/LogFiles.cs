@@ -183,10 +183,11 @@ public class LogFiles : IDiagnosticsFiles
         {
             if (TestFile(filePath, out FileInfo fileInfo))
             {
-                // Only temporary setup logs are rewritten here; application and service logs are
-                // returned as they are.
+                // Only temporary setup logs are rewritten here, and only after their times are
+                // read, so the ranking keeps the old times. Other logs are returned as they are.
                 if (filenamePattern == SetupFilePattern)
                 {
+                    fileInfo.Refresh();
                     SanitizeLog(filePath);
                 }
 
