@@ -60,9 +60,8 @@ public class UpdateServiceDiagnostics : IDiagnostics
             foreach (var appId in selectedRegistryKey.GetSubKeyNames())
             {
                 using RegistryKey? appIdKey = selectedRegistryKey.OpenSubKey(appId);
-                // An app key with no subkeys is reported with the default name rather than reading
-                // its Name value.
-                var appName = appIdKey == null || appIdKey.SubKeyCount == 0 ?
+                // An app key without a Name value is reported with the default name.
+                var appName = appIdKey == null || appIdKey.GetValue("Name") == null ?
                     DefaultValue : appIdKey.GetValue("Name").ToString();
                 registeredAppsInfo.Append($"{appId} (name: {appName}) ");
             }
