@@ -14,7 +14,7 @@ namespace BrareVan.Liberation.PacketDivert.Wrapper
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4, ArraySubType = UnmanagedType.U1)]
         public byte[] Ipv4;
 
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = Ipv6AddressLength, ArraySubType = UnmanagedType.I2)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = Ipv6AddressLength, ArraySubType = UnmanagedType.U1)]
         public byte[] Ipv6;
 
         public static NDivertBindAddress Create(IpAddressConfiguration ipAddressConfiguration)
