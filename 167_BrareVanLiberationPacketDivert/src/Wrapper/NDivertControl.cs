@@ -780,7 +780,7 @@ namespace BrareVan.Liberation.PacketDivert.Wrapper
                 var resultCode = NDivertControlWrapper.NDivertGroupDelExecutable(
                     _driverHandle,
                     groupHandleId,
-                    Marshal.StringToHGlobalAnsi(pathToExecutable));
+                    Marshal.StringToHGlobalAuto(pathToExecutable));
 
                 ValidateDriverResponseCode(resultCode);
             }
