@@ -267,16 +267,22 @@ namespace BrareVan.LorbeRel.Audit.Calculation.Connection
             List<AuditEvent>? virtualYesterdayEvents,
             Dictionary<DateTime, AuditCalculation> calculationsByDate, List<AuditEvent> mergedTodaysEvents)
         {
-            // Today has no real events, so an Active at midnight stands in for them. Today's total
-            // then runs from midnight until the first Inactive, or until now if none follows.
+            // Today has no real events, so an Active at midnight stands in for them when the last
+            // VPN event before today is Active. Today's total then runs from midnight until the
+            // first Inactive, or until now if none follows.
             var artificialEvent = new AuditEvent(_dateTimeProvider.Now.Date, ActivityState.Active, 
                 AuditTarget.Vpn, EventSource.ServiceProcess, _sessionId);
-            _log.LogInformation("No events for today, using artificial event : {event}", artificialEvent);
+            var today = Today;
+            var lastVpnEventBeforeToday = _auditEventsRepository.GetLast(l => l.AuditTarget != AuditTarget.Os && l.TimeStamp < today);
             if (virtualTodayEvents is not null)
             {
                 mergedTodaysEvents.AddRange(virtualTodayEvents);
             }
-            mergedTodaysEvents.Add(artificialEvent);
+            if (lastVpnEventBeforeToday?.State == ActivityState.Active)
+            {
+                _log.LogInformation("No events for today, using artificial event : {event}", artificialEvent);
+                mergedTodaysEvents.Add(artificialEvent);
+            }
             mergedTodaysEvents = mergedTodaysEvents.OrderBy(l => l.TimeStamp).ToList();
 
             var allYesterdaysEvents = new List<AuditEvent>(yesterdaysEvents ?? new List<AuditEvent>());
@@ -608,9 +614,9 @@ namespace BrareVan.LorbeRel.Audit.Calculation.Connection
         private void FinalizeExistingCalculations()
         {
             _log.LogInformation("Service was down, marking all older than today calculations as final.");
-            // Any calculation whose UTC date is not today is finalized at startup so that downtime
+            // Any calculation whose date is not today is finalized at startup so that downtime
             // cannot change totals for days already past.
-            var ended = _auditCalculationsRepository.GetAll().Where(x => x.Created.ToUniversalTime().Date != Today).ToList();
+            var ended = _auditCalculationsRepository.GetAll().Where(x => x.Created.Date != Today).ToList();
             ended.ForEach(x => x.IsFinal = true);
             _auditCalculationsRepository.Update(ended);
         }
