@@ -95,7 +95,7 @@ internal partial class EventLogSource : IEventLogSource
                 // properties and the Up time is the record's own creation time.
                 if (IsEventLogUnexpectedShutdownEvent(eventInstance))
                 {
-                    HandleEventLogUnexpectedShutdownEvent(eventInstance, filteredEventRecords);
+                    HandleEventLogUnexpectedShutdownEvent(eventInstance, filteredEventRecords).GetAwaiter().GetResult();
                 }
 
                 eventInstance = eventLogReader.ReadEvent();
@@ -265,8 +265,8 @@ internal partial class EventLogSource : IEventLogSource
     }
 
     /// <summary>
-    /// The caller does not await this method, so the records may be appended after the read loop
-    /// has moved on or returned. Property 0 is treated as the time and property 1 as the date.
+    /// The caller waits for this method to complete before it reads the next record. Property 0
+    /// is treated as the time and property 1 as the date.
     /// </summary>
     private async Task HandleEventLogUnexpectedShutdownEvent(AuditEventRecord eventRecord,
         List<SystemPowerEvent> filteredEventRecords)
