@@ -140,7 +140,10 @@ public class ConnectionEventsObserver : IAfterInit, IDisposable
 
             // Flushes events collected while audit was disabled, writing them with their original
             // timestamps.
-            InsertEventsFromQueue();
+            lock (_lock)
+            {
+                InsertEventsFromQueue();
+            }
         }
         else
         {
@@ -254,10 +257,11 @@ public class ConnectionEventsObserver : IAfterInit, IDisposable
     {
         while (_queuedAuditEvents.Count != 0)
         {
-            // Dequeued before the insert, so an insert that throws loses this one event while the
-            // rest stay queued for the next flush.
-            var queuedAuditEvent = _queuedAuditEvents.Dequeue();
+            // Dequeued only after the insert, so an insert that throws leaves this event and the
+            // rest queued for the next flush.
+            var queuedAuditEvent = _queuedAuditEvents.Peek();
             _connectionEventsRepository.Create(queuedAuditEvent);
+            _queuedAuditEvents.Dequeue();
             // One calculation is started per stored event; a backlog of five queued events starts
             // five calculations.
             _connectionTimeCalculatingService.CalculateAsync().SafeIgnore();
