@@ -58,8 +58,8 @@ internal class AuditCalculationsRepository : BaseAuditRepository, IAuditCalculat
     }
 
     /// <summary>
-    /// Unlike the single-item Update, replacement here matches only Created, so every row with that
-    /// timestamp is removed, whatever its Target.
+    /// Like the single-item Update, replacement here matches Created and Target, so only rows with that
+    /// timestamp and Target are removed.
     /// </summary>
     public void Update(IEnumerable<AuditCalculation> calculationsToUpdate)
     {
@@ -81,7 +81,7 @@ internal class AuditCalculationsRepository : BaseAuditRepository, IAuditCalculat
                     foreach (var auditCalculation in calculationsToUpdate)
                     {
                         database.GetCollection<AuditCalculation>()
-                            .DeleteMany(x => x.Created == auditCalculation.Created);
+                            .DeleteMany(x => x.Created == auditCalculation.Created && x.Target == auditCalculation.Target);
 
                         // Updated is set on the caller's object before insert, so the caller's
                         // instance is changed even when the commit later fails.
