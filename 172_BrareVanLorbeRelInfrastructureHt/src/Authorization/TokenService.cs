@@ -25,8 +25,8 @@ internal class TokenService : ITokenService
     private readonly ILogger<TokenService> _logger;
     private readonly AsyncLock _tokenLock = new AsyncLock();
     /// <summary>
-    /// Tokens already sent for renewal; a later call with one of them returns Ok instead of
-    /// renewing again. Entries are never removed.
+    /// Tokens already sent for renewal; a later call with one of them is answered from the stored
+    /// token instead of renewing again. Entries are never removed.
     /// </summary>
     private readonly List<Token> _previousTokens = new List<Token>();
 
@@ -69,7 +69,8 @@ internal class TokenService : ITokenService
         if (_previousTokens.Contains(current))
         {
             _logger.LogWarning("Renewal attempt already made with this token");
-            return new AuthorizationResult(AuthorizationResponse.Ok);
+            var stored = await _tokenStorage.GetToken().ConfigureAwait(false);
+            return new AuthorizationResult(stored.IsEmpty ? AuthorizationResponse.Failed : AuthorizationResponse.Ok);
         }
 
         return await Renew(current, ct).ConfigureAwait(false);
