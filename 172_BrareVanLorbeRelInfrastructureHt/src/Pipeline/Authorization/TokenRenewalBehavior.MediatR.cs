@@ -33,11 +33,11 @@ namespace BrareVan.LorbeRel.Infrastructure.Http.Pipeline.Authorization
             var token = await _tokenService.GetCurrent(request.State.CancellationToken).ConfigureAwait(false);
             if (token.IsValid)
             {
-                // The first attempt's result is discarded; on success default is returned.
-                await next().ConfigureAwait(false);
+                // The first attempt's result is returned unless the server answered unauthorized.
+                var response = await next().ConfigureAwait(false);
                 if (!request.State.IsUnauthorized)
                 {
-                    return default;
+                    return response;
                 }
             }
 
