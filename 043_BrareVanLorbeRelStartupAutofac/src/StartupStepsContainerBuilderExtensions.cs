@@ -61,9 +61,9 @@ namespace BrareVan.LorbeRel.Startup.Autofac
             where TExecutor : BaseStepExecutor<TStep>
             where TStep : class
         {
-            // Registered as its concrete type only, not as IStepExecutor, so it is resolved by
-            // that type.
-            builder.RegisterType<TExecutor>();
+            // Registered as its concrete type and as the step executor interfaces it implements,
+            // so it can be resolved by either.
+            builder.RegisterType<TExecutor>().AsSelf().AsImplementedInterfaces();
             return builder;
         }
 
