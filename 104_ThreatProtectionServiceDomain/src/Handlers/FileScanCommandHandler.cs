@@ -197,7 +197,7 @@ public class FileScanCommandHandler : IRequestHandler<FileScanCommand, ThreatTyp
                 catch (PipeException e)
                 {
                     _logger.LogError(e, "Failed to get delete malware confirmation response");
-                    threatType = ThreatType.Unknown;
+                    threatType = ThreatType.Malicious;
                 }
             }
 
