@@ -4,6 +4,8 @@ using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Data;
@@ -190,7 +192,9 @@ namespace RalsaFen.Controls.Controls.Images
             }
 
             var uri = new Uri(uriString: url);
-            var localFile = Path.Combine(path1: cachedImageControl.CachePath, path2: uri.Segments[^1]);
+            var localFile = Path.Combine(
+                path1: cachedImageControl.CachePath,
+                path2: Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(url))) + Path.GetExtension(uri.Segments[^1]));
             // Downloads go to a unique temp name so a partial file is never taken for a cached
             // image.
             var tempFile = Path.Combine(path1: cachedImageControl.CachePath, path2: Guid.NewGuid().ToString());
