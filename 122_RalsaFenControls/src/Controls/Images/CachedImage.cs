@@ -446,7 +446,7 @@ namespace RalsaFen.Controls.Controls.Images
                     // If the last modification time is later than the configured cache duration.
                     if (DateTimeOffset.UtcNow - fileInfo.LastWriteTimeUtc > this.CacheDuration)
                     {
-                        File.Delete(filePath);
+                        DeleteFile(filePath);
                     }
                 }
             }
