@@ -20,12 +20,12 @@ namespace RalsaFen.Controls.Controls.Checkbox
         }
 
         /// <summary>
-        /// Space toggles at key-down. The base handler is not called, so other keys get no base key
-        /// handling here.
+        /// Space toggles once per key press, at key-down; auto-repeat is ignored. The base handler is
+        /// not called, so other keys get no base key handling here.
         /// </summary>
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            if (e.Key == Key.Space)
+            if (e.Key == Key.Space && !e.IsRepeat)
             {
                 this.OnClick();
             }

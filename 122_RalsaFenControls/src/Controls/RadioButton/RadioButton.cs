@@ -42,12 +42,12 @@ namespace RalsaFen.Controls.Controls.RadioButton
             return new CustomRadioButtonAutomationPeer(this);
         }
         /// <summary>
-        /// Space clicks straight through OnClick on key down. No other key is acted on in this
-        /// override.
+        /// Space clicks straight through OnClick on key down, once per key press; auto-repeat is
+        /// ignored. No other key is acted on in this override.
         /// </summary>
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            if (e.Key == Key.Space)
+            if (e.Key == Key.Space && !e.IsRepeat)
             {
                 // force checking
                 OnClick();
