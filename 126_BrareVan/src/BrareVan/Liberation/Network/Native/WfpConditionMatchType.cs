@@ -13,5 +13,6 @@ namespace BrareVan.Liberation.Network.Native
         /// </summary>
         Equal = 0,
         NotEqual = 10,
+        FlagsAllSet = 6,
     }
 }

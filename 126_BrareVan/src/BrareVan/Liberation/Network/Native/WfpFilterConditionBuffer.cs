@@ -75,6 +75,7 @@ internal sealed unsafe partial class WfpFilterConditionBuffer : IDisposable
             matchType = condition.MatchType switch
             {
                 WfpConditionMatchType.Equal => FWP_MATCH_TYPE.FWP_MATCH_EQUAL,
+                WfpConditionMatchType.FlagsAllSet => FWP_MATCH_TYPE.FWP_MATCH_FLAGS_ALL_SET,
                 _ => FWP_MATCH_TYPE.FWP_MATCH_NOT_EQUAL,
             },
             conditionValue = CreateValue(condition),
