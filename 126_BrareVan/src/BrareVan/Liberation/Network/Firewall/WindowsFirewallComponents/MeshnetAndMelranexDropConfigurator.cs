@@ -396,7 +396,8 @@ internal class MeshnetAndMelranexDropConfigurator : WindowsFirewallComponentBase
         MelranexDropAllowInboundPeers(fwPolicy, ruleName, groupName, melranexDropListenerProcessImageFileName,
             melranexDropPeersIpString);
 
-        MelranexDropAllowOutboundPeers(fwPolicy, ruleName, groupName, melranexDropListenerProcessImageFileName);
+        MelranexDropAllowOutboundPeers(fwPolicy, ruleName, groupName, melranexDropListenerProcessImageFileName,
+            melranexDropPeersIpString);
     }
 
     private static void MeshnetDefaultBlockExceptPeers(INetFwPolicy2 fwPolicy, string ruleName, string groupName,
@@ -449,15 +450,17 @@ internal class MeshnetAndMelranexDropConfigurator : WindowsFirewallComponentBase
     }
 
     private static void MelranexDropAllowOutboundPeers(INetFwPolicy2 fwPolicy, string ruleName, string groupName,
-        string melranexDropListenerProcessImageFileName)
+        string melranexDropListenerProcessImageFileName, string remoteAddresses)
     {
         var udpPort = ((ushort)49111).ToString();
 
-        CreateFirewallOutboundPermission(fwPolicy
+        CreateFirewallPermission(fwPolicy
             , ProtocolType.Tcp
+            , false
             , melranexDropListenerProcessImageFileName
             , ruleName
             , groupName
+            , remoteAddresses
             , udpPort);
     }
 }
