@@ -86,10 +86,9 @@ namespace BrareVan.Liberation.Network.Firewall.Helpers
         /// <returns>BigInteger that represents the IP in a C-style 128-bit big endian representation (AAAABBBBCCCCDDDDEEEEFFFFGGGGHHHH).</returns>
         internal static BigInteger ConvertIPv6ToBigInteger(IPAddress ipAddr)
         {
-            // BigInteger reads the bytes as little endian two's complement, so the first address
-            // byte becomes the lowest byte of the number. An address whose last byte is 0x80 or
-            // higher gives a negative value.
-            return new BigInteger(ipAddr.GetAddressBytes());
+            // The bytes are read as an unsigned big endian number, so the value follows address
+            // order.
+            return new BigInteger(ipAddr.GetAddressBytes(), isUnsigned: true, isBigEndian: true);
         }
 
         /// <summary>
@@ -101,14 +100,16 @@ namespace BrareVan.Liberation.Network.Firewall.Helpers
         {
             Span<byte> bytes = stackalloc byte[16];
 
-            // ToByteArray writes little endian, which restores the byte order read in
-            // ConvertIPv6ToBigInteger. A value that needs more than 16 bytes makes CopyTo throw,
-            // and a shorter array leaves the remaining bytes as the sign fill, zero or 0xFF.
+            // ToByteArray writes little endian, so the bytes are reversed into address order. A
+            // shorter array leaves the remaining bytes as the sign fill, zero or 0xFF, and a sign
+            // byte past the sixteenth is dropped.
             if (addr.Sign < 0)
             {
                 bytes.Fill(0xFF);
             }
-            addr.ToByteArray().CopyTo(bytes);
+            var raw = addr.ToByteArray();
+            raw.AsSpan(0, Math.Min(raw.Length, bytes.Length)).CopyTo(bytes);
+            bytes.Reverse();
             return new IPAddress(bytes);
         }
 

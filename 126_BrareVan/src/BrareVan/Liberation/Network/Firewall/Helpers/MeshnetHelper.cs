@@ -70,8 +70,7 @@ namespace BrareVan.Liberation.Network.Firewall.Helpers
         public static IpV6RawAddressRange[] CreateIPv6AddressRangeWithHoles(IPAddress start, IEnumerable<IPAddress> holes, IPAddress end)
         {
             // Only IPv6 holes are kept. They are ordered by the BigInteger value produced by
-            // ConvertIPv6ToBigInteger, which follows the byte-reversed encoding, not address
-            // order.
+            // ConvertIPv6ToBigInteger, which follows address order.
             var holeIps = new SortedSet<BigInteger>();
             foreach (var hole in holes)
             {
