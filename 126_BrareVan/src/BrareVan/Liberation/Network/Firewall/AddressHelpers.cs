@@ -187,12 +187,15 @@ namespace BrareVan.Liberation.Network.Firewall
                 uIPStart = uIPHole + 1;
             }
 
-            IPv6RawAddressRange lastRange = new IPv6RawAddressRange
+            if (listUIPv6Holes.Count == 0 || listUIPv6Holes.Max < ConvertIPv6ToBigInteger(end))
             {
-                Start = uIPStart,
-                End = ConvertIPv6ToBigInteger(end)
-            };
-            resultRangeList.Add(lastRange);
+                IPv6RawAddressRange lastRange = new IPv6RawAddressRange
+                {
+                    Start = uIPStart,
+                    End = ConvertIPv6ToBigInteger(end)
+                };
+                resultRangeList.Add(lastRange);
+            }
 
             return resultRangeList;
         }

@@ -49,13 +49,16 @@ namespace BrareVan.Liberation.Network.Firewall.Helpers
                 rangeStart = rangeHole + 1;
             }
 
-            // The final range always runs from just after the last hole to end, so with no holes
-            // the result is the single range start-end.
-            ranges.Add(new IpV4RawAddressRange
+            // The final range runs from just after the last hole to end, unless a hole reaches the
+            // end, so with no holes the result is the single range start-end.
+            if (holeIps.Count == 0 || holeIps.Max < AddressHelper.ConvertIPv4ToUint(end))
             {
-                Start = rangeStart,
-                End = AddressHelper.ConvertIPv4ToUint(end)
-            });
+                ranges.Add(new IpV4RawAddressRange
+                {
+                    Start = rangeStart,
+                    End = AddressHelper.ConvertIPv4ToUint(end)
+                });
+            }
 
             return ranges.ToArray();
         }
@@ -97,11 +100,14 @@ namespace BrareVan.Liberation.Network.Firewall.Helpers
                 rangeStart = rangeHole + BigInteger.One;
             }
 
-            ranges.Add(new IpV6RawAddressRange
+            if (holeIps.Count == 0 || holeIps.Max < AddressHelper.ConvertIPv6ToBigInteger(end))
             {
-                Start = rangeStart,
-                End = AddressHelper.ConvertIPv6ToBigInteger(end)
-            });
+                ranges.Add(new IpV6RawAddressRange
+                {
+                    Start = rangeStart,
+                    End = AddressHelper.ConvertIPv6ToBigInteger(end)
+                });
+            }
 
             return ranges.ToArray();
         }
