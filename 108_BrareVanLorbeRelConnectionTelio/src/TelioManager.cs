@@ -126,6 +126,7 @@ public class TelioManager : IVpnManager
         catch (TelioDeInitializedException e)
         {
             HandleTelioDeinitializeException(connection, e);
+            DisconnectFromVPN();
         }
         catch (ResultException exception)
         {
