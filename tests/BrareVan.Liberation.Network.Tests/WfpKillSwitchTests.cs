@@ -50,6 +50,17 @@ public class WfpKillSwitchTests
     }
 
     [Test]
+    public void ApplyAfterUnregister_RegistersAgain()
+    {
+        var rulesManager = CreateRulesManager();
+        rulesManager.Apply(Settings(Environment.ProcessPath!));
+        rulesManager.Unregister();
+
+        Assert.DoesNotThrow(() => rulesManager.Apply(Settings(Environment.ProcessPath!)));
+        rulesManager.Disable();
+    }
+
+    [Test]
     public void FailedApply_IsRolledBack_LeavingTheRulesInForce()
     {
         var rulesManager = CreateRulesManager();
