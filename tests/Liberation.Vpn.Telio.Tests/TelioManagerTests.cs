@@ -1,5 +1,6 @@
 using Liberation.Vpn.Telio.EventArgs;
 using Liberation.Vpn.Telio.Handlers;
+using Liberation.Vpn.Telio.Management;
 using Liberation.Vpn.Telio.Management.Entities;
 using Liberation.Vpn.Telio.Management.Interfaces;
 using Liberation.Vpn.VPN;
@@ -34,6 +35,17 @@ public class TelioManagerTests
 
         Assert.That(states, Is.EqualTo(new[] { VpnState.Connecting, VpnState.Connected, VpnState.Disconnecting, VpnState.Disconnected }));
         Assert.That(ip?.ToString(), Is.EqualTo("10.5.0.2"));
+    }
+
+    [Test]
+    public async Task Connect_WhenTheConnectorIsDeinitialized_EndsDisconnected()
+    {
+        var connector = new Connector { OnConnect = () => throw new TelioDeInitializedException("deinitialized") };
+        var manager = new TelioManager(connector, new Errors(), new Analytics(), null!, new FeatureConfig(), NullLoggerFactory.Instance);
+
+        await manager.Connect(new VpnConnection(Guid.NewGuid(), Config, "u", "p", "Telio"), CancellationToken.None);
+
+        Assert.That(manager.Status.State, Is.EqualTo(VpnState.Disconnected));
     }
 
     private sealed class Connector : ITelioConnector
