@@ -30,14 +30,20 @@ public class RadioButton : System.Windows.Controls.RadioButton
     }
 
     /// <summary>
-    /// Enter or Space acts as a click and checks the button on each key-down. base is not called,
-    /// so inherited key handling is skipped.
+    /// Enter or Space acts as a click and checks the button once per key press; auto-repeat is
+    /// ignored and the key is marked handled. base is not called, so inherited key handling is
+    /// skipped.
     /// </summary>
     protected override void OnKeyDown(KeyEventArgs e)
     {
         if (e.Key == Key.Enter || e.Key == Key.Space)
         {
-            OnClick();
+            if (!e.IsRepeat)
+            {
+                OnClick();
+            }
+
+            e.Handled = true;
         }
     }
 }
