@@ -315,7 +315,7 @@ public class AccordionListItem : ListBoxItem, ICommandSource, IVersionedControl
     /// </summary>
     protected override void OnKeyDown(KeyEventArgs e)
     {
-        if ((e.Key == Key.Space || e.Key == Key.Enter) && Keyboard.FocusedElement == this)
+        if ((e.Key == Key.Space || e.Key == Key.Enter) && !e.IsRepeat && Keyboard.FocusedElement == this)
         {
             OnClick();
         }

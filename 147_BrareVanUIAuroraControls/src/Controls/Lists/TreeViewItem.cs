@@ -250,7 +250,11 @@ public class TreeViewItem : System.Windows.Controls.TreeViewItem, ICommandSource
         {
             case Key.Enter:
             case Key.Space:
-                OnClick();
+                if (!e.IsRepeat)
+                {
+                    OnClick();
+                }
+
                 e.Handled = true;
                 break;
         }
