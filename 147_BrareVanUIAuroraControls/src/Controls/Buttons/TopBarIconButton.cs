@@ -17,8 +17,8 @@ public class TopBarIconButton : Button, ICornerRadius
 {
     /// <summary>
     /// Each list holds one entry, so coercion turns every set value into that entry:
-    /// default(Variant), Fill or Md. The metadata defaults (Neutral, Default, Lg) are not coerced
-    /// until a value is set or CoerceValue runs.
+    /// default(Variant), Fill or Md. The constructor coerces the unsupported metadata defaults
+    /// (Default, Lg) as well.
     /// </summary>
     private static readonly Variant[] SupportedVariants = [default(Variant),];
     private static readonly Appearance[] SupportedAppearances = [Appearance.Fill,];
@@ -145,6 +145,12 @@ public class TopBarIconButton : Button, ICornerRadius
             typeof(TopBarIconButton),
             new FrameworkPropertyMetadata(typeof(TopBarIconButton))
         );
+    }
+
+    public TopBarIconButton()
+    {
+        CoerceValue(AppearanceProperty);
+        CoerceValue(SizeProperty);
     }
 
     internal Brush HoverBackgroundColor
