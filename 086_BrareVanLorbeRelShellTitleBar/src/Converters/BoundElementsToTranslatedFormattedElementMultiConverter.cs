@@ -9,9 +9,9 @@ internal class BoundElementsToTranslatedFormattedElementMultiConverter : IMultiV
 
     public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
     {
-        // At least FormatIndex + 2 values are needed. When there are fewer values or no format
-        // string, the raw values array is returned unchanged.
-        if (values.Length <= FormatIndex + 1 || values[FormatIndex] is not string format)
+        // When FormatIndex lies past the values or holds no format string, the raw values array is
+        // returned unchanged.
+        if (values.Length <= FormatIndex || values[FormatIndex] is not string format)
         {
             return values;
         }
