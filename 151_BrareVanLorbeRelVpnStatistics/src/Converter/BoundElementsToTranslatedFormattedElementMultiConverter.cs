@@ -30,10 +30,9 @@ internal class BoundElementsToTranslatedFormattedElementMultiConverter : IMultiV
     /// </returns>
     public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
     {
-        // At least one value must sit after the format index. Values placed only before the format
-        // still fail this check. Anything that is not a string at that index also falls through to
-        // returning the input unchanged.
-        if (values.Length > FormatIndex + 1
+        // The format index must lie within the values. Anything that is not a string at that index
+        // falls through to returning the input unchanged.
+        if (values.Length > FormatIndex
             && values[FormatIndex] is string format)
         {
             // The arguments are every bound value except those that are the same object as the
