@@ -38,6 +38,12 @@ public class StartupStepsTests
         public void Dispose() { }
     }
 
+    private sealed class CustomExecutor(IEnumerable<IStep> steps, IStepThreadExecutor threads, ILogger<CustomExecutor> logger)
+        : StepExecutor<IStep>(steps, threads, logger), IStepExecutor<IStep>
+    {
+        protected override Task ExecuteStep(IStep step, CancellationToken token) => step.Run();
+    }
+
     private readonly List<(LogLevel Level, string Text)> _logs = [];
 
     private Task Execute(Action<StartupStepsOptions>? configure, params IStep[] steps)
@@ -68,6 +74,21 @@ public class StartupStepsTests
 
         Assert.That(_logs, Has.One.Matches<(LogLevel Level, string Text)>(
             l => l.Level == LogLevel.Warning && l.Text.Contains("IStep.FreeStep took longer than expected")));
+    }
+
+    [Test]
+    public async Task A_registered_custom_executor_runs_the_steps()
+    {
+        var runs = new List<int>();
+        var builder = new ContainerBuilder();
+        builder.AddStartupSteps().RegisterStepExecutor<CustomExecutor, IStep>();
+        builder.RegisterInstance(LoggerFactory.Create(_ => { })).As<ILoggerFactory>();
+        builder.RegisterGeneric(typeof(Logger<>)).As(typeof(ILogger<>));
+        builder.RegisterInstance(new FreeStep(runs)).As<IStep>();
+
+        await builder.Build().Resolve<IStepExecutor<IStep>>().Execute();
+
+        Assert.That(runs, Is.EqualTo(new[] { 0 }));
     }
 
     [Test]
