@@ -36,8 +36,9 @@ public class WebSocketServerTests
         Assert.That(await Receive(client), Is.EqualTo("{\"event\":\"pong\",\"reqId\":7}"));
     }
 
-    [Test]
-    public async Task ClientOfAnotherOriginIsClosed()
+    [TestCase("https://example.org")]
+    [TestCase(null)]
+    public async Task ClientOfAnotherOriginIsClosed(string? origin)
     {
         var builder = new ContainerBuilder();
         builder.Populate(new ServiceCollection().AddLogging());
@@ -46,7 +47,8 @@ public class WebSocketServerTests
         container.Resolve<BrareVan.LorbeRel.WebSockets.Server.IWebSocketServerInitializer>().StartServer();
 
         using var client = new ClientWebSocket();
-        client.Options.SetRequestHeader("Origin", "https://example.org");
+        if (origin is not null)
+            client.Options.SetRequestHeader("Origin", origin);
         await client.ConnectAsync(new Uri("ws://127.0.0.1:9247/v1"), CancellationToken.None);
         var result = await client.ReceiveAsync(new byte[64], new CancellationTokenSource(5000).Token);
         Assert.That(result.MessageType, Is.EqualTo(WebSocketMessageType.Close));
