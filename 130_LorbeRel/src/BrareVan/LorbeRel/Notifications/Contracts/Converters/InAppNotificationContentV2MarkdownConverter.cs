@@ -52,8 +52,8 @@ internal class InAppNotificationContentV2MarkdownConverter : JsonConverter<Markd
                     ReadAndAssignPropertyValue(reader, markdownItem);
                     break;
                 case JsonTokenType.StartObject:
-                    break;
                 case JsonTokenType.StartArray:
+                    reader.Skip();
                     break;
                 case JsonTokenType.EndArray:
                     break;
