@@ -118,6 +118,12 @@ namespace BrareVan.LorbeRel.ThreatProtection.Runner
 
             try
             {
+                // Without an application the rules would allow inbound traffic for any program.
+                if (string.IsNullOrWhiteSpace(ThreatProtectionConfig.GetThreatProtectionAppPath()))
+                {
+                    throw new InvalidOperationException("The threat protection application path is not configured.");
+                }
+
                 var fwPolicy2 = (INetFwPolicy2)Activator.CreateInstance(Type.GetTypeFromProgID(_fwPolicy2ProgID)!)!;
                 CreateFirewallPermission(
                     fwPolicy2, 
