@@ -8,6 +8,7 @@ using BrareVan.Communication.InProcess;
 using BrareVan.Communication.Pipes.PubSub;
 using BrareVan.LorbeRel.Infrastructure.Http.Extensions;
 using BrareVan.LorbeRel.Infrastructure.Pdp;
+using BrareVan.LorbeRel.JalnoTec.Certificates;
 using BrareVan.LorbeRel.Security.Certificates.Contracts;
 using BrareVan.FendaTo.BridaLia.ServiceCollection;
 using BrareVan.LorbeRel.Security.Certificates.Core.Repositories;
@@ -54,6 +55,19 @@ public class CertificateValidationTests
         Assert.That(validator.AreSslCertificatesValid(Request(foreign, otherRoot, SslPolicyErrors.None)), Is.False);
         Assert.That(repository.Certificates[otherRoot.Thumbprint].IsTrusted, Is.False);
         Assert.That(validator.AreSslCertificatesValid(Request(expired, root, SslPolicyErrors.RemoteCertificateChainErrors)), Is.False);
+    }
+
+    [Test]
+    public void PeerChain_WithAPinnedRoot_IsRejectedWhenExpired()
+    {
+        using var root = CreateCa("CN=Test Root");
+        using var leaf = CreateLeaf(root, DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(30));
+        using var expired = CreateLeaf(root, DateTimeOffset.UtcNow.AddDays(-30), DateTimeOffset.UtcNow.AddDays(-1));
+        _pins.Fingerprints = [SHA256.HashData(root.PublicKey.ExportSubjectPublicKeyInfo())];
+        var validator = _provider.GetRequiredService<IPeerCertificateValidator>();
+
+        Assert.That(validator.IsValid(new PeerCertificateValidationData(Domain, "https://" + Domain, [leaf.RawData, root.RawData])), Is.True);
+        Assert.That(validator.IsValid(new PeerCertificateValidationData(Domain, "https://" + Domain, [expired.RawData, root.RawData])), Is.False);
     }
 
     [Test]
