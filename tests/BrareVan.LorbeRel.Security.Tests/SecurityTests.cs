@@ -148,4 +148,15 @@ public class SecurityTests
 
         Assert.That(await app.Resolve<ITokenStorage>().GetToken(), Is.EqualTo(token));
     }
+
+    [Test]
+    public async Task TokenExpiry_SavedWithAnOffset_KeepsItsInstant()
+    {
+        await using var app = Composition.Build();
+        var expiresAt = DateTimeOffset.UtcNow.AddHours(1).ToOffset(TimeSpan.FromHours(2));
+
+        await app.Resolve<ITokenStorage>().SetToken(new Token("access", "renewal", expiresAt));
+
+        Assert.That((await app.Resolve<ITokenStorage>().GetToken()).ExpiresAt, Is.EqualTo(expiresAt));
+    }
 }
