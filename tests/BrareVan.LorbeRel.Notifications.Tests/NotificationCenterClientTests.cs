@@ -146,6 +146,19 @@ public class NotificationCenterClientTests
     }
 
     [Test]
+    public async Task User_replaced_by_another_signed_in_user_gets_an_opt_in_of_their_own()
+    {
+        await using var sp = Services();
+        var client = sp.GetRequiredService<NotificationCenterClient>();
+        var second = new User(11, new UserVpnCredentials("u", new SecureString(), null), "second@example.com", [], "second@example.com", "uuid-11");
+        await client.OnUserChanged(new User(10, new UserVpnCredentials("u", new SecureString(), null), "first@example.com", [], "first@example.com", "uuid-10"), CancellationToken.None);
+
+        await client.OnUserChanged(second, CancellationToken.None);
+
+        Assert.That(_optInsAsked, Does.Contain(await sp.GetRequiredService<IUniqueMachineUserIdGenerator>().GetUniqueAppUserId(second)));
+    }
+
+    [Test]
     public async Task Received_notice_is_handed_to_the_processors_and_kept_as_an_in_app_notification()
     {
         await using var sp = Services(s => s.AddEventBus(bus => bus.AddDefaultQueue())
