@@ -50,8 +50,8 @@ public class ServiceDumpStrategy
     {
         _logger.LogInformation("Starting service");
         
-        // A faulted start task, such as service not found, is filtered out, so the wait then only
-        // ends through the token.
+        // A faulted start task, such as service not found, leaves the exit task cancelled, which
+        // ends the wait and throws below.
         var serviceExit = _serviceStarter.StartAndWaitUntilExitAsync(_serviceName)
             .ContinueWith(_ =>
             {
@@ -60,14 +60,12 @@ public class ServiceDumpStrategy
         var getDumpFile = _dumpManager.GetDumpFileAsync(_serviceExeName, _dumpsFolder, token);
 
         _logger.LogInformation("Waiting for action that invokes service crash, then service dump will be created");
-        await Task.WhenAny(
-            Task.WhenAll(
-                getDumpFile,
-                serviceExit),
-            token.AsTask());
+        await Task.WhenAny(serviceExit, token.AsTask());
         token.ThrowIfCancellationRequested();
+        await serviceExit;
+        var dumpFile = await getDumpFile;
         _logger.LogInformation("Done writing service dump file");
-        return (await getDumpFile).Path;
+        return dumpFile.Path;
     }
 
     private async Task CompressDumpFile(string dumpFile, CancellationToken token)
