@@ -66,12 +66,12 @@ internal class TokenService : ITokenService
 
         using var @lock = await _tokenLock.LockAsync(ct).ConfigureAwait(false);
         // Another caller already renewed with this token while we waited for the lock, so the
-        // newer stored token is treated as success without a second request.
+        // stored token tells the result without a second request.
         if (_previousTokens.Contains(current))
         {
             _logger?.LogWarning("Renewal attempt already made with this token");
-
-            return new AuthorizationResult(AuthorizationResponse.Success);
+            var stored = await _tokenStorage.GetToken().ConfigureAwait(false);
+            return new AuthorizationResult(stored.IsEmpty ? AuthorizationResponse.TokenExpired : AuthorizationResponse.Success);
         }
 
         return await Renew(current, ct).ConfigureAwait(false);
@@ -120,8 +120,8 @@ internal class TokenService : ITokenService
     private async Task HandleInvalidToken(Token previousToken)
     {
         Invalidate(previousToken);
-        // Recording the rejected token makes later callers holding it return success at once
-        // instead of calling the service again.
+        // Recording the rejected token makes later callers holding it return at once instead of
+        // calling the service again.
         MarkAsUsed(previousToken);
         // Storing Token.Empty also raises TokenUpdated, so listeners see the cleared state.
         await UpdateToken(Token.Empty).ConfigureAwait(false);
