@@ -18,14 +18,14 @@ namespace BrareVan.LorbeRel.Infrastructure.Http.Pipeline.Error
         {
             try
             {
-                await next().ConfigureAwait(false);
+                return await next().ConfigureAwait(false);
             }
             catch (Exception ex)
             {
                 request.SetError(ErrorType.UnknownError, ex);
             }
 
-            // The inner result is discarded even on success; default is always returned.
+            // Only a failure returns default.
             return default;
         }
     }

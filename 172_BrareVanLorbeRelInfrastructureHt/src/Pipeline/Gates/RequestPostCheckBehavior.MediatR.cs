@@ -25,13 +25,13 @@ internal class RequestPostCheckBehavior<TRequest, TResponse> : IPipelineBehavior
     public async Task<TResponse> Handle(
         TRequest request, CancellationToken cancellationToken, RequestHandlerDelegate<TResponse> next)
     {
-        await next().ConfigureAwait(false);
+        var response = await next().ConfigureAwait(false);
 
         // Only an unknown error can be replaced; success and specific errors pass through
         // unchanged.
         if (request.State.ErrorType != ErrorType.UnknownError)
         {
-            return default!;
+            return response;
         }
 
         foreach (var check in _postRequestChecks)
@@ -49,6 +49,6 @@ internal class RequestPostCheckBehavior<TRequest, TResponse> : IPipelineBehavior
             }
         }
 
-        return default!;
+        return response;
     }
 }

@@ -24,11 +24,11 @@ internal class RetryBehavior<TRequest, TResponse> :
         // Counts failed attempts only; it is incremented inside the log call, so the first failure
         // reports 1 and the policy sees 1.
         var attempt = 0;
+        TResponse response;
         do
         {
-            // The response is discarded; success or failure is read from request.State, which the
-            // inner stages update.
-            await next().ConfigureAwait(false);
+            // Success or failure is read from request.State, which the inner stages update.
+            response = await next().ConfigureAwait(false);
 
             if (request.State.IsSuccess)
             {
@@ -42,6 +42,6 @@ internal class RetryBehavior<TRequest, TResponse> :
                 request.State.StatusCode);
         } while(await _retryPolicy.WaitForRetryPermission(new RetryContext(request, attempt)).ConfigureAwait(false));
 
-        return default!;
+        return response;
     }
 }
