@@ -60,7 +60,7 @@ public class MelranexDropTests
         var downloads = Path.Combine(_dir, "downloads");
         await program.Transfers.AcceptTransfersAsync([new AcceptTransferInfo(id, incoming.GetFiles().Select(f => f.Id).ToArray())], downloads);
 
-        await WaitFor(() => peer.Events.OfType<EventKind.FileUploaded>().FirstOrDefault());
+        await WaitFor(() => { lock (peer.Events) return peer.Events.OfType<EventKind.FileUploaded>().FirstOrDefault(); });
         Assert.That(incoming.Peer, Is.EqualTo("127.0.0.11"));
         Assert.That(await File.ReadAllTextAsync(Path.Combine(downloads, "report.txt")), Is.EqualTo("meshnet file"));
         await program.Client.StopAsync();
