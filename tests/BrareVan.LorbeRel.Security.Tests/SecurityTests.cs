@@ -138,25 +138,15 @@ public class SecurityTests
     }
 
     /// <summary> The only test that fails when saving the token's renew date throws (sign-in swallows it). </summary>
-    [Test]
-    public async Task Token_IsSavedAndReadBack()
+    [TestCase(0)]
+    [TestCase(2)]
+    public async Task Token_IsSavedAndReadBack(int offsetHours)
     {
         await using var app = Composition.Build();
-        var token = new Token("access", "renewal", DateTimeOffset.UtcNow.AddHours(1));
+        var token = new Token("access", "renewal", DateTimeOffset.UtcNow.AddHours(1).ToOffset(TimeSpan.FromHours(offsetHours)));
 
         await app.Resolve<ITokenStorage>().SetToken(token);
 
         Assert.That(await app.Resolve<ITokenStorage>().GetToken(), Is.EqualTo(token));
-    }
-
-    [Test]
-    public async Task TokenExpiry_SavedWithAnOffset_KeepsItsInstant()
-    {
-        await using var app = Composition.Build();
-        var expiresAt = DateTimeOffset.UtcNow.AddHours(1).ToOffset(TimeSpan.FromHours(2));
-
-        await app.Resolve<ITokenStorage>().SetToken(new Token("access", "renewal", expiresAt));
-
-        Assert.That((await app.Resolve<ITokenStorage>().GetToken()).ExpiresAt, Is.EqualTo(expiresAt));
     }
 }

@@ -251,17 +251,9 @@ public sealed class PipeQuery : IQuery
         _errors.TryRemove(id, out _);
 
         var objectValue = await completionResult.Task.ConfigureAwait(false);
-        // A null payload is a valid result for a nullable TResult and is returned as default.
-        if (objectValue is null)
-        {
-            _logger.LogTrace("exiting '{TypeName}' with '{ID}'", type.TypeName, id);
-            PipeTrace.Log.QueryQueryStop(id, 0);
-            return default(TResult);
-        }
-
         // The payload arrives as object, so a mismatched value becomes a PipeError instead
-        // of an invalid cast.
-        if (objectValue is not TResult typeValue)
+        // of an invalid cast; a null payload is a valid result and is returned as default.
+        if (objectValue is not null and not TResult)
         {
             var error = new PipeInvalidOperationException(
                 $"PipeQuery expected '{typeof(TResult).GetReadableName()}', but got {objectValue?.GetType().GetReadableName() ?? "null"}"
@@ -273,7 +265,7 @@ public sealed class PipeQuery : IQuery
         _logger.LogTrace("exiting '{TypeName}' with '{ID}'", type.TypeName, id);
         // Zero is used as the type hash when the query succeeds.
         PipeTrace.Log.QueryQueryStop(id, 0);
-        return typeValue;
+        return objectValue is TResult typeValue ? typeValue : default(TResult);
     }
 
     [Obsolete("use Query with 'toException' transformation")]

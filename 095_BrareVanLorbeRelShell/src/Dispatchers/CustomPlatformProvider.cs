@@ -44,11 +44,7 @@ namespace BrareVan.LorbeRel.Shell.Dispatchers
         {
             // This call waits for the action. From a background thread it returns only after
             // the action has run.
-            _dispatcher.InvokeAsync(() =>
-            {
-                action();
-                return Task.CompletedTask;
-            }).GetAwaiter().GetResult();
+            _dispatcher.InvokeAsync(action).GetAwaiter().GetResult();
         }
     }
 }

@@ -49,7 +49,6 @@ namespace RalsaFen.Animations.Controls
 			};
 
 			Play(apng);
-			IsPlaying = true;
 		}
 
 		private static APNG LoadAPNGFromFile(string path)

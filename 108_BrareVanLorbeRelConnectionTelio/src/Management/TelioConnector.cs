@@ -125,7 +125,6 @@ namespace BrareVan.LorbeRel.Connection.Telio.Management
             await _telioBase.ConnectToExitNode(iniConfig.PublicKey(), iniConfig.AllowedIPs(), iniConfig.Endpoint(),
                 connection.UsePostQuantumEncryption, ct).ValidateResultOrThrow();
 
-            #pragma warning disable CA2012
             // The policy task is awaited, so this method returns after the adapter is configured.
             // A failure after the retry reaches the caller.
             // CancellationToken.None means the setup cannot be cancelled through ct.

@@ -39,14 +39,6 @@ internal class ConcurrentRoundRobinList<T>
 
     public bool TryRotateAndVisit(out T? item, Action<T>? action = null)
     {
-        // Checked outside the lock, so a concurrent rotation may still pass this test before the
-        // index reaches the end.
-        if (_activeIndex == _elements.Length && !_wrapOver)
-        {
-            item = default;
-            return false;
-        }
-
         lock (_syncLock)
         {
             if (_activeIndex >= _elements.Length && !_wrapOver)

@@ -61,8 +61,7 @@ public class UpdateServiceDiagnostics : IDiagnostics
             {
                 using RegistryKey? appIdKey = selectedRegistryKey.OpenSubKey(appId);
                 // An app key without a Name value is reported with the default name.
-                var appName = appIdKey == null || appIdKey.GetValue("Name") == null ?
-                    DefaultValue : appIdKey.GetValue("Name").ToString();
+                var appName = appIdKey?.GetValue("Name")?.ToString() ?? DefaultValue;
                 registeredAppsInfo.Append($"{appId} (name: {appName}) ");
             }
 

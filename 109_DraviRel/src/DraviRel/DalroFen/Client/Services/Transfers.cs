@@ -122,7 +122,7 @@ namespace DraviRel.DalroFen.Client.Services
                 return;
             }
 
-            foreach (var t in _repository.GetAll().Where(t => t.IsTerminated && t.Direction == direction && t.Peer == peer).ToArray())
+            foreach (var t in GetPeerSessions(peer).Where(t => t.IsTerminated && t.Direction == direction))
             {
                 await RemoveTransferAsync(t).ConfigureAwait(false);
             }

@@ -213,8 +213,7 @@ namespace DraviRel.MelranexDrop.Client.Repository
 
                 // GetSession is only called when UpdateSession found the session, since it
                 // throws for an id that does not exist.
-                var session2 = retVal1 ? GetSession(sessionId) : null;
-                if (session2 != null && !session2.Root.HasLeafs())
+                if (retVal1 && !GetSession(sessionId).Root.HasLeafs())
                 {
                     DeleteSession(sessionId);
                 }

@@ -71,27 +71,13 @@ namespace BrareVan.Liberation.Network.Firewall
 
         // useful for calculations
         public static BigInteger ConvertIPv6ToBigInteger(IPAddress ipAddr) {
-            // The bytes are read as an unsigned big endian number, so the value follows address
-            // order.
-            return new BigInteger(ipAddr.GetAddressBytes(), isUnsigned: true, isBigEndian: true);
+            // The conversion in address order is the one that Helpers.AddressHelper does.
+            return Helpers.AddressHelper.ConvertIPv6ToBigInteger(ipAddr);
         }
 
         // useful for debugging
         public static IPAddress ConvertBigIntegerToIPv6(BigInteger addr) {
-            byte[] bytes = new byte[16];
-            // The array is padded to 16 bytes because ToByteArray drops leading sign-extension
-            // bytes and can add a sign byte, which is dropped here. Bytes go back to address order.
-            if (addr.Sign < 0)
-            {
-                for (int i = 0; i < bytes.Length; i++)
-                {
-                    bytes[i] = 0xFF;
-                }
-            }
-            byte[] raw = addr.ToByteArray();
-            Array.Copy(raw, bytes, Math.Min(raw.Length, bytes.Length));
-            Array.Reverse(bytes);
-            return new IPAddress(bytes);
+            return Helpers.AddressHelper.ConvertBigIntegerToIPv6(addr);
         }
 
         public static IEnumerable<string> ConvertToStrings(IEnumerable<IPAddress> addresses)
