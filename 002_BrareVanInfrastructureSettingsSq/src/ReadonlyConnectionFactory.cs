@@ -13,7 +13,6 @@ internal class ReadonlyConnectionFactory : IConnectionFactory
 
     public SQLiteConnection Create(DatabaseConfig configuration)
     {
-        var connection = new SQLiteConnection(configuration.Path, DatabaseOpenFlags, storeDateTimeAsTicks: true);
-        return connection;
+        return new SQLiteConnection(configuration.Path, DatabaseOpenFlags, storeDateTimeAsTicks: true);
     }
 }
