@@ -66,8 +66,7 @@ internal static partial class UserProfilePathProvider
         using var enumerator = collection.GetEnumerator();
         while (enumerator.MoveNext())
         {
-            var obj = enumerator.Current;
-            yield return GetLocalPath(obj);
+            yield return GetLocalPath(enumerator.Current);
         }
     }
 }
