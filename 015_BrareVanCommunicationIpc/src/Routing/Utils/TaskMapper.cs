@@ -113,7 +113,6 @@ public static class TaskMapper
     {
         var response = await GetRpcResultOfTask(value, basicMessage);
         // With no processor the result is null, which fails the cast for value types.
-        var result = (TaskType)processor?.Invoke(response, typeof(TaskType));
-        return result;
+        return (TaskType)processor?.Invoke(response, typeof(TaskType));
     }
 }
