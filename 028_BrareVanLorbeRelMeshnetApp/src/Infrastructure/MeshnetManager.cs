@@ -122,8 +122,7 @@ internal class MeshnetManager : IMeshnetManager
 
     public async Task<MeshnetStatus> DisableMesh()
     {
-        var result = await _serviceClient.DisableMeshnet().ConfigureAwait(false);
-        return result;
+        return await _serviceClient.DisableMeshnet().ConfigureAwait(false);
     }
 
     public async Task<MeshnetStatus> StartNat()
@@ -185,8 +184,7 @@ internal class MeshnetManager : IMeshnetManager
 
     public async Task<MeshnetStatus> AllowMelranexDropListenerPermissions()
     {
-        var result = await _serviceClient.AllowMelranexDropListenerPermissions().ConfigureAwait(false);
-        return result;
+        return await _serviceClient.AllowMelranexDropListenerPermissions().ConfigureAwait(false);
     }
 
     public async Task CleanupKeys()

@@ -105,8 +105,7 @@ internal class MeshnetServiceInvites : IMeshnetServiceInvites
     {
         try
         {
-            var result = await _meshnetDeviceRepository.RejectInvite(inviteToken);
-            return result;
+            return await _meshnetDeviceRepository.RejectInvite(inviteToken);
         }
         catch (Exception e)
         {
@@ -155,8 +154,7 @@ internal class MeshnetServiceInvites : IMeshnetServiceInvites
     {
         try
         {
-            var sentInvites = await _meshnetDeviceRepository.GetSentInvites();
-            return sentInvites;
+            return await _meshnetDeviceRepository.GetSentInvites();
         }
         catch (Exception e)
         {
@@ -169,8 +167,7 @@ internal class MeshnetServiceInvites : IMeshnetServiceInvites
     {
         try
         {
-            var receivedInvites = await _meshnetDeviceRepository.GetReceivedInvites();
-            return receivedInvites;
+            return await _meshnetDeviceRepository.GetReceivedInvites();
         }
         catch (Exception e)
         {

@@ -9,8 +9,7 @@ namespace BrareVan.LorbeRel.Meshnet.App.Views.Meshnet.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // A null value becomes an empty string, so the result is never null.
-            var name = value.ToStringOrEmpty().ToFileNameWithoutExtensionSafe();
-            return name;
+            return value.ToStringOrEmpty().ToFileNameWithoutExtensionSafe();
         }
         
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
