@@ -69,8 +69,7 @@ namespace LorbeRel.WinDivert.Utils
         private ServiceController GetServiceControllerByName(string name)
         {
             // Name match is case-insensitive.
-            var serviceController = ServiceController.GetDevices().FirstOrDefault(l => l.ServiceName.Equals(name, StringComparison.InvariantCultureIgnoreCase));
-            return serviceController;
+            return ServiceController.GetDevices().FirstOrDefault(l => l.ServiceName.Equals(name, StringComparison.InvariantCultureIgnoreCase));
         }
     }
 }
