@@ -76,7 +76,7 @@ internal partial class EventCourier
     private static ValueTask<Task> QueueHandler(
         WeakSubscriber subscriber,
         object handler,
-        object n,
+        object notification,
         SubscriberOptions options,
         CancellationToken ct)
     {
@@ -84,7 +84,7 @@ internal partial class EventCourier
 
         if (syncContext is null)
         {
-            var result = InvokeUnwrapped(subscriber, handler, n, ct);
+            var result = InvokeUnwrapped(subscriber, handler, notification, ct);
             return ValueTask.FromResult(result);
         }
 
@@ -98,7 +98,7 @@ internal partial class EventCourier
         {
             try
             {
-                tcs.TrySetResult(InvokeUnwrapped(subscriber, handler, n, ct));
+                tcs.TrySetResult(InvokeUnwrapped(subscriber, handler, notification, ct));
             }
             catch (Exception ex)
             {
@@ -109,12 +109,12 @@ internal partial class EventCourier
         return ValueTask.FromResult(tcs.Task.Unwrap());
     }
 
-    private static Task InvokeUnwrapped(WeakSubscriber subscriber, object handler, object n, in CancellationToken ct)
+    private static Task InvokeUnwrapped(WeakSubscriber subscriber, object handler, object notification, in CancellationToken ct)
     {
         try
         {
             // The cast assumes the method returns a Task, which the Func signature guarantees.
-            return (Task)subscriber.MethodInfo.Invoke(handler, [n, ct])!;
+            return (Task)subscriber.MethodInfo.Invoke(handler, [notification, ct])!;
         }
         catch (TargetInvocationException ex) when (ex.InnerException is not null)
         {

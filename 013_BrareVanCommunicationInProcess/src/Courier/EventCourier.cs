@@ -34,9 +34,9 @@ internal partial class EventCourier
             : PublishInternal(notification, ct);
     }
 
-    private async Task PublishInternal(object n, CancellationToken c)
+    private async Task PublishInternal(object notification, CancellationToken ct)
     {
-        var notificationType = n.GetType();
+        var notificationType = notification.GetType();
 
         // A type with no subscribers returns before anything is logged.
         if (_weakActions.TryGetValue(notificationType, out var subscribers) == false)
@@ -60,7 +60,7 @@ internal partial class EventCourier
 
             // Awaiting here only waits for the handler to start, so subscribers start one after
             // another while their completions are awaited together below.
-            var task = await QueueHandler(subscriber, handler, n, subscriber.Options, c)
+            var task = await QueueHandler(subscriber, handler, notification, subscriber.Options, ct)
                 .ConfigureAwait(false);
             tasks.Add(task);
         }

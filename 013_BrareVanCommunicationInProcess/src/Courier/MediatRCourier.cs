@@ -88,9 +88,9 @@ internal sealed partial class MediatRCourier : ICourier, INotificationHandler<IN
                 subscriber.MethodInfo == handler.Method));
     }
 
-    private async Task HandleNotification(INotification n, CancellationToken c)
+    private async Task HandleNotification(INotification notification, CancellationToken ct)
     {
-        var notificationType = n.GetType();
+        var notificationType = notification.GetType();
         LogHandlingNotification(notificationType.Name);
         // Lookup uses the exact runtime type. Subscribers of a base type or interface are not
         // called.
@@ -110,7 +110,7 @@ internal sealed partial class MediatRCourier : ICourier, INotificationHandler<IN
                 continue;
             }
 
-            var args = needsToken ? new object[] { n, c } : new object[] { n };
+            var args = needsToken ? new object[] { notification, ct } : new object[] { notification };
             // An exception thrown synchronously by the subscriber surfaces wrapped in
             // TargetInvocationException and stops the remaining subscribers.
             if (methodInfo.Invoke(subscriberInstance, args) is not Task task)
