@@ -33,9 +33,9 @@ public struct IpPort
     /// </summary>
     public static IpPort New(string ipPortStr)
     {
-        var x = ipPortStr.Split(':');
-        var port = ushort.Parse(x[1]);
-        return new IpPort { Ip = IpV4.Parse(x[0]), Port = Port.NewLittleEndian(port) };
+        var parts = ipPortStr.Split(':');
+        var port = ushort.Parse(parts[1]);
+        return new IpPort { Ip = IpV4.Parse(parts[0]), Port = Port.NewLittleEndian(port) };
     }
 }
 
