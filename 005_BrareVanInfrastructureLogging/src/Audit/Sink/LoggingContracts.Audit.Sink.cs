@@ -13,7 +13,7 @@ internal class UserJourneyEventPublisher : IEventSourceEventPublisher
     {
         // The name is used only when the property is a scalar holding a string. Any other value
         // type counts as absent.
-        var eventName = logEvent.Properties.TryGetValue("UserJourneyEventName", out var tmpName) ? (tmpName as ScalarValue)?.Value as string : null;   
+        var eventName = logEvent.Properties.TryGetValue("UserJourneyEventName", out var nameValue) ? (nameValue as ScalarValue)?.Value as string : null;   
         // With no usable name, EventName falls back to the log event's ToString() text, so it is
         // never null.
         var userJourneyEvent = new UserJourneyInteractionGenerated
