@@ -23,9 +23,9 @@ public enum CalroRioTransportProtocol
 {
     WebTunnel,
     WebTransport,
-    // the name 111's flow uses for the QUIC (UDP) transport
+    // the name BrareVan.LorbeRel.Connection's flow uses for the QUIC (UDP) transport
     UDP = WebTransport,
-    // the name 041's manager uses for it
+    // the name BrareVan.LorbeRel.LegacyConnection's manager uses for it
     Quic = WebTransport
 }
 
