@@ -91,21 +91,21 @@ namespace Windows.Win32
             internal readonly int Length
             {
                 [MethodImpl(MethodImplOptions.AggressiveInlining)]
-                get => 8;
+                get => SpanLength;
             }
 
             [UnscopedRef]
-            internal Span<CHAR> AsSpan() => MemoryMarshal.CreateSpan(ref this._0, 8);
+            internal Span<CHAR> AsSpan() => MemoryMarshal.CreateSpan(ref this._0, SpanLength);
 
             [UnscopedRef]
-            internal readonly ReadOnlySpan<CHAR> AsReadOnlySpan() => MemoryMarshal.CreateReadOnlySpan(in Unsafe.AsRef(in this._0), 8);
+            internal readonly ReadOnlySpan<CHAR> AsReadOnlySpan() => MemoryMarshal.CreateReadOnlySpan(in Unsafe.AsRef(in this._0), SpanLength);
 
             public static implicit operator __CHAR_8(scoped ReadOnlySpan<CHAR> value)
             {
                 __CHAR_8 result;
                 Unsafe.SkipInit(out result);
                 value.CopyTo(result.AsSpan());
-                var remainingSpan = result.AsSpan().Slice(value.Length, 8 - value.Length);
+                var remainingSpan = result.AsSpan().Slice(value.Length, SpanLength - value.Length);
                 remainingSpan.Clear();
                 return result;
             }
@@ -164,7 +164,7 @@ namespace Windows.Win32
         internal readonly int Length
         {
             [MethodImpl(MethodImplOptions.AggressiveInlining)]
-            get => 8;
+            get => SpanLength;
         }
 
         [UnscopedRef]
