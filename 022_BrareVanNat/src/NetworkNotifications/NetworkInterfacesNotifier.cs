@@ -18,7 +18,7 @@ public class NetworkInterfacesNotifier
     /// Order matters: WaitAny returns the index of the signaled handle, so index 0 means an address
     /// change and index 1 means stop.
     /// </summary>
-    private readonly WaitHandle[] _mAoEvents =
+    private readonly WaitHandle[] _events =
     [
         new AutoResetEvent(false), // NetworkChangeEvent
         new AutoResetEvent(false) // StopEvent
@@ -36,9 +36,9 @@ public class NetworkInterfacesNotifier
         Stop();
     }
 
-    private AutoResetEvent AddrChangeEvent => (AutoResetEvent)_mAoEvents[0];
+    private AutoResetEvent AddrChangeEvent => (AutoResetEvent)_events[0];
 
-    private AutoResetEvent StopEvent => (AutoResetEvent)_mAoEvents[1];
+    private AutoResetEvent StopEvent => (AutoResetEvent)_events[1];
 
     public void Start()
     {
@@ -64,21 +64,21 @@ public class NetworkInterfacesNotifier
 
     private void ThreadProc()
     {
-        var nv = new NativeOverlapped();
-        var ptr = IntPtr.Zero;
+        var overlapped = new NativeOverlapped();
+        var handle = IntPtr.Zero;
 
         // NotifyAddrChange signals this event through the overlapped structure when an address
         // changes.
-        nv.EventHandle = AddrChangeEvent!.SafeWaitHandle.DangerousGetHandle();
+        overlapped.EventHandle = AddrChangeEvent!.SafeWaitHandle.DangerousGetHandle();
         while (_natConfiguration.Running.IsForwardThreadRunning)
         {
             // issue a new request
-            var ret = NotifyAddrChange(ref ptr, ref nv);
+            var ret = NotifyAddrChange(ref handle, ref overlapped);
             // 997 is ERROR_IO_PENDING, the normal result for an overlapped registration; any other
             // value throws and ends the thread.
             if (ret == 997)
             {
-                if (WaitHandle.WaitAny(_mAoEvents) == 0)
+                if (WaitHandle.WaitAny(_events) == 0)
                 {
                     try
                     {
@@ -93,7 +93,7 @@ public class NetworkInterfacesNotifier
                 }
                 else
                 {
-                    CancelIPChangeNotify(ref nv);
+                    CancelIPChangeNotify(ref overlapped);
                     break;
                 }
             }
