@@ -64,9 +64,8 @@ internal class MeshnetServiceInvites : IMeshnetServiceInvites
         // error becomes an exception and ends up in the catch there.
         return await SafeExecute(async () =>
         {
-            var meshnetReturnStatus = await _meshnetDeviceRepository.InviteDevice(email, allowIncomingConnection, allowTrafficRouting,
+            return await _meshnetDeviceRepository.InviteDevice(email, allowIncomingConnection, allowTrafficRouting,
                 allowPeerLocalNetworkAccess, allowPeerSendFiles);
-            return meshnetReturnStatus;
         }, "Failed to invite device", MeshnetExceptionType.InviteFailed);
     }
 
@@ -77,9 +76,8 @@ internal class MeshnetServiceInvites : IMeshnetServiceInvites
         // validation throws, no refresh happens.
         return await SafeExecute(async () =>
         {
-            var acceptInviteReturnStatus = await _meshnetDeviceRepository.AcceptInvite(inviteToken, allowIncomingConnection,
+            return await _meshnetDeviceRepository.AcceptInvite(inviteToken, allowIncomingConnection,
                 allowTrafficRouting, allowPeerLocalNetworkAccess, allowPeerSendFiles).ConfigureAwait(false);
-            return acceptInviteReturnStatus;
         }, "Failed to accept invite", MeshnetExceptionType.InviteAcceptFailed,
             () => _meshnetServiceRefresher.Refresh());
     }

@@ -19,7 +19,7 @@ internal class FullFileNameToIconConverter : IValueConverter
         // Lower-casing first makes ".PDF" and ".Jpg" match their lower-case cases. Office formats
         // and .txt share File24Pdf, and anything unlisted, including an empty string, gets
         // File24All.
-        var iconTypes24 = extension.ToLowerInvariant() switch
+        return extension.ToLowerInvariant() switch
         {
             ".zip" or
             ".7z" or
@@ -91,8 +91,6 @@ internal class FullFileNameToIconConverter : IValueConverter
 
             _ => IconTypes.SystemFile24,
         };
-
-        return iconTypes24;
     }
 
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) =>
