@@ -21,7 +21,6 @@ public class FeatureConfigFiles : IDiagnosticsFiles
     {
         // The sequence is lazy, so the folders are enumerated only when the caller iterates the
         // result.
-        var featureConfigFiles = _featureConfigFolders.SelectMany(_directoryEnumerator.GetFiles);
-        return featureConfigFiles;
+        return _featureConfigFolders.SelectMany(_directoryEnumerator.GetFiles);
     }
 }
