@@ -151,8 +151,7 @@ public class MeshnetManagerService
     {
         try
         {
-            var publicKey = await _keyProvider.GetPublicKey(activeUserId).ConfigureAwait(false);
-            return publicKey;
+            return await _keyProvider.GetPublicKey(activeUserId).ConfigureAwait(false);
         }
         catch (Exception ex)
         {
