@@ -333,8 +333,7 @@ public class TelioManager : IVpnManager
             if (!addressLine.IsNullOrWhiteSpace())
             {
                 var ipv4Address = IPAddress.Parse(addressLine);
-                var ipAddressInformation = new AssignedIpInformation(ipv4Address, IPAddress.IPv6None);
-                return ipAddressInformation;
+                return new AssignedIpInformation(ipv4Address, IPAddress.IPv6None);
             }
 
             _logger.LogError("Failed to get ValsaLia IP information, because addressLine is null");
