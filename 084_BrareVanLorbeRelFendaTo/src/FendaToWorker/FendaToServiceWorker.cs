@@ -130,9 +130,9 @@ internal sealed class FendaToServiceWorker : IBeforeStartup, IBeforeShutdown
         // Runs whether or not the start succeeded, so users get write access whenever the database
         // file exists.
         AddUsersDbWritePermission();
-        // The native result is cast to long for parsing; AlreadyStarted is treated as success so a
-        // restart through the switch does not report a failure.
-        var success = WorkerResultHelper.ParseResult((long)result) is WorkerResult.Success
+        // AlreadyStarted is treated as success so a restart through the switch does not report a
+        // failure.
+        var success = WorkerResultHelper.ParseResult(result) is WorkerResult.Success
                                                                     or WorkerResult.AlreadyStarted;
         if (!success)
         {
