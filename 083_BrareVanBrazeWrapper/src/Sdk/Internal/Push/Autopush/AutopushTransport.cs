@@ -8,10 +8,10 @@ using System.Text.Json;
 using BrareVan.BrazeWrapper.Sdk.Exceptions;
 
 /// <summary>
-/// Autopush v0.2.0 framed-JSON WebSocket client (Docs/push-notification-architecture.md §7).
+/// Autopush v0.2.0 framed-JSON WebSocket client.
 /// Owns the dedicated WebSocket; the session layer handles reconnect, ping/pong and backoff.
 /// </summary>
-[ExcludeFromCodeCoverage(Justification = "Exercised via integration tests against autopush-rs, not unit tests — see Docs/push-notification-architecture.md §\"Open risks → 100% test coverage with a WebSocket is awkward\".")]
+[ExcludeFromCodeCoverage(Justification = "Exercised via integration tests against autopush-rs, not unit tests.")]
 internal class AutopushTransport : IPushTransport
 {
     private readonly ClientWebSocket _ws = new();
@@ -25,7 +25,7 @@ internal class AutopushTransport : IPushTransport
             messageType = "hello",
             uaid = existingUaid ?? string.Empty,
             channelIDs = existingChannelIds ?? [],   // always present and non-null — Autopush validates as Vec<Uuid>
-            use_webpush = true, // always JSON wire for v1.0 — see Docs/push-notification-architecture.md §9.3
+            use_webpush = true, // always JSON wire
         }, ct).ConfigureAwait(false);
 
         // The very next frame must be the hello reply. A notification arriving first fails

@@ -1,6 +1,6 @@
 namespace BrareVan.BrazeWrapper.Sdk.Internal.Push.Autopush;
 
-/// <summary>One <c>notification</c> frame delivered by Autopush (Docs/push-notification-architecture.md §8.2). <see cref="Data"/> is null when the message carried no payload.</summary>
+/// <summary>One <c>notification</c> frame delivered by Autopush. <see cref="Data"/> is null when the message carried no payload.</summary>
 internal record PushNotificationFrame
 {
     public required string ChannelId { get; init; }

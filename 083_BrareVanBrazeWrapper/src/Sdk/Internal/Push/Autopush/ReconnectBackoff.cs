@@ -1,7 +1,7 @@
 namespace BrareVan.BrazeWrapper.Sdk.Internal.Push.Autopush;
 
 /// <summary>
-/// Exponential backoff with full jitter (AWS-recommended flavour, Docs/push-notification-architecture.md §9.2),
+/// Exponential backoff with full jitter (AWS-recommended flavour),
 /// capped at 5 min. The random source is injectable so tests can pin it deterministically instead of mocking
 /// <c>Random</c> directly.
 /// </summary>

@@ -2,7 +2,7 @@ namespace BrareVan.BrazeWrapper.Sdk.Internal.Push.Autopush;
 
 /// <summary>
 /// Parsed Autopush <c>register</c> reply. <see cref="PushEndpoint"/> is the cryptolib-encrypted capability
-/// URL — the opaque identifier we hand to Braze (Docs/push-notification-architecture.md §8.1).
+/// URL — the opaque identifier we hand to Braze.
 /// </summary>
 internal record RegisterResponse
 {
