@@ -20,7 +20,7 @@ namespace BrareVan.LorbeRel.Infrastructure.Pdp;
 /// </summary>
 internal class PdpUrlConnectionClient : PdpClient
 {
-    private MelranexAgent ap;
+    private MelranexAgent _agent;
     private bool _useAuxKey;
     private TimeSpan _timeout;
     private readonly IDnsResolver? _dnsResolver;
@@ -33,7 +33,7 @@ internal class PdpUrlConnectionClient : PdpClient
 
     public PdpUrlConnectionClient(string origin, MelranexAgent agent, uint timeout_ms = 10000, IDnsResolver? dnsResolver = null)
     {
-        ap = agent;
+        _agent = agent;
         Origin = origin;
         _timeout = TimeSpan.FromMilliseconds(timeout_ms);
         _dnsResolver = dnsResolver;
@@ -109,21 +109,21 @@ internal class PdpUrlConnectionClient : PdpClient
                 }
             }
 
-            AddFieldIfNotEmpty("Platform", ap.platform);
-            AddFieldIfNotEmpty("App", ap.app);
-            AddFieldIfNotEmpty("AppVersion", ap.appVersion);
-            AddFieldIfNotEmpty("OS", ap.osVersion);
-            AddFieldIfNotEmpty("DeviceInfo", ap.deviceInfo);
-            AddFieldIfNotEmpty("AdditionalInfo", ap.additionalInfo);
+            AddFieldIfNotEmpty("Platform", _agent.platform);
+            AddFieldIfNotEmpty("App", _agent.app);
+            AddFieldIfNotEmpty("AppVersion", _agent.appVersion);
+            AddFieldIfNotEmpty("OS", _agent.osVersion);
+            AddFieldIfNotEmpty("DeviceInfo", _agent.deviceInfo);
+            AddFieldIfNotEmpty("AdditionalInfo", _agent.additionalInfo);
             // The melranex-agent header is sent only when at least one field is non-empty.
             if (jsonFields.Count > 0)
             {
                 var combinedJson = "{" + string.Join(',', jsonFields) + "}";
                 httpRequestMessage.Headers.Add("melranex-agent", combinedJson);
             }
-            if (!string.IsNullOrEmpty(ap.userAgent))
+            if (!string.IsNullOrEmpty(_agent.userAgent))
             {
-                httpRequestMessage.Headers.Add("user-agent", ap.userAgent);
+                httpRequestMessage.Headers.Add("user-agent", _agent.userAgent);
             }
             foreach (var keyValue in request.headers)
             {
