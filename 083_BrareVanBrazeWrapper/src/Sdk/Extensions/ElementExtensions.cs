@@ -51,7 +51,7 @@ internal static class ElementExtensions
         return new Spacer
         {
             Id = elementId,
-            Height = stylesById.GetValueOrDefault(elementId)?.HeightInPixels ?? 20,
+            Height = stylesById.GetValueOrDefault(elementId)?.HeightInPixels ?? HtmlConstants.DefaultSpacerHeight,
         };
     }
 
