@@ -69,7 +69,7 @@ internal class TokenBucket
 
     private void ConsumeOneToken(long now, long timeUntilFull)
     {
-        _fullAgainAt = now + (long)timeUntilFull + _refillInterval.Ticks;
+        _fullAgainAt = now + timeUntilFull + _refillInterval.Ticks;
     }
 
     private int GetConsumedTokens()
