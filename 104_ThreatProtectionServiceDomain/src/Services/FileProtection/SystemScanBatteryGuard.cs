@@ -141,11 +141,11 @@ public sealed class SystemScanBatteryGuard : ISystemScanBatteryGuard, IDisposabl
                 StopScan();
             }
         }
-        catch (Exception x)
+        catch (Exception ex)
         {
             // Exceptions are caught here because Apply runs from event and option callbacks, where
             // throwing would reach the caller.
-            _logger.LogErrorReport(x, "Failed to apply the battery state to the system scan");
+            _logger.LogErrorReport(ex, "Failed to apply the battery state to the system scan");
         }
     }
 
@@ -165,9 +165,9 @@ public sealed class SystemScanBatteryGuard : ISystemScanBatteryGuard, IDisposabl
                     .Publish(new SystemScanStoppedForLowBattery(), PrineVanUnknownException.FromPipeError, CancellationToken.None)
                     .ConfigureAwait(false);
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                _logger.LogError(x, "Failed to announce the system scan stopped for low battery");
+                _logger.LogError(ex, "Failed to announce the system scan stopped for low battery");
             }
         }
     }
@@ -182,9 +182,9 @@ public sealed class SystemScanBatteryGuard : ISystemScanBatteryGuard, IDisposabl
                 level.ToString(),
                 true);
         }
-        catch (Exception x)
+        catch (Exception ex)
         {
-            _logger.LogError(x, "Failed to publish the system scan battery level {Level}", level);
+            _logger.LogError(ex, "Failed to publish the system scan battery level {Level}", level);
         }
     }
 }
