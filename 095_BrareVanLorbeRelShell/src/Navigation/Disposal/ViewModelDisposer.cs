@@ -25,13 +25,13 @@ internal sealed class ViewModelDisposer : IViewModelDisposer, IDisposable
         DisposeOfSingle(e);
     }
 
-    private void DisposeOfSingle(ViewModelResolveResult e)
+    private void DisposeOfSingle(ViewModelResolveResult viewModelResolveResult)
     {
         // Unsubscribing first ensures a later Dispose of the disposer cannot handle the same
         // result twice.
-        e.Deactivated -= OnResolvedViewModelDeactivated;
-        e.Dispose();
-        _resolvedModels.Remove(e);
+        viewModelResolveResult.Deactivated -= OnResolvedViewModelDeactivated;
+        viewModelResolveResult.Dispose();
+        _resolvedModels.Remove(viewModelResolveResult);
     }
 
     public void Dispose()
