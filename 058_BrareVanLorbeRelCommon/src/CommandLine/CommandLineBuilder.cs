@@ -11,8 +11,7 @@ public static class CommandLineBuilder
 
     public static string BuildWindowsCommandLine(string executablePath, params string[] arguments)
     {
-        var readOnlyCollection = (IReadOnlyCollection<string>)arguments;
-        return BuildWindowsCommandLine(executablePath, readOnlyCollection);
+        return BuildWindowsCommandLine(executablePath, (IReadOnlyCollection<string>)arguments);
     }
 
     public static string BuildWindowsCommandLine(string executablePath, IReadOnlyCollection<string> arguments)
@@ -25,11 +24,9 @@ public static class CommandLineBuilder
 
         var string1 = QuoteWindowsArgument(executablePath);
         var source = arguments.Select(QuoteWindowsArgument);
-        const char defaultDivider = DefaultDivider;
         var tmp = new List<string> { string1 };
         tmp.AddRange(source);
-        var join = String.Join(defaultDivider, tmp.ToArray());
-        return join;
+        return String.Join(DefaultDivider, tmp.ToArray());
     }
 
     private const char BackslashCharacter = '\\';
