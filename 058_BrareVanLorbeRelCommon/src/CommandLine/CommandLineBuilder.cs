@@ -22,11 +22,11 @@ public static class CommandLineBuilder
             return string.Empty;
         }
 
-        var string1 = QuoteWindowsArgument(executablePath);
-        var source = arguments.Select(QuoteWindowsArgument);
-        var tmp = new List<string> { string1 };
-        tmp.AddRange(source);
-        return String.Join(DefaultDivider, tmp.ToArray());
+        var quotedExecutablePath = QuoteWindowsArgument(executablePath);
+        var quotedArguments = arguments.Select(QuoteWindowsArgument);
+        var quotedTokens = new List<string> { quotedExecutablePath };
+        quotedTokens.AddRange(quotedArguments);
+        return String.Join(DefaultDivider, quotedTokens.ToArray());
     }
 
     private const char BackslashCharacter = '\\';
