@@ -44,9 +44,8 @@ namespace DraviRel.Telio.Utilities
                 // uint.MaxValue marks "not found". The loop does not stop at a match, so if
                 // several adapters share the InterfaceIndex, the last one in sorted order wins.
                 var index = uint.MaxValue;
-                foreach (var variant in adapters)
+                foreach (var netObj in adapters)
                 {
-                    var netObj = variant;
                     if (netObj.Item1 == adapterIndex)
                     {
                         index = netObj.Item2.Uint32Key("Index");

@@ -19,9 +19,8 @@ namespace DraviRel.Telio.Utilities
             var adapters = WmiUtil.GetObjectIndexed("Win32_NetworkAdapter", "InterfaceIndex");
             // uint.MaxValue marks "not found". As in the DNS path, the last matching adapter wins.
             var index = uint.MaxValue;
-            foreach (var variant in adapters)
+            foreach (var netObj in adapters)
             {
-                var netObj = variant;
                 if (netObj.Item1 == adapterIndex)
                 {
                     index = netObj.Item2.Uint32Key("Index");
