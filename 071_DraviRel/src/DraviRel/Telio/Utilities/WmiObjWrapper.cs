@@ -34,12 +34,12 @@ namespace DraviRel.Telio.Utilities
         {
             try
             {
-                var obj = _mo[key];
-                if (obj == null)
+                var value = _mo[key];
+                if (value == null)
                 {
                     return default(T);
                 }
-                return (T)obj;
+                return (T)value;
             }
             catch
             {
