@@ -12,7 +12,7 @@ public interface IModuleConfigurationBuilder
     IServiceCollection Services { get; }
     IServiceCollection HostServices { get; }
 
-    [System.Obsolete("TODO: WVPN-19637 Use IModuleConfigurationBuilder.Services")]
+    [System.Obsolete("Use IModuleConfigurationBuilder.Services")]
     ContainerBuilder ContainerBuilder { get; }
 
     IConfigurationManager Configuration { get; }
