@@ -6,10 +6,9 @@ namespace BrareVan.LorbeRel.Connection.Contracts.Deprecated;
 /// Base class for arguments in message bus events with VPN args.
 /// </summary>
 /// <remarks>
-/// Required for 7.12 and earlier compatibility,
-/// see WVPN-9618 for history and details.
+/// Required for 7.12 and earlier compatibility.
 /// </remarks>
-[Obsolete("7.12 and earlier. See WVPN-9618.")]
+[Obsolete("7.12 and earlier.")]
 public abstract class AbstractVpnArgsProxy
 {
     /// <summary>

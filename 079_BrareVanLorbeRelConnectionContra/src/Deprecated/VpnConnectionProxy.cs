@@ -10,10 +10,9 @@ namespace BrareVan.LorbeRel.Connection.Contracts.Deprecated;
 /// Representation of a VPN connection.
 /// </summary>
 /// <remarks>
-/// Required for 7.12 and earlier compatibility,
-/// see WVPN-9618 for history and details.
+/// Required for 7.12 and earlier compatibility.
 /// </remarks>
-[Obsolete("7.12 and earlier. See WVPN-9618.")]
+[Obsolete("7.12 and earlier.")]
 public class VpnConnectionProxy : IEquatable<VpnConnectionProxy>
 {
     public int ServerId { get; set; }
@@ -60,12 +59,11 @@ public class VpnConnectionProxy : IEquatable<VpnConnectionProxy>
 /// Representation of a VPN connection protocol.
 /// </summary>
 /// <remarks>
-/// Required for 7.12 and earlier compatibility,
-/// see WVPN-9618 for history and details.
+/// Required for 7.12 and earlier compatibility.
 /// 
 /// <see cref="global::LorbeRel.Core.Attributes.MultiDescriptionAttribute"/> are required here to support deserialization from the configuration file.
 /// </remarks>
-[Obsolete("7.12 and earlier. See WVPN-9618.")]
+[Obsolete("7.12 and earlier.")]
 public enum VpnProtocolProxy
 {
     /// <summary>

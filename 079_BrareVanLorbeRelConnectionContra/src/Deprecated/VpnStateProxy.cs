@@ -6,10 +6,9 @@ namespace BrareVan.LorbeRel.Connection.Contracts.Deprecated;
 /// Representation of the VPN connection state.
 /// </summary>
 /// <remarks>
-/// Required for 7.12 and earlier compatibility,
-/// see WVPN-9618 for history and details.
+/// Required for 7.12 and earlier compatibility.
 /// </remarks>
-[Obsolete("7.12 and earlier. See WVPN-9618.")]
+[Obsolete("7.12 and earlier.")]
 public enum VpnStateProxy
 {
     /// <summary>

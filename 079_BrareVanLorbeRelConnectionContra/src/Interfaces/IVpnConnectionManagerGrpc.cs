@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 /// <summary>
 /// Code for GRPC communication, which will be proxying it outside through the callback to current connection proxy.
 /// </summary>
-[System.Obsolete("7.12 and earlier. See WVPN-9618.")]
+[System.Obsolete("7.12 and earlier.")]
 public interface IVpnConnectionManagerGrpc
 {
     /// <summary>

@@ -6,7 +6,7 @@ namespace LorbeRel.Core.Models.VpnProxy;
 /// <summary>
 /// Code for GRPC communication to fire event inside existing named pipes proxy.
 /// </summary>
-[System.Obsolete("7.12 and earlier. See WVPN-9618.")]
+[System.Obsolete("7.12 and earlier.")]
 public interface IVpnServiceCallbackGrpc
 {
     /// <summary>
