@@ -54,14 +54,12 @@ public class TestingGroupCalculator : ITestingGroupCalculator
     {
         // Only Five and ThirtyThree are mapped; TestDisabled, TestOverFeatureEnabled and Custom
         // throw here.
-        var result = percent switch
+        return percent switch
         {
             AbTestingValue.Five => GetPercentUserGroup(_testingGroups[GroupA5], _testingGroups[GroupB5]),
             AbTestingValue.ThirtyThree => GetPercentUserGroup(_testingGroups[GroupA33], _testingGroups[GroupB33]),
             _ => throw new ArgumentOutOfRangeException()
         };
-
-        return result;
     }
 
     private AbGroup GetPercentUserGroup(string[] groupA, string[] groupB)
