@@ -508,12 +508,10 @@ internal class DashboardBannersViewModel
             return false;
 
         // Set up means no server is still in the InSetup status.
-        var allCompleted = _user
+        return _user
             .DedicatedServers.Select(d => d.Status is not (ServerStatus.New or ServerStatus.Provisioning))
             .ToList()
             .All(x => x);
-
-        return allCompleted;
     }
 
     public Task Handle(HomeViewPromotionsChanged notification, CancellationToken cancellationToken)
