@@ -19,7 +19,7 @@ namespace uniffi.telio {
         private readonly uint? _keepaliveTimeoutS;
 
         public FeatureErrorNotificationService(
-            uint bufferSize, bool allowOnlyPq, Backoff backoff, byte[]? rootCertificateOverride, uint? keepaliveIntervalS = (uint)120, uint? keepaliveTimeoutS = (uint)20) {
+            uint bufferSize, bool allowOnlyPq, Backoff backoff, byte[]? rootCertificateOverride, uint? keepaliveIntervalS = 120, uint? keepaliveTimeoutS = 20) {
             _bufferSize = bufferSize;
             _allowOnlyPq = allowOnlyPq;
             _backoff = backoff;
