@@ -63,7 +63,7 @@ public class DriverInstaller : IDriverInstaller
         var error = Marshal.GetLastWin32Error();
 
         // ERROR_SERVICE_MARKED_FOR_DELETE
-        return error == 0x430;
+        return error == ErrorMarkedForDeleteCode;
     }
 
     /// <summary>
