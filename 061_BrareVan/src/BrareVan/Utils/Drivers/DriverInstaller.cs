@@ -284,12 +284,9 @@ public class DriverInstaller : IDriverInstaller
     /// </summary>
     private static void WaitForServiceStop(SafeHandle service)
     {
-        var timeout = _stateTransitionTimeout;
-        var sleepInterval = _sleepInterval;
-
         var sw = Stopwatch.StartNew();
 
-        while (sw.Elapsed < timeout)
+        while (sw.Elapsed < _stateTransitionTimeout)
         {
             var succeededQueryService = PInvoke.QueryServiceStatus(service, out var status);
             if (!succeededQueryService)
@@ -304,7 +301,7 @@ public class DriverInstaller : IDriverInstaller
             }
 
             // Service is not stopped; wait for a while and refetch state again
-            Thread.Sleep(sleepInterval);
+            Thread.Sleep(_sleepInterval);
         }
 
         throw new TimeoutException("Failed to stop driver: timeout has been exceeded.");
@@ -317,12 +314,9 @@ public class DriverInstaller : IDriverInstaller
     /// </summary>
     private static void WaitUntilServiceDeleted(string serviceName)
     {
-        var timeout = _stateTransitionTimeout;
-        var sleepInterval = _sleepInterval;
-
         var sw = Stopwatch.StartNew();
 
-        while (sw.Elapsed < timeout)
+        while (sw.Elapsed < _stateTransitionTimeout)
         {
             using (var scm = GetServiceManager())
             {
@@ -350,7 +344,7 @@ public class DriverInstaller : IDriverInstaller
                 }
             }
 
-            Thread.Sleep(sleepInterval);
+            Thread.Sleep(_sleepInterval);
         }
 
         throw new TimeoutException(
