@@ -8,9 +8,8 @@ internal static class Program
     static int Main(string[] args)
     {
         var parserResult = Parser.Default.ParseArguments<Arguments>(args);
-        // This starting value is returned only if neither callback runs, and it equals
-        // ReturnCodes.UnknownError.
-        var returnCode = -1;
+        // This starting value is returned only if neither callback runs.
+        var returnCode = ReturnCodes.UnknownError;
         parserResult.WithParsed(
                 (Arguments parsedArguments) =>
                 {
