@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
@@ -14,10 +13,10 @@ namespace SelsaLor
         /// </summary>
         private static string TrimmedSplit(string output)
         {
-            string[] strArray = ((IEnumerable<string>) output.Split(new string[1]
+            string[] strArray = output.Split(new string[1]
             {
                 "\r\n"
-            }, StringSplitOptions.RemoveEmptyEntries)).Select(row => row.Trim())
+            }, StringSplitOptions.RemoveEmptyEntries).Select(row => row.Trim())
                 .Where(row => row.Length > 0).ToArray();
             var outputTrimmed = string.Join(Environment.NewLine, strArray);
             if (!string.IsNullOrWhiteSpace(outputTrimmed))
