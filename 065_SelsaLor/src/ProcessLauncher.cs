@@ -13,12 +13,12 @@ namespace SelsaLor
         /// </summary>
         private static string TrimmedSplit(string output)
         {
-            string[] strArray = output.Split(new string[1]
+            string[] trimmedLines = output.Split(new string[1]
             {
                 "\r\n"
             }, StringSplitOptions.RemoveEmptyEntries).Select(row => row.Trim())
                 .Where(row => row.Length > 0).ToArray();
-            var outputTrimmed = string.Join(Environment.NewLine, strArray);
+            var outputTrimmed = string.Join(Environment.NewLine, trimmedLines);
             if (!string.IsNullOrWhiteSpace(outputTrimmed))
                 return outputTrimmed;
 
