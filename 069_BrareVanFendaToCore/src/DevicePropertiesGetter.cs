@@ -55,9 +55,9 @@ public static class DevicePropertiesGetter
     /// </summary>
     public static string MainScreenResolution()
     {
-        var xcount = GetValueFromManagement("Win32_VideoController", "CurrentHorizontalResolution");
-        var ycount = GetValueFromManagement("Win32_VideoController", "CurrentVerticalResolution");
-        return xcount + "x" + ycount;
+        var horizontalResolution = GetValueFromManagement("Win32_VideoController", "CurrentHorizontalResolution");
+        var verticalResolution = GetValueFromManagement("Win32_VideoController", "CurrentVerticalResolution");
+        return horizontalResolution + "x" + verticalResolution;
     }
 
     /// <summary>
