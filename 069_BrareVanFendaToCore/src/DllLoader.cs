@@ -15,8 +15,8 @@ public static class DllLoader
     public static void Init(Assembly assembly, string dllName)
     {
         var path = Path.Combine(Path.GetDirectoryName(assembly.Location) ?? string.Empty, dllName);
-        var res = LoadLibrary(path);
+        var moduleHandle = LoadLibrary(path);
         // A failed load surfaces as a type initialization error carrying the attempted path.
-        if (res == IntPtr.Zero) throw new TypeInitializationException(path, null);
+        if (moduleHandle == IntPtr.Zero) throw new TypeInitializationException(path, null);
     }
 }
