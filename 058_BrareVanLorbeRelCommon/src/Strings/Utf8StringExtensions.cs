@@ -44,9 +44,9 @@ public static class Utf8StringExtensions
         unchecked
         {
             var hash = 1237;
-            foreach (var t in utfT8Text)
+            foreach (var textByte in utfT8Text)
             {
-                hash = (hash * 31) + t; // unchecked, hash will overflow
+                hash = (hash * 31) + textByte; // unchecked, hash will overflow
             }
             return hash;
         }
