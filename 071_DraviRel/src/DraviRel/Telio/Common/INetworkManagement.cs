@@ -7,10 +7,10 @@ namespace DraviRel.Telio.Common
     public interface INetworkManagement
     {
         /// <summary>
-        /// The parameter is an interface index despite its name; failures come back as an array of
+        /// The device is given by its interface index; failures come back as an array of
         /// ErrorMessage values.
         /// </summary>
-        Task<ErrorMessage[]> SetIpWithFallback(int deviceName, string ipAddress, string subnetMask);
+        Task<ErrorMessage[]> SetIpWithFallback(int deviceIndex, string ipAddress, string subnetMask);
 
         /// <summary>
         /// Takes any number of DNS addresses.
