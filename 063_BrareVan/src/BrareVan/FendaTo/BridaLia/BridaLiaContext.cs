@@ -468,10 +468,10 @@ public class BridaLiaContext : IBridaLiaContext
     }
 
     /// <summary>
-    /// Despite the name, this sets the history capacity for the active screen value, not the value
-    /// itself. The uint is forwarded unchanged.
+    /// Sets the history capacity for the active screen value, not the value itself. The uint is
+    /// forwarded unchanged.
     /// </summary>
-    public void HistorySetCurrentStateActiveScreenValue(uint capacity)
+    public void HistorySetCapacityCurrentStateActiveScreenValue(uint capacity)
     {
         Bridalia.BridaliaHistorySetCapacityContextApplicationBridaliaConfigCurrentStateActiveScreenValue(capacity);
     }

@@ -136,7 +136,7 @@ public interface IBridaLiaContext
     /// <summary>
     /// Capacity bounds how many past active screen values are kept.
     /// </summary>
-    void HistorySetCurrentStateActiveScreenValue(uint capacity);
+    void HistorySetCapacityCurrentStateActiveScreenValue(uint capacity);
     /// <summary>
     /// The squash length is a long, unlike the capacity, which is a uint.
     /// </summary>
