@@ -100,13 +100,13 @@ public class BridaLiaContext : IBridaLiaContext
     }
 
     /// <summary>
-    /// Whatever is passed is stored as the is-on-VPN flag, whatever the parameter name suggests.
+    /// Whatever is passed is stored as the is-on-VPN flag.
     /// UnsetCurrentStateIsOnVpn removes the flag, and the Meta half is handled by the
     /// SetContext…IsOnVpnMeta pair.
     /// </summary>
-    public void CurrentStateIsOnVpn(bool isOpenVpn)
+    public void CurrentStateIsOnVpn(bool isOnVpn)
     {
-        Bridalia.BridaliaSetContextApplicationBridaliaConfigCurrentStateIsOnVpnValue(isOpenVpn);
+        Bridalia.BridaliaSetContextApplicationBridaliaConfigCurrentStateIsOnVpnValue(isOnVpn);
     }
 
     /// <summary>

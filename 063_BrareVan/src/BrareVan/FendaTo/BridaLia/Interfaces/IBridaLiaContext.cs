@@ -28,9 +28,9 @@ public interface IBridaLiaContext
     void CurrentStateActiveNetworkInterface(BridaliaNetworkInterfaceType activeNetworkType);
     void CurrentStateThreatProtectionLiteEnabled(bool enabled);
     /// <summary>
-    /// The parameter is named isOpenVpn, but it feeds the field for being on VPN.
+    /// The parameter feeds the field for being on VPN.
     /// </summary>
-    void CurrentStateIsOnVpn(bool isOpenVpn);
+    void CurrentStateIsOnVpn(bool isOnVpn);
     void CurrentStateIspAsn(string ispAsn);
     void CurrentStateIsp(string isp);
     /// <summary>
