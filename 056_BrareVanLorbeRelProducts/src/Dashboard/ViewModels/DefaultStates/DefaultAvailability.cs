@@ -21,8 +21,7 @@ internal class DefaultAvailability : IAvailabilityState, INotifyPropertyChanged
     [SuppressMessage("csharpsquid", "S1215", Justification = "Supposed to be overriden by fody")]
     protected virtual void OnPropertyChanged(PropertyChangedEventArgs eventArgs)
     {
-        var handler = PropertyChanged;
-        handler?.Invoke(this, eventArgs);
+        PropertyChanged?.Invoke(this, eventArgs);
     }
 
     public bool IsAvailable => true;
