@@ -122,42 +122,42 @@ public sealed class StandInNDivertDriver(INDivertConfiguration configuration, IR
 
     public void GroupReset(SafeHandle driverHandle) => Change(driverHandle, () => _layers.Clear());
 
-    public void LocalNetworkBlockEnable(SafeHandle h) => Enable(h, "LocalNetworkBlock", true);
-    public void LocalNetworkBlockDisable(SafeHandle h) => Disable(h, "LocalNetworkBlock");
-    public bool IsLocalNetworkBlockEnabled(SafeHandle h) => IsEnabled(h, "LocalNetworkBlock");
+    public void LocalNetworkBlockEnable(SafeHandle driverHandle) => Enable(driverHandle, "LocalNetworkBlock", true);
+    public void LocalNetworkBlockDisable(SafeHandle driverHandle) => Disable(driverHandle, "LocalNetworkBlock");
+    public bool IsLocalNetworkBlockEnabled(SafeHandle driverHandle) => IsEnabled(driverHandle, "LocalNetworkBlock");
 
-    public void KillSwitchEnable(SafeHandle h, long[] permittedInterfaces, string[] appsToWhitelist, uint[] ipsToWhitelist, bool allowIncomingConnections) =>
-        Enable(h, "KillSwitch", new BlockRule(permittedInterfaces, appsToWhitelist, ipsToWhitelist, allowIncomingConnections));
-    public void KillSwitchDisable(SafeHandle h) => Disable(h, "KillSwitch");
-    public bool IsKillSwitchEnabled(SafeHandle h) => IsEnabled(h, "KillSwitch");
+    public void KillSwitchEnable(SafeHandle driverHandle, long[] permittedInterfaces, string[] appsToWhitelist, uint[] ipsToWhitelist, bool allowIncomingConnections) =>
+        Enable(driverHandle, "KillSwitch", new BlockRule(permittedInterfaces, appsToWhitelist, ipsToWhitelist, allowIncomingConnections));
+    public void KillSwitchDisable(SafeHandle driverHandle) => Disable(driverHandle, "KillSwitch");
+    public bool IsKillSwitchEnabled(SafeHandle driverHandle) => IsEnabled(driverHandle, "KillSwitch");
 
-    public void LeakBlockEnable(SafeHandle h, long[] permittedInterface, string[] whitelistedApps, uint[] whitelistedIps, bool allowIncomingConnections) =>
-        Enable(h, "LeakBlock", new BlockRule(permittedInterface, whitelistedApps, whitelistedIps, allowIncomingConnections));
-    public void LeakBlockDisable(SafeHandle h) => Disable(h, "LeakBlock");
-    public bool IsLeakBlockEnabled(SafeHandle h) => IsEnabled(h, "LeakBlock");
+    public void LeakBlockEnable(SafeHandle driverHandle, long[] permittedInterface, string[] whitelistedApps, uint[] whitelistedIps, bool allowIncomingConnections) =>
+        Enable(driverHandle, "LeakBlock", new BlockRule(permittedInterface, whitelistedApps, whitelistedIps, allowIncomingConnections));
+    public void LeakBlockDisable(SafeHandle driverHandle) => Disable(driverHandle, "LeakBlock");
+    public bool IsLeakBlockEnabled(SafeHandle driverHandle) => IsEnabled(driverHandle, "LeakBlock");
 
-    public void TemporaryLeakBlockEnable(SafeHandle h, long[] permittedInterface, string[] whitelistedApps, uint[] whitelistedIps, bool allowIncomingConnections) =>
-        Enable(h, "TemporaryLeakBlock", new BlockRule(permittedInterface, whitelistedApps, whitelistedIps, allowIncomingConnections));
-    public void TemporaryLeakBlockDisable(SafeHandle h) => Disable(h, "TemporaryLeakBlock");
-    public bool IsTemporaryLeakBlockEnabled(SafeHandle h) => IsEnabled(h, "TemporaryLeakBlock");
+    public void TemporaryLeakBlockEnable(SafeHandle driverHandle, long[] permittedInterface, string[] whitelistedApps, uint[] whitelistedIps, bool allowIncomingConnections) =>
+        Enable(driverHandle, "TemporaryLeakBlock", new BlockRule(permittedInterface, whitelistedApps, whitelistedIps, allowIncomingConnections));
+    public void TemporaryLeakBlockDisable(SafeHandle driverHandle) => Disable(driverHandle, "TemporaryLeakBlock");
+    public bool IsTemporaryLeakBlockEnabled(SafeHandle driverHandle) => IsEnabled(driverHandle, "TemporaryLeakBlock");
 
-    public void SplitEnable(SafeHandle h, IpAddressConfiguration splitAddress, IpAddressConfiguration defaultAddress, bool splitForApps, NDivertPathCommandArgs[] splitApps, NDivertPathCommandArgs[] appsToWhitelist) =>
-        Enable(h, "Split", new SplitRule(splitAddress, defaultAddress, splitForApps, splitApps.Select(a => a.Path).ToArray(), appsToWhitelist.Select(a => a.Path).ToArray()));
-    public void SplitEnable(SafeHandle h, IpAddressConfiguration splitAddress, IpAddressConfiguration defaultAddress, bool splitForApps, NDivertPathAccountArgs[] splitApps, NDivertPathAccountArgs[] appsToWhitelist) =>
-        Enable(h, "Split", new SplitRule(splitAddress, defaultAddress, splitForApps, splitApps.Select(a => a.Path).ToArray(), appsToWhitelist.Select(a => a.Path).ToArray()));
-    public void SplitEnable(SafeHandle h, IpAddressConfiguration splitAddress, IpAddressConfiguration defaultAddress, bool splitForApps, NDivertPathAccountArgsAndChild[] splitApps, NDivertPathAccountArgsAndChild[] appsToWhitelist) =>
-        Enable(h, "Split", new SplitRule(splitAddress, defaultAddress, splitForApps, splitApps.Select(a => a.Path).ToArray(), appsToWhitelist.Select(a => a.Path).ToArray()));
-    public void SplitDisable(SafeHandle h) => Disable(h, "Split");
-    public bool IsSplitEnabled(SafeHandle h) => IsEnabled(h, "Split");
+    public void SplitEnable(SafeHandle driverHandle, IpAddressConfiguration splitAddress, IpAddressConfiguration defaultAddress, bool splitForApps, NDivertPathCommandArgs[] splitApps, NDivertPathCommandArgs[] appsToWhitelist) =>
+        Enable(driverHandle, "Split", new SplitRule(splitAddress, defaultAddress, splitForApps, splitApps.Select(a => a.Path).ToArray(), appsToWhitelist.Select(a => a.Path).ToArray()));
+    public void SplitEnable(SafeHandle driverHandle, IpAddressConfiguration splitAddress, IpAddressConfiguration defaultAddress, bool splitForApps, NDivertPathAccountArgs[] splitApps, NDivertPathAccountArgs[] appsToWhitelist) =>
+        Enable(driverHandle, "Split", new SplitRule(splitAddress, defaultAddress, splitForApps, splitApps.Select(a => a.Path).ToArray(), appsToWhitelist.Select(a => a.Path).ToArray()));
+    public void SplitEnable(SafeHandle driverHandle, IpAddressConfiguration splitAddress, IpAddressConfiguration defaultAddress, bool splitForApps, NDivertPathAccountArgsAndChild[] splitApps, NDivertPathAccountArgsAndChild[] appsToWhitelist) =>
+        Enable(driverHandle, "Split", new SplitRule(splitAddress, defaultAddress, splitForApps, splitApps.Select(a => a.Path).ToArray(), appsToWhitelist.Select(a => a.Path).ToArray()));
+    public void SplitDisable(SafeHandle driverHandle) => Disable(driverHandle, "Split");
+    public bool IsSplitEnabled(SafeHandle driverHandle) => IsEnabled(driverHandle, "Split");
 
-    public void VpnAdapterRebindEnable(SafeHandle h, IpAddressConfiguration vpnAdapterAddress, NDivertPathCommandArgs[] permittedApps, IPAddress[] whitelistedRemoteAddresses) =>
-        Enable(h, "VpnAdapterRebind", new RebindRule(vpnAdapterAddress, permittedApps.Select(a => a.Path).ToArray(), whitelistedRemoteAddresses, []));
-    public void VpnAdapterRebindEnable(SafeHandle h, IpAddressConfiguration vpnAdapterAddress, NDivertPathAccountArgs[] permittedApps, IPAddress[] whitelistedRemoteAddresses) =>
-        Enable(h, "VpnAdapterRebind", new RebindRule(vpnAdapterAddress, permittedApps.Select(a => a.Path).ToArray(), whitelistedRemoteAddresses, []));
-    public void VpnAdapterRebindEnable(SafeHandle h, IpAddressConfiguration vpnAdapterAddress, NDivertPathAccountArgs[] permittedApps, IPAddress[] whitelistedRemoteAddresses, IpAddressRange[] whitelistedRange) =>
-        Enable(h, "VpnAdapterRebind", new RebindRule(vpnAdapterAddress, permittedApps.Select(a => a.Path).ToArray(), whitelistedRemoteAddresses, whitelistedRange));
-    public void VpnAdapterRebindDisable(SafeHandle h) => Disable(h, "VpnAdapterRebind");
-    public bool IsVpnAdapterRebindEnabled(SafeHandle h) => IsEnabled(h, "VpnAdapterRebind");
+    public void VpnAdapterRebindEnable(SafeHandle driverHandle, IpAddressConfiguration vpnAdapterAddress, NDivertPathCommandArgs[] permittedApps, IPAddress[] whitelistedRemoteAddresses) =>
+        Enable(driverHandle, "VpnAdapterRebind", new RebindRule(vpnAdapterAddress, permittedApps.Select(a => a.Path).ToArray(), whitelistedRemoteAddresses, []));
+    public void VpnAdapterRebindEnable(SafeHandle driverHandle, IpAddressConfiguration vpnAdapterAddress, NDivertPathAccountArgs[] permittedApps, IPAddress[] whitelistedRemoteAddresses) =>
+        Enable(driverHandle, "VpnAdapterRebind", new RebindRule(vpnAdapterAddress, permittedApps.Select(a => a.Path).ToArray(), whitelistedRemoteAddresses, []));
+    public void VpnAdapterRebindEnable(SafeHandle driverHandle, IpAddressConfiguration vpnAdapterAddress, NDivertPathAccountArgs[] permittedApps, IPAddress[] whitelistedRemoteAddresses, IpAddressRange[] whitelistedRange) =>
+        Enable(driverHandle, "VpnAdapterRebind", new RebindRule(vpnAdapterAddress, permittedApps.Select(a => a.Path).ToArray(), whitelistedRemoteAddresses, whitelistedRange));
+    public void VpnAdapterRebindDisable(SafeHandle driverHandle) => Disable(driverHandle, "VpnAdapterRebind");
+    public bool IsVpnAdapterRebindEnabled(SafeHandle driverHandle) => IsEnabled(driverHandle, "VpnAdapterRebind");
 
     /// <summary>This machine's interfaces whose name or description matches, by interface index.</summary>
     public long[] GetLocallyUniqueIds(string[] interfaceDescriptionsAndFriendlyNames) =>
@@ -167,14 +167,14 @@ public sealed class StandInNDivertDriver(INDivertConfiguration configuration, IR
             .Select(n => (long)(n.GetIPProperties().GetIPv4Properties()?.Index ?? n.GetIPProperties().GetIPv6Properties()?.Index ?? 0))
             .ToArray();
 
-    public void DnsLeakProtectionEnable(SafeHandle h, IpAddressConfiguration[] tunnelAddresses, IPAddress[] permittedDnsServers) =>
-        Enable(h, "DnsLeakProtection", new DnsRule([], tunnelAddresses, permittedDnsServers, []));
-    public void DnsLeakProtectionEnable(SafeHandle h, long[] tunnelLuids, IPAddress[] permittedDnsServers) =>
-        Enable(h, "DnsLeakProtection", new DnsRule(tunnelLuids, [], permittedDnsServers, []));
-    public void DnsLeakProtectionEnable(SafeHandle h, long[] tunnelLuids, IPAddress[] permittedDnsServers, IPAddress[] permittedNonDnsServers) =>
-        Enable(h, "DnsLeakProtection", new DnsRule(tunnelLuids, [], permittedDnsServers, permittedNonDnsServers));
-    public void DnsLeakProtectionDisable(SafeHandle h) => Disable(h, "DnsLeakProtection");
-    public bool IsDnsLeakProtectionEnabled(SafeHandle h) => IsEnabled(h, "DnsLeakProtection");
+    public void DnsLeakProtectionEnable(SafeHandle driverHandle, IpAddressConfiguration[] tunnelAddresses, IPAddress[] permittedDnsServers) =>
+        Enable(driverHandle, "DnsLeakProtection", new DnsRule([], tunnelAddresses, permittedDnsServers, []));
+    public void DnsLeakProtectionEnable(SafeHandle driverHandle, long[] tunnelLuids, IPAddress[] permittedDnsServers) =>
+        Enable(driverHandle, "DnsLeakProtection", new DnsRule(tunnelLuids, [], permittedDnsServers, []));
+    public void DnsLeakProtectionEnable(SafeHandle driverHandle, long[] tunnelLuids, IPAddress[] permittedDnsServers, IPAddress[] permittedNonDnsServers) =>
+        Enable(driverHandle, "DnsLeakProtection", new DnsRule(tunnelLuids, [], permittedDnsServers, permittedNonDnsServers));
+    public void DnsLeakProtectionDisable(SafeHandle driverHandle) => Disable(driverHandle, "DnsLeakProtection");
+    public bool IsDnsLeakProtectionEnabled(SafeHandle driverHandle) => IsEnabled(driverHandle, "DnsLeakProtection");
 
     private void Check(SafeHandle driverHandle)
     {
