@@ -95,21 +95,21 @@ public class LoginAlertsHandler : ILoginAlertsHandler
     /// </summary>
     private async Task HandleErrors()
     {
-        var e = _authenticationErrorsRepository.DequeueLastError();
+        var error = _authenticationErrorsRepository.DequeueLastError();
 
-        if (e == null || _loginNetworkStateHandler.IsPollingForNetwork)
+        if (error == null || _loginNetworkStateHandler.IsPollingForNetwork)
         {
             return;
         }
 
         // Error types not listed here are dequeued and dropped without a notice.
-        switch (e.ErrorType)
+        switch (error.ErrorType)
         {
             case AuthenticationErrorType.LoginError:
-                await ShowLoginApiError(e.ApiResult);
+                await ShowLoginApiError(error.ApiResult);
                 break;
             case AuthenticationErrorType.RegisterError:
-                await ShowRegisterApiError(e.ApiResult);
+                await ShowRegisterApiError(error.ApiResult);
                 break;
             case AuthenticationErrorType.LoginScreenError:
                 await ShowSessionExpiredError();
