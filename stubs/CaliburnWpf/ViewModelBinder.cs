@@ -62,7 +62,7 @@ public static class ViewModelBinder
                 TextBlock => (TextBlock.TextProperty, BindingMode.OneWay),
                 ToggleButton => (ToggleButton.IsCheckedProperty, BindingMode.TwoWay),
                 RangeBase => (RangeBase.ValueProperty, BindingMode.TwoWay),
-                _ => ((DependencyProperty?)null, BindingMode.OneWay)
+                _ => (null, BindingMode.OneWay)
             };
             if (property is not null && BindingOperations.GetBinding(element, property) is null && element.ReadLocalValue(property) == DependencyProperty.UnsetValue)
             {
