@@ -189,8 +189,7 @@ internal class FileProtectionManager : IFileProtectionManager
 
     private async Task<bool> RunningCorrectLibrary()
     {
-        var isCorrectRunning = await IsBastetEnabled().ConfigureAwait(false) == _bastetRunning;
-        return isCorrectRunning;
+        return await IsBastetEnabled().ConfigureAwait(false) == _bastetRunning;
     }
 
     private async Task<bool> StartClient()
@@ -273,7 +272,6 @@ internal class FileProtectionManager : IFileProtectionManager
 
     private async Task<bool> StartTPService()
     {
-        var isStarted = await _tpStateController.Start();
-        return isStarted;
+        return await _tpStateController.Start();
     }
 }
