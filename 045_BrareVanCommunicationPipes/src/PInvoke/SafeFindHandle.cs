@@ -20,9 +20,7 @@ namespace BrareVan.Communication.Pipes.PInvoke
                 return true;
             }
 
-            bool result = SafeNativeMethods.FindClose(handle);
-
-            return result;
+            return SafeNativeMethods.FindClose(handle);
         }
 
         /// <summary>

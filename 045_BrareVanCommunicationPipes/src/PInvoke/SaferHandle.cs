@@ -24,9 +24,7 @@ namespace BrareVan.Communication.Pipes.PInvoke
                 return true;
             }
 
-            bool result = Win32.CloseHandle(handle);
-
-            return result;
+            return Win32.CloseHandle(handle);
         }
     }
 }
