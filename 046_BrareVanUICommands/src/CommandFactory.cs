@@ -67,8 +67,7 @@ internal class CommandFactory : ICommandFactory
         var safeCommand = new SafeAsyncCommand<T>(_loggerFactory.CreateLogger<SafeAsyncCommand<T>>(), commandToDecorate);
         // LoggingAsyncCommand is always outermost, so a trace id is set before any debug scope or
         // the user logic runs.
-        var loggingCommand = new LoggingAsyncCommand<T>(GetLoggingCommand(safeCommand, name));
-        return loggingCommand;
+        return new LoggingAsyncCommand<T>(GetLoggingCommand(safeCommand, name));
     }
 
     private IAsyncRelayCommand<T> GetLoggingCommand<T>(IAsyncRelayCommand<T> command, string name)
@@ -79,7 +78,6 @@ internal class CommandFactory : ICommandFactory
         {
             return command;
         }
-        var debugLogging = new DebugLoggingAsyncCommand<T>(name, _loggerFactory.CreateLogger<DebugLoggingAsyncCommand<T>>(), command);
-        return debugLogging;
+        return new DebugLoggingAsyncCommand<T>(name, _loggerFactory.CreateLogger<DebugLoggingAsyncCommand<T>>(), command);
     }
 }

@@ -22,8 +22,7 @@ public static class ServiceCollectionExtensions
             var loggerFactory = provider.GetService<ILoggerFactory>() ?? Microsoft.Extensions.Logging.Abstractions.NullLoggerFactory.Instance;
             // The configuration is captured once at registration; later changes to it still reach
             // the singleton since it is the same object.
-            var factory = new CommandFactory(loggerFactory, configuration);
-            return factory;
+            return new CommandFactory(loggerFactory, configuration);
         });
 
         return services;
