@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Options;
 using BrareVan.Infrastructure.Settings.Options;
-using BrareVan.Infrastructure.Settings.Options.Localized;
 using BrareVan.LorbeRel.Shell.Abstractions;
 using BrareVan.LorbeRel.ThreatProtection.UI.Settings;
 using BrareVan.UI.Commands;
@@ -32,7 +31,7 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Main.Leap.Pro
             // CurrentValue is read on every execution, so a refreshed remote configuration takes
             // effect on the next click without recreating the banner. The cast picks the variant
             // for the current language.
-            var url = ((ILocalizedString)_remoteSettings.CurrentValue.ThreatProtectionScamCheckerUrl).GetCurrent();
+            var url = _remoteSettings.CurrentValue.ThreatProtectionScamCheckerUrl.GetCurrent();
             await _browser.Open(url);
         }
     }
