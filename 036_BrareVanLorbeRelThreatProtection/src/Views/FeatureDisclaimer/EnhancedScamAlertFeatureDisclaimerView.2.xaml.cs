@@ -1,7 +1,0 @@
-using System.Windows.Controls;
-
-namespace BrareVan.LorbeRel.ThreatProtection.UI.Views.FeatureDisclaimer;
-
-public partial class EnhancedScamAlertFeatureDisclaimerView : UserControl
-{
-}

@@ -1,7 +1,0 @@
-using BrareVan.UI.Aurora.Controls.Controls.Notifications;
-
-namespace BrareVan.LorbeRel.ThreatProtection.UI.Views.Main.Protect.Pro;
-
-public partial class ProPausedToastView : ToastNotification
-{
-}

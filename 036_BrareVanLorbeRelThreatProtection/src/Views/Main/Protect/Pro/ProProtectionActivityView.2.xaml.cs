@@ -1,7 +1,0 @@
-using System.Windows.Controls;
-
-namespace BrareVan.LorbeRel.ThreatProtection.UI.Views.Main.Protect.Pro;
-
-public partial class ProProtectionActivityView : UserControl
-{
-}
