@@ -336,7 +336,7 @@ public sealed class PipeQuery : IQuery
                             PipePublicName? sourcePipeName =
                                 paramMarked.SourcePipeName == null ? null : new PipePublicName(paramMarked.SourcePipeName);
 
-                            Result<Unit, PipeError> resultTuple1 =
+                            Result<Unit, PipeError> resultPosted =
                                 await _postSource
                                 .PostTuple<MarkedValue<TResult?>, MarkedValue<TRequest>>(
                                     paramMarked.Id,
@@ -351,14 +351,14 @@ public sealed class PipeQuery : IQuery
                                 )
                                 .ConfigureAwait(false);
 
-                            PipeError? error1 = resultTuple1.GetValueAs<PipeError>(PipeError.UnitToNull,
+                            PipeError? resultPostError = resultPosted.GetValueAs<PipeError>(PipeError.UnitToNull,
                                 PipeError.PassThrough
                             );
-                            if (error1 != null)
+                            if (resultPostError != null)
                             {
                                 // A failed result post-back is rethrown so that an error post is
                                 // attempted instead.
-                                throw error1.LastException;
+                                throw resultPostError.LastException;
                             }
                         }
                         catch (Exception e)
@@ -376,7 +376,7 @@ public sealed class PipeQuery : IQuery
                                 MethodCallInfo.FromException(e, false)
                             );
 
-                            Result<Unit, PipeError> resultTuple2 =
+                            Result<Unit, PipeError> errorPosted =
                                 await _postSource
                                 .PostTuple<MarkedValue<ErrorInfo>, MarkedValue<TRequest>>(
                                     paramMarked.Id,
@@ -394,15 +394,15 @@ public sealed class PipeQuery : IQuery
                                 .ConfigureAwait(false);
 
 
-                            PipeError? error2 = resultTuple2.GetValueAs<PipeError>(PipeError.UnitToNull,
+                            PipeError? errorPostError = errorPosted.GetValueAs<PipeError>(PipeError.UnitToNull,
                                 PipeError.PassThrough
                             );
                             // If posting the error also fails, the requester gets nothing and will
                             // hit its own timeout.
-                            if (error2 != null)
+                            if (errorPostError != null)
                             {
                                 _logger.LogWarning(
-                                    error2.LastException,
+                                    errorPostError.LastException,
                                     "Handler marked with '{ID}' unable to post back the error",
                                     paramMarked.Id
                                 );

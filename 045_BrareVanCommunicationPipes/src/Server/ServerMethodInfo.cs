@@ -33,17 +33,17 @@ internal sealed class ServerMethodInfo
             return Array.Empty<object?>();
         }
 
-        var args2 = new object?[_argumentTypes.Length];
+        var deserialized = new object?[_argumentTypes.Length];
         for (int i = 0; i < _argumentTypes.Length; i++)
         {
             // Missing trailing arguments are treated like a null argument rather than failing on
             // index.
             var data = i < args.Length ? args[i] : null;
 
-            args2[i] = GetParamValueDeserialized(data, _argumentTypes[i]);
+            deserialized[i] = GetParamValueDeserialized(data, _argumentTypes[i]);
         }
 
-        return args2;
+        return deserialized;
     }
 
     /// <summary>
