@@ -1,7 +1,7 @@
 using BrareVan.Communication.Ipc.Annotations;
 using BrareVan.Communication.Ipc.Annotations.Logging;
 using NLog;
-using NologLogLevel = NLog.LogLevel;
+using NLogLogLevel = NLog.LogLevel;
 using IpcLogLevel = BrareVan.Communication.Ipc.Annotations.Logging.LogLevel;
 
 namespace ThreatProtectionService.Infrastructure.Logging;
@@ -37,12 +37,12 @@ public class IpcRouteLogger : IIpcRouteLogger
     /// <summary>
     /// Unknown IPC levels map to Error so they are not filtered out as low-priority.
     /// </summary>
-    private static NologLogLevel MapLog(IpcLogLevel level) => level switch
+    private static NLogLogLevel MapLog(IpcLogLevel level) => level switch
     {
-        IpcLogLevel.Debug   => NologLogLevel.Debug,
-        IpcLogLevel.Info    => NologLogLevel.Info,
-        IpcLogLevel.Warning => NologLogLevel.Warn,
-        IpcLogLevel.Error   => NologLogLevel.Error,
-        _                   => NologLogLevel.Error
+        IpcLogLevel.Debug   => NLogLogLevel.Debug,
+        IpcLogLevel.Info    => NLogLogLevel.Info,
+        IpcLogLevel.Warning => NLogLogLevel.Warn,
+        IpcLogLevel.Error   => NLogLogLevel.Error,
+        _                   => NLogLogLevel.Error
     };
 }
