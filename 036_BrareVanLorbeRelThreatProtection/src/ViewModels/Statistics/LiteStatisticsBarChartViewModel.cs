@@ -180,7 +180,7 @@ public class LiteStatisticsBarChartViewModel : Screen
         // Round the largest daily total up to the next multiple of MaxValueStep so the axis ends
         // on a round number, with MaxValueStep as the floor: 37 gives 40, 40 stays 40, and 0 gives
         // 10.
-        barChartData.MaxValue = Math.Max(MaxValueStep, (int)Math.Ceiling(maxValue / 10) * MaxValueStep);
+        barChartData.MaxValue = Math.Max(MaxValueStep, (int)Math.Ceiling(maxValue / MaxValueStep) * MaxValueStep);
 
         // dateTo is tomorrow's midnight, so this counts the days from the start of the week
         // through today inclusive. It ranges from 1 to 7 and is never zero. The average covers
