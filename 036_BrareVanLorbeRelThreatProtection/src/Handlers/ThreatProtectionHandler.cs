@@ -120,13 +120,13 @@ internal class ThreatProtectionHandler :
     /// <summary>
     /// Relays the history change to UI listeners without waiting for them.
     /// </summary>
-    private Task HandleFileHistoryUpdated(FileHistoryUpdated a, CancellationToken ct)
+    private Task HandleFileHistoryUpdated(FileHistoryUpdated message, CancellationToken ct)
     {
         _eventFacade.PublishAndForget(new ThreatProtectionUpdateFileHistory());
         return Task.CompletedTask;
     }
 
-    private Task HandleWebProtectionHistoryUpdated(UpdateWebProtectionHistory a, CancellationToken ct)
+    private Task HandleWebProtectionHistoryUpdated(UpdateWebProtectionHistory message, CancellationToken ct)
     {
         // The threat list refresh is not awaited, while the statistics change is awaited and its
         // task returned to the caller.

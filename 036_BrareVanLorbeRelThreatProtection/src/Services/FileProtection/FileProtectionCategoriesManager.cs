@@ -89,7 +89,7 @@ internal class FileProtectionCategoriesManager : IFileProtectionCategoriesManage
         await _eventFacade.PublishAsync(new FileProtectionSettingsChanged());
     }
 
-    public void UpdateTranslatedText(object o, EventArgs a)
+    public void UpdateTranslatedText(object sender, EventArgs e)
     {
         _deepScanCategory.Title = _deepScanCategory.Category.Translate(TranslationKeys.InfoCategoryTitle);
         _deepScanCategory.Description = _deepScanCategory.Category.Translate(TranslationKeys.InfoCategoryDescription);

@@ -18,6 +18,6 @@ public interface IFileProtectionCategoriesManager
 {
     Task OnAfterInit();
     Task ToggleDeepScan(bool enable);
-    void UpdateTranslatedText(object o, EventArgs a);
+    void UpdateTranslatedText(object sender, EventArgs e);
     void Dispose();
 }
