@@ -23,7 +23,7 @@ public class LocalizableEnumListEntry : ListEntryBase, IDisposable
         _translationProvider.ExecuteOnLanguageChanged(UpdateTranslatedText);
     }
 
-    public void UpdateTranslatedText(object o, EventArgs a)
+    public void UpdateTranslatedText(object sender, EventArgs e)
         => Text = _value.Translate();
 
     public void Dispose()
