@@ -157,10 +157,10 @@ public sealed class NamedPipeServer
             // overlaps.
             var serve = _servers.Find(t => t.IsFit(request)) ??
                 throw new NotImplementedException($"'{request.MessageType}' is not fit for any supported request servers: {_servers.SelectAs(s => s.GetType()).GetReadableNames(", ")}. Make sure required '{nameof(IServeRequest<IpcRequest, IpcResponse>)}' is included when constructing '{nameof(NamedPipeServer)}'");
-            var r = await serve.Serve(request, _serveTimeout, ct).ConfigureAwait(false);
+            var response = await serve.Serve(request, _serveTimeout, ct).ConfigureAwait(false);
             _logger.LogTrace("pipe '{PipeName}': '{MessageType}' Serve exiting with headers: {@Headers}", _namePublic.BaseName, request.MessageType, request.Headers);
             PipeTrace.Log.ServerServeStop(0, request.Id);
-            return r;
+            return response;
         }
         catch (TargetInvocationException e)
         {
