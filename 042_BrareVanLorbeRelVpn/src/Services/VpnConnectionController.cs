@@ -337,7 +337,7 @@ internal class VpnConnectionController : IVpnConnectionController, Contracts.Int
         // If reconnect is to a specific obfuscated server but the current obfuscation mode doesn't support
         // that server (e.g. Auto Obfuscation is on, tunnel broke and we're falling back to a location-based
         // Auto Obfuscation connect), drop the by-id pin. Otherwise the connect would be rejected and the UI
-        // would get stuck in "connecting" — see LVPN-2509.
+        // would get stuck in "connecting".
         if (reconnectParameters.DirectServerToConnect is { } directServer &&
             reconnectParameters.GetConnectionServerGroup(protocol) == ServerGroup.Obfuscated &&
             !directServer.MetaData.IsOfProtocol(VpnProtocol.OpenVpnStealth) &&
