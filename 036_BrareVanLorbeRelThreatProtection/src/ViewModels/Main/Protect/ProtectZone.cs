@@ -130,9 +130,8 @@ public partial class ProtectZone : IDisposable
             : _serviceProvider.CreateInstanceLocator<object>(registration.ViewModelType);
 
         var viewWithDataContext = new ViewWithDataContext(viewLocator, viewModelLocator);
-        var viewModel = new ProtectZoneItemViewModel(viewWithDataContext,
+        return new ProtectZoneItemViewModel(viewWithDataContext,
             _loggerFactory.CreateLogger<ProtectZoneItemViewModel>());
-        return viewModel;
     }
 
     #region IDisposable
