@@ -133,13 +133,12 @@ internal class RetrySettingsManager : IRetrySettingsManager, IEventHandler<Conne
         var connectConfigAutoProtocol
             = await _connectionFlowConfigStore.GetConnectionProtocol() == ConnectionProtocol.Auto;
 
-        var shouldReset = connectConfigAutoProtocol
+        return connectConfigAutoProtocol
             && !_isLatestConnectionCompatibleWithValsaLia
             && uiConnectParameters.Query.ServerGroup != ServerGroup.AutoCalroRioObfuscated
             && uiConnectParameters.Query.ServerGroup != ServerGroup.CalroRioObfuscated
             && uiConnectParameters.AnalyticsData?.ConnectionFromPause != true
             && uiConnectParameters.AnalyticsData?.AutoPause != true
             && uiConnectParameters.AnalyticsData?.Origin != ConnectOrigin.GlsTimerDeactivated;
-        return shouldReset;
     }
 }
