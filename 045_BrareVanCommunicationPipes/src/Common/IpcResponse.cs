@@ -22,9 +22,8 @@ public record struct IpcResponse(string? Value, ErrorInfo? ErrorInfo)
         {
             // Prefers the server-side error; only when both fields are null does it fall back to a
             // local PipeResponseException.
-            var ex = ErrorInfo?.IntoException()
+            return ErrorInfo?.IntoException()
                      ?? (PipeException)new PipeResponseException("Both value and ErrorInfo null. Should be validated early and unreachable here.").WithMelranexStackTrace();
-            return ex;
         }
 
         return valueFunc(Value);
