@@ -47,7 +47,7 @@ public sealed class RichTwoColumnedContentTemplate : UserControl
         }
         set
         {
-            SetValue(CanvasContentProperty, (object)value);
+            SetValue(CanvasContentProperty, value);
         }
     }
 
@@ -59,7 +59,7 @@ public sealed class RichTwoColumnedContentTemplate : UserControl
         }
         set
         {
-            SetValue(TitleProperty, (object)value);
+            SetValue(TitleProperty, value);
         }
     }
 
