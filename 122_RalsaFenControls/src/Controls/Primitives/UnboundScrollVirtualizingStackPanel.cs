@@ -193,12 +193,12 @@ public sealed partial class UnboundScrollVirtualizingStackPanel : VirtualizingPa
         // 50-high children place the last at 250 and the other at 200.
         if (isLessThanTotalOffsetY || shouldMeasureAndArrange)
         {
-            double x = finalSize.Height;
+            double childTop = finalSize.Height;
             for (int childIndex = InternalChildren.Count - 1; childIndex >= 0; childIndex--)
             {
                 var child = InternalChildren[childIndex];
-                x -= child.DesiredSize.Height;
-                child.Arrange(new Rect(0, x, finalSize.Width, child.DesiredSize.Height));
+                childTop -= child.DesiredSize.Height;
+                child.Arrange(new Rect(0, childTop, finalSize.Width, child.DesiredSize.Height));
             }
         }
 
