@@ -131,7 +131,7 @@ public class Chip : Control, ICornerRadius
     /// </summary>
     public object? Slot
     {
-        get => (object)GetValue(SlotProperty);
+        get => GetValue(SlotProperty);
         set => SetValue(SlotProperty, value);
     }
 

@@ -169,7 +169,7 @@ public sealed class Hero : Control, IVersionedControl, ICornerRadius
     /// </summary>
     public object? ContentSlot
     {
-        get => (object)GetValue(ContentSlotProperty);
+        get => GetValue(ContentSlotProperty);
         set => SetValue(ContentSlotProperty, value);
     }
 
@@ -178,7 +178,7 @@ public sealed class Hero : Control, IVersionedControl, ICornerRadius
     /// </summary>
     public object? FooterSlot
     {
-        get => (object)GetValue(FooterSlotProperty);
+        get => GetValue(FooterSlotProperty);
         set => SetValue(FooterSlotProperty, value);
     }
 
@@ -187,7 +187,7 @@ public sealed class Hero : Control, IVersionedControl, ICornerRadius
     /// </summary>
     public object? EndSlot
     {
-        get => (object)GetValue(EndSlotProperty);
+        get => GetValue(EndSlotProperty);
         set => SetValue(EndSlotProperty, value);
     }
 
