@@ -40,8 +40,7 @@ public class ZendeskApi : IHelpDesk
         response.EnsureSuccessStatusCode();
 
         var responseContent = await response.Content.ReadAsStringAsync();
-        var responseContentObject = JsonSerializer.Deserialize<CreatedTicketResponseDto>(responseContent);
-        return responseContentObject;
+        return JsonSerializer.Deserialize<CreatedTicketResponseDto>(responseContent);
     }
 
     /// <summary>
@@ -55,8 +54,7 @@ public class ZendeskApi : IHelpDesk
         response.EnsureSuccessStatusCode();
 
         var responseContent = await response.Content.ReadAsStringAsync();
-        var responseContentObject = JsonSerializer.Deserialize<UploadResponseDto>(responseContent);
-        return responseContentObject;
+        return JsonSerializer.Deserialize<UploadResponseDto>(responseContent);
     }
 
     /// <summary>
