@@ -26,7 +26,7 @@ internal class VpnStateHeartbeatEventException : Exception
     /// </summary>
     public static VpnStateHeartbeatEventException FromPipeError(PipeError error)
     {
-        VpnStateHeartbeatEventException? exception = error.LastException switch
+        return error.LastException switch
         {
             PipeTimeoutException pipeTimeoutException => new VpnStateHeartbeatEventException("Timed out.",
                 pipeTimeoutException),
@@ -44,6 +44,5 @@ internal class VpnStateHeartbeatEventException : Exception
                 pipeConnException),
             _ => new VpnStateHeartbeatEventUnknownException(error.LastException)
         };
-        return exception;
     }
 }
