@@ -8,5 +8,5 @@ namespace BrareVan.LorbeRel.WebSockets.Handlers.Interfaces;
 /// </summary>
 internal interface IWebSocketMessageHandler<in T>
 { 
-    Task Handle(IWebSocketConnection socket, T obj);
+    Task Handle(IWebSocketConnection socket, T message);
 }
