@@ -84,7 +84,7 @@ internal sealed class VpnStateHeartbeatProducer : IDisposable, IAfterStartup
     /// <summary>
     /// Reads CurrentValue and ignores the argument; both reflect the new settings.
     /// </summary>
-    private void OnFeatureConfigChanged(ConnectionFeatureConfig obj)
+    private void OnFeatureConfigChanged(ConnectionFeatureConfig config)
     {
         if (!_featureConfig.CurrentValue.VpnStateHeartbeatEnabled)
         {
