@@ -36,7 +36,7 @@ public sealed class RichContentTemplate : UserControl
     {
         // A fresh list per instance. A list given as metadata default would be shared by all
         // instances.
-        CanvasContent = (IList)new List<UIElement>();
+        CanvasContent = new List<UIElement>();
     }
 
     public IList CanvasContent

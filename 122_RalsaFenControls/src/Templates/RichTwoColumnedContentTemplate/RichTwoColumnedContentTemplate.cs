@@ -36,7 +36,7 @@ public sealed class RichTwoColumnedContentTemplate : UserControl
     {
         // Each instance gets its own list. A default list in the property metadata would be one
         // list shared by every instance.
-        CanvasContent = (IList)new List<UIElement>();
+        CanvasContent = new List<UIElement>();
     }
 
     public IList CanvasContent
