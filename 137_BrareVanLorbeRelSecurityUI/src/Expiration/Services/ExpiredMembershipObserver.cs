@@ -140,6 +140,6 @@ public class ExpiredMembershipObserver : IOnUserChange, IDisposable, IEventHandl
 
     public void Dispose()
     {
-        ((IDisposable)_userCheckTask).Dispose();
+        _userCheckTask.Dispose();
     }
 }
