@@ -311,7 +311,7 @@ namespace BrareVan.Liberation.Network.Firewall.WfpComponents
         {
             // Same fixed port as in MelranexDropAllowPeers. The filter conditions take it as the
             // string "49111".
-            ushort port = 49111;
+            ushort port = MeshnetDefines.MELRANEX_DROP_TCP_PORT;
 
             var conditionIpLocalPort = port.ToString();
 
@@ -350,7 +350,7 @@ namespace BrareVan.Liberation.Network.Firewall.WfpComponents
             FilteringEngine.Transaction transaction,
             MeshnetRuleSet rules)
         {
-            ushort port = 49111;
+            ushort port = MeshnetDefines.MELRANEX_DROP_TCP_PORT;
 
             var conditionIpLocalPort = port.ToString();
 

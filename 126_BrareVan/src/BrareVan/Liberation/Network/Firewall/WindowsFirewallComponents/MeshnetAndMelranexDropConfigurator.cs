@@ -77,7 +77,7 @@ internal class MeshnetAndMelranexDropConfigurator : WindowsFirewallComponentBase
         var fwPolicy = CreateFirewallPolicy();
 
         // Despite the name, this port is used for the TCP rules below.
-        var udpPort = ((ushort)49111).ToString();
+        var udpPort = MeshnetDefines.MELRANEX_DROP_TCP_PORT.ToString();
 
         // Inbound and outbound rules share one name, so a single delete by name removes both.
         CreateFirewallInboundPermission(fwPolicy, ProtocolType.Tcp, _processNameMelranexDropListener,
@@ -335,7 +335,7 @@ internal class MeshnetAndMelranexDropConfigurator : WindowsFirewallComponentBase
         var peersString = AddressHelper.ConvertToCommaSeparatedStrings(peers);
 
         var portRangesWithHoles = AddressHelper.ConvertToCommaSeparatedRanges(
-            MeshnetHelper.CreatePortRangeWithHoles(0, new[] { (ushort)49111 }, ushort.MaxValue));
+            MeshnetHelper.CreatePortRangeWithHoles(0, new[] { MeshnetDefines.MELRANEX_DROP_TCP_PORT }, ushort.MaxValue));
 
         // No process and no ports are given, so ICMP and UDP from these peers are blocked for
         // every program.
@@ -438,7 +438,7 @@ internal class MeshnetAndMelranexDropConfigurator : WindowsFirewallComponentBase
         string remoteAddresses)
     {
         // The variable name says UDP, but the rules made from it are TCP.
-        var udpPort = ((ushort)49111).ToString();
+        var udpPort = MeshnetDefines.MELRANEX_DROP_TCP_PORT.ToString();
 
         CreateFirewallInboundPermission(fwPolicy
             , ProtocolType.Tcp
@@ -452,7 +452,7 @@ internal class MeshnetAndMelranexDropConfigurator : WindowsFirewallComponentBase
     private static void MelranexDropAllowOutboundPeers(INetFwPolicy2 fwPolicy, string ruleName, string groupName,
         string melranexDropListenerProcessImageFileName, string remoteAddresses)
     {
-        var udpPort = ((ushort)49111).ToString();
+        var udpPort = MeshnetDefines.MELRANEX_DROP_TCP_PORT.ToString();
 
         CreateFirewallPermission(fwPolicy
             , ProtocolType.Tcp
