@@ -76,15 +76,14 @@ internal class MeshnetAndMelranexDropConfigurator : WindowsFirewallComponentBase
 
         var fwPolicy = CreateFirewallPolicy();
 
-        // Despite the name, this port is used for the TCP rules below.
-        var udpPort = MeshnetDefines.MELRANEX_DROP_TCP_PORT.ToString();
+        var tcpPort = MeshnetDefines.MELRANEX_DROP_TCP_PORT.ToString();
 
         // Inbound and outbound rules share one name, so a single delete by name removes both.
         CreateFirewallInboundPermission(fwPolicy, ProtocolType.Tcp, _processNameMelranexDropListener,
-            _ruleNameMeshnetPassMelranexDropListener, groupName, udpPort);
+            _ruleNameMeshnetPassMelranexDropListener, groupName, tcpPort);
 
         CreateFirewallOutboundPermission(fwPolicy, ProtocolType.Tcp, _processNameMelranexDropListener,
-            _ruleNameMeshnetPassMelranexDropListener, groupName, udpPort);
+            _ruleNameMeshnetPassMelranexDropListener, groupName, tcpPort);
 
         AddRuleToCleanUp(passMelranexDropListenerRuleName);
     }
@@ -437,8 +436,7 @@ internal class MeshnetAndMelranexDropConfigurator : WindowsFirewallComponentBase
         string ruleName, string groupName, string melranexDropListenerProcessImageFileName,
         string remoteAddresses)
     {
-        // The variable name says UDP, but the rules made from it are TCP.
-        var udpPort = MeshnetDefines.MELRANEX_DROP_TCP_PORT.ToString();
+        var tcpPort = MeshnetDefines.MELRANEX_DROP_TCP_PORT.ToString();
 
         CreateFirewallInboundPermission(fwPolicy
             , ProtocolType.Tcp
@@ -446,13 +444,13 @@ internal class MeshnetAndMelranexDropConfigurator : WindowsFirewallComponentBase
             , ruleName
             , groupName
             , remoteAddresses
-            , udpPort);
+            , tcpPort);
     }
 
     private static void MelranexDropAllowOutboundPeers(INetFwPolicy2 fwPolicy, string ruleName, string groupName,
         string melranexDropListenerProcessImageFileName, string remoteAddresses)
     {
-        var udpPort = MeshnetDefines.MELRANEX_DROP_TCP_PORT.ToString();
+        var tcpPort = MeshnetDefines.MELRANEX_DROP_TCP_PORT.ToString();
 
         CreateFirewallPermission(fwPolicy
             , ProtocolType.Tcp
@@ -461,6 +459,6 @@ internal class MeshnetAndMelranexDropConfigurator : WindowsFirewallComponentBase
             , ruleName
             , groupName
             , remoteAddresses
-            , udpPort);
+            , tcpPort);
     }
 }
