@@ -46,7 +46,7 @@ public class VpnManagerErrorHandler : IVpnManagerErrorHandler
         // land in the report ahead of the error entry.
         if (error == VpnErrorType.TelioDllLoad)
         {
-            CheckIfDirectoryExists(_directoryPath);
+            LogFilesInDirectory(_directoryPath);
             LogFileLocked(_directoryPath, WintunDllName);
             LogFileLocked(_directoryPath, WireGuardDllName);
         }
@@ -78,15 +78,15 @@ public class VpnManagerErrorHandler : IVpnManagerErrorHandler
     }
 
     /// <summary>
-    /// Despite the name this lists every file under the path, recursively; it throws if the
+    /// Lists every file under the path, recursively; it throws if the
     /// directory is missing, and that exception is not caught here.
     /// </summary>
-    private void CheckIfDirectoryExists(string path)
+    private void LogFilesInDirectory(string path)
     {
-        // Holds file paths, not directories, one per line in the log.
-        var directories = Directory.GetFiles(path, "*.*", SearchOption.AllDirectories);
-        var directoriesString = string.Join("\n", directories);
-        _logger.LogInformationForReport("Files in {path} folder: \n{directories}", path, directoriesString);
+        // One file path per line in the log.
+        var files = Directory.GetFiles(path, "*.*", SearchOption.AllDirectories);
+        var filesString = string.Join("\n", files);
+        _logger.LogInformationForReport("Files in {path} folder: \n{directories}", path, filesString);
     }
 
     /// <summary>
