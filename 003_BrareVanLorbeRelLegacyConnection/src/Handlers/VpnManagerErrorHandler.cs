@@ -45,7 +45,7 @@ public class VpnManagerErrorHandler : IVpnManagerErrorHandler
         // held open.
         if (error == VpnErrorType.TelioDllLoad)
         {
-            CheckIfDirectoryExists(_directoryPath);
+            LogFilesInDirectory(_directoryPath);
             LogFileLocked(_directoryPath, WintunDllName);
             LogFileLocked(_directoryPath, WireGuardDllName);
         }
@@ -81,10 +81,9 @@ public class VpnManagerErrorHandler : IVpnManagerErrorHandler
     }
 
     /// <summary>
-    /// Lists every file under the path, subfolders included. A missing folder makes GetFiles throw,
-    /// so this does not return a yes or no.
+    /// Lists every file under the path, subfolders included. A missing folder makes GetFiles throw.
     /// </summary>
-    private void CheckIfDirectoryExists(string path)
+    private void LogFilesInDirectory(string path)
     {
         var files = Directory.GetFiles(path, "*.*", SearchOption.AllDirectories);
         var fileList = string.Join("\n", files);
