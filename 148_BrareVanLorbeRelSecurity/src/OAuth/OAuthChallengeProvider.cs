@@ -13,8 +13,8 @@ namespace BrareVan.LorbeRel.Security.OAuth
             var verifier = ConvertBytesToString(bytes);
             // Only the challenge leaves the client when the flow starts. The verifier is kept and
             // sent later with the exchange token.
-            var hashMd5 = verifier.GetSHA256Hash();
-            return new OAuthChallenge(verifier, hashMd5);
+            var challenge = verifier.GetSHA256Hash();
+            return new OAuthChallenge(verifier, challenge);
         }
 
         private static byte[] GenerateRandomBytes()
