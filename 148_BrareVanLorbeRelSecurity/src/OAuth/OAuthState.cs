@@ -61,8 +61,7 @@ namespace BrareVan.LorbeRel.Security.OAuth
             // Attempt, exchange token and the nested Verifier and Challenge are masked, e.g.
             // "Verifier":"0AFF" becomes "Verifier":"****". Null properties and the boolean flag
             // are written as they are.
-            var sanitizedString = Regex.Replace(JsonSerializer.Serialize(this), Pattern, Replacement);
-            return sanitizedString;
+            return Regex.Replace(JsonSerializer.Serialize(this), Pattern, Replacement);
         }
     }
 }
