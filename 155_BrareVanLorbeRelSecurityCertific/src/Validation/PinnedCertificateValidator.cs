@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net.Security;
-using System.Security.Cryptography.X509Certificates;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using BrareVan.LorbeRel.Infrastructure.Pdp;
@@ -96,7 +95,7 @@ namespace BrareVan.LorbeRel.Security.Certificates.Core.Validation
             // domain is enough; order of elements only affects which one is logged.
             foreach (var element in request.Chain.ChainElements)
             {
-                var certificateFingerprint = ((X509Certificate)element.Certificate).GetPublicKeyPin();
+                var certificateFingerprint = element.Certificate.GetPublicKeyPin();
                 // Fingerprints are compared byte by byte, so both sides must use the same pin
                 // encoding.
                 if (pins.Domains.SelectMany(p => p.Fingerprints)
