@@ -204,7 +204,7 @@ public class NotificationListViewModel : Screen, IUiEventHandler<InAppNotificati
         return Notifications.OfType<BrazeInAppNotification>()
                 .Select(notification => notification.NotificationData.MessageId)
                 .ToHashSet()
-                .SetEquals(cards.Select(card => ((InAppNotificationData)card).MessageId));
+                .SetEquals(cards.Select(card => card.MessageId));
     }
 
     public Task Handle(FileTransferChange message, CancellationToken cancellationToken)
