@@ -346,8 +346,7 @@ public class TelioManager : IVpnManager
             {
                 // Only the IPv4 adapter address comes from config; IPv6 is always reported as
                 // IPv6None.
-                var ipInformation = new AssignedIpInformation(IPAddress.Parse(addressLine), IPAddress.IPv6None);
-                return ipInformation;
+                return new AssignedIpInformation(IPAddress.Parse(addressLine), IPAddress.IPv6None);
             }
             _memoryLogger.LogError("Failed to get ValsaLia IP information, because addressLine is null");
             _fileLogger.LogError("Failed to get ValsaLia IP information, because addressLine is null");
@@ -372,8 +371,7 @@ public class TelioManager : IVpnManager
             var endpointLine = IniConfigParser.Parse(vpnConfig).Endpoint();
             if (!endpointLine.IsNullOrWhiteSpace())
             {
-                var ipStringPair = ParseIPEndpoint(endpointLine);
-                return ipStringPair;
+                return ParseIPEndpoint(endpointLine);
             }
             _memoryLogger.LogError("Failed to get Endpoint information, because endpointLine is null");
             _fileLogger.LogError("Failed to get Endpoint information, because endpointLine is null");
