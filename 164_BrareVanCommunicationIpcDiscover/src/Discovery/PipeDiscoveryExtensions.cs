@@ -107,8 +107,7 @@ public static class PipeDiscoveryExtensions
     {
         // The router client is wrapped and then made to act like T, which is the shape
         // UnwrapToIpcClient looks for later.
-        var dynamicClient = Impromptu.ActLike<T>(new WrappedClient<T>(client.Get<T>(), bubbleServerException));
-        return dynamicClient;
+        return Impromptu.ActLike<T>(new WrappedClient<T>(client.Get<T>(), bubbleServerException));
     }
 
     /// <summary>Returns a client with a specific pipe name.</summary>
