@@ -57,8 +57,7 @@ internal abstract class BaseAuditRepository
 
             // Shared mode lets other connections open the same file between operations.
             var connectionString = $"Filename={databasePath}; Connection=Shared;";
-            var database = new LiteDatabase(connectionString);
-            return database;
+            return new LiteDatabase(connectionString);
         }
         catch (Exception exception)
         {
