@@ -64,9 +64,9 @@ namespace BrareVan.Liberation.Diagnostics.Diagnostics.DiagnosticOutputs
             }
         }
 
-        private OrderedCommandOutput CommandOutputSelector(OrderedCommandTool d)
+        private OrderedCommandOutput CommandOutputSelector(OrderedCommandTool orderedTool)
         {
-            var (command, args, description) = d.Tool;
+            var (command, args, description) = orderedTool.Tool;
             var output = new StringBuilder();
             _logger.LogInformation("Running {command} {args}", command, args);
             var result = ExecuteWithLog(command, false, args);
@@ -76,7 +76,7 @@ namespace BrareVan.Liberation.Diagnostics.Diagnostics.DiagnosticOutputs
                   .AppendLine(description)
                   .Append(result);
 
-            return new OrderedCommandOutput(output.ToString(), d.Order);
+            return new OrderedCommandOutput(output.ToString(), orderedTool.Order);
         }
 
         private static OrderedCommandTool CommandOrderSelector((string command, string args, string description) command,
