@@ -11,7 +11,7 @@ namespace System.Runtime.CompilerServices
         /// </summary>
         public readonly int Version;
 
-        public RefSafetyRulesAttribute(int c) =>
-            Version = c;
+        public RefSafetyRulesAttribute(int version) =>
+            Version = version;
     }
 }
