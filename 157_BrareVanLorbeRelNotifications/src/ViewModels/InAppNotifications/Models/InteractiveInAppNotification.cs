@@ -70,7 +70,6 @@ public class InteractiveInAppNotification : InAppNotification
         _eventFacade = eventFacade;
         _logger = logger;
 
-        _eventFacade = eventFacade;
         // A non-blank explicit action text wins; otherwise the first action name is used, as in
         // the other constructor.
         ActionText = !actionText.IsNullOrWhiteSpace() ?
