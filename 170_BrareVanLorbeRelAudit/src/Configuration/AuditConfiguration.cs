@@ -2,7 +2,6 @@ using Microsoft.Extensions.Options;
 using BrareVan.Liberation.Configuration;
 using LorbeRel.Core.Models.Settings;
 using LorbeRel.Service.Contracts.Models.Settings;
-using LorbeRel.Service.Contracts.Models.Settings;
 using System;
 using System.IO;
 

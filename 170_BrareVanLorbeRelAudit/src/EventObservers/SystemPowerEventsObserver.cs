@@ -77,8 +77,6 @@ public class SystemPowerEventsObserver : IDisposable, IAfterInit, ISystemPowerEv
         _auditConfiguration = auditConfiguration;
         _dateTimeProvider = dateTimeProvider;
         _processEventsLock = new AsyncLock();
-        // Assigns the bus a second time; the first assignment above already holds the same value.
-        _systemEventBus = systemEventBus;
         _log = loggerFactory.CreateLogger("AuditPublish");
         _sessionId = sessionIdentityProvider.GetSessionId();
     }
