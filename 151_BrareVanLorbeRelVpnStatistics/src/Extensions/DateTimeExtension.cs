@@ -33,13 +33,13 @@ internal static class DateTimeExtension
     public static bool IsSameWeekAs(this DateTime date1, DateTime date2, DayOfWeek weekStart)
     {
         // Normalize each date to the start of its week
-        DateTime monday1 = GetDayInLatestWeek(date1, weekStart);
+        DateTime weekStartDate1 = GetDayInLatestWeek(date1, weekStart);
         // Two dates are in the same week when they share the same latest weekStart date. For
         // example, with a Monday start, Sunday 23:00 and the following Monday are in different
         // weeks.
-        DateTime monday2 = GetDayInLatestWeek(date2, weekStart);
+        DateTime weekStartDate2 = GetDayInLatestWeek(date2, weekStart);
 
-        return monday1 == monday2;
+        return weekStartDate1 == weekStartDate2;
     }
 
     /// <summary>
