@@ -60,9 +60,9 @@ public class AuthenticationErrorsRepository :
     }
 
     /// <summary>
-    /// Despite the name, returns the oldest queued error (FIFO), or null when the queue is empty.
+    /// Returns the oldest queued error (FIFO), or null when the queue is empty.
     /// </summary>
-    public AuthenticationError? DequeueLastError()
+    public AuthenticationError? DequeueOldestError()
     {
         try
         {

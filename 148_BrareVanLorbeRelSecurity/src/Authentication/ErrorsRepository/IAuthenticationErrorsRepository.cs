@@ -14,7 +14,7 @@ public interface IAuthenticationErrorsRepository
     /// <summary>
     /// Dequeue removes the error it returns; null when nothing is queued.
     /// </summary>
-    AuthenticationError? DequeueLastError();
+    AuthenticationError? DequeueOldestError();
 
     void Clear();
 }

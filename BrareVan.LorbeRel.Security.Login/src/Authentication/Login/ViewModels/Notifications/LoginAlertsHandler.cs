@@ -95,7 +95,7 @@ public class LoginAlertsHandler : ILoginAlertsHandler
     /// </summary>
     private async Task HandleErrors()
     {
-        var error = _authenticationErrorsRepository.DequeueLastError();
+        var error = _authenticationErrorsRepository.DequeueOldestError();
 
         if (error == null || _loginNetworkStateHandler.IsPollingForNetwork)
         {
