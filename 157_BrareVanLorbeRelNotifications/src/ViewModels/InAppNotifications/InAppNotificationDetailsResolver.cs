@@ -54,11 +54,10 @@ public class InAppNotificationDetailsResolver : IUiEventHandler<InAppNotificatio
 
     private async Task ChangeToDifferentDetailsVm(InAppNotificationData notificationData)
     {
-        // The name reads reversed: the result is true when the same message is requested again,
-        // and then the current view is kept.
-        var shouldChangeDetailsViewModel = _detailsContainerViewModel.Details.NotificationData.EqualsById(notificationData);
+        // When the same message is requested again, the current view is kept.
+        var isSameNotification = _detailsContainerViewModel.Details.NotificationData.EqualsById(notificationData);
 
-        if (!shouldChangeDetailsViewModel)
+        if (!isSameNotification)
         {
             await _detailsContainerViewModel.SetNotificationDetailsVm(GetInAppNotificationDetailsViewModel(notificationData));
         }
