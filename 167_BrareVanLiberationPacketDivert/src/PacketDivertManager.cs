@@ -181,7 +181,7 @@ namespace BrareVan.Liberation.PacketDivert
                     _nDivertControl.DisableInternetKillSwitch();
                 }
 
-                var linuxWhitelistedApps = whitelistedAppsExecutables.ToArray();
+                var whitelistedApps = whitelistedAppsExecutables.ToArray();
                 var interfaces = whitelistedInterfaces.ToArray();
                 // Each interface name may resolve to zero or more LUIDs, so the logged LUID count
                 // can differ from the number of interfaces.
@@ -191,8 +191,8 @@ namespace BrareVan.Liberation.PacketDivert
                 _log.LogInformation(
                     "InternetKillSwitch. Whitelisted interface:{interfaces} - found {numberOfAdapters} LUIDs. Whitelisted {numberOfIps} IPs",
                     string.Join(",", interfaces), adaptersLuids.Length, whitelistedIps.Length);
-                _log.LogDebug("InternetKillSwitch. Whitelisted apps: {apps}", string.Join(", ", linuxWhitelistedApps));
-                _nDivertControl.EnableInternetKillSwitch(linuxWhitelistedApps, adaptersLuids, ipWhitelist,
+                _log.LogDebug("InternetKillSwitch. Whitelisted apps: {apps}", string.Join(", ", whitelistedApps));
+                _nDivertControl.EnableInternetKillSwitch(whitelistedApps, adaptersLuids, ipWhitelist,
                     allowIncomingConnections);
                 _log.LogInformation("InternetKillSwitch finished");
             }, "Failed to Enable InternetKillSwitch");
@@ -326,15 +326,15 @@ namespace BrareVan.Liberation.PacketDivert
                     _nDivertControl.DisableLeakBlock();
                 }
 
-                var linuxWhitelistedApps = whitelistedAppsExecutables.ToArray();
+                var whitelistedApps = whitelistedAppsExecutables.ToArray();
                 var interfaces = whitelistedInterfaces.ToArray();
                 var adaptersLuids = GetAdaptersLuids(interfaces);
                 var ipWhitelist = whitelistedIps.ConvertToUintArray();
 
                 _log.LogInformation("EnableLeakBlock. Whitelisted interface: {interfaces} - found {adapters} LUIDs. Whitelisted {ips} IPs",
                     string.Join(",", interfaces), adaptersLuids.Length, whitelistedIps.Length);
-                _log.LogDebug("EnableLeakBlock. Whitelisted apps: {apps}", string.Join(", ", linuxWhitelistedApps));
-                _nDivertControl.EnableLeakBlock(linuxWhitelistedApps, adaptersLuids, ipWhitelist,
+                _log.LogDebug("EnableLeakBlock. Whitelisted apps: {apps}", string.Join(", ", whitelistedApps));
+                _nDivertControl.EnableLeakBlock(whitelistedApps, adaptersLuids, ipWhitelist,
                     allowIncomingConnections);
                 _log.LogInformation("EnableLeakBlock finished");
             }, "Failed to EnableLeakBlock");
@@ -408,15 +408,15 @@ namespace BrareVan.Liberation.PacketDivert
                     _nDivertControl.DisableTemporaryLeakBlock();
                 }
 
-                var linuxWhitelistedApps = whitelistedAppsExecutables.ToArray();
+                var whitelistedApps = whitelistedAppsExecutables.ToArray();
                 var interfaces = whitelistedInterfaces.ToArray();
                 var adaptersLuids = GetAdaptersLuids(interfaces);
                 var ipWhitelist = whitelistedIps.ConvertToUintArray();
 
                 _log.LogInformation("TemporaryLeakBlock. Whitelisted interface: {interfaces} - found {adapters} LUIDs. Whitelisted {ips} IPs",
                     string.Join(",", interfaces), adaptersLuids.Length, whitelistedIps.Length);
-                _log.LogDebug("TemporaryLeakBlock. Whitelisted apps: {apps}", string.Join(", ", linuxWhitelistedApps));
-                _nDivertControl.EnableTemporaryLeakBlock(linuxWhitelistedApps, adaptersLuids, ipWhitelist,
+                _log.LogDebug("TemporaryLeakBlock. Whitelisted apps: {apps}", string.Join(", ", whitelistedApps));
+                _nDivertControl.EnableTemporaryLeakBlock(whitelistedApps, adaptersLuids, ipWhitelist,
                     allowIncomingConnections);
                 _log.LogInformation("TemporaryLeakBlock finished");
             }, "Failed to Enable TemporaryLeakBlock");
