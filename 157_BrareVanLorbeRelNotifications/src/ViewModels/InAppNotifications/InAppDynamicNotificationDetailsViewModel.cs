@@ -103,11 +103,9 @@ public class InAppDynamicNotificationDetailsViewModel : Screen, IInAppNotificati
 
     private TimeSpan GetActiveTimeGap()
     {
-        var dt = _dateTimeProvider.UtcNow;
-        var activationTime = _activationTime;
         // The null fallback is zero; for example activation at 10:00:00 and now 10:00:07 gives 7
         // seconds.
-        return (dt - activationTime) ?? new TimeSpan();
+        return (_dateTimeProvider.UtcNow - _activationTime) ?? new TimeSpan();
     }
 
     public async Task Handle(InAppNotificationsDynamicButtonClicked notification, CancellationToken cancellationToken)

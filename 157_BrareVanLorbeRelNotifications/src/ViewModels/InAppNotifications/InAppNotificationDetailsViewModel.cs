@@ -107,8 +107,6 @@ public class InAppNotificationDetailsViewModel : Screen, IInAppNotificationDetai
     }
     private TimeSpan GetActiveTimeGap()
     {
-        var dt = DateTime.UtcNow;
-        var activationTime = _activationTime;
-        return (dt - activationTime) ?? new TimeSpan();
+        return (DateTime.UtcNow - _activationTime) ?? new TimeSpan();
     }
 }
