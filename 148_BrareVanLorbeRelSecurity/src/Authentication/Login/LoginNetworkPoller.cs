@@ -99,7 +99,7 @@ public class LoginNetworkPoller : ILoginNetworkPoller
 
     private async Task CheckNetworkConnection(CancellationToken ct)
     {
-        Stopwatch? st = null;
+        Stopwatch? stopwatch = null;
         var ownsCheck = false;
         try
         {
@@ -114,7 +114,7 @@ public class LoginNetworkPoller : ILoginNetworkPoller
 
             Volatile.Write(ref _isNetworkCheckRunning, true);
             ownsCheck = true;
-            st = Stopwatch.StartNew();
+            stopwatch = Stopwatch.StartNew();
 
             if (!await _currentNetwork.IsMelranexApiAvailable(ct))
             {
@@ -159,7 +159,7 @@ public class LoginNetworkPoller : ILoginNetworkPoller
                 Volatile.Write(ref _isNetworkCheckRunning, false);
             }
 
-            _logger.LogInformation("Polling interval complete: {ms} ms", st?.ElapsedMilliseconds ?? 0);
+            _logger.LogInformation("Polling interval complete: {ms} ms", stopwatch?.ElapsedMilliseconds ?? 0);
         }
     }
 }
