@@ -165,13 +165,13 @@ public class TelioManager : IVpnManager
     /// </summary>
     public Task Disconnect()
     {
-        Task tmp = _telioConnector.StopAndCleanAdapter();
+        Task cleanupTask = _telioConnector.StopAndCleanAdapter();
         if (_serverRoamingPreventionActive)
         {
             ServerRoamingPreventionDeactivate();
             _serverRoamingPreventionActive = false;
         }
-        return tmp;
+        return cleanupTask;
     }
 
     public async Task DeInitialize() => await _telioConnector.Deinitialize();
