@@ -86,9 +86,9 @@ public class LogFiles : IDiagnosticsFiles
     {
         // Each distinct base name and suffix becomes its own pattern, so up to three files are
         // kept for every log series.
-        var test = GetFilenameLogPattern(folder, extension)
+        var distinctPatterns = GetFilenameLogPattern(folder, extension)
             .Distinct();
-        foreach (var pattern in test)
+        foreach (var pattern in distinctPatterns)
         {
             foreach (var matched in FindLogs(folder, countPerPattern, pattern, extension))
             {
