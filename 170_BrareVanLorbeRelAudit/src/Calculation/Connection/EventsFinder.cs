@@ -46,11 +46,11 @@ public class EventsFinder
         // pair.
         if (CanGetNext())
         {
-            var another = _auditEvents.Peek() as AuditEvent;
+            var nextEvent = _auditEvents.Peek() as AuditEvent;
 
             // Only an Active first event takes a second; two Inactive events in a row are returned
             // as two separate pairs.
-            if (another is not null && another.State == ActivityState.Inactive && disconnectionEvent is null)
+            if (nextEvent is not null && nextEvent.State == ActivityState.Inactive && disconnectionEvent is null)
             {
                 var secondEvent = _auditEvents.Dequeue() as AuditEvent;
 
