@@ -3,6 +3,7 @@ namespace BrareVan.LorbeRel.Vpn.Statistics.Extensions;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
+using BrareVan.LorbeRel.Vpn.Statistics.Const;
 using BrareVan.LorbeRel.Vpn.Statistics.Data;
 using BrareVan.LorbeRel.Vpn.Statistics.Translations;
 using BrareVan.LorbeRel.Vpn.Statistics.Utils;
@@ -26,7 +27,7 @@ internal static class BarChartPayloadExtensions
 
         // The average calculation depends on exactly one column per weekday in both series.
         if (securedColumns == null || notSecuredColumns == null
-            || securedColumns.Count != 7 || notSecuredColumns.Count != 7)
+            || securedColumns.Count != TimeConsts.DaysInWeek || notSecuredColumns.Count != TimeConsts.DaysInWeek)
         {
             throw new ArgumentException("Secured and unsecured series has to be of length 7. ");
         }
@@ -46,7 +47,7 @@ internal static class BarChartPayloadExtensions
         }
 
         // value stored in secured columns
-        var totalUse = (int)securedColumns.Sum(x => x.Value > 24 ? 24 : x.Value);
+        var totalUse = (int)securedColumns.Sum(x => x.Value > TimeConsts.HoursInDay ? TimeConsts.HoursInDay : x.Value);
         payload.AvgValue = VpnUseUtils.GetDailyAverage(totalUse, daysPassed);
     }
 
@@ -54,7 +55,7 @@ internal static class BarChartPayloadExtensions
     /// Sets the maximum value for vpn use chart.
     /// </summary>
     /// <param name="payload">BarChartPayload instance to set maximum value.</param>
-    public static void SetMaxValue(this BarChartPayload payload) => payload.MaxValue = 24;
+    public static void SetMaxValue(this BarChartPayload payload) => payload.MaxValue = TimeConsts.HoursInDay;
 
     /// <summary>
     /// Adds the VPN use data series for specifying actions.
@@ -147,7 +148,7 @@ internal static class BarChartPayloadExtensions
         DateTime now)
     {
         var vpnOn = timeVpnOn.RoundToClosestHour();
-        var securedValue = vpnOn > 24 ? 24 : vpnOn;
+        var securedValue = vpnOn > TimeConsts.HoursInDay ? TimeConsts.HoursInDay : vpnOn;
         // securedValue is passed by ref because, for today, it may be lowered to the hours elapsed
         // so far.
         var unsecuredValue = GetUnsecuredValue(day, timeVpnOn, ref securedValue, now);
@@ -176,7 +177,7 @@ internal static class BarChartPayloadExtensions
         {
             // For a past day, the rest of the 24 hours counts as unsecured. For example, 10 hours
             // secured leaves 14 unsecured.
-            return 24 - securedFor;
+            return TimeConsts.HoursInDay - securedFor;
         }
 
         var timePastDayStart = now.GetTimePastDayStart();

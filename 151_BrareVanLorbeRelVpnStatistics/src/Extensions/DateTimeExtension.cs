@@ -1,6 +1,7 @@
 namespace BrareVan.LorbeRel.Vpn.Statistics.Extensions;
 
 using System;
+using BrareVan.LorbeRel.Vpn.Statistics.Const;
 
 /// <summary>
 /// Extension methods for DateTime class used by VPN statistics view.
@@ -17,7 +18,7 @@ internal static class DateTimeExtension
     {
         // Calculate the number of days from the given dayOfWeek
         // to the current day.
-        int daysUntilLastDay = (7 + ((int)now.DayOfWeek - (int)dayOfWeek)) % 7;
+        int daysUntilLastDay = (TimeConsts.DaysInWeek + ((int)now.DayOfWeek - (int)dayOfWeek)) % TimeConsts.DaysInWeek;
 
         // Subtract those days from the current date to get the latest date falling on the given day.
         return now.AddDays(-daysUntilLastDay).Date;

@@ -2,6 +2,7 @@ namespace BrareVan.LorbeRel.Vpn.Statistics.Extensions;
 
 using System;
 using System.Linq;
+using BrareVan.LorbeRel.Vpn.Statistics.Const;
 
 /// <summary>
 /// Extensions for the DayOfWeek enum.
@@ -14,8 +15,8 @@ internal static class DayOfWeekExtensions
     /// <param name="fromDay">Starting day of the week.</param>
     /// <returns>DayOfWeek array containing all week days.</returns>
     public static DayOfWeek[] GetWeekDaysFrom(this DayOfWeek fromDay) => Enumerable
-        .Range(0, 7)
-        .Select(i => (DayOfWeek)(((int)fromDay + i) % 7))
+        .Range(0, TimeConsts.DaysInWeek)
+        .Select(i => (DayOfWeek)(((int)fromDay + i) % TimeConsts.DaysInWeek))
         .ToArray();
 
     /// <summary>
@@ -32,8 +33,8 @@ internal static class DayOfWeekExtensions
     {
         // Adding 7 before the modulo keeps the offset non-negative. With a Monday start, Sunday
         // gives 6.
-        int offset = ((int)day - (int)weekStart + 7) % 7;
-        int currentDayOffset = ((int)now.DayOfWeek - (int)weekStart + 7) % 7;
+        int offset = ((int)day - (int)weekStart + TimeConsts.DaysInWeek) % TimeConsts.DaysInWeek;
+        int currentDayOffset = ((int)now.DayOfWeek - (int)weekStart + TimeConsts.DaysInWeek) % TimeConsts.DaysInWeek;
 
         // The result is in the same week as now. Days later in the week give future dates.
         return now.Date.AddDays(offset - currentDayOffset);

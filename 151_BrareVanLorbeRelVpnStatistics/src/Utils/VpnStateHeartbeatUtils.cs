@@ -2,6 +2,7 @@ namespace BrareVan.LorbeRel.Vpn.Statistics.Utils;
 
 using System;
 using System.Linq;
+using BrareVan.LorbeRel.Vpn.Statistics.Const;
 using global::LorbeRel.Shared;
 using BrareVan.LorbeRel.Vpn.Statistics.Data;
 using BrareVan.LorbeRel.Vpn.Statistics.Extensions;
@@ -57,7 +58,7 @@ internal static class VpnStateHeartbeatUtils
         // separates the previous week from this week.
         int? firstHeartbeatIndexPreviousWeek = GetIndexFirstHeartbeatOfWeek(
             heartbeatsNewerThanPrevWeek,
-            now.AddDays(-7),
+            now.AddDays(-TimeConsts.DaysInWeek),
             weekStart);
 
         if (firstHeartbeatIndexPreviousWeek.HasValue)

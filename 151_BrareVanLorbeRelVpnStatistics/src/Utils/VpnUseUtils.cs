@@ -1,6 +1,7 @@
 namespace BrareVan.LorbeRel.Vpn.Statistics.Utils;
 
 using System;
+using BrareVan.LorbeRel.Vpn.Statistics.Const;
 
 /// <summary>
 /// Utility class that calculates VPN use.
@@ -26,7 +27,7 @@ internal static class VpnUseUtils
 
         var avg = (int)Math.Round(totalUse / daysPassed);
 
-        return avg > 24 ? 24 : avg;
+        return avg > TimeConsts.HoursInDay ? TimeConsts.HoursInDay : avg;
     }
 
     // Due to UX requirement, if prevWeekAverage or thisWeekAverage bigger than 24, calculate difference based on 24
@@ -46,8 +47,8 @@ internal static class VpnUseUtils
 
         // Both averages are capped at 24 before the ratio, so an average of 30 against 12 gives
         // 100 percent rather than 150.
-        thisWeekAverage = thisWeekAverage > 24 ? 24 : thisWeekAverage;
-        prevWeekAverage = prevWeekAverage > 24 ? 24 : prevWeekAverage;
+        thisWeekAverage = thisWeekAverage > TimeConsts.HoursInDay ? TimeConsts.HoursInDay : thisWeekAverage;
+        prevWeekAverage = prevWeekAverage > TimeConsts.HoursInDay ? TimeConsts.HoursInDay : prevWeekAverage;
 
         // The result is relative to the previous week. For example, 6 against 8 gives -25.
         return (int)Math.Round(
