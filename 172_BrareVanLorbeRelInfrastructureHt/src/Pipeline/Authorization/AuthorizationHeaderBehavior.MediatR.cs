@@ -26,7 +26,7 @@ namespace BrareVan.LorbeRel.Infrastructure.Http.Pipeline.Authorization
             _logger = logger;
         }
 
-        public async Task<TResponse> Handle(TRequest request, CancellationToken c, RequestHandlerDelegate<TResponse> next)
+        public async Task<TResponse> Handle(TRequest request, CancellationToken cancellationToken, RequestHandlerDelegate<TResponse> next)
         {
             if (!request.RequiresAuthorization)
             {

@@ -23,7 +23,7 @@ namespace BrareVan.LorbeRel.Infrastructure.Http.Pipeline.Authorization
         private readonly ITokenService _tokenService = tokenService;
         private readonly ILogger<TokenRenewalBehavior<TRequest, TResponse>> _logger = logger;
 
-        public async Task<TResponse> Handle(TRequest request, CancellationToken c, RequestHandlerDelegate<TResponse> next)
+        public async Task<TResponse> Handle(TRequest request, CancellationToken cancellationToken, RequestHandlerDelegate<TResponse> next)
         {
             if (!request.RequiresAuthorization)
             {

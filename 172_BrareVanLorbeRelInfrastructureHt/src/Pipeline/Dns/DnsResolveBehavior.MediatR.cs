@@ -27,7 +27,7 @@ namespace BrareVan.LorbeRel.Infrastructure.Http.Pipeline.Dns
             _logger = logger;
         }
 
-        public async Task<TResponse> Handle(TRequest request, CancellationToken c, RequestHandlerDelegate<TResponse> next)
+        public async Task<TResponse> Handle(TRequest request, CancellationToken cancellationToken, RequestHandlerDelegate<TResponse> next)
         {
             var stopwatch = Stopwatch.StartNew();
             // Uses the request's state token, not the MediatR token, so cancellation follows the

@@ -25,7 +25,7 @@ namespace BrareVan.LorbeRel.Infrastructure.Http.Pipeline.Gates
         private readonly IEnumerable<IHttpRequestPreCheck> _preRequestGateChecks = preRequestGateChecks;
         private readonly ILogger _logger = logger;
 
-        public async Task<TResponse> Handle(TRequest request, CancellationToken c, RequestHandlerDelegate<TResponse> next)
+        public async Task<TResponse> Handle(TRequest request, CancellationToken cancellationToken, RequestHandlerDelegate<TResponse> next)
         {
             foreach (var preRequestGateCheck in _preRequestGateChecks)
             {

@@ -19,7 +19,7 @@ internal class RetryBehavior<TRequest, TResponse> :
         _logger = logger;
     }
 
-    public async Task<TResponse> Handle(TRequest request, CancellationToken c, RequestHandlerDelegate<TResponse> next)
+    public async Task<TResponse> Handle(TRequest request, CancellationToken cancellationToken, RequestHandlerDelegate<TResponse> next)
     {
         // Counts failed attempts only; it is incremented inside the log call, so the first failure
         // reports 1 and the policy sees 1.
