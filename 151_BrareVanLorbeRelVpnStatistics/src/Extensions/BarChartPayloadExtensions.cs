@@ -188,8 +188,6 @@ internal static class BarChartPayloadExtensions
                          ? timePastDayStart.RoundToClosestHour()
                          : securedFor;
 
-        var unsecuredFor = timePastDayStart.RoundToClosestHour() - securedFor;
-
-        return unsecuredFor;
+        return timePastDayStart.RoundToClosestHour() - securedFor;
     }
 }
