@@ -37,9 +37,7 @@ internal sealed class DnsResolverInternal : IDnsResolverInternal
 
             // Only A records are kept, so CNAME entries in the answer are dropped and the result
             // holds IPv4 addresses only.
-            var result = response.Answers.ARecords().Select(x => x.Address).ToArray();
-
-            return result;
+            return response.Answers.ARecords().Select(x => x.Address).ToArray();
         }
         catch (OperationCanceledException)
         {
