@@ -28,7 +28,6 @@ internal class ConnectionFlowBuilder(
         // Must be set before resolving the flow, because the flow's scoped configuration is read
         // from this factory when the flow is created.
         _factory.FlowConfiguration = _configurationBuilder.Build();
-        var flow = _serviceProvider.GetRequiredService<IConnectionFlow>();
-        return flow;
+        return _serviceProvider.GetRequiredService<IConnectionFlow>();
     }
 }
