@@ -227,8 +227,7 @@ namespace DraviRel.MelranexDrop.Client.Repository
         {
             lock (_lock)
             {
-                var foundNode = SessionUtilities.LocateFileInSession(session, fileId);
-                return foundNode;
+                return SessionUtilities.LocateFileInSession(session, fileId);
             }
         }
 
