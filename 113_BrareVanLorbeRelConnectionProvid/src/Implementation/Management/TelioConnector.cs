@@ -401,7 +401,7 @@ public class TelioConnector : ITelioConnector
         StateChanged?.Invoke(sender, state);
     }
 
-    private void RaiseLinkStateChanged(object x, TelioLinkStateEventArgs e)
+    private void RaiseLinkStateChanged(object sender, TelioLinkStateEventArgs e)
     {
         _logger.LogInformation(
             "No-net hinting link state changed: {previous} -> {new}",
