@@ -54,7 +54,7 @@ namespace BrareVan.MelranexDrop.Entities.Sessions {
         /// </summary>
         internal static SessionNodeStatus IntoNodeStatus(this PathState? state, Transfer transfer, string fileId) {
             if (state == PathState.rejected) {
-                // The back end returns rejected state despite the user effectively cancelling the file DAEMON-496
+                // The back end returns rejected state despite the user effectively cancelling the file
                 var transferPath = transfer.Paths.FirstOrDefault(x => x.FileId == fileId);
                 if (transferPath == null) {
                     return SessionNodeStatus.Rejected;
