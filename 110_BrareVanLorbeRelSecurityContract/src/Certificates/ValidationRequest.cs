@@ -34,7 +34,7 @@ public readonly record struct ValidationRequest
     /// <summary>
     /// Allows validation to succeed if certificate cannot be found in any of TrustedRootCertificateAuthorities.
     /// </summary>
-    [Obsolete("TODO WVPN-16876 Refactor completely")]
+    [Obsolete("Refactor completely")]
     public bool FallbackToEmbeddedCertificateAuthorities
     {
         // Defaults to false, so embedded authorities are not used unless a caller opts in.
