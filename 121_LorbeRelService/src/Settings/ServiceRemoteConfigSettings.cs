@@ -16,7 +16,7 @@ namespace LorbeRel.Service.Settings;
 /// Reads the current remote config on every call, so values follow live updates from the options
 /// monitor.
 /// </summary>
-[Obsolete("Use IOptionsMonitor<T> directly. TODO WVPN-17888")]
+[Obsolete("Use IOptionsMonitor<T> directly.")]
 internal class ServiceRemoteConfigSettings : IServiceRemoteConfigSettings, IBlockedDomainSettings
 {
     private readonly ILogger _log;
