@@ -16,9 +16,7 @@ public static class ServerListPayloadCompactExtensions
     public static ServerListPayloadCompact ToCompact(this ServerListPayload payload)
     {
         var collector = payload.ToServerCollector();
-        var compact = ToCompact(collector);
-
-        return compact;
+        return ToCompact(collector);
     }
 
     /// <summary>
