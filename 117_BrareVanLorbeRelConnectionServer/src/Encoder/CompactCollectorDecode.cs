@@ -100,13 +100,13 @@ internal static class CompactCollectorDecode
 
         for (var i = 0; i <= max; ++i)
         {
-            var d = span.IndexOf('|');
-            var key = RsvMappedKey(d == -1 ? span : span[..d], rsvIntReader);
+            var separatorIndex = span.IndexOf('|');
+            var key = RsvMappedKey(separatorIndex == -1 ? span : span[..separatorIndex], rsvIntReader);
             table.Add(key);
 
-            if (d != -1)
+            if (separatorIndex != -1)
             {
-                span = span[(d + 1)..];
+                span = span[(separatorIndex + 1)..];
             }
         }
 

@@ -12,22 +12,22 @@ internal static class FastIntParser
         // There is always one more item than separators, so an empty span gives a single 0.
         var intsCommaSplit = new int[count + 1];
         var workingArrayLocal = commaSeparatedInts;
-        int x = 0;
+        int value = 0;
 
         for (var i = 0; i <= count; i++)
         {
             var indexOf = workingArrayLocal.IndexOf(separator);
             if (indexOf != -1)
             {
-                int.TryParse(workingArrayLocal.Slice(0, indexOf), out x);
+                int.TryParse(workingArrayLocal.Slice(0, indexOf), out value);
                 workingArrayLocal = workingArrayLocal.Slice(indexOf + 1);
             }
             else
             {
-                int.TryParse(workingArrayLocal, out x);
+                int.TryParse(workingArrayLocal, out value);
             }
 
-            intsCommaSplit[i] = x;
+            intsCommaSplit[i] = value;
         }
 
         return intsCommaSplit;
@@ -39,22 +39,22 @@ internal static class FastIntParser
         var count = commaSeparatedInts.Count(separator);
         var intsCommaSplit = new double[count + 1];
         var workingArrayLocal = commaSeparatedInts;
-        double x = 0;
+        double value = 0;
 
         for (var i = 0; i <= count; i++)
         {
             var indexOf = workingArrayLocal.IndexOf(separator);
             if (indexOf != -1)
             {
-                double.TryParse(workingArrayLocal.Slice(0, indexOf), out x);
+                double.TryParse(workingArrayLocal.Slice(0, indexOf), out value);
                 workingArrayLocal = workingArrayLocal.Slice(indexOf + 1);
             }
             else
             {
-                double.TryParse(workingArrayLocal, out x);
+                double.TryParse(workingArrayLocal, out value);
             }
 
-            intsCommaSplit[i] = x;
+            intsCommaSplit[i] = value;
         }
 
         return intsCommaSplit;

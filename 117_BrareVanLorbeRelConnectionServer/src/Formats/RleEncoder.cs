@@ -100,9 +100,9 @@ internal static class RleEncoder
         var prev = longs[index];
         for (var x = index + 1; x < longs.Count; x++)
         {
-            var temp = longs[x];
-            if (prev == temp) return x - index - 1;
-            prev = temp;
+            var current = longs[x];
+            if (prev == current) return x - index - 1;
+            prev = current;
         }
 
         return longs.Count - index;
