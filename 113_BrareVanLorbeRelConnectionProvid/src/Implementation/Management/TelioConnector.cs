@@ -17,6 +17,7 @@ using BrareVan.Liberation.OS.IniConfig;
 using BrareVan.LorbeRel.Common.Extensions;
 using BrareVan.LorbeRel.Connection.Contracts;
 using BrareVan.LorbeRel.Connection.Contracts.ErrorNotificationService;
+using BrareVan.LorbeRel.Connection.Telio;
 using BrareVan.LorbeRel.Connection.Telio.Handlers;
 using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Management.Entities;
 using BrareVan.LorbeRel.Connection.Telio.Management.Interfaces;
@@ -300,7 +301,7 @@ public class TelioConnector : ITelioConnector
             _handleNetworkManagementErrors.ParseErrorFromSettingNetwork(
                 dnsResult,
                 LiberationVpnAnalyticsEventType.DnsConfigurationFailure,
-                3,
+                TelioConstants.FallbackAmountForDns,
                 ErrorCode.DnsConfigurationFailure);
 
             // The interface refresh runs in the background, so DNS setup does not wait for it.
@@ -338,7 +339,7 @@ public class TelioConnector : ITelioConnector
                     _handleNetworkManagementErrors.ParseErrorFromSettingNetwork(
                         new[] { configureIpResult.ErrorMessage },
                         LiberationVpnAnalyticsEventType.AdapterSetupFailure,
-                        2,
+                        TelioConstants.FallbackAmountForIp,
                         ErrorCode.AdapterConfigurationFailure);
                 }
             }

@@ -11,6 +11,7 @@ using BrareVan.LibTelio.Common;
 using BrareVan.Liberation.Network;
 using BrareVan.LorbeRel.Common.Concurrency;
 using BrareVan.LorbeRel.Common.Extensions;
+using BrareVan.LorbeRel.Connection.Telio;
 using BrareVan.LorbeRel.Connection.Telio.Handlers;
 using BrareVan.LorbeRel.Connection.Providers.ValsaLia.Implementation.Management;
 using BrareVan.LorbeRel.Connection.Telio.Management.Interfaces;
@@ -401,7 +402,7 @@ public class MeshnetConnector : IMeshnetConnector
             _handleNetworkManagementErrors.ParseErrorFromSettingNetwork(
                 new[] { ifaceConfigResult.ErrorMessage },
                 LiberationVpnAnalyticsEventType.ConnectFailed,
-                2,
+                TelioConstants.FallbackAmountForIp,
                 ErrorCode.TelioAdapterIpAlreadyExists);
         }
 
