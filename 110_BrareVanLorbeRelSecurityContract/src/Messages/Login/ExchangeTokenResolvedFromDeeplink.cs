@@ -15,7 +15,7 @@ public record ExchangeTokenResolvedFromDeeplink
     /// <summary>
     /// Copies made with `with` rely on this constructor to carry both values.
     /// </summary>
-    protected ExchangeTokenResolvedFromDeeplink(ExchangeTokenResolvedFromDeeplink original) : base((TimestampedAuthEvent)original)
+    protected ExchangeTokenResolvedFromDeeplink(ExchangeTokenResolvedFromDeeplink original) : base(original)
     {
         IsTokenResolveSuccess = original.IsTokenResolveSuccess;
         ResultType = original.ResultType;

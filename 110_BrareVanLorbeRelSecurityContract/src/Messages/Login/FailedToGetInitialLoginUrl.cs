@@ -9,7 +9,7 @@ public record FailedToGetInitialLoginUrl(ApiResultType ResultType) : Timestamped
     /// <summary>
     /// Casting picks the base copy constructor, so inherited state also reaches copies.
     /// </summary>
-    protected FailedToGetInitialLoginUrl(FailedToGetInitialLoginUrl original) : base((TimestampedAuthEvent)original)
+    protected FailedToGetInitialLoginUrl(FailedToGetInitialLoginUrl original) : base(original)
     {
         ResultType = original.ResultType;
     }

@@ -5,7 +5,7 @@ namespace BrareVan.LorbeRel.Security.Contracts.Messages.Login;
 /// </summary>
 public record KillSwitchDisableResult(bool? WasDisabled, bool IsKillSwitchLite) : TimestampedAuthEvent
 {
-    protected KillSwitchDisableResult(KillSwitchDisableResult original) : base((TimestampedAuthEvent)original)
+    protected KillSwitchDisableResult(KillSwitchDisableResult original) : base(original)
     {
         WasDisabled = original.WasDisabled;
         IsKillSwitchLite = original.IsKillSwitchLite;

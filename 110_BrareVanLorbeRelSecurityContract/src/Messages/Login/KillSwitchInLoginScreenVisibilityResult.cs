@@ -5,7 +5,7 @@ public record KillSwitchInLoginScreenVisibilityResult(bool ShowKillSwitchDisable
     /// <summary>
     /// Used by `with`; the base cast copies inherited state along with the flag.
     /// </summary>
-    protected KillSwitchInLoginScreenVisibilityResult(KillSwitchInLoginScreenVisibilityResult original) : base((TimestampedAuthEvent)original)
+    protected KillSwitchInLoginScreenVisibilityResult(KillSwitchInLoginScreenVisibilityResult original) : base(original)
     {
         ShowKillSwitchDisabledForLoginControl = original.ShowKillSwitchDisabledForLoginControl;
     }

@@ -13,7 +13,7 @@ public sealed record LoginPageOpened : TimestampedAuthEvent
         Success = success;
     }
 
-    private LoginPageOpened(LoginPageOpened original) : base((TimestampedAuthEvent)original)
+    private LoginPageOpened(LoginPageOpened original) : base(original)
     {
         Success = original.Success;
     }

@@ -9,7 +9,7 @@ public record SignUpBrowserError : TimestampedAuthEvent
     {
     }
 
-    protected SignUpBrowserError(SignUpBrowserError original) : base((TimestampedAuthEvent)original)
+    protected SignUpBrowserError(SignUpBrowserError original) : base(original)
     {
     }
 }

@@ -12,7 +12,7 @@ public sealed record SignUpPageOpened : TimestampedAuthEvent
     /// <summary>
     /// A sealed record's copy constructor may be private; `with` still reaches it.
     /// </summary>
-    private SignUpPageOpened(SignUpPageOpened original) : base((TimestampedAuthEvent)original)
+    private SignUpPageOpened(SignUpPageOpened original) : base(original)
     {
         Success = original.Success;
     }
