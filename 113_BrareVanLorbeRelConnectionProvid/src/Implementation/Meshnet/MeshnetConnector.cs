@@ -214,7 +214,7 @@ public class MeshnetConnector : IMeshnetConnector
             // caught below and turns the state back to Enabled.
             _meshnetState = MeshnetState.Disabled;
 
-            ((IMeshnetHostsFileUtils)new MeshnetHostsFileUtils()).RemoveRules();
+            new MeshnetHostsFileUtils().RemoveRules();
         }
         catch(Exception ex) when(ex is TelioDeInitializedException or ResultException)
         {
@@ -263,7 +263,7 @@ public class MeshnetConnector : IMeshnetConnector
             await SetAdapterAndApplyRoutes(peerIpAddress, isConnectedToVpn);
 
             _logger.LogInformation("Configuring Meshnet Hosts file");
-            var result = ((IMeshnetHostsFileUtils)new MeshnetHostsFileUtils()).AddRules(dnsHost);
+            var result = new MeshnetHostsFileUtils().AddRules(dnsHost);
 
             // A hosts file failure is only logged and reported to analytics; setup goes on.
             if(result.IsSuccess)
