@@ -26,7 +26,7 @@ public class SlideUpNotificationHandler : ISlideUpMessageHandler
     public Task HandleSlideUpAsync(SlideUpMessage messageData, CancellationToken ct)
     {
         SlideUpNotificationData slideUpData = new SlideUpNotificationData(
-            ((InAppMessage)messageData).Message,
+            messageData.Message,
             messageData.Image,
             messageData.ImageAltText,
             messageData.Action,
