@@ -31,13 +31,13 @@ internal static class FirewallExceptionsReporter
                 // The WFP exception is tested before the general firewall type, so it keeps its
                 // own reason text instead of falling through to the built-in firewall branch.
                 exception = new LorbeRel.Core.Errors.WFPException(wfpException.Message, wfpException,
-                    ((FirewallException)wfpException).AdditionalContent);
+                    wfpException.AdditionalContent);
             }
             else if (e is BrareVan.Liberation.Network.Firewall.WindowsFirewallException winFwException)
             {
                 message = $"{baseMessage} {ExceptionReasonWinFw}";
                 exception = new LorbeRel.Core.Errors.WindowsFirewallException(winFwException.Message,
-                    winFwException, ((FirewallException)winFwException).AdditionalContent);
+                    winFwException, winFwException.AdditionalContent);
             }
             else
             {

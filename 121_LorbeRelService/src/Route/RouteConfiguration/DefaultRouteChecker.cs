@@ -55,6 +55,6 @@ internal class DefaultRouteChecker : IDefaultRouteChecker
         // The interface index is reported only when the last call returned 0; otherwise it is null
         // and the last error code is kept.
         return new NetworkInterfaceIndexChosenForDefaultRoutingCheckData(retryCount, win32Error,
-            win32Error == 0 ? interfaceIndex : (uint?)null);
+            win32Error == 0 ? interfaceIndex : null);
     }
 }

@@ -77,7 +77,7 @@ internal sealed class RouteConfigurationListener : IAfterStartup
             var routeConfigurationForIPv4ChangedNotification = new RouteConfigurationForIPv4Changed(
                 new System.Net.IPNetwork(
                     new IPAddress(ipForwardRow.DestinationPrefix.Prefix.Ipv4.sin_addr.S_un_b),
-                    (int)ipForwardRow.DestinationPrefix.PrefixLength),
+                    ipForwardRow.DestinationPrefix.PrefixLength),
                 ipForwardRow.InterfaceIndex,
                 changeType
             );
