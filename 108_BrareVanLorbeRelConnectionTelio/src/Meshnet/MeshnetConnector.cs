@@ -416,7 +416,7 @@ public class MeshnetConnector : IMeshnetConnector
         PeerStateChanged?.Invoke(sender, state);
     }
 
-    private void OnRetry(DelegateResult<Result<bool>>? arg1, TimeSpan arg2, int arg3, Context? arg4)
+    private void OnRetry(DelegateResult<Result<bool>>? outcome, TimeSpan delay, int retryCount, Context? context)
     {
         _logger.LogWarning("Retrying adapter configuration");
     }
