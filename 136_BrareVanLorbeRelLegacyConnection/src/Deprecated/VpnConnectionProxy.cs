@@ -5,7 +5,7 @@ using LorbeRel.Core.Models.Vpn;
 
 namespace BrareVan.LorbeRel.LegacyConnection.Contracts.Deprecated
 {
-    [Obsolete("7.12 and earlier. See WVPN-9618.")]
+    [Obsolete("7.12 and earlier.")]
     public class VpnConnectionProxy : IEquatable<VpnConnectionProxy>
     {
         public int ServerId { get; set; }

@@ -3,7 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace BrareVan.LorbeRel.LegacyConnection.Contracts.Deprecated
 {
-    [Obsolete("7.12 and earlier. See WVPN-9618.")]
+    [Obsolete("7.12 and earlier.")]
     public class VpnErrorOccurredArgsProxy : AbstractVpnArgsProxy
     {
         /// <summary>

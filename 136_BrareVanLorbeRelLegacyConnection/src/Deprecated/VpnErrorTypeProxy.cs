@@ -2,7 +2,7 @@ using System;
 
 namespace BrareVan.LorbeRel.LegacyConnection.Contracts.Deprecated
 {
-    [Obsolete("7.12 and earlier. See WVPN-9618.")]
+    [Obsolete("7.12 and earlier.")]
     public enum VpnErrorTypeProxy
     {
         /// <summary>
