@@ -31,6 +31,6 @@ public readonly record struct ValidationRequest
     /// <summary>
     /// Defaults to false unless set in an initializer, because the constructor never assigns it.
     /// </summary>
-    [Obsolete("TODO WVPN-16876 Refactor completely")]
+    [Obsolete("Refactor completely")]
     public bool FallbackToEmbeddedCertificateAuthorities { get; init; }
 }

@@ -49,7 +49,7 @@ public static class LoggingConfigurationBuilderExtensions
         return configurationBuilder.AddConfiguration(builder);
     }
 
-    [Obsolete("TODO: WVPN-13505 Legacy in-process memory log sink and caller to ICrashReporter. To be removed once Audit module is fully operational.")]
+    [Obsolete("Legacy in-process memory log sink and caller to ICrashReporter. To be removed once Audit module is fully operational.")]
     public static LoggingConfigurationBuilder ToInProcessCrashReporting(
         this LoggingConfigurationBuilder configurationBuilder,
         Action<InProcessCrashReportingConfiguration>? configuration = null)

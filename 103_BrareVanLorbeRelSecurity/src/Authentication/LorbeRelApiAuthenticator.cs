@@ -114,7 +114,7 @@ namespace BrareVan.LorbeRel.Security.Authentication
             }
         }
 
-        [Obsolete("Drop after migration to new API finished: use ILorbeRelAuthenticator.UnAuthenticate instead. WVPN-10210")]
+        [Obsolete("Drop after migration to new API finished: use ILorbeRelAuthenticator.UnAuthenticate instead.")]
         public async Task UnAuthenticate()
         {
             // Logout is never cancelled, so a hung call delays the token removal in the finally

@@ -88,7 +88,7 @@ public static class HttpRequestCommandExtensions
         return command;
     }
 
-    [Obsolete("TODO WVPN-11119 Temporary, for easier migration")]
+    [Obsolete("Temporary, for easier migration")]
     public static HttpRequestCommand WithRawResponseString(this HttpRequestCommand command)
     {
         command.PersistRawResponseString = true;
