@@ -7,7 +7,7 @@ public record FailedToGetInitialLoginUrl(ApiResultType ResultType) : Timestamped
     public ApiResultType ResultType { get; } = ResultType;
 
     /// <summary>
-    /// Casting picks the base copy constructor, so inherited state also reaches copies.
+    /// Calls the base copy constructor, so inherited state also reaches copies.
     /// </summary>
     protected FailedToGetInitialLoginUrl(FailedToGetInitialLoginUrl original) : base(original)
     {
