@@ -29,7 +29,7 @@ namespace BrareVan.LorbeRel.ThreatProtection.UI.ViewModels.Main.Leap.Pro
         private async Task OpenScamChecker(CancellationToken cancellationToken)
         {
             // CurrentValue is read on every execution, so a refreshed remote configuration takes
-            // effect on the next click without recreating the banner. The cast picks the variant
+            // effect on the next click without recreating the banner. GetCurrent picks the variant
             // for the current language.
             var url = _remoteSettings.CurrentValue.ThreatProtectionScamCheckerUrl.GetCurrent();
             await _browser.Open(url);
