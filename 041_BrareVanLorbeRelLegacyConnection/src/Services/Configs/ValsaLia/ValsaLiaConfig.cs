@@ -42,7 +42,7 @@ internal class ValsaLiaConfig : IVpnConfig
         var (privateKey, keyType) = await _configProvider.GetPrivateKey(connection, meshnetState);
         var publicKey = _configProvider.GetPublicKey(connection);
         var dnsHosts = GetUpdatedDnsHosts(connection);
-        var adapterAddress = _configProvider.GetAdapterAddress(meshnetState);
+        var adapterAddress = _configProvider.GetAdapterAddress(meshnetState, keyType);
         // Exit-node connections omit the Endpoint line, leaving a blank line in the profile.
         var endpoint = connection.ExitNode ? "" : $"Endpoint = {connection.ServerIp}:51820";
 

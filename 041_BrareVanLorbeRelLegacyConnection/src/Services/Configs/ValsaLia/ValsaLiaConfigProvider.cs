@@ -30,8 +30,6 @@ internal class ValsaLiaConfigProvider
     private readonly VpnCredentialsProvider _vpnCredentialsProvider;
     private readonly IMeshnetManagerService _meshnetManagerService;
     private readonly ILogger<ValsaLiaConfigProvider> _logger;
-    private volatile bool _meshnetKeyProvided;
-
     public ValsaLiaConfigProvider(
         IDeviceKeyStorage deviceKeyStorage,
         VpnCredentialsProvider credentialsProvider,
@@ -66,7 +64,6 @@ internal class ValsaLiaConfigProvider
             if (keys != null)
             {
                 _logger.LogInformation("Providing meshnet private key from storage");
-                _meshnetKeyProvided = true;
                 return (keys.Value.PrivateKey, MeshnetKeyType);
             }
 
@@ -75,18 +72,17 @@ internal class ValsaLiaConfigProvider
         }
 
         _logger.LogInformation("Providing private key from VPN credentials");
-        _meshnetKeyProvided = false;
         // Throws via the credentials provider when ValsaLia credentials or the private_key entry
         // are missing.
         return (_vpnCredentialsProvider.GetVpnCredentials(connection).Metadata["private_key"], VpnKeyType);
     }
 
-    public string GetAdapterAddress(MeshnetState meshnetState)
+    public string GetAdapterAddress(MeshnetState meshnetState, string keyType)
     {
         var meshnetDeviceIp = _meshnetManagerService.MeshnetDeviceIP;
         // The fixed address is used whenever meshnet is inactive or the key is not the device's,
         // even if a device IP is known.
-        if (!_meshnetKeyProvided || !IsMeshnetActive(meshnetState) || string.IsNullOrEmpty(meshnetDeviceIp))
+        if (keyType != MeshnetKeyType || !IsMeshnetActive(meshnetState) || string.IsNullOrEmpty(meshnetDeviceIp))
         {
             return "10.5.0.2";
         }

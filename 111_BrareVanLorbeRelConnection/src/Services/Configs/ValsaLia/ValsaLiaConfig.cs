@@ -39,7 +39,7 @@ internal class ValsaLiaConfig : IVpnConfig
         var (privateKey, keyType) = await _configProvider.GetPrivateKey(connection, meshnetState);
         string publicKey = _configProvider.GetPublicKey(connection);
         var dnsHostsString = GetUpdatedDnsHosts(connection);
-        var adapterAddress = _configProvider.GetAdapterAddress(meshnetState);
+        var adapterAddress = _configProvider.GetAdapterAddress(meshnetState, keyType);
         // Exit-node connections leave out the Endpoint line. Otherwise the peer is always reached
         // on port 51820.
         var endpointConfiguration = connection.ExitNode ? string.Empty : $"Endpoint = {connection.ServerIp}:51820";

@@ -32,8 +32,6 @@ internal class ValsaLiaConfigProvider
     private const string MeshnetKeyType = "Meshnet";
     private const string VpnKeyType = "VPN";
 
-    private volatile bool _meshnetKeyProvided;
-
     public ValsaLiaConfigProvider(
         IMeshnetKeysStorage meshnetKeysStorage,
         IMeshnetServiceFeatureConfig featureConfig,
@@ -69,7 +67,6 @@ internal class ValsaLiaConfigProvider
             if (meshnetKeys is not null)
             {
                 _logger.LogInformationForReport("Providing meshnet private key from storage");
-                _meshnetKeyProvided = true;
                 return (meshnetKeys.PrivateKey, MeshnetKeyType);
             }
 
@@ -79,16 +76,15 @@ internal class ValsaLiaConfigProvider
         }
 
         _logger.LogInformationForReport("Providing private key from VPN credentials");
-        _meshnetKeyProvided = false;
         // This throws a LorbeRelCoreException if the request is not ValsaLia or if it has no
         // private_key.
         return (_vpnCredentialsProvider.GetVpnCredentials(connection).Metadata["private_key"], VpnKeyType);
     }
 
-    public string GetAdapterAddress(MeshnetState meshnetState)
+    public string GetAdapterAddress(MeshnetState meshnetState, string keyType)
     {
         var meshnetIp = _meshnetManagerService.MeshnetDeviceIP;
-        return _meshnetKeyProvided && IsMeshnetActive(meshnetState) && !string.IsNullOrEmpty(meshnetIp) ? meshnetIp : "10.5.0.2";
+        return keyType == MeshnetKeyType && IsMeshnetActive(meshnetState) && !string.IsNullOrEmpty(meshnetIp) ? meshnetIp : "10.5.0.2";
     }
 
     public string GetPublicKey(ConnectionRequest connection)
