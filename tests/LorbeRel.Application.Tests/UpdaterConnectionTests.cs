@@ -17,6 +17,8 @@ public class UpdaterConnectionTests
     private static async Task<(UpdateService Updater, Task Running)> StartUpdater(string feedUrl)
     {
         var dir = Directory.CreateTempSubdirectory().FullName;
+        // The updater's channels live in the temp folder: a folder of its own keeps another test run's updater apart.
+        Environment.SetEnvironmentVariable("TMPDIR", dir);
         Environment.SetEnvironmentVariable("MELRANEX_UPDATER_REGISTRY", Path.Combine(dir, "registry.json"));
         File.WriteAllText(Path.Combine(dir, "registry.json"), JsonSerializer.Serialize(new Dictionary<string, Dictionary<string, string>>
         {

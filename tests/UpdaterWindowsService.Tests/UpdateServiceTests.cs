@@ -36,6 +36,8 @@ public class UpdateServiceTests
                 context.Response.Close();
             }
         });
+        // The updater's channels live in the temp folder: a folder of its own keeps another test run's updater apart.
+        Environment.SetEnvironmentVariable("TMPDIR", _dir);
         Environment.SetEnvironmentVariable("MELRANEX_UPDATER_REGISTRY", Path.Combine(_dir, "registry.json"));
         File.WriteAllText(Path.Combine(_dir, "registry.json"), System.Text.Json.JsonSerializer.Serialize(new Dictionary<string, Dictionary<string, string>>
         {
