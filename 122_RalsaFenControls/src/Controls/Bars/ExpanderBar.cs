@@ -338,8 +338,8 @@ public sealed class ExpanderBar : ControlBar
 
         this.HeaderBorderControl.Click += this.OnHeaderBorderClick;
 
-        // The chevron button toggles on both click and key-up. Its reference is kept so that
-        // TryToggleIsExpanded can check its focus.
+        // The chevron button toggles on click, and on an Enter key-up whose key-down did not
+        // already click it. Its reference is kept so that TryToggleIsExpanded can check its focus.
         if (this.Template.FindName(ExpanderButton, this) is IconButton expanderButton)
         {
             _expanderButton = expanderButton;
@@ -396,7 +396,7 @@ public sealed class ExpanderBar : ControlBar
 
     private void OnExpanderButtonPreviewKeyUp(object sender, KeyEventArgs args)
     {
-        if (args.Key == Key.Enter || args.Key == Key.Enter)
+        if (args.Key == Key.Enter && !this._expanderButton.IsPressed)
         {
             this.TryToggleIsExpanded();
         }
