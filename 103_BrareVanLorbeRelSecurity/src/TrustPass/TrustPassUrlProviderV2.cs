@@ -32,7 +32,7 @@ namespace BrareVan.LorbeRel.Security.TrustPass
 
         /// <summary>
         /// The caller always gets a usable link. Token and owner id are added only when remote
-        /// settings enable it and a token arrives.
+        /// settings enable it, the host is first-party and a token arrives.
         /// </summary>
         public async Task<Uri> GetUrlWithTrustPass(string initialPageUrl)
         {
@@ -42,6 +42,12 @@ namespace BrareVan.LorbeRel.Security.TrustPass
             if (!await _settings.TrustPassEnabled().ConfigureAwait(false))
             {
                 _log.Info("TrustPass disabled");
+                return pageUri;
+            }
+
+            // No token is minted or attached for a host that is not first-party.
+            if (!TrustedPassHostPolicy.MayReceiveToken(pageUri))
+            {
                 return pageUri;
             }
 
