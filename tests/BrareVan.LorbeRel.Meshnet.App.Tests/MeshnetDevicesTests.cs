@@ -92,7 +92,8 @@ public class FileSharingTests
         protected override object? Invoke(MethodInfo? method, object?[]? args) => method!.Name switch
         {
             "GetMeshnetState" => Task.FromResult(MeshnetState.On),
-            "AllowMelranexDropListenerPermissions" or "SendFileTransferNotification" => Task.FromResult(MeshnetReturnStatus.Success),
+            "AllowMelranexDropListenerPermissions" or "SendFileTransferNotification" or "PermissionReceivingFiles" => Task.FromResult(MeshnetReturnStatus.Success),
+            "Create" => new CommunityToolkit.Mvvm.Input.AsyncRelayCommand((Func<CancellationToken, Task>)args![1]!),
             "get_CurrentMeshnetUser" => new MeshnetUser("me.melranex", Ip, ""),
             "GetDevices" => Task.FromResult(Array.Empty<MeshnetDevice>()),
             "GetDeviceByIp" or "RemoveNotification" => null,
@@ -182,6 +183,37 @@ public class FileSharingTests
         Assert.That(await File.ReadAllTextAsync(Path.Combine(dir, "peer", "reply.txt")), Is.EqualTo("thanks"));
         Assert.That(me.History.GetAllSessions().Select(x => (x.Peer, x.Direction)), Is.SupersetOf(new[] { ("127.0.0.21", InOut.In), ("127.0.0.21", InOut.Out) }));
         Assert.That(me.History.GetSession(sent!.Value), Is.Not.Null);
+        await me.Service.Stop();
+        Directory.Delete(dir, true);
+    }
+
+    [Test]
+    public async Task Turning_off_receiving_files_from_a_peer_rejects_the_files_it_is_sending()
+    {
+        var dir = Directory.CreateTempSubdirectory().FullName;
+        Environment.SetEnvironmentVariable(global::BrareVan.Liberation.Configuration.ApplicationPaths.RootEnvironmentVariable, dir);
+        var me = Side("127.0.0.24", dir);
+        await me.Service.Start();
+        var peer = new Peer();
+        using var engine = new uniffi.dalrofen.StandInDalroFen(peer, null!, peer);
+        engine.Start("127.0.0.23", new uniffi.dalrofen.Config(5, 1000, "", false, dir, 0, 0, 3, 1000));
+        var offered = Path.Combine(dir, "notes.txt");
+        await File.WriteAllTextAsync(offered, "shared over meshnet");
+        engine.NewTransfer("127.0.0.24", [new uniffi.dalrofen.TransferDescriptor.Path(offered)]);
+        await WaitFor(() => { lock (me.Host.Published) return me.Host.Published.OfType<FileShareRequestedEvent>().Select(x => x.TransferSession).FirstOrDefault(); });
+
+        var permissions = new ViewModels.OldMeshnet.MeshnetDeviceDetailsPermissions.OldMeshnetDeviceFileSharingPermissionsViewModel(
+            DispatchProxy.Create<IMeshnetServiceDevices, Host>(), (IEventFacade)(object)me.Host, DispatchProxy.Create<ViewModels.Meshnet.Utilities.IMeshnetDocumentationUrlsHandler, Host>(),
+            new UIServices.Meshnet.MeshnetAvailabilityChecker(new Options<MeshnetFeatureConfig>(new MeshnetFeatureConfig())), DispatchProxy.Create<BrareVan.UI.Commands.ICommandFactory, Host>(),
+            NullLogger<ViewModels.OldMeshnet.MeshnetDeviceDetailsPermissions.OldMeshnetDeviceFileSharingPermissionsViewModel>.Instance)
+        { Device = new(new MeshnetDevice("peer", "peer.melranex", "peer", "127.0.0.23", default) { AllowPeerSendFiles = true }) };
+        await ((Caliburn.Micro.IActivate)permissions).ActivateAsync();
+        await permissions.ToggleFileSharingPermissionCommand.ExecuteAsync(null);
+        CancelAllTransfersEvent cancel;
+        lock (me.Host.Published) cancel = me.Host.Published.OfType<CancelAllTransfersEvent>().Single();
+        await me.Service.Handle(cancel, CancellationToken.None);
+
+        await WaitFor(() => { lock (peer.Events) return peer.Events.OfType<uniffi.dalrofen.EventKind.FileRejected>().FirstOrDefault(); });
         await me.Service.Stop();
         Directory.Delete(dir, true);
     }

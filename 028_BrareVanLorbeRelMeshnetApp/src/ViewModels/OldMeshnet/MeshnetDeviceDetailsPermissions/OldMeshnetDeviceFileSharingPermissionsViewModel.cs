@@ -135,11 +135,11 @@ internal class OldMeshnetDeviceFileSharingPermissionsViewModel
             await _meshnetServiceDevices.PermissionReceivingFiles(Device.Device, allowSendFiles);
         }
 
-        // Revoking receiving also cancels outgoing transfers to this device's IP.
+        // Revoking receiving also cancels incoming transfers from this device's IP.
         if (!allowSendFiles)
         {
             await _eventFacade.Publish(
-                new CancelAllTransfersEvent(direction: InOut.Out, Device.Device.DeviceIp),
+                new CancelAllTransfersEvent(direction: InOut.In, Device.Device.DeviceIp),
                 ct);
         }
     }
