@@ -244,4 +244,21 @@ public class FileSharingTests
 
         Assert.That(checkedItems, Is.Empty);
     }
+
+    [Test]
+    public void A_checked_file_under_two_folders_leaves_each_folder_partly_checked()
+    {
+        var shared = new Node { IsChecked = false };
+        var first = new Node { IsChecked = false, Children = [shared, new Node { IsChecked = false }] };
+        var second = new Node { IsChecked = false, Children = [shared, new Node { IsChecked = false }] };
+        var root = new Node { IsChecked = false, Children = [first, second] };
+        var descriptors = new Views.FileSharing.Behaviors.TreeViewHelpers.HierarchyPropertyDescriptors { new() { TargetType = typeof(Node) } };
+        var synchronizer = new Views.FileSharing.Behaviors.TreeViewHelpers.TreeNodeAutoSynchronizer<object>(root,
+            new(new Views.FileSharing.Behaviors.TreeViewHelpers.TreeNodeDescriptorRegistry(descriptors)));
+        synchronizer.Start();
+
+        shared.IsChecked = true;
+
+        Assert.That(new[] { first.IsChecked, second.IsChecked }, Is.All.Null);
+    }
 }

@@ -70,12 +70,11 @@ internal class TreeNodeSynchronizer<T>
 
     public void SyncParents(IEnumerable<T> itemsParent)
     {
-        // Counters are shared across all parents in the list, so later parents also count earlier
-        // ones' children.
-        int checkedItems = 0;
-        bool nullFound = false;
         foreach (var item in itemsParent)
         {
+            // Counters start afresh for each parent, so only its own children count.
+            int checkedItems = 0;
+            bool nullFound = false;
             var node = Registry.Get(item);
 
             if (node.TryGetChildren(out var values))
