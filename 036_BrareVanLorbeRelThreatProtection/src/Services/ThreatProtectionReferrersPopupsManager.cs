@@ -120,6 +120,7 @@ internal class ThreatProtectionReferrersPopupsManager :
         switch (referrerDetailsPopupKind)
         {
             case ReferrerDetailsPopupKind.AdvancedBrowsingProtection:
+            case ReferrerDetailsPopupKind.ScamAndFraudAlert:
                 _dialogProvider.ShowPopup<AdvancedBrowserProtectionReferrerDetailsView>(activityListPopupViewModel).SafeIgnore();
                 break;
             case ReferrerDetailsPopupKind.AdAndTrackerBlocker:
@@ -178,7 +179,7 @@ internal class ThreatProtectionReferrersPopupsManager :
     private ReferrersDetailsViewModel? DeterminePopupViewModel(ReferrerDetailsPopupKind popupKind) =>
         popupKind switch
         {
-            ReferrerDetailsPopupKind.AdvancedBrowsingProtection =>
+            ReferrerDetailsPopupKind.AdvancedBrowsingProtection or ReferrerDetailsPopupKind.ScamAndFraudAlert =>
                 new AdvancedBrowserProtectionReferrerDetailsViewModel(
                     _eventFacade,
                     _webProtectionService,
