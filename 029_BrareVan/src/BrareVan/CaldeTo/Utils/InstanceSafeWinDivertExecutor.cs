@@ -72,10 +72,10 @@ namespace BrareVan.CaldeTo.Utils
 
         private void PostExecute()
         {
-            // The lock is released before the old path is restored, so another waiter may read a
-            // path that is about to be replaced.
-            UnlockForOtherInstances();
+            // The old path is restored before the lock is released, so a waiter that takes the
+            // lock next sets its own path after this restore, not before it.
             _divertLocator.RestoreLocation(_originalLocation);
+            UnlockForOtherInstances();
         }
 
         private void LockForOtherInstances()

@@ -68,8 +68,8 @@ namespace LorbeRel.WinDivert.Utils
 
         private void PostExecute()
         {
-            UnlockForOtherInstances();
             _divertLocator.RestoreLocation(_originalLocation);
+            UnlockForOtherInstances();
         }
 
         private void LockForOtherInstances()
