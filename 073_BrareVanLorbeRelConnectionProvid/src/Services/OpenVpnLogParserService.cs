@@ -68,7 +68,7 @@ public partial class OpenVpnLogParser : IOpenVpnLogParser
         {
             not null when AllAdaptersInUseRegex().IsMatch(message) => ErrorType.AdapterIsBeingUsed,
             not null when NoAdaptersRegex().IsMatch(message) => ErrorType.NoTapAdapter,
-            not null when DriverVersionRegex().IsMatch(message) => ErrorType.SocketBufferSizeError,
+            not null when DriverVersionRegex().IsMatch(message) => ErrorType.TapRequiresUpdateError,
             not null when WarningRegex.IsMatch(message) => ErrorType.Warning,
             not null when UnknownErrorRegex.IsMatch(message) => ErrorType.UnknownError,
             not null when AdapterExpectedRegex().IsMatch(message)=> ErrorType.NetworkingStateChanged,

@@ -22,6 +22,10 @@ public class OpenVpnLogParserTests
         ErrorType.NoTapAdapter,
         null)]
     [TestCase(
+        "2018-04-13 21:01:06 This version of OpenVPN requires a TAP-Windows driver that is at least version 9.21, but you have 9.9",
+        ErrorType.TapRequiresUpdateError,
+        null)]
+    [TestCase(
         "Wed Mar 08 17:06:38 2023 Unrecognized option or missing or extra parameter(s) in /openvpn/openvpn-7B544733/OVPN/Client.ovpn.txt:3: tls-version-max (2.3.3)",
         ErrorType.None,
         null)]

@@ -12,6 +12,7 @@ public enum ErrorType
     NoTapAdapter,
     SocketBufferSizeError,
     NetworkingStateChanged,
+    TapRequiresUpdateError,
 }
 
 /// <summary>
