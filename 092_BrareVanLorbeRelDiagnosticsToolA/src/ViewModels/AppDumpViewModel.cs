@@ -47,16 +47,16 @@ public class AppDumpViewModel : Screen, IHandle<AppBusyMessage>
 
     public async void CreateAppDump()
     {
+        // While a dump runs the same button acts as cancel, so this click only signals the
+        // running capture and leaves cleanup to its finally block.
+        if (DumpingApp)
+        {
+            _canceller.Cancel();
+            return;
+        }
+
         try
         {
-            // While a dump runs the same button acts as cancel, so this click only signals the
-            // running capture and leaves cleanup to its finally block.
-            if (DumpingApp)
-            {
-                _canceller.Cancel();
-                return;
-            }
-
             DumpingApp = true;
 
             // Tells every dump view model a capture is running so their buttons disable; only one

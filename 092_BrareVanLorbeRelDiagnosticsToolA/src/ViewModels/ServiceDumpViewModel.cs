@@ -46,16 +46,16 @@ public class ServiceDumpViewModel : Screen, IHandle<AppBusyMessage>
     /// </summary>
     public async void CreateServiceDump()
     {
+        // A click during a running dump only requests cancellation; the awaited Execute ends
+        // and the finally block resets state.
+        if (DumpingService)
+        {
+            _canceller.Cancel();
+            return;
+        }
+
         try
         {
-            // A click during a running dump only requests cancellation; the awaited Execute ends
-            // and the finally block resets state.
-            if (DumpingService)
-            {
-                _canceller.Cancel();
-                return;
-            }
-
             DumpingService = true;
 
             await _eventAggregator.PublishOnUIThreadAsync(new AppBusyMessage(true));
