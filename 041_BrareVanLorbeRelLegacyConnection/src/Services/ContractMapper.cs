@@ -119,9 +119,9 @@ internal static partial class ContractMapper
 
     public static Network.Vpn.VpnState Map(VpnState value)
     {
-        // Pausing, Paused, Resuming and Disconnecting all report as Connected, so callers never
-        // see those four states; Initializing, the first step of a connect, reports as Connecting; any
-        // other value throws ArgumentOutOfRangeException.
+        // Pausing, Paused and Resuming all report as Connected, so callers never see those three
+        // states; Initializing, the first step of a connect, reports as Connecting; any other value
+        // throws ArgumentOutOfRangeException.
         return value switch
         {
             VpnState.Disconnected => Network.Vpn.VpnState.Disconnected,
@@ -132,7 +132,7 @@ internal static partial class ContractMapper
             VpnState.Pausing => Network.Vpn.VpnState.Connected,
             VpnState.Paused => Network.Vpn.VpnState.Connected,
             VpnState.Resuming => Network.Vpn.VpnState.Connected,
-            VpnState.Disconnecting => Network.Vpn.VpnState.Connected,
+            VpnState.Disconnecting => Network.Vpn.VpnState.Disconnecting,
             _ => throw new ArgumentOutOfRangeException(nameof(value), value, null),
         };
     }
