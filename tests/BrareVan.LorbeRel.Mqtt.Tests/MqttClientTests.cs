@@ -69,6 +69,27 @@ public class MqttClientTests
         Assert.That(client.IsConnected, Is.False);
     }
 
+    [Test]
+    public async Task Connect_WithRejectedCredentials_RunsTheReconnectionHandler_WhichConnectsWithNewOnes()
+    {
+        var attempts = 0;
+        _broker.ValidatingConnectionAsync += _ => { Interlocked.Increment(ref attempts); return Task.CompletedTask; };
+        await using var provider = Services();
+        var client = provider.GetRequiredService<IMqttClient>();
+        var refreshed = new TaskCompletionSource<int>(TaskCreationOptions.RunContinuationsAsynchronously);
+        client.SetReconnectionHandler(async () =>
+        {
+            refreshed.TrySetResult(attempts);
+            await client.Connect(Parameters("secret"));
+        });
+
+        Assert.That(await client.Connect(Parameters("wrong")), Is.EqualTo(MqttResponseCode.NotAuthorized));
+
+        // The rejected attempt itself leads to the handler; the old credentials are not tried again.
+        Assert.That(await refreshed.Task.WaitAsync(TimeSpan.FromSeconds(20)), Is.EqualTo(1));
+        Assert.That(() => client.IsConnected, Is.True.After(10000, 100));
+    }
+
     private MqttConnectionParameters Parameters(string password) => new()
     {
         Endpoint = new Uri($"mqtts://127.0.0.1:{_port}"), UserName = "user-1", Password = password, AppUserId = "app-1",

@@ -107,7 +107,7 @@ internal class ConnectionInitiator : IConnectionInitiator
 
     private MqttResponseCode HandleConnectionFailure(MqttClientConnectResult result)
     {
-        _connectionPolicy.IncrementConnectionFailureCount();
+        _connectionPolicy.IncrementConnectionFailureCount(result.ResultCode);
         // The count is read after incrementing, so the first failure reports as attempt 1.
         _errorReporter.ReportAttempt(
             _connectionPolicy.FailedConnectionCount,

@@ -39,8 +39,10 @@ internal class ConnectionRestorer : IConnectionRestorer
 
     public async Task HandleUnexpectedDisconnection(MqttClientDisconnectedEventArgs eventArgs)
     {
-        // A client-requested disconnect must not start automatic reconnection.
-        if (eventArgs.Reason == MqttClientDisconnectReason.NormalDisconnection)
+        // A client-requested disconnect must not start automatic reconnection. The normal close
+        // that ends a connect rejected for its credentials goes on, to the credential refresh.
+        if (eventArgs.Reason == MqttClientDisconnectReason.NormalDisconnection
+            && eventArgs.ConnectResult?.ResultCode is not (MqttClientConnectResultCode.BadUserNameOrPassword or MqttClientConnectResultCode.NotAuthorized))
         {
             _logger.LogInformation("MQTT connection closed normally");
             return;
