@@ -78,6 +78,18 @@ public class PeriodicTasksTests
         await Until(() => _staticRuns > before);
     }
 
+    [Test]
+    public async Task PersistedTaskStartedImmediately_RunsADueJobWithoutWaitingForTheInnerTick()
+    {
+        using var provider = Provider(Directory.CreateTempSubdirectory().FullName);
+        var factory = provider.GetRequiredService<IPeriodicTaskFactory>();
+        using var task = factory.CreatePersistedPeriodicTask(Guid.NewGuid(), factory.Create(TimeSpan.FromHours(1)), TimeSpan.FromHours(1));
+        var runs = 0;
+        task.Start(_ => { Interlocked.Increment(ref runs); return Task.CompletedTask; }, startImmediately: true);
+
+        await Until(() => runs == 1);
+    }
+
     private static async Task Until(Func<bool> condition)
     {
         for (var i = 0; i < 200 && !condition(); i++) await Task.Delay(20);

@@ -76,8 +76,8 @@ internal class PersistedPeriodicTask : IPeriodicTask
             Reset();
         }
 
-        // The inner task is started with startImmediately false. For an immediate start, the first
-        // inner tick runs the job if it is already due, or if no time was recorded.
+        // The inner task is started with the same startImmediately. An immediate start runs the job
+        // at once if it is already due, or if no time was recorded; later ticks check again.
         _periodicTask.Start(async (eventArgs, stoppingToken) =>
         {
             LoggingTraceIdContext.ForceSet();
@@ -99,7 +99,7 @@ internal class PersistedPeriodicTask : IPeriodicTask
             // The time is recorded only after the action succeeds. A failed run leaves the job due
             // at the next tick.
             _timeManager.RefreshTime(_jobId);
-        }, false);
+        }, startImmediately);
     }
 
     /// <inheritdoc />
