@@ -103,27 +103,6 @@ public class LegacyConnectionCheckpointTests
         Assert.That(() => _callbacks.Reported(request.ConnectionId), Does.Contain(VpnState.Connected).After(10000, 100));
         await manager.InvokeFirst(m => m.Disconnect(), _stop.Token);
         Assert.That(await StateReached(manager, VpnState.Disconnected), Is.True);
-    }
-
-    [Test]
-    public async Task Telio_disconnect_is_reported_as_disconnecting_then_disconnected()
-    {
-        var manager = _client.GetRequiredService<IPipeDiscovery>().GetCaller<IVpnConnectionManagerGrpcV2>();
-        var keys = new Dictionary<string, string>
-        {
-            ["private_key"] = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32)),
-            ["public_key"] = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32))
-        };
-        var request = new ConnectionRequest
-        {
-            ConnectionId = Guid.NewGuid(), VpnProtocol = VpnProtocol.ValsaLia, ServerIp = "127.0.0.1", UserName = "user", Password = "password",
-            VpnCredentials = [new VpnCredentials(LorbeRel.Core.Models.Vpn.VpnProtocol.ValsaLia, keys)]
-        };
-
-        Assert.That(await manager.InvokeFirstOrDefault(m => m.Connect(request), false, _stop.Token), Is.True);
-        Assert.That(() => _callbacks.Reported(request.ConnectionId), Does.Contain(VpnState.Connected).After(10000, 100));
-        await manager.InvokeFirst(m => m.Disconnect(), _stop.Token);
-
         // The teardown is reported as Disconnecting, not as a second Connected.
         Assert.That(() => _callbacks.Reported(request.ConnectionId), Is.SupersetOf(new[] { VpnState.Disconnecting, VpnState.Disconnected }).After(10000, 100));
         Assert.That(_callbacks.Reported(request.ConnectionId), Has.Exactly(1).EqualTo(VpnState.Connected));
