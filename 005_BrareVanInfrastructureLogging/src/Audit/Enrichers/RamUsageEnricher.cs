@@ -33,7 +33,7 @@ internal class RamUsageEnricher : ILogEventEnricher
                 propertyFactory.CreateProperty("RAM " + Total, memoryInfo.TotalPhysicalMB));
         }
 
-        logEvent.AddPropertyIfAbsent(CreateProperty(Available, memoryInfo.TotalPhysicalMB, propertyFactory));
+        logEvent.AddPropertyIfAbsent(CreateProperty(Available, memoryInfo.AvailablePhysicalMB, propertyFactory));
         // The load value is text with a percent sign, so 42 gives "42%".
         logEvent.AddPropertyIfAbsent(CreateProperty(PercentageLoad,
             $"{memoryInfo.MemoryLoad}%", propertyFactory));
