@@ -48,8 +48,13 @@ public class PerProtocolMap
         else
         {
             // Portless protocols all share port 0, so each new flow overwrites the previous
-            // PortMapped entry.
+            // PortMapped entry; the previous flow's forward entry goes with it, and that flow is
+            // mapped afresh on its next packet.
             port = Port.NewLittleEndian(0);
+            if (PortMapped.TryGetValue(port, out var previous))
+            {
+                ForwardMapping.Remove(previous.IpsPair);
+            }
         }
 
         var destination = nat.SwapIps();
