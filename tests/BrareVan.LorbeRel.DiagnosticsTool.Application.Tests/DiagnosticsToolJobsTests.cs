@@ -3,15 +3,18 @@ using System.Net;
 using System.Text;
 using Autofac;
 using Autofac.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.DependencyInjection;
 using BrareVan.Liberation.Network;
 using BrareVan.Liberation.Network.RegistationToDi;
 using BrareVan.Liberation.OS.WindowsRegistry;
 using BrareVan.LorbeRel.Diagnostics.DiagnosticOutputs;
 using BrareVan.LorbeRel.Diagnostics.DiagnosticsFiles;
+using BrareVan.Infrastructure.Logging.MethodCall.Models;
 using BrareVan.LorbeRel.Diagnostics.Internal;
 using BrareVan.LorbeRel.DiagnosticsTool.Application.Ioc;
 using BrareVan.LorbeRel.DiagnosticsTool.Application.Services;
+using BrareVan.LorbeRel.DiagnosticsTool.Application.ViewModels;
 using BrareVan.LorbeRel.DiagnosticsTool.Application.ViewModels.Enums;
 using BrareVan.LorbeRel.DiagnosticsTool.Logic.Diagnostics;
 using BrareVan.WindowsTools.StandIn;
@@ -140,5 +143,17 @@ public class DiagnosticsToolJobsTests
         await MeshnetDiagnostics.EnableAuditPolicy();
         await MeshnetDiagnostics.DisableAuditPolicy();
         Assert.That(() => commands.ToArray(), Has.Some.StartsWith("ipconfig").And.Some.StartsWith("auditpol").And.Some.StartsWith("netsh wfp").And.Some.StartsWith("wevtutil").After(5000, 50));
+    }
+
+    [Test]
+    public async Task LogView_ARunThatLoggedAnErrorStaysFailedWhenItEnds()
+    {
+        var log = new LogViewModel();
+
+        await log.HandleAsync(new AppBusyMessage(true), CancellationToken.None);
+        log.Log(new MethodCallEventData(LogLevel.Error, "DNS caching could not be turned on", null));
+        await log.HandleAsync(new AppBusyMessage(false), CancellationToken.None);
+
+        Assert.That(log.CurrentDiagnosticsState, Is.EqualTo(CurrentDiagnosticsState.Failed));
     }
 }

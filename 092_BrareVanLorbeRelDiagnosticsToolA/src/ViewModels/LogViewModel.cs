@@ -39,10 +39,11 @@ public class LogViewModel : Screen, IHandle<AppBusyMessage>
             Items.Clear();
         }
 
-        // After a run, an empty log means nothing was reported, so the state returns to NotStarted
-        // rather than Completed.
+        // After a run, a logged error keeps the state Failed; otherwise an empty log means nothing
+        // was reported, so the state returns to NotStarted rather than Completed.
         CurrentDiagnosticsState = message.IsBusy
             ? CurrentDiagnosticsState.Executing
+            : CurrentDiagnosticsState == CurrentDiagnosticsState.Failed ? CurrentDiagnosticsState.Failed
             : Items.Any() ? CurrentDiagnosticsState.Complete : CurrentDiagnosticsState.NotStarted;
         return Task.CompletedTask;
     }
