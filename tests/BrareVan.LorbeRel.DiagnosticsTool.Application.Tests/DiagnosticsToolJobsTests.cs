@@ -3,7 +3,9 @@ using System.Net;
 using System.Text;
 using Autofac;
 using Autofac.Extensions.DependencyInjection;
+using Caliburn.Micro;
 using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.DependencyInjection;
 using BrareVan.Liberation.Network;
 using BrareVan.Liberation.Network.RegistationToDi;
@@ -17,6 +19,7 @@ using BrareVan.LorbeRel.DiagnosticsTool.Application.Services;
 using BrareVan.LorbeRel.DiagnosticsTool.Application.ViewModels;
 using BrareVan.LorbeRel.DiagnosticsTool.Application.ViewModels.Enums;
 using BrareVan.LorbeRel.DiagnosticsTool.Logic.Diagnostics;
+using BrareVan.LorbeRel.DiagnosticsTool.Logic.WindowsRegistry;
 using BrareVan.WindowsTools.StandIn;
 
 namespace BrareVan.LorbeRel.DiagnosticsTool.Application.Tests;
@@ -155,5 +158,47 @@ public class DiagnosticsToolJobsTests
         await log.HandleAsync(new AppBusyMessage(false), CancellationToken.None);
 
         Assert.That(log.CurrentDiagnosticsState, Is.EqualTo(CurrentDiagnosticsState.Failed));
+    }
+
+    [Test]
+    public void DnsToggle_TurnsCachingOnOffTheCallingThread()
+    {
+        var dns = new BlockingDnsCache();
+        var aggregator = new EventAggregator();
+        var busy = new BusyRecorder();
+        aggregator.SubscribeOnPublishedThread(busy);
+        var toggle = new DnsToggleViewModel(dns, aggregator, NullLogger<DnsToggleViewModel>.Instance);
+
+        toggle.DnsCacheTurnOn();
+        Assert.That(dns.Finished, Is.False, "the click returned only once the registry write was done");
+
+        dns.Gate.Set();
+        Assert.That(() => busy.States.ToArray(), Is.EqualTo(new[] { true, false }).After(5000, 20));
+        Assert.That(dns.Finished, Is.True);
+    }
+
+    private sealed class BlockingDnsCache : IDnsCacheServiceManager
+    {
+        public ManualResetEventSlim Gate { get; } = new();
+        public volatile bool Finished;
+
+        public void Enable()
+        {
+            Gate.Wait(TimeSpan.FromSeconds(10));
+            Finished = true;
+        }
+
+        public void Disable() { }
+    }
+
+    private sealed class BusyRecorder : IHandle<AppBusyMessage>
+    {
+        public System.Collections.Concurrent.ConcurrentQueue<bool> States { get; } = new();
+
+        public Task HandleAsync(AppBusyMessage message, CancellationToken cancellationToken)
+        {
+            States.Enqueue(message.IsBusy);
+            return Task.CompletedTask;
+        }
     }
 }

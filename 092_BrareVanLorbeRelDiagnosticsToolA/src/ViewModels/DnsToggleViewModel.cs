@@ -59,7 +59,7 @@ public class DnsToggleViewModel : Screen, IHandle<AppBusyMessage>
             DnsServiceWorking = true;
             await _eventAggregator.PublishOnUIThreadAsync(new AppBusyMessage(true));
             _logger.LogInformation($"Waiting for DNS caching to be turned on");
-            _dnsCacheServiceManager.Enable();
+            await Task.Run(_dnsCacheServiceManager.Enable, _canceller.Token);
             _logger.LogInformation($"DNS caching was turned on. Please restart your device.");
         }
         catch (OperationCanceledException)
