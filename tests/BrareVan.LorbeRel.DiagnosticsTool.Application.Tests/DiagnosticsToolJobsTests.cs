@@ -161,7 +161,7 @@ public class DiagnosticsToolJobsTests
     }
 
     [Test]
-    public void DnsToggle_TurnsCachingOnOffTheCallingThread()
+    public void DnsToggle_TurnsCachingOnOffTheCallingThread_AndACancelClickLeavesTheRunningWriteBusy()
     {
         var dns = new BlockingDnsCache();
         var aggregator = new EventAggregator();
@@ -171,6 +171,9 @@ public class DiagnosticsToolJobsTests
 
         toggle.DnsCacheTurnOn();
         Assert.That(dns.Finished, Is.False, "the click returned only once the registry write was done");
+        Assert.That(dns.Started.Wait(5000), Is.True);
+        toggle.DnsCacheTurnOn();
+        Assert.That(busy.States, Is.EqualTo(new[] { true }));
 
         dns.Gate.Set();
         Assert.That(() => busy.States.ToArray(), Is.EqualTo(new[] { true, false }).After(5000, 20));
@@ -179,11 +182,13 @@ public class DiagnosticsToolJobsTests
 
     private sealed class BlockingDnsCache : IDnsCacheServiceManager
     {
+        public ManualResetEventSlim Started { get; } = new();
         public ManualResetEventSlim Gate { get; } = new();
         public volatile bool Finished;
 
         public void Enable()
         {
+            Started.Set();
             Gate.Wait(TimeSpan.FromSeconds(10));
             Finished = true;
         }

@@ -46,14 +46,14 @@ public class DnsToggleViewModel : Screen, IHandle<AppBusyMessage>
     /// </summary>
     public async void DnsCacheTurnOn()
     {
+        if (DnsServiceWorking)
+        {
+            _canceller.Cancel();
+            return;
+        }
+
         try
         {
-            if (DnsServiceWorking)
-            {
-                _canceller.Cancel();
-                return;
-            }
-
             // Set before publishing busy so this view's handler keeps its own button enabled for
             // cancelling.
             DnsServiceWorking = true;
