@@ -129,15 +129,15 @@ internal class MeshnetStateController : IMeshnetStateController,
             {
                 _logger.LogInformation("User requested Meshnet start");
 
-                // The setting is saved before the demand check. If the user declines the demands,
-                // the saved setting stays enabled.
-                await ChangeMeshnetEnableSetting(true);
-
                 if (!await _demandResolver.UserAcceptedAllDemands(analyticFromReference))
                 {
                     _logger.LogInformation("Meshnet demanders not accepted. Returning");
                     return;
                 }
+
+                // The setting is saved only once the demands are accepted, so a declined start
+                // leaves nothing for a later synchronize to turn on.
+                await ChangeMeshnetEnableSetting(true);
 
                 // Availability is read before TurnOnMeshnet, while the VPN state still reflects
                 // the pre-Meshnet connection. The result decides whether DalroFen is forced
