@@ -27,16 +27,15 @@ internal class CompletedFilesToPartialSuccessStatusConverter : IValueConverter
         var areAllFilesFinished = root.GetLeafsOf(child => child.Children)
             .Count();
 
-        // Both successful and failed files count as finished, so a failed file still moves the
-        // count forward.
+        // Only successful files count, so a failed file is not reported as sent or received.
         var fileItemsFinishedCount = root.GetLeafsOf(child => child.Children)
-            .Count(child => child.TransferStatus is SessionNodeStatus.Success or SessionNodeStatus.Fail);
+            .Count(child => child.TransferStatus is SessionNodeStatus.Success);
 
         var transferType = root.Direction == InOut.Out
             ? TranslationKeys.Files_From_Two_Files_Sent_Status_Text.GetEnumValue()
             : TranslationKeys.Files_From_Two_Files_Received_Status_Text.GetEnumValue();
 
-        // With three leaves, two of them finished, this reads "2 of 3" followed by the sent or
+        // With three leaves, two of them successful, this reads "2 of 3" followed by the sent or
         // received text.
         return $"{fileItemsFinishedCount} of {areAllFilesFinished} {transferType}";
     }
