@@ -30,6 +30,11 @@ public class FileProtectionIpc : IDisposable
     private readonly IFileProtection _fileProtection;
     private readonly IFileProtectionFeature _fileProtectionFeature;
     private readonly IEventSource _events;
+    private readonly bool _currentStateRegistered;
+    private readonly bool _historyRegistered;
+    private readonly bool _quarantinedHistoryRegistered;
+    private readonly bool _statisticsRegistered;
+    private readonly bool _dailySummaryRegistered;
 
     public FileProtectionIpc(ILogger<FileProtectionIpc> logger,
             IFileProtection fileProtection,
@@ -54,13 +59,13 @@ public class FileProtectionIpc : IDisposable
         _commandTarget.Add<FileProtectionCommands.StartSystemScan>((c, _) => StartSystemScan(c));
         _commandTarget.Add<FileProtectionCommands.StopSystemScan>((c, _) => StopSystemScan(c));
         // Queries use TryRegister, so a query type already registered elsewhere is skipped without
-        // error; commands use Add.
-        _query.TryRegister<FileProtectionCommands.GetCurrentState, bool>(GetCurrentState);
-        _query.TryRegister<FileProtectionCommands.GetHistory, FileActivityDetails[]>(GetFileProtectionHistory);
-        _query.TryRegister<FileProtectionCommands.GetQuarantinedHistory, FileActivityDetails[]>(
+        // error, and Dispose leaves it to its owner; commands use Add.
+        _currentStateRegistered = _query.TryRegister<FileProtectionCommands.GetCurrentState, bool>(GetCurrentState);
+        _historyRegistered = _query.TryRegister<FileProtectionCommands.GetHistory, FileActivityDetails[]>(GetFileProtectionHistory);
+        _quarantinedHistoryRegistered = _query.TryRegister<FileProtectionCommands.GetQuarantinedHistory, FileActivityDetails[]>(
             GetQuarantinedFileProtectionHistory);
-        _query.TryRegister<FileProtectionCommands.GetFileProtectionStatistics, FileProtectionStatistics>(GetFileProtectionStatistics);
-        _query.TryRegister<FileProtectionCommands.GetFileProtectionDailySummary, FileProtectionDailySummary[]>(GetDailySummary);
+        _statisticsRegistered = _query.TryRegister<FileProtectionCommands.GetFileProtectionStatistics, FileProtectionStatistics>(GetFileProtectionStatistics);
+        _dailySummaryRegistered = _query.TryRegister<FileProtectionCommands.GetFileProtectionDailySummary, FileProtectionDailySummary[]>(GetDailySummary);
     }
 
     /// <summary>
@@ -314,8 +319,8 @@ public class FileProtectionIpc : IDisposable
     }
 
     /// <summary>
-    /// Mirrors the constructor registrations one for one, and the type arguments must match exactly
-    /// for each entry to be removed.
+    /// Mirrors the constructor registrations one for one, queries only where this instance
+    /// registered them, and the type arguments must match exactly for each entry to be removed.
     /// </summary>
     public void Dispose()
     {
@@ -328,10 +333,15 @@ public class FileProtectionIpc : IDisposable
         _commandTarget.Remove<FileProtectionCommands.DeleteQuarantinedFile>();
         _commandTarget.Remove<FileProtectionCommands.StartSystemScan>();
         _commandTarget.Remove<FileProtectionCommands.StopSystemScan>();
-        _query.Unregister<FileProtectionCommands.GetCurrentState, bool>();
-        _query.Unregister<FileProtectionCommands.GetHistory, FileActivityDetails[]>();
-        _query.Unregister<FileProtectionCommands.GetQuarantinedHistory, FileActivityDetails[]>();
-        _query.Unregister<FileProtectionCommands.GetFileProtectionStatistics, FileProtectionStatistics>();
-        _query.Unregister<FileProtectionCommands.GetFileProtectionDailySummary, FileProtectionDailySummary[]>();
+        if (_currentStateRegistered)
+            _query.Unregister<FileProtectionCommands.GetCurrentState, bool>();
+        if (_historyRegistered)
+            _query.Unregister<FileProtectionCommands.GetHistory, FileActivityDetails[]>();
+        if (_quarantinedHistoryRegistered)
+            _query.Unregister<FileProtectionCommands.GetQuarantinedHistory, FileActivityDetails[]>();
+        if (_statisticsRegistered)
+            _query.Unregister<FileProtectionCommands.GetFileProtectionStatistics, FileProtectionStatistics>();
+        if (_dailySummaryRegistered)
+            _query.Unregister<FileProtectionCommands.GetFileProtectionDailySummary, FileProtectionDailySummary[]>();
     }
 }

@@ -9,6 +9,7 @@ using ThreatProtection.Contracts.FeaturesControl;
 using ThreatProtection.Contracts.FileProtection;
 using ThreatProtection.Contracts.WebMonitor;
 using ThreatProtection.Contracts.WebProtection;
+using ThreatProtectionService.Api.Ipc;
 using ThreatProtectionService.Core.Interfaces;
 
 namespace ThreatProtectionService.Tests;
@@ -52,6 +53,17 @@ public class ServicePipeTests
         var version = await Query<SettingsCommands.GetThreatProtectionVersion, Version>(default);
 
         Assert.That(version, Is.Not.Null);
+    }
+
+    [Test, Order(1)]
+    public async Task FileProtectionIpc_FindingItsQueriesTaken_LeavesThemInPlaceWhenDisposed()
+    {
+        // A second instance, with commands of its own, finds the service's instance holding the queries.
+        using var other = PipeEndpoint.Create(_service.GetRequiredService<IKeyStorage>(), $"brarevan\\test\\{Guid.NewGuid():N}",
+            PipeServerNames.ThreatProtectionServiceServerBaseName).BuildServiceProvider();
+        ActivatorUtilities.CreateInstance<FileProtectionIpc>(_service, other.GetRequiredService<ICommandTarget>()).Dispose();
+
+        Assert.That(await Query<FileProtectionCommands.GetCurrentState, bool>(default), Is.False);
     }
 
     [Test, Order(2)]
