@@ -34,8 +34,8 @@ namespace BrareVan.TelriRen.Shared.CrashReporting
         {
             try
             {
-                // The consent gate applies only when the consent popup feature is on; otherwise
-                // reports go out regardless of consent.
+                // This consent gate applies only when the consent popup feature is on; the Bugsnag
+                // reporter itself still sends nothing before full consent.
                 if(await _featureConfigProvider.GetDataConsentPopupEnabled().ConfigureAwait(false)
                     && _consentStore.GetState()?.Status != DataConsentStatus.All)
                 {
