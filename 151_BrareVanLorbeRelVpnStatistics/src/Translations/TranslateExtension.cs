@@ -2,6 +2,7 @@ namespace BrareVan.LorbeRel.Vpn.Statistics.Translations;
 
 using System.Windows.Data;
 using BrareVan.UI.Localization;
+using BrareVan.UI.Localization.Extensions;
 
 /// <summary>
 /// Represents a specialized translate extensions for VPN statistics translations.
@@ -16,9 +17,9 @@ internal class TranslateExtension : ResourceTranslateExtension
     /// <param name="stringFormat">A VPN statistics translation string format.</param>
     public TranslateExtension(StatisticsTranslationKeys key, string stringFormat)
     {
-        // The enum member name is used as the resource key, so renaming a member changes which
-        // translation is looked up.
-        Key = key.ToString();
+        // The member's StringKey is used as the resource key, as GetEnumValue does, so renaming a
+        // member does not change which translation is looked up.
+        Key = key.ToTranslationAttribute()!.TranslationKeys[0];
         StringFormat = stringFormat;
     }
 
@@ -39,7 +40,7 @@ internal class TranslateExtension : ResourceTranslateExtension
     public TranslateExtension(StatisticsTranslationKeys key)
     {
         // Same key mapping as above, without a string format.
-        Key = key.ToString();
+        Key = key.ToTranslationAttribute()!.TranslationKeys[0];
     }
 
     /// <summary>
