@@ -339,16 +339,17 @@ public class NotificationListViewModel : Screen, IUiEventHandler<InAppNotificati
 
         try
         {
-            // The old transfer notices are cleared before fetching. If either fetch throws, the
-            // list stays without transfer notices until the next successful refresh.
-            ClearMeshnetNotifications();
-
             var pendingTransferNotifications = await _dropNotificationService.GetPendingTransferNotifications();
             // The result is materialized once so it is not enumerated again for Length and the
             // loop.
             var melranexDropPendingNotifications = pendingTransferNotifications as MelranexDropNotification[] ?? pendingTransferNotifications.ToArray();
             var finishedTransferNotifications = await _dropNotificationService.GetFinishedTransferNotifications();
             var melranexDropFinishedNotifications = finishedTransferNotifications as MelranexDropNotification[] ?? finishedTransferNotifications.ToArray();
+
+            // The old transfer notices are cleared only once both fetches are back, with no await
+            // before the adds, so a refresh that overlaps this one cannot add its notices beside
+            // these. If either fetch throws, the old notices stay until the next successful refresh.
+            ClearMeshnetNotifications();
 
             // Returning here skips the reorder. Only transfer notices were removed, so the
             // remaining order still holds.
