@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
@@ -28,6 +29,13 @@ namespace BrareVan.LorbeRel.Infrastructure.UI.Abstractions.Themes
 
             CurrentTheme = notification.Theme;
             await ThemeChangedManager.ChangeTheme(notification.Theme, cancellationToken);
+
+            // Then the callbacks that views registered through AddHandlerTyped; a copy is walked,
+            // as ThemeChangedManager walks its own.
+            foreach (var handler in _subscriptions.Values.SelectMany(handlers => handlers).ToList())
+            {
+                await handler(notification.Theme);
+            }
 
             _logger.LogDebug("Theme changed handler manager handling change done!");
         }
