@@ -1,6 +1,5 @@
 using BrareVan.Nat.Entities;
 using BrareVan.Nat.Mapping;
-using NUnit.Framework;
 
 namespace BrareVan.Nat.Tests;
 
