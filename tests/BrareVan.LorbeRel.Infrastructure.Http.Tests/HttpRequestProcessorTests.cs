@@ -58,6 +58,7 @@ public class HttpRequestProcessorTests
             return Interlocked.Increment(ref _calls) == 1 ? Results.StatusCode(503) : Results.Json(new Answer("ok"));
         });
         _server.MapGet("/v1/ping", () => Results.Ok());
+        _server.MapGet("/v1/rejected", () => Results.StatusCode(401));
         await _server.StartAsync();
     }
 
@@ -69,16 +70,7 @@ public class HttpRequestProcessorTests
     {
         var port = new Uri(_server.Urls.First()).Port;
         Environment.SetEnvironmentVariable("LORBEREL_API_DOMAINS", $"127.0.0.1:{FreePort()},127.0.0.1:{port}");
-        var processor = new ServiceCollection()
-            .AddLogging()
-            .AddSingleton<IConfiguration>(new ConfigurationBuilder().Build())
-            .AddSerialization()
-            .AddSingleton<IBlockedDomainProvider, NoBlockedDomains>()
-            .AddHttpProcessor(_ => { })
-            .AddTokenProvider<TestTokens>()
-            .AddCertificateValidator<PinnedCertificate>()
-            .BuildServiceProvider()
-            .GetRequiredService<IHttpRequestProcessor>();
+        var processor = CreateProcessor();
 
         var result = await processor.Execute<Answer>(HttpRequestCommandFactory.CreateAuthorized("v1/answer", HttpMethod.Get));
 
@@ -90,6 +82,27 @@ public class HttpRequestProcessorTests
         await processor.Execute(HttpRequestCommandFactory.CreateUnauthorized("v1/ping", HttpMethod.Get));
         Assert.That(result.Properties.UsedUrl.AbsolutePath, Is.EqualTo("/v1/answer"));
     }
+
+    [Test]
+    public async Task TokenThatTheServerRejects_IsReportedAsUnauthorized()
+    {
+        Environment.SetEnvironmentVariable("LORBEREL_API_DOMAINS", $"127.0.0.1:{new Uri(_server.Urls.First()).Port}");
+
+        var result = await CreateProcessor().Execute(HttpRequestCommandFactory.CreateAuthorized("v1/rejected", HttpMethod.Get));
+
+        Assert.That(result.IsUnauthorized, Is.True, result.ErrorType.ToString());
+    }
+
+    private static IHttpRequestProcessor CreateProcessor() => new ServiceCollection()
+        .AddLogging()
+        .AddSingleton<IConfiguration>(new ConfigurationBuilder().Build())
+        .AddSerialization()
+        .AddSingleton<IBlockedDomainProvider, NoBlockedDomains>()
+        .AddHttpProcessor(_ => { })
+        .AddTokenProvider<TestTokens>()
+        .AddCertificateValidator<PinnedCertificate>()
+        .BuildServiceProvider()
+        .GetRequiredService<IHttpRequestProcessor>();
 
     private static int FreePort()
     {

@@ -45,10 +45,10 @@ public record HttpRequestResult
     public System.Net.Http.Headers.HttpResponseHeaders? Headers { get; }
 
     /// <summary>
-    /// Whether an unsuccessful request failed because of an invalid token or invalid credentials.
+    /// Whether an unsuccessful request failed because of an invalid or expired token or invalid credentials.
     /// </summary>
     public bool IsUnauthorized
-        => !IsSuccess && ErrorType is ErrorType.InvalidToken or ErrorType.InvalidCredentials;
+        => !IsSuccess && ErrorType is ErrorType.InvalidOrExpiredToken or ErrorType.InvalidToken or ErrorType.InvalidCredentials;
 
     /// <summary>
     /// Copies the pipeline state into an immutable result; ErrorResponse stays null when the state
