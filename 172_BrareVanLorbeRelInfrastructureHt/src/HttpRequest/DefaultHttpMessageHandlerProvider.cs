@@ -1,5 +1,5 @@
 using System.Net.Http;
-using LorbeRel.Core.Interfaces.Certificates;
+using BrareVan.LorbeRel.Infrastructure.Http.Certificates;
 
 namespace BrareVan.LorbeRel.Infrastructure.Http.HttpRequest
 {
@@ -9,9 +9,9 @@ namespace BrareVan.LorbeRel.Infrastructure.Http.HttpRequest
     /// </summary>
     internal class DefaultHttpMessageHandlerProvider : IHttpMessageHandlerProvider
     {
-        private readonly ICertificateValidator certificateValidator;
+        private readonly IHttpCertificateValidator certificateValidator;
 
-        public DefaultHttpMessageHandlerProvider(ICertificateValidator certificateValidator)
+        public DefaultHttpMessageHandlerProvider(IHttpCertificateValidator certificateValidator)
         {
             this.certificateValidator = certificateValidator;
         }
