@@ -8,7 +8,7 @@ namespace BrareVan.LorbeRel.Security.Contracts.Models.Authentication;
 public class UnknownUser : User
 {
     /// <summary>
-    /// Placeholder values satisfy the credentials guard, which requires a non-empty username.
+    /// Placeholder values stand in for the credentials and the name of a user that nobody is logged in as.
     /// </summary>
     public UnknownUser()
         : base(
