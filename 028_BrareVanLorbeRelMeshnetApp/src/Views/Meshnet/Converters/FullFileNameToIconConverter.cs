@@ -12,13 +12,13 @@ internal class FullFileNameToIconConverter : IValueConverter
 
     /// <summary>
     /// Public and static so an extension can be mapped without a binding. Every case carries the
-    /// leading dot, so "pdf" alone falls to File24All.
+    /// leading dot, so "pdf" alone falls to SystemFile24.
     /// </summary>
     public static IconTypes ToIconType24(string extension)
     {
         // Lower-casing first makes ".PDF" and ".Jpg" match their lower-case cases. Office formats
-        // and .txt share File24Pdf, and anything unlisted, including an empty string, gets
-        // File24All.
+        // and .txt share SystemDocumentFile24, and anything unlisted, including an empty string,
+        // gets SystemFile24.
         return extension.ToLowerInvariant() switch
         {
             ".zip" or
@@ -31,7 +31,7 @@ internal class FullFileNameToIconConverter : IValueConverter
             ".rar" or
             ".cab" or
             ".bz2" or
-            ".lzma" => IconTypes.SystemFile24,
+            ".lzma" => IconTypes.SystemArchive24,
 
             ".doc" or
             ".docx" or
@@ -45,7 +45,7 @@ internal class FullFileNameToIconConverter : IValueConverter
             ".odg" or
             ".pdf" or
             ".mdb" or
-            ".txt" => IconTypes.SystemFile24,
+            ".txt" => IconTypes.SystemDocumentFile24,
 
             ".bmp" or
             ".gif" or
@@ -70,7 +70,7 @@ internal class FullFileNameToIconConverter : IValueConverter
             ".flv" or
             ".h264" or
             ".h265" or
-            ".rm" => IconTypes.SystemFile24,
+            ".rm" => IconTypes.SystemMovie24,
 
             ".mp3" or
             ".m4a" or
@@ -78,7 +78,7 @@ internal class FullFileNameToIconConverter : IValueConverter
             ".wma" or
             ".aac" or
             ".ogg" or
-            ".flac" => IconTypes.SystemFile24,
+            ".flac" => IconTypes.SystemMusic24,
 
             ".exe" or
             ".dll" or
@@ -87,7 +87,7 @@ internal class FullFileNameToIconConverter : IValueConverter
             ".cmd" or
             ".run" or
             ".ps1" or
-            ".apk" => IconTypes.SystemFile24,
+            ".apk" => IconTypes.SystemProgramFile24,
 
             _ => IconTypes.SystemFile24,
         };
